@@ -1,0 +1,13 @@
+namespace CalvoVia.AllPower
+{
+    public enum AxisType
+    {
+        Cols, Rows, None
+    }
+    public enum EAxisScalingType
+    {
+        Automatic,
+        Fixed,
+        Percent
+    }
+}

@@ -1,0 +1,10 @@
+namespace CalvoVia.AllPower
+{
+    public enum EChartStackedType
+    {
+        Standard,
+        Stacked,
+        Stacked100,
+        SidebySide
+    }
+}

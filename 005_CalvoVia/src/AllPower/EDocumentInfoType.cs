@@ -1,0 +1,8 @@
+namespace CalvoVia.AllPower
+{
+    public enum EDocumentInfoType
+    {
+        DocumentExists,
+        DocumentDependencies
+    }
+}

@@ -1,0 +1,10 @@
+namespace CalvoVia.AllPower
+{
+    public enum ESparkLineType
+    {
+        Default,
+        Lines,
+        Bar,
+        Area
+    }
+}

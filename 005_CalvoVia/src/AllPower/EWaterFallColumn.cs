@@ -1,0 +1,10 @@
+namespace CalvoVia.AllPower
+{
+    public enum EWaterFallColumn
+    {
+        Base,
+        Add,
+        Decrease,
+        Auto
+    }
+}

@@ -1,0 +1,115 @@
+using ProtoBuf;
+using CalvoVia;
+using CalvoVia.Controls.LanravanObjects;
+using CalvoVia.Project;
+using CalvoVia.Appearance;
+
+namespace CalvoVia.Controls
+{
+    /// <summary>
+    /// Settings for a spreadsheet or document view. The document can be referenced by name or id,
+    /// or carried inline in RawBytes.
+    /// </summary>
+    [ProtoContract]
+    public class ExcelBaseObj : LanravanObjBaseObj
+    {
+    
+        /// <summary>
+        /// Stored as an integer, so new members go at the end.
+        /// </summary>
+        public enum EDocumentType
+        {
+        XLSX,
+        PDF,
+        PdfSpecial,
+        XylonaRepositorySheet,
+        XlreportRepositorySheet,
+        UniversalFile,
+        Image
+        }
+
+
+
+        public ExcelBaseObj(string nameIn, string uidIn, string textIn, int xIn, int yIn, int widthIn, int heightIn)
+        {
+            // The text and uid arguments reach Construct in swapped positions compared with the
+            // parameter list.
+            Construct(nameIn, textIn, uidIn, xIn, yIn, widthIn, heightIn, PresBaseObj.EObjectType.ExcelBook);
+        }
+
+        public ExcelBaseObj()
+        {
+        }
+
+
+        [ProtoMember(1)]
+        public EDocumentType DocumentType { get; set; }
+
+        [ProtoMember(2)]
+        public string DocumentName { get; set; }
+
+        [ProtoMember(3)]
+        public string DocumentID { get; set; }
+
+
+
+        /// <summary>
+        /// Can hold a whole embedded document, so it can make up most of the size of a serialized
+        /// design.
+        /// </summary>
+        [ProtoMember(4)]
+        public byte[] RawBytes { get; set; }
+
+        /// <summary>
+        /// The field starts as true and is the serialized member; ShowToolbar only wraps it.
+        /// </summary>
+        [ProtoMember(5)]
+        public bool showtoolbarx = true;
+        public bool ShowToolbar
+        {
+            get { return showtoolbarx; }
+            set { showtoolbarx = value; }
+        }
+
+        [ProtoMember(6)]
+        public bool ShowFormulaDependencies { get; set; }
+
+        /// <summary>
+        /// Defaults to true for new objects and is serialized in place of CalcOnOpen.
+        /// </summary>
+        [ProtoMember(7)]
+        public bool calconopenx = true;
+        public bool CalcOnOpen
+        {
+            get { return calconopenx; }
+            set { calconopenx = value; }
+        }
+
+        [ProtoMember(8)]
+        public bool LoadSheetFromSyreVoRepository { get; set; }
+
+        [ProtoMember(9)]
+        public bool HideRowHeader { get; set; }
+
+        [ProtoMember(10)]
+        public bool HideColumnHeader { get; set; }
+
+        [ProtoMember(11)]
+        public bool HideTabs { get; set; }
+
+        [ProtoMember(12)]
+        public bool HideGrid { get; set; }
+
+        [ProtoMember(13)]
+        public bool CalcSingleData { get; set; }
+
+        [ProtoMember(14)]
+        public bool AllowChangeSlicersFromStarlight { get; set; }
+
+
+        /// <summary>
+        /// Has no ProtoMember, so it exists only at runtime.
+        /// </summary>
+        public string ResourceID { get; set; }
+    }
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+using ProtoBuf;
+
+
+namespace CalvoVia.Controls.MultiDoc
+{
+	[ProtoContract]
+	public class PresMultiDocDef
+	{
+		[ProtoMember(1)] public int MultiDocStyle { get; set; }
+		[ProtoMember(2)] public int NrMultiDocs { get; set; }
+		[ProtoMember(3)] public List<string> SyncDimIds { get; set; }
+		[ProtoMember(4)] public int HorizontalAlignment { get; set; }
+		[ProtoMember(5)] public int VerticalAlignment { get; set; }
+		[ProtoMember(6)] public int LastOf3Or5Position { get; set; }
+
+		[ProtoMember(7)] public List<int> ChartResultList { get; set; }
+
+		/// <summary>
+		/// IsActive has no ProtoMember, so it is lost on serialization but copied by Clone.
+		/// </summary>
+		public bool IsActive { get; set; }
+
+		/// <summary>
+		/// Shallow copy: SyncDimIds and ChartResultList stay shared with the source, so changing
+		/// either list changes both objects.
+		/// </summary>
+		public PresMultiDocDef Clone()
+		{
+			return new PresMultiDocDef
+			{
+				MultiDocStyle = MultiDocStyle,
+				NrMultiDocs = NrMultiDocs,
+				SyncDimIds = SyncDimIds,
+				HorizontalAlignment = HorizontalAlignment,
+				VerticalAlignment = VerticalAlignment,
+				LastOf3Or5Position = LastOf3Or5Position,
+				IsActive = IsActive,
+				ChartResultList = ChartResultList
+			};
+		}
+
+		public override string ToString()
+		{
+			// Yields "" when SyncDimIds is null or empty; otherwise every id is followed by a
+			// comma, so ["a","b"] prints as "[a,b,]".
+			var sIds = (SyncDimIds?.Count > 0) ? SyncDimIds.Aggregate("[", (current, ids) => current + ids + ",") + "]" : "";
+
+			return string.Format("MultiDocStyle:{0}, NrMultiDocs:{1}, LastOf3Or5Position:{2}, VerticalAlignment:{3}, HorizontalAlignment:{4}, SyncDimIds:{5}", MultiDocStyle, NrMultiDocs, LastOf3Or5Position, VerticalAlignment, HorizontalAlignment, sIds);
+		}
+		/// <summary>
+		/// Serialized properties are plain ints; this enum is not bound to MultiDocStyle here.
+		/// </summary>
+		public enum EMultiDocStyle { None, TwoSideBySide, TwoStacked, Three, Four, Five, Six }
+
+	}
+
+}

@@ -1,0 +1,10 @@
+namespace CalvoVia.Controls.Tacho
+{
+ public enum ELinearPointerType
+    {
+       /// <summary>
+       /// BarPointer is 0 and therefore the default pointer.
+       /// </summary>
+       BarPointer, SymbolPointer
+    }
+}

@@ -1,0 +1,336 @@
+using System;
+using System.Text;
+using System.IO;
+using ProtoBuf;
+
+namespace CalvoVia.Functions
+{
+    /// <summary>
+    /// Turns objects into protocol-buffer bytes, optionally QuickLZ-compressed, and back again,
+    /// keeping running byte totals for both directions.
+    /// </summary>
+    public static class CompressAndSerializer
+    {
+        #region "CompressType"
+
+        /// <summary>
+        /// Only these three values have a branch in Compress and Decompress. Any other value yields
+        /// null.
+        /// </summary>
+        public enum ECompressType
+        {
+            MiniLZO = 0,
+            QuickLZLevel1 = 1,
+            QuickLZLevel3 = 2
+        }
+        #endregion
+
+        #region "SerializerType"
+
+        /// <summary>
+        /// Serialize and Deserialize produce or read data only for the four ProtoBuf kinds. For
+        /// every other kind they return null.
+        /// </summary>
+        public enum ESerializerType
+        {
+            oldPolenterMiniLZO = 0,
+            ProtoBufMiniLZO = 1,
+            oldPolenterQuickLZ = 2,
+            ProtoBufQuickLZ = 3,
+            NetBinaryQuickLZ = 4,
+            SilverlightSerializerQuickLZ = 5,
+            NetBinaryMiniLZO = 6,
+            SilverlightSerializerMiniLZO = 7,
+            ProtoBuf = 8,
+            oldPolenter = 9,
+            NetBinary = 10,
+            ProtoBufQuickLZEx = 11
+        }
+
+        /// <summary>
+        /// Used by the overloads that take no kind. Until it is set it holds oldPolenterMiniLZO,
+        /// the value 0.
+        /// </summary>
+        public static ESerializerType SerializerType { get; set; }
+        #endregion
+
+        #region "Serialize/Deserialize Helpers"
+        /// <summary>
+        /// Running totals across all calls, which only grow here. Serialize adds the protobuf size
+        /// before compression and the size after it, e.g. 1000 and 400.
+        /// </summary>
+        public static int TotalSerializedCompressedSize { get; set; }
+        public static int TotalSerializedUncompressedSize { get; set; }
+        public static int TotalDeserializedCompressedSize { get; set; }
+        public static int TotalDeserializedUncompressedSize { get; set; }
+
+
+        /// <summary>
+        /// Always "s", whatever SerializerType holds.
+        /// </summary>
+        public static string GetSerializerTypeString
+        {
+            get { return "s"; }
+        }
+
+        /// <summary>
+        /// Decides whether a QuickLZ step runs. MiniLZO kinds and plain ProtoBuf pass their bytes
+        /// through untouched.
+        /// </summary>
+        private static bool HasQuickLZCompression(ESerializerType type)
+        {
+            return type == ESerializerType.NetBinaryQuickLZ || type == ESerializerType.SilverlightSerializerQuickLZ ||
+                type == ESerializerType.ProtoBufQuickLZ || type == ESerializerType.ProtoBufQuickLZEx;
+        }
+        #endregion
+
+
+        #region "Conversion Routines"
+        /// <summary>
+        /// Each byte becomes the char with the same code, 0 to 255, so {72, 105} gives "Hi". No
+        /// text encoding is applied.
+        /// </summary>
+        public static string ByteArrayToString(byte[] bytes)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in bytes)
+            {
+                Char c = Convert.ToChar(b);
+                sb.Append(c.ToString());
+            }
+            return sb.ToString();
+        }
+        #endregion
+        #region "Compress/Decompress"
+        public static byte[] Compress(byte[] uncompressed)
+        {
+            return Compress(uncompressed, ECompressType.MiniLZO);
+        }
+        public static byte[] Compress(byte[] uncompressed, ECompressType type)
+        {
+            byte[] ret = null;
+            if (type == ECompressType.MiniLZO)
+            {
+                ret = uncompressed.Compress();
+            }
+            else if (ECompressType.QuickLZLevel1 == type)
+            {
+                ret = QuickLZ.compress(uncompressed, 1);
+            }
+            else if (ECompressType.QuickLZLevel3 == type)
+            {
+                ret = QuickLZ.compress(uncompressed, 3);
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// QuickLZ.decompress takes no level, so both QuickLZ levels share one call.
+        /// </summary>
+        public static byte[] Decompress(byte[] compressed, ECompressType type)
+        {
+            byte[] ret = null;
+            if (type == ECompressType.MiniLZO)
+            {
+                ret = compressed.Decompress();
+            }
+            else if (ECompressType.QuickLZLevel1 == type)
+            {
+                ret = QuickLZ.decompress(compressed);
+            }
+            else if (ECompressType.QuickLZLevel3 == type)
+            {
+                ret = QuickLZ.decompress(compressed);
+            }
+
+            return ret;
+        }
+        public static byte[] Deompress(byte[] compressed)
+        {
+            return Decompress(compressed, ECompressType.MiniLZO);
+        }
+        #endregion
+
+        #region "Deserialize"
+
+        public static Object Deserialize<T>(byte[] compressed, out int uncompressedlen)
+        {
+            return Deserialize<T>(compressed, out uncompressedlen, SerializerType);
+        }
+        public static Object Deserialize<T>(byte[] compressed)
+        {
+            int len;
+            return Deserialize<T>(compressed, out len, SerializerType);
+        }
+
+        public static Object Deserialize<T>(byte[] compressed, out int uncompressedlen, ESerializerType type)
+        {
+            return Deserialize<T>(compressed, out uncompressedlen, type, "");
+        }
+        /// <summary>
+        /// Undoes Serialize: the QuickLZ step runs first, then protobuf. compressed must not be
+        /// null, because its length is read for uncompressedlen and for the totals.
+        /// </summary>
+        public static Object Deserialize<T>(byte[] compressed, out int uncompressedlen, ESerializerType type, string pw)
+        {
+
+            uncompressedlen = 0;
+            Object ret = null;
+            byte[] uncomp = null;
+
+            if (HasQuickLZCompression(type))
+            {
+                try
+                {
+                    // Null or empty input is passed on as it is instead of being decompressed.
+                    if (compressed != null && compressed.Length > 0)
+                    {
+                        uncomp = QuickLZ.decompress(compressed);
+                    }
+                    else
+                    {
+                        uncomp = compressed;
+                    }
+                }
+                catch
+                {
+                    // Bytes that fail to decompress are read as if they were never compressed.
+                    uncomp = compressed;
+                }
+            }
+            else
+            {
+                uncomp = compressed;
+            }
+            try
+            {
+                uncompressedlen = Convert.ToInt32(uncomp.Length);
+
+                if (type == ESerializerType.ProtoBuf || type == ESerializerType.ProtoBufMiniLZO
+                    || type == ESerializerType.ProtoBufQuickLZ || type == ESerializerType.ProtoBufQuickLZEx)
+                {
+                    MemoryStream stream = new MemoryStream();
+                    stream.Write(uncomp, 0, uncomp.Length);
+                    // Rewind after writing, or protobuf-net would start reading at the end of the
+                    // stream.
+                    stream.Seek(0, 0);
+                    ret = (T)ProtoBuf.Serializer.Deserialize<T>(stream);
+                    stream.Dispose();
+                }
+            }
+            catch (System.Exception exp)
+            {
+                throw exp;
+
+            }
+
+            // The totals count the bytes received and the bytes after decompression. Without a
+            // QuickLZ step both grow by the same amount.
+            TotalDeserializedUncompressedSize += uncompressedlen;
+            TotalDeserializedCompressedSize += compressed.Length;
+            
+            return ret;
+        }
+
+        #endregion
+
+        #region "Serialize"
+
+        public static byte[] Serialize<T>(T instance)
+        {
+            return Serialize<T>(instance, SerializerType);
+        }
+       
+
+        public static byte[] Serialize<T>(T instance,ESerializerType type)
+        {
+            int unc;
+            return Serialize<T>(instance, out unc,type);
+        }
+        public static byte[] Serialize<T>(T instance, out int unc, ESerializerType type)
+        {
+            return Serialize<T>(instance, out unc, type, "");
+        }
+        /// <summary>
+        /// Compression runs only on a protobuf result, and always at QuickLZ level 1, even for
+        /// ProtoBufQuickLZEx.
+        /// </summary>
+        public static byte[] Serialize<T>(T instance,out int unc, ESerializerType type, string pw)
+        {
+
+            byte[] ret = null;
+            unc = 0;
+              
+            if (type == ESerializerType.ProtoBuf || type == ESerializerType.ProtoBufMiniLZO
+                || type == ESerializerType.ProtoBufQuickLZ || type == ESerializerType.ProtoBufQuickLZEx)
+            {
+                
+                MemoryStream stream = new MemoryStream();
+                ProtoBuf.Serializer.Serialize(stream, instance);
+                // Rewind so that Read copies from the first byte.
+                stream.Seek(0, 0);
+                ret = new byte[stream.Length];
+                stream.Read(ret, 0, ret.Length);
+                stream.Dispose();
+            }
+
+            byte[] comp = null;
+            if (HasQuickLZCompression(type) && ret != null)
+            {
+                comp = QuickLZ.compress(ret, 1);
+            }
+            else
+            {
+                comp = ret;
+            }
+
+            // For a kind without a protobuf branch, unc stays 0 and the totals are unchanged.
+            if (ret != null)
+            {
+                unc = ret.Length;
+                TotalSerializedUncompressedSize += ret.Length;
+                TotalSerializedCompressedSize += comp.Length;
+            }
+
+            return comp;
+        }
+        #endregion
+        /// <summary>
+        /// Compares the uncompressed protobuf bytes, so only ProtoMember properties take part, and
+        /// T is not used. Two null results count as equal, one null as different.
+        /// </summary>
+        public static bool Equal<T>(object oldVersion, object newVersion)
+        {
+            byte[] arrold = Serialize(oldVersion, ESerializerType.ProtoBuf);
+            byte[] arrnew = Serialize(newVersion, ESerializerType.ProtoBuf);
+
+            // Different
+            if (arrold == null && arrnew == null)
+            {
+                return true;
+            }
+            else if (arrold == null || arrnew == null)
+            {
+                return false;
+            }
+            else if (arrold.Length != arrnew.Length)
+            {
+                return false;
+            }
+            else
+            {
+                for (int i = 0; i < arrold.Length; i++)
+                {
+                    if (arrold[i] != arrnew[i])
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
+
+
+        }
+    }
+}

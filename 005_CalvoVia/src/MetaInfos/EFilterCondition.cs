@@ -1,0 +1,20 @@
+namespace CalvoVia.MetaInfos
+{
+    /// <summary>
+    /// None is 0; Equal is 1, so these values differ from EHighlightingFilterCondition.
+    /// </summary>
+    public enum EFilterCondition
+    {
+        None,
+        Equal,
+        NotEqual,
+        Greater,
+        Smaller,
+        GreaterEqual,
+        SmallerEqual,
+        Contains,
+        NotContains,
+        BeginsWith,
+        EndsWith
+    }
+}

@@ -1,0 +1,11 @@
+namespace CalvoVia.MetaInfos
+{
+  /// <summary>
+  /// And is 0, so an unset operator combines conditions with And.
+  /// </summary>
+  public enum EFilterConditionOperator
+    {
+        And,
+        Or
+    }
+}

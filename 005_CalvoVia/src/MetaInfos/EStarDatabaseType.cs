@@ -1,0 +1,8 @@
+namespace CalvoVia.MetaInfos
+{
+    /// <summary>
+    /// The values are explicit and leave gaps: 0, 4 and 8.
+    /// </summary>
+    public enum EStarDatabaseType 
+    { Lanravan = 0, netLanravan = 4, ODBO = 8  }
+}

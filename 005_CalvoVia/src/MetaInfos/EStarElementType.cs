@@ -1,0 +1,13 @@
+namespace CalvoVia.MetaInfos
+{
+    /// <summary>
+    /// Normal is 0; EElementType repeats the first three names with the same values.
+    /// </summary>
+    public enum EStarElementType 
+    {
+            Normal,
+            Reference,
+            Comment,
+            Variable
+    }
+}

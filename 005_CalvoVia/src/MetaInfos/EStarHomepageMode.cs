@@ -1,0 +1,10 @@
+namespace CalvoVia.MetaInfos
+{
+    /// <summary>
+    /// Default is 0 and the other modes follow in order.
+    /// </summary>
+    public enum EStarHomepageMode
+    {
+    Default, Icons, Images
+    }
+}

@@ -1,0 +1,13 @@
+namespace CalvoVia.MetaInfos
+{
+      /// <summary>
+      /// None is 0, meaning no restriction on the returned elements.
+      /// </summary>
+      public enum EStarSubsetElementRestriction
+    {
+        None,
+        Leaves,
+        NonLeaves,
+        LeavesWithoutReferences
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using CalvoVia.AllPower;
+using ProtoBuf;
+
+namespace CalvoVia.MetaInfos
+{
+    /// <summary>
+    /// Subset stored as a dimension. Tags 1–6 here belong to this class's own contract.
+    /// </summary>
+    [ProtoContract]
+    public class StarSubset : StarDim
+    {
+        public StarSubset() 
+        {
+            SyreVoAttributes = new StarAttributes();
+            SubsetElements = new List<StarSubsetElement>();
+        }        
+        
+        [ProtoMember(1)]
+        public string SubsetID { get; set; }
+
+        [ProtoMember(2)]
+        public string SubsetCaption { get; set; }
+
+        [ProtoMember(3)]
+        public List<StarSubsetElement> SubsetElements { get; set; }
+
+        [ProtoMember(4)]
+        public string GroupID { get; set; }
+
+        /// <summary>
+        /// This Elements property carries its own ProtoMember and takes the place of any inherited
+        /// member of the same name when accessed through StarSubset.
+        /// </summary>
+        [ProtoMember(5)]
+        public List<StarElement> Elements { get; set; }
+
+        [ProtoMember(6)]
+        public StarAttributes SyreVoAttributes { get; set; }
+
+        public bool IsNewSubset { get; set; }
+        public string NewSubsetName { get; set; }
+
+        public override string ToString()
+        {
+            if (!String.IsNullOrEmpty(Caption))
+            {
+                return Caption;
+            }
+            return base.ToString();
+        }
+    }
+}

@@ -1,0 +1,55 @@
+namespace CalvoVia.Planner
+{
+    /// <summary>
+    /// Values follow member order from 0, so Reserved (3) must stay in place to keep
+    /// SplashYearlyValueToMonths and the members after it on their numbers.
+    /// </summary>
+    public enum ECopySplashType
+    {
+        None,
+        CopyDataSet,
+        SplashValueToBasicElementsByReferenceKeys,
+        Reserved,
+        SplashYearlyValueToMonths,
+        SplashValueToBasicElements,
+        CopyDataWithTable,
+        SimpleSplash,
+        RemoveData,
+        FillExistingData,
+        FillAlternativeData,
+        CopyColDataToOlap,
+        FillAllData,
+        ExportData
+    }
+
+    /// <summary>
+    /// InputValue is 0 and the default source.
+    /// </summary>
+    public enum ECopySplashSource
+    {
+        InputValue,
+        NeighbourCell
+    }
+
+    /// <summary>
+    /// Members up to FillAlternateData run 0 to 8; TrafficLightData is pinned to 108 and ExportData
+    /// to 109.
+    /// </summary>
+    public enum EOlapCopySplashType
+    {
+        None,
+        CopyDataset,
+        SplashExistingValues,
+        SplashWithReferenceKeys,
+        RemoveData,
+        CopyYearMonthEqual,
+        CopyYearMonthWithKeys,
+        FillExistingData,
+        FillAlternateData,
+        /// <summary>
+        /// A member added after FillAlternateData would take 9, not a value after 109.
+        /// </summary>
+        TrafficLightData=108,
+        ExportData=109
+    }
+}

@@ -1,0 +1,75 @@
+namespace CalvoVia.Project
+{
+   /// <summary>
+   /// None is 0; every image after it takes its value from its position.
+   /// </summary>
+   public enum EImageType
+    {
+        None,
+        Home,
+        Print,
+        PrintForward,
+        Spreadsheet,
+        SpreadsheetEmpty,
+        Settings,
+        Connections,
+        Save,
+        Cut,
+        SendMail,
+       Add,
+        Delete,
+        Search,
+        ZoomIn,
+        ZoomOut,
+        About,
+        UpArrow,
+        DownArrow,
+        LeftArrow,
+        RightArrow,
+        DeleteRed,
+        DeletePurple,
+        MakeFavorite,
+        FolderUp,
+        CalenderRed,
+        CalenderOrange,
+        /// <summary>
+        /// Paired names such as Chart24 and User24 are separate values; they do not alias each
+        /// other.
+        /// </summary>
+        Chart24,
+        ChartBar24,
+        ChartPie24,
+        ChartLine24,
+        ChartColumn24,
+        Table,
+        Table2,
+        Table3,
+        TrafficLight,
+        DrillDown,
+        DrillUp,
+        ForeGround,
+        Infos,
+        Logout,
+        User,
+        User24,
+        MailBox,
+        MailBox24,
+        Email,
+        Email24,
+        Help,
+       Help24,
+        Server,
+        Copy,
+        Paste,
+        Edit,
+        SlideEdit,
+        DrillUpRows,
+        DrillUpCols,
+        ChangeHeaderElements,
+        ChangeRowSubset,
+        ChangeColSubset,
+        Import,
+        Flagdegb,
+        Export
+    }
+}

@@ -1,0 +1,72 @@
+namespace CalvoVia.Project
+{
+   /// <summary>
+   /// Every value is explicit and contiguous from 0 to 59; OK is 3, not 0.
+   /// </summary>
+   public enum EServerResult
+    {
+        Undefined=0,
+        UndefinedData = 1,
+        UndefinedOther = 2,     
+        OK = 3,
+        BadUndefined = 4,
+        BadWorkingData = 5,
+        BadException = 6,
+        BadAction = 7,
+        NoSession = 8,
+        ProjectMissing = 9,
+        PageMissing=10,
+        SubsetMissing=11,
+        AssemblyMissing=12,
+        FailedAction=13,
+        StarDatasetObjectNotFound=14,
+        WcfError=15,
+        NoWriteAccess=16,
+        WriteFailed=17,
+        WrongDataConversion=18,
+        PlannerFailed=19,
+        BadSql=20,
+        ServerInit=21,
+        ServerStopped=22,
+        ServerBusy=23,
+        SyreVoRepositoryUpdateFailed=24,
+        StarlightRepositoryUpdateFailed=25,
+        NoAvailableThemes=26,
+        BadDimId=27,
+        UnvalidDimType=28,
+        StarlightObjNotAvailable=29,
+        NoCubeRights= 30,
+        ServerInitFailed= 31,
+        ServerSleeping=32,
+        PlanningFunctionFailed=33,
+        UndefinedAction=34,
+        AtLeastOneActionFailed=35,
+        PresentationNotFound=36,
+        ServerScriptFailed=37,
+        AccessDenied=38,
+        ServerNotReady=39,
+        FileMissing=40,
+        StarDatasetObjectNoRows=41,
+        ProjectAlreadyExists=42,
+        NoTracker=43,
+        /// <summary>
+        /// OKExistingSession (44) is a second success value, so a test for OK alone misses it.
+        /// </summary>
+        OKExistingSession=44,
+        DocumentAlreadyExists=45,
+        SubsetScrambeld=46,
+        NotImplemented=47,
+        ResourceFileMissing=48,
+        CommentCubeMissing=49,
+        ArjunaWriteError=50,
+        DocumentIsNotTable=51,
+        ChangeSlicerFailedWithUnvalidView=52,
+        WriteDocumentInThisThemeNotAllowed= 53,
+        ConvertSubsetElementFailed=54,
+        SubsetIsReferenced=55,
+        ServerTimeout=56,
+        DimHasNoMembers=57,
+        SessionTimeout=58,
+        PageBlockedByOtherUser=59
+    }
+}

@@ -1,0 +1,16 @@
+namespace VelnoNia.PresInterfaces
+{
+    /// <summary>
+    /// Members are numbered from 0 in the listed order.
+    /// </summary>
+    public enum EExcelDocOpenType
+    {
+        LocalSheet,
+        ConvertSheet,
+        RepositorySheet,
+        TableDef,
+        LocalSheetRecalc,
+        UniveralFile,
+        Image
+    }
+}

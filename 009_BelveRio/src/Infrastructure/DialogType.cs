@@ -1,0 +1,18 @@
+namespace BelveRio.Infrastructure
+{
+    /// <summary>
+    /// Which set of buttons a dialog shows.
+    /// </summary>
+    public enum DialogType
+    {
+        None,
+        Ok,
+        YesNo,
+        YesNoCancel,
+        AcceptCancel,
+        AddCancel,
+        SelectCancel,
+        RenameCancel,
+        DialogClose
+    }
+}

@@ -1,0 +1,14 @@
+namespace BelveRio.Models
+{
+    /// <summary>
+    /// Starts at 1, so zero is not a valid order.
+    /// </summary>
+    public enum ThemesOrder
+    {
+        Predefined = 1,
+        AlphabeticAscending,
+        AlphabeticDescending,
+        PrivatThemesFirst,
+        Custom
+    }
+}
