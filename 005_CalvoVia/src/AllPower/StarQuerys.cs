@@ -9,14 +9,6 @@ using ProtoBuf;
 namespace CalvoVia.AllPower
 {
     /// <summary>
-    /// protobuf-net stores enum members by their numeric value. New members must go at the end, and
-    /// existing ones must never be reordered, or serialized queries change meaning.
-    /// </summary>
-    public enum EStarQueryComparison { Ignore, Higher, HigherEqual, Equal, LowerEqual, Lower, MembersEqual, MembersDifferent };
-    public enum EStarQueryRelation { Ignore, Empty, NotEmpty, Compare, Contains, NotContains, Member, WithMembers, WithMemberDimension }
-    public enum EStarQueryOperand { Value, Rank, RunningTotal }
-
-    /// <summary>
     /// One filter or ranking condition on a StarElement. Relation selects the kind of test.
     /// Comparison and ComparisonMem apply when Relation is Compare. MinValue and MaxValue bound the
     /// Operand, which can be the raw value, its rank or a running total.

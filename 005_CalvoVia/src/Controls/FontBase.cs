@@ -5,7 +5,7 @@ namespace  CalvoVia.Controls
     /// <summary>
     /// Font description that is serialized by family name and integer size.
     /// </summary>
-    [ProtoContract]
+    [ProtoContract(SkipConstructor = true)]
     public class FontBase
     {
 

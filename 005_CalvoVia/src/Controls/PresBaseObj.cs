@@ -20,14 +20,12 @@ namespace CalvoVia.Controls
     /// Grundklasse für die Darstellung Aller Objekte dem Betrachter
     /// </summary>
     [ProtoContract]
-    [ProtoInclude(505, typeof(SingleFieldBaseObj))]
     [ProtoInclude(506, typeof(TextBoxBaseObj))]
     [ProtoInclude(507, typeof(RichTextBoxBaseObj))]
     [ProtoInclude(508, typeof(WebBrowserBaseObj))]
     [ProtoInclude(510, typeof(MenuBaseObj))]
     [ProtoInclude(511, typeof(LabelBaseObj))]
     [ProtoInclude(512, typeof(ImageBaseObj))]
-    [ProtoInclude(513, typeof(ExcelBaseObj))]
     [ProtoInclude(514, typeof(ExplorerBaseObj))]
     [ProtoInclude(517, typeof(ButtonBaseObj))]
     [ProtoInclude(527, typeof(ItemsBasisObj))]

@@ -297,10 +297,10 @@ namespace CalvoVia.Functions
         }
         #endregion
         /// <summary>
-        /// Compares the uncompressed protobuf bytes, so only ProtoMember properties take part, and
-        /// T is not used. Two null results count as equal, one null as different.
+        /// Compares the uncompressed protobuf bytes of both as T, so only ProtoMember properties take
+        /// part. Two null results count as equal, one null as different.
         /// </summary>
-        public static bool Equal<T>(object oldVersion, object newVersion)
+        public static bool Equal<T>(T oldVersion, T newVersion)
         {
             byte[] arrold = Serialize(oldVersion, ESerializerType.ProtoBuf);
             byte[] arrnew = Serialize(newVersion, ESerializerType.ProtoBuf);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 
 using CalvoVia.AllPower;
-using CalvoVia.LANRAVAN.META;
 
 using CalvoVia.Project;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalvoVia.Helper;
 using CalvoVia.MetaInfos;
 using ProtoBuf;
 

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using CalvoVia.Appearance;
 using CalvoVia.Controls;
-using CalvoVia.Events;
 using System.Xml.Serialization;
 using CalvoVia.Project;
-using CalvoVia.Helper;
 using ProtoBuf;
 
 namespace CalvoVia.Project

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CalvoVia.Appearance;
-using CalvoVia.Events;
 using System.Xml.Serialization;
 using CalvoVia.AllPower;
 using ProtoBuf;

@@ -1,6 +1,5 @@
 using ProtoBuf;
 using System.Xml.Serialization;
-using CalvoVia.Common;
 using CalvoVia.Controls;
 using CalvoVia.AllPower;
 using CalvoVia.MetaInfos;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ProtoBuf;
 using System.Xml.Serialization;
-using CalvoVia.Common;
 using CalvoVia.Controls;
 using CalvoVia.AllPower;
 

@@ -1,9 +1,9 @@
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.StarAnalysisOptions;
+using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
-using CalvoVia.Project.ChildrenFromFatherAttribute;
+using static CalvoVia.Project.ChildrenFromFatherAttribute;
 using CalvoVia.Themes;
 using ProtoBuf;
 using System;

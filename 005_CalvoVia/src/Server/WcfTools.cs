@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ProtoBuf;
 using CalvoVia;
+using CalvoVia.AllPower;
 using CalvoVia.Project;
 
 namespace CalvoVia.Server

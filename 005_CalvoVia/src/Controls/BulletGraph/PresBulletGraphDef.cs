@@ -3,6 +3,8 @@ using CalvoVia.Controls.Tacho;
 using ProtoBuf;
 using System;
 
+using Range = CalvoVia.Controls.Tacho.Range;
+
 namespace CalvoVia.Controls.BulletGraph
 {
     /// <summary>

@@ -14,7 +14,7 @@ using ProtoBuf;
 namespace CalvoVia.Controls.LanravanObjects
 {	
 	/// <summary>
-	/// ProtoInclude tags 801-808 identify the subtype on the wire; renumbering them breaks
+	/// ProtoInclude tags 801-810 identify the subtype on the wire; renumbering them breaks
 	/// previously stored data.
 	/// </summary>
 	[ProtoContract]
@@ -26,6 +26,8 @@ namespace CalvoVia.Controls.LanravanObjects
 	[ProtoInclude(806, typeof(GanttBaseObj))]
 	[ProtoInclude(807, typeof(SparkLineBaseObj))]
 	[ProtoInclude(808, typeof(BulletGraphBaseObj))]
+	[ProtoInclude(809, typeof(SingleFieldBaseObj))]
+	[ProtoInclude(810, typeof(ExcelBaseObj))]
 	public class LanravanObjBaseObj : PresBaseObj
 	{
 		private string guid;
