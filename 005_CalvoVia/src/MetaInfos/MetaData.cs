@@ -1,8 +1,7 @@
 using System.Collections.Generic;
-using CalvoVia.MetaInfos;
 using ProtoBuf;
 
-namespace CalvoVia
+namespace CalvoVia.MetaInfos
 {
     /// <summary>
     /// Meta information the server sends for a user: databases, cubes, dimensions, subsets, users

@@ -22,7 +22,7 @@ namespace CalvoVia.MetaInfos
         /// looser match only when it comes earlier in the list, since the loop stops at the first
         /// hit of either kind.
         /// </summary>
-        public CalvoVia.MetaInfos.StarElement GetElementByCaption(CalvoVia.MetaInfos.DimId dimid, string elementcaption, CalvoVia.MetaData.ESearchOption searchoption)
+        public CalvoVia.MetaInfos.StarElement GetElementByCaption(CalvoVia.MetaInfos.DimId dimid, string elementcaption, MetaData.ESearchOption searchoption)
         {
             StarSubset subset = GetFirstSubsetByDimID(dimid);
             StarElement retval = null;
@@ -69,7 +69,7 @@ namespace CalvoVia.MetaInfos
         /// Same lookup as GetElementByCaption, except that usefirstFound returns the subset's first
         /// element without looking at captions.
         /// </summary>
-        public CalvoVia.MetaInfos.StarElement GetElementByCaptionForSetElementValue(CalvoVia.MetaInfos.DimId dimid, string elementcaption, CalvoVia.MetaData.ESearchOption searchoption, bool usefirstFound)
+        public CalvoVia.MetaInfos.StarElement GetElementByCaptionForSetElementValue(CalvoVia.MetaInfos.DimId dimid, string elementcaption, MetaData.ESearchOption searchoption, bool usefirstFound)
         {
             StarSubset subset = GetFirstSubsetByDimID(dimid);
             StarElement retval = null;
@@ -93,9 +93,9 @@ namespace CalvoVia.MetaInfos
                         retval = elem;
                         break;
                     }
-                    else if (searchoption != CalvoVia.MetaData.ESearchOption.Exact && retval == null)
+                    else if (searchoption != MetaData.ESearchOption.Exact && retval == null)
                     {
-                        if (searchoption == CalvoVia.MetaData.ESearchOption.StartsWith)
+                        if (searchoption == MetaData.ESearchOption.StartsWith)
                         {
                             if (tempelementname.StartsWith(elementcaption.Trim().ToUpper()))
                             {
@@ -103,7 +103,7 @@ namespace CalvoVia.MetaInfos
                                 break;
                             }
                         }
-                        else if (searchoption == CalvoVia.MetaData.ESearchOption.Contains)
+                        else if (searchoption == MetaData.ESearchOption.Contains)
                         {
                             if (tempelementname.Contains(elementcaption.Trim().ToUpper()))
                             {
