@@ -5,6 +5,7 @@ namespace CalvoVia.AllPower
         Standard,
         Stacked,
         Stacked100,
-        SidebySide
+        SidebySide,
+        rf_Absolute = 4
     }
 }

@@ -5,6 +5,9 @@ namespace CalvoVia.AllPower
         Default,
         Lines,
         Bar,
-        Area
+        Area,
+        Column = 4,
+        Line = 5,
+        NoSparkLine = 6
     }
 }

@@ -5,6 +5,9 @@ namespace CalvoVia.AllPower
         Base,
         Add,
         Decrease,
-        Auto
+        Auto,
+        DECREMENTAL = 4,
+        INCREMENTAL = 5,
+        RED_VALUE = 6
     }
 }

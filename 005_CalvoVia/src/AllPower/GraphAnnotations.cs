@@ -16,7 +16,8 @@ namespace CalvoVia.AllPower {
             Average, // 0
             Median, // 1
             Percent, // 2
-            Free // 3
+            Free, // 3
+            FestelinieQuer___3 = 4
         }
 
         [ProtoMember(1)]

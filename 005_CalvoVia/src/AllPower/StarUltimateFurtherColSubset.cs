@@ -15,7 +15,8 @@ namespace CalvoVia.AllPower
         public enum EStarFurtherSubsetUsage
         {
             None,
-            Active
+            Active,
+            NoSubset = 2
         }
 
         /// <summary>

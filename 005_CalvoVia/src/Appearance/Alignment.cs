@@ -12,7 +12,9 @@ namespace CalvoVia.Appearance
     {
         None,
         AsPrefix,
-        AsPostfix
+        AsPostfix,
+        Prefix = 3,
+        Suffix = 4
     }
     /// <summary>
     /// Many named variants in one list; only appending keeps stored values meaning the same style.
@@ -25,6 +27,17 @@ namespace CalvoVia.Appearance
         GlassLeft20, GlassLeft37, GlassLeft50, GlassRight20, GlassRight37, GlassRight50,
         GlassTop20Bright, GlassTop37Bright, GlassTop50Bright, GlassBottom20Bright, GlassBottom37Bright, GlassBottom50Bright,
         GlassLeft20Bright, GlassLeft37Bright, GlassLeft50Bright, GlassRight20Bright, GlassRight37Bright, GlassRight50Bright,
-        HorizontalWithGlassTop50, VerticalWithGlassRight50, HorizontalWithGlassBottom50, VerticalWithGlassLeft50, VerticalSmall, HorizontalSmall
+        HorizontalWithGlassTop50, VerticalWithGlassRight50, HorizontalWithGlassBottom50, VerticalWithGlassLeft50, VerticalSmall, HorizontalSmall,
+        DiagonalLeft = 41,
+        DiagonalRight = 42,
+        FromCenter = 43,
+        LeftToRight = 44,
+        LeftToRightLowerLeftUpper = 45,
+        LeftToRightUpperLeftDown = 46,
+        Middle = 47,
+        TopToBottom = 48,
+        TwoStepLeftToRight = 49,
+        TwoStepUpDown = 50,
+        Uniform = 51
     }
 }

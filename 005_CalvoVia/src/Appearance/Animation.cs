@@ -11,7 +11,7 @@ namespace CalvoVia.Appearance
         /// <summary>
         /// Stored by numeric value; reordering members changes what saved animations mean.
         /// </summary>
-        public enum EAnimationType { Default, None, SizeStandard, SizeSpecific, FadeStandard, FadeSpecific, RotateStandard, RotateSpecific, RotatePageStandard, RotatePageSpecific, ForeColor, BackColor };
+        public enum EAnimationType { Default, None, SizeStandard, SizeSpecific, FadeStandard, FadeSpecific, RotateStandard, RotateSpecific, RotatePageStandard, RotatePageSpecific, ForeColor, BackColor, ScaleSizeShrinkExpandReverse = 12, Y = 13 };
 
         public Animation()
         {

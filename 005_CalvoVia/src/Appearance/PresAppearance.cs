@@ -9,8 +9,8 @@ namespace CalvoVia.Appearance
     [ProtoContract]
     public class PresAppearance
     {
-        public enum HAlign { Default, Left, Center, Right };
-        public enum VAlign { Default, Top, Middle, Bottom };
+        public enum HAlign { Default, Left, Center, Right, AlignLeft = 4, Auto = 5, Block = 6, CENTER = Center, Centre = 7, HCENTER = 8, H_LEFT = 9, Justify = 10, LEFT = Left, LanravanAlignCenter = 11, LanravanAlignJustify = 12, LanravanAlignLeft = 13, LanravanAlignRight = 14, None = 15, NotSet = 16, Notset = NotSet, RIGHT = Right, Standard = 17, UNDEFINED = 18, Undefined = UNDEFINED, aCenter = 19, aLeft = 20, aNone = 21, aRight = 22, center = Center, hNone = 23 };
+        public enum VAlign { Default, Top, Middle, Bottom, AlignTop = 4, Auto = 5, BOTTOM = Bottom, Block = 6, CENTER = 7, Center = CENTER, Justify = 8, Left = 9, None = 10, NotSet = 11, Notset = NotSet, Standard = 12, Stretch = 13, TOP = Top, UNDEFINED = 14, Undefined = UNDEFINED, VCentre = 15, V_TOP = 16, aBottom = 17, aMiddle = 18, aNone = 19, aTop = 20, vNone = 21 };
         public enum Alpha { Default, UseAlphaLevel, Opaque, Transparent };
 
         public PresAppearance()

@@ -21,7 +21,9 @@ namespace CalvoVia.Controls
         Default,
         CustomFormat,
         OfficeXP,
-        WindowsXP
+        WindowsXP,
+        Button = 4,
+        flat = 5
         }
 
         public ButtonBaseObj(string nameIn, string uidIn, string textIn, int xIn, int yIn, int widthIn, int heightIn)

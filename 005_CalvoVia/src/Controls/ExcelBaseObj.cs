@@ -25,7 +25,20 @@ namespace CalvoVia.Controls
         XylonaRepositorySheet,
         XlreportRepositorySheet,
         UniversalFile,
-        Image
+        Image,
+        Chart = 7,
+        Excel = 8,
+        ExcelSheet = 9,
+        File = 10,
+        LanravanTransfer = 11,
+        Layout = 12,
+        Pdf = PDF,
+        PlannerForm = 13,
+        PowerPoint = 14,
+        Shape = 15,
+        Sheet = 16,
+        Word = 17,
+        Xlreport = 18
         }
 
 

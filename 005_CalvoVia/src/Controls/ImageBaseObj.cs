@@ -18,7 +18,10 @@ namespace  CalvoVia.Controls
         CenterImageWinOnly,
         StretchImage,
         AutoSizeWinOnly,
-        ZoomWinOnly
+        ZoomWinOnly,
+        AutoSize = 5,
+        CenterImage = 6,
+        Zoom = 7
         }
 
         public ImageBaseObj(string nameIn, string uidIn, string textIn, int xIn, int yIn, int widthIn, int heightIn)

@@ -44,7 +44,27 @@ namespace CalvoVia.Functions
             ProtoBuf = 8,
             oldPolenter = 9,
             NetBinary = 10,
-            ProtoBufQuickLZEx = 11
+            ProtoBufQuickLZEx = 11,
+            BinFormatter = 12,
+            Binary = 13,
+            BinaryFormatter = 14,
+            Bond = 15,
+            BufferedXml = 16,
+            CompressedBinary = 17,
+            DataContract = 18,
+            DataContractSerializer = 19,
+            Json = 20,
+            Json3 = 21,
+            Json8 = 22,
+            MessagePack = 23,
+            NET = 24,
+            NewtonsoftCompression = 25,
+            Normal = 26,
+            ProtoSerializer = 27,
+            Protobuf = ProtoBuf,
+            SERIALIZER_PROTOBUF = 28,
+            SerializerProtobuf = 29,
+            Xml = 30
         }
 
         /// <summary>

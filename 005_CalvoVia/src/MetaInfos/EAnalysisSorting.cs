@@ -9,6 +9,10 @@ namespace CalvoVia.MetaInfos
         Descending,
         Ascending,
         Alphabetically,
-        Reverse
+        Reverse,
+        Alphabetical = 5,
+        Off = 6,
+        RelativeSize = 7,
+        Size = 8
     }
 }

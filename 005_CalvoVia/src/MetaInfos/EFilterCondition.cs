@@ -15,6 +15,20 @@ namespace CalvoVia.MetaInfos
         Contains,
         NotContains,
         BeginsWith,
-        EndsWith
+        EndsWith,
+        BeginntMit = 11,
+        Begins = 12,
+        EndetMit = 13,
+        Ends = 14,
+        Enthält = 15,
+        EnthältNicht = 16,
+        Gleich = 17,
+        GroesserAls = 18,
+        GroesserGleich = 19,
+        Keine = 20,
+        KleinerAls = 21,
+        KleinerGleich = 22,
+        Ungleich = 23,
+        fctNone = 24
     }
 }

@@ -6,6 +6,9 @@ namespace CalvoVia.MetaInfos
   public enum EFilterConditionOperator
     {
         And,
-        Or
+        Or,
+        Oder = 2,
+        Und = 3,
+        cfOpAnd = 4
     }
 }

@@ -9,6 +9,7 @@ namespace CalvoVia.MetaInfos
         Contains,
         Equal,
         BeginsWith,
-        EndsWith
+        EndsWith,
+        EqualsString = 4
     }
 }

@@ -8,6 +8,18 @@ namespace CalvoVia.MetaInfos
         Read,
         SendCellData,
         SendCellDataWithOffset,
-        SendCellDataToOffset
+        SendCellDataToOffset,
+        CurrentPosToOffset = 4,
+        FixedValue = 5,
+        OffsetToCurrentPos = 6,
+        ReadWrite = 7,
+        ReadWriteSingleValueBasedOnSelectedViewNode = 8,
+        SendCurrentCellValueToOffsetSetRrowAndColumn = 9,
+        SendOffsetValueToCurrentCell = 10,
+        SendValueOfTheCurrentCellToTheSelectedViewNode = 11,
+        zSDCTDifference1_2 = 12,
+        zSDCTRatio1_2 = 13,
+        zSDCTValue1 = 14,
+        zSDCTValue1_minus_p_multiply_2 = 15
     }
 }

@@ -4,5 +4,5 @@ namespace CalvoVia.MetaInfos
     /// The values are explicit and leave gaps: 0, 4 and 8.
     /// </summary>
     public enum EStarDatabaseType 
-    { Lanravan = 0, netLanravan = 4, ODBO = 8  }
+    { Lanravan = 0, netLanravan = 4, ODBO = 8, MIKREPORT = 9, NETMIK = 10  }
 }

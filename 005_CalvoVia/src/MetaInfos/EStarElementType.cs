@@ -8,6 +8,7 @@ namespace CalvoVia.MetaInfos
             Normal,
             Reference,
             Comment,
-            Variable
+            Variable,
+            VisualOnly = 4
     }
 }

@@ -5,6 +5,6 @@ namespace CalvoVia.MetaInfos
     /// </summary>
     public enum EStarHomepageMode
     {
-    Default, Icons, Images
+    Default, Icons, Images, Icon = 3, Image = 4
     }
 }

@@ -55,6 +55,9 @@ namespace CalvoVia.MetaInfos
             DayBasis8,
             DayBasis9,
             DayBasis10,
-            Lastxx
+            Lastxx,
+            Actual = 44,
+            Current = 45,
+            Year = 46
     }
 }

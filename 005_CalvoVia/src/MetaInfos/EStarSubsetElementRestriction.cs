@@ -8,6 +8,8 @@ namespace CalvoVia.MetaInfos
         None,
         Leaves,
         NonLeaves,
-        LeavesWithoutReferences
+        LeavesWithoutReferences,
+        All = 4,
+        NoRestriction = 5
     }
 }

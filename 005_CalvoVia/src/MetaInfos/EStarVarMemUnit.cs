@@ -44,6 +44,8 @@ namespace CalvoVia.MetaInfos
         Thousand,
         Million,
         Milliard,
-        Billiard
+        Billiard,
+        Month = 36,
+        vuEuro = 37
     }
 }

@@ -8,6 +8,12 @@ namespace CalvoVia.Planner
         FromSlicers,
         FromColRow,
         Fixed,
-        FromDataspace
+        FromDataspace,
+        AktuellsteAusSpalte = 4,
+        FixedPeriod = 5,
+        HeaderElementAttr = 6,
+        RowColTraverse = 7,
+        VomSlicer = 8,
+        VomSplash = 9
     }
 }

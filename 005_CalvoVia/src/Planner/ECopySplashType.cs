@@ -19,7 +19,30 @@ namespace CalvoVia.Planner
         FillAlternativeData,
         CopyColDataToOlap,
         FillAllData,
-        ExportData
+        ExportData,
+        ABSOLUTE = 14,
+        ACTUALSTOPLANVALUES = 15,
+        COPYDATA = 16,
+        COPYFORMULASPLASHTOOLAP = 17,
+        DELETEDATA = 18,
+        Direct = 19,
+        EXPORT = 20,
+        FATHERQUOTAFORACTUALSEASONFACTORSTOMONTHS = 21,
+        FATHERQUOTAFORACTUALVALUESTOMONTHS = 22,
+        FILLALTERNATIVE = 23,
+        FILLDATA = 24,
+        FILLEXISTING = 25,
+        INTERVALLYEARTOINTERVALMONTHS = 26,
+        Inputformat = 27,
+        Kennzahl = 28,
+        NONE = None,
+        Performance = 29,
+        RELATIVE = 30,
+        RESERVIERT1 = 31,
+        RESERVIERT2 = 32,
+        SIMPLE = 33,
+        SPLITYEAR = 34,
+        VomReferenzKopieren = 35
     }
 
     /// <summary>
@@ -28,7 +51,10 @@ namespace CalvoVia.Planner
     public enum ECopySplashSource
     {
         InputValue,
-        NeighbourCell
+        NeighbourCell,
+        INPUTVALUE = InputValue,
+        NEIGHBOURCELL = NeighbourCell,
+        Neighbour = 2
     }
 
     /// <summary>

@@ -5,6 +5,6 @@ namespace CalvoVia.Planner
   /// </summary>
   public enum EStarTableRecalcType
     {
-        Full, Formulas, NoCalc
+        Full, Formulas, NoCalc, CalcOnlyFormulas = 3, DontCalc = 4, No_Recalc = 5, None = 6, OnlyFormulas = 7
     }
 }

@@ -26,7 +26,12 @@ namespace CalvoVia.Project
             RowWithFatherAllElementsOnlyBasic,
             ColWithFatherAllElementsOnlyBasic,
             RowWithFatherAllElementsOnlyAggregation,
-            ColWithFatherAllElementsOnlyAggregation
+            ColWithFatherAllElementsOnlyAggregation,
+            All = 12,
+            Both = 13,
+            Cols = 14,
+            Columns = 15,
+            Rows = 16
         }
         private readonly Axes axis;
 

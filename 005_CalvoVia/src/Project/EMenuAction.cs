@@ -7,6 +7,30 @@ namespace CalvoVia.Project
     {
         Default, SetPage, PrintPage, ResetPage, ExcelExport, SetSlicerForAllLanravanObjects, Excecute,
         Logout, AddFavorite, DeleteFavorite, ClearFavorites, CallFavorite, PreviousPage, NextPage, BackPage,
-        PrintPagePdf
+        PrintPagePdf,
+        AddCurrentPage2Favoriten = 16,
+        AddFavoriteMenu = 17,
+        BeendeApplication = 18,
+        CallVB = 19,
+        DashboardFiledCommunication = 20,
+        ExecuteEvent = 21,
+        FavoriteFolderbutton = 22,
+        Favoriton = 23,
+        Form = 24,
+        Localfunctioncall = 25,
+        None = 26,
+        OpenDefaultbrowser = 27,
+        OpenGaif = 28,
+        OpenMenuDim = 29,
+        OpenPage = 30,
+        RemoveAllFavorites = 31,
+        RemoveCurrentPageFromFavoriten = 32,
+        RemoveFavoriteMenu = 33,
+        ToggleLeftButtonberiste = 34,
+        ToggleProjektbuttons = 35,
+        ToggleRibbonBar = 36,
+        ToggleToPage = 37,
+        VBFunction = 38,
+        Voidfunction = 39
     }
 }

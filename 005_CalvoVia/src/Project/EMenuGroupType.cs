@@ -5,6 +5,6 @@ namespace CalvoVia.Project
     /// </summary>
     public enum EMenuGroupType
     {
-        Default,Individual,Dimension,Subset
+        Default,Individual,Dimension,Subset, Horizontal = 4
     }
 }

@@ -6,6 +6,7 @@ namespace CalvoVia.Project
     public enum ESyreVoStyle
     {
         None,
-        OfficeBlue
+        OfficeBlue,
+        PowerDesk = 2
     }
 }

@@ -6,6 +6,8 @@ namespace CalvoVia.Project
    public enum ETalveTroClient
     {
         Silverlight, WindowsPhone, iPad, iPhone, Android, Browser, Other , iPadNative, TalveTroManager, SyreVoClient, SyreVoManager, LanravanXylona,
-        LanravanServerMonitor, SyreVoAgent, SyreVoReplication, LanravanOlapConfigurator, SyreVoPresentationClient, StarlightPlus
+        LanravanServerMonitor, SyreVoAgent, SyreVoReplication, LanravanOlapConfigurator, SyreVoPresentationClient, StarlightPlus,
+        PrinoVia = 18,
+        Publisher = 19
     }
 }

@@ -25,12 +25,40 @@ namespace CalvoVia.Project
             Maps,
             Tachos,
             Favorites,
-            FullView
+            FullView,
+            BaumChTm = 10,
+            Combo = 11,
+            CustomList = 12,
+            DbColumn = 13,
+            Dim = 14,
+            DimWithRecalc = 15,
+            FromDim = 16,
+            FromDimAllLevels = 17,
+            FromFavorits = 18,
+            FromSubset = 19,
+            FromWcfConnector = 20,
+            GlobalListField = 21,
+            InternalListField = 22,
+            List = 23,
+            MiksFavorites = 24,
+            NoItemSource = 25,
+            PresTemplate = 26,
+            ProjectDimensionViews = 27,
+            QryGetElements = 28,
+            Serial = 29,
+            StarDimByCaption = 30,
+            StarDimItem = 31,
+            StarDimItemStarLight = 32,
+            StarSubsetByID = 33,
+            SubsetItem = 34,
+            SuggestValues = 35,
+            TextOAlias = 36
         }
         public enum EItemType
         {
             Dynamic,
-            Static
+            Static,
+            Element = 2
         }
         public PresItemInfos()
         {

@@ -275,7 +275,9 @@ namespace CalvoVia.Project
         {
             DefaultShadow,
             AlwaysShadow,
-            NeverShadow
+            NeverShadow,
+            Hidden = 3,
+            Visible3D = 4
         }
 
     }

@@ -45,7 +45,13 @@ namespace CalvoVia.Project
             RemoveProject,
             ModifySubset,
             ImportPage,
-            SaveProjectList
+            SaveProjectList,
+            AddBackup = 12,
+            AddProject = 13,
+            AddProjectSaveAs = 14,
+            IntegratePage = 15,
+            SaveRearrangeSubset = 16,
+            SaveSubset = 17
         }
     }
 

@@ -115,7 +115,16 @@ namespace CalvoVia.Project
             /// <summary>
             /// The KillAllStarhips.
             /// </summary>
-            KillAllStarhips
+            KillAllStarhips,
+            CheckIfKilled = 21,
+            CheckOutDevServerGenSettingsClear = 22,
+            CheckOutFolder = 23,
+            ReStart = 24,
+            ReloadCache = 25,
+            ResetCacheAndLoadMetadata = 26,
+            SearchForUncheckedOutPageForDeveloperInMuliCollab = 27,
+            StartCheckOutDevServer = 28,
+            StartCheckOutDevServerGenSettings = 29
         }
 
         #endregion

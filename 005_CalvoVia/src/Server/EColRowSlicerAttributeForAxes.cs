@@ -7,6 +7,9 @@ namespace CalvoVia.Server
     {
         Column,
         Row,
-        Slicer
+        Slicer,
+        BI4Column = 3,
+        BI4Row = 4,
+        Col = 5
     }
 }

@@ -151,6 +151,19 @@ namespace CalvoVia.Server
         /// <summary>
         /// This is the final member. New functions are appended after it.
         /// </summary>
-        SetSyreVoMessages
+        SetSyreVoMessages,
+        CallWriteRepositoryFileAsync = 134,
+        CheckPassword = 135,
+        CreateDocument = 136,
+        EditClientDataEvent = 137,
+        ExecuteServerActionCompleted = 138,
+        ExecuteSeverActions = 139,
+        GetPresentationPage = 140,
+        GetSerializedPresProject = 141,
+        OpenAllPowerMulti = 142,
+        OpenItAction = 143,
+        WriteDataFinished = 144,
+        WriteOlapData = 145,
+        WriteOlapDataWithPlannerInfos = 146
     }
 }

@@ -138,7 +138,15 @@ namespace CalvoVia.Server
             WithUltimateRows,
             WithBothUltimate,
             Never,
-            Automatic
+            Automatic,
+            All = 6,
+            ColsAndRows = 7,
+            ROWS = 8,
+            RecalcInfoAll = 9,
+            ResultArea = 10,
+            TableAndUltimateRefreshMain = 11,
+            TableRecalc = 12,
+            eRecalcWithPost = 13
         }
 
         [ProtoMember(39)]

@@ -10,6 +10,13 @@ namespace CalvoVia.Themes
         ReadOnly,
         ReadWrite,
         None,
-        Hide
+        Hide,
+        Admin = 4,
+        Invalid = 5,
+        NoRights = 6,
+        Public = 7,
+        Read = 8,
+        Reports = 9,
+        Write = 10
     }
 }

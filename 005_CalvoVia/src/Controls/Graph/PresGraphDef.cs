@@ -28,7 +28,10 @@ namespace CalvoVia.Controls.Graph
             Estandard,
             Estacked,
             Estacked100,
-            Esidebyside
+            Esidebyside,
+            STANDARD = 4,
+            Stacked = 5,
+            ePercentageBased = 6
         }
 
         /// <summary>
@@ -51,7 +54,11 @@ namespace CalvoVia.Controls.Graph
             Left,
             Top,
             Right,
-            Bottom
+            Bottom,
+            eBottom = 4,
+            eLeft = 5,
+            eRight = 6,
+            eTop = 7
         }
 
         [ProtoMember(2)]

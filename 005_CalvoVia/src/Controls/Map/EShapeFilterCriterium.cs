@@ -10,6 +10,7 @@ namespace CalvoVia.Controls.Map
       Equals,
       StartsWith,
       EndsWith,
-      Contains
+      Contains,
+      Exact = 5
     }
 }

@@ -6,7 +6,9 @@ namespace CalvoVia.Controls.Table
     public enum ECheckType
     {        
         HideCol,
-        ReadOnly
+        ReadOnly,
+        CheckColReadOnly = 2,
+        CheckColVisibility = 3
       
     }
 }

@@ -45,6 +45,26 @@ namespace CalvoVia.Controls.Table
             None = 0,
             Vertical,
             Horizontal,
+            Default = 3,
+            HorizontalHierarchy = 4,
+            Linear = 5,
+            LowestVisibleObject_WithHierarchieChild = 6,
+            LowestVisibleObject_WithoutChildren = 7,
+            Managed = 8,
+            MultiRow = 9,
+            Multidimensional = 10,
+            NoStructure = 11,
+            Normal = 12,
+            PlotPartitioned = 13,
+            Row = 14,
+            Rows = 15,
+            Standard = 16,
+            Tabular = 17,
+            TreeNative = 18,
+            VARIABLE = 19,
+            ehHierarchieEx = 20,
+            hbSfHierachieRows = 21,
+            true_Element = 22
         }
 
         /// <summary>
@@ -62,6 +82,14 @@ namespace CalvoVia.Controls.Table
             Odbc,
             Odbc32,
             LanravanEtl = 1000,
+            CSV = Csv,
+            MSSQL = MsSql,
+            MsSqlAdHoc = 1001,
+            None = 1002,
+            Query = 1003,
+            SqlView = 1004,
+            Text = 1005,
+            noDatasource = 1006
         }
 
         /// <summary>
@@ -73,6 +101,8 @@ namespace CalvoVia.Controls.Table
             Olap = 0,
             Csv,
             MsSql,
+            Text = 3,
+            noDatasource = 4
         }
 
         /// <summary>

@@ -5,6 +5,10 @@ namespace CalvoVia.Controls.Tacho
        /// <summary>
        /// BarPointer is 0 and therefore the default pointer.
        /// </summary>
-       BarPointer, SymbolPointer
+       BarPointer, SymbolPointer,
+       Bar = 2,
+       Needle = 3,
+       Pointer = 4,
+       Symbol = 5
     }
 }

@@ -14,6 +14,16 @@ public enum ERadialGaugeType
             VerticalHalfLeft,
             HorizontalHalfBottom,
             QuarterLeftBottom,
-            QuarterRightBottom
+            QuarterRightBottom,
+            Arc = 9,
+            DEG090GT = 10,
+            DEG090LB = 11,
+            DEG090LT = 12,
+            DEG090RT = 13,
+            DEG180 = 14,
+            DEG180GT = 15,
+            DEG180LT = 16,
+            DEG180RT = 17,
+            DEG270 = 18
     }
 }

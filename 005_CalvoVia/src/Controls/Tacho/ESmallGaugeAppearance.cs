@@ -8,6 +8,11 @@ namespace CalvoVia.Controls.Tacho
     {
         Vertical,
         Horizontal,
-        Radial
+        Radial,
+        Circular = 3,
+        GreenBlackTheme = 4,
+        KnightTheme = 5,
+        LinearHorizontal = 6,
+        LinearVertical = 7
     }
 }
