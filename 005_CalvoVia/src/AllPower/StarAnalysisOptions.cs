@@ -695,11 +695,11 @@ namespace CalvoVia.AllPower
                     return false;
 
 
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceDefault, pmStarAnalysisOptions.IndividualSlicerAppearanceDefault))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceDefault, pmStarAnalysisOptions.IndividualSlicerAppearanceDefault))
                     return false;
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceMulti, pmStarAnalysisOptions.IndividualSlicerAppearanceMulti))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceMulti, pmStarAnalysisOptions.IndividualSlicerAppearanceMulti))
                     return false;
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceSync, pmStarAnalysisOptions.IndividualSlicerAppearanceSync))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceSync, pmStarAnalysisOptions.IndividualSlicerAppearanceSync))
                     return false;
             }
 
@@ -847,11 +847,11 @@ namespace CalvoVia.AllPower
                     SlicerColorSync.isTransparent != pmStarAnalysisOptions.SlicerColorSync.isTransparent)
                     return false;
 
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceDefault, pmStarAnalysisOptions.IndividualSlicerAppearanceDefault))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceDefault, pmStarAnalysisOptions.IndividualSlicerAppearanceDefault))
                     return false;
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceMulti, pmStarAnalysisOptions.IndividualSlicerAppearanceMulti))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceMulti, pmStarAnalysisOptions.IndividualSlicerAppearanceMulti))
                     return false;
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceSync, pmStarAnalysisOptions.IndividualSlicerAppearanceSync))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceSync, pmStarAnalysisOptions.IndividualSlicerAppearanceSync))
                     return false;
             }
 
