@@ -1,0 +1,119 @@
+using System.Linq;
+using CalvoVia.AllPower;
+using CalvoVia.Appearance;
+using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
+using Xunit;
+
+namespace Program.Tests.CalvoVia
+{
+    public class CompressAndSerializerTests
+    {
+        private static StarView SampleView()
+        {
+            return new StarView
+            {
+                Caption = "Sales",
+                ViewId = "V1",
+                Stamp = "2026",
+                Captions = Enumerable.Repeat("Umsatz Umsatz Umsatz", 50).ToList(),
+                FatherDimId = new DimId { MasterId = "Product", DatabaseId = "Db", ViewId = "V1" }
+            };
+        }
+
+        [Theory]
+        [InlineData(CompressAndSerializer.ESerializerType.ProtoBuf)]
+        [InlineData(CompressAndSerializer.ESerializerType.ProtoBufMiniLZO)]
+        [InlineData(CompressAndSerializer.ESerializerType.ProtoBufQuickLZ)]
+        [InlineData(CompressAndSerializer.ESerializerType.ProtoBufQuickLZEx)]
+        public void EveryProtoBufKindRestoresTheObject(CompressAndSerializer.ESerializerType type)
+        {
+            StarView view = SampleView();
+
+            byte[] bytes = CompressAndSerializer.Serialize(view, out int unc, type);
+            var back = (StarView)CompressAndSerializer.Deserialize<StarView>(bytes, out int len, type);
+
+            Assert.Equal(unc, len);
+            Assert.Equal("Sales", back.Caption);
+            Assert.Equal(view.Captions, back.Captions);
+            Assert.True(back.FatherDimId.Equals(view.FatherDimId));
+            bool quickLZ = type == CompressAndSerializer.ESerializerType.ProtoBufQuickLZ || type == CompressAndSerializer.ESerializerType.ProtoBufQuickLZEx;
+            Assert.Equal(quickLZ, bytes.Length < unc);
+        }
+
+        [Fact]
+        public void KindsWithoutAProtoBufBranchGiveNull()
+        {
+            Assert.Null(CompressAndSerializer.Serialize(SampleView(), CompressAndSerializer.ESerializerType.NetBinary));
+            Assert.Null(CompressAndSerializer.Deserialize<StarView>(new byte[] { 1, 2 }, out _, CompressAndSerializer.ESerializerType.NetBinaryQuickLZ));
+        }
+
+        [Fact]
+        public void QuickLZKindReadsUncompressedBytesAsTheyAre()
+        {
+            byte[] plain = CompressAndSerializer.Serialize(SampleView(), CompressAndSerializer.ESerializerType.ProtoBuf);
+
+            var back = (StarView)CompressAndSerializer.Deserialize<StarView>(plain, out _, CompressAndSerializer.ESerializerType.ProtoBufQuickLZ);
+
+            Assert.Equal("V1", back.ViewId);
+        }
+
+        [Theory]
+        [InlineData(CompressAndSerializer.ECompressType.QuickLZLevel1)]
+        [InlineData(CompressAndSerializer.ECompressType.QuickLZLevel3)]
+        public void QuickLZCompressAndDecompressRoundTrip(CompressAndSerializer.ECompressType type)
+        {
+            byte[] data = Enumerable.Range(0, 5000).Select(i => (byte)(i % 7 == 0 ? i : 42)).ToArray();
+
+            byte[] packed = CompressAndSerializer.Compress(data, type);
+
+            Assert.True(packed.Length < data.Length);
+            Assert.Equal(data, CompressAndSerializer.Decompress(packed, type));
+        }
+
+        [Fact]
+        public void EqualComparesTheSerializedMembers()
+        {
+            Assert.True(CompressAndSerializer.Equal(new ArgbColor(1, 2, 3), new ArgbColor(1, 2, 3)));
+            Assert.False(CompressAndSerializer.Equal(new ArgbColor(1, 2, 3), new ArgbColor(1, 2, 4)));
+            Assert.True(CompressAndSerializer.Equal<ArgbColor>(null, null));
+        }
+
+        [Fact]
+        public void CloneInstanceCopiesOnlyTheSerializedMembers()
+        {
+            var dim = new StarDim { Caption = "Product", DimId = new DimId { MasterId = "P", DatabaseId = "Db" }, isCached = true };
+
+            StarDim copy = CloneFunction.CloneInstance(dim);
+
+            Assert.NotSame(dim, copy);
+            Assert.NotSame(dim.DimId, copy.DimId);
+            Assert.Equal("Product", copy.Caption);
+            Assert.True(copy.DimId.Equals(dim.DimId));
+            Assert.False(copy.isCached);
+        }
+
+        [Fact]
+        public void AnalysisOptionsEqualAClone()
+        {
+            var options = new StarAnalysisOptions
+            {
+                Decimals = 2,
+                TopElementColor = new ArgbColor(1, 1, 1),
+                BaseElementColor = new ArgbColor(2, 2, 2),
+                SlicerColorBorder = new ArgbColor(3, 3, 3),
+                SlicerColorSync = new ArgbColor(4, 4, 4),
+                SlicerColorMultiselect = new ArgbColor(5, 5, 5),
+                SlicerColorDefaultBg = new ArgbColor(6, 6, 6),
+                SlicerColorDefaultFg = new ArgbColor(7, 7, 7)
+            };
+            options.DataOptions.Add(StarAnalysisOptions.EPLanravanDataOption.Cumulate);
+
+            StarAnalysisOptions copy = CloneFunction.CloneInstance(options);
+
+            Assert.True(options.Equals(copy));
+            copy.Decimals = 3;
+            Assert.False(options.Equals(copy));
+        }
+    }
+}
