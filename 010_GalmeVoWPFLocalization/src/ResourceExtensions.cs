@@ -35,7 +35,7 @@ namespace GalmeVo.WPF.Localization
             return result;
         }
 
-        public static string GetTs(string resTextIn, string textIn)
+        public static string GetTs(this string resTextIn, string textIn)
         {
             var result = Localization.LocalizationFuncs.GetTs(rm, resTextIn, textIn);
 
