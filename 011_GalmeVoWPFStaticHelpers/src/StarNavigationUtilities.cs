@@ -13,7 +13,7 @@ using CalvoVia.AllPower;
 using CalvoVia.Controls.Graph;
 using CalvoVia.Controls.Map;
 using CalvoVia.Controls.MultiDoc;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.Table;
 using CalvoVia.Controls.Tacho;
 using CalvoVia.Controls.ItemObjects;

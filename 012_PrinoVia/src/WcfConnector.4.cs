@@ -16,7 +16,7 @@ using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Functions;
-using TalveTroPresentationBase;
+
 
 namespace PrinoVia
 {

@@ -285,7 +285,7 @@ namespace PrinoVia
 
 
 
-		private async Task<bool> OpenConnectionAsync(bool forceNtlmIn, EndpointAddress pmMyEndpointAddress)
+		private async Task<bool> CreateHttpsClient(EndpointAddress pmMyEndpointAddress, bool forceNtlmIn)
 		{
 			try
 			{

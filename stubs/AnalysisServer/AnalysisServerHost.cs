@@ -1,0 +1,71 @@
+// Stands in for the analysis server that hosts the TalveTro WCF service (ITalveTroWCFService).
+// A plain ASP.NET Core app bound to 127.0.0.1 that answers, as SOAP 1.1 (basicHttpBinding), the
+// operations the connector calls for its jobs: Ping, OpenWcfSession2, SyreVoLogin2,
+// GetExtendedUserInfos, OpenAllPowerObject, ExecuteServerAction and SyreVoLogout.
+
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+
+namespace AnalysisServer
+{
+    /// <summary>
+    /// A running stand-in: the web app and the address the connector is to be pointed at.
+    /// </summary>
+    public sealed class AnalysisServerHost : IAsyncDisposable
+    {
+        public const string ServicePath = "/TalveTroWCFService.svc";
+
+        private AnalysisServerHost(WebApplication app, string baseAddress, TalveTroService service)
+        {
+            App = app;
+            BaseAddress = baseAddress;
+            Service = service;
+        }
+
+        public WebApplication App { get; }
+
+        /// <summary>
+        /// e.g. http://127.0.0.1:5080
+        /// </summary>
+        public string BaseAddress { get; }
+
+        /// <summary>
+        /// The URL the connector's server setting takes.
+        /// </summary>
+        public string ServiceUrl => BaseAddress + ServicePath;
+
+        public TalveTroService Service { get; }
+
+        /// <summary>
+        /// Starts the stand-in on 127.0.0.1. "--port N" (or the setting Port) picks the port;
+        /// port 0 takes a free one. The user names that may log in come from the setting Users
+        /// (default: demo), the database name from Database (default: Demo).
+        /// </summary>
+        public static AnalysisServerHost Start(string[] args)
+        {
+            var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
+            var port = builder.Configuration.GetValue<int?>("port") ?? builder.Configuration.GetValue<int?>("Port") ?? 5080;
+            builder.WebHost.UseUrls("http://127.0.0.1:" + port);
+            builder.Logging.ClearProviders();
+
+            var users = builder.Configuration.GetSection("Users").GetChildren().Select(c => c.Value).ToList();
+            if (users.Count == 0)
+            {
+                users.Add("demo");
+            }
+            var service = new TalveTroService(users, builder.Configuration["Database"] ?? "Demo");
+            var app = builder.Build();
+            app.MapPost(ServicePath, service.HandleAsync);
+            app.Start();
+
+            var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+            return new AnalysisServerHost(app, address.TrimEnd('/'), service);
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            await App.StopAsync();
+            await App.DisposeAsync();
+        }
+    }
+}

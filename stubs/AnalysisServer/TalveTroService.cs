@@ -1,0 +1,221 @@
+// Stands in for the TalveTro WCF service of the analysis server (ITalveTroWCFService). Answers the
+// SOAP 1.1 operations the connector calls for its jobs, with the project's own data classes and
+// serializer, and keeps the open sessions in memory. Any other operation gets a SOAP fault.
+
+using System.Collections.Concurrent;
+using System.Runtime.Serialization;
+using System.Text;
+using System.Xml;
+using System.Xml.Linq;
+using CalvoVia.AllPower;
+using CalvoVia.Functions;
+using CalvoVia.Project;
+using CalvoVia.Server;
+
+namespace AnalysisServer
+{
+    public class TalveTroService
+    {
+        private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
+        private static readonly XNamespace Tempuri = "http://tempuri.org/";
+
+        private readonly HashSet<string> users;
+        private readonly string database;
+        private readonly ConcurrentDictionary<int, Session> sessions = new ConcurrentDictionary<int, Session>();
+        private int lastSessionId;
+
+        private class Session
+        {
+            public string UserName;
+            public string Project;
+            public bool LoggedIn;
+        }
+
+        /// <param name="usersIn">the user names that may log in</param>
+        /// <param name="databaseIn">the database the sessions work on</param>
+        public TalveTroService(IEnumerable<string> usersIn, string databaseIn)
+        {
+            users = new HashSet<string>(usersIn, StringComparer.OrdinalIgnoreCase);
+            database = databaseIn;
+        }
+
+        /// <summary>
+        /// The number of sessions open now.
+        /// </summary>
+        public int OpenSessions => sessions.Count;
+
+        public async Task HandleAsync(HttpContext context)
+        {
+            var action = context.Request.Headers["SOAPAction"].ToString().Trim('"');
+            var operation = action.Substring(action.LastIndexOf('/') + 1);
+            var envelope = await XDocument.LoadAsync(context.Request.Body, LoadOptions.None, context.RequestAborted);
+            var call = envelope.Root?.Element(Soap + "Body")?.Elements().FirstOrDefault();
+
+            object result;
+            try
+            {
+                result = operation switch
+                {
+                    "Ping" => "OK",
+                    "OpenWcfSession2" => OpenWcfSession2(Param<string>(call, "projectname"), Param<string>(call, "username")),
+                    "SyreVoLogin2" => SyreVoLogin2(Param<SessionInfos>(call, "sessioninfos")),
+                    "GetExtendedUserInfos" => GetExtendedUserInfos(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "lang")),
+                    "OpenAllPowerObject" => OpenAllPowerObject(Param<SessionInfos>(call, "sessioninfos"), Param<AllPowerInfos>(call, "infos")),
+                    "ExecuteServerAction" => ExecuteServerAction(Param<SessionInfos>(call, "sessioninfos")),
+                    "SyreVoLogout" => SyreVoLogout(Param<SessionInfos>(call, "sessioninfos")),
+                    _ => throw new NotSupportedException("The stand-in does not answer " + operation)
+                };
+            }
+            catch (Exception ex)
+            {
+                await WriteAsync(context, 500, w =>
+                {
+                    w.WriteStartElement("s", "Fault", Soap.NamespaceName);
+                    w.WriteElementString("faultcode", "s:Client");
+                    w.WriteElementString("faultstring", ex.Message);
+                    w.WriteEndElement();
+                });
+                return;
+            }
+
+            await WriteAsync(context, 200, w =>
+            {
+                w.WriteStartElement(operation + "Response", Tempuri.NamespaceName);
+                new DataContractSerializer(result.GetType(), operation + "Result", Tempuri.NamespaceName).WriteObject(w, result);
+                w.WriteEndElement();
+            });
+        }
+
+        private ServerData OpenWcfSession2(string projectname, string username)
+        {
+            var id = Interlocked.Increment(ref lastSessionId);
+            sessions[id] = new Session { UserName = username, Project = projectname };
+            var infos = new WcfInfos
+            {
+                SessionID = id,
+                Id2 = Random.Shared.Next(1000000, 100000000),
+                DatabaseID = database,
+                ProjectName = projectname,
+                UserName = username,
+                ServerName = "AnalysisServer"
+            };
+            return new ServerData
+            {
+                ServerResult = EServerResult.Success,
+                ActualSessionID = id,
+                Data = CompressAndSerializer.Serialize(infos, CompressAndSerializer.ESerializerType.DataContract)
+            };
+        }
+
+        private string SyreVoLogin2(SessionInfos sessioninfos)
+        {
+            if (sessioninfos == null || !sessions.TryGetValue(sessioninfos.SessionID, out var session))
+            {
+                return "No session";
+            }
+            if (!users.Contains(sessioninfos.UserName ?? ""))
+            {
+                return "Login refused for user '" + sessioninfos.UserName + "'";
+            }
+            session.LoggedIn = true;
+            return "OK";
+        }
+
+        private ServerData GetExtendedUserInfos(SessionInfos sessioninfos, int lang)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            var infos = new ExtendedUserInfos
+            {
+                UserInfos = new UserInfos
+                {
+                    Server = "AnalysisServer",
+                    UserLanguageIndex = lang,
+                    UserGroups = new List<string> { "Users" }
+                }
+            };
+            return new ServerData
+            {
+                ServerResult = EServerResult.Success,
+                Data = CompressAndSerializer.Serialize(infos, CompressAndSerializer.ESerializerType.Json)
+            };
+        }
+
+        /// <summary>
+        /// Answers a query for a resource of the session's database; the resource id names the
+        /// cube. An unknown cube is reported the way the server reports it.
+        /// </summary>
+        private ServerData OpenAllPowerObject(SessionInfos sessioninfos, AllPowerInfos infos)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            if (infos == null || string.IsNullOrEmpty(infos.ResourceID) || !infos.ResourceID.StartsWith(database + ".", StringComparison.OrdinalIgnoreCase))
+            {
+                return new ServerData
+                {
+                    ServerResult = EServerResult.StarlightObjNotAvailable,
+                    ErrorList = new[] { "Cube not available: " + infos?.ResourceID + " [" + database + "]" }
+                };
+            }
+            var result = new AllPowerResult
+            {
+                ServerResult = EServerResult.Succeeded,
+                ServerResultMessage = infos.ResourceCaption,
+                CubeID = infos.ResourceID.Substring(database.Length + 1),
+                ActiveAllPowerControlID = infos.ResourceID
+            };
+            return new ServerData
+            {
+                ServerResult = EServerResult.Succeeded,
+                Data = CompressAndSerializer.Serialize(result, CompressAndSerializer.ESerializerType.Json3)
+            };
+        }
+
+        private ServerData ExecuteServerAction(SessionInfos sessioninfos)
+        {
+            return new ServerData { ServerResult = LoggedInSession(sessioninfos) == null ? EServerResult.NoSession : EServerResult.Ok };
+        }
+
+        private string SyreVoLogout(SessionInfos sessioninfos)
+        {
+            return sessioninfos != null && sessions.TryRemove(sessioninfos.SessionID, out _) ? "OK" : "No session";
+        }
+
+        private Session LoggedInSession(SessionInfos sessioninfos)
+        {
+            return sessioninfos != null && sessions.TryGetValue(sessioninfos.SessionID, out var session) && session.LoggedIn ? session : null;
+        }
+
+        private static T Param<T>(XElement call, string name)
+        {
+            var element = call?.Element(Tempuri + name);
+            if (element == null)
+            {
+                return default(T);
+            }
+            return (T)new DataContractSerializer(typeof(T), name, Tempuri.NamespaceName).ReadObject(element.CreateReader());
+        }
+
+        private static async Task WriteAsync(HttpContext context, int status, Action<XmlWriter> writeBody)
+        {
+            var stream = new MemoryStream();
+            using (var w = XmlWriter.Create(stream, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
+            {
+                w.WriteStartElement("s", "Envelope", Soap.NamespaceName);
+                w.WriteStartElement("s", "Body", Soap.NamespaceName);
+                writeBody(w);
+                w.WriteEndElement();
+                w.WriteEndElement();
+            }
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "text/xml; charset=utf-8";
+            await context.Response.Body.WriteAsync(stream.ToArray());
+        }
+    }
+}
