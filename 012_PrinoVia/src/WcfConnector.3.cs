@@ -7,7 +7,6 @@ using PrinoVia.TalveTroWcf;
 using CalvoVia;
 using CalvoVia.AllPower;
 using CalvoVia.Controls;
-using CalvoVia.Elements;
 using CalvoVia.Functions;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;

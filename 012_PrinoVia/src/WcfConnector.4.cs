@@ -17,7 +17,6 @@ using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Functions;
 
-
 namespace PrinoVia
 {
     public partial class WcfConnector : IWcfConnector

@@ -19,7 +19,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using PrinoVia.Wizard.ViewModel;
 using CalvoVia.Controls;
 using System.Resources;
 using System.ServiceModel.Channels;

@@ -12,7 +12,6 @@ using CalvoVia.Server;
 using CalvoVia.Themes;
 using VelnoNia.PresInterfaces;
 using CalvoVia.Functions;
-using PrinoVia.Proxy;
 
 
 namespace PrinoVia.Helpers
