@@ -1,0 +1,43 @@
+// Namespaces that the program's code names in using directives and that hold nothing it uses.
+namespace Syncfusion.UI.Xaml.Grid.Converter
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+namespace Syncfusion.UI.Xaml.Grid.Helpers
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+namespace Syncfusion.UI.Xaml.Grid.IGCommands
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+namespace Syncfusion.UI.Xaml.TreeGrid
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+namespace Syncfusion.UI.Xaml.TreeGrid.Cells
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+namespace Syncfusion.UI.Xaml.Utility
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+namespace Syncfusion.SfGrid.WPF
+{
+    internal static class NamespaceMarker
+    {
+    }
+}

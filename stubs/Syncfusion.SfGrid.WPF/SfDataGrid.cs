@@ -1,0 +1,458 @@
+// Stand-in for Syncfusion.UI.Xaml.Grid.SfDataGrid: a plain control with the properties, events and helpers
+// that the program's code and XAML use; no drawing.
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Syncfusion.Data;
+using Syncfusion.UI.Xaml.Grid.Cells;
+using Syncfusion.UI.Xaml.ScrollAxis;
+
+namespace Syncfusion.UI.Xaml.Grid
+{
+    /// <summary>A data grid stand-in: holds its columns, items, selection and view.</summary>
+    public class SfDataGrid : Control, IDisposable
+    {
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfDataGrid), new PropertyMetadata(null));
+        public object ItemsSource { get => (object)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfDataGrid), new PropertyMetadata(null));
+        public object SelectedItem { get => (object)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(SfDataGrid), new PropertyMetadata(-1));
+        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
+        public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register(nameof(CurrentItem), typeof(object), typeof(SfDataGrid), new PropertyMetadata(null));
+        public object CurrentItem { get => (object)GetValue(CurrentItemProperty); set => SetValue(CurrentItemProperty, value); }
+        public static readonly DependencyProperty AllowEditingProperty = DependencyProperty.Register(nameof(AllowEditing), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool AllowEditing { get => (bool)GetValue(AllowEditingProperty); set => SetValue(AllowEditingProperty, value); }
+        public static readonly DependencyProperty AllowDeletingProperty = DependencyProperty.Register(nameof(AllowDeleting), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool AllowDeleting { get => (bool)GetValue(AllowDeletingProperty); set => SetValue(AllowDeletingProperty, value); }
+        public static readonly DependencyProperty AllowFilteringProperty = DependencyProperty.Register(nameof(AllowFiltering), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool AllowFiltering { get => (bool)GetValue(AllowFilteringProperty); set => SetValue(AllowFilteringProperty, value); }
+        public static readonly DependencyProperty AllowSortingProperty = DependencyProperty.Register(nameof(AllowSorting), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(true));
+        public bool AllowSorting { get => (bool)GetValue(AllowSortingProperty); set => SetValue(AllowSortingProperty, value); }
+        public static readonly DependencyProperty AllowResizingColumnsProperty = DependencyProperty.Register(nameof(AllowResizingColumns), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool AllowResizingColumns { get => (bool)GetValue(AllowResizingColumnsProperty); set => SetValue(AllowResizingColumnsProperty, value); }
+        public static readonly DependencyProperty AllowDraggingRowsProperty = DependencyProperty.Register(nameof(AllowDraggingRows), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool AllowDraggingRows { get => (bool)GetValue(AllowDraggingRowsProperty); set => SetValue(AllowDraggingRowsProperty, value); }
+        public static readonly DependencyProperty AllowDraggingColumnsProperty = DependencyProperty.Register(nameof(AllowDraggingColumns), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool AllowDraggingColumns { get => (bool)GetValue(AllowDraggingColumnsProperty); set => SetValue(AllowDraggingColumnsProperty, value); }
+        public static readonly DependencyProperty AllowGroupingProperty = DependencyProperty.Register(nameof(AllowGrouping), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool AllowGrouping { get => (bool)GetValue(AllowGroupingProperty); set => SetValue(AllowGroupingProperty, value); }
+        public static readonly DependencyProperty AutoGenerateColumnsProperty = DependencyProperty.Register(nameof(AutoGenerateColumns), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(true));
+        public bool AutoGenerateColumns { get => (bool)GetValue(AutoGenerateColumnsProperty); set => SetValue(AutoGenerateColumnsProperty, value); }
+        public static readonly DependencyProperty AutoExpandGroupsProperty = DependencyProperty.Register(nameof(AutoExpandGroups), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool AutoExpandGroups { get => (bool)GetValue(AutoExpandGroupsProperty); set => SetValue(AutoExpandGroupsProperty, value); }
+        public static readonly DependencyProperty ShowToolTipProperty = DependencyProperty.Register(nameof(ShowToolTip), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool ShowToolTip { get => (bool)GetValue(ShowToolTipProperty); set => SetValue(ShowToolTipProperty, value); }
+        public static readonly DependencyProperty ShowRowHeaderProperty = DependencyProperty.Register(nameof(ShowRowHeader), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool ShowRowHeader { get => (bool)GetValue(ShowRowHeaderProperty); set => SetValue(ShowRowHeaderProperty, value); }
+        public static readonly DependencyProperty ShowGroupDropAreaProperty = DependencyProperty.Register(nameof(ShowGroupDropArea), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
+        public bool ShowGroupDropArea { get => (bool)GetValue(ShowGroupDropAreaProperty); set => SetValue(ShowGroupDropAreaProperty, value); }
+        public static readonly DependencyProperty ColumnSizerProperty = DependencyProperty.Register(nameof(ColumnSizer), typeof(GridLengthUnitType), typeof(SfDataGrid), new PropertyMetadata(GridLengthUnitType.None));
+        public GridLengthUnitType ColumnSizer { get => (GridLengthUnitType)GetValue(ColumnSizerProperty); set => SetValue(ColumnSizerProperty, value); }
+        public static readonly DependencyProperty SelectionModeProperty = DependencyProperty.Register(nameof(SelectionMode), typeof(GridSelectionMode), typeof(SfDataGrid), new PropertyMetadata(GridSelectionMode.Single));
+        public GridSelectionMode SelectionMode { get => (GridSelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
+        public static readonly DependencyProperty NavigationModeProperty = DependencyProperty.Register(nameof(NavigationMode), typeof(NavigationMode), typeof(SfDataGrid), new PropertyMetadata(NavigationMode.Cell));
+        public NavigationMode NavigationMode { get => (NavigationMode)GetValue(NavigationModeProperty); set => SetValue(NavigationModeProperty, value); }
+        public static readonly DependencyProperty EditTriggerProperty = DependencyProperty.Register(nameof(EditTrigger), typeof(EditTrigger), typeof(SfDataGrid), new PropertyMetadata(EditTrigger.OnDoubleTap));
+        public EditTrigger EditTrigger { get => (EditTrigger)GetValue(EditTriggerProperty); set => SetValue(EditTriggerProperty, value); }
+        public static readonly DependencyProperty FilterRowPositionProperty = DependencyProperty.Register(nameof(FilterRowPosition), typeof(FilterRowPosition), typeof(SfDataGrid), new PropertyMetadata(FilterRowPosition.None));
+        public FilterRowPosition FilterRowPosition { get => (FilterRowPosition)GetValue(FilterRowPositionProperty); set => SetValue(FilterRowPositionProperty, value); }
+        public static readonly DependencyProperty RowHeightProperty = DependencyProperty.Register(nameof(RowHeight), typeof(double), typeof(SfDataGrid), new PropertyMetadata(24d));
+        public double RowHeight { get => (double)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }
+        public static readonly DependencyProperty HeaderRowHeightProperty = DependencyProperty.Register(nameof(HeaderRowHeight), typeof(double), typeof(SfDataGrid), new PropertyMetadata(24d));
+        public double HeaderRowHeight { get => (double)GetValue(HeaderRowHeightProperty); set => SetValue(HeaderRowHeightProperty, value); }
+
+        private ICollectionViewAdv rtView;
+
+        public SfDataGrid()
+        {
+            SelectionController = new GridSelectionController(this);
+        }
+
+        public Columns Columns { get; set; } = new Columns();
+
+        public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
+
+        /// <summary>The renderers of the cells, by cell type.</summary>
+        public GridCellRendererCollection CellRenderers { get; } = new GridCellRendererCollection();
+
+        /// <summary>The renderers of the filter row cells, by cell type.</summary>
+        public GridCellRendererCollection FilterRowCellRenderers { get; } = new GridCellRendererCollection();
+
+        public GridSelectionController SelectionController { get; set; }
+
+        public GridRowDragDropController RowDragDropController { get; set; } = new GridRowDragDropController();
+
+        public GridColumnSizer GridColumnSizer { get; set; } = new GridColumnSizer();
+
+        public PrintSettings PrintSettings { get; set; } = new PrintSettings();
+
+        /// <summary>The view over <see cref="ItemsSource"/>; built anew when the source changes.</summary>
+        public ICollectionViewAdv View
+        {
+            get
+            {
+                if (rtView == null || !ReferenceEquals(rtView.SourceCollection, ItemsSource))
+                {
+                    rtView = ItemsSource is IEnumerable source ? new CollectionViewAdv(source) : null;
+                }
+                return rtView;
+            }
+        }
+
+        public event EventHandler<GridCellTappedEventArgs> CellTapped;
+
+        public event EventHandler<GridCellDoubleTappedEventArgs> CellDoubleTapped;
+
+        public event EventHandler<GridCellToolTipOpeningEventArgs> CellToolTipOpening;
+
+        public event EventHandler<CurrentCellBeginEditEventArgs> CurrentCellBeginEdit;
+
+        public event EventHandler<CurrentCellEndEditEventArgs> CurrentCellEndEdit;
+
+        public event EventHandler<CurrentCellDropDownSelectionChangedEventArgs> CurrentCellDropDownSelectionChanged;
+
+        public event EventHandler<GridSelectionChangedEventArgs> SelectionChanged;
+
+        public event EventHandler<GridSelectionChangingEventArgs> SelectionChanging;
+
+        public event EventHandler<AutoGeneratingColumnArgs> AutoGeneratingColumn;
+
+        public event EventHandler<RecordDeletedEventArgs> RecordDeleted;
+
+        public event EventHandler<RecordDeletingEventArgs> RecordDeleting;
+
+        public event EventHandler<GridFilterEventArgs> FilterChanged;
+
+        public event EventHandler<GridFilterEventArgs> FilterChanging;
+
+        public event EventHandler<GridItemsSourceChangedEventArgs> ItemsSourceChanged;
+
+        public event EventHandler<QueryRowHeightEventArgs> QueryRowHeight;
+
+        public void ClearSelections(bool exceptCurrentRow)
+        {
+            SelectedItems.Clear();
+            SelectedItem = null;
+            SelectedIndex = -1;
+        }
+
+        public void ScrollInView(RowColumnIndex rowColumnIndex)
+        {
+        }
+
+        /// <summary>Maps a column index of <see cref="Columns"/> to the index among the visible columns.</summary>
+        public int ResolveToGridVisibleColumnIndex(int columnIndex)
+        {
+            int visibleIndex = 0;
+            for (int i = 0; i < columnIndex && i < Columns.Count; i++)
+            {
+                if (!Columns[i].IsHidden)
+                {
+                    visibleIndex++;
+                }
+            }
+            return visibleIndex;
+        }
+
+        public void Print()
+        {
+        }
+
+        public void ShowPrintPreview()
+        {
+        }
+
+        public void Dispose()
+        {
+            rtView = null;
+        }
+    }
+
+    /// <summary>The renderers of a grid by cell type.</summary>
+    public class GridCellRendererCollection : Dictionary<string, GridCellRendererBase>
+    {
+        public new void Remove(string key) => base.Remove(key);
+    }
+
+    /// <summary>The selection of a grid.</summary>
+    public class GridSelectionController
+    {
+        private readonly SfDataGrid rtDataGrid;
+
+        public GridSelectionController(SfDataGrid dataGrid)
+        {
+            rtDataGrid = dataGrid;
+        }
+
+        public GridSelectionController()
+        {
+        }
+
+        public GridSelectedRowsCollection SelectedRows { get; } = new GridSelectedRowsCollection();
+
+        public void ClearSelections(bool exceptCurrentRow)
+        {
+            SelectedRows.Clear();
+            rtDataGrid?.ClearSelections(exceptCurrentRow);
+        }
+
+        public void SelectAll()
+        {
+            SelectedRows.Clear();
+            if (rtDataGrid?.View != null)
+            {
+                int index = 1;
+                foreach (var record in rtDataGrid.View.Records)
+                {
+                    SelectedRows.Add(new GridRowInfo(index++, record.Data, false));
+                }
+            }
+        }
+
+        public void SelectRows(int startRowIndex, int endRowIndex)
+        {
+            SelectedRows.Clear();
+            if (rtDataGrid?.View != null)
+            {
+                for (int i = startRowIndex; i <= endRowIndex; i++)
+                {
+                    if (i - 1 >= 0 && i - 1 < rtDataGrid.View.Records.Count)
+                    {
+                        SelectedRows.Add(new GridRowInfo(i, rtDataGrid.View.Records[i - 1].Data, false));
+                    }
+                }
+            }
+        }
+    }
+
+    public class GridSelectedRowsCollection : ObservableCollection<GridRowInfo>
+    {
+        public void CopyTo(GridRowInfo[] array) => base.CopyTo(array, 0);
+    }
+
+    /// <summary>A selected row.</summary>
+    public class GridRowInfo
+    {
+        public GridRowInfo(int rowIndex, object rowData, bool isAddNewRow)
+        {
+            RowIndex = rowIndex;
+            RowData = rowData;
+            IsAddNewRow = isAddNewRow;
+        }
+
+        public int RowIndex { get; }
+
+        public object RowData { get; }
+
+        public bool IsAddNewRow { get; }
+    }
+
+    /// <summary>A selected cell.</summary>
+    public class GridCellInfo
+    {
+        public GridCellInfo(GridColumn column, object rowData, NodeEntry nodeEntry)
+        {
+            Column = column;
+            RowData = rowData;
+            NodeEntry = nodeEntry;
+        }
+
+        public GridColumn Column { get; }
+
+        public object RowData { get; }
+
+        public NodeEntry NodeEntry { get; }
+    }
+
+    /// <summary>The row drag and drop of a grid.</summary>
+    public class GridRowDragDropController
+    {
+        public bool CanAutoExpand { get; set; }
+
+        public event EventHandler<GridRowDragStartEventArgs> DragStart;
+
+        public event EventHandler<GridRowDragOverEventArgs> DragOver;
+
+        public event EventHandler<GridRowDropEventArgs> Drop;
+
+        public event EventHandler<GridRowDroppedEventArgs> Dropped;
+    }
+
+    /// <summary>The column sizing of a grid.</summary>
+    public class GridColumnSizer
+    {
+        public void Refresh()
+        {
+        }
+
+        public void ResetAutoCalculation()
+        {
+        }
+
+        public virtual double CalculateCellWidth(GridColumn column, bool setWidth = true) => column.Width;
+
+        public virtual double CalculateHeaderWidth(GridColumn column, bool setWidth = true) => column.Width;
+    }
+
+    /// <summary>The print settings of a grid.</summary>
+    public class PrintSettings
+    {
+        public bool AllowRepeatHeaders { get; set; } = true;
+
+        public PrintOrientation PrintPageOrientation { get; set; }
+
+        public object PrintManagerBase { get; set; }
+    }
+
+    public enum PrintOrientation
+    {
+        Portrait,
+        Landscape
+    }
+
+    public class GridEventArgs : EventArgs
+    {
+        public GridEventArgs()
+        {
+        }
+
+        public GridEventArgs(object originalSender)
+        {
+            OriginalSender = originalSender;
+        }
+
+        public object OriginalSender { get; set; }
+    }
+
+    public class GridHandledEventArgs : GridEventArgs
+    {
+        public bool Handled { get; set; }
+    }
+
+    public class GridCellTappedEventArgs : GridEventArgs
+    {
+        public RowColumnIndex RowColumnIndex { get; set; }
+
+        public GridColumn Column { get; set; }
+
+        public object Record { get; set; }
+
+        public MouseButton ChangedButton { get; set; }
+    }
+
+    public class GridCellDoubleTappedEventArgs : GridCellTappedEventArgs
+    {
+    }
+
+    public class GridCellToolTipOpeningEventArgs : GridEventArgs
+    {
+        public RowColumnIndex RowColumnIndex { get; set; }
+
+        public GridColumn Column { get; set; }
+
+        public object Record { get; set; }
+
+        public ToolTip ToolTip { get; set; } = new ToolTip();
+    }
+
+    public class CurrentCellBeginEditEventArgs : GridEventArgs
+    {
+        public RowColumnIndex RowColumnIndex { get; set; }
+
+        public GridColumn Column { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+    public class CurrentCellEndEditEventArgs : GridEventArgs
+    {
+        public RowColumnIndex RowColumnIndex { get; set; }
+    }
+
+    public class CurrentCellDropDownSelectionChangedEventArgs : GridEventArgs
+    {
+        public RowColumnIndex RowColumnIndex { get; set; }
+
+        public object SelectedItem { get; set; }
+
+        public int SelectedIndex { get; set; }
+    }
+
+    public class GridSelectionChangedEventArgs : GridEventArgs
+    {
+        public IList<object> AddedItems { get; set; } = new List<object>();
+
+        public IList<object> RemovedItems { get; set; } = new List<object>();
+    }
+
+    public class GridSelectionChangingEventArgs : GridSelectionChangedEventArgs
+    {
+        public bool Cancel { get; set; }
+    }
+
+    public class AutoGeneratingColumnArgs : GridEventArgs
+    {
+        public GridColumn Column { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+    public class RecordDeletedEventArgs : GridEventArgs
+    {
+        public ObservableCollection<object> Items { get; set; } = new ObservableCollection<object>();
+    }
+
+    public class RecordDeletingEventArgs : RecordDeletedEventArgs
+    {
+        public bool Cancel { get; set; }
+    }
+
+    public class GridFilterEventArgs : GridEventArgs
+    {
+        public GridColumn Column { get; set; }
+
+        public IList<FilterPredicate> FilterPredicates { get; set; } = new List<FilterPredicate>();
+
+        public bool Handled { get; set; }
+    }
+
+    public class GridItemsSourceChangedEventArgs : GridEventArgs
+    {
+        public object OldItemsSource { get; set; }
+
+        public object NewItemsSource { get; set; }
+    }
+
+    public class QueryRowHeightEventArgs : GridHandledEventArgs
+    {
+        public int RowIndex { get; set; }
+
+        public double Height { get; set; }
+    }
+
+    public class GridRowDragStartEventArgs : GridHandledEventArgs
+    {
+        public ObservableCollection<object> DraggingRecords { get; set; } = new ObservableCollection<object>();
+    }
+
+    public class GridRowDragOverEventArgs : GridHandledEventArgs
+    {
+        public DropPosition DropPosition { get; set; }
+
+        public object TargetRecord { get; set; }
+
+        public bool ShowDragUI { get; set; } = true;
+
+        public DataObject Data { get; set; }
+    }
+
+    public class GridRowDropEventArgs : GridRowDragOverEventArgs
+    {
+    }
+
+    public class GridRowDroppedEventArgs : GridRowDragOverEventArgs
+    {
+    }
+}
