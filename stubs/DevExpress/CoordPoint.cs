@@ -1,0 +1,22 @@
+// Stand-in for DevExpress.Map: CoordPoint, the base of a map coordinate (X is the longitude of a
+// geographic point, Y its latitude), and the KML type names that MapViewControl.xaml.cs names in
+// using aliases.
+namespace DevExpress.Map
+{
+    public abstract class CoordPoint
+    {
+        public abstract double GetX();
+
+        public abstract double GetY();
+    }
+
+    /// <summary>Named by a using alias in MapViewControl.xaml.cs; no member is used.</summary>
+    public class KmlElement
+    {
+    }
+
+    /// <summary>Named by a using alias in MapViewControl.xaml.cs; no member is used.</summary>
+    public class Document : KmlElement
+    {
+    }
+}
