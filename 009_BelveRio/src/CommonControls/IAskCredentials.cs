@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// View of the credentials dialog (view model: AskCredentialsViewModel).
+    /// </summary>
+    public interface IAskCredentials
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// View of the configurator dialog (view model: ConfiguratorControlMasterDetailViewModel).
+    /// </summary>
+    public interface IConfiguratorControlMasterDetail
+    {
+    }
+}

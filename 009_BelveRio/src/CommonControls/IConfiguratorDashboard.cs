@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// Dashboard page of the configurator.
+    /// </summary>
+    public interface IConfiguratorDashboard
+    {
+    }
+}

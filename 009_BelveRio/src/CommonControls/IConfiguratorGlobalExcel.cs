@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// Global Excel page of the configurator.
+    /// </summary>
+    public interface IConfiguratorGlobalExcel
+    {
+    }
+}

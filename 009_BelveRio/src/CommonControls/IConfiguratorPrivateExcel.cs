@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// Private Excel page of the configurator.
+    /// </summary>
+    public interface IConfiguratorPrivateExcel
+    {
+    }
+}

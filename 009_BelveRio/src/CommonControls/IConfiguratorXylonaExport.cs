@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// Export page of the configurator.
+    /// </summary>
+    public interface IConfiguratorXylonaExport
+    {
+    }
+}

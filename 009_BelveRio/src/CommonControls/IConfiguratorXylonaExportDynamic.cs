@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// Dynamic export page of the configurator.
+    /// </summary>
+    public interface IConfiguratorXylonaExportDynamic
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// Static export page of the configurator.
+    /// </summary>
+    public interface IConfiguratorXylonaExportStatic
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// Export styles page of the configurator.
+    /// </summary>
+    public interface IConfiguratorXylonaStyles
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// View of the cube selection dialog.
+    /// </summary>
+    public interface ICubeSelectDialog
+    {
+    }
+}

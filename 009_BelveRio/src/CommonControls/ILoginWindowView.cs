@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// The login window the navigation service shows.
+    /// </summary>
+    public interface ILoginWindowView
+    {
+    }
+}

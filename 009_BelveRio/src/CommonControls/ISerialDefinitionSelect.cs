@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// View of the serial definition selection dialog (view model: SerialDefinitionsSelectViewModel).
+    /// </summary>
+    public interface ISerialDefinitionSelect
+    {
+    }
+}

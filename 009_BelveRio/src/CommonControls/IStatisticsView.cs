@@ -1,0 +1,9 @@
+namespace BelveRio.CommonControls
+{
+    /// <summary>
+    /// The statistics view the navigation service shows.
+    /// </summary>
+    public interface IStatisticsView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelveRio.Infrastructure
+{
+    /// <summary>
+    /// Application settings of the desktop program.
+    /// </summary>
+    public interface IAppSettingsProvider : IAppSettingsProviderBasic
+    {
+    }
+}

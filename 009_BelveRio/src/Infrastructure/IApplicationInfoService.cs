@@ -1,0 +1,9 @@
+namespace BelveRio.Infrastructure
+{
+    /// <summary>
+    /// Application information service of the desktop program.
+    /// </summary>
+    public interface IApplicationInfoService : IApplicationInfoServiceBasic
+    {
+    }
+}

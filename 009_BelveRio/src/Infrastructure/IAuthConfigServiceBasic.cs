@@ -1,0 +1,9 @@
+namespace BelveRio.Infrastructure
+{
+    /// <summary>
+    /// Base contract of the services that store the auth configuration.
+    /// </summary>
+    public interface IAuthConfigServiceBasic
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BelveRio.ViewModels
+{
+    /// <summary>
+    /// View model of the serial PDF print setup dialog.
+    /// </summary>
+    public interface ISetupSerialPrintPdfViewMode
+    {
+    }
+}
