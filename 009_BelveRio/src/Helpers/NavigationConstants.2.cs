@@ -13,7 +13,8 @@ namespace BelveRio.Helpers
             Adhoc,
             Presentation,
             Statistics,
-            UltimateDesigner
+            UltimateDesigner,
+            Error
         }
     }
 }

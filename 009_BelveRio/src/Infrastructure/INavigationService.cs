@@ -34,6 +34,6 @@ namespace BelveRio.Infrastructure
         /// </summary>
         /// <param name="page">The page.</param>
         /// <param name="parameters">Parameters boxes</param>
-        void NavigateToView(NavigationConstants.PageKeysEnum page, IEnumerable<object> parameters);
+        void NavigateToView(NavigationConstants.PageKeysEnum page, IEnumerable<object> parameters = null);
     }
 }

@@ -20,7 +20,7 @@ using PrinoVia.Helpers;
 using PrinoVia.Models;
 using CalvoVia.AllPower;
 using CalvoVia.Project;
-using CalvoVia.Project.WcfServerommands;
+using static CalvoVia.Project.WcfServerommands;
 using Unity;
 
 namespace BelveRio.ViewModels

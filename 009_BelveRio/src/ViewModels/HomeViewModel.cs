@@ -336,7 +336,7 @@ namespace BelveRio.ViewModels
                 {
                     _currentProjectName = "";
                     _wcfConnector.ActualProject = null;
-                    _navigationService.NavigateToView(NavigationConstants.PageKeysEnum.LoginPage, "closeHomeScreen");
+                    _navigationService.NavigateToView(NavigationConstants.PageKeysEnum.LoginPage, new List<object>() { "closeHomeScreen" });
                 }
                 else
                 {
