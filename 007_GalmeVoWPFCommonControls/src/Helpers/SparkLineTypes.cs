@@ -24,22 +24,6 @@ namespace GalmeVo.WPF.CommonControls.Helpers {
 
     }
 
-    public class SparkLineType {
-        public ESparkLineType TypeSparkLine { get; set; }
-
-        public string SparkLineTypeName {
-            get {
-                return this.ToString();
-            }
-        }
-
-        /// <summary>
-        /// The display name is the enum member name itself and is not localized, unlike the caption
-        /// type names.
-        /// </summary>
-        public override string ToString() {
-            return this.TypeSparkLine.ToString();
-        }
-    }
+    // SparkLineType itself (display name, equality) stands in SparkLineType.cs.
 
 }

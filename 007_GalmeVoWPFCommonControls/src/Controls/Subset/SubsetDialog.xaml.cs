@@ -1,3 +1,4 @@
+using GalmeVo.WPF.CommonControls.Controls.BaseControls.Delegates;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using GalmeVo.WPF.Localization;
-using FormulaDialog;
 using BelveRio.CommonControls;
 using VelnoNia;
 using PrinoVia;
