@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 using System.Xml.Serialization;
 using GalmeVo.WPF.StaticHelpers;
-using VelnoNia.PresentationBase;
 
 namespace GalmeVo.WPF.CommonControls.Helpers
 {

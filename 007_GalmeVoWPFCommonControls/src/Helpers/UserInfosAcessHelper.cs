@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using GalmeVo.WPF.CommonControls.Controls.MessageControls;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Themes;
