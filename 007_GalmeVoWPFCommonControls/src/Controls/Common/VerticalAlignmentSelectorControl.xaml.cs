@@ -1,4 +1,3 @@
-using GalmeVo.WPF.StaticHelpers.Helpers;
 using CalvoVia.Appearance;
 using Syncfusion.Windows.Shared;
 using System;

@@ -1,0 +1,42 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace GalmeVo.WPF.CommonControls.Controls.Common
+{
+    /// <summary>
+    ///     Interaction logic for FontPropsSelectorControl.xaml: bold and italic switches.
+    /// </summary>
+    public partial class FontPropsSelectorControl : UserControl
+    {
+        public FontPropsSelectorControl()
+        {
+            this.InitializeComponent();
+        }
+
+        /// <summary>Raised when the user switches bold or italic.</summary>
+        public event ItemChanged OnItemChanged;
+
+        public bool Bold
+        {
+            get => this.ToggleBold.IsChecked == true;
+            set => this.ToggleBold.IsChecked = value;
+        }
+
+        public bool Italic
+        {
+            get => this.ToggleItalic.IsChecked == true;
+            set => this.ToggleItalic.IsChecked = value;
+        }
+
+        public void Reset()
+        {
+            this.Bold = false;
+            this.Italic = false;
+        }
+
+        private void ToggleButton_OnClick(object pmSender, RoutedEventArgs pmE)
+        {
+            OnItemChanged?.Invoke();
+        }
+    }
+}
