@@ -400,7 +400,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                 AddOneElement<T>(comboBox, type, enumName);
             }
         }
-        public static void AddOneElement<T>(ComboBox comboBox, object type, string enumName)
+        public static void AddOneElement<T>(this ComboBox comboBox, object type, string enumName = null)
         {
             if (type == null)
                 return;
@@ -422,7 +422,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
             ComboBoxItem item = new ComboBoxItem { DataContext = type, Content = typeString };
             comboBox.Items.Add(item);
         }
-        public static void AddOneElement<T>(ComboBoxAdv comboBox, object type, string enumName)
+        public static void AddOneElement<T>(this ComboBoxAdv comboBox, object type, string enumName = null)
         {
             if (type == null)
                 return;

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using GalmeVo.WPF.CommonControls.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.ColRowDefinition;
+using static CalvoVia.AllPower.ColRowDefinition;
 using System;
 using PrinoVia.Helpers;
 

@@ -1,4 +1,3 @@
-using TalveTroPresentation;
 using CalvoVia.AllPower;
 using GalmeVo.WPF.CommonControls.Controls.Common;
 

@@ -25,7 +25,7 @@ using PrinoVia.Helpers;
 using CalvoVia.Appearance;
 using CalvoVia.AllPower;
 using CalvoVia.MetaInfos;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using Microsoft.Win32.SafeHandles;
 
 namespace GalmeVo.WPF.CommonControls.UltimateDesigner

@@ -19,7 +19,6 @@ using System.Windows.Media;
 using GalmeVo.WPF.CommonControls.Controls.Element;
 using GalmeVo.WPF.CommonControls.Controls.ElementTree;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonControls.Resources.Extensions;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using BelveRio.Helpers;

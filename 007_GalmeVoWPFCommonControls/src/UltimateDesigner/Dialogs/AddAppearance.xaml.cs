@@ -3,7 +3,7 @@ using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.StarAnalysisOptions;
+using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Appearance;
 using System;
 using System.Collections.Generic;

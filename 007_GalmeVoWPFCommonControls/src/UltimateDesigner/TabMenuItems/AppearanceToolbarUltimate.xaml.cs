@@ -1,5 +1,4 @@
 using GalmeVo.WPF.CommonControls.Controls.Common;
-using GalmeVo.WPF.CommonControls.Converters;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;

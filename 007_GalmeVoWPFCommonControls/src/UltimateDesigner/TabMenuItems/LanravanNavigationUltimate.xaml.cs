@@ -1,5 +1,4 @@
 using GalmeVo.WPF.CommonControls.Controls.BaseControls.Delegates;
-using GalmeVo.WPF.CommonControls.Controls.TableNavigation;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.CommonControls.Models.UltimateDesigner;
@@ -16,7 +15,7 @@ using PrinoVia;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Controls.MultiDoc;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;

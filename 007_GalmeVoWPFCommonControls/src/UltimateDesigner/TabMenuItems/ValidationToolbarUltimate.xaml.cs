@@ -8,7 +8,7 @@ using GalmeVo.WPF.StaticHelpers;
 using BelveRio.CommonControls;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 
 
 

@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonControls.Kernel.Dialogs.Subset;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.SyncfusionControls.Helpers;
 using BelveRio.Infrastructure;
