@@ -33,11 +33,10 @@ namespace GalmeVo.WPF.Presentation.Helpers
             double top = (obj.Top * scalefactor) + obj.TopChange;
             var newmargin = new System.Windows.Thickness(left, top, 0, 0);
 
-            // Top-docked objects keep only a left offset and sit at top 0; this branch multiplies
-            // the already scaled left by the factor again.
+            // Top-docked objects keep only their (scaled) left offset and sit at top 0.
             if (obj.DockStyle == PresBaseObj.EDockStyle.Top)
             {
-                newmargin = new System.Windows.Thickness(left * scalefactor, 0, 0, 0);
+                newmargin = new System.Windows.Thickness(left, 0, 0, 0);
             }
 
             if (obj is AnnotationBaseObj)

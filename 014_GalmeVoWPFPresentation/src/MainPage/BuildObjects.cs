@@ -997,6 +997,49 @@ namespace GalmeVo.WPF.Presentation.MainPage
             return element;
         }
 
+        /// <summary>
+        /// Builds a radio button like a check box: its checked state is bound two way to the
+        /// definition, and the checked/unchecked actions are wired when the object has them.
+        /// </summary>
+        private FrameworkElement CreateRadioButton(PresBaseObj pmPresBaseObj, StarObj pmStarObj)
+        {
+            var radioButton = new GalmeVo.WPF.Presentation.NativeControls.RadioButton(pmPresBaseObj.LanguageText, pmPresBaseObj.Width, pmPresBaseObj.Height, pmStarObj) { IsChecked = pmPresBaseObj.Checked };
+
+            var myBinding = new Binding("Checked");
+            myBinding.Source = pmPresBaseObj as RadioButtonBaseObj;
+            myBinding.Mode = BindingMode.TwoWay;
+            radioButton.SetBinding(ToggleButton.IsCheckedProperty, myBinding);
+
+            if (GetFilteredAction(pmPresBaseObj, EActionEvent.OnCheckedChanged) != null)
+            {
+                radioButton.Checked += pmStarObj.OnChecked;
+            }
+
+            if (GetFilteredAction(pmPresBaseObj, EActionEvent.OnUnChecked) != null)
+            {
+                radioButton.Unchecked += pmStarObj.OnUnChecked;
+            }
+
+            if (pmPresBaseObj.Visible)
+            {
+                radioButton.SetVisibility(EUIVisibility.Visible);
+                if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
+                {
+                    radioButton.SetVisibility(EUIVisibility.Hidden);
+                }
+                else if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
+                {
+                    radioButton.SetVisibility(EUIVisibility.Collapsed);
+                }
+            }
+
+            pmStarObj.AllowSelectEvent = true;
+            pmStarObj.AllowCheckedEvent = true;
+
+            Logger.Log($"RadioButton '{pmPresBaseObj.Name}' created");
+            return radioButton;
+        }
+
         private FrameworkElement CreateComboBox(PresBaseObj pmPresBaseObj, StarObj pmStarObj)
         {
             var lcBasisCB = new ComboBoxEx(pmPresBaseObj, pmStarObj);

@@ -1705,6 +1705,17 @@ public partial class BuildPage
     }
 
     /// <summary>
+    /// Places an element on the main canvas at its object's stored position (see
+    /// ObjectStyles.GetMargin); the canvas itself carries the zoom, so the scale factor is 1.
+    /// </summary>
+    private void SetObjectsProperties(StarObj starObject, FrameworkElement fe)
+    {
+        var position = ObjectStyles.GetMargin(rtStarMainPage.ActPage as StarPage, starObject, starObject.PresObj, 1);
+        Canvas.SetLeft(fe, position.Left);
+        Canvas.SetTop(fe, position.Top);
+    }
+
+    /// <summary>
     /// Adds or re-adds a single object to the main canvas. The element is taken out of the main
     /// canvas and out of any parent canvas first, because WPF refuses to add an element that
     /// already has a logical parent.

@@ -21,6 +21,30 @@ namespace GalmeVo.WPF.Presentation.MainPage
     public partial class StarObj : DependencyObject, IStarObj
     {
         /// <summary>
+        /// Disables (locked) or re-enables the buttons and boxes of the active page. Re-enabling
+        /// keeps an object disabled when its definition or the user's rights disable it.
+        /// </summary>
+        private void ChangeLockStatus(bool locked)
+        {
+            if (StarMainPage?.ActPage is not StarPage page)
+            {
+                return;
+            }
+
+            foreach (var item in page)
+            {
+                if (item is StarObj starObj && starObj.PresObj != null &&
+                    (starObj.SilverlightControlOriginalFe is System.Windows.Controls.Primitives.ButtonBase ||
+                     starObj.SilverlightControlOriginalFe is System.Windows.Controls.Primitives.Selector ||
+                     starObj.SilverlightControlOriginalFe is System.Windows.Controls.Primitives.TextBoxBase ||
+                     starObj.ItemsObj != null))
+                {
+                    starObj.SetEnabled(!locked && starObj.PresObj.Enabled && starObj.UserRightsEnabled);
+                }
+            }
+        }
+
+        /// <summary>
         /// Reads the lock state of a graph view and switches its buttons and boxes accordingly,
         /// warning the user when it is locked. Always returns true, so the return value says
         /// nothing about the lock.

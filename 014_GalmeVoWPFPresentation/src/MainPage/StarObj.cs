@@ -66,6 +66,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		private readonly IResourcesService _resourcesService;
 		public DateTime LastClickTime;
 		private string guid;
+		// second copy of StarObj: these members are declared in StarObj.2.cs (StarMainPage there
+		// reads and writes rtStarMainPage, which the constructor sets), so this copy stays out.
+		/*
 		public bool? CanRaiseAction { get; set; }
 		public AllPowerInfos AllPowerInfos { get; set; }
 		public IDialogService DialogService { get; }
@@ -80,6 +83,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		public LanravanThemeItem ThemeItem { get; set; }
 		public IWcfConnector WcfConnector { get; set; }
 		public string XylonaSheetPath { get; set; }
+		*/
 
 		private async Task CallXylonaOrXlrRepositorySheet(string fileNameIn, bool isXlreportIn)
 		{

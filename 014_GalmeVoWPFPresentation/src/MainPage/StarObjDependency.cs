@@ -546,21 +546,21 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 var bindingDateTime = new System.Windows.Data.Binding("DateTime");
                 bindingDateTime.Source = objCalendar;
-                BindingOperations.SetBinding(starobj, StarObj.DateTimeProperty, bindingDateTime);
+                BindingOperations.SetBinding(starobj, DateTimeProperty, bindingDateTime);
             }
             var objTextBox = obj as TextBoxBaseObj;
             if (objTextBox != null)
             {
                 var bindingText = new System.Windows.Data.Binding("LanguageText");
                 bindingText.Source = objTextBox;
-                BindingOperations.SetBinding(starobj, StarObj.TextProperty, bindingText);
+                BindingOperations.SetBinding(starobj, TextProperty, bindingText);
             }
             var objShape = obj as ShapeBaseObj;
             if (objShape != null)
             {
                 var bindingText = new System.Windows.Data.Binding("LanguageText");
                 bindingText.Source = objShape;
-                BindingOperations.SetBinding(starobj, StarObj.TextProperty, bindingText);
+                BindingOperations.SetBinding(starobj, TextProperty, bindingText);
             }
 
             var objRichTextBox = obj as RichTextBoxBaseObj;
@@ -568,7 +568,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 var bindingRictText = new System.Windows.Data.Binding("LanguageText");
                 bindingRictText.Source = objRichTextBox;
-                BindingOperations.SetBinding(starobj, StarObj.TextProperty, bindingRictText);
+                BindingOperations.SetBinding(starobj, TextProperty, bindingRictText);
             }
         }
     }

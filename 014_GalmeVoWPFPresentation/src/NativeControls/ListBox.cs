@@ -520,7 +520,7 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
         this.ItemContainerStyle.Setters.Add(new Setter(ListBoxItem.ForegroundProperty, fb));
         this.ItemContainerStyle.Setters.Add(new Setter(TextBlock.ForegroundProperty, fb));
         this.ItemContainerStyle.Setters.Add(new Setter(ContentControl.ForegroundProperty, fb));
-        this.SetStyleForControl(typeof(System.Windows.Controls.ListBoxItem), ListBoxItem.ForegroundProperty, presAppearance.ForeColor);
+        StyleHelper.SetStyleForControl(this, typeof(System.Windows.Controls.ListBoxItem), ListBoxItem.ForegroundProperty, presAppearance.ForeColor);
         // Existing items are recoloured directly because a style swapped above does not reach
         // containers that were already generated.
         foreach (ListBoxItem node in this.Items)

@@ -8,11 +8,9 @@ namespace GalmeVo.WPF.Presentation.Scripts {
     /// </summary>
     public class DataSourceData {
         /// <summary>
-        /// Cache behind CaptionList; it stays in step with itemList only while the item count
-        /// changes.
+        /// The array CaptionList built last.
         /// </summary>
         protected string[] captionArrayList;
-        private bool captionlistcreated;
         private ArrayList itemList;
 
         /// <summary>
@@ -42,21 +40,14 @@ namespace GalmeVo.WPF.Presentation.Scripts {
         /// </summary>
         public string[] CaptionList {
             get {
-                // The cached array is rebuilt when it was never built or when the item count no
-                // longer matches, so adding or removing items refreshes it. A remove followed by
-                // an add keeps the count equal and returns the stale captions. The flag is checked
-                // first so captionArrayList is never read while still null.
-                if (!captionlistcreated || itemList.Count != captionArrayList.Length) {
-                    captionArrayList = new string[itemList.Count];
-                    var s = 0;
-                    foreach (DataSourceItem t in itemList) {
-                        captionArrayList[s++] = t.DDICaption;
-                    }
-
-                    captionlistcreated = true;
+                // Built from the current items on every read, so a remove followed by an add
+                // never returns the captions of removed items.
+                captionArrayList = new string[itemList.Count];
+                var s = 0;
+                foreach (DataSourceItem t in itemList) {
+                    captionArrayList[s++] = t.DDICaption;
                 }
-                // Callers get the cached array itself, so writing into it changes what later calls
-                // return until the next rebuild.
+
                 return captionArrayList;
             }
         }

@@ -1,0 +1,55 @@
+using GalmeVo.WPF.Presentation.Scripts;
+using Xunit;
+
+namespace Program.Tests.GalmeVoWPFPresentation
+{
+    public class DataSourceDataTests
+    {
+        [Fact]
+        public void CaptionListFollowsTheItemsAfterARemoveAndAnAdd()
+        {
+            var data = new DataSourceData();
+            data.AddDataSourceItem("North", (short)0, 0, 0);
+            data.AddDataSourceItem("South", (short)1, 1, 1);
+            Assert.Equal(new[] { "North", "South" }, data.CaptionList);
+
+            data.RemoveDataSourceItem("North");
+            data.AddDataSourceItem("West", (short)1, 2, 2);
+
+            Assert.Equal(new[] { "South", "West" }, data.CaptionList);
+        }
+
+        [Fact]
+        public void IntItemIdOverloadsStoreAnEmptyItemIdAndNarrowTheLevel()
+        {
+            var data = new DataSourceData();
+            data.AddDataSourceItem("A", 40000UL, 3, 4, 17, "parent", "key");
+            data.AddDataSourceItem("B", 1UL, 5, 6, "id", "parent");
+
+            var first = data.GetDataSourceItem(0);
+            Assert.Equal("", first.DDIItemID);
+            Assert.Equal("key", first.DDIKey);
+            Assert.Equal("parent", first.DDIParentID);
+            Assert.Equal((short)-25536, first.DDILevel);
+
+            var second = data.GetDataSourceItem(1);
+            Assert.Equal("id", second.DDIItemID);
+            Assert.Equal("", second.DDIKey);
+        }
+
+        [Fact]
+        public void RemovingByCaptionTakesOnlyTheFirstMatchAndByIndexThePosition()
+        {
+            var data = new DataSourceData();
+            data.AddDataSourceItem("X", (short)0, 10, 0);
+            data.AddDataSourceItem("X", (short)0, 11, 1);
+            data.AddDataSourceItem("Y", (short)0, 12, 2);
+
+            data.RemoveDataSourceItem("X");
+            Assert.Equal(11, data.GetDataSourceItem(0).DDIIndex);
+
+            data.RemoveDataSourceItem(1);
+            Assert.Equal(new[] { "X" }, data.CaptionList);
+        }
+    }
+}
