@@ -1,7 +1,6 @@
 using CommonServiceLocator;
 using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.ExcelUtility;
-using GalmeVo.WPF.Presentation.Events;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.Presentation.Compatible;
@@ -37,10 +36,8 @@ using BelveRio;
 using BelveRio.ActionStore;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
-using GalmeVo.WPF.Presentation.Controls.StarReport;
 using Syncfusion.Windows.Tools.Controls;
 using GalmeVo.WPF.Presentation.Controls;
-using GalmeVo.WPF.Presentation.GridControls.Export;
 using System.Threading.Tasks;
 using CalvoVia.Common.Base;
 using CalvoVia.SerialPdf;

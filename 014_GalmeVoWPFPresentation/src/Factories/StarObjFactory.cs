@@ -6,7 +6,6 @@ using VelnoNia.PresInterfaces;
 using VelnoNia.Factories;
 using PrinoVia;
 using GalmeVo.WPF.Presentation.MainPage;
-using CalvoVia.Structures;
 using Microsoft.Web.WebView2.Wpf;
 using TabItem = System.Windows.Controls.TabItem;
 

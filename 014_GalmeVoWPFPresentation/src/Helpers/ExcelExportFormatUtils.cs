@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
-using GalmeVo.WPF.Presentation.Extensions;
 using GalmeVo.WPF.Presentation.NativeControls;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;

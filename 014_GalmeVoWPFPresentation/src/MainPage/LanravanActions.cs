@@ -2,7 +2,6 @@ using Microsoft.Win32;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
-using GalmeVo.WPF.Presentation.StarUserControls;
 using GalmeVo.WPF.StaticHelpers;
 using BelveRio.CommonControls;
 using BelveRio.Helpers;

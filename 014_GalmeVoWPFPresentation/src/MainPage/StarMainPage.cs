@@ -71,8 +71,6 @@ using TalveTroPresentation.Commands;
 using Xceed.Wpf.Toolkit;
 using GalmeVo.WPF.CommonControls.Controls.LanravanGridControl;
 using VelnoNia.Extenders;
-using GalmeVo.WPF.Presentation.Extenders;
-using GalmeVo.WPF.Presentation.ViewModels.Tables;
 using FontFamily = System.Windows.Media.FontFamily;
 using Microsoft.Win32;
 using GalmeVo.WPF.StaticHelpers.Common;

@@ -11,7 +11,6 @@ using GalmeVo.WPF.CommonControls.Controls.Common;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.CommonModels.Common;
 using GalmeVo.WPF.Localization;
-using GalmeVo.WPF.Presentation.Animation;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.NativeControls;

@@ -43,7 +43,6 @@ using PrinoVia.Helpers;
 
 using GalmeVo.WPF.CommonControls.Views;
 using GalmeVo.WPF.Presentation.Helpers;
-using GalmeVo.WPF.Presentation.Views;
 
 using DragEventArgs = System.Windows.DragEventArgs;
 using ListBox = GalmeVo.WPF.CommonControls.Controls.Common.ListBox;

@@ -1,6 +1,5 @@
 using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.Presentation.MainPage;
-using GalmeVo.WPF.Presentation.Models;
 using VelnoNia.PresInterfaces;
 using CalvoVia.Appearance;
 using CalvoVia.Controls;

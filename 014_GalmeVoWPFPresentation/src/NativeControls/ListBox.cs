@@ -1,7 +1,6 @@
 using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Presentation.Controls;
-using GalmeVo.WPF.Presentation.Handler;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.StaticHelpers;

@@ -10,7 +10,6 @@ using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
-using GalmeVo.WPF.Presentation.ViewControls;
 using GalmeVo.WPF.StaticHelpers;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
