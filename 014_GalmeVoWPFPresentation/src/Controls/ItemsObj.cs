@@ -1002,7 +1002,7 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
         return result;
     }
 
-    public async System.Threading.Tasks.Task FillItemsObjWithElements1(ItemsBasisObj itemsBasisObj, bool selectFirst, bool clearOldTree)
+    public async System.Threading.Tasks.Task FillItemsObjWithElements1(ItemsBasisObj itemsBasisObj, bool selectFirst = false, bool clearOldTree = false)
     {
         // Returns early when the dimension or its elements are missing. In that case there is
         // nothing to fill for any item source.

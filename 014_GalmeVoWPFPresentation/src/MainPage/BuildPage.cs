@@ -53,7 +53,7 @@ public partial class BuildPage
     /// again. Outside designer mode the start page stays null. Returns a message when no layout
     /// exists, else an empty string.
     /// </summary>
-    public async Task<string> LoadLayoutAndStartPageAndOtherPages(string loginStartPage, bool isFromAdhoc)
+    public async Task<string> LoadLayoutAndStartPageAndOtherPages(string loginStartPage, bool isFromAdhoc = false)
     {
         string returnStatus = "";
         if (!isFromAdhoc)
@@ -226,7 +226,7 @@ public partial class BuildPage
     /// sets the background, then fills data and shows the controls. Returns without action when the
     /// page has no PresPage.
     /// </summary>
-    public async Task ShowOnePage(IStarPage newPage, EPageCaller caller, bool clear)
+    public async Task ShowOnePage(IStarPage newPage, EPageCaller caller, bool clear = false)
     {
         if (newPage.PresPage == null)
         {
@@ -320,7 +320,7 @@ public partial class BuildPage
             newPage.PageGrid.VerticalAlignment = VerticalAlignment.Stretch;
             if (rtStarMainPage.firstpageshowndelegate != null)
             {
-                rtStarMainPage.firstpageshowndelegate(value: true);
+                rtStarMainPage.firstpageshowndelegate(true);
             }
 
             rtStarMainPage.SetPageBackGround(newPage);

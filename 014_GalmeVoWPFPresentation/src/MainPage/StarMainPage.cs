@@ -1684,7 +1684,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// Starts a recalc for every object that has an LanravanObj; resetbusy is always passed as
         /// false. Returns whether at least one recalc was started.
         /// </summary>
-        public bool RecalcAllPageObjects(object sender, bool dothread, bool resetbusy)
+        public bool RecalcAllPageObjects(object sender = null, bool dothread = false, bool resetbusy = false)
         {
             bool returning = false;
             foreach (IStarObj starObject in ActPage)
@@ -2128,7 +2128,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// from the layout page's look or, when that is empty or the page opts out, the page's own
         /// look. Designer mode then uses the "DESIGNERBACKGROUND" appearance or transparent.
         /// </summary>
-        public void SetPageBackGround(StarPage spage, Boolean calledfromdesigner)
+        public void SetPageBackGround(StarPage spage, Boolean calledfromdesigner = false)
         {
             try
             {
@@ -4733,7 +4733,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// <summary>
         /// The page is searched before the layout page. An empty name gives null.
         /// </summary>
-        public PresBaseObj GetObjectByName(string name, bool searchinpage, bool searchinlayou)
+        public PresBaseObj GetObjectByName(string name, bool searchinpage = true, bool searchinlayou = true)
         {
             if (string.IsNullOrEmpty(name)) { return null; }
             PresBaseObj presObj = null;

@@ -634,7 +634,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
       }
     }
 
-    public bool CheckDrillUpAndDown(bool message, bool docols, bool drilldown)
+    public bool CheckDrillUpAndDown(bool message = true, bool docols = false, bool drillDown = true, bool drillUp = false)
     {
       return true;
     }

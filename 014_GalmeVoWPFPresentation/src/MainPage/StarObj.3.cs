@@ -807,7 +807,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         }
 
         private async Task CallEvents(object sender, string caller, EActionEvent filterActionEvent,
-            bool setSyncbaseValue, bool isClickFromMouseUp = false)
+            bool setSyncbaseValue = false, bool isClickFromMouseUp = false)
         {
             Logger.LogDebug($"START StarObj.CallEvents");
             if (rtStarMainPage == null || rtStarMainPage.ActPage == null)

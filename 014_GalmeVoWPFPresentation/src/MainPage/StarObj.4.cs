@@ -26,7 +26,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		/// Opens sobj on a pool thread and returns at once. Nothing happens unless sobj.LanravanObj
 		/// is a StarLightLanravanObj.
 		/// </summary>
-		private void OpenAndDrawUnVisibleLanravanObj(StarObj sobj, bool buildinprogress)
+		private void OpenAndDrawUnVisibleLanravanObj(StarObj sobj, bool buildinprogress = false)
 		{
 			if (sobj.LanravanObj is StarLightLanravanObj mikobj2)
 			{

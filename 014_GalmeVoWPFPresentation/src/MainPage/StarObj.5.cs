@@ -185,7 +185,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							await LanravanActions.SetSlicerElementForAllLanravanObjects(sender, io, element!, elemen, dothread, resetbusy);
 							break;
 						}
-					case EActionType.SetElementsFromCheckBoxes:
+					case EActionType.SetElementsFromCheckedListbox:
 
 						{
 							if (targetObj is not null)
@@ -235,7 +235,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 						{
 							if (await StarMainPage.WcfConnector.CanUserLaunchAdhoc())
 							{
-								await StarMainPage.CallAdhocAnalysis(null, pInformpres: false);
+								await StarMainPage.CallAdhocAnalysis(null, null, false, false);
 							}
 							else
 							{
@@ -258,7 +258,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									actionIn.Target = StarMainPage.StarObjectInfoList[targetTemp.Uid].GetSilverlightControlOriginalFe();
 								}
 
-								await StarMainPage.CallAdhocAnalysis(actionIn.Target, cubeInfo: null, true, pInformpres: false);
+								await StarMainPage.CallAdhocAnalysis(actionIn.Target, null, true, false);
 							}
 							else
 							{
@@ -1755,6 +1755,41 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
 			Logger.LogDebug($"END StarObj.ExecuteInternalAction Action = {actionIn.ActionType}");
 			return result;
+		}
+
+		/// <summary>
+		/// Sends the captions checked in this object's checked list box as the element selection
+		/// of the items object's data-source dimension to the action's target. Captions that do not
+		/// resolve in that dimension are skipped; with no checked list box nothing is sent.
+		/// </summary>
+		private Task SetElementsFromCheckedListbox(object sender, ItemsObj io, LanravanObjBaseObj targetObj, ServerAction actionIn)
+		{
+			if (io?.DataSourceDim is null || GetSilverlightControlOriginalFe() is not CheckedListBox checkedListBox)
+			{
+				return Task.CompletedTask;
+			}
+
+			var serverAction = new ServerAction
+			{
+				ActionType = EActionType.SetElementsFromCheckedListbox,
+				DimId = io.DataSourceDim.DimId,
+				Elements = new StarElementCollection(),
+				SetChildrenFromFatherAxes = actionIn.SetChildrenFromFatherAxes,
+				TargetName = actionIn.TargetName,
+				Target = actionIn.Target ?? targetObj
+			};
+
+			foreach (string checkedItem in checkedListBox.GetCheckedItems())
+			{
+				var starElement = StarMainPage.MetaData.Dims.GetElementByCaption(io.DataSourceDim.DimId, checkedItem);
+				if (starElement is not null)
+				{
+					serverAction.Elements.Add(starElement);
+				}
+			}
+
+			StarMainPage.BuildActions.ExecuteServerAction(this, serverAction, sender, actionIn.TargetName, false, true);
+			return Task.CompletedTask;
 		}
 	}
 }

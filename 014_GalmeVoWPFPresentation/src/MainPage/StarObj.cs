@@ -460,7 +460,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 			if (StarMainPage.BlockAllEvents || this.StarMainPage.StarSettings.DesignerMode == EDesignerMode.eDesigner)
 				return;
 
-			await CallEvents(sender, "CellDoubleClicked", EActionEvent.eOnCellContentDoubleClicked, synchCall: false);
+			await CallEvents(sender, "CellDoubleClicked", EActionEvent.eOnCellContentDoubleClicked, false);
 		}
 
 		public void Rescale(object control, double zoomFactorIn)

@@ -17,7 +17,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
     /// Text input field whose size comes from the presentation object and whose colours and font
     /// come from the server-supplied appearance.
     /// </summary>
-    public sealed class DataField : TextBox, IStandardLanravanControl
+    public sealed class DataField : System.Windows.Controls.TextBox, IStandardLanravanControl
     {
         public PresAppearance PresAppearance { get; set; }
         public PresBaseObj PresBaseObject { get; set; }
