@@ -44,7 +44,6 @@ using CalvoVia.SerialPdf;
 using GalmeVo.WPF.Localization;
 using System.Diagnostics.CodeAnalysis;
 using GalmeVo.WPF.CommonControls.Controls.Reporting;
-using SharedWebViewControl.Document;
 using CalvoVia.Charting;
 
 

@@ -18,8 +18,6 @@ using VelnoNia.Delegates;
 using VelnoNia.PresInterfaces;
 using PrinoVia;
 using PrinoVia.Helpers;
-using LanravanInterfacePmObjects;
-using TalveTro.Charts;
 using CalvoVia;
 using CalvoVia.AllPower;
 using CalvoVia.Controls;
@@ -29,7 +27,6 @@ using CalvoVia.Helpers;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
-using TalveTroServerCom.WCF.Library.DataContracts;
 using Syncfusion.Windows.Controls.Grid;
 using Unity;
 

@@ -69,7 +69,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                         // disabled.
                         if (task)
                         {
-                            StarMainPage.StaticStarMainPageSF.DialogService.ShowMessageDialogBox(CalvoVia.Resources.ApplicationResources.CtlLockWarning, CalvoVia.Resources.ControlResources.Warning, System.Windows.MessageBoxButton.OK, CalvoVia.StarData.EMessageType.Warning);
+                            StarMainPage.DialogService.ShowMessageDialogBox(CalvoVia.Resources.ApplicationResources.CtlLockWarning, CalvoVia.Resources.ControlResources.Warning, System.Windows.MessageBoxButton.OK, CalvoVia.StarData.EMessageType.Warning);
                             //dis/enable all buttons and boxes
                             ChangeLockStatus(true);
                         }
