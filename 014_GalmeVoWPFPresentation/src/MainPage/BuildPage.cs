@@ -148,7 +148,7 @@ public partial class BuildPage
                 rtStarMainPage.Add(newStarPage);
                 if (newStarPage.IsLayoutPage)
                 {
-                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName, fromServer: true);
+                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName);
                     page = rtStarMainPage.JustLoadedPage;
                     if (page?.PageObjects != null)
                     {
@@ -169,7 +169,7 @@ public partial class BuildPage
                 }
                 else if (!string.IsNullOrEmpty(rtStarMainPage.StarSettings.StartPage) && pageNameIn.ToUpper() == rtStarMainPage.StarSettings.StartPage.ToUpper() && !startpagedone)
                 {
-                    await rtStarMainPage.GetSerializedPresPageAsync(pageNameIn, fromServer: true);
+                    await rtStarMainPage.GetSerializedPresPageAsync(pageNameIn);
                     page = rtStarMainPage.JustLoadedPage;
                     string navigationValidStatus = HistoryPresNavigator.AddToHistory(page.PageName.Text);
                     if (!string.IsNullOrWhiteSpace(navigationValidStatus))
@@ -182,7 +182,7 @@ public partial class BuildPage
                 }
                 else if (pageContent.PageName == pageNameIn)
                 {
-                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName, fromServer: true);
+                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName);
                     page = rtStarMainPage.JustLoadedPage;
                     rtStarMainPage.StartPage = newStarPage;
                     rtStarMainPage.ActPage = rtStarMainPage.StartPage;
@@ -196,7 +196,7 @@ public partial class BuildPage
                 }
                 else if (pageContent.PageName.ToUpper() == rtStarMainPage.PresProject.StartPage.ToUpper() && !startpagedone)
                 {
-                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName, fromServer: true);
+                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName);
                     page = rtStarMainPage.JustLoadedPage;
                     if (page != null)
                     {
@@ -1769,7 +1769,7 @@ public partial class BuildPage
         {
             // This reads PresProject.ProjectName even when PresProject is null, which the
             // condition above allows.
-            rtStarMainPage.PresProject = await rtStarMainPage.WcfServerFunctions.CallGetSerializedPresProject(rtStarMainPage.PresProject.ProjectName, fromServer: true);
+            rtStarMainPage.PresProject = await rtStarMainPage.WcfServerFunctions.CallGetSerializedPresProject(rtStarMainPage.PresProject.ProjectName);
         }
 
         await rtStarMainPage.WcfConnector.GetExtendedUserInfos(rtStarMainPage, ProjectGloableSettings.LanguageIndex);

@@ -279,7 +279,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             }
         }
 
-        public void LoadAssembly(byte[] assemblydll, byte[] assemblypdb, string stamp, string version)
+        public void LoadAssembly(byte[] assemblydll, byte[] assemblypdb, string stamp, string version = null)
         {
             // A null assembly is ignored without a message; the message below is shown only when
             // loading does not produce an assembly.

@@ -648,7 +648,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
       }
       else
       {
-        await SelectionChanged(sender, null);
+        await SelectionChanged(sender, (SelectionChangedEventArgs)null);
       }
     }
 
