@@ -10,9 +10,7 @@ using System.Windows.Threading;
 using GalmeVo.WPF.Converters.Converters;
 using GalmeVo.WPF.ExcelUtility;
 using GalmeVo.WPF.Presentation.Controls;
-using GalmeVo.WPF.Presentation.MainPage.Helpers;
 using GalmeVo.WPF.Presentation.Print;
-using GalmeVo.WPF.Presentation.Utilities.AuditrailUtilities;
 using GalmeVo.WPF.StaticHelpers;
 using BelveRio.Infrastructure;
 using VelnoNia;
@@ -29,10 +27,8 @@ using CalvoVia.Controls.LanravanObjects;
 using CalvoVia.Controls.MultiDoc;
 using CalvoVia.Controls.TableObjects;
 using CalvoVia.Server;
-using GalmeVo.WPF.Presentation.Controls.LanravanObjContainers;
 using CalvoVia.Common;
 using BelveRio.Helpers;
-using GalmeVo.WPF.Presentation.Utilities.CommentsUtilities;
 using CalvoVia.Admin;
 using CalvoVia.Controls.SilverlightControls;
 using GalmeVo.WPF.CommonControls;
@@ -40,23 +36,11 @@ using GalmeVo.WPF.CommonControls.AllPower;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
-using GalmeVo.WPF.Presentation.MainPage.HelperClasses;
 using GalmeVo.WPF.CommonControls.Controls.Common;
-using GalmeVo.WPF.Presentation.Utilities;
 using VelnoNia.PresInterfaces.AuditrailInterface;
 using GalmeVo.WPF.CommonControls.STARProxiLinkObj;
 using PrinoVia.UserModel.UniB;
 using System.ComponentModel;
-using GalmeVo.WPF.Presentation.MainPage.Timer;
-using GalmeVo.WPF.Presentation.Utilities.ExcelUtilities;
-using GalmeVo.WPF.Presentation.Utilities.MultiUtilities;
-using GalmeVo.WPF.Presentation.Utilities.ParameterUtilities;
-using GalmeVo.WPF.Presentation.Utilities.PrinterUtilities;
-using GalmeVo.WPF.Presentation.Utilities.ScriptUtilities;
-using GalmeVo.WPF.Presentation.Utilities.ShapeUtilities;
-using GalmeVo.WPF.Presentation.Utilities.SheetUtilities;
-using GalmeVo.WPF.Presentation.Utilities.VariableUtilities;
-using GalmeVo.WPF.Presentation.Utilities.WebUtilities;
 using CalvoVia.Themes;
 using CalvoVia.Controls.SilverlightControls.GISControl;
 using CalvoVia.Controls.Shapes;
@@ -650,7 +634,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
       }
     }
 
-    public bool CheckDrillUpAndDown(bool message, bool docols, bool drilldown)
+    public bool CheckDrillUpAndDown(bool message = true, bool docols = false, bool drillDown = true, bool drillUp = false)
     {
       return true;
     }
@@ -664,7 +648,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
       }
       else
       {
-        await SelectionChanged(sender, null);
+        await SelectionChanged(sender, (SelectionChangedEventArgs)null);
       }
     }
 
