@@ -102,5 +102,13 @@ namespace CalvoVia.AllPower
 
 
 
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public AllPowerResult Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
     }
 }

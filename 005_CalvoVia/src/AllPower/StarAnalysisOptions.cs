@@ -925,6 +925,14 @@ namespace CalvoVia.AllPower
             // True means every setting this method checks is equal.
             return true;
         }
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public StarAnalysisOptions Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
     } // class StarAnalysisOptions
 
 } // namespace CalvoVia.AllPower

@@ -79,5 +79,13 @@ namespace CalvoVia.AllPower
                 return guid;
             }
         }
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public StarDataSource Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
     }
 }

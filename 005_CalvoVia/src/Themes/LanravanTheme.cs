@@ -185,5 +185,13 @@ namespace CalvoVia.Themes
 
             return ThemeItems[zu + 1];
         }
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public LanravanTheme Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
     }
 }

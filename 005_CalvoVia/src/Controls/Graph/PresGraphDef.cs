@@ -1240,5 +1240,13 @@ namespace CalvoVia.Controls.Graph
         public bool HasGenSettingsElementColors { get; set; }
 
         #endregion
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public PresGraphDef Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
     }
 }

@@ -287,5 +287,13 @@ namespace CalvoVia.Controls.Map
         public bool SpecialRefresh { get; set; }
 
         public enum EDockarea { Left, Top, Right, Bottom }
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public PresMapDef Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
 	}
 }

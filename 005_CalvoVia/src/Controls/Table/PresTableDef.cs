@@ -688,5 +688,13 @@ namespace CalvoVia.Controls.Table
         }
 
         #endregion PROPERTIES
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public PresTableDef Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
     }
 }

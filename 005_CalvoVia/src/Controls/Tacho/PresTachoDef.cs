@@ -261,6 +261,14 @@ namespace CalvoVia.Controls.Tacho
         [ProtoMember(74)]
         public bool HideThousandSeparator { get; set; }
 
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public PresTachoDef Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
     }
 
 
