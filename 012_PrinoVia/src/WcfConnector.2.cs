@@ -308,7 +308,7 @@ namespace PrinoVia
                                 }
                             }
                         }
-                        else if (lcServerData.ServerResult == EServerResult.Succeeded && pmServeraction.ActionType == ServerAction.EActionType.SetFilterForPreparationOfOpenItAction)
+                        else if (lcServerData.ServerResult == EServerResult.Succeeded && pmServeraction.ActionType == EActionType.SetFilterForPreparationOfOpenItAction)
                         {
                             //Bei 'SetFilterForPreparationOfOpenItAction' wollen wir im Fehlerfall (wenn AllPowerResult.ServerResult!=Succeeded) den Wert aus lcServerData übernehmen.
                             //Im Fehlerfall haben wir nämlich dort die von (Xylona) übergebenen Filterwerte (bereits verändert) und können durch Rückgabe dem User anbieten
@@ -387,7 +387,7 @@ namespace PrinoVia
                         // These two action types carry their payload in Data in a form that is not
                         // an AllPowerResult, so only the outer ServerResult is wrapped into a
                         // fresh result.
-                        if (pmServeraction.ActionType == ServerAction.EActionType.GetListOfThemesByFolder || pmServeraction.ActionType == ServerAction.EActionType.GetPageData)
+                        if (pmServeraction.ActionType == EActionType.GetListOfThemesByFolder || pmServeraction.ActionType == EActionType.GetPageData)
                         {
                             apr = new AllPowerResult();
                             apr.ServerResult = lcServerData.ServerResult;
@@ -460,7 +460,7 @@ namespace PrinoVia
                             }
                         }
                     }
-                    else if (lcServerData.ServerResult == EServerResult.Succeeded && pmServeraction.ActionType == ServerAction.EActionType.SetFilterForPreparationOfOpenItAction)
+                    else if (lcServerData.ServerResult == EServerResult.Succeeded && pmServeraction.ActionType == EActionType.SetFilterForPreparationOfOpenItAction)
                     {
                         //Bei 'SetFilterForPreparationOfOpenItAction' wollen wir im Fehlerfall (wenn AllPowerResult.ServerResult!=Succeeded) den Wert aus lcServerData übernehmen.
                         //Im Fehlerfall haben wir nämlich dort die von (Xylona) übergebenen Filterwerte (bereits verändert) und können durch Rückgabe dem User anbieten

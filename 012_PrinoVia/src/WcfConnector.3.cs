@@ -1,4 +1,5 @@
 using GalmeVo.WPF.Localization;
+using Localization = GalmeVo.WPF.Localization.Localization;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
@@ -625,7 +626,7 @@ public partial class WcfConnector : IWcfConnector
             {
                 int outvalue;
                 var res = CompressAndSerializer.Deserialize<string[]>(result.Data, out outvalue, CompressAndSerializer.ESerializerType.Json);
-                return res;
+                return res as string[];
             }
             // An empty array means either no data or a failure, because exceptions also yield an
             // empty array.
@@ -648,7 +649,7 @@ public partial class WcfConnector : IWcfConnector
             {
                 int outvalue;
                 var res = CompressAndSerializer.Deserialize<string[]>(result.Data, out outvalue, CompressAndSerializer.ESerializerType.Json);
-                return res;
+                return res as string[];
             }
             return new string[] { };
         }
@@ -669,7 +670,7 @@ public partial class WcfConnector : IWcfConnector
             {
                 int outvalue;
                 var res = CompressAndSerializer.Deserialize<string[]>(result.Data, out outvalue, CompressAndSerializer.ESerializerType.Json);
-                return res;
+                return res as string[];
             }
             return new string[] { };
         }
@@ -707,7 +708,7 @@ public partial class WcfConnector : IWcfConnector
         {
             int outvalue;
             var res = CompressAndSerializer.Deserialize<string[]>(result.Data, out outvalue, CompressAndSerializer.ESerializerType.Json);
-            return res;
+            return res as string[];
         }
         else
         {
@@ -725,7 +726,7 @@ public partial class WcfConnector : IWcfConnector
         {
             int outvalue;
             var res = CompressAndSerializer.Deserialize<string[]>(result.Data, out outvalue, CompressAndSerializer.ESerializerType.Json);
-            return res;
+            return res as string[];
         }
         else
         {
@@ -743,7 +744,7 @@ public partial class WcfConnector : IWcfConnector
         {
             int outvalue;
             var res = CompressAndSerializer.Deserialize<string[]>(result.Data, out outvalue, CompressAndSerializer.ESerializerType.Json);
-            return res;
+            return res as string[];
         }
         else
         {

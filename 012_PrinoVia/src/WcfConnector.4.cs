@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using GalmeVo.WPF.Localization;
+using Localization = GalmeVo.WPF.Localization.Localization;
 using VelnoNia;
 using PrinoVia.Helpers;
 using PrinoVia.Models;

@@ -589,7 +589,7 @@ namespace PrinoVia
 
                 AllPowerResult appwresultFromDocDef = null;
                 var lcResults = starMainPage.WcfServerFunctions.ConvertByteToAllPowerResultMulti(
-                    serverdata, ref appwresultFromDocDef);
+                    serverdata, out appwresultFromDocDef);
                 if (lcResults != null)
                 {
                     starLightLanravanObjIn.StarObj.MultiResults = lcResults;

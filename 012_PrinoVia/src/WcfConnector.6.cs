@@ -958,7 +958,7 @@ namespace PrinoVia
                 // Throws when no themes are loaded; the exception is logged and null is returned.
                 foreach (LanravanTheme lanravanTheme in lanravanThemes.Themes)
                 {
-                    foreach (LanravanThemeItem lanravanThemeItem in lanravanTheme.LanravanThemeItems)
+                    foreach (LanravanThemeItem lanravanThemeItem in lanravanTheme.ThemeItems)
                     {
                         if (lanravanThemeItem.ResourceID == resourceId)
                         {
