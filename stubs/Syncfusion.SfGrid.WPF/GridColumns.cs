@@ -135,6 +135,12 @@ namespace Syncfusion.UI.Xaml.Grid
         public static readonly DependencyProperty FilterRowConditionProperty = DependencyProperty.Register(nameof(FilterRowCondition), typeof(FilterRowCondition), typeof(GridColumnBase), new PropertyMetadata(FilterRowCondition.Equals));
         public FilterRowCondition FilterRowCondition { get => (FilterRowCondition)GetValue(FilterRowConditionProperty); set => SetValue(FilterRowConditionProperty, value); }
 
+        public static readonly DependencyProperty VerticalAlignmentProperty = DependencyProperty.Register(nameof(VerticalAlignment), typeof(VerticalAlignment), typeof(GridColumnBase), new PropertyMetadata(VerticalAlignment.Center));
+        public VerticalAlignment VerticalAlignment { get => (VerticalAlignment)GetValue(VerticalAlignmentProperty); set => SetValue(VerticalAlignmentProperty, value); }
+
+        /// <summary>The type of the values of the column.</summary>
+        public Type ColumnMemberType { get; set; }
+
         /// <summary>The binding that reads the cell's display value.</summary>
         public BindingBase DisplayBinding { get; set; }
 

@@ -17,18 +17,6 @@ namespace Syncfusion.UI.Xaml.Grid.IGCommands
     {
     }
 }
-namespace Syncfusion.UI.Xaml.TreeGrid
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.UI.Xaml.TreeGrid.Cells
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.UI.Xaml.Utility
 {
     internal static class NamespaceMarker

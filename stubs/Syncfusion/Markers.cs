@@ -131,18 +131,6 @@ namespace Syncfusion.UI.Xaml.TreeNavigator
     {
     }
 }
-namespace Syncfusion.UI.Xaml.TreeView
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.UI.Xaml.TreeView.Engine
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Windows.ComponentModel
 {
     internal static class NamespaceMarker
@@ -203,18 +191,6 @@ namespace Syncfusion.Windows.Controls.Grid.Converter
     {
     }
 }
-namespace Syncfusion.Windows.Controls.Layout
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Controls.Notification
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Windows.Controls.Ribbon
 {
     internal static class NamespaceMarker
@@ -252,18 +228,6 @@ namespace Syncfusion.Windows.Edit
     }
 }
 namespace Syncfusion.Windows.PresentationRuntime
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Shared
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Tools.Controls
 {
     internal static class NamespaceMarker
     {

@@ -1,0 +1,44 @@
+// Stand-in for Syncfusion.Windows.Controls.Input (SfTextBoxExt): a text box with the members the program's
+// code and XAML use; no drawing.
+using System.Collections;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Syncfusion.Windows.Controls.Input
+{
+    public enum AutoCompleteMode
+    {
+        None,
+        Suggest,
+        Append,
+        SuggestAppend
+    }
+
+    /// <summary>A text box stand-in with a watermark and suggestions.</summary>
+    public class SfTextBoxExt : TextBox, IDisposable
+    {
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTextBoxExt), new PropertyMetadata(null, OnSelectedItemChanged));
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public static readonly DependencyProperty WatermarkProperty = DependencyProperty.Register(nameof(Watermark), typeof(object), typeof(SfTextBoxExt), new PropertyMetadata(null));
+        public object Watermark { get => (object)GetValue(WatermarkProperty); set => SetValue(WatermarkProperty, value); }
+        public static readonly DependencyProperty AutoCompleteSourceProperty = DependencyProperty.Register(nameof(AutoCompleteSource), typeof(IEnumerable), typeof(SfTextBoxExt), new PropertyMetadata(null));
+        public IEnumerable AutoCompleteSource { get => (IEnumerable)GetValue(AutoCompleteSourceProperty); set => SetValue(AutoCompleteSourceProperty, value); }
+        public static readonly DependencyProperty AutoCompleteModeProperty = DependencyProperty.Register(nameof(AutoCompleteMode), typeof(AutoCompleteMode), typeof(SfTextBoxExt), new PropertyMetadata(AutoCompleteMode.None));
+        public AutoCompleteMode AutoCompleteMode { get => (AutoCompleteMode)GetValue(AutoCompleteModeProperty); set => SetValue(AutoCompleteModeProperty, value); }
+        public static readonly DependencyProperty SearchItemPathProperty = DependencyProperty.Register(nameof(SearchItemPath), typeof(string), typeof(SfTextBoxExt), new PropertyMetadata(null));
+        public string SearchItemPath { get => (string)GetValue(SearchItemPathProperty); set => SetValue(SearchItemPathProperty, value); }
+        public static readonly DependencyProperty ShowClearButtonProperty = DependencyProperty.Register(nameof(ShowClearButton), typeof(bool), typeof(SfTextBoxExt), new PropertyMetadata(false));
+        public bool ShowClearButton { get => (bool)GetValue(ShowClearButtonProperty); set => SetValue(ShowClearButtonProperty, value); }
+
+        public event PropertyChangedCallback SelectedItemChanged;
+
+        private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((SfTextBoxExt)d).SelectedItemChanged?.Invoke(d, e);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}

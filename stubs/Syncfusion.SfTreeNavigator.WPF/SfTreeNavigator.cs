@@ -1,0 +1,54 @@
+// Stand-in for Syncfusion.Windows.Controls.Navigation (SfTreeNavigator): an items control with a selected
+// item and the members the program's code and XAML use; no drawing.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace Syncfusion.Windows.Controls.Navigation
+{
+    /// <summary>A tree navigator stand-in: raises <see cref="SelectionChanged"/> when its selected item changes.</summary>
+    public class SfTreeNavigator : ItemsControl, IDisposable
+    {
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTreeNavigator), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSelectedItemChanged));
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(nameof(Header), typeof(object), typeof(SfTreeNavigator), new PropertyMetadata(null));
+        public object Header { get => (object)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
+        public static readonly DependencyProperty HeaderTemplateProperty = DependencyProperty.Register(nameof(HeaderTemplate), typeof(DataTemplate), typeof(SfTreeNavigator), new PropertyMetadata(null));
+        public DataTemplate HeaderTemplate { get => (DataTemplate)GetValue(HeaderTemplateProperty); set => SetValue(HeaderTemplateProperty, value); }
+        public static readonly DependencyProperty NavigationModeProperty = DependencyProperty.Register(nameof(NavigationMode), typeof(NavigationMode), typeof(SfTreeNavigator), new PropertyMetadata(NavigationMode.Default));
+        public NavigationMode NavigationMode { get => (NavigationMode)GetValue(NavigationModeProperty); set => SetValue(NavigationModeProperty, value); }
+        public static readonly DependencyProperty ItemsSourcePathProperty = DependencyProperty.Register(nameof(ItemsSourcePath), typeof(string), typeof(SfTreeNavigator), new PropertyMetadata(null));
+        public string ItemsSourcePath { get => (string)GetValue(ItemsSourcePathProperty); set => SetValue(ItemsSourcePathProperty, value); }
+
+        public event SelectionChangedEventHandler SelectionChanged;
+
+        private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var navigator = (SfTreeNavigator)d;
+            var removed = e.OldValue == null ? new List<object>() : new List<object> { e.OldValue };
+            var added = e.NewValue == null ? new List<object>() : new List<object> { e.NewValue };
+            navigator.SelectionChanged?.Invoke(navigator, new SelectionChangedEventArgs(Selector.SelectionChangedEvent, removed, added));
+        }
+
+        /// <summary>Selects the given item.</summary>
+        public void Select(object item)
+        {
+            SelectedItem = item;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public enum NavigationMode
+    {
+        Default,
+        Extended
+    }
+
+    /// <summary>An item of an <see cref="SfTreeNavigator"/>.</summary>
+    public class SfTreeNavigatorItem : HeaderedItemsControl
+    {
+    }
+}

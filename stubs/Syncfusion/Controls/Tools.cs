@@ -1,0 +1,159 @@
+// Stand-in for the Syncfusion.Windows.Tools.Controls controls (ComboBoxAdv, DockingManager, GroupBar, ...):
+// plain controls on the nearest WPF base with the members the program's code and XAML use; no drawing.
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+
+namespace Syncfusion.Windows.Tools.Controls
+{
+    /// <summary>A combo box stand-in.</summary>
+    public class ComboBoxAdv : ComboBox
+    {
+        public static readonly DependencyProperty DefaultTextProperty = DependencyProperty.Register(nameof(DefaultText), typeof(string), typeof(ComboBoxAdv), new PropertyMetadata(null));
+        public string DefaultText { get => (string)GetValue(DefaultTextProperty); set => SetValue(DefaultTextProperty, value); }
+        public static readonly DependencyProperty AllowMultiSelectProperty = DependencyProperty.Register(nameof(AllowMultiSelect), typeof(bool), typeof(ComboBoxAdv), new PropertyMetadata(false));
+        public bool AllowMultiSelect { get => (bool)GetValue(AllowMultiSelectProperty); set => SetValue(AllowMultiSelectProperty, value); }
+        public static readonly DependencyProperty AllowSelectAllProperty = DependencyProperty.Register(nameof(AllowSelectAll), typeof(bool), typeof(ComboBoxAdv), new PropertyMetadata(false));
+        public bool AllowSelectAll { get => (bool)GetValue(AllowSelectAllProperty); set => SetValue(AllowSelectAllProperty, value); }
+        public static readonly DependencyProperty EnableOKCancelProperty = DependencyProperty.Register(nameof(EnableOKCancel), typeof(bool), typeof(ComboBoxAdv), new PropertyMetadata(false));
+        public bool EnableOKCancel { get => (bool)GetValue(EnableOKCancelProperty); set => SetValue(EnableOKCancelProperty, value); }
+        public static readonly DependencyProperty SelectedItemsProperty = DependencyProperty.Register(nameof(SelectedItems), typeof(IEnumerable), typeof(ComboBoxAdv), new PropertyMetadata(null));
+        public IEnumerable SelectedItems { get => (IEnumerable)GetValue(SelectedItemsProperty); set => SetValue(SelectedItemsProperty, value); }
+    }
+
+    /// <summary>An item of a <see cref="ComboBoxAdv"/>.</summary>
+    public class ComboBoxItemAdv : ComboBoxItem
+    {
+    }
+
+    /// <summary>A button stand-in.</summary>
+    public class ButtonAdv : Button
+    {
+        public static readonly DependencyProperty LabelProperty = DependencyProperty.Register(nameof(Label), typeof(string), typeof(ButtonAdv), new PropertyMetadata(null));
+        public string Label { get => (string)GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
+        public static readonly DependencyProperty SmallIconProperty = DependencyProperty.Register(nameof(SmallIcon), typeof(ImageSource), typeof(ButtonAdv), new PropertyMetadata(null));
+        public ImageSource SmallIcon { get => (ImageSource)GetValue(SmallIconProperty); set => SetValue(SmallIconProperty, value); }
+        public static readonly DependencyProperty LargeIconProperty = DependencyProperty.Register(nameof(LargeIcon), typeof(ImageSource), typeof(ButtonAdv), new PropertyMetadata(null));
+        public ImageSource LargeIcon { get => (ImageSource)GetValue(LargeIconProperty); set => SetValue(LargeIconProperty, value); }
+        public static readonly DependencyProperty SizeModeProperty = DependencyProperty.Register(nameof(SizeMode), typeof(SizeMode), typeof(ButtonAdv), new PropertyMetadata(SizeMode.Normal));
+        public SizeMode SizeMode { get => (SizeMode)GetValue(SizeModeProperty); set => SetValue(SizeModeProperty, value); }
+        public static readonly DependencyProperty IconWidthProperty = DependencyProperty.Register(nameof(IconWidth), typeof(double), typeof(ButtonAdv), new PropertyMetadata(16d));
+        public double IconWidth { get => (double)GetValue(IconWidthProperty); set => SetValue(IconWidthProperty, value); }
+        public static readonly DependencyProperty IconHeightProperty = DependencyProperty.Register(nameof(IconHeight), typeof(double), typeof(ButtonAdv), new PropertyMetadata(16d));
+        public double IconHeight { get => (double)GetValue(IconHeightProperty); set => SetValue(IconHeightProperty, value); }
+        public static readonly DependencyProperty IsCheckableProperty = DependencyProperty.Register(nameof(IsCheckable), typeof(bool), typeof(ButtonAdv), new PropertyMetadata(false));
+        public bool IsCheckable { get => (bool)GetValue(IsCheckableProperty); set => SetValue(IsCheckableProperty, value); }
+        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register(nameof(IsChecked), typeof(bool), typeof(ButtonAdv), new PropertyMetadata(false));
+        public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
+    }
+
+    public enum SizeMode
+    {
+        Small,
+        Normal,
+        Large
+    }
+
+    public enum DockSide
+    {
+        None,
+        Left,
+        Top,
+        Right,
+        Bottom,
+        Tabbed
+    }
+
+    public enum DockState
+    {
+        Hidden,
+        Dock,
+        Float,
+        AutoHidden,
+        Document
+    }
+
+    /// <summary>The arguments of the expanding and collapsing events of the tree controls.</summary>
+    public class ExpandingCollapsingEventArgs : RoutedEventArgs
+    {
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>A docking host stand-in: holds its children, no docking.</summary>
+    public class DockingManager : ContentControl
+    {
+        public static readonly DependencyProperty UseDocumentContainerProperty = DependencyProperty.Register(nameof(UseDocumentContainer), typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
+        public bool UseDocumentContainer { get => (bool)GetValue(UseDocumentContainerProperty); set => SetValue(UseDocumentContainerProperty, value); }
+        public static readonly DependencyProperty CollapseDefaultContextMenuItemsProperty = DependencyProperty.Register(nameof(CollapseDefaultContextMenuItems), typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
+        public bool CollapseDefaultContextMenuItems { get => (bool)GetValue(CollapseDefaultContextMenuItemsProperty); set => SetValue(CollapseDefaultContextMenuItemsProperty, value); }
+        public static readonly DependencyProperty HeaderBackgroundProperty = DependencyProperty.Register(nameof(HeaderBackground), typeof(Brush), typeof(DockingManager), new PropertyMetadata(null));
+        public Brush HeaderBackground { get => (Brush)GetValue(HeaderBackgroundProperty); set => SetValue(HeaderBackgroundProperty, value); }
+        public static readonly DependencyProperty HeaderForegroundProperty = DependencyProperty.Register(nameof(HeaderForeground), typeof(Brush), typeof(DockingManager), new PropertyMetadata(null));
+        public Brush HeaderForeground { get => (Brush)GetValue(HeaderForegroundProperty); set => SetValue(HeaderForegroundProperty, value); }
+        public static readonly DependencyProperty HeaderForegroundSelectedProperty = DependencyProperty.Register(nameof(HeaderForegroundSelected), typeof(Brush), typeof(DockingManager), new PropertyMetadata(null));
+        public Brush HeaderForegroundSelected { get => (Brush)GetValue(HeaderForegroundSelectedProperty); set => SetValue(HeaderForegroundSelectedProperty, value); }
+        public static readonly DependencyProperty SelectedHeaderBackgroundProperty = DependencyProperty.Register(nameof(SelectedHeaderBackground), typeof(Brush), typeof(DockingManager), new PropertyMetadata(null));
+        public Brush SelectedHeaderBackground { get => (Brush)GetValue(SelectedHeaderBackgroundProperty); set => SetValue(SelectedHeaderBackgroundProperty, value); }
+        public static readonly DependencyProperty DockWindowContextMenuItemStyleProperty = DependencyProperty.Register(nameof(DockWindowContextMenuItemStyle), typeof(Style), typeof(DockingManager), new PropertyMetadata(null));
+        public Style DockWindowContextMenuItemStyle { get => (Style)GetValue(DockWindowContextMenuItemStyleProperty); set => SetValue(DockWindowContextMenuItemStyleProperty, value); }
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.RegisterAttached("Header", typeof(object), typeof(DockingManager), new PropertyMetadata(null));
+        public static object GetHeader(DependencyObject obj) => (object)obj.GetValue(HeaderProperty);
+        public static void SetHeader(DependencyObject obj, object value) => obj.SetValue(HeaderProperty, value);
+        public static readonly DependencyProperty StateProperty = DependencyProperty.RegisterAttached("State", typeof(DockState), typeof(DockingManager), new PropertyMetadata(DockState.Dock));
+        public static DockState GetState(DependencyObject obj) => (DockState)obj.GetValue(StateProperty);
+        public static void SetState(DependencyObject obj, DockState value) => obj.SetValue(StateProperty, value);
+        public static readonly DependencyProperty SideInDockedModeProperty = DependencyProperty.RegisterAttached("SideInDockedMode", typeof(DockSide), typeof(DockingManager), new PropertyMetadata(DockSide.Left));
+        public static DockSide GetSideInDockedMode(DependencyObject obj) => (DockSide)obj.GetValue(SideInDockedModeProperty);
+        public static void SetSideInDockedMode(DependencyObject obj, DockSide value) => obj.SetValue(SideInDockedModeProperty, value);
+        public static readonly DependencyProperty DesiredWidthInDockedModeProperty = DependencyProperty.RegisterAttached("DesiredWidthInDockedMode", typeof(double), typeof(DockingManager), new PropertyMetadata(200d));
+        public static double GetDesiredWidthInDockedMode(DependencyObject obj) => (double)obj.GetValue(DesiredWidthInDockedModeProperty);
+        public static void SetDesiredWidthInDockedMode(DependencyObject obj, double value) => obj.SetValue(DesiredWidthInDockedModeProperty, value);
+        public static readonly DependencyProperty DesiredHeightInDockedModeProperty = DependencyProperty.RegisterAttached("DesiredHeightInDockedMode", typeof(double), typeof(DockingManager), new PropertyMetadata(200d));
+        public static double GetDesiredHeightInDockedMode(DependencyObject obj) => (double)obj.GetValue(DesiredHeightInDockedModeProperty);
+        public static void SetDesiredHeightInDockedMode(DependencyObject obj, double value) => obj.SetValue(DesiredHeightInDockedModeProperty, value);
+        public static readonly DependencyProperty CanCloseProperty = DependencyProperty.RegisterAttached("CanClose", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetCanClose(DependencyObject obj) => (bool)obj.GetValue(CanCloseProperty);
+        public static void SetCanClose(DependencyObject obj, bool value) => obj.SetValue(CanCloseProperty, value);
+        public static readonly DependencyProperty CanFloatProperty = DependencyProperty.RegisterAttached("CanFloat", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetCanFloat(DependencyObject obj) => (bool)obj.GetValue(CanFloatProperty);
+        public static void SetCanFloat(DependencyObject obj, bool value) => obj.SetValue(CanFloatProperty, value);
+
+        public ObservableCollection<UIElement> Children { get; } = new ObservableCollection<UIElement>();
+
+        public event DockStateChangedEventHandler DockStateChanged;
+    }
+
+    public delegate void DockStateChangedEventHandler(FrameworkElement sender, DockStateEventArgs e);
+
+    public class DockStateEventArgs : EventArgs
+    {
+        public DockState OldState { get; set; }
+
+        public DockState NewState { get; set; }
+    }
+
+    /// <summary>A group bar stand-in: a selector of items with content.</summary>
+    public class GroupBar : ItemsControl
+    {
+        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(GroupBar), new PropertyMetadata(-1));
+        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(GroupBar), new PropertyMetadata(null));
+        public object SelectedItem { get => (object)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public static readonly DependencyProperty SelectedContentProperty = DependencyProperty.Register(nameof(SelectedContent), typeof(object), typeof(GroupBar), new PropertyMetadata(null));
+        public object SelectedContent { get => (object)GetValue(SelectedContentProperty); set => SetValue(SelectedContentProperty, value); }
+
+        public event RoutedPropertyChangedEventHandler<object> SelectedObjectChanged;
+    }
+
+    public class GroupBarItem : HeaderedContentControl
+    {
+    }
+
+    /// <summary>An expander stand-in.</summary>
+    public class ExpanderExt : Expander
+    {
+    }
+}

@@ -1,0 +1,145 @@
+// Stand-in for Syncfusion.UI.Xaml.TreeView (SfTreeView and its nodes): node bookkeeping and the members the
+// program's code and XAML use; no drawing.
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using Syncfusion.UI.Xaml.TreeView.Engine;
+
+namespace Syncfusion.UI.Xaml.TreeView
+{
+    public enum SelectionMode
+    {
+        None,
+        Single,
+        SingleDeselect,
+        Multiple,
+        Extended
+    }
+
+    /// <summary>A tree view stand-in: builds its nodes from the items source and the child property.</summary>
+    public class SfTreeView : ItemsControl, IDisposable
+    {
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTreeView), new PropertyMetadata(null));
+        public object SelectedItem { get => (object)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public static readonly DependencyProperty SelectionModeProperty = DependencyProperty.Register(nameof(SelectionMode), typeof(SelectionMode), typeof(SfTreeView), new PropertyMetadata(SelectionMode.Single));
+        public SelectionMode SelectionMode { get => (SelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
+        public static readonly DependencyProperty ChildPropertyNameProperty = DependencyProperty.Register(nameof(ChildPropertyName), typeof(string), typeof(SfTreeView), new PropertyMetadata(null));
+        public string ChildPropertyName { get => (string)GetValue(ChildPropertyNameProperty); set => SetValue(ChildPropertyNameProperty, value); }
+        public static readonly DependencyProperty SelectionForegroundColorProperty = DependencyProperty.Register(nameof(SelectionForegroundColor), typeof(Brush), typeof(SfTreeView), new PropertyMetadata(null));
+        public Brush SelectionForegroundColor { get => (Brush)GetValue(SelectionForegroundColorProperty); set => SetValue(SelectionForegroundColorProperty, value); }
+        public static readonly DependencyProperty AutoExpandModeProperty = DependencyProperty.Register(nameof(AutoExpandMode), typeof(AutoExpandMode), typeof(SfTreeView), new PropertyMetadata(AutoExpandMode.None));
+        public AutoExpandMode AutoExpandMode { get => (AutoExpandMode)GetValue(AutoExpandModeProperty); set => SetValue(AutoExpandModeProperty, value); }
+        public static readonly DependencyProperty ExpanderWidthProperty = DependencyProperty.Register(nameof(ExpanderWidth), typeof(double), typeof(SfTreeView), new PropertyMetadata(16d));
+        public double ExpanderWidth { get => (double)GetValue(ExpanderWidthProperty); set => SetValue(ExpanderWidthProperty, value); }
+        public static readonly DependencyProperty IndentationProperty = DependencyProperty.Register(nameof(Indentation), typeof(double), typeof(SfTreeView), new PropertyMetadata(16d));
+        public double Indentation { get => (double)GetValue(IndentationProperty); set => SetValue(IndentationProperty, value); }
+
+        public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
+
+        /// <summary>The root nodes, made from the items on each read.</summary>
+        public TreeViewNodeCollection Nodes
+        {
+            get
+            {
+                var nodes = new TreeViewNodeCollection();
+                foreach (var item in Items)
+                {
+                    nodes.Add(CreateNode(item, 0, null));
+                }
+                return nodes;
+            }
+        }
+
+        public event EventHandler<ItemSelectionChangedEventArgs> SelectionChanged;
+
+        public event EventHandler<ItemSelectionChangingEventArgs> SelectionChanging;
+
+        public event EventHandler<NodeExpandedCollapsedEventArgs> NodeExpanded;
+
+        public event EventHandler<NodeExpandedCollapsedEventArgs> NodeCollapsed;
+
+        private TreeViewNode CreateNode(object item, int level, TreeViewNode parent)
+        {
+            var node = new TreeViewNode { Content = item, Level = level, ParentNode = parent };
+            if (!string.IsNullOrEmpty(ChildPropertyName) && item?.GetType().GetProperty(ChildPropertyName)?.GetValue(item) is IEnumerable children)
+            {
+                foreach (var child in children)
+                {
+                    node.ChildNodes.Add(CreateNode(child, level + 1, node));
+                }
+            }
+            return node;
+        }
+
+        public void BringIntoView(object item)
+        {
+        }
+
+        public void ExpandAll()
+        {
+        }
+
+        public void CollapseAll()
+        {
+        }
+
+        public void Dispose()
+        {
+            SelectedItems.Clear();
+        }
+    }
+
+    public enum AutoExpandMode
+    {
+        None,
+        RootNodes,
+        AllNodes
+    }
+
+    public class ItemSelectionChangedEventArgs : EventArgs
+    {
+        public IList<object> AddedItems { get; set; } = new List<object>();
+
+        public IList<object> RemovedItems { get; set; } = new List<object>();
+    }
+
+    public class ItemSelectionChangingEventArgs : ItemSelectionChangedEventArgs
+    {
+        public bool Cancel { get; set; }
+    }
+
+    public class NodeExpandedCollapsedEventArgs : EventArgs
+    {
+        public TreeViewNode Node { get; set; }
+    }
+}
+
+namespace Syncfusion.UI.Xaml.TreeView.Engine
+{
+    /// <summary>A node of a tree view.</summary>
+    public class TreeViewNode
+    {
+        public TreeViewNode()
+        {
+            ChildNodes = new TreeViewNodeCollection();
+        }
+
+        public object Content { get; set; }
+
+        public int Level { get; set; }
+
+        public TreeViewNode ParentNode { get; set; }
+
+        public bool IsExpanded { get; set; }
+
+        public TreeViewNodeCollection ChildNodes { get; }
+
+        public bool HasChildNodes => ChildNodes.Count > 0;
+    }
+
+    public class TreeViewNodeCollection : ObservableCollection<TreeViewNode>
+    {
+    }
+}
