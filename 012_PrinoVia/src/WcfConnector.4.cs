@@ -16,7 +16,6 @@ using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Functions;
-using TalveTroPresentationBase;
 
 namespace PrinoVia
 {

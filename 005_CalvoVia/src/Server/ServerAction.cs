@@ -1,9 +1,9 @@
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.StarAnalysisOptions;
+using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
-using CalvoVia.Project.ChildrenFromFatherAttribute;
+using static CalvoVia.Project.ChildrenFromFatherAttribute;
 using CalvoVia.Themes;
 using ProtoBuf;
 using System;
@@ -138,7 +138,15 @@ namespace CalvoVia.Server
             WithUltimateRows,
             WithBothUltimate,
             Never,
-            Automatic
+            Automatic,
+            All = 6,
+            ColsAndRows = 7,
+            ROWS = 8,
+            RecalcInfoAll = 9,
+            ResultArea = 10,
+            TableAndUltimateRefreshMain = 11,
+            TableRecalc = 12,
+            eRecalcWithPost = 13
         }
 
         [ProtoMember(39)]

@@ -43,7 +43,6 @@ using PrinoVia.Helpers;
 
 using GalmeVo.WPF.CommonControls.Views;
 using GalmeVo.WPF.Presentation.Helpers;
-using GalmeVo.WPF.Presentation.Views;
 
 using DragEventArgs = System.Windows.DragEventArgs;
 using ListBox = GalmeVo.WPF.CommonControls.Controls.Common.ListBox;
@@ -66,6 +65,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		private readonly IResourcesService _resourcesService;
 		public DateTime LastClickTime;
 		private string guid;
+		// second copy of StarObj: these members are declared in StarObj.2.cs (StarMainPage there
+		// reads and writes rtStarMainPage, which the constructor sets), so this copy stays out.
+		/*
 		public bool? CanRaiseAction { get; set; }
 		public AllPowerInfos AllPowerInfos { get; set; }
 		public IDialogService DialogService { get; }
@@ -80,6 +82,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		public LanravanThemeItem ThemeItem { get; set; }
 		public IWcfConnector WcfConnector { get; set; }
 		public string XylonaSheetPath { get; set; }
+		*/
 
 		private async Task CallXylonaOrXlrRepositorySheet(string fileNameIn, bool isXlreportIn)
 		{
@@ -457,7 +460,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 			if (StarMainPage.BlockAllEvents || this.StarMainPage.StarSettings.DesignerMode == EDesignerMode.eDesigner)
 				return;
 
-			await CallEvents(sender, "CellDoubleClicked", EActionEvent.eOnCellContentDoubleClicked, synchCall: false);
+			await CallEvents(sender, "CellDoubleClicked", EActionEvent.eOnCellContentDoubleClicked, false);
 		}
 
 		public void Rescale(object control, double zoomFactorIn)
