@@ -53,12 +53,6 @@ namespace Syncfusion.Linq
     {
     }
 }
-namespace Syncfusion.Pdf
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Pdf.Graphics
 {
     internal static class NamespaceMarker
@@ -131,19 +125,7 @@ namespace Syncfusion.UI.Xaml.TreeNavigator
     {
     }
 }
-namespace Syncfusion.Windows.ComponentModel
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Windows.Controls
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Controls.Cells
 {
     internal static class NamespaceMarker
     {
@@ -173,12 +155,6 @@ namespace Syncfusion.Windows.Controls.Gantt
     {
     }
 }
-namespace Syncfusion.Windows.Controls.Grid
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Windows.Controls.Grid.ConditionalCells
 {
     internal static class NamespaceMarker
@@ -198,12 +174,6 @@ namespace Syncfusion.Windows.Controls.Ribbon
     }
 }
 namespace Syncfusion.Windows.Controls.RichTextBoxAdv
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Controls.Scroll
 {
     internal static class NamespaceMarker
     {
@@ -234,12 +204,6 @@ namespace Syncfusion.Windows.PresentationRuntime
     }
 }
 namespace Syncfusion.Windows.Tools.Range
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.XPS
 {
     internal static class NamespaceMarker
     {

@@ -45,5 +45,13 @@ namespace Syncfusion.Windows.Shared
     /// <summary>A menu stand-in.</summary>
     public class MenuAdv : Menu
     {
+        public static readonly DependencyProperty ExpandModeProperty = DependencyProperty.Register(nameof(ExpandMode), typeof(ExpandModes), typeof(MenuAdv), new PropertyMetadata(ExpandModes.ExpandOnClick));
+        public ExpandModes ExpandMode { get => (ExpandModes)GetValue(ExpandModeProperty); set => SetValue(ExpandModeProperty, value); }
+    }
+
+    public enum ExpandModes
+    {
+        ExpandOnClick,
+        ExpandOnMouseOver
     }
 }
