@@ -71,8 +71,6 @@ using TalveTroPresentation.Commands;
 using Xceed.Wpf.Toolkit;
 using GalmeVo.WPF.CommonControls.Controls.LanravanGridControl;
 using VelnoNia.Extenders;
-using GalmeVo.WPF.Presentation.Extenders;
-using GalmeVo.WPF.Presentation.ViewModels.Tables;
 using FontFamily = System.Windows.Media.FontFamily;
 using Microsoft.Win32;
 using GalmeVo.WPF.StaticHelpers.Common;
@@ -668,8 +666,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public async Task CallAdhocAnalysis(Object actionInTarget, string resourcecaption, bool onlyobjectIn, bool recalc, int showPublicThemesIn = 1, bool showSaveButton = true)
         {
             var navService = PresentationInstances.Container.Resolve<INavigationService>();
-            // The showPublicThemesIn argument is ignored; public themes are always shown.
-            bool showPublicThemes = true;
+            bool showPublicThemes = showPublicThemesIn == (int)GraphicalDashboardContainer.EAdhocColorPalettePanel.Global;
             HistoryPresNavigator.BackupForNavToAdhocAndBack = new List<HistoryElement>(HistoryPresNavigator.HistoryElements);
             // With a target view, the adhoc page is also marked as started from the dashboard
             // designer and may switch to designer mode; without one, only the runtime flag is set.
@@ -1687,7 +1684,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// Starts a recalc for every object that has an LanravanObj; resetbusy is always passed as
         /// false. Returns whether at least one recalc was started.
         /// </summary>
-        public bool RecalcAllPageObjects(object sender, bool dothread, bool resetbusy)
+        public bool RecalcAllPageObjects(object sender = null, bool dothread = false, bool resetbusy = false)
         {
             bool returning = false;
             foreach (IStarObj starObject in ActPage)
@@ -2131,7 +2128,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// from the layout page's look or, when that is empty or the page opts out, the page's own
         /// look. Designer mode then uses the "DESIGNERBACKGROUND" appearance or transparent.
         /// </summary>
-        public void SetPageBackGround(StarPage spage, Boolean calledfromdesigner)
+        public void SetPageBackGround(StarPage spage, Boolean calledfromdesigner = false)
         {
             try
             {
@@ -4736,7 +4733,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// <summary>
         /// The page is searched before the layout page. An empty name gives null.
         /// </summary>
-        public PresBaseObj GetObjectByName(string name, bool searchinpage, bool searchinlayou)
+        public PresBaseObj GetObjectByName(string name, bool searchinpage = true, bool searchinlayou = true)
         {
             if (string.IsNullOrEmpty(name)) { return null; }
             PresBaseObj presObj = null;
