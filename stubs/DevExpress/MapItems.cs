@@ -13,10 +13,6 @@ namespace DevExpress.Xpf.Map
     /// <summary>A geographic point; X is the longitude, Y the latitude.</summary>
     public class GeoPoint : CoordPoint
     {
-        public GeoPoint()
-        {
-        }
-
         public GeoPoint(double latitude, double longitude)
         {
             Latitude = latitude;

@@ -13,20 +13,10 @@ namespace SharpKml.Base
     /// <summary>One coordinate: KML writes it as "longitude,latitude[,altitude]".</summary>
     public sealed class Vector
     {
-        public Vector()
-        {
-        }
-
         public Vector(double latitude, double longitude)
         {
             Latitude = latitude;
             Longitude = longitude;
-        }
-
-        public Vector(double latitude, double longitude, double altitude)
-            : this(latitude, longitude)
-        {
-            Altitude = altitude;
         }
 
         public double Latitude { get; set; }
@@ -57,14 +47,6 @@ namespace SharpKml.Base
             using (var reader = XmlReader.Create(input, ReaderSettings()))
             {
                 Load(reader);
-            }
-        }
-
-        public void ParseString(string xml)
-        {
-            using (var input = new StringReader(xml))
-            {
-                Parse(input);
             }
         }
 

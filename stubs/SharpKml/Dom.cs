@@ -560,15 +560,6 @@ namespace SharpKml.Dom
 
         internal override IEnumerable<Element> ChildElements => geometries;
 
-        public void AddGeometry(Geometry geometry)
-        {
-            if (geometry == null)
-            {
-                throw new ArgumentNullException(nameof(geometry));
-            }
-            geometries.Add(geometry);
-        }
-
         internal override bool ReadChild(XElement child)
         {
             if (Read(child) is Geometry geometry)
@@ -591,11 +582,6 @@ namespace SharpKml.Dom
     public sealed class CoordinateCollection : Element, ICollection<Vector>
     {
         private readonly List<Vector> points;
-
-        public CoordinateCollection()
-        {
-            points = new List<Vector>();
-        }
 
         public CoordinateCollection(IEnumerable<Vector> points)
         {

@@ -1,8 +1,6 @@
 // Stand-in for Microsoft.Xaml.Behaviors' TriggerAction and TargetedTriggerAction<T>: the base of
-// the program's combo box filter actions (FilterTemplates, FilterString). An action is attached
-// to an object and runs Invoke against its target, which is TargetObject when set, else the
-// object it is attached to.
-using System;
+// the program's combo box filter actions (FilterTemplates, FilterString). An action runs Invoke
+// against its target, which is TargetObject when set, else the object the action is attached to.
 using System.Windows;
 
 namespace Microsoft.Xaml.Behaviors
@@ -10,26 +8,7 @@ namespace Microsoft.Xaml.Behaviors
     public abstract class TriggerAction : DependencyObject
     {
         /// <summary>The object the action is attached to.</summary>
-        public DependencyObject AssociatedObject { get; private set; }
-
-        public void Attach(DependencyObject dependencyObject)
-        {
-            AssociatedObject = dependencyObject;
-        }
-
-        public void Detach()
-        {
-            AssociatedObject = null;
-        }
-
-        /// <summary>Runs the action; does nothing while the action is attached to nothing.</summary>
-        public void CallInvoke(object parameter)
-        {
-            if (AssociatedObject != null)
-            {
-                Invoke(parameter);
-            }
-        }
+        public DependencyObject AssociatedObject { get; protected set; }
 
         protected abstract void Invoke(object parameter);
     }
@@ -46,17 +25,6 @@ namespace Microsoft.Xaml.Behaviors
         }
 
         /// <summary>TargetObject when it is set, else the associated object, as a T.</summary>
-        protected T Target
-        {
-            get
-            {
-                var target = TargetObject ?? AssociatedObject;
-                if (target != null && !(target is T))
-                {
-                    throw new InvalidOperationException($"The target of {GetType().Name} is not a {typeof(T).Name}.");
-                }
-                return target as T;
-            }
-        }
+        protected T Target => (TargetObject ?? AssociatedObject) as T;
     }
 }
