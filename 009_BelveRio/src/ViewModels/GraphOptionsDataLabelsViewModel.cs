@@ -1,7 +1,5 @@
 using System.Windows.Input;
 using BelveRio.Commanding;
-using BelveRio.Controls.Dialogs;
-using BelveRio.Extensions;
 using BelveRio.MVVM;
 using CalvoVia;
 using CalvoVia.AllPower;

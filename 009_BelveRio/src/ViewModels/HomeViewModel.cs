@@ -21,15 +21,10 @@ using CalvoVia.Server;
 using CalvoVia.MetaInfos;
 using VelnoNia;
 using VelnoNia.PresInterfaces;
-using VelnoNia.PresBaseClass;
 using Unity;
-using CalvoVia.MetaInfos.StarData;
-using CalvoVia.DataSourceNames;
 
 using System.Windows;
-using VelnoNia.RefreshTimeProvider;
 using Image = System.Windows.Controls.Image;
-using TalveTroPresentationBase;
 
 namespace BelveRio.ViewModels
 {

@@ -1,4 +1,3 @@
-using BelveRio.Extensions;
 using CalvoVia.MetaInfos;
 
 namespace BelveRio.Models.DataVisualisationModels

@@ -1,6 +1,3 @@
-using BelveRio.Extensions;
-using CalvoVia.RowTableBase;
-using CalvoVia.RowTableBase.Iteration;
 
 namespace BelveRio.Models.DataVisualisationModels
 {
