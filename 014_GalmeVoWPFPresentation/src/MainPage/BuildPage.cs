@@ -53,7 +53,7 @@ public partial class BuildPage
     /// again. Outside designer mode the start page stays null. Returns a message when no layout
     /// exists, else an empty string.
     /// </summary>
-    public async Task<string> LoadLayoutAndStartPageAndOtherPages(string loginStartPage, bool isFromAdhoc)
+    public async Task<string> LoadLayoutAndStartPageAndOtherPages(string loginStartPage, bool isFromAdhoc = false)
     {
         string returnStatus = "";
         if (!isFromAdhoc)
@@ -148,7 +148,7 @@ public partial class BuildPage
                 rtStarMainPage.Add(newStarPage);
                 if (newStarPage.IsLayoutPage)
                 {
-                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName, fromServer: true);
+                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName);
                     page = rtStarMainPage.JustLoadedPage;
                     if (page?.PageObjects != null)
                     {
@@ -169,7 +169,7 @@ public partial class BuildPage
                 }
                 else if (!string.IsNullOrEmpty(rtStarMainPage.StarSettings.StartPage) && pageNameIn.ToUpper() == rtStarMainPage.StarSettings.StartPage.ToUpper() && !startpagedone)
                 {
-                    await rtStarMainPage.GetSerializedPresPageAsync(pageNameIn, fromServer: true);
+                    await rtStarMainPage.GetSerializedPresPageAsync(pageNameIn);
                     page = rtStarMainPage.JustLoadedPage;
                     string navigationValidStatus = HistoryPresNavigator.AddToHistory(page.PageName.Text);
                     if (!string.IsNullOrWhiteSpace(navigationValidStatus))
@@ -182,7 +182,7 @@ public partial class BuildPage
                 }
                 else if (pageContent.PageName == pageNameIn)
                 {
-                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName, fromServer: true);
+                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName);
                     page = rtStarMainPage.JustLoadedPage;
                     rtStarMainPage.StartPage = newStarPage;
                     rtStarMainPage.ActPage = rtStarMainPage.StartPage;
@@ -196,7 +196,7 @@ public partial class BuildPage
                 }
                 else if (pageContent.PageName.ToUpper() == rtStarMainPage.PresProject.StartPage.ToUpper() && !startpagedone)
                 {
-                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName, fromServer: true);
+                    await rtStarMainPage.CallGetSerializedPresPage(pageContent.PageName);
                     page = rtStarMainPage.JustLoadedPage;
                     if (page != null)
                     {
@@ -226,7 +226,7 @@ public partial class BuildPage
     /// sets the background, then fills data and shows the controls. Returns without action when the
     /// page has no PresPage.
     /// </summary>
-    public async Task ShowOnePage(IStarPage newPage, EPageCaller caller, bool clear)
+    public async Task ShowOnePage(IStarPage newPage, EPageCaller caller, bool clear = false)
     {
         if (newPage.PresPage == null)
         {
@@ -320,7 +320,7 @@ public partial class BuildPage
             newPage.PageGrid.VerticalAlignment = VerticalAlignment.Stretch;
             if (rtStarMainPage.firstpageshowndelegate != null)
             {
-                rtStarMainPage.firstpageshowndelegate(value: true);
+                rtStarMainPage.firstpageshowndelegate(true);
             }
 
             rtStarMainPage.SetPageBackGround(newPage);
@@ -1705,6 +1705,17 @@ public partial class BuildPage
     }
 
     /// <summary>
+    /// Places an element on the main canvas at its object's stored position (see
+    /// ObjectStyles.GetMargin); the canvas itself carries the zoom, so the scale factor is 1.
+    /// </summary>
+    private void SetObjectsProperties(StarObj starObject, FrameworkElement fe)
+    {
+        var position = ObjectStyles.GetMargin(rtStarMainPage.ActPage as StarPage, starObject, starObject.PresObj, 1);
+        Canvas.SetLeft(fe, position.Left);
+        Canvas.SetTop(fe, position.Top);
+    }
+
+    /// <summary>
     /// Adds or re-adds a single object to the main canvas. The element is taken out of the main
     /// canvas and out of any parent canvas first, because WPF refuses to add an element that
     /// already has a logical parent.
@@ -1758,7 +1769,7 @@ public partial class BuildPage
         {
             // This reads PresProject.ProjectName even when PresProject is null, which the
             // condition above allows.
-            rtStarMainPage.PresProject = await rtStarMainPage.WcfServerFunctions.CallGetSerializedPresProject(rtStarMainPage.PresProject.ProjectName, fromServer: true);
+            rtStarMainPage.PresProject = await rtStarMainPage.WcfServerFunctions.CallGetSerializedPresProject(rtStarMainPage.PresProject.ProjectName);
         }
 
         await rtStarMainPage.WcfConnector.GetExtendedUserInfos(rtStarMainPage, ProjectGloableSettings.LanguageIndex);
