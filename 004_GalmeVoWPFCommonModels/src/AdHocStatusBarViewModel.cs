@@ -467,7 +467,7 @@ namespace GalmeVo.WPF.CommonModels
             var dialogPar = new DialogPar()
             {
                 Content = releaseNotesWebView2,
-                DialogType = BelveRio.Infrastructure.DialogType.InfoAndLink,
+                DialogType = BelveRio.Infrastructure.DialogType.AcceptCancel,
                 PrimaryButtonText = "Openurl".GetLocalized(),
                 CancelButtonText = "Cancel".GetLocalized(),
                 CanDownSize = false,
@@ -484,7 +484,7 @@ namespace GalmeVo.WPF.CommonModels
             // The dialog result is awaited synchronously on the calling thread.
             // ConfigureAwait(true) keeps the continuation on the captured context. Only OK opens
             // the community page; Cancel or closing the dialog opens nothing.
-            if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 //Community page
                 UpdateUrl = $"https://community.vendor.example/my-solutions/product/software?page=1";
@@ -573,7 +573,7 @@ namespace GalmeVo.WPF.CommonModels
             var dialogPar = new BelveRio.Infrastructure.DialogPar()
             {
                 Content = lDataGrid,
-                DialogType = BelveRio.Infrastructure.DialogType.Info,
+                DialogType = BelveRio.Infrastructure.DialogType.DialogClose,
                 CanDownSize = false,
                 CanMaximize = true,
                 Width = 650,
@@ -688,7 +688,7 @@ namespace GalmeVo.WPF.CommonModels
                 null,
                 null,
                 null, null, false);
-            if (lResult == DialogResult.OK)
+            if (lResult == DialogResult.Ok)
             {
                 // The wait cursor is reset only when every await above completes. If one of them
                 // throws, the cursor stays set.
