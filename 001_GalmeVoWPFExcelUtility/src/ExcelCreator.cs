@@ -67,6 +67,12 @@ namespace GalmeVo.WPF.ExcelUtility
         public static IWorkbook Workbook { get; set; }
 
         /// <summary>
+        /// Saves the filled workbook (workbook, dynamic Excel, open Excel); by default it asks for
+        /// the file with the save dialog.
+        /// </summary>
+        public static Action<IWorkbook, bool, bool> SaveWorkbook { get; set; } = SaveExport;
+
+        /// <summary>
         /// Writes one table to a single-sheet workbook. It sets the static Workbook, which the
         /// style helpers below read for GetNearestColor and StyleImpl, so they only work while an
         /// export has it assigned.
@@ -163,12 +169,12 @@ namespace GalmeVo.WPF.ExcelUtility
                             // only on the first row of the run; the rest are blanked.
                             if (row.Caption != currentHeader)
                             {
-                                sheet[currentAxisRowPosition + _BaseIndex, _BaseIndex].Value = row.Caption;
+                                sheet[currentAxisRowPosition + 2, _BaseIndex].Value = row.Caption;
                                 currentHeader = row.Caption;
                             }
                             else
                             {
-                                sheet[currentAxisRowPosition + _BaseIndex, _BaseIndex].Value = "";
+                                sheet[currentAxisRowPosition + 2, _BaseIndex].Value = "";
                             }
                         }
                         else
@@ -251,7 +257,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                 }
                                                 string format = GetExcelNumberFormat(nrDecimals, col.CellFormat);
                                                 style.NumberFormat = format;
-                                                sheet[currentAxisRowPosition + _BaseIndex, currentColIterator].CellStyle = style;
+                                                sheet[currentExcelRow, currentColIterator].CellStyle = style;
                                                 break;
                                             case ColRowDefinition.EColRowType.LabelPoint:
                                                 sheet[currentExcelRow, currentColIterator].Value = "";
@@ -259,7 +265,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                     Workbook, col, row);
                                                 if (labelPointStyle != null)
                                                 {
-                                                    sheet[currentAxisRowPosition + _BaseIndex, currentColIterator].CellStyle = labelPointStyle;
+                                                    sheet[currentExcelRow, currentColIterator].CellStyle = labelPointStyle;
                                                 }
                                                 break;
                                             case ColRowDefinition.EColRowType.Text:
@@ -271,7 +277,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                     Workbook, col, row);
                                                 if (textStyle != null)
                                                 {
-                                                    sheet[currentAxisRowPosition + _BaseIndex, currentColIterator]
+                                                    sheet[currentExcelRow, currentColIterator]
                                                         .CellStyle = textStyle;
                                                 }
                                                 break;
@@ -285,7 +291,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                     col, row);
                                                 if (labelStyle != null)
                                                 {
-                                                    sheet[currentAxisRowPosition + _BaseIndex, currentColIterator].CellStyle = labelStyle;
+                                                    sheet[currentExcelRow, currentColIterator].CellStyle = labelStyle;
                                                 }
                                                 break;
                                         }
@@ -301,7 +307,7 @@ namespace GalmeVo.WPF.ExcelUtility
 
                     // Saving happens inside the engine's using block. The workbook cannot be saved
                     // after the engine is disposed.
-                    SaveExport(Workbook, parameters.IsDynamicExcel, parameters.OpenExcel);
+                    SaveWorkbook(Workbook, parameters.IsDynamicExcel, parameters.OpenExcel);
                 }
                 catch (Exception ex)
                 {
@@ -417,12 +423,12 @@ namespace GalmeVo.WPF.ExcelUtility
                         {
                             if (row.Caption != currentHeader)
                             {
-                                sheet[currentAxisRowPosition + _BaseIndex, _BaseIndex].Value = row.Caption;
+                                sheet[currentAxisRowPosition + 2, _BaseIndex].Value = row.Caption;
                                 currentHeader = row.Caption;
                             }
                             else
                             {
-                                sheet[currentAxisRowPosition + _BaseIndex, _BaseIndex].Value = "";
+                                sheet[currentAxisRowPosition + 2, _BaseIndex].Value = "";
                             }
                         }
                         else
@@ -467,7 +473,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                 }
                                                 string format = GetExcelNumberFormat(nrDecimals, col.CellFormat);
                                                 style.NumberFormat = format;
-                                                sheet[currentAxisRowPosition + _BaseIndex, currentExcelCol].CellStyle = style;
+                                                sheet[currentExcelRow, currentExcelCol].CellStyle = style;
                                                 break;
                                             case ColRowDefinition.EColRowType.LabelPoint:
                                                 sheet[currentExcelRow, currentExcelCol].Value = "";
@@ -475,7 +481,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                     sheet[currentExcelRow, currentExcelCol].CellStyle, paras.PresTableDef, Workbook, col, row);
                                                 if (labelPointStyle != null)
                                                 {
-                                                    sheet[currentAxisRowPosition + +_BaseIndex, currentExcelCol].CellStyle = labelPointStyle;
+                                                    sheet[currentExcelRow, currentExcelCol].CellStyle = labelPointStyle;
                                                 }
                                                 break;
                                             case ColRowDefinition.EColRowType.Text:
@@ -484,7 +490,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                     sheet[currentExcelRow, currentExcelCol].CellStyle,paras.PresTableDef, Workbook, col, row);
                                                 if (textStyle != null)
                                                 {
-                                                    sheet[currentAxisRowPosition + _BaseIndex, currentExcelCol].CellStyle = textStyle;
+                                                    sheet[currentExcelRow, currentExcelCol].CellStyle = textStyle;
                                                 }
                                                 break;
                                             default:
@@ -492,7 +498,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                 var labelStyle = GetStyleColAndRowDef(sheet[currentExcelRow, currentExcelCol].CellStyle,paras.PresTableDef, Workbook,col, row);
                                                 if (labelStyle != null)
                                                 {
-                                                    sheet[currentAxisRowPosition + _BaseIndex, currentExcelCol].CellStyle = labelStyle;
+                                                    sheet[currentExcelRow, currentExcelCol].CellStyle = labelStyle;
                                                 }
                                                 break;
                                         }
@@ -506,7 +512,7 @@ namespace GalmeVo.WPF.ExcelUtility
                         currentExcelRow++;
                     }
                 }
-                SaveExport(Workbook, isDynamicExcel,openExcel);
+                SaveWorkbook(Workbook, isDynamicExcel,openExcel);
                 // Cleared after saving so the static reference does not keep the disposed workbook
                 // alive.
                 Workbook = null;
@@ -762,7 +768,7 @@ namespace GalmeVo.WPF.ExcelUtility
             style.Font.Bold = app.FontData.Bold;
             style.Font.Italic = app.FontData.Italic;
             style.Font.Strikethrough = app.FontData.Strikeout;
-            style.Font.Subscript = true;
+            style.Font.Subscript = false;
             style.Font.Underline = unterline;
             style.Font.Size = fontsize;
             return style;
