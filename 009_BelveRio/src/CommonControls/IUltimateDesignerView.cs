@@ -2,7 +2,7 @@ using BelveRio.ViewModels;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Map;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using System;

@@ -2,7 +2,7 @@ using GalmeVo.WPF.StaticHelpers;
 using BelveRio.MVVM;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.StarAnalysisOptions;
+using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Table;
 using System;
@@ -347,7 +347,7 @@ public class TableOptionsOthersViewModel : ViewModelBase
 
         ReverseSignIsChecked = new bool?(rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.ReverseSign));
 
-        RandomizeIsChecked = new bool?(rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.OneRandomLevel));
+        RandomizeIsChecked = new bool?(rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Randomize));
 
         PrintMultiplePagesIsChecked = new bool?(rtTableDef.PrintMultiPages);
 
@@ -431,14 +431,14 @@ public class TableOptionsOthersViewModel : ViewModelBase
 
         if (RandomizeIsChecked.HasValue && RandomizeIsChecked.Value)
         {
-            if (!rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.OneRandomLevel))
+            if (!rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Randomize))
             {
-                rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(EPLanravanDataOption.OneRandomLevel);
+                rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(EPLanravanDataOption.Randomize);
             }
         }
-        else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.OneRandomLevel))
+        else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Randomize))
         {
-            rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Remove(EPLanravanDataOption.OneRandomLevel);
+            rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Remove(EPLanravanDataOption.Randomize);
         }
 
         if (PrintMultiplePagesIsChecked.HasValue)
