@@ -39,12 +39,10 @@ using BelveRio.Infrastructure;
 using Syncfusion.Windows.Tools.Controls;
 using GalmeVo.WPF.Presentation.Controls;
 using System.Threading.Tasks;
-using CalvoVia.Common.Base;
 using CalvoVia.SerialPdf;
 using GalmeVo.WPF.Localization;
 using System.Diagnostics.CodeAnalysis;
 using GalmeVo.WPF.CommonControls.Controls.Reporting;
-using CalvoVia.Charting;
 
 
 namespace GalmeVo.WPF.Presentation

@@ -1,7 +1,6 @@
 using BelveRio;
 using BelveRio.Infrastructure;
 using GalmeVo.WPF.Presentation.Helpers;
-using CalvoVia.Extensions;
 using Unity;
 using System;
 using System.Windows;

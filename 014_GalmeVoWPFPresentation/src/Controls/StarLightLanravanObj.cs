@@ -23,7 +23,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Controls;
 using CalvoVia.Controls.LanravanObjects;
 using CalvoVia.Functions;
-using CalvoVia.Helpers;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;

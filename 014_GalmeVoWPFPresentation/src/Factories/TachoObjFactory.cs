@@ -13,7 +13,6 @@ using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Controls;
 using CalvoVia.Controls.Tacho;
-using CalvoVia.StarCollections;
 using CalvoVia.Themes;
 using Unity;
 

@@ -1,7 +1,6 @@
 using CalvoVia.AllPower;
 using CalvoVia.Controls;
 using CalvoVia.MetaInfos;
-using CalvoVia.StarCollections;
 using VelnoNia.Helpers;
 using VelnoNia;
 using Unity;

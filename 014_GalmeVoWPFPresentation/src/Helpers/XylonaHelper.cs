@@ -21,8 +21,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Threading;
 using CalvoVia.Controls;
-using CalvoVia.Enums;
-using CalvoVia.Structures;
 using BelveRio;
 using PrinoVia;
 using Syncfusion.Data.Extensions;

@@ -28,7 +28,6 @@ using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Themes;
-using TalveTroPresentationBase;
 using System;
 using System.Collections.Generic;
 using System.Drawing.Printing;

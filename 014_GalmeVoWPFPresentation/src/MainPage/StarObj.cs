@@ -14,12 +14,10 @@ using BelveRio.Infrastructure;
 using BelveRio.ViewModels;
 
 using CalvoVia.AllPower;
-using CalvoVia.AllPowerData;
 using CalvoVia.Controls;
 
 using CalvoVia.Controls.ItemObjects;
 using CalvoVia.Controls.LanravanObjects;
-using CalvoVia.Helpers;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
 using VelnoNia;
@@ -49,7 +47,6 @@ using ListBox = GalmeVo.WPF.CommonControls.Controls.Common.ListBox;
 using TreeView = GalmeVo.WPF.CommonControls.Controls.Common.TreeView;
 using UserControl = GalmeVo.WPF.CommonControls.Controls.Common.UserControl;
 using CommonDims = CalvoVia.MetaInfos.StarDims;
-using DimDragEventArgs = CalvoVia.Server.DimDragEventArgs;
 
 namespace GalmeVo.WPF.Presentation.MainPage
 {

@@ -22,7 +22,6 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using Microsoft.Web.WebView2.Wpf;
 using GalmeVo.WPF.StaticHelpers;
 using BelveRio.Restrictions;
-using CalvoVia.DataTypes.Convert;
 
 namespace GalmeVo.WPF.Presentation.NativeControls
 {

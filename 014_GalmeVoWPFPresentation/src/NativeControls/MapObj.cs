@@ -1,8 +1,6 @@
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.StaticHelpers;
-using CalvoVia.Client.Dependencys;
-using CalvoVia.ClientFunctions;
 using CalvoVia.Controls;
 using CalvoVia.Controls.Map;
 using BelveRio.Handler;

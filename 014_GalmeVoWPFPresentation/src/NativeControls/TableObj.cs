@@ -25,7 +25,6 @@ using CalvoVia.Controls.LanravanObjects;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
-using CalvoVia.Services;
 using Syncfusion.Windows.ComponentModel;
 using Syncfusion.Windows.Controls.Grid;
 using Syncfusion.Windows.Controls.Scroll;
