@@ -216,6 +216,16 @@ namespace VelnoNia
         /// </summary>
         Task<bool> ResetPageFromContextMenu(bool loadPageFromServer, bool completeReset = true);
 
+        /// <summary>
+        /// Resets the actual page; completeReset defaults to true.
+        /// </summary>
+        Task<bool> ResetPage(bool loadPageFromServer, bool completeReset = true);
+
+        /// <summary>
+        /// The page whose objects are laid over every other page.
+        /// </summary>
+        IStarPage LayoutPage { get; set; }
+
         Task RestartServerNewProject(bool reloadcache, bool message, Action delegateIn);
 
         Task ResetServerCache(bool message, Action delegateIn);

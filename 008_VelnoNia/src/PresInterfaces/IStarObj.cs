@@ -153,6 +153,18 @@ namespace VelnoNia.PresInterfaces
         void SetSilverlightControlOriginalFe(object controlIn);
 
         /// <summary>
+        /// The object's own control, and the control that wraps it on the page.
+        /// </summary>
+        System.Windows.FrameworkElement SilverlightControlOriginalFe { get; set; }
+
+        System.Windows.FrameworkElement SilverlightControlWrappedFe { get; set; }
+
+        /// <summary>
+        /// The object's id, created on first read.
+        /// </summary>
+        string AAGuid { get; }
+
+        /// <summary>
         /// Shows the message asynchronously.
         /// </summary>
         Task ShowMessage(string message);
