@@ -53,7 +53,7 @@ namespace GalmeVo.WPF.Localization
         /// Abstract elements of the four special dimension types get a localized fixed label; every
         /// other element keeps its own Caption.
         /// </summary>
-        public static string GetLocalized(StarElement pmStarElement)
+        public static string GetLocalized(this StarElement pmStarElement)
         {
             if (pmStarElement.isAbstract)
             {
