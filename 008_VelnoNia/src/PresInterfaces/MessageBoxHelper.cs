@@ -5,7 +5,13 @@ namespace VelnoNia.PresInterfaces
         Information,
         Warning,
         Exclamation,
-        Question
+        Question,
+        /// <summary>
+        /// Asterisk is another name for Information.
+        /// </summary>
+        Asterisk = Information,
+        Hand = Question + 1,
+        None
     }
     public enum MessageBoxDefaultButton
     {
@@ -22,6 +28,11 @@ namespace VelnoNia.PresInterfaces
         Ok = 0x000,
         Cancel = 0x001,
         YesNo = 0x002,
-        YesNoCancel = 0x003
+        YesNoCancel = 0x003,
+        /// <summary>
+        /// OK and OKCancel are other names for Ok and Cancel (an OK and a Cancel button).
+        /// </summary>
+        OK = Ok,
+        OKCancel = Cancel
     }
 }
