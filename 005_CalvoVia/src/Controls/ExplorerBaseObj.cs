@@ -7,12 +7,9 @@ namespace CalvoVia.Controls
     [ProtoContract]
     public class ExplorerBaseObj : PresBaseObj
     {
-        /// <summary>
-        /// The text and uid arguments reach Construct in swapped positions.
-        /// </summary>
         public ExplorerBaseObj(string nameIn, string uidIn, string textIn, int xIn, int yIn, int widthIn, int heightIn)
         {
-            Construct(nameIn, textIn, uidIn, xIn, yIn, widthIn, heightIn, EObjectType.ExplorerBar);
+            Construct(nameIn, uidIn, textIn, xIn, yIn, widthIn, heightIn, EObjectType.ExplorerBar);
         }
 
         public ExplorerBaseObj()

@@ -11,7 +11,7 @@ namespace CalvoVia.Controls
     {
         public GroupBoxBaseObj(string nameIn, string uidIn, string textIn, int xIn, int yIn, int widthIn, int heightIn)
         {
-            Construct(nameIn, textIn, uidIn, xIn, yIn, widthIn, heightIn, EObjectType.Groupbox);
+            Construct(nameIn, uidIn, textIn, xIn, yIn, widthIn, heightIn, EObjectType.Groupbox);
         }
 
         public GroupBoxBaseObj()

@@ -38,6 +38,7 @@ namespace CalvoVia.Controls
     [ProtoInclude(537, typeof(ShapeBaseObj))]
     [ProtoInclude(538, typeof(ToggleBaseObj))]
     [ProtoInclude(539, typeof(DataFieldBaseObj))]
+    [ProtoInclude(540, typeof(GroupBoxBaseObj))]
     public class PresBaseObj : INotifyPropertyChanged
     {
         #region INIT

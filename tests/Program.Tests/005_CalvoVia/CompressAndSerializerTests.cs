@@ -1,6 +1,7 @@
 using System.Linq;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
+using CalvoVia.Controls;
 using CalvoVia.Functions;
 using CalvoVia.MetaInfos;
 using Xunit;
@@ -114,6 +115,22 @@ namespace Program.Tests.CalvoVia
             Assert.True(options.Equals(copy));
             copy.Decimals = 3;
             Assert.False(options.Equals(copy));
+        }
+
+        [Fact]
+        public void PageObjectsKeepTheirKindThroughACopy()
+        {
+            var objects = new System.Collections.Generic.List<PresBaseObj>
+            {
+                new GroupBoxBaseObj("Box", "U1", "Caption", 1, 2, 250, 125),
+                new SingleFieldBaseObj("Field", "U2", "Value", 3, 4, 120, 25) { ResourceCaption = "Sales" }
+            };
+
+            var copy = CloneFunction.CloneInstance(objects);
+
+            Assert.IsType<GroupBoxBaseObj>(copy[0]);
+            Assert.Equal("Caption", copy[0].Text);
+            Assert.Equal("Sales", Assert.IsType<SingleFieldBaseObj>(copy[1]).ResourceCaption);
         }
     }
 }

@@ -14,7 +14,7 @@ using ProtoBuf;
 namespace CalvoVia.Controls.LanravanObjects
 {	
 	/// <summary>
-	/// ProtoInclude tags 801-810 identify the subtype on the wire; renumbering them breaks
+	/// ProtoInclude tags 801-811 identify the subtype on the wire; renumbering them breaks
 	/// previously stored data.
 	/// </summary>
 	[ProtoContract]
@@ -28,6 +28,7 @@ namespace CalvoVia.Controls.LanravanObjects
 	[ProtoInclude(808, typeof(BulletGraphBaseObj))]
 	[ProtoInclude(809, typeof(SingleFieldBaseObj))]
 	[ProtoInclude(810, typeof(ExcelBaseObj))]
+	[ProtoInclude(811, typeof(MultiDoc.MultiDocBaseObj))]
 	public class LanravanObjBaseObj : PresBaseObj
 	{
 		private string guid;
