@@ -246,7 +246,8 @@ namespace CalvoVia.AllPower
             SetzeZelleWennKlickAufText = 49,
             TableAction = 50,
             Zieltabelle = 51,
-            ZuletztOffeneDokumente = 52
+            ZuletztOffeneDokumente = 52,
+            ÖffneKarte = 53
         }
 
     /// <summary>
