@@ -9,8 +9,8 @@ namespace CalvoVia.Appearance
     [ProtoContract]
     public class PresAppearance
     {
-        public enum HAlign { Default, Left, Center, Right, AlignLeft = 4, Auto = 5, Block = 6, CENTER = Center, Centre = 7, HCENTER = 8, H_LEFT = 9, Justify = 10, LEFT = Left, LanravanAlignCenter = 11, LanravanAlignJustify = 12, LanravanAlignLeft = 13, LanravanAlignRight = 14, None = 15, NotSet = 16, Notset = NotSet, RIGHT = Right, Standard = 17, UNDEFINED = 18, Undefined = UNDEFINED, aCenter = 19, aLeft = 20, aNone = 21, aRight = 22, center = Center, hNone = 23 };
-        public enum VAlign { Default, Top, Middle, Bottom, AlignTop = 4, Auto = 5, BOTTOM = Bottom, Block = 6, CENTER = 7, Center = CENTER, Justify = 8, Left = 9, None = 10, NotSet = 11, Notset = NotSet, Standard = 12, Stretch = 13, TOP = Top, UNDEFINED = 14, Undefined = UNDEFINED, VCentre = 15, V_TOP = 16, aBottom = 17, aMiddle = 18, aNone = 19, aTop = 20, vNone = 21 };
+        public enum HAlign { Default, Left, Center, Right, AlignLeft = Left, Auto = Default, Block = 4, CENTER = Center, Centre = Center, HCENTER = Center, H_LEFT = Left, Justify = 5, LEFT = Left, LanravanAlignCenter = Center, LanravanAlignJustify = Justify, LanravanAlignLeft = Left, LanravanAlignRight = Right, None = Default, NotSet = Default, Notset = NotSet, RIGHT = Right, Standard = 6, UNDEFINED = Default, Undefined = UNDEFINED, aCenter = Center, aLeft = Left, aNone = Default, aRight = Right, center = Center, hNone = Default };
+        public enum VAlign { Default, Top, Middle, Bottom, AlignTop = Top, Auto = Default, BOTTOM = Bottom, Block = 4, CENTER = Middle, Center = CENTER, Justify = 5, Left = 6, None = Default, NotSet = Default, Notset = NotSet, Standard = 7, Stretch = 8, TOP = Top, UNDEFINED = Default, Undefined = UNDEFINED, VCentre = Middle, V_TOP = Top, aBottom = Bottom, aMiddle = Middle, aNone = Default, aTop = Top, vNone = Default };
         public enum Alpha { Default, UseAlphaLevel, Opaque, Transparent };
 
         public PresAppearance()

@@ -54,7 +54,8 @@ namespace CalvoVia.Planner
         NeighbourCell,
         INPUTVALUE = InputValue,
         NEIGHBOURCELL = NeighbourCell,
-        Neighbour = 2
+        Neighbour = NeighbourCell,
+        None = InputValue
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ namespace CalvoVia.Project
         public Byte[] Data { get; set; }
         public Byte[] Data2 { get; set; }
         public Boolean UpdateNecessary { get; set; }
-        public ESerializerTypeResult SerializerTypeResult { get; set; }
+        public Functions.CompressAndSerializer.ESerializerType SerializerTypeResult { get; set; }
         public Int32 ActualSessionID { get; set; }
         public String StringResult { get; set; }
         public String StringResult2 { get; set; }
