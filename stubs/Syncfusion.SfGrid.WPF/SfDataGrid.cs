@@ -291,6 +291,13 @@ namespace Syncfusion.UI.Xaml.Grid
         {
         }
 
+        /// <summary>The stand-in measures no text, so it reports no height of its own.</summary>
+        public bool GetAutoRowHeight(int rowIndex, GridRowSizingOptions options, out double autoHeight)
+        {
+            autoHeight = double.NaN;
+            return false;
+        }
+
         public virtual double CalculateCellWidth(GridColumn column, bool setWidth = true) => column.Width;
 
         public virtual double CalculateHeaderWidth(GridColumn column, bool setWidth = true) => column.Width;
@@ -303,7 +310,38 @@ namespace Syncfusion.UI.Xaml.Grid
 
         public PrintOrientation PrintPageOrientation { get; set; }
 
-        public object PrintManagerBase { get; set; }
+        public GridPrintManager PrintManagerBase { get; set; }
+    }
+
+    /// <summary>Prints a grid's rows; no output in the stand-in.</summary>
+    public class GridPrintManager
+    {
+        public GridPrintManager(SfDataGrid grid)
+        {
+            Grid = grid;
+        }
+
+        public SfDataGrid Grid { get; }
+    }
+
+    /// <summary>A cell of a grid row.</summary>
+    public class GridCell : ContentControl
+    {
+        public DataColumnBase ColumnBase { get; set; }
+    }
+
+    public enum AutoFitMode
+    {
+        Default,
+        SmartFit
+    }
+
+    /// <summary>The options of the row height calculation.</summary>
+    public class GridRowSizingOptions
+    {
+        public AutoFitMode AutoFitMode { get; set; }
+
+        public List<string> ExcludeColumns { get; set; } = new List<string>();
     }
 
     public enum PrintOrientation

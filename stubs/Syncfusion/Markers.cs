@@ -41,12 +41,6 @@ namespace Syncfusion.GridExcelConverter.WPF
     {
     }
 }
-namespace Syncfusion.Licensing
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Linq
 {
     internal static class NamespaceMarker
@@ -186,12 +180,6 @@ namespace Syncfusion.Windows.Controls.ScrollAxis
     }
 }
 namespace Syncfusion.Windows.Controls.TreeGrid
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Edit
 {
     internal static class NamespaceMarker
     {

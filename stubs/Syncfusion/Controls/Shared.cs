@@ -1,5 +1,6 @@
 // Stand-in for the Syncfusion.Windows.Shared controls (UpDown, MenuItemAdv, ...): plain controls on the
 // nearest WPF base with the members the program's code and XAML use; no drawing.
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -53,5 +54,16 @@ namespace Syncfusion.Windows.Shared
     {
         ExpandOnClick,
         ExpandOnMouseOver
+    }
+
+    /// <summary>Base of objects that tell of property changes.</summary>
+    public class NotificationObject : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public void RaisePropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
     }
 }

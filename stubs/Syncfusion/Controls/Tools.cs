@@ -121,12 +121,42 @@ namespace Syncfusion.Windows.Tools.Controls
         public static bool GetCanFloat(DependencyObject obj) => (bool)obj.GetValue(CanFloatProperty);
         public static void SetCanFloat(DependencyObject obj, bool value) => obj.SetValue(CanFloatProperty, value);
 
+        public static readonly DependencyProperty CanAutoHideProperty = DependencyProperty.RegisterAttached("CanAutoHide", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetCanAutoHide(DependencyObject obj) => (bool)obj.GetValue(CanAutoHideProperty);
+        public static void SetCanAutoHide(DependencyObject obj, bool value) => obj.SetValue(CanAutoHideProperty, value);
+        public static readonly DependencyProperty CanDockProperty = DependencyProperty.RegisterAttached("CanDock", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetCanDock(DependencyObject obj) => (bool)obj.GetValue(CanDockProperty);
+        public static void SetCanDock(DependencyObject obj, bool value) => obj.SetValue(CanDockProperty, value);
+        public static readonly DependencyProperty CollapseDefaultContextMenuItemsInDocumentTabProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInDocumentTab", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
+        public static bool GetCollapseDefaultContextMenuItemsInDocumentTab(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInDocumentTabProperty);
+        public static void SetCollapseDefaultContextMenuItemsInDocumentTab(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInDocumentTabProperty, value);
+        public static readonly DependencyProperty DesiredMaxWidthInDockedModeProperty = DependencyProperty.RegisterAttached("DesiredMaxWidthInDockedMode", typeof(double), typeof(DockingManager), new PropertyMetadata(double.PositiveInfinity));
+        public static double GetDesiredMaxWidthInDockedMode(DependencyObject obj) => (double)obj.GetValue(DesiredMaxWidthInDockedModeProperty);
+        public static void SetDesiredMaxWidthInDockedMode(DependencyObject obj, double value) => obj.SetValue(DesiredMaxWidthInDockedModeProperty, value);
+        public static readonly DependencyProperty ShowCloseMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetShowCloseMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseMenuItemProperty);
+        public static void SetShowCloseMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseMenuItemProperty, value);
+        public static readonly DependencyProperty ShowCloseAllMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseAllMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetShowCloseAllMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseAllMenuItemProperty);
+        public static void SetShowCloseAllMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseAllMenuItemProperty, value);
+        public static readonly DependencyProperty ShowCloseAllButThisMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseAllButThisMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetShowCloseAllButThisMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseAllButThisMenuItemProperty);
+        public static void SetShowCloseAllButThisMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseAllButThisMenuItemProperty, value);
+
         public ObservableCollection<UIElement> Children { get; } = new ObservableCollection<UIElement>();
 
         public event DockStateChangedEventHandler DockStateChanged;
+
+        public event EventHandler<CloseTabEventArgs> DocumentTabClosed;
     }
 
     public delegate void DockStateChangedEventHandler(FrameworkElement sender, DockStateEventArgs e);
+
+    /// <summary>The arguments of a closed document tab.</summary>
+    public class CloseTabEventArgs : EventArgs
+    {
+        public FrameworkElement TargetTabItem { get; set; }
+    }
 
     public class DockStateEventArgs : EventArgs
     {
@@ -145,7 +175,7 @@ namespace Syncfusion.Windows.Tools.Controls
         public static readonly DependencyProperty SelectedContentProperty = DependencyProperty.Register(nameof(SelectedContent), typeof(object), typeof(GroupBar), new PropertyMetadata(null));
         public object SelectedContent { get => (object)GetValue(SelectedContentProperty); set => SetValue(SelectedContentProperty, value); }
 
-        public event RoutedPropertyChangedEventHandler<object> SelectedObjectChanged;
+        public event RoutedEventHandler SelectedObjectChanged;
     }
 
     public class GroupBarItem : HeaderedContentControl
