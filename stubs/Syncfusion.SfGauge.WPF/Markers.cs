@@ -1,10 +1,4 @@
 // Namespaces that the program's code names in using directives and that hold nothing it uses.
-namespace Syncfusion.UI.Xaml.Gauges
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.UI.Xaml.CircularGauge
 {
     internal static class NamespaceMarker

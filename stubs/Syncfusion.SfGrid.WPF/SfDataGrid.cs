@@ -170,6 +170,26 @@ namespace Syncfusion.UI.Xaml.Grid
         }
     }
 
+    /// <summary>A context menu of the grid.</summary>
+    public class AbstractMenu : ContextMenu
+    {
+    }
+
+    /// <summary>Where the grid's localized texts come from.</summary>
+    public static class GridResourceWrapper
+    {
+        public static System.Reflection.Assembly ResourceAssembly { get; private set; }
+
+        public static string ResourceBaseName { get; private set; }
+
+        /// <summary>Names the assembly and base name of the resources the grid's texts are read from.</summary>
+        public static void SetResources(System.Reflection.Assembly assembly, string baseName)
+        {
+            ResourceAssembly = assembly;
+            ResourceBaseName = baseName;
+        }
+    }
+
     /// <summary>The renderers of a grid by cell type.</summary>
     public class GridCellRendererCollection : Dictionary<string, GridCellRendererBase>
     {
@@ -492,5 +512,24 @@ namespace Syncfusion.UI.Xaml.Grid
 
     public class GridRowDroppedEventArgs : GridRowDragOverEventArgs
     {
+    }
+}
+
+namespace Syncfusion.UI.Xaml.Grid.Helpers
+{
+    /// <summary>Finds cells of a grid.</summary>
+    public static class SelectionHelper
+    {
+        /// <summary>The cell at a row and column index (row 0 is the header row); null outside the records.</summary>
+        public static GridCellInfo GetGridCellInfo(SfDataGrid dataGrid, RowColumnIndex rowColumnIndex)
+        {
+            int recordIndex = rowColumnIndex.RowIndex - 1 - (dataGrid.FilterRowPosition != FilterRowPosition.None ? 1 : 0);
+            var records = dataGrid.View?.Records;
+            if (records == null || recordIndex < 0 || recordIndex >= records.Count || rowColumnIndex.ColumnIndex < 0 || rowColumnIndex.ColumnIndex >= dataGrid.Columns.Count)
+            {
+                return null;
+            }
+            return new GridCellInfo(dataGrid.Columns[rowColumnIndex.ColumnIndex], records[recordIndex].Data, records[recordIndex]);
+        }
     }
 }

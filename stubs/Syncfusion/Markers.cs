@@ -95,18 +95,6 @@ namespace Syncfusion.UI.Xaml.Charts.Palette
     {
     }
 }
-namespace Syncfusion.UI.Xaml.Maps
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.UI.Xaml.SunburstChart
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.UI.Xaml.TreeMap
 {
     internal static class NamespaceMarker

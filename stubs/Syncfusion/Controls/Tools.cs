@@ -187,3 +187,48 @@ namespace Syncfusion.Windows.Tools.Controls
     {
     }
 }
+
+namespace Syncfusion.Windows.Tools.Controls
+{
+    public enum CloseButtonType
+    {
+        Common,
+        Individual,
+        IndividualOnMouseOver,
+        Hide
+    }
+
+    public delegate void TabClosedEventHandler(object sender, CloseTabEventArgs e);
+
+    /// <summary>The arguments of a click on a window's close button.</summary>
+    public class CloseButtonEventArgs : EventArgs
+    {
+        public FrameworkElement TargetItem { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>The arguments of a coming change of a window's dock state.</summary>
+    public class DockStateChangingEventArgs : EventArgs
+    {
+        public FrameworkElement TargetItem { get; set; }
+
+        public DockState OldState { get; set; }
+
+        public DockState NewState { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>A check box stand-in.</summary>
+    public class CheckBoxAdv : CheckBox
+    {
+    }
+
+    /// <summary>A text box stand-in with a watermark.</summary>
+    public class WatermarkTextBox : TextBox
+    {
+        public static readonly DependencyProperty WatermarkTextProperty = DependencyProperty.Register(nameof(WatermarkText), typeof(string), typeof(WatermarkTextBox), new PropertyMetadata(null));
+        public string WatermarkText { get => (string)GetValue(WatermarkTextProperty); set => SetValue(WatermarkTextProperty, value); }
+    }
+}

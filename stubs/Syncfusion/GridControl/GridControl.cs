@@ -13,6 +13,8 @@ using Syncfusion.Windows.Controls.Scroll;
 
 namespace Syncfusion.Windows.Controls.Cells
 {
+    using Syncfusion.Windows.Controls.Scroll;
+
     /// <summary>A row and column position in a cell grid.</summary>
     public struct RowColumnIndex : IEquatable<RowColumnIndex>
     {
@@ -89,8 +91,13 @@ namespace Syncfusion.Windows.Controls.Cells
         public double Bottom { get; set; }
     }
 
+    /// <summary>A tool tip of a cell.</summary>
+    public class ToolTip : System.Windows.Controls.ToolTip
+    {
+    }
+
     /// <summary>The sizes of the rows or columns of a grid, with hidden lines.</summary>
-    public class LineSizeCollection
+    public class LineSizeCollection : IPaddedEditableLineSizeHost
     {
         private readonly Dictionary<int, double> rtSizes = new Dictionary<int, double>();
         private readonly HashSet<int> rtHidden = new HashSet<int>();
@@ -145,6 +152,20 @@ namespace Syncfusion.Windows.Controls.Cells
 
 namespace Syncfusion.Windows.Controls.Scroll
 {
+    /// <summary>Line sizes that can be read and set by index.</summary>
+    public interface IPaddedEditableLineSizeHost
+    {
+        double DefaultLineSize { get; set; }
+
+        int LineCount { get; set; }
+
+        double this[int index] { get; set; }
+
+        void SetHidden(int from, int to, bool hide);
+
+        bool GetHidden(int index, out int repeatCount);
+    }
+
     /// <summary>A scroll bar's state.</summary>
     public class ScrollInfo
     {
