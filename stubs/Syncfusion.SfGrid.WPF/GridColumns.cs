@@ -161,6 +161,8 @@ namespace Syncfusion.UI.Xaml.Grid
 
     public class GridColumn : GridColumnBase
     {
+        /// <summary>The width the column is shown with: its width, else its minimum width.</summary>
+        public double ActualWidth => !double.IsNaN(Width) ? Width : !double.IsNaN(MinimumWidth) ? MinimumWidth : 0d;
     }
 
     public class GridTextColumnBase : GridColumn

@@ -409,6 +409,14 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     /// <summary>The row drag and drop of a tree grid.</summary>
     public class TreeGridRowDragDropController
     {
+        protected virtual void ProcessOnDragStarting(System.Windows.Input.MouseEventArgs args, RowColumnIndex rowColumnIndex)
+        {
+        }
+
+        protected virtual void ProcessOnDrop(DragEventArgs args, RowColumnIndex rowColumnIndex)
+        {
+        }
+
         public bool CanAutoExpand { get; set; }
 
         public event EventHandler<TreeGridRowDragStartEventArgs> DragStart;

@@ -30,6 +30,9 @@ namespace Syncfusion.Windows.Controls.Input
         public static readonly DependencyProperty ShowClearButtonProperty = DependencyProperty.Register(nameof(ShowClearButton), typeof(bool), typeof(SfTextBoxExt), new PropertyMetadata(false));
         public bool ShowClearButton { get => (bool)GetValue(ShowClearButtonProperty); set => SetValue(ShowClearButtonProperty, value); }
 
+        /// <summary>The index of the highlighted suggestion.</summary>
+        public int SuggestionIndex { get; set; } = -1;
+
         public event PropertyChangedCallback SelectedItemChanged;
 
         private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -50,5 +50,7 @@ namespace Syncfusion.Windows.Controls.Navigation
     /// <summary>An item of an <see cref="SfTreeNavigator"/>.</summary>
     public class SfTreeNavigatorItem : HeaderedItemsControl
     {
+        public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register(nameof(IsSelected), typeof(bool), typeof(SfTreeNavigatorItem), new PropertyMetadata(false));
+        public bool IsSelected { get => (bool)GetValue(IsSelectedProperty); set => SetValue(IsSelectedProperty, value); }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the series classes of Syncfusion.UI.Xaml.Charts: plain controls with the properties the
 // program's code and XAML set; no drawing.
 using System.Collections;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,6 +24,30 @@ namespace Syncfusion.UI.Xaml.Charts
         public bool ShowTooltip { get => (bool)GetValue(ShowTooltipProperty); set => SetValue(ShowTooltipProperty, value); }
         public static readonly DependencyProperty VisibilityOnLegendProperty = DependencyProperty.Register(nameof(VisibilityOnLegend), typeof(Visibility), typeof(ChartSeriesBase), new PropertyMetadata(Visibility.Visible));
         public Visibility VisibilityOnLegend { get => (Visibility)GetValue(VisibilityOnLegendProperty); set => SetValue(VisibilityOnLegendProperty, value); }
+        public static readonly DependencyProperty PaletteProperty = DependencyProperty.Register(nameof(Palette), typeof(ChartColorPalette), typeof(ChartSeriesBase), new PropertyMetadata(ChartColorPalette.None));
+        public ChartColorPalette Palette { get => (ChartColorPalette)GetValue(PaletteProperty); set => SetValue(PaletteProperty, value); }
+        public static readonly DependencyProperty ColorModelProperty = DependencyProperty.Register(nameof(ColorModel), typeof(ChartColorModel), typeof(ChartSeriesBase), new PropertyMetadata(null));
+        public ChartColorModel ColorModel { get => (ChartColorModel)GetValue(ColorModelProperty); set => SetValue(ColorModelProperty, value); }
+        public static readonly DependencyProperty TooltipTemplateProperty = DependencyProperty.Register(nameof(TooltipTemplate), typeof(DataTemplate), typeof(ChartSeriesBase), new PropertyMetadata(null));
+        public DataTemplate TooltipTemplate { get => (DataTemplate)GetValue(TooltipTemplateProperty); set => SetValue(TooltipTemplateProperty, value); }
+        public static readonly DependencyProperty LegendIconProperty = DependencyProperty.Register(nameof(LegendIcon), typeof(ChartLegendIcon), typeof(ChartSeriesBase), new PropertyMetadata(ChartLegendIcon.SeriesType));
+        public ChartLegendIcon LegendIcon { get => (ChartLegendIcon)GetValue(LegendIconProperty); set => SetValue(LegendIconProperty, value); }
+        public static readonly DependencyProperty LegendIconTemplateProperty = DependencyProperty.Register(nameof(LegendIconTemplate), typeof(DataTemplate), typeof(ChartSeriesBase), new PropertyMetadata(null));
+        public DataTemplate LegendIconTemplate { get => (DataTemplate)GetValue(LegendIconTemplateProperty); set => SetValue(LegendIconTemplateProperty, value); }
+        public static readonly DependencyProperty StrokeThicknessProperty = DependencyProperty.Register(nameof(StrokeThickness), typeof(double), typeof(ChartSeriesBase), new PropertyMetadata(1d));
+        public double StrokeThickness { get => (double)GetValue(StrokeThicknessProperty); set => SetValue(StrokeThicknessProperty, value); }
+        public static readonly DependencyProperty StrokeDashArrayProperty = DependencyProperty.Register(nameof(StrokeDashArray), typeof(DoubleCollection), typeof(ChartSeriesBase), new PropertyMetadata(null));
+        public DoubleCollection StrokeDashArray { get => (DoubleCollection)GetValue(StrokeDashArrayProperty); set => SetValue(StrokeDashArrayProperty, value); }
+
+        /// <summary>The drawn parts of the series.</summary>
+        protected ObservableCollection<ChartSegment> Segments { get; } = new ObservableCollection<ChartSegment>();
+
+        /// <summary>The data labels of the series.</summary>
+        public ObservableCollection<ChartAdornment> Adornments { get; } = new ObservableCollection<ChartAdornment>();
+
+        /// <summary>Makes a segment of the series' kind.</summary>
+        protected virtual ChartSegment CreateSegment() => new ChartSegment { Series = this };
+
         public static readonly DependencyProperty IsSeriesVisibleProperty = DependencyProperty.Register(nameof(IsSeriesVisible), typeof(bool), typeof(ChartSeriesBase), new PropertyMetadata(true));
         public bool IsSeriesVisible { get => (bool)GetValue(IsSeriesVisibleProperty); set => SetValue(IsSeriesVisibleProperty, value); }
     }
@@ -50,6 +75,14 @@ namespace Syncfusion.UI.Xaml.Charts
         public ChartSeries Series { get; set; }
 
         public Brush Interior { get; set; }
+
+        public double IconWidth { get; set; } = 8d;
+
+        public double IconHeight { get; set; } = 8d;
+
+        public Visibility IconVisibility { get; set; } = Visibility.Visible;
+
+        public double Opacity { get; set; } = 1d;
 
         public event PropertyChangedEventHandler PropertyChanged;
     }

@@ -40,8 +40,12 @@ namespace Syncfusion.Windows.Controls.Layout
     }
 
     /// <summary>An item of an <see cref="SfAccordion"/>.</summary>
-    public class SfAccordionItem : HeaderedContentControl
+    public class SfAccordionItem : HeaderedContentControl, IDisposable
     {
+        public void Dispose()
+        {
+        }
+
         public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register(nameof(IsSelected), typeof(bool), typeof(SfAccordionItem), new PropertyMetadata(false));
         public bool IsSelected { get => (bool)GetValue(IsSelectedProperty); set => SetValue(IsSelectedProperty, value); }
     }

@@ -148,6 +148,53 @@ namespace Syncfusion.Windows.Tools.Controls
         public event DockStateChangedEventHandler DockStateChanged;
 
         public event EventHandler<CloseTabEventArgs> DocumentTabClosed;
+
+        public static readonly DependencyProperty CollapseDefaultContextMenuItemsInDockProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInDock", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
+        public static bool GetCollapseDefaultContextMenuItemsInDock(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInDockProperty);
+        public static void SetCollapseDefaultContextMenuItemsInDock(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInDockProperty, value);
+        public static readonly DependencyProperty CollapseDefaultContextMenuItemsInFloatProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInFloat", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
+        public static bool GetCollapseDefaultContextMenuItemsInFloat(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInFloatProperty);
+        public static void SetCollapseDefaultContextMenuItemsInFloat(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInFloatProperty, value);
+        public static readonly DependencyProperty IsContextMenuVisibleProperty = DependencyProperty.RegisterAttached("IsContextMenuVisible", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetIsContextMenuVisible(DependencyObject obj) => (bool)obj.GetValue(IsContextMenuVisibleProperty);
+        public static void SetIsContextMenuVisible(DependencyObject obj, bool value) => obj.SetValue(IsContextMenuVisibleProperty, value);
+
+        public static readonly DependencyProperty ActiveWindowProperty = DependencyProperty.Register(nameof(ActiveWindow), typeof(FrameworkElement), typeof(DockingManager), new PropertyMetadata(null, OnActiveWindowChanged));
+        public FrameworkElement ActiveWindow { get => (FrameworkElement)GetValue(ActiveWindowProperty); set => SetValue(ActiveWindowProperty, value); }
+
+        public CloseButtonType DocumentCloseButtonType { get; set; }
+
+        public bool ShowTabItemContextMenu { get; set; }
+
+        /// <summary>The tab control that holds the document windows.</summary>
+        public DocumentContainer DocContainer { get; } = new DocumentContainer();
+
+        public event PropertyChangedCallback ActiveWindowChanged;
+
+        public event EventHandler<CloseButtonEventArgs> CloseButtonClick;
+
+        public event EventHandler<CloseTabEventArgs> CloseAllTabs;
+
+        public event EventHandler<CloseTabEventArgs> CloseOtherTabs;
+
+        public event EventHandler<DockStateChangingEventArgs> DockStateChanging;
+
+        public event TabClosedEventHandler TabClosed;
+
+        /// <summary>Makes the child with the given name the active window.</summary>
+        public void ActivateWindow(string name)
+        {
+            var window = Children.OfType<FrameworkElement>().FirstOrDefault(c => c.Name == name);
+            if (window != null)
+            {
+                ActiveWindow = window;
+            }
+        }
+
+        private static void OnActiveWindowChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((DockingManager)d).ActiveWindowChanged?.Invoke(d, e);
+        }
     }
 
     public delegate void DockStateChangedEventHandler(FrameworkElement sender, DockStateEventArgs e);
@@ -156,6 +203,13 @@ namespace Syncfusion.Windows.Tools.Controls
     public class CloseTabEventArgs : EventArgs
     {
         public FrameworkElement TargetTabItem { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>The tab control of a docking host's documents.</summary>
+    public class DocumentContainer : TabControl
+    {
     }
 
     public class DockStateEventArgs : EventArgs
@@ -211,9 +265,9 @@ namespace Syncfusion.Windows.Tools.Controls
     /// <summary>The arguments of a coming change of a window's dock state.</summary>
     public class DockStateChangingEventArgs : EventArgs
     {
-        public FrameworkElement TargetItem { get; set; }
+        public FrameworkElement TargetElement { get; set; }
 
-        public DockState OldState { get; set; }
+        public DockState PresentState { get; set; }
 
         public DockState NewState { get; set; }
 

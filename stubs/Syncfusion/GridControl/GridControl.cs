@@ -65,6 +65,13 @@ namespace Syncfusion.Windows.Controls.Cells
         public Pen Right { get; set; }
 
         public Pen Bottom { get; set; }
+
+        /// <summary>Clears all four borders.</summary>
+        public void ResetAll()
+        {
+            rtAll = null;
+            Left = Top = Right = Bottom = null;
+        }
     }
 
     /// <summary>The margins of a cell.</summary>
@@ -221,7 +228,9 @@ namespace Syncfusion.Windows.Controls.Grid
         Cells,
         Rows,
         Cols,
-        Table
+        Table,
+        Row = Rows,
+        Col = Cols
     }
 
     [Flags]
@@ -341,6 +350,9 @@ namespace Syncfusion.Windows.Controls.Grid
         public static GridRangeInfo Cols(int left, int right) => new GridRangeInfo(GridRangeInfoType.Cols, 0, Math.Min(left, right), int.MaxValue, Math.Max(left, right));
 
         public static GridRangeInfo Table() => new GridRangeInfo(GridRangeInfoType.Table, 0, 0, int.MaxValue, int.MaxValue);
+
+        /// <summary>The range from this range's top-left corner to the given bottom and right edges, of the same kind.</summary>
+        public GridRangeInfo ExpandRange(int top, int left, int bottom, int right) => new GridRangeInfo(RangeType == GridRangeInfoType.Empty ? GridRangeInfoType.Cells : RangeType, Math.Min(Top, top), Math.Min(Left, left), Math.Max(Bottom, bottom), Math.Max(Right, right));
 
         public bool Contains(int row, int column) => !IsEmpty && row >= Top && row <= Bottom && column >= Left && column <= Right;
     }
@@ -677,6 +689,13 @@ namespace Syncfusion.Windows.Controls.Grid
         public Thickness PrintPageMargin { get; set; }
 
         public event GridCellClickEventHandler CellClick;
+
+        /// <summary>The model's cell value query.</summary>
+        public event GridQueryCellInfoEventHandler QueryCellInfo
+        {
+            add => Model.QueryCellInfo += value;
+            remove => Model.QueryCellInfo -= value;
+        }
 
         public event EventHandler<SyncfusionRoutedEventArgs> CurrentCellEditingComplete;
 
