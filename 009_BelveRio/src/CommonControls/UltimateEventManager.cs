@@ -16,5 +16,15 @@ namespace BelveRio.CommonControls
             // The null check means raising with no subscribers does nothing.
             TemplatesChanged?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>
+        /// Raised with whether the private password button is shown.
+        /// </summary>
+        public event EventHandler<bool> PrivatePasswordOn;
+
+        public void InvokePrivatePasswordOn(bool isOn)
+        {
+            PrivatePasswordOn?.Invoke(this, isOn);
+        }
     }
 }
