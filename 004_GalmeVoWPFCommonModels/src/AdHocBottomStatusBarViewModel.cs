@@ -12,7 +12,6 @@ using BelveRio.MVVM;
 using BelveRio.ViewModels;
 using VelnoNia;
 using PrinoVia.Helpers;
-using CalvoVia.Interfaces;
 using CalvoVia.Project;
 using Unity;
 
