@@ -9,5 +9,6 @@ namespace BelveRio.Infrastructure
         Error,
         Info,
         Question,
+        Warning
     }
 }

@@ -196,6 +196,11 @@ namespace BelveRio.Infrastructure
                 {
                     primaryButtonText = "DialogClose".GetLocalized();
                 }
+                else if (dialogType == DialogType.OkCancel)
+                {
+                    primaryButtonText = "OK".GetLocalized();
+                    cancelButtonText = "cancel".GetLocalized();
+                }
                 else if (dialogType == DialogType.YesNo)
                 {
                     primaryButtonText = "Yes".GetLocalized();

@@ -13,6 +13,7 @@ namespace BelveRio.Infrastructure
         AddCancel,
         SelectCancel,
         RenameCancel,
-        DialogClose
+        DialogClose,
+        OkCancel
     }
 }
