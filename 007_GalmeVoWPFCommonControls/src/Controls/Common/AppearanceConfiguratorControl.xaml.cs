@@ -8,7 +8,6 @@ using BelveRio.Infrastructure;
 using PrinoVia.Helpers;
 using Microsoft.Xaml.Behaviors;
 using CalvoVia.Appearance;
-using CalvoVia.Enums;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using GalmeVo.WPF.Localization;
 using BelveRio.Infrastructure;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.Constants;
 using CalvoVia.MetaInfos;
 using Syncfusion.UI.Xaml.Grid;
 using Syncfusion.UI.Xaml.ScrollAxis;

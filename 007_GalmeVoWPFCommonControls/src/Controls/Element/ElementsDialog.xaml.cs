@@ -13,7 +13,6 @@ using BelveRio.Infrastructure;
 using BelveRio.Models;
 using VelnoNia;
 using PrinoVia.Helpers;
-using CalvoVia.Infrastructure;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using Syncfusion.UI.Xaml.Grid;

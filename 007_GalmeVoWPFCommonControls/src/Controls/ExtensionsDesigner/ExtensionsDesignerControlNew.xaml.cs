@@ -14,7 +14,6 @@ using BelveRio.Infrastructure;
 using VelnoNia;
 using VelnoNia.Helpers;
 using PrinoVia.Helpers;
-using CalvoVia.Helpers;
 using CalvoVia.MetaInfos;
 using Syncfusion.UI.Xaml.Grid;
 using Unity;

@@ -6,7 +6,7 @@ using CalvoVia.Appearance;
 using CalvoVia.Controls;
 using CalvoVia.Controls.ItemObjects;
 using CalvoVia.MetaInfos;
-using CalvoVia.Project.PresItemInfos;
+using static CalvoVia.Project.PresItemInfos;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

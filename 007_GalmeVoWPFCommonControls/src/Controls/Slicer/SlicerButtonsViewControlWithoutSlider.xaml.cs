@@ -29,7 +29,6 @@ using CalvoVia.MetaInfos;
 using BelveRio.CommonControls;
 using CalvoVia.AllPower;
 using Syncfusion.UI.Xaml.TreeGrid;
-using BelveRio.QueryInterface;
 using CalvoVia.Appearance;
 using CalvoVia.Project;
 

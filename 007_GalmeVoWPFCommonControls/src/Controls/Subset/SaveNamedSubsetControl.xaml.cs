@@ -7,7 +7,6 @@ using BelveRio.Infrastructure;
 using GalmeVo.WPF.Localization;
 using VelnoNia;
 using CalvoVia.MetaInfos;
-using CalvoVia.Extensions;
 using Syncfusion.UI.Xaml.TreeView.Engine;
 using Unity;
 

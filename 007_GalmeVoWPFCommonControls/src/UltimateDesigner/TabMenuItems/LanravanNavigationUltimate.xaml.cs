@@ -19,7 +19,6 @@ using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
-using CalvoVia.SessionHelper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -30,8 +29,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using BelveRio.PrivilegedObjects.Formulas;
-using CalvoVia.UsedDialogObjects;
 using Unity;
 
 namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems

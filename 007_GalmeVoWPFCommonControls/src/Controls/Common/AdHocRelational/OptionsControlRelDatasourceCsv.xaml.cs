@@ -18,7 +18,6 @@ using Syncfusion.UI.Xaml.TreeView;
 using Syncfusion.UI.Xaml.TreeView.Engine;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.CommonControls.Helpers;
-using CalvoVia.Helpers;
 using Unity;
 
 
