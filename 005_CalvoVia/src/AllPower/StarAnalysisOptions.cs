@@ -695,11 +695,11 @@ namespace CalvoVia.AllPower
                     return false;
 
 
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceDefault, pmStarAnalysisOptions.IndividualSlicerAppearanceDefault))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceDefault, pmStarAnalysisOptions.IndividualSlicerAppearanceDefault))
                     return false;
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceMulti, pmStarAnalysisOptions.IndividualSlicerAppearanceMulti))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceMulti, pmStarAnalysisOptions.IndividualSlicerAppearanceMulti))
                     return false;
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceSync, pmStarAnalysisOptions.IndividualSlicerAppearanceSync))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceSync, pmStarAnalysisOptions.IndividualSlicerAppearanceSync))
                     return false;
             }
 
@@ -847,11 +847,11 @@ namespace CalvoVia.AllPower
                     SlicerColorSync.isTransparent != pmStarAnalysisOptions.SlicerColorSync.isTransparent)
                     return false;
 
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceDefault, pmStarAnalysisOptions.IndividualSlicerAppearanceDefault))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceDefault, pmStarAnalysisOptions.IndividualSlicerAppearanceDefault))
                     return false;
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceMulti, pmStarAnalysisOptions.IndividualSlicerAppearanceMulti))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceMulti, pmStarAnalysisOptions.IndividualSlicerAppearanceMulti))
                     return false;
-                if (Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceSync, pmStarAnalysisOptions.IndividualSlicerAppearanceSync))
+                if (!Functions.CompressAndSerializer.Equal(IndividualSlicerAppearanceSync, pmStarAnalysisOptions.IndividualSlicerAppearanceSync))
                     return false;
             }
 
@@ -924,6 +924,14 @@ namespace CalvoVia.AllPower
 
             // True means every setting this method checks is equal.
             return true;
+        }
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public StarAnalysisOptions Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
         }
     } // class StarAnalysisOptions
 
