@@ -15,24 +15,35 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         public enum UserRoles
         {
             User,
-            Admin
+            Admin,
+            Developer,
+            Presenter,
+            ReadOnly
         }
 
         public enum FileHandlings
         {
             CopyMissing,
-            CopyAlways
+            CopyAlways,
+            ForceGlobalDir
         }
 
         public enum LoginTypes
         {
             All,
             Adhoc,
-            Dashboard
+            Dashboard,
+            // Other names the login code uses for the same types: every application selectable,
+            // or the ad-hoc one.
+            Default = All,
+            Normal = All,
+            AdHoc = Adhoc
         }
         public enum LoginView
         {   Standard,
-            Advanced
+            Advanced,
+            // The small login window is the standard view.
+            SmallWindow = Standard
         }
 
         /// <summary>
