@@ -75,7 +75,7 @@ namespace GalmeVo.WPF.Presentation.Controls
 
                 // The list is filled before any handler could fire on these boxes, because each
                 // box gets its IsChecked value before its handlers are attached in AddItem.
-                AddItem(element.GetElementCaptions(), position >= 0);
+                AddItem(LanguageHelper.GetElementCaptions(element), position >= 0);
             }
         }
 

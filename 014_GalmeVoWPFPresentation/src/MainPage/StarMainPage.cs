@@ -1865,7 +1865,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// <param name="stardim">original pres object dimension (doesn't change)</param>
         /// <param name="element">new dimension element</param>
         /// <returns></returns>
-        public StarElement SetActualElement(StarDim stardim, StarElement element, bool dothread, bool saveonserver)
+        public StarElement SetActualElement(StarDim stardim, StarElement element, bool dothread = false, bool saveonserver = true)
         {
             StarElement oldelement = null;
             if (element == null)
@@ -1888,9 +1888,8 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 vieworignaldim.ActualElement = MetaData.GetElementByCaptionFromDimOrSubset(stardim.Caption, vieworignaldim.ActualElementCaption );
             }
-            // Throws when no view dimension matches, because vieworignaldim is not checked for
-            // null here.
-            if (!(string.IsNullOrEmpty(vieworignaldim.ActualElementID)))
+            // Without a matching view dimension there is no stored actual element to take over.
+            if (vieworignaldim != null && !(string.IsNullOrEmpty(vieworignaldim.ActualElementID)))
             {
                 stardim.ActualElementID = vieworignaldim.ActualElementID;
                 stardim.ActualElementCaption = vieworignaldim.ActualElementCaption;
@@ -3686,7 +3685,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// The server answer is expected in ResultStarElement already; elementcaption and
         /// searchoption are only used in the error message or not at all.
         /// </summary>
-        public async Task<StarElement> SetElementValue(string dimcaption, string elementcaption, CalvoVia.MetaInfos.MetaData.ESearchOption searchoption, String newpage)
+        public async Task<StarElement> SetElementValue(string dimcaption, string elementcaption, CalvoVia.MetaInfos.MetaData.ESearchOption searchoption = CalvoVia.MetaInfos.MetaData.ESearchOption.Exact, String newpage = null)
         {
             StarElement element = null;
 
@@ -4549,7 +4548,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// then read from DocumentRawBytes, not from the returned ServerData. Returns null when the
         /// user is not allowed to import.
         /// </summary>
-        public String[] GetImportDefs(String dbName, int dbIntType, String cubeNameOrId, Boolean allowInteractiveIn, Action<String[]> callSelectImportDefWindowIn)
+        public String[] GetImportDefs(String dbName, int dbIntType, String cubeNameOrId, Boolean allowInteractiveIn, Action<String[]> callSelectImportDefWindowIn = null)
         {
             if (!(UserInfos.AllowClientImport || UserInfos.HasSyreVoAdmin))
             {

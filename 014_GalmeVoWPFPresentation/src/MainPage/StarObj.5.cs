@@ -56,7 +56,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		/// result, which only ContentsFavoritePage changes. Exceptions thrown inside the switch are
 		/// rethrown to the caller.
 		/// </summary>
-		private async ValueTask<bool> ExecuteInternalAction(object sender, ServerAction actionIn, string dothread, bool resetbusy, bool callAsyncIn = false)
+		private async ValueTask<bool> ExecuteInternalAction(object sender, ServerAction actionIn, bool dothread, bool resetbusy = false, bool callAsyncIn = false)
 		{
 			Logger.LogDebug($"START StarObj.ExecuteInternalAction Action =  {actionIn.ActionType}");
 			// A disabled action returns before anything is logged as finished, the busy indicator
@@ -196,7 +196,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							break;
 						}
 					case EActionType.SetDataOption:
-						await SetDataOption(sender, actionIn, dothread, resetbusy);
+						await SetDataOption(actionIn, this, sender, dothread, resetbusy);
 						break;
 
 					case EActionType.ClearDataOption:
@@ -385,22 +385,22 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							{
 								actionIn.Parameter = StarMainPage.ActPage.PageName.Text;
 							}
-							await ControlsVisualPrinter.PrintPage(actionIn, newPage: false);
+							await ControlsVisualPrinter.PrintPage(actionIn, false);
 							break;
 						}
 					case EActionType.PrintNewPage:
 						{
-							await ControlsVisualPrinter.PrintPage(actionIn, newPage: true);
+							await ControlsVisualPrinter.PrintPage(actionIn, true);
 							break;
 						}
 					case EActionType.PrintObject:
 						{
-							await ControlsVisualPrinter.PrintLanravanObject(targetObj, actionIn, printFit: false, printToPdf: false);
+							await ControlsVisualPrinter.PrintLanravanObject(targetObj, actionIn, false, false);
 							break;
 						}
 					case EActionType.PrintObjectToPdf:
 						{
-							await ControlsVisualPrinter.PrintLanravanObject(targetObj, actionIn, printFit: false, printToPdf: true);
+							await ControlsVisualPrinter.PrintLanravanObject(targetObj, actionIn, true, false);
 							break;
 						}
 					case EActionType.ShowAllPrintableHiddenObjects:
@@ -679,7 +679,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									// Captions that do not resolve in the data-source dimension
 									// are skipped without notice. The member list can therefore
 									// end up empty.
-									var starElement = StarMainPage.MetaData.Dims.GetElementByCaption(io.DataSourceDim.DimId, tempItem);
+									var starElement = StarMainPage.MetaData.Dims.GetElementByCaption(io.DataSourceDim.DimId, tempItem, ESearchOption.Exact);
 									if (starElement is not null)
 									{
 										serverAction.Elements.Add(starElement);
@@ -1780,7 +1780,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
 			foreach (string checkedItem in checkedListBox.GetCheckedItems())
 			{
-				var starElement = StarMainPage.MetaData.Dims.GetElementByCaption(io.DataSourceDim.DimId, checkedItem);
+				var starElement = StarMainPage.MetaData.Dims.GetElementByCaption(io.DataSourceDim.DimId, checkedItem, ESearchOption.Exact);
 				if (starElement is not null)
 				{
 					serverAction.Elements.Add(starElement);

@@ -87,7 +87,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     // Errors are shown and logged rather than thrown, so a failed lock query
                     // leaves the controls in their previous state.
                     GalmeVo.WPF.CommonControls.MsgBox.Show("Exception in StarObj.cs _CheckCtlLockStatus(): " + ex.Message);
-                    Logger.LogError("StarObj.cs _CheckCtlLockStatus()", ex);
+                    Logger.LogError("StarObj.cs _CheckCtlLockStatus(): " + ex);
                 }
 
                 return true;

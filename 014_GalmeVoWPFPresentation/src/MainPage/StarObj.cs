@@ -81,7 +81,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		public string XylonaSheetPath { get; set; }
 		*/
 
-		private async Task CallXylonaOrXlrRepositorySheet(string fileNameIn, bool isXlreportIn)
+		private async Task CallXylonaOrXlrRepositorySheet(string fileNameIn, bool isXlreportIn = false)
 		{
 			// A fresh StarObj is built for the sheet and its ThemeItem is looked up by resource
 			// ID. The inner break leaves only the inner loop, so a later theme group with the same

@@ -76,7 +76,7 @@ namespace GalmeVo.WPF.Presentation.Server
             {
                 // Formula-list-added actions are discarded rather than queued while actions are
                 // blocked.
-                if (serveraction.ActionType != ServerAction.EActionType.FormulaListAdded)
+                if (serveraction.ActionType != EActionType.FormulaListAdded)
                     this.starMainPage.BuildActions.AddBatchedServerAction(serveraction, starobj);
                 return;
             }

@@ -898,7 +898,7 @@ namespace GalmeVo.WPF.Presentation.Server
 
                 try
                 {
-                    CompressAndSerializer.ESerializerType serializertype = serverdata.SerializerTypeResult;
+                    CompressAndSerializer.ESerializerType serializertype = (CompressAndSerializer.ESerializerType)serverdata.SerializerTypeResult;
                     result = CompressAndSerializer.Deserialize<AllPowerResult>(serverdata.Data, out uncompressedsizetemp, serializertype) as AllPowerResult;
                 }
                 catch (Exception exe)
@@ -944,7 +944,7 @@ namespace GalmeVo.WPF.Presentation.Server
                 {
                     try
                     {
-                        CompressAndSerializer.ESerializerType serializertype = serverdata.SerializerTypeResult;
+                        CompressAndSerializer.ESerializerType serializertype = (CompressAndSerializer.ESerializerType)serverdata.SerializerTypeResult;
                         // uncompressedsizetemp is overwritten on each pass and not used for
                         // statistics in this method.
                         result = CompressAndSerializer.Deserialize<AllPowerResult>(serverdata.DataList[i], out uncompressedsizetemp, serializertype) as AllPowerResult;
@@ -961,7 +961,7 @@ namespace GalmeVo.WPF.Presentation.Server
             {
                 try
                 {
-                    CompressAndSerializer.ESerializerType serializertype = serverdata.SerializerTypeResult;
+                    CompressAndSerializer.ESerializerType serializertype = (CompressAndSerializer.ESerializerType)serverdata.SerializerTypeResult;
                     resultOut = CompressAndSerializer.Deserialize<AllPowerResult>(serverdata.Data, out uncompressedsizetemp, serializertype) as AllPowerResult;
                 }
                 catch (Exception exe)
@@ -2528,7 +2528,7 @@ namespace GalmeVo.WPF.Presentation.Server
             // encrypted before serialization.
             if (!string.IsNullOrEmpty(serveraddress))
             {
-                LoginInfos logininfos = new LoginInfos("Client", pw);
+                LoginInfos logininfos = new LoginInfos("Client", pw, false);
                 logininfos.Name = Encryption.EncryptString(logininfos.Name, encpw, encsalt);
                 logininfos.Password = Encryption.EncryptString(logininfos.Password, encpw, encsalt);
                 logininfos.NoSso = StarMainPage.StarSettings.NoSSO;
