@@ -53,12 +53,6 @@ namespace Syncfusion.Linq
     {
     }
 }
-namespace Syncfusion.Pdf
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Pdf.Graphics
 {
     internal static class NamespaceMarker
@@ -131,31 +125,7 @@ namespace Syncfusion.UI.Xaml.TreeNavigator
     {
     }
 }
-namespace Syncfusion.UI.Xaml.TreeView
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.UI.Xaml.TreeView.Engine
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.ComponentModel
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Windows.Controls
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Controls.Cells
 {
     internal static class NamespaceMarker
     {
@@ -185,12 +155,6 @@ namespace Syncfusion.Windows.Controls.Gantt
     {
     }
 }
-namespace Syncfusion.Windows.Controls.Grid
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Windows.Controls.Grid.ConditionalCells
 {
     internal static class NamespaceMarker
@@ -203,18 +167,6 @@ namespace Syncfusion.Windows.Controls.Grid.Converter
     {
     }
 }
-namespace Syncfusion.Windows.Controls.Layout
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Controls.Notification
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Windows.Controls.Ribbon
 {
     internal static class NamespaceMarker
@@ -222,12 +174,6 @@ namespace Syncfusion.Windows.Controls.Ribbon
     }
 }
 namespace Syncfusion.Windows.Controls.RichTextBoxAdv
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Controls.Scroll
 {
     internal static class NamespaceMarker
     {
@@ -257,25 +203,7 @@ namespace Syncfusion.Windows.PresentationRuntime
     {
     }
 }
-namespace Syncfusion.Windows.Shared
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Tools.Controls
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Windows.Tools.Range
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.XPS
 {
     internal static class NamespaceMarker
     {
