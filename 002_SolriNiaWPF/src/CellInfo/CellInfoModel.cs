@@ -1,7 +1,6 @@
 using SolriNia.WPF.CellInfo;
 using BelveRio;
 using PrinoVia;
-using PrinoVia.Audit;
 using System.Collections.Generic;
 
 namespace SolriNia.WPF.CellInfo

@@ -1,4 +1,3 @@
-using BelveRio.Exceptions;
 using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using System.Windows.Media;

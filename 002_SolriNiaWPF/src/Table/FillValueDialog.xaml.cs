@@ -1,5 +1,4 @@
 using GalmeVo.WPF.Localization;
-using GalmeVo.WPF.StaticHelpers.Helpers;
 using CalvoVia.Controls.Table;
 using System;
 using System.Windows;

@@ -1,4 +1,3 @@
-using TalveTro.WPF.AllPower.CView;
 using CalvoVia.AllPower;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;

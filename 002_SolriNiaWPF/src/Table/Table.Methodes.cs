@@ -4,27 +4,16 @@ using System.Windows;
 using System.Windows.Media;
 using Microsoft.Win32;
 using Syncfusion.Windows.Controls.Grid;
-using SolriNia.WPF.Chart;
 using SolriNia.WPF.Map;
-using SolriNia.WPF.Sunburst;
 using BelveRio;
 using VelnoNia;
-using VelnoNia.Client;
 using VelnoNia.CtrlInterfaces;
-using VelnoNia.PresModels;
-using VelnoNia.Printing;
-using VelnoNia.Utils;
 using PrinoVia;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
-using CalvoVia.AxisDefSets;
-using CalvoVia.Controls.Chart;
 using CalvoVia.Controls.Map;
-using CalvoVia.Controls.Sunburst;
 using CalvoVia.Controls.Table;
-using CalvoVia.Enums;
 using CalvoVia.MetaInfos;
-using GalmeVo.WPF.CommonControls.Enums;
 
 namespace SolriNia.WPF.Table
 {

@@ -1,18 +1,11 @@
-using SolriNia.WPF.BoxMessage;
-using SolriNia.WPF.Dialogs;
 using SolriNia.WPF.Document;
-using SolriNia.WPF.Sidebar;
-using BelveRio.Driver;
 using BelveRio.LocalServer.StarClient;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.Helpers;
-using VelnoNia.Services;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Controls.Table;
-using CalvoVia.StarClient;
-using CalvoVia.Language;
 using Syncfusion.UI.Xaml.TreeNavigator;
 using Syncfusion.Windows.Controls.Cells;
 using Syncfusion.Windows.Controls.Grid;
@@ -29,13 +22,10 @@ using CalvoVia.Controls.Structure.MemberId;
 using CalvoVia.Controls.Structure.Object;
 using CalvoVia.Controls.Structure.Script;
 using CalvoVia.Controls.Structure.StructureInfo;
-using CalvoVia.AllPower.CellInfos;
 using CalvoVia.Appearance;
 using CalvoVia.CeleraProtocoll.Data;
 using CalvoVia.StarClient.RegionDefinition;
 using CalvoVia.StarClient.RegProtocoll.Data.SearchCriteria;
-using CalvoVia.Universe;
-using CalvoVia.AllPower.Templates;
 using Syncfusion.Windows.Controls.Cells.CellRenderers;
 using System.Windows.Controls.Primitives;
 using Syncfusion.Windows.Controls.ComponentModel;
@@ -52,16 +42,10 @@ using Image = System.Windows.Controls.Image;
 using Color = System.Windows.Media.Color;
 using Path = System.IO.Path;
 using System.Windows.Media.Animation;
-using SolriNia.WPF.Ribbon;
-using VelnoNia.Views;
-using SolriNia.WPF.TreeNavigator;
-using CalvoVia.Query;
-using VelnoNia.Search;
 using Syncfusion.Linq;
 using BelveRio.LocalServer.SQLWcfServices;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
-using CalvoVia.Description;
 
 namespace SolriNia.WPF.Table
 {
@@ -73,6 +57,8 @@ namespace SolriNia.WPF.Table
 
     public partial class TableViewControl : UserControl, IDisposable, ITableViewControl, IViewControl, ITreeNavigator
     {
+        // second copy of TableViewControl.LayoutAllocation: the copy in TableViewControl.7.cs is kept
+#if SECOND_COPY
         public enum LayoutAllocation
         {
             Undefined,
@@ -80,6 +66,7 @@ namespace SolriNia.WPF.Table
             AtTheEnd,
             IntheMiddle
         }
+#endif
 
         /// <summary>
         /// Reinitializes the view control and forces the generation of the GridControl.

@@ -1,18 +1,10 @@
 using GalmeVo.WPF.CommonControls;
-using SolriNia.View;
 using SolriNia.WPF.Document;
-using BelveRio.Boxes;
-using BelveRio.MQTT;
-using BelveRio.Session;
 using VelnoNia.CtrlInterfaces;
 using PrinoVia;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Controls.Table;
-using CalvoVia.Extensions;
-using CalvoVia.Helpers;
-using TalveTroLocalize;
-using TalveTroPresentationBase.Controls;
 using Syncfusion;
 using Syncfusion.Data;
 using Syncfusion.Data.Extensions;
@@ -326,6 +318,8 @@ namespace SolriNia.WPF.Table
             }
         }
 
+        // second copy of TableViewControl.CellGrid_MouseLeftButtonUpAsync: the copy in TableViewControl.15.xaml.cs is kept
+#if SECOND_COPY
         /// <summary>
         /// A mouse release can end a row resize, so the summary rows are set back to their fixed
         /// height here.
@@ -334,6 +328,7 @@ namespace SolriNia.WPF.Table
         {
             SetSummaryRowsRowHeight();
         }
+#endif
 
         /// <summary>
         /// Rows whose caption matches BoldRowSubstring under the filter condition get SpaceRows as

@@ -11,7 +11,6 @@ using GalmeVo.WPF.Presentation.Helpers;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using BelveRio.Infrastructure;
-using BelveRio.Messages;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
@@ -36,7 +35,6 @@ using RowColumnIndex = Syncfusion.Windows.Controls.Cells.RowColumnIndex;
 using Size=System.Drawing.Size;
 using TextAlignment = System.Windows.TextAlignment;
 using UserControl = System.Windows.Controls.UserControl;
-using CalvoVia.AllPower.WriteValuesToDb;
 using Microsoft.Win32.SafeHandles;
 
 namespace SolriNia.WPF.Table

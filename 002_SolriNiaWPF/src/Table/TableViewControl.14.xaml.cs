@@ -3,7 +3,6 @@ namespace SolriNia.WPF.Table
     using GalmeVo.WPF.CommonControls.Helpers;
     using GalmeVo.WPF.Presentation;
     using GalmeVo.WPF.StaticHelpers;
-    using SolriNia.WPF.CustomEvents;
     using SolriNia.WPF.Helpers;
     using BelveRio.Infrastructure;
     using VelnoNia;
@@ -12,7 +11,6 @@ namespace SolriNia.WPF.Table
     using PrinoVia;
     using PrinoVia.Helpers;
     using CalvoVia.AllPower;
-    using CalvoVia.Controls.StatusBar;
     using CalvoVia.Controls.Table;
     using CalvoVia.MetaInfos;
     using CalvoVia.Server;
@@ -35,10 +33,7 @@ namespace SolriNia.WPF.Table
     using GalmeVo.WPF.Presentation.NativeControls;
     using SolriNia.WPF.TableOptions;
     using SolriNia.WPF.Document;
-    using SolriNia.WPF.Extensions;
-    using SolriNia.WPF.CellGridConverter;
     using PrinoVia.WPF.Ixlavo;
-    using GalmeVo.WPF.Presentation.Ixlavo;
     using Syncfusion.Windows.Controls.Input;
 
     /// <summary>

@@ -18,7 +18,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Table;
 using CalvoVia.Data.UserGuide;
-using CalvoVia.Query;
 using Syncfusion.UI.Xaml.Grid;
 using Syncfusion.Windows.Controls.Grid;
 using DataRow = System.Data.DataRow;
@@ -30,6 +29,8 @@ namespace SolriNia.WPF.Table
    /// </summary>
    public partial class TableViewControl
    {
+      // second copy of TableViewControl.fields rtAggregatedRowAppearanceIndexes, HasComments, rtDoubleArray, rtTableDefHelper, rtAllPowerResult and PresAppearance: the copy in TableViewControl.xaml.cs and TableViewControl.13.xaml.cs is kept
+#if SECOND_COPY
       private List<int> rtAggregatedRowAppearanceIndexes;
       private bool HasComments;
       private double[,,] rtDoubleArray;
@@ -37,6 +38,7 @@ namespace SolriNia.WPF.Table
       private AllPowerResult rtAllPowerResult;
 
       public PresAppearance PresAppearance { get; set; }
+#endif
 
       private void CreateTextCell(double pmDoubleVal, int pmOlapArrayColIndex, int pmOlapArrayRowIndex, int pmOlapArrayCompIndex, GridQueryCellInfoEventArgs pmE, bool applyOnlyFormatsIn, bool pmHasTrafficLightBitmapImage = true)
       {

@@ -1,27 +1,18 @@
 namespace SolriNia.WPF.Table
 {
-    using SolriNia.WPF.Controls.LayoutControls;
-    using SolriNia.WPF.Controls.MapControl;
-    using SolriNia.WPF.Drilling;
     using SolriNia.WPF.Helpers;
-    using SolriNia.WPF.LayoutSettings;
     using SolriNia.WPF.Models;
     using BelveRio.Helpers;
     using BelveRio.Infrastructure;
-    using BelveRio.Tour;
-    using SolriNia.WPF.Controls.FileHistoryControl;
     using VelnoNia;
     using VelnoNia.CtrlInterfaces;
     using VelnoNia.Factories;
-    using VelnoNia.Session;
     using PrinoVia.Helpers;
     using CalvoVia;
     using CalvoVia.AllPower;
     using CalvoVia.AllPower.StarAnalysisOptions;
     using CalvoVia.Controls.Table;
-    using CalvoVia.MenuToolbar;
     using CalvoVia.Project;
-    using TalveTroPresentationBase.DataBind;
     using Syncfusion.Windows.Controls.Grid;
     using Syncfusion.Windows.Shared;
     using System;
@@ -33,39 +24,20 @@ namespace SolriNia.WPF.Table
     using System.Windows.Input;
     using System.Windows.Media;
     using GalmeVo.WPF.Localization;
-    using BelveRio.Factories;
-    using CalvoVia.ExportToFile;
-    using CalvoVia.Helpers;
     using maps = DevExpress.Map;
     using System.Threading.Tasks;
-    using SolriNia.WPF.UserControlActions;
     using Syncfusion.Windows.Controls.Input;
     using Syncfusion.Windows.Tools.Controls;
     using Syncfusion.PdfExport;
-    using SolriNia.WPF.Controls.Popup;
     using Syncfusion.Linq;
-    using SolriNia.WPF.Controls.RuleControl;
     using CalvoVia.Advanced.Rules;
-    using SolriNia.WPF.RuleClasses;
     using GalmeVo.WPF.Presentation;
-    using SolriNia.WPF.Controls.PDFControl;
-    using GalmeVo.WPF.Presentation.Dialogs;
-    using BelveRio.Enums;
     using Syncfusion.UI.Xaml.Grid.Cells;
-    using TalveTroPresentationBase.DataBind.ComBox;
-    using TalveTroPresentationBase.DataBind.ListBox;
     using Syncfusion.Pdf;
-    using BelveRio.Infrastructure.Settings;
     using Syncfusion.Data;
-    using GalmeVoShared.Interfaces;
     using System.Data;
-    using SolriNia.WPF.Table.TableTemplateSelectors;
-    using GalmeVo.WPF.CommonControls.Service;
     using System.Windows.Media.Animation;
-    using GalmeVoShared.Events;
-    using SolriNia.WPF.Controls.SmallPopup;
     using static SolriNia.WPF.Table.TableViewControl;
-    using CalvoVia.Controls.Table.PresTableHierarchyObjects;
 
     /// <summary>Interaction logic for TableViewControl.xaml</summary>
     public partial class TableViewControl : UserControl, IDisposable, ITableViewControl, ITreeNavigator
@@ -106,6 +78,8 @@ namespace SolriNia.WPF.Table
             return initLocallyResult;
         }
 
+        // second copy of TableViewControl.InitLocally: the copy in TableViewControl.6.cs is kept
+#if SECOND_COPY
         /// <summary>
         /// Builds the view from the stored result. A flat table shown as a single data field is
         /// first collapsed into a short text, then layout is applied, and after that the
@@ -237,6 +211,7 @@ namespace SolriNia.WPF.Table
 
             return initResult;
         }
+#endif
 
         private void InitByTableDef()
         {

@@ -1,21 +1,12 @@
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation;
-using GalmeVo.WPF.Presentation.Commands;
-using GalmeVo.WPF.Presentation.DialogContext;
-using GalmeVo.WPF.Presentation.Table;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.WPF.Drillthrough;
-using SolriNia.WPF.StarSelects;
 using SolriNia.WPF.StarSelects.ContextMenuInterfaces;
 using SolriNia.WPF.StarSelects.ResultFormatter;
 using BelveRio;
 using VelnoNia.CtrlInterfaces;
-using VelnoNia.CtrlInterfaces.CtrlContexts;
-using PrinoVia.Protos;
 using CalvoVia.AdHoc.WcfInterfaces;
 using CalvoVia.Appearance;
-using CalvoVia.OlapMeta;
-using CalvoVia.Strings;
 using Syncfusion.Windows.Controls.Grid;
 using Syncfusion.Windows.Controls.Cells;
 using System;
@@ -25,14 +16,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using PrinoVia.Helpers;
-using SolriNia.WPF.Commands;
-using SolriNia.WPF.Events;
 using CalvoVia.AllPower;
 using CalvoVia.MetaInfos;
-using SolriNia.WPF.AdHoc;
-using CalvoVia.AdHoc;
 using CalvoVia.Controls.Table;
-using SolriNia.WPF.Table.ContextMenu;
 
 namespace SolriNia.WPF.Table
 {

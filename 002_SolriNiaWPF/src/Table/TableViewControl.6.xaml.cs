@@ -10,16 +10,12 @@ using System.Windows.Media.Imaging;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using SolriNia.WPF.CellInfo;
-using SolriNia.WPF.Tools;
 using BelveRio.Infrastructure;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.Collections;
-using CalvoVia.Controls.EpfZone;
 using CalvoVia.Controls.Table;
-using CalvoVia.UICommon;
 using Syncfusion.Data;
 using Syncfusion.Data.Extensions;
 using Syncfusion.UI.Xaml.Grid;
@@ -31,6 +27,8 @@ namespace SolriNia.WPF.Table;
 
 public partial class TableViewControl : UserControl, IDisposable, ITableViewControl, IViewControl, ITreeNavigator
 {
+  // second copy of TableViewControl.EMenuItemType: the copy in TableViewControl.7.cs is kept
+#if SECOND_COPY
   private enum EMenuItemType
   {
     Query,
@@ -60,6 +58,7 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
     SavedRowSubset,
     SavedColSubset,
   }
+#endif
 
   private ContextMenu AddMenuItem(ContextMenu pmContextMenu, EMenuItemType pmMenuItemType)
   {

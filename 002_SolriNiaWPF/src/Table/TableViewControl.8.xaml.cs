@@ -1064,6 +1064,8 @@ namespace SolriNia.WPF.Table
             }
         }
 
+        // second copy of TableViewControl.IsFilterStringOperation: the copy in TableViewControl.9.xaml.cs is kept
+#if SECOND_COPY
         /// <summary>
         /// Begins, Ends, Contains and NotContains compare text. All other conditions compare
         /// numbers.
@@ -1075,6 +1077,7 @@ namespace SolriNia.WPF.Table
                     || pmFilterCondition == EFilterCondition.Contains
                     || pmFilterCondition == EFilterCondition.NotContains;
         }
+#endif
         #endregion
     }
 }

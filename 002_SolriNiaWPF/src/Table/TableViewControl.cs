@@ -4,24 +4,22 @@ using SolriNia.WPF.Table.TrafficLightDataTemplates;
 using BelveRio;
 using BelveRio.Helpers;
 using BelveRio.Models;
-using BelveRio.WpfBase;
 using LanguageHelper = GalmeVo.WPF.Localization.LanguageHelper;
 using Logger = PrinoVia.Helpers.Logger;
 using VelnoNia;
-using VelnoNia.ControlModel;
 using VelnoNia.CtrlInterfaces;
 using CalvoVia;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
-using CalvoVia.MetaInfos.Models;
-using TalveTroPresentationProvider.CAMCtrl;
 using Syncfusion.Windows.Controls.Cells;
 using Syncfusion.Windows.Controls.Grid;
 using Syncfusion.Windows.Shared;
 using Syncfusion.Windows.Tools.Controls;
 using Syncfusion.UI.Xaml.Grid;
+using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace SolriNia.WPF.Table
 {

@@ -1,33 +1,27 @@
 using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
-using GalmeVo.WPF.Presentation.Models;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.Infrastructure.InfraHelper;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Map;
 using SolriNia.WPF.Result;
-using SolriNia.WPF.Tasks;
 using DevExpress.Xpf.Map;
 using BelveRio;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using VelnoNia;
-using VelnoNia.CommonControlImplementations;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
 using PrinoVia;
 using PrinoVia.Helpers;
-using PrinoVia.Helpers.AllPower;
 using CalvoVia;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using CalvoVia.Planner;
-using CalvoVia.Shared;
 using CalvoVia.Shared.Functions;
-using TalveTroPresentationBase.Helpers;
 using Syncfusion.Data.Extensions;
 using Syncfusion.Windows.Controls;
 using Syncfusion.Windows.Controls.Cells;
@@ -47,7 +41,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using SolriNia.WPF.Table.CellTypes;
 using SolriNia.WPF.Table.CellTypes.Animators;
 using SolriNia.WPF.Table.CellTypes.Sparklines;
 using SolriNia.WPF.Table.CellTypes.DataBar;
@@ -57,8 +50,6 @@ using SolriNia.WPF.Table.CellTypes.Star;
 using SolriNia.WPF.Table.CellTypes.Notification;
 using SolriNia.WPF.Table.CellTypes.TextInfo;
 using SolriNia.WPF.Table.CellTypes.Classification;
-using VelnoNia.CommonControlInterfaces;
-using SolriNia.WPF.Dashboard;
 
 namespace SolriNia.WPF.Table
 {
@@ -79,7 +70,10 @@ namespace SolriNia.WPF.Table
         private string[] rtAdditionalInfosRowsRowCaptions;
         private List<int> rtAggregatedRowAppearanceIndexes;
         private Dictionary<string, int> rtColkeyFixedKeyDictionary;
+        // second copy of TableViewControl.rtFilterDefs: the copy in TableViewControl.13.xaml.cs is kept
+#if SECOND_COPY
         private List<TableFilterDefinition> rtFilterDefs;
+#endif
         private CellCommentControl rtCellCommentControl;
         private object rtCellValue;
         private int rtStarDatasetColIndex;
@@ -164,11 +158,14 @@ namespace SolriNia.WPF.Table
         private readonly DisabledLanravanObjectVisualManager _disabledOpacityManager = new();
         #endregion
 
+        // second copy of TableViewControl.ButtonPressed: the copy in TableViewControl.7.cs is kept
+#if SECOND_COPY
         public enum ButtonPressed
         {
             Left,
             Right
         }
+#endif
 
         public Action<bool, int, int, bool> CallPreview;
 
@@ -185,6 +182,8 @@ namespace SolriNia.WPF.Table
         private string oldtext;
         private object oldValue;
 
+        // second copy of the named elements of TableViewControl: TableViewControl.xaml declares them
+#if SECOND_COPY
         internal System.Windows.Controls.Grid TableViewGrid;
         internal TextBlock tbPdfTitle;
         internal Viewbox vbImage;
@@ -197,6 +196,7 @@ namespace SolriNia.WPF.Table
         internal TextBlock tbOptionsText;
         internal TextBlock tbFooter;
         internal TextBlock tbPdfFooter;
+#endif
 
         /// <summary>
         /// The dataset decimals replace the N2 default, and column decimals replace both. A value

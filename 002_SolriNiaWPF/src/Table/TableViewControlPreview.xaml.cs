@@ -1,7 +1,6 @@
     using BelveRio;
     using VelnoNia;
     using VelnoNia.CtrlInterfaces;
-    using BelveRio.Main;
     using PrinoVia.Helpers;
     using CalvoVia.Controls.Table;
     using Syncfusion.Windows.Controls.Grid;
@@ -9,8 +8,6 @@
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using GalmeVoCommon.fkt_basic;
-    using GalmeVoCommon.fkt_vis;
     using CalvoVia.AllPower;
     using System.Collections.Generic;
     using System.Drawing;
@@ -19,10 +16,8 @@
     using static SolriNia.WPF.PowerGridHelperWPF;
     using CalvoVia.MetaInfos;
     using BelveRio.Infrastructure;
-    using CalvoVia.Controls.Chart;
     using SolriNia.Main.MainViewModel;
     using Syncfusion.Windows.Controls.Cells;
-    using CalvoVia.WPFShared;
     using GalmeVo.WPF.Localization;
 
     namespace SolriNia.WPF.Table

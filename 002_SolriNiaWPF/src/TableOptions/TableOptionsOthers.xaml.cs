@@ -16,7 +16,6 @@ using System.Threading;
 using System.Globalization;
 using System;
 using System.Runtime.InteropServices;
-using GalmeVo.WPF.Presentation.Helpers.Form;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Media;

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32.SafeHandles;
-using GalmeVo.WPF.CommonControls.CCommonBaseControls;
 using GalmeVo.WPF.CommonControls.Controls.Common;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;

@@ -1,5 +1,4 @@
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.StaticHelpers.Resources;
 using BelveRio.CommonControls;
 using BelveRio.Helpers;
 using PrinoVia.Helpers;

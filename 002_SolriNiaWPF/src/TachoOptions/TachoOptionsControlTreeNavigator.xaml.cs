@@ -4,7 +4,6 @@ using SolriNia.WPF.ViewModels;
 using BelveRio.CommonControls;
 using BelveRio.Infrastructure;
 using BelveRio.Models;
-using BelveRio.MVVMHelpers;
 using VelnoNia;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
