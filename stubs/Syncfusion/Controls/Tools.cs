@@ -121,12 +121,96 @@ namespace Syncfusion.Windows.Tools.Controls
         public static bool GetCanFloat(DependencyObject obj) => (bool)obj.GetValue(CanFloatProperty);
         public static void SetCanFloat(DependencyObject obj, bool value) => obj.SetValue(CanFloatProperty, value);
 
+        public static readonly DependencyProperty CanAutoHideProperty = DependencyProperty.RegisterAttached("CanAutoHide", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetCanAutoHide(DependencyObject obj) => (bool)obj.GetValue(CanAutoHideProperty);
+        public static void SetCanAutoHide(DependencyObject obj, bool value) => obj.SetValue(CanAutoHideProperty, value);
+        public static readonly DependencyProperty CanDockProperty = DependencyProperty.RegisterAttached("CanDock", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetCanDock(DependencyObject obj) => (bool)obj.GetValue(CanDockProperty);
+        public static void SetCanDock(DependencyObject obj, bool value) => obj.SetValue(CanDockProperty, value);
+        public static readonly DependencyProperty CollapseDefaultContextMenuItemsInDocumentTabProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInDocumentTab", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
+        public static bool GetCollapseDefaultContextMenuItemsInDocumentTab(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInDocumentTabProperty);
+        public static void SetCollapseDefaultContextMenuItemsInDocumentTab(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInDocumentTabProperty, value);
+        public static readonly DependencyProperty DesiredMaxWidthInDockedModeProperty = DependencyProperty.RegisterAttached("DesiredMaxWidthInDockedMode", typeof(double), typeof(DockingManager), new PropertyMetadata(double.PositiveInfinity));
+        public static double GetDesiredMaxWidthInDockedMode(DependencyObject obj) => (double)obj.GetValue(DesiredMaxWidthInDockedModeProperty);
+        public static void SetDesiredMaxWidthInDockedMode(DependencyObject obj, double value) => obj.SetValue(DesiredMaxWidthInDockedModeProperty, value);
+        public static readonly DependencyProperty ShowCloseMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetShowCloseMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseMenuItemProperty);
+        public static void SetShowCloseMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseMenuItemProperty, value);
+        public static readonly DependencyProperty ShowCloseAllMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseAllMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetShowCloseAllMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseAllMenuItemProperty);
+        public static void SetShowCloseAllMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseAllMenuItemProperty, value);
+        public static readonly DependencyProperty ShowCloseAllButThisMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseAllButThisMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetShowCloseAllButThisMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseAllButThisMenuItemProperty);
+        public static void SetShowCloseAllButThisMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseAllButThisMenuItemProperty, value);
+
         public ObservableCollection<UIElement> Children { get; } = new ObservableCollection<UIElement>();
 
         public event DockStateChangedEventHandler DockStateChanged;
+
+        public event EventHandler<CloseTabEventArgs> DocumentTabClosed;
+
+        public static readonly DependencyProperty CollapseDefaultContextMenuItemsInDockProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInDock", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
+        public static bool GetCollapseDefaultContextMenuItemsInDock(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInDockProperty);
+        public static void SetCollapseDefaultContextMenuItemsInDock(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInDockProperty, value);
+        public static readonly DependencyProperty CollapseDefaultContextMenuItemsInFloatProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInFloat", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
+        public static bool GetCollapseDefaultContextMenuItemsInFloat(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInFloatProperty);
+        public static void SetCollapseDefaultContextMenuItemsInFloat(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInFloatProperty, value);
+        public static readonly DependencyProperty IsContextMenuVisibleProperty = DependencyProperty.RegisterAttached("IsContextMenuVisible", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
+        public static bool GetIsContextMenuVisible(DependencyObject obj) => (bool)obj.GetValue(IsContextMenuVisibleProperty);
+        public static void SetIsContextMenuVisible(DependencyObject obj, bool value) => obj.SetValue(IsContextMenuVisibleProperty, value);
+
+        public static readonly DependencyProperty ActiveWindowProperty = DependencyProperty.Register(nameof(ActiveWindow), typeof(FrameworkElement), typeof(DockingManager), new PropertyMetadata(null, OnActiveWindowChanged));
+        public FrameworkElement ActiveWindow { get => (FrameworkElement)GetValue(ActiveWindowProperty); set => SetValue(ActiveWindowProperty, value); }
+
+        public CloseButtonType DocumentCloseButtonType { get; set; }
+
+        public bool ShowTabItemContextMenu { get; set; }
+
+        /// <summary>The tab control that holds the document windows.</summary>
+        public DocumentContainer DocContainer { get; } = new DocumentContainer();
+
+        public event PropertyChangedCallback ActiveWindowChanged;
+
+        public event EventHandler<CloseButtonEventArgs> CloseButtonClick;
+
+        public event EventHandler<CloseTabEventArgs> CloseAllTabs;
+
+        public event EventHandler<CloseTabEventArgs> CloseOtherTabs;
+
+        public event EventHandler<DockStateChangingEventArgs> DockStateChanging;
+
+        public event TabClosedEventHandler TabClosed;
+
+        /// <summary>Makes the child with the given name the active window.</summary>
+        public void ActivateWindow(string name)
+        {
+            var window = Children.OfType<FrameworkElement>().FirstOrDefault(c => c.Name == name);
+            if (window != null)
+            {
+                ActiveWindow = window;
+            }
+        }
+
+        private static void OnActiveWindowChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((DockingManager)d).ActiveWindowChanged?.Invoke(d, e);
+        }
     }
 
     public delegate void DockStateChangedEventHandler(FrameworkElement sender, DockStateEventArgs e);
+
+    /// <summary>The arguments of a closed document tab.</summary>
+    public class CloseTabEventArgs : EventArgs
+    {
+        public FrameworkElement TargetTabItem { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>The tab control of a docking host's documents.</summary>
+    public class DocumentContainer : TabControl
+    {
+    }
 
     public class DockStateEventArgs : EventArgs
     {
@@ -145,7 +229,7 @@ namespace Syncfusion.Windows.Tools.Controls
         public static readonly DependencyProperty SelectedContentProperty = DependencyProperty.Register(nameof(SelectedContent), typeof(object), typeof(GroupBar), new PropertyMetadata(null));
         public object SelectedContent { get => (object)GetValue(SelectedContentProperty); set => SetValue(SelectedContentProperty, value); }
 
-        public event RoutedPropertyChangedEventHandler<object> SelectedObjectChanged;
+        public event RoutedEventHandler SelectedObjectChanged;
     }
 
     public class GroupBarItem : HeaderedContentControl
@@ -155,5 +239,50 @@ namespace Syncfusion.Windows.Tools.Controls
     /// <summary>An expander stand-in.</summary>
     public class ExpanderExt : Expander
     {
+    }
+}
+
+namespace Syncfusion.Windows.Tools.Controls
+{
+    public enum CloseButtonType
+    {
+        Common,
+        Individual,
+        IndividualOnMouseOver,
+        Hide
+    }
+
+    public delegate void TabClosedEventHandler(object sender, CloseTabEventArgs e);
+
+    /// <summary>The arguments of a click on a window's close button.</summary>
+    public class CloseButtonEventArgs : EventArgs
+    {
+        public FrameworkElement TargetItem { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>The arguments of a coming change of a window's dock state.</summary>
+    public class DockStateChangingEventArgs : EventArgs
+    {
+        public FrameworkElement TargetElement { get; set; }
+
+        public DockState PresentState { get; set; }
+
+        public DockState NewState { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+    /// <summary>A check box stand-in.</summary>
+    public class CheckBoxAdv : CheckBox
+    {
+    }
+
+    /// <summary>A text box stand-in with a watermark.</summary>
+    public class WatermarkTextBox : TextBox
+    {
+        public static readonly DependencyProperty WatermarkTextProperty = DependencyProperty.Register(nameof(WatermarkText), typeof(string), typeof(WatermarkTextBox), new PropertyMetadata(null));
+        public string WatermarkText { get => (string)GetValue(WatermarkTextProperty); set => SetValue(WatermarkTextProperty, value); }
     }
 }
