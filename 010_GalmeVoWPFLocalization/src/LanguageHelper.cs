@@ -115,7 +115,7 @@ namespace GalmeVo.WPF.Localization
             return defaultCaption;
         }
 
-        public static string GetCubeCaption(List<string> captions, string defaultCaption)
+        public static string GetCubeCaption(this List<string> captions, string defaultCaption)
         {
             return GetCaptionFromIndex(captions, defaultCaption);
         }
