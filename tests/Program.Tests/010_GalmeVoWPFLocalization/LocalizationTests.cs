@@ -129,6 +129,10 @@ namespace Program.Tests.LocalizationPart
             IResourcesService service = new ResourceService();
             Assert.Equal("Col header height", service.GetTs("Col Header Height", true));
             Assert.Equal("Dynamic table:", LocalizationFuncs.GetTs("NoSuchKey", "Dynamic table:"));
+
+            // a manager whose resources are not shipped reads the interface's strings
+            var unshipped = new System.Resources.ResourceManager("Not.Shipped.Strings", typeof(LocalizationTests).Assembly);
+            Assert.Equal("Mio dollar", LocalizationFuncs.GetTs(unshipped, "Mio. Dollar"));
         }
 
         [Fact]
