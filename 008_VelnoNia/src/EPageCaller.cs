@@ -12,5 +12,30 @@ namespace VelnoNia
         PdfQeue,
         NewDesignerPage,
         DesignerSetpage,
+        Else,
+        General,
+        VB,
+        FrmMain,
+        DoNextEvents,
+        FromRefresh,
+        FavoritesPage,
+        LayoutPage,
+        Adhoc,
+        Viewer,
+        ShowFixed,
+        ShowAdHoc,
+        ShowInfoDialog,
+        ShowQuestionDialog,
+        dashboardPagesTabViewModel,
+
+        /// <summary>
+        /// Other names of the paths above: the history dialog and a click on a history entry,
+        /// the serial PDF dialog, a page created in the pages tab, the designer.
+        /// </summary>
+        HistoryDialog = History,
+        FromClickHistory = History,
+        PdfSerialDialog = PdfQeue,
+        pagesTabCreateNew = NewDesignerPage,
+        Designer = DesignerSetpage,
     }
 }
