@@ -131,7 +131,16 @@ namespace CalvoVia.AllPower
             figureAddition = 92,
             figureKey = 93,
             specialaddition = 94,
-            st = 95
+            st = 95,
+            eFix = 96,
+            eHie_Any_Hi = 97,
+            eHie_Sel_Hi = 98,
+            eHierFix = 99,
+            eHierSum = 100,
+            eHierVar = 101,
+            eStaticVal = 102,
+            eText = 103,
+            eVar = 104
         }
         public enum EElementColType
         {
@@ -141,7 +150,8 @@ namespace CalvoVia.AllPower
             /// </summary>
             Key,             // geändert von NumID auf Key für den Planner
             Alias,
-            ShortText = 3
+            ShortText = 3,
+            none = 4
         }
 
 

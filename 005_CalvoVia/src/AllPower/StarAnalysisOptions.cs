@@ -224,7 +224,9 @@ namespace CalvoVia.AllPower
             VStandardization = 139,
             VersionDoesNotExistInModel = 140,
             eTotalInFrontEnd = 141,
-            m10_Randomizer = 142
+            m10_Randomizer = 142,
+            ShowFreeComparison = 143,
+            ShowHierarchy = 144
         }
 
         // SLAL_STAR_VARS.
@@ -293,30 +295,31 @@ namespace CalvoVia.AllPower
             /// depends on Period_from if not eq None
             /// </summary>
             Default = 14,
-            BusinessYearCumulation = 15,
-            Cumulate = 16,
+            BusinessYearCumulation = GjCumulation,
+            Cumulate = Cumulation,
             DPJ_Actual = 17,
-            Decumulate = 18,
-            EPMOAverage = 19,
-            EPMOCumulate = 20,
+            Decumulate = Decumulation,
+            EPMOAverage = Average,
+            EPMOCumulate = Cumulation,
             EPMONotValid = 21,
             MonthlyCumulationOnDayPeriods = 22,
-            MovingAvg = 23,
-            MovingCum = 24,
+            MovingAvg = MovingAverage,
+            MovingCum = MovingCumulation,
             MovingPeriods = 25,
             NotAvailable = 26,
             OptionA = 27,
-            PeriodAverage = 28,
+            PeriodAverage = Average,
             RollingCumulationPeriod = 29,
             RollingPeriodCumulation = 30,
             StackStd = 31,
-            Standard = 32,
-            StandardPeriod = 33,
-            TotalYearsCumulation = 34,
+            Standard = None,
+            StandardPeriod = None,
+            TotalYearsCumulation = AllYearCumulation,
             zPODefinitionSelectionInSingleData = 35,
             zPOFiscalPerToFiscalPer = 36,
             zPOTimespetToNbTimepet = 37,
-            zPOTimespetToTimespet = 38
+            zPOTimespetToTimespet = 38,
+            StandardOption = Standard
 
         };
 

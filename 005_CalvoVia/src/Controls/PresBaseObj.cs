@@ -288,7 +288,22 @@ namespace CalvoVia.Controls
             UnBoundChart = 192,
             WebPage = 193,
             Webcam = 194,
-            XLREPORT = 195
+            XLREPORT = 195,
+            EGraph = 196,
+            EMap = 197,
+            ESlideshow = 198,
+            ETable = 199,
+            GraphAdHoc = 200,
+            MapAdHoc = 201,
+            Maps = 202,
+            StarLightMulti = 203,
+            StarTable = 204,
+            TableAdHoc = 205,
+            TachoAdHoc = 206,
+            XlReport = XLREPORT,
+            eColRowDefDesig = 207,
+            eFilter = 208,
+            eSelAssDesig = 209
         }
         /// <summary>
         /// Describes the scrollbarmode

@@ -3,13 +3,13 @@ namespace CalvoVia.Functions
     /// <summary>
     /// Deep copy by serializing and deserializing with protobuf plus compression.
     /// </summary>
-    public sealed class CloneFunction
+    public static class CloneFunction
     {
         /// <summary>
         /// Only members marked for protobuf survive the copy; unmarked properties come back with
         /// their defaults.
         /// </summary>
-        public static T CloneInstance<T>(T obj) 
+        public static T CloneInstance<T>(this T obj) 
         {
             // Receives a mode value from the deserializer; it is not used here.
             int mode;

@@ -156,5 +156,13 @@ namespace CalvoVia.Planner
 
         [ProtoMember(49)]
         public bool ShowEnd { get; set; }
+
+        /// <summary>
+        /// Deep copy through CloneFunction; members without ProtoMember keep their defaults.
+        /// </summary>
+        public StarPlannerDef Clone()
+        {
+            return Functions.CloneFunction.CloneInstance(this);
+        }
     }
 }

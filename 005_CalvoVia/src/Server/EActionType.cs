@@ -437,7 +437,10 @@ namespace CalvoVia.Server
       XylonaSheet = 407,
       XylonaSheetFile = 408,
       eClearData = 409,
-      eSetPeriodOptions = 410
+      eSetPeriodOptions = 410,
+      GetListOfThemesByFolder = 411,
+      GetPageData = 412,
+      SetFilterForPreparationOfOpenItAction = 413
     }
 
    
