@@ -348,22 +348,22 @@ namespace CalvoVia.AllPower
             /// No scaling
             /// </summary>
             None,
-            Billions = 5,
-            Classical = 6,
-            Default = 7,
-            KeineSkalierung = 8,
-            Milliard = 9,
-            Milliarde = 10,
-            Milliarden = 11,
-            Millionen = 12,
-            Millions = 13,
-            NoScale = 14,
-            Normal = 15,
-            OFF = 16,
-            Originalskala = 17,
-            PercOfTotal = 18,
-            Tausend = 19,
-            Thousands = 20
+            Billions = Billion,
+            Classical = 5,
+            Default = 6,
+            KeineSkalierung = None,
+            Milliard = Billion,
+            Milliarde = Billion,
+            Milliarden = Billion,
+            Millionen = Million,
+            Millions = Million,
+            NoScale = None,
+            Normal = 7,
+            OFF = None,
+            Originalskala = None,
+            PercOfTotal = 8,
+            Tausend = Thousand,
+            Thousands = Thousand
         };
 
       /// <summary>
