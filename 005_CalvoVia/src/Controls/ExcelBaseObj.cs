@@ -76,7 +76,7 @@ namespace CalvoVia.Controls
         /// <summary>
         /// The field starts as true and is the serialized member; ShowToolbar only wraps it.
         /// </summary>
-        [ProtoMember(5)]
+        [ProtoMember(5, IsRequired = true)]
         public bool showtoolbarx = true;
         public bool ShowToolbar
         {
@@ -90,7 +90,7 @@ namespace CalvoVia.Controls
         /// <summary>
         /// Defaults to true for new objects and is serialized in place of CalcOnOpen.
         /// </summary>
-        [ProtoMember(7)]
+        [ProtoMember(7, IsRequired = true)]
         public bool calconopenx = true;
         public bool CalcOnOpen
         {

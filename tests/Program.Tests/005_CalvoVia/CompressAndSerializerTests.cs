@@ -123,7 +123,8 @@ namespace Program.Tests.CalvoVia
             var objects = new System.Collections.Generic.List<PresBaseObj>
             {
                 new GroupBoxBaseObj("Box", "U1", "Caption", 1, 2, 250, 125),
-                new SingleFieldBaseObj("Field", "U2", "Value", 3, 4, 120, 25) { ResourceCaption = "Sales" }
+                new SingleFieldBaseObj("Field", "U2", "Value", 3, 4, 120, 25) { ResourceCaption = "Sales" },
+                new ExcelBaseObj("Sheet", "U3", "Sheet", 5, 6, 300, 200) { ShowToolbar = false, CalcOnOpen = false }
             };
 
             var copy = CloneFunction.CloneInstance(objects);
@@ -131,6 +132,9 @@ namespace Program.Tests.CalvoVia
             Assert.IsType<GroupBoxBaseObj>(copy[0]);
             Assert.Equal("Caption", copy[0].Text);
             Assert.Equal("Sales", Assert.IsType<SingleFieldBaseObj>(copy[1]).ResourceCaption);
+            var sheet = Assert.IsType<ExcelBaseObj>(copy[2]);
+            Assert.False(sheet.ShowToolbar);
+            Assert.False(sheet.CalcOnOpen);
         }
     }
 }
