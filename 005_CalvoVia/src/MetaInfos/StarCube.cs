@@ -120,5 +120,35 @@ namespace CalvoVia.MetaInfos
             else
                 return base.ToString();
         }
+
+        /// <summary>
+        /// The views of dimIn that this cube allows: those whose id is in the AllowedViewIds of the
+        /// cube's DimId with the same master id, or all of them when the cube lists none.
+        /// </summary>
+        public List<StarView> CubeSpecificAllowedViews(StarDim dimIn)
+        {
+            List<StarView> views = new List<StarView>();
+            if (dimIn == null || dimIn.AllAllowedViews == null)
+            {
+                return views;
+            }
+            DimId cubeDimId = null;
+            foreach (DimId dimId in DimIds)
+            {
+                if (dimId.MasterId == dimIn.DimId.MasterId)
+                {
+                    cubeDimId = dimId;
+                    break;
+                }
+            }
+            foreach (StarView view in dimIn.AllAllowedViews)
+            {
+                if (cubeDimId == null || cubeDimId.AllowedViewIds == null || cubeDimId.AllowedViewIds.Contains(view.ViewId))
+                {
+                    views.Add(view);
+                }
+            }
+            return views;
+        }
     }
 }

@@ -635,5 +635,27 @@ namespace CalvoVia.MetaInfos
 			}
 			return dimsAndViews;
 		}
+
+		/// <summary>
+		/// The allowed views of every dimension in this list, each view id once.
+		/// </summary>
+		public List<StarView> DimViews()
+		{
+		    List<StarView> views = new List<StarView>();
+		    foreach (StarDim dim in this)
+		    {
+		        if (dim.AllAllowedViews != null)
+		        {
+		            foreach (StarView view in dim.AllAllowedViews)
+		            {
+		                if (!views.Exists(v => v.ViewId == view.ViewId))
+		                {
+		                    views.Add(view);
+		                }
+		            }
+		        }
+		    }
+		    return views;
+		}
 	}
 }
