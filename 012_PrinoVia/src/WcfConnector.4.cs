@@ -35,7 +35,7 @@ namespace PrinoVia
 
                 if (serverData?.Data != null && serverData.Data.Length > 0)
                 {
-                    var listData = CompressAndSerializer.Deserialize(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as string[];
+                    var listData = CompressAndSerializer.Deserialize<string[]>(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as string[];
                     return listData;
                 }
                 else
@@ -58,7 +58,7 @@ namespace PrinoVia
                 var serverData = await rtTalveTroWcfServiceClient.StarlightFunctionAsync(rtSessionInfos, EStarlightFunction.GetTableNames, data);
                 if (serverData?.Data != null && serverData.Data.Length > 0)
                 {
-                    var listData = CompressAndSerializer.Deserialize(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as string[];
+                    var listData = CompressAndSerializer.Deserialize<string[]>(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as string[];
                     return listData;
                 }
             }
@@ -77,7 +77,7 @@ namespace PrinoVia
                 var serverData = await rtTalveTroWcfServiceClient.StarlightFunctionAsync(rtSessionInfos, EStarlightFunction.GetColumnNames, data);
                 if (serverData?.Data != null && serverData.Data.Length > 0)
                 {
-                    var listData = CompressAndSerializer.Deserialize(serverData.Data, out int length, CompressAndSerializer.ESerializerType.BinFormatter) as string[];
+                    var listData = CompressAndSerializer.Deserialize<string[]>(serverData.Data, out int length, CompressAndSerializer.ESerializerType.BinFormatter) as string[];
                     return listData;
                 }
             }
@@ -115,7 +115,7 @@ namespace PrinoVia
                 LogTraffic($"GetGenSettingsAsync finished after {lcSpan.TotalSeconds.ToString("F")} sec", true);
                 if (serverData.Data != null)
                 {
-                    var genSettings = CompressAndSerializer.Deserialize(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as StarGenSettings;
+                    var genSettings = CompressAndSerializer.Deserialize<StarGenSettings>(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as StarGenSettings;
 
                     if (fixGenSettings(genSettings))
                     {
@@ -434,8 +434,8 @@ namespace PrinoVia
                     if (serverData?.Data != null)
                     {
                         var title = serverData.StringResults;
-                        var message = CompressAndSerializer.Deserialize(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as string[];
-                        var imagedata = CompressAndSerializer.Deserialize(serverData.Data2,out length, CompressAndSerializer.ESerializerType.BinFormatter) as List<byte[]>;
+                        var message = CompressAndSerializer.Deserialize<string[]>(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as string[];
+                        var imagedata = CompressAndSerializer.Deserialize<List<byte[]>>(serverData.Data2,out length, CompressAndSerializer.ESerializerType.BinFormatter) as List<byte[]>;
                         if (message != null && message.Length > 0)
                         {
                             for (var i = 0; i < message.Length; i++)
@@ -696,7 +696,7 @@ namespace PrinoVia
 
                 if (serverData.Data != null)
                 {
-                    var dim = CompressAndSerializer.Deserialize(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as StorageDim;
+                    var dim = CompressAndSerializer.Deserialize<StorageDim>(serverData.Data,out int length, CompressAndSerializer.ESerializerType.BinFormatter) as StorageDim;
 
                     return dim;
                 }            
