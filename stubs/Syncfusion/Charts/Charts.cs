@@ -5,11 +5,13 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Markup;
 using System.Windows.Media;
 
 namespace Syncfusion.UI.Xaml.Charts
 {
     /// <summary>A chart stand-in: holds its series, axes, legend and behaviors.</summary>
+    [ContentProperty(nameof(Series))]
     public class SfChart : Control
     {
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(nameof(Header), typeof(object), typeof(SfChart), new PropertyMetadata(null));
@@ -403,6 +405,9 @@ namespace Syncfusion.UI.Xaml.Charts
         public BorderType MultiLevelLabelsBorderType { get => (BorderType)GetValue(MultiLevelLabelsBorderTypeProperty); set => SetValue(MultiLevelLabelsBorderTypeProperty, value); }
 
         public ObservableCollection<ChartMultiLevelLabel> MultiLevelLabels { get; } = new ObservableCollection<ChartMultiLevelLabel>();
+
+        /// <summary>The area the axis was laid out in.</summary>
+        public Rect ArrangeRect => new Rect(new Point(0, 0), RenderSize);
     }
 
     public class RangeAxisBase : ChartAxisBase2D
@@ -598,6 +603,13 @@ namespace Syncfusion.UI.Xaml.Charts
         public ChartColorPalette Palette { get; set; }
 
         public ObservableCollection<Brush> CustomBrushes { get; set; } = new ObservableCollection<Brush>();
+
+        /// <summary>The brush for the series or point at an index, repeating the palette's brushes.</summary>
+        public Brush GetBrush(int index)
+        {
+            var brushes = GetBrushes(Palette);
+            return brushes.Count == 0 || index < 0 ? null : brushes[index % brushes.Count];
+        }
 
         /// <summary>The brushes of a palette; the custom palette gives <see cref="CustomBrushes"/>.</summary>
         public ObservableCollection<Brush> GetBrushes(ChartColorPalette palette)

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Markup;
 using System.Windows.Media;
 
 namespace Syncfusion.Windows.Tools.Controls
@@ -83,7 +84,8 @@ namespace Syncfusion.Windows.Tools.Controls
     }
 
     /// <summary>A docking host stand-in: holds its children, no docking.</summary>
-    public class DockingManager : ContentControl
+    [ContentProperty(nameof(Children))]
+    public class DockingManager : Control
     {
         public static readonly DependencyProperty UseDocumentContainerProperty = DependencyProperty.Register(nameof(UseDocumentContainer), typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
         public bool UseDocumentContainer { get => (bool)GetValue(UseDocumentContainerProperty); set => SetValue(UseDocumentContainerProperty, value); }

@@ -1,4 +1,4 @@
-// Stand-in for the XAML namespace mapping of the Syncfusion assembly Syncfusion.
+// Stand-in for the XAML namespace mapping of the Syncfusion libraries held by this project.
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion")]
@@ -52,3 +52,4 @@ using System.Windows.Markup;
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.XPS")]
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.XlsIO")]
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.XlsIO.Implementation")]
+[assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.Pdf.Grid")]

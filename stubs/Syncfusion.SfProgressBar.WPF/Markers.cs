@@ -1,7 +1,0 @@
-// Namespaces that the program's code names in using directives and that hold nothing it uses.
-namespace Syncfusion.UI.Xaml.ProgressBar
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
