@@ -14,12 +14,10 @@ using BelveRio.Infrastructure;
 using BelveRio.ViewModels;
 
 using CalvoVia.AllPower;
-using CalvoVia.AllPowerData;
 using CalvoVia.Controls;
 
 using CalvoVia.Controls.ItemObjects;
 using CalvoVia.Controls.LanravanObjects;
-using CalvoVia.Helpers;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
 using VelnoNia;
@@ -49,7 +47,6 @@ using ListBox = GalmeVo.WPF.CommonControls.Controls.Common.ListBox;
 using TreeView = GalmeVo.WPF.CommonControls.Controls.Common.TreeView;
 using UserControl = GalmeVo.WPF.CommonControls.Controls.Common.UserControl;
 using CommonDims = CalvoVia.MetaInfos.StarDims;
-using DimDragEventArgs = CalvoVia.Server.DimDragEventArgs;
 
 namespace GalmeVo.WPF.Presentation.MainPage
 {
@@ -84,7 +81,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		public string XylonaSheetPath { get; set; }
 		*/
 
-		private async Task CallXylonaOrXlrRepositorySheet(string fileNameIn, bool isXlreportIn)
+		private async Task CallXylonaOrXlrRepositorySheet(string fileNameIn, bool isXlreportIn = false)
 		{
 			// A fresh StarObj is built for the sheet and its ThemeItem is looked up by resource
 			// ID. The inner break leaves only the inner loop, so a later theme group with the same
