@@ -404,6 +404,40 @@ namespace Syncfusion.Windows.Controls.Grid
     /// <summary>The style and value of a cell.</summary>
     public class GridStyleInfo
     {
+        public GridStyleInfo()
+        {
+        }
+
+        /// <summary>A copy of another style.</summary>
+        public GridStyleInfo(GridStyleInfo other)
+        {
+            if (other != null)
+            {
+                CellValue = other.CellValue;
+                CellType = other.CellType;
+                CellItemTemplateKey = other.CellItemTemplateKey;
+                CellItemTemplate = other.CellItemTemplate;
+                TooltipTemplateKey = other.TooltipTemplateKey;
+                Background = other.Background;
+                Foreground = other.Foreground;
+                CommentBrush = other.CommentBrush;
+                Comment = other.Comment;
+                Font = new GridFontInfo { FontSize = other.Font.FontSize, FontFamily = other.Font.FontFamily, FontWeight = other.Font.FontWeight, FontStyle = other.Font.FontStyle, TextDecorations = other.Font.TextDecorations };
+                Borders = new CellBordersInfo { Left = other.Borders.Left, Top = other.Borders.Top, Right = other.Borders.Right, Bottom = other.Borders.Bottom };
+                BorderMargins = other.BorderMargins;
+                TextMargins = other.TextMargins;
+                HorizontalAlignment = other.HorizontalAlignment;
+                VerticalAlignment = other.VerticalAlignment;
+                TextWrapping = other.TextWrapping;
+                ToolTip = other.ToolTip;
+                ShowTooltip = other.ShowTooltip;
+                Tag = other.Tag;
+                ReadOnly = other.ReadOnly;
+                Enabled = other.Enabled;
+                GridControl = other.GridControl;
+            }
+        }
+
         public object CellValue { get; set; }
 
         /// <summary>The cell value as text.</summary>
@@ -765,9 +799,13 @@ namespace Syncfusion.Windows.Controls.Grid
 
     public class GridQueryCellInfoEventArgs : EventArgs
     {
-        public GridQueryCellInfoEventArgs(int row, int column, GridStyleInfo style)
+        public GridQueryCellInfoEventArgs(int row, int column, GridStyleInfo style) : this(new RowColumnIndex(row, column), style)
         {
-            Cell = new RowColumnIndex(row, column);
+        }
+
+        public GridQueryCellInfoEventArgs(RowColumnIndex cell, GridStyleInfo style)
+        {
+            Cell = cell;
             Style = style;
         }
 
@@ -780,6 +818,22 @@ namespace Syncfusion.Windows.Controls.Grid
 
     public class GridCellClickEventArgs : SyncfusionRoutedEventArgs
     {
+        public GridCellClickEventArgs()
+        {
+        }
+
+        public GridCellClickEventArgs(int rowIndex, int columnIndex, int clickCount, MouseButtonEventArgs mouseEventArgs, object originalSource)
+        {
+            RowIndex = rowIndex;
+            ColumnIndex = columnIndex;
+            ClickCount = clickCount;
+            MouseEventArgs = mouseEventArgs;
+            ClickSource = originalSource;
+        }
+
+        /// <summary>The element the click came from.</summary>
+        public object ClickSource { get; set; }
+
         public int RowIndex { get; set; }
 
         public int ColumnIndex { get; set; }
