@@ -87,9 +87,33 @@ namespace Syncfusion.Pdf
             return destination;
         }
 
-        public void Save(string fileName) => Document.Save(fileName);
+        public void Save(string fileName)
+        {
+            EnsurePage();
+            Document.Save(fileName);
+        }
 
-        public void Save(Stream stream) => Document.Save(stream, false);
+        public void Save(Stream stream)
+        {
+            EnsurePage();
+            Document.Save(stream, false);
+        }
+
+        /// <summary>A PDF file needs at least one page, so an empty document is saved with one blank page.</summary>
+        private void EnsurePage()
+        {
+            if (Document.PageCount == 0)
+            {
+                if (this is PdfDocument document)
+                {
+                    document.Pages.Add();
+                }
+                else
+                {
+                    Document.AddPage();
+                }
+            }
+        }
 
         /// <summary>Closes the document; with completely set it is disposed.</summary>
         public void Close(bool completely)
