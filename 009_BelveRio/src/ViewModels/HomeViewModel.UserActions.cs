@@ -498,7 +498,7 @@ namespace BelveRio.ViewModels
                     try
                     {
                         SetBusyMessage(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("RestartServer"));
-                        await _starMainPage.RestartServerNewProject();
+                        await _starMainPage.RestartServerNewProject(false, false, null);
                         // Tiles are reloaded after the restart so that added, removed or reordered
                         // projects are shown.
                         await InitializeProjects();
