@@ -14,7 +14,6 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
     using BelveRio.Infrastructure;
 
     using CalvoVia.AllPower;
-    using CalvoVia.Definitions;
     using CalvoVia.MetaInfos;
 
     using PrinoVia;

@@ -3,7 +3,6 @@ using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.SyncfusionControls.Labels;
 using BelveRio.Infrastructure;
 using PrinoVia.Helpers;
 using Microsoft.Xaml.Behaviors;

@@ -55,6 +55,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
         /// </summary>
         bool IQueryToolBar.IsEnabled
         {
+            get => ((FrameworkElement)this).IsEnabled;
             set
             {
                 ((FrameworkElement)this).IsEnabled = value;

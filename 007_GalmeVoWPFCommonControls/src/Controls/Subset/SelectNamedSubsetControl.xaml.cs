@@ -380,66 +380,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 		internal List<SubsetWithGroupToShow> SubsetsInGroup { get; set; }
 	}
 
-	public class StarSubsetElementExtensions : List<StarSubsetElementExtension>
-	{
-		public System.Globalization.CultureInfo ExtensionCulture { get; set; }
-
-		public bool Comparison { get; set; }
-
-		public override string ToString()
-		{
-			// With no culture set, German is used and kept for later calls.
-			if (ExtensionCulture is null)
-				ExtensionCulture = new System.Globalization.CultureInfo("DE");
-
-			var retVal = "Extensions " + Count.ToString();
-
-			// In comparison mode the text describes only the last extension in the list, because
-			// each pass overwrites temp. An empty list gives an empty string.
-			if (Comparison)
-			{
-				string temp = "";
-				foreach (var sse in this)
-				{
-					switch (sse.TreeSpec)
-					{
-						case EStarTreeSpec.NoTreeSpec:
-							{
-								// Any culture name starting with "DE" gets German text. All other
-								// cultures get English.
-								temp = !ExtensionCulture.Name.ToUpper().StartsWith("DE") ? "Selected element: " : "Ausgewähltes Element: ";
-								if (sse.Element is not null)
-									temp += sse.Element.Caption;
-							}
-							break;
-						case EStarTreeSpec.Predecessors:
-							{
-								temp = !ExtensionCulture.Name.ToUpper().StartsWith("DE") ? "Predecessor: " + sse.TreeSpecIterations.ToString() : "Vorgänger: " + sse.TreeSpecIterations.ToString();
-							}
-							break;
-						case EStarTreeSpec.Successors:
-							{
-								temp = !ExtensionCulture.Name.ToUpper().StartsWith("DE") ? "Successor: " + sse.TreeSpecIterations.ToString() : "Nachfolger: " + sse.TreeSpecIterations.ToString();
-							}
-							break;
-						case EStarTreeSpec.PredecessorSiblings:
-							{
-								temp = !ExtensionCulture.Name.ToUpper().StartsWith("DE") ? "Predecessor sibling" : "Vorgänger gleiche Ebene";
-							}
-							break;
-						case EStarTreeSpec.SuccessorSiblings:
-							{
-								temp = !ExtensionCulture.Name.ToUpper().StartsWith("DE") ? "Successor sibling" : "Nachfolger gleiche Ebene";
-							}
-							break;
-					}
-				}
-				retVal = temp;
-			}
-
-			return retVal;
-		}
-	}
+	// StarSubsetElementExtensions: a second copy of CalvoVia.MetaInfos.StarSubsetElementExtensions stood here; the
+	// one in CalvoVia is used, since StarSubsetElement.Extensions is of that type.
 	public class StarSubsetElementRestriction
 	{
 		public StarSubsetElementRestriction() { }
