@@ -2532,7 +2532,7 @@ namespace GalmeVo.WPF.Presentation
                 // Parsed with the current culture, so "1,5" and "1.5" depend on the locale. A
                 // parse failure returns false.
                 double valval = Convert.ToDouble(val);
-                flag = starmainpage.WcfServerFunctions.CallWriteOlapDataOldStyle(cubename, elements, valval, 0.0);
+                flag = starmainpage.WcfServerFunctions.CallWriteOlapDataOldStyle(cubename, elements, valval, 0.0, null);
 
             }
             catch

@@ -58,7 +58,7 @@ namespace GalmeVo.WPF.Presentation.Controls
         /// appears in pmStarElementList, which must not be null. pmStarHelperIn and pmIsSyncDim are
         /// not read here.
         /// </summary>
-        public void CreateCheckedListBox(IStarHelper pmStarHelperIn, List<StarElement> pmStarElementList, StarDim pmStarDim, MainPage.StarObj pmStarObj, bool pmIsSyncDim)
+        public void CreateCheckedListBox(IStarHelper pmStarHelperIn, List<StarElement> pmStarElementList, StarDim pmStarDim, MainPage.StarObj pmStarObj, bool pmIsSyncDim = false)
         {
             StarObj = pmStarObj;
 

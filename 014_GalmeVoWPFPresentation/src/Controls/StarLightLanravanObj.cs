@@ -456,7 +456,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 sa.ActionType = EActionType.FunctionChangeFreeComparisonByCaption;
                 sa.Item = caption;
                 sa.TargetName = Name;
-                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB ChangeFreeComparison", sa, this.StarObj);
+                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB ChangeFreeComparison", sa, this.StarObj, true);
             }
             return result;
         }
@@ -490,7 +490,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                     BoolParam1 = true,
                     TargetName = Name
                 };
-                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB SetChildrenFromFather", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB SetChildrenFromFather", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
             }
         }
 
@@ -524,7 +524,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                     {
                         ServerAction action = new ServerAction { ActionType = EActionType.FunctionSetSlicerElement, StringParam1 = dim.Caption, DimId = mstardim.DimId, TargetName = this.Name, ObjectUid = this.SessionObjectUid, Element = element };
                         Logger.Log("VB SetSlicer. Name: " + this.Name + " - Dim: " + dim.Value + " - Count: " + StarMainPage.BuildActions.BatchedServerActions.Count);
-                        StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "SetSlicerElement", action, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                        StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "SetSlicerElement", action, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
                     }
                 }
                 else
@@ -552,7 +552,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 sa.TargetName = Name;
                 sa.StarAttributes = DataSource.RowSubsets.Subsets[0].SyreVoAttributes;
                 Logger.LogDebug("SetRowAttributes for obj '" + Name);
-                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "SetRowAttributes", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "SetRowAttributes", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
             }
             else
             {
@@ -574,7 +574,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 sa.TargetName = this.Name;
                 sa.StarAttributes = DataSource.ColSubsets.Subsets[0].SyreVoAttributes;
                 Logger.LogDebug("SetColAttributes for obj '" + Name);
-                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "SetColAttributes", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "SetColAttributes", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
             }
             else
             {
@@ -589,7 +589,7 @@ namespace GalmeVo.WPF.Presentation.Controls
             sa.TargetName = this.Name;
             sa.ObjectUid = this.SessionObjectUid;
             Logger.LogDebug("SetRessourceByName VB for obj '" + Name + "'");
-            this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "SetResourceByName", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+            this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "SetResourceByName", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
         }
 
         /// <summary>
@@ -612,7 +612,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 sa.Element = toaxismem;
                 sa.BoolParam1 = cols;
                 sa.TargetName = Name;
-                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB MoveSlicerMemToAxis", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB MoveSlicerMemToAxis", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
             }
 
             return result;
@@ -647,7 +647,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                     sa.Item = element.Caption;
                     sa.StringParam1 = element.Dim.Caption;
                     sa.TargetName = Name;
-                    this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB MoveSlicerMemToAxis", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                    this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB MoveSlicerMemToAxis", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
                 }
                 catch (Exception ex1)
                 {
@@ -683,7 +683,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                     sa.Item = element.Caption;
                     sa.StringParam1 = element.Dim.Caption;
                     sa.TargetName = this.Name;
-                    this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB MoveSlicerMemToRowAxis", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                    this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB MoveSlicerMemToRowAxis", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
                 }
                 catch (Exception ex1)
                 {
@@ -706,7 +706,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 sa.StringParam1 = name;
                 sa.BoolParam1 = docols;
                 sa.TargetName = this.Name;
-                starObjIn.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB SetSubsetByName", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                starObjIn.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB SetSubsetByName", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
             }
         }
 
@@ -720,7 +720,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 sa.IntParam = nr;
                 sa.TargetName = this.Name;
                 sa.Target = starObjIn.GetSilverlightControlOriginalFe();
-                starObjIn.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB SetDecimals", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                starObjIn.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB SetDecimals", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
 
             }
         }
@@ -747,7 +747,7 @@ namespace GalmeVo.WPF.Presentation.Controls
             sa.ActionType = EActionType.FunctionSetScale;
             sa.ScaleOption = escale;
             sa.TargetName = this.Name;
-            this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB SetScale", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+            this.StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB SetScale", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
         }
         public void RecalcUltimateCols()
         {
@@ -793,7 +793,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                     sa.StringParam1 = Name;
                     sa.StringParam2 = starObjIn.LanravanObj.SessionObjectUid;
                     sa.TargetName = Name;
-                    StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB RecalcOtherObject", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj);
+                    StarMainPage.LanravanObjectServerFunctions.CallThreadedServerFunction(true, "VB RecalcOtherObject", sa, this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, true);
 
                     break;
                 }
@@ -936,7 +936,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 StarMainPage.SetBusyIndicator(cap, true);
 
 
-                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("CalcImmediate", sa, StarObj);
+                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("CalcImmediate", sa, StarObj, true, true);
             }
             catch (Exception ex)
             {
@@ -993,7 +993,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 cap = (string)"Neu berechnen ...".GetLocalized();
                 this.StarMainPage.SetBusyIndicator(cap, true);
 
-                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("CalcImmediate", sa, this.StarObj);
+                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("CalcImmediate", sa, this.StarObj, true, true);
             }
             catch (Exception ex)
             {
@@ -1031,7 +1031,7 @@ namespace GalmeVo.WPF.Presentation.Controls
 
                 this.StarMainPage.SetBusyIndicator(cap + " ...", true);
 
-                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("SetNewSubset", sa, this.StarObj);
+                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("SetNewSubset", sa, this.StarObj, true, true);
             }
             catch (Exception ex)
             {
@@ -1066,7 +1066,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 this.StarMainPage.isBuildingObjectByUser = true;
 
                 this.StarMainPage.SetBusyIndicator(busystr, true);
-                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("FlyingSubset", sa, this.StarObj);
+                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("FlyingSubset", sa, this.StarObj, true, true);
             }
             catch (Exception ex)
             {
@@ -1116,7 +1116,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 StarMainPage.isBuildingObjectByUser = true;
                 StarMainPage.SetBusyIndicator("Update Dataset ...", true);
 
-                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("Recalc stardataset", sa, this.StarObj);
+                await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("Recalc stardataset", sa, this.StarObj, true, true);
             }
             catch (Exception ex)
             {
@@ -1210,7 +1210,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 {
                     if (StarMainPage.LanravanObjectServerFunctions != null)
                     {
-                        await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("Recalc stardataset", sa, this.StarObj);
+                        await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("Recalc stardataset", sa, this.StarObj, true, true);
                     }
                     else
                     {
@@ -1221,7 +1221,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 {
                     if (StarMainPage.LanravanObjectServerFunctions != null)
                     {
-                        await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("Recalc stardataset", sa, multiStarObjIn);
+                        await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("Recalc stardataset", sa, multiStarObjIn, true, true);
                     }
                     else
                     {

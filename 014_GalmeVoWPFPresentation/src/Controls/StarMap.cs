@@ -34,6 +34,8 @@ namespace GalmeVo.WPF.Presentation.Controls
 
         public MapObj StarLightLanravanObj => starLightLanravanObj;
 
+        public StarMainPage StarMainPage { get; set; }
+
         #endregion properties
 
         #region methodes

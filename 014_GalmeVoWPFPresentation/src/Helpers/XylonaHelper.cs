@@ -52,7 +52,7 @@ namespace GalmeVo.WPF.Presentation.Helpers
             if (starMainPageIn.UserInfos.BlockExcel && !starMainPageIn.UserInfos.HasSyreVoAdmin)
             {
                 var text = ResourceExtensions.GetLocalized("ExcelBlocked");
-                starMainPageIn.ShowDialog(text);
+                starMainPageIn.ShowDialog(text, false);
                 return;
             }
 
@@ -428,7 +428,7 @@ namespace GalmeVo.WPF.Presentation.Helpers
                 else
                 {
                     var pathXlr = resmngr.GetTs("pathXlr", "Bitte stellen Sie in den 'Benutzereinstellungen' den Pfad für LANRAVAN.xlreport ein.");
-                    starMainPageIn.ShowDialog(pathXlr);
+                    starMainPageIn.ShowDialog(pathXlr, false);
                 }
             }
         }

@@ -107,7 +107,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 }
                 else
                 {
-                    await rtStarMainPage.WcfServerFunctions.CallExecuteSeverActionAsync(mikobj.SessionObjectUid, serveraction, mikobj as StarLightLanravanObj, ActionList);
+                    await rtStarMainPage.WcfServerFunctions.CallExecuteSeverActionAsync(mikobj.SessionObjectUid, serveraction, mikobj as StarLightLanravanObj, ActionList, false);
                 }
             }
             else
@@ -153,7 +153,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 }
                 else
                 {
-                    rtStarMainPage.WcfServerFunctions.CallExecuteSeverAction(mikobj.SessionObjectUid, serveraction, null, mikobj as StarLightLanravanObj, ActionList);
+                    rtStarMainPage.WcfServerFunctions.CallExecuteSeverAction(mikobj.SessionObjectUid, serveraction, null, mikobj as StarLightLanravanObj, ActionList, false);
                 }
             }
             else

@@ -524,7 +524,7 @@ public partial class BuildPage
                 {
                     try
                     {
-                        await rtStarMainPage.BuildActions.ExecuteAllBatchServerActionsAsync(showWaitDialog: false, "", "ShowPageControls2 " + rtStarMainPage.BuildActions.BatchedServerActions.Count);
+                        await rtStarMainPage.BuildActions.ExecuteAllBatchServerActionsAsync(false, "", "ShowPageControls2 " + rtStarMainPage.BuildActions.BatchedServerActions.Count);
                     }
                     catch (Exception ex2)
                     {
@@ -1767,9 +1767,8 @@ public partial class BuildPage
     {
         if (!isFromAdhoc || rtStarMainPage.PresProject == null)
         {
-            // This reads PresProject.ProjectName even when PresProject is null, which the
-            // condition above allows.
-            rtStarMainPage.PresProject = await rtStarMainPage.WcfServerFunctions.CallGetSerializedPresProject(rtStarMainPage.PresProject.ProjectName);
+            // Without a loaded project, the connector's actual project names the one to load.
+            rtStarMainPage.PresProject = await rtStarMainPage.WcfServerFunctions.CallGetSerializedPresProject(rtStarMainPage.PresProject?.ProjectName ?? rtStarMainPage.WcfConnector.ActualProject.ProjectName, true);
         }
 
         await rtStarMainPage.WcfConnector.GetExtendedUserInfos(rtStarMainPage, ProjectGloableSettings.LanguageIndex);

@@ -71,6 +71,8 @@ using Microsoft.Win32;
 using GalmeVo.WPF.StaticHelpers.Common;
 using Syncfusion.Windows.Controls.Grid.Converter;
 using Unity;
+using Label = System.Windows.Controls.Label;
+using RadioButton = System.Windows.Controls.RadioButton;
 
 namespace GalmeVo.WPF.Presentation.MainPage
 {

@@ -50,6 +50,7 @@ using BelveRio.Services.Actions.TablesHistoryGrid;
 using BelveRio.Services.Actions.XylonaClient;
 using BelveRio.Objects;
 using Unity;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace GalmeVo.WPF.Presentation.MainPage
 {
@@ -729,7 +730,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
               if (obj.BlockBuild || !starObj.IsBuilded)
               {
-                StarMainPage.BuildActions.ShowLanravanObj("checkvis", false, true, false, false, starObj);
+                StarMainPage.BuildActions.ShowLanravanObj("checkvis", false, true, false, false, starObj, "");
               }
             }
           }

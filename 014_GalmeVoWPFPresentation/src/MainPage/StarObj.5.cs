@@ -56,7 +56,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		/// result, which only ContentsFavoritePage changes. Exceptions thrown inside the switch are
 		/// rethrown to the caller.
 		/// </summary>
-		private async ValueTask<bool> ExecuteInternalAction(object sender, ServerAction actionIn, bool dothread, bool resetbusy = false, bool callAsyncIn = false)
+		public async Task<bool> ExecuteInternalAction(object sender, ServerAction actionIn, bool dothread, bool resetbusy = false, bool callAsyncIn = false)
 		{
 			Logger.LogDebug($"START StarObj.ExecuteInternalAction Action =  {actionIn.ActionType}");
 			// A disabled action returns before anything is logged as finished, the busy indicator
@@ -311,12 +311,12 @@ namespace GalmeVo.WPF.Presentation.MainPage
 						}
 					case EActionType.XlrCreate:
 						{
-							await CreateXlsFile(WcfConnector, sender, actionIn, dothread, resetbusy, true, isXlr: true);
+							await CreateXlsFile(WcfConnector, sender, actionIn, dothread, resetbusy, true, ultimateTablesIn: true);
 							break;
 						}
 					case EActionType.XlrCreateTxt:
 						{
-							await CreateXlsFile(WcfConnector, sender, actionIn, dothread, resetbusy, true, isXlr: true);
+							await CreateXlsFile(WcfConnector, sender, actionIn, dothread, resetbusy, true, ultimateTablesIn: true);
 							break;
 						}
 					case EActionType.CreateXlsRelational:

@@ -47,6 +47,7 @@ using ListBox = GalmeVo.WPF.CommonControls.Controls.Common.ListBox;
 using TreeView = GalmeVo.WPF.CommonControls.Controls.Common.TreeView;
 using UserControl = GalmeVo.WPF.CommonControls.Controls.Common.UserControl;
 using CommonDims = CalvoVia.MetaInfos.StarDims;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace GalmeVo.WPF.Presentation.MainPage
 {
@@ -489,11 +490,11 @@ namespace GalmeVo.WPF.Presentation.MainPage
 					if (element == null && currentDim != null)
 					{
 						element = StarMainPage.MetaData.Dims.GetElementByCaption(currentDim.DimId,
-							starobj.LanravanObj.AllPowerData.StarDataset.Rows[0].Caption);
+							starobj.LanravanObj.AllPowerData.StarDataset.Rows[0].Caption, CalvoVia.MetaInfos.MetaData.ESearchOption.Exact);
 					}
 
-					starobj.LanravanObj.DrillUpOrDownRowNeu(null, starobj, element, currentDim, isdrilldown: true,
-						withchilds: withfather, element2next: null, nextDim: null);
+					starobj.LanravanObj.DrillUpOrDownRowNeu(null, starobj, element, currentDim, true,
+						withfather, null, null);
 				}
 			}
 		}
@@ -513,10 +514,10 @@ namespace GalmeVo.WPF.Presentation.MainPage
 					if (element == null && currentDim != null)
 					{
 						element = StarMainPage.MetaData.Dims.GetElementByCaption(currentDim.DimId,
-							starobj.LanravanObj.AllPowerData.StarDataset.Cols[0].Caption);
+							starobj.LanravanObj.AllPowerData.StarDataset.Cols[0].Caption, CalvoVia.MetaInfos.MetaData.ESearchOption.Exact);
 					}
 
-					starobj.LanravanObj.DrillUpOrDownColNeu(null, starobj, element, currentDim, isdrilldown: true, element2next: null, nextDim: null);
+					starobj.LanravanObj.DrillUpOrDownColNeu(null, starobj, element, currentDim, true, null, null);
 				}
 			}
 		}
@@ -536,11 +537,11 @@ namespace GalmeVo.WPF.Presentation.MainPage
 					if (element == null && currentDim != null)
 					{
 						element = StarMainPage.MetaData.Dims.GetElementByCaption(currentDim.DimId,
-							starobj.LanravanObj.AllPowerData.StarDataset.Rows[0].Caption);
+							starobj.LanravanObj.AllPowerData.StarDataset.Rows[0].Caption, CalvoVia.MetaInfos.MetaData.ESearchOption.Exact);
 					}
 
-					starobj.LanravanObj.DrillUpOrDownRowNeu(null, starobj, element, currentDim, isdrilldown: false,
-						withchilds: withfather, element2next: null, nextDim: null);
+					starobj.LanravanObj.DrillUpOrDownRowNeu(null, starobj, element, currentDim, false,
+						withfather, null, null);
 				}
 			}
 		}

@@ -13,7 +13,7 @@ using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.NativeControls;
 using CalvoVia.Controls;
 using Unity;
-
+using TextBox = System.Windows.Controls.TextBox;
 
 namespace GalmeVo.WPF.Presentation.MainPage
 {

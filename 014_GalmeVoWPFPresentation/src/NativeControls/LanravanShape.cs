@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Shapes;
-
+using Path = System.Windows.Shapes.Path;
 
 namespace GalmeVo.WPF.Presentation.NativeControls
 {

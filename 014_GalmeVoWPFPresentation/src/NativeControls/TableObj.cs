@@ -97,7 +97,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                     StarObj sObj = StarMainPage.StarObjectInfoList[TableBaseObj.Uid] as StarObj;
                     if (sObj != null)
                     {
-                        FrameworkElement fExA = sObj.GetSilverlightControlOriginalFe();
+                        FrameworkElement fExA = sObj.GetSilverlightControlOriginalFe() as FrameworkElement;
                         if (fExA != null) { return true; }
                         return false;
                     }

@@ -57,7 +57,7 @@ namespace GalmeVo.WPF.Presentation.Server
                 if (!dothread)
                 {
                     this.starMainPage.WcfServerFunctions.CallExecuteSeverAction(serveraction.ObjectUid, serveraction,
-                        null, o, this.starMainPage.BuildActions.ActionList);
+                        null, o, this.starMainPage.BuildActions.ActionList, false);
                 }
                 else
                 {
@@ -81,7 +81,7 @@ namespace GalmeVo.WPF.Presentation.Server
                 return;
             }
 
-            this.starMainPage.WcfServerFunctions.CallExecuteSeverAction(null, serveraction, null, null, this.starMainPage.BuildActions.ActionList);
+            this.starMainPage.WcfServerFunctions.CallExecuteSeverAction(null, serveraction, null, null, this.starMainPage.BuildActions.ActionList, false);
         }
 
         /// <summary>
