@@ -41,12 +41,6 @@ namespace Syncfusion.GridExcelConverter.WPF
     {
     }
 }
-namespace Syncfusion.Licensing
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Linq
 {
     internal static class NamespaceMarker
@@ -96,18 +90,6 @@ namespace Syncfusion.UI.Xaml.Charts.Model
     }
 }
 namespace Syncfusion.UI.Xaml.Charts.Palette
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.UI.Xaml.Maps
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.UI.Xaml.SunburstChart
 {
     internal static class NamespaceMarker
     {
@@ -186,12 +168,6 @@ namespace Syncfusion.Windows.Controls.ScrollAxis
     }
 }
 namespace Syncfusion.Windows.Controls.TreeGrid
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Edit
 {
     internal static class NamespaceMarker
     {
