@@ -70,7 +70,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 			{
 				if (dc is IStandardLanravanControl cm)
 				{
-					if (cm.StarObj is { }so)
+					if (cm.StarObj is StarObj so)
 					{
 						// A null CanRaiseAction means no restriction; only an explicit false
 						// blocks the action.
