@@ -15,7 +15,6 @@ using PrinoVia.Helpers;
 using CalvoVia.Controls;
 using CalvoVia.Project;
 using CalvoVia.Server;
-using VelnoNia.Services.WCFServices;
 using BelveRio.ThemeHelper;
 using GalmeVo.WPF.Presentation.Helpers;
 

@@ -12,7 +12,6 @@ using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.Helpers;
 using VelnoNia.PresInterfaces;
-using VelnoNia.Windows;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Controls;

@@ -13,7 +13,6 @@ using CalvoVia.Controls.LanravanObjects;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using static CalvoVia.AllPower.StarAnalysisOptions;
-using VelnoNia.CommonInterfaces;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.Controls;
 using CalvoVia.Controls;

@@ -19,7 +19,6 @@ using System.Drawing.Printing;
 using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using GalmeVo.WPF.PresentationBase.Executables;
-using VelnoNia.CommonModels;
 using GalmeVo.WPF.CommonModels;
 using GalmeVo.WPF.CommonModels.Models;
 using CalvoVia.Controls;
