@@ -2002,7 +2002,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                             {
                                 tb.ToolTip = lcImageBaseOBj.ToolTip;
                             }
-                            StarObj.SilverlightControlWrappedFe = this;
+                            ((StarObj)StarObj).SilverlightControlWrappedFe = this;
                         }
                         else
                         {
