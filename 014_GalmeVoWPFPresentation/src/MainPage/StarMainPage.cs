@@ -45,7 +45,6 @@ using BelveRio.Infrastructure;
 using BelveRio.Models;
 using BelveRio.ViewModels;
 using VelnoNia;
-using VelnoNia.APIs.CommonRestAPI;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.Delegates;
 using VelnoNia.PresInterfaces;
@@ -65,12 +64,13 @@ using CalvoVia.Server;
 using CalvoVia.Themes;
 using Xceed.Wpf.Toolkit;
 using GalmeVo.WPF.CommonControls.Controls.LanravanGridControl;
-using VelnoNia.Extenders;
 using FontFamily = System.Windows.Media.FontFamily;
 using Microsoft.Win32;
 using GalmeVo.WPF.StaticHelpers.Common;
 using Syncfusion.Windows.Controls.Grid.Converter;
 using Unity;
+using Label = System.Windows.Controls.Label;
+using RadioButton = System.Windows.Controls.RadioButton;
 
 namespace GalmeVo.WPF.Presentation.MainPage
 {
