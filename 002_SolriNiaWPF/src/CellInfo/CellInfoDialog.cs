@@ -14,7 +14,7 @@ using GalmeVo.WPF.Presentation.MainPage;
 using BelveRio.Infrastructure;
 using VelnoNia;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.StarAnalysisOptions;
+using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using Unity;

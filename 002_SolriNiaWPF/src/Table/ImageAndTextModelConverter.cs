@@ -1,4 +1,3 @@
-using GalmeVo.WPF.StaticHelpers.SelfMadeControls.ImageAndText;
 using System;
 using System.IO;
 using System.Windows.Media;

@@ -5,7 +5,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using static CalvoVia.MetaInfos;
+using CalvoVia.MetaInfos;
 namespace SolriNia.WPF.Table
 {
     /// <summary>

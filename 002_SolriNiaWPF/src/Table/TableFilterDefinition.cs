@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using static CalvoVia.MetaInfos;
+using CalvoVia.MetaInfos;
 namespace SolriNia.WPF.Table
 {
     public class TableFilterDefinition

@@ -6,7 +6,7 @@ using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.StarAnalysisOptions;
+using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.MetaInfos;
 using CalvoVia.Planner;
 using CalvoVia.Server;

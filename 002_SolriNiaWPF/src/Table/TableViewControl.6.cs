@@ -18,7 +18,7 @@ using System.Windows.Documents;
 using System.Xml.XPath;
 using BelveRio.Infrastructure;
 using VelnoNia.Helpers;
-using CalvoVia.AllPower.StarAnalysisOptions;
+using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Graphics.Kml;
 using CalvoVia.Server.Mappings.Legends;
 using CalvoVia.Tools.Query;

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using Microsoft.Win32.SafeHandles;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.WPF.Exports.MapExport;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Map;
 using SolriNia.WPF.MapSidebar;
