@@ -23,11 +23,6 @@ using BelveRio.ServerFunctions;
 using BelveRio.ViewModels;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
-using VelnoNia.Enumerations;
-using VelnoNia.EventArguments;
-using VelnoNia.Interfaces.Objects;
-using VelnoNia.LanravanControls;
-using VelnoNia.LanravanControls.NArgs;
 using VelnoNia.PresInterfaces;
 using PrinoVia.Extensions;
 using PrinoVia.Helpers;
@@ -56,7 +51,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		/// result, which only ContentsFavoritePage changes. Exceptions thrown inside the switch are
 		/// rethrown to the caller.
 		/// </summary>
-		private async ValueTask<bool> ExecuteInternalAction(object sender, ServerAction actionIn, bool dothread, bool resetbusy = false, bool callAsyncIn = false)
+		public async Task<bool> ExecuteInternalAction(object sender, ServerAction actionIn, bool dothread, bool resetbusy = false, bool callAsyncIn = false)
 		{
 			Logger.LogDebug($"START StarObj.ExecuteInternalAction Action =  {actionIn.ActionType}");
 			// A disabled action returns before anything is logged as finished, the busy indicator
@@ -70,7 +65,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 			{
 				if (dc is IStandardLanravanControl cm)
 				{
-					if (cm.StarObj is { }so)
+					if (cm.StarObj is StarObj so)
 					{
 						// A null CanRaiseAction means no restriction; only an explicit false
 						// blocks the action.
@@ -311,12 +306,12 @@ namespace GalmeVo.WPF.Presentation.MainPage
 						}
 					case EActionType.XlrCreate:
 						{
-							await CreateXlsFile(WcfConnector, sender, actionIn, dothread, resetbusy, true, isXlr: true);
+							await CreateXlsFile(WcfConnector, sender, actionIn, dothread, resetbusy, true, ultimateTablesIn: true);
 							break;
 						}
 					case EActionType.XlrCreateTxt:
 						{
-							await CreateXlsFile(WcfConnector, sender, actionIn, dothread, resetbusy, true, isXlr: true);
+							await CreateXlsFile(WcfConnector, sender, actionIn, dothread, resetbusy, true, ultimateTablesIn: true);
 							break;
 						}
 					case EActionType.CreateXlsRelational:
