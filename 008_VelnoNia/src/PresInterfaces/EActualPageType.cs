@@ -9,6 +9,15 @@ namespace VelnoNia.PresInterfaces
         HomePage,
         LoginPage,
         PresentationPage,
-        AdHocPage
+        AdHocPage,
+
+        /// <summary>
+        /// Other names the views set for these pages; the home view sets ExecControlMasterDetail.
+        /// </summary>
+        Login = LoginPage,
+        Presentation = PresentationPage,
+        AdHoc = AdHocPage,
+        Adhoc = AdHocPage,
+        ExecControlMasterDetail = HomePage
     }
 }
