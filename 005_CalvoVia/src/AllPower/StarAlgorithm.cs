@@ -190,8 +190,8 @@ namespace CalvoVia.AllPower
         PrevYear = 1,
         PrevPeriod = 2,
         Dataset = 3,
-        Perious = 4,
-        PreviousYear = 5
+        Perious = PrevPeriod,
+        PreviousYear = PrevYear
     }
     public enum EStarQueryRelation
     {
