@@ -2,7 +2,7 @@ namespace CalvoVia.AllPower
 {
     public enum AxisType
     {
-        Cols, Rows, None, Col = 3, ColAxis = 4, Columns = 5, Multi = 6, Pov = 7, Row = 8, RowAxis = 9, Slicer = 10
+        Cols, Rows, None, Col = Cols, ColAxis = Cols, Columns = Cols, Multi = 3, Pov = 4, Row = Rows, RowAxis = Rows, Slicer = 5
     }
     public enum EAxisScalingType
     {
