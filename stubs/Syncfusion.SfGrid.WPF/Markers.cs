@@ -1,4 +1,4 @@
-// Namespaces that the program's code names in using directives and that hold nothing it uses.
+// Stand-in for Syncfusion namespaces that the program's code names in using directives but takes nothing from.
 namespace Syncfusion.UI.Xaml.Grid.IGCommands
 {
     internal static class NamespaceMarker

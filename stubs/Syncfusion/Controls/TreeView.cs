@@ -38,18 +38,29 @@ namespace Syncfusion.UI.Xaml.TreeView
 
         public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
 
-        /// <summary>The root nodes, made from the items on each read.</summary>
+        private TreeViewNodeCollection rtNodes;
+
+        /// <summary>The root nodes, made from the items; made anew when the items change.</summary>
         public TreeViewNodeCollection Nodes
         {
             get
             {
-                var nodes = new TreeViewNodeCollection();
-                foreach (var item in Items)
+                if (rtNodes == null)
                 {
-                    nodes.Add(CreateNode(item, 0, null));
+                    rtNodes = new TreeViewNodeCollection();
+                    foreach (var item in Items)
+                    {
+                        rtNodes.Add(CreateNode(item, 0, null));
+                    }
                 }
-                return nodes;
+                return rtNodes;
             }
+        }
+
+        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            rtNodes = null;
         }
 
         public event EventHandler<ItemSelectionChangedEventArgs> SelectionChanged;
