@@ -14,11 +14,7 @@ using GalmeVo.WPF.Presentation.Print;
 using GalmeVo.WPF.StaticHelpers;
 using BelveRio.Infrastructure;
 using VelnoNia;
-using VelnoNia.Events;
-using VelnoNia.OpenParameters;
-using VelnoNia.Pres;
 using VelnoNia.PresInterfaces;
-using VelnoNia.WcfConns.DataConnection;
 using PrinoVia.Helpers;
 using PrinoVia.Model;
 using CalvoVia.AllPower;
@@ -33,7 +29,6 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.CommonControls.Controls.Common;
-using VelnoNia.PresInterfaces.AuditrailInterface;
 using GalmeVo.WPF.CommonControls.STARProxiLinkObj;
 using PrinoVia.UserModel.UniB;
 using System.ComponentModel;
@@ -50,6 +45,7 @@ using BelveRio.Services.Actions.TablesHistoryGrid;
 using BelveRio.Services.Actions.XylonaClient;
 using BelveRio.Objects;
 using Unity;
+using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 
 namespace GalmeVo.WPF.Presentation.MainPage
 {
@@ -729,7 +725,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
               if (obj.BlockBuild || !starObj.IsBuilded)
               {
-                StarMainPage.BuildActions.ShowLanravanObj("checkvis", false, true, false, false, starObj);
+                StarMainPage.BuildActions.ShowLanravanObj("checkvis", false, true, false, false, starObj, "");
               }
             }
           }
