@@ -367,8 +367,9 @@ namespace Syncfusion.UI.Xaml.Charts
         public DataTemplate LabelTemplate { get => (DataTemplate)GetValue(LabelTemplateProperty); set => SetValue(LabelTemplateProperty, value); }
         public static readonly DependencyProperty LabelFormatProperty = DependencyProperty.Register(nameof(LabelFormat), typeof(string), typeof(ChartAxis), new PropertyMetadata(null));
         public string LabelFormat { get => (string)GetValue(LabelFormatProperty); set => SetValue(LabelFormatProperty, value); }
-        public static readonly DependencyProperty LabelsIntersectActionProperty = DependencyProperty.Register(nameof(LabelsIntersectAction), typeof(AxisLabelsIntersectAction), typeof(ChartAxis), new PropertyMetadata(AxisLabelsIntersectAction.Hide));
-        public AxisLabelsIntersectAction LabelsIntersectAction { get => (AxisLabelsIntersectAction)GetValue(LabelsIntersectActionProperty); set => SetValue(LabelsIntersectActionProperty, value); }
+        /// <summary>What the axis does with overlapping labels; takes the program's own intersect action values.</summary>
+        public static readonly DependencyProperty LabelsIntersectActionProperty = DependencyProperty.Register(nameof(LabelsIntersectAction), typeof(Enum), typeof(ChartAxis), new PropertyMetadata(null));
+        public Enum LabelsIntersectAction { get => (Enum)GetValue(LabelsIntersectActionProperty); set => SetValue(LabelsIntersectActionProperty, value); }
         public static readonly DependencyProperty ShowGridLinesProperty = DependencyProperty.Register(nameof(ShowGridLines), typeof(bool), typeof(ChartAxis), new PropertyMetadata(true));
         public bool ShowGridLines { get => (bool)GetValue(ShowGridLinesProperty); set => SetValue(ShowGridLinesProperty, value); }
         public static readonly DependencyProperty OpposedPositionProperty = DependencyProperty.Register(nameof(OpposedPosition), typeof(bool), typeof(ChartAxis), new PropertyMetadata(false));
@@ -854,15 +855,6 @@ namespace Syncfusion.UI.Xaml.Charts
         Near,
         Far,
         Center
-    }
-
-    public enum AxisLabelsIntersectAction
-    {
-        None,
-        Hide,
-        MultipleRows,
-        Wrap,
-        Auto
     }
 
     public enum LabelPlacement
