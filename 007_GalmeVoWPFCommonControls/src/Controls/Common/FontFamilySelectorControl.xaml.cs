@@ -1,3 +1,6 @@
+using System;
+using System.Runtime.InteropServices;
+using Microsoft.Win32.SafeHandles;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Controls;
@@ -8,8 +11,11 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
     /// <summary>
     ///     Interaction logic for FontFamilySelectorControl.xaml: font name and size in points.
     /// </summary>
-    public partial class FontFamilySelectorControl : UserControl
+    public partial class FontFamilySelectorControl : UserControl, IDisposable
     {
+        private readonly SafeHandle rtHandle = new SafeFileHandle(IntPtr.Zero, true);
+        private bool rtDisposed;
+
         private static readonly float[] FontSizes = { 6, 7, 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 36, 48, 72 };
 
         public FontFamilySelectorControl()
@@ -37,6 +43,25 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         {
             this.CbFontName.SelectedItem = null;
             this.CbFontSize.Text = string.Empty;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        private void Dispose(bool pmDisposing)
+        {
+            if (rtDisposed)
+                return;
+
+            if (pmDisposing)
+            {
+                this.rtHandle.Dispose();
+            }
+
+            rtDisposed = true;
         }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Runtime.InteropServices;
+using Microsoft.Win32.SafeHandles;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -6,8 +9,11 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
     /// <summary>
     ///     Interaction logic for FontPropsSelectorControl.xaml: bold and italic switches.
     /// </summary>
-    public partial class FontPropsSelectorControl : UserControl
+    public partial class FontPropsSelectorControl : UserControl, IDisposable
     {
+        private readonly SafeHandle rtHandle = new SafeFileHandle(IntPtr.Zero, true);
+        private bool rtDisposed;
+
         public FontPropsSelectorControl()
         {
             this.InitializeComponent();
@@ -37,6 +43,25 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         private void ToggleButton_OnClick(object pmSender, RoutedEventArgs pmE)
         {
             OnItemChanged?.Invoke();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        private void Dispose(bool pmDisposing)
+        {
+            if (rtDisposed)
+                return;
+
+            if (pmDisposing)
+            {
+                this.rtHandle.Dispose();
+            }
+
+            rtDisposed = true;
         }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Runtime.InteropServices;
+using Microsoft.Win32.SafeHandles;
 using CalvoVia.Appearance;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -7,8 +10,11 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
     /// <summary>
     ///     Interaction logic for HorizontalAlignmentSelectorControl.xaml
     /// </summary>
-    public partial class HorizontalAlignmentSelectorControl : UserControl
+    public partial class HorizontalAlignmentSelectorControl : UserControl, IDisposable
     {
+        private readonly SafeHandle rtHandle = new SafeFileHandle(IntPtr.Zero, true);
+        private bool rtDisposed;
+
         private readonly RadioButtonController rtRadioButtonController;
 
         public HorizontalAlignmentSelectorControl()
@@ -69,6 +75,25 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         private void RadioButtonSelectionChanged(RadioButtonController pmSender)
         {
             OnItemChanged?.Invoke();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        private void Dispose(bool pmDisposing)
+        {
+            if (rtDisposed)
+                return;
+
+            if (pmDisposing)
+            {
+                this.rtHandle.Dispose();
+            }
+
+            rtDisposed = true;
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using GalmeVo.WPF.Localization;
+using static GalmeVo.WPF.CommonControls.UltimateDesigner.FormulaDialog;
 using BelveRio.CommonControls;
 using VelnoNia;
 using PrinoVia;
