@@ -43,7 +43,7 @@ using CalvoVia.SerialPdf;
 using GalmeVo.WPF.Localization;
 using System.Diagnostics.CodeAnalysis;
 using GalmeVo.WPF.CommonControls.Controls.Reporting;
-
+using TextBox = System.Windows.Controls.TextBox;
 
 namespace GalmeVo.WPF.Presentation
 {
