@@ -25,6 +25,7 @@ using CalvoVia.Controls;
 using GalmeVo.WPF.Presentation.MainPage;
 using BelveRio.Infrastructure;
 using MarginsType = System.Drawing.Printing.Margins;
+using Xceed.Wpf.Toolkit;
 using PresObj = CalvoVia.Controls.PresBaseObj;
 using System.Windows.Media.Effects;
 using Microsoft.Win32;
