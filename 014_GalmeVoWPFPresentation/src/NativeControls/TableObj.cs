@@ -29,7 +29,6 @@ using Syncfusion.Windows.ComponentModel;
 using Syncfusion.Windows.Controls.Grid;
 using Syncfusion.Windows.Controls.Scroll;
 using GridControl = Syncfusion.Windows.Controls.Grid.GridControl;
-using Label = CalvoVia.Controls.Label;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
 using VerticalAlignment = System.Windows.VerticalAlignment;
 
