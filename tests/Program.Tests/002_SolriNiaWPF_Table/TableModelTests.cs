@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Threading;
+using CalvoVia.MetaInfos;
 using SolriNia.WPF.Table;
 using Xunit;
 
@@ -26,6 +27,33 @@ namespace Program.Tests.SolriNiaWPFTable
             {
                 Thread.CurrentThread.CurrentCulture = previous;
             }
+        }
+
+        [Fact]
+        public void FilterCloneCopiesTheConditionsIntoANewListOfTheSameItems()
+        {
+            var item = new TableFilterItem { CellValue = "A", Checked = true };
+            var filter = new TableFilterDefinition
+            {
+                FilterCondition1 = EFilterCondition.Enthält,
+                FilterCondition1Text = "x",
+                FilterConditionOperator = EFilterConditionOperator.Or,
+                FilterColIndex = 3,
+                IsTextCol = true
+            };
+            filter.FilterList.Add(item);
+
+            var clone = filter.Clone();
+            clone.FilterList.Add(new TableFilterItem { CellValue = "B" });
+            clone.FilterList[0].Checked = false;
+
+            Assert.Equal(EFilterCondition.Enthält, clone.FilterCondition1);
+            Assert.Equal("x", clone.FilterCondition1Text);
+            Assert.Equal(EFilterConditionOperator.Or, clone.FilterConditionOperator);
+            Assert.Equal(3, clone.FilterColIndex);
+            Assert.True(clone.IsTextCol);
+            Assert.Single(filter.FilterList);
+            Assert.False(item.Checked);
         }
     }
 }
