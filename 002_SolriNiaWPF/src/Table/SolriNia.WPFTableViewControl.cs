@@ -172,7 +172,7 @@ namespace SolriNia.WPF.Table
 
           private async void ShowFilterDialogAsync(object pmSender, RoutedEventArgs pmE)
           {
-              await this.ShowMultipleFilterDialogAsync();
+              await this.ShowFilterDialogAsync();
           }
 
           private void ShowOlapQueryDesigner(object pmSender, RoutedEventArgs pmE)

@@ -307,7 +307,7 @@ namespace SolriNia.WPF.Table
         /// </summary>
         private bool AskToExecuteAction(string actionaNameIn)
         {
-            TableDefinition td = (rtAllPowerResult == null) ? null : rtAllPowerResult.TableDef;
+            PresTableDef td = (rtAllPowerResult == null) ? null : rtAllPowerResult.TableDef;
             if (td == null)
             {
                 return false;

@@ -682,7 +682,7 @@ namespace SolriNia.WPF.Table
             }
         }
 
-        public async Task<string> InitForRuntime(AllPowerResult pmAllPowerResult, IStarHelper pmStarHelper, IQueryHelper queryHelper, string tobjResourceID, IStarMainPage starMainPage, MikThemeItem theme)
+        public async Task<string> InitForRuntime(AllPowerResult pmAllPowerResult, IStarHelper pmStarHelper, IQueryHelper queryHelper, string tobjResourceID, IStarMainPage starMainPage, LanravanThemeItem theme)
         {
             rtAllPowerResult = pmAllPowerResult;
 
@@ -731,7 +731,7 @@ namespace SolriNia.WPF.Table
                 // Later runs reuse the existing content control.
                 if (rtDocumentViewControl.ResultContentControl == null)
                 {
-                    rtResultViewControl?.InitForRuntimeAfterburner(pmAllPowerResult, EMikThemeItemType.Tabelle, StarHelper, QueryHelper, rtDocumentViewControl);
+                    rtResultViewControl?.InitForRuntimeAfterburner(pmAllPowerResult, ELanravanThemeItemType.Table, StarHelper, QueryHelper, rtDocumentViewControl);
                     if (rtResultViewControl != null)
                     {
                         rtResultViewControl.CtlContentControl.Content = this;
@@ -740,7 +740,7 @@ namespace SolriNia.WPF.Table
                 }
                 // This runs even when resolving the result view returned null. The resulting
                 // exception is only logged, and Init below still runs.
-                rtResultViewControl.InitForRuntime(pmAllPowerResult, EMikThemeItemType.Tabelle, this.DefaultTableDef.TemplateTableName, pmStarHelper, queryHelper, new System.Drawing.Size((int)base.Width, (int)base.Height), this, queryHelper.GetDocumentView());
+                rtResultViewControl.InitForRuntime(pmAllPowerResult, ELanravanThemeItemType.Table, this.DefaultTableDef.TemplateTableName, pmStarHelper, queryHelper, new System.Drawing.Size((int)base.Width, (int)base.Height), this, queryHelper.GetDocumentView());
             }
             catch(Exception ex)
             {
