@@ -18,6 +18,56 @@ namespace SolriNia.WPF.Table
 		#region Functions
 
 		/// <summary>
+		/// Builds the context menu for the current cell. Runtime documents get the runtime menu;
+		/// otherwise the header corner gets the default menu, header rows the column menu, header
+		/// columns the row menu and data cells the cell menu. isClickedOnSelection tells whether the
+		/// mouse is inside a multi-cell selection, in which case the cell menu covers the selection.
+		/// </summary>
+		private ContextMenu CreateContextMenu(out bool isClickedOnSelection)
+		{
+			ContextMenu lcContextMenu = new ContextMenu();
+			isClickedOnSelection = IsValidMultiSelection(true);
+
+			if (rtAllPowerResult?.StarDataset == null)
+			{
+				return lcContextMenu;
+			}
+
+			if (_isRuntimeModeOn)
+			{
+				GetContextMenuForRuntime(_canUserLaunchAdhoc, lcContextMenu);
+				return lcContextMenu;
+			}
+
+			int lcRowIndex = CellGrid.CurrentCell.RowIndex;
+			int lcColIndex = CellGrid.CurrentCell.ColumnIndex;
+			bool lcAllowComments = (rtAllPowerResult.TableDef?.AllowComments ?? false)
+								   && !string.IsNullOrEmpty(rtAllPowerResult.TableDef?.CommentCubeId);
+
+			if (lcRowIndex < rtHeaderRowsCount && lcColIndex < rtHeaderColsCount)
+			{
+				GetDefaultMenu(lcContextMenu);
+			}
+			else if (lcRowIndex < rtHeaderRowsCount)
+			{
+				GetColumnMenu(lcContextMenu);
+			}
+			else if (lcColIndex < rtHeaderColsCount)
+			{
+				GetRowMenu(lcContextMenu);
+			}
+			else if (rtStarDatasetColIndex >= 0 && rtStarDatasetColIndex < (rtAllPowerResult.StarDataset.Cols?.Length ?? 0))
+			{
+				GetCellMenu(lcAllowComments, lcContextMenu, isClickedOnSelection);
+			}
+			else
+			{
+				GetDefaultMenu(lcContextMenu);
+			}
+			return lcContextMenu;
+		}
+
+		/// <summary>
 		/// Rebuilds the menu for a data cell from the current row and column indices. Preview mode
 		/// keeps only copy/paste and Recalculate. Summary rows skip all editing, comment and info
 		/// entries.
