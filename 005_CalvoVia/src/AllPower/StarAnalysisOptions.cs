@@ -226,7 +226,8 @@ namespace CalvoVia.AllPower
             eTotalInFrontEnd = CalcSumInFrontend,
             m10_Randomizer = Randomize,
             ShowFreeComparison = 111,
-            ShowHierarchy = 112
+            ShowHierarchy = 112,
+            Superslicers = 113
         }
 
         // SLAL_STAR_VARS.
@@ -319,7 +320,8 @@ namespace CalvoVia.AllPower
             zPOFiscalPerToFiscalPer = 36,
             zPOTimespetToNbTimepet = 37,
             zPOTimespetToTimespet = 38,
-            StandardOption = Standard
+            StandardOption = Standard,
+            _NONE = None
 
         };
 
@@ -363,7 +365,8 @@ namespace CalvoVia.AllPower
             Originalskala = None,
             PercOfTotal = 8,
             Tausend = Thousand,
-            Thousands = Thousand
+            Thousands = Thousand,
+            Singular = 9
         };
 
       /// <summary>

@@ -9,8 +9,8 @@ namespace CalvoVia.Appearance
     [ProtoContract]
     public class PresAppearance
     {
-        public enum HAlign { Default, Left, Center, Right, AlignLeft = Left, Auto = Default, Block = 4, CENTER = Center, Centre = Center, HCENTER = Center, H_LEFT = Left, Justify = 5, LEFT = Left, LanravanAlignCenter = Center, LanravanAlignJustify = Justify, LanravanAlignLeft = Left, LanravanAlignRight = Right, None = Default, NotSet = Default, Notset = NotSet, RIGHT = Right, Standard = 6, UNDEFINED = Default, Undefined = UNDEFINED, aCenter = Center, aLeft = Left, aNone = Default, aRight = Right, center = Center, hNone = Default };
-        public enum VAlign { Default, Top, Middle, Bottom, AlignTop = Top, Auto = Default, BOTTOM = Bottom, Block = 4, CENTER = Middle, Center = CENTER, Justify = 5, Left = 6, None = Default, NotSet = Default, Notset = NotSet, Standard = 7, Stretch = 8, TOP = Top, UNDEFINED = Default, Undefined = UNDEFINED, VCentre = Middle, V_TOP = Top, aBottom = Bottom, aMiddle = Middle, aNone = Default, aTop = Top, vNone = Default };
+        public enum HAlign { Default, Left, Center, Right, AlignLeft = Left, Auto = Default, Block = 4, CENTER = Center, Centre = Center, HCENTER = Center, H_LEFT = Left, Justify = 5, LEFT = Left, LanravanAlignCenter = Center, LanravanAlignJustify = Justify, LanravanAlignLeft = Left, LanravanAlignRight = Right, None = Default, NotSet = Default, Notset = NotSet, RIGHT = Right, Standard = 6, UNDEFINED = Default, Undefined = UNDEFINED, aCenter = Center, aLeft = Left, aNone = Default, aRight = Right, center = Center, hNone = Default, Inherit = 7 };
+        public enum VAlign { Default, Top, Middle, Bottom, AlignTop = Top, Auto = Default, BOTTOM = Bottom, Block = 4, CENTER = Middle, Center = CENTER, Justify = 5, Left = 6, None = Default, NotSet = Default, Notset = NotSet, Standard = 7, Stretch = 8, TOP = Top, UNDEFINED = Default, Undefined = UNDEFINED, VCentre = Middle, V_TOP = Top, aBottom = Bottom, aMiddle = Middle, aNone = Default, aTop = Top, vNone = Default, Inherit = 9 };
         public enum Alpha { Default, UseAlphaLevel, Opaque, Transparent };
 
         public PresAppearance()

@@ -29,6 +29,7 @@ namespace CalvoVia.MetaInfos
         KleinerAls = 21,
         KleinerGleich = 22,
         Ungleich = 23,
-        fctNone = 24
+        fctNone = 24,
+        NoCondition = None
     }
 }

@@ -9,6 +9,8 @@ namespace CalvoVia.MetaInfos
         Or,
         Oder = 2,
         Und = 3,
-        cfOpAnd = 4
+        cfOpAnd = 4,
+        AND = And,
+        OR = Or
     }
 }

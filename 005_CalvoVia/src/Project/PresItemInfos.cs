@@ -52,7 +52,9 @@ namespace CalvoVia.Project
             StarSubsetByID = 33,
             SubsetItem = 34,
             SuggestValues = 35,
-            TextOAlias = 36
+            TextOAlias = 36,
+            NameReference = 37,
+            RowColumnReference = 38
         }
         public enum EItemType
         {

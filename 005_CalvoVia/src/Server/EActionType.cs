@@ -440,7 +440,8 @@ namespace CalvoVia.Server
       eSetPeriodOptions = 410,
       GetListOfThemesByFolder = 411,
       GetPageData = 412,
-      SetFilterForPreparationOfOpenItAction = 413
+      SetFilterForPreparationOfOpenItAction = 413,
+      FormulaListAdded = 414
     }
 
    
