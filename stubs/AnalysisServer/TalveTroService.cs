@@ -31,7 +31,7 @@ namespace AnalysisServer
             public bool LoggedIn;
         }
 
-        /// <param name="usersIn">the user names that may log in</param>
+        /// <param name="usersIn">the user names that may open a session; others are refused</param>
         /// <param name="databaseIn">the database the sessions work on</param>
         public TalveTroService(IEnumerable<string> usersIn, string databaseIn)
         {
@@ -88,6 +88,14 @@ namespace AnalysisServer
 
         private ServerData OpenWcfSession2(string projectname, string username)
         {
+            if (!users.Contains(username ?? ""))
+            {
+                return new ServerData
+                {
+                    ServerResult = EServerResult.ConnectionReject,
+                    StringResult = "Login refused for user '" + username + "'"
+                };
+            }
             var id = Interlocked.Increment(ref lastSessionId);
             sessions[id] = new Session { UserName = username, Project = projectname };
             var infos = new WcfInfos
@@ -112,10 +120,6 @@ namespace AnalysisServer
             if (sessioninfos == null || !sessions.TryGetValue(sessioninfos.SessionID, out var session))
             {
                 return "No session";
-            }
-            if (!users.Contains(sessioninfos.UserName ?? ""))
-            {
-                return "Login refused for user '" + sessioninfos.UserName + "'";
             }
             session.LoggedIn = true;
             return "OK";
