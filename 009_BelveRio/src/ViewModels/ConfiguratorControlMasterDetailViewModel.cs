@@ -49,7 +49,7 @@ namespace BelveRio.ViewModels
             StarHelper = wcfConnec?.StarHelperForUWP;
             // Edits are made on a copy, so the connector's settings stay unchanged until that copy
             // is applied somewhere else.
-            StarGenSettings = wcfConnec?.StarGenSettings.Copy();
+            StarGenSettings = wcfConnec?.StarGenSettings.Clone();
             DatabaseName = wcfConnec?.PrimaryDatabaseName;
             UserInfos = wcfConnec?.ExtendedUserInfos.UserInfos;
 
