@@ -104,7 +104,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
             {
                 // The reference dimension comes from the opposite axis: when the panel is for
                 // columns, the row subsets supply it, and the reverse.
-                StarSubsets starSubsets = isCol ? allPowerResult.TempDataSource.RowSubsets : allPowerResult.TempDataSource.ColSubsets;
+                StarDimSubsets starSubsets = isCol ? allPowerResult.TempDataSource.RowSubsets : allPowerResult.TempDataSource.ColSubsets;
                 if (starSubsets?.Subsets != null && starSubsets.Subsets.Count > 0)
                 {
                     // A subset may hold only a DimId without a loaded dimension; it is fetched
