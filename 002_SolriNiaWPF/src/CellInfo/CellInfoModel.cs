@@ -40,7 +40,7 @@ namespace SolriNia.WPF.CellInfo
         /// If pmElement is null, only SingleData is set and every element field keeps its default.
         /// Base is true only for an element with no children.
         /// </summary>
-        public CellInfoRow(CalvoVia.MetaInfos.StarElement pmElement, bool isStarDataCell)
+        public CellInfoRow(CalvoVia.MetaInfos.StarElement pmElement, bool isStarDataCell = false)
         {
             if (pmElement != null)
             {
