@@ -1,5 +1,7 @@
 namespace SolriNia.WPF.Table
 {
+    using static CalvoVia.AllPower.StarAnalysisOptions;
+    using Syncfusion.Windows.Controls.Cells;
     using SolriNia.WPF.Helpers;
     using SolriNia.WPF.Models;
     using BelveRio.Helpers;

@@ -1,3 +1,5 @@
+using CalvoVia.Controls.Table;
+using static CalvoVia.AllPower.ColRowDefinition;
 using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Document;
 using BelveRio.Infrastructure;

@@ -1,3 +1,4 @@
+using static CalvoVia.Controls.Table.PresTableDef;
 using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Helpers;
 using BelveRio.CommonControls;
