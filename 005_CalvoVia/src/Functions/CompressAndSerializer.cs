@@ -2,6 +2,9 @@ using System;
 using System.Text;
 using System.IO;
 using ProtoBuf;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Json;
+using System.Xml;
 
 namespace CalvoVia.Functions
 {
@@ -28,8 +31,9 @@ namespace CalvoVia.Functions
         #region "SerializerType"
 
         /// <summary>
-        /// Serialize and Deserialize produce or read data only for the four ProtoBuf kinds. For
-        /// every other kind they return null.
+        /// Serialize and Deserialize produce or read data for the four ProtoBuf kinds and for the
+        /// kinds from BinFormatter on, which the server connector uses (see IsDataContractKind).
+        /// For the other kinds they return null.
         /// </summary>
         public enum ESerializerType
         {
@@ -101,6 +105,38 @@ namespace CalvoVia.Functions
         {
             return type == ESerializerType.NetBinaryQuickLZ || type == ESerializerType.SilverlightSerializerQuickLZ ||
                 type == ESerializerType.ProtoBufQuickLZ || type == ESerializerType.ProtoBufQuickLZEx;
+        }
+
+        /// <summary>
+        /// The kinds from BinFormatter on go through the data contract serializers: the XML ones as
+        /// text XML, the Json ones as JSON, the protobuf-named ones through protobuf, and the rest as
+        /// binary XML.
+        /// </summary>
+        private static bool IsDataContractKind(ESerializerType type)
+        {
+            return type >= ESerializerType.BinFormatter && !IsProtoBufNamedKind(type);
+        }
+
+        private static bool IsProtoBufNamedKind(ESerializerType type)
+        {
+            return type == ESerializerType.ProtoSerializer || type == ESerializerType.SERIALIZER_PROTOBUF
+                || type == ESerializerType.SerializerProtobuf;
+        }
+
+        private static XmlObjectSerializer DataContractSerializerFor<T>(ESerializerType type)
+        {
+            if (type == ESerializerType.Json || type == ESerializerType.Json3 || type == ESerializerType.Json8
+                || type == ESerializerType.NewtonsoftCompression)
+            {
+                return new DataContractJsonSerializer(typeof(T));
+            }
+            return new DataContractSerializer(typeof(T));
+        }
+
+        private static bool IsTextXmlKind(ESerializerType type)
+        {
+            return type == ESerializerType.DataContract || type == ESerializerType.DataContractSerializer
+                || type == ESerializerType.Xml || type == ESerializerType.BufferedXml;
         }
         #endregion
 
@@ -227,8 +263,17 @@ namespace CalvoVia.Functions
             {
                 uncompressedlen = Convert.ToInt32(uncomp.Length);
 
-                if (type == ESerializerType.ProtoBuf || type == ESerializerType.ProtoBufMiniLZO
-                    || type == ESerializerType.ProtoBufQuickLZ || type == ESerializerType.ProtoBufQuickLZEx)
+                if (IsDataContractKind(type))
+                {
+                    XmlObjectSerializer serializer = DataContractSerializerFor<T>(type);
+                    using MemoryStream stream = new MemoryStream(uncomp);
+                    if (serializer is DataContractJsonSerializer || IsTextXmlKind(type))
+                        ret = (T)serializer.ReadObject(stream);
+                    else
+                        ret = (T)serializer.ReadObject(XmlDictionaryReader.CreateBinaryReader(stream, XmlDictionaryReaderQuotas.Max));
+                }
+                else if (type == ESerializerType.ProtoBuf || type == ESerializerType.ProtoBufMiniLZO
+                    || type == ESerializerType.ProtoBufQuickLZ || type == ESerializerType.ProtoBufQuickLZEx || IsProtoBufNamedKind(type))
                 {
                     MemoryStream stream = new MemoryStream();
                     stream.Write(uncomp, 0, uncomp.Length);
@@ -282,8 +327,23 @@ namespace CalvoVia.Functions
             byte[] ret = null;
             unc = 0;
               
-            if (type == ESerializerType.ProtoBuf || type == ESerializerType.ProtoBufMiniLZO
-                || type == ESerializerType.ProtoBufQuickLZ || type == ESerializerType.ProtoBufQuickLZEx)
+            if (IsDataContractKind(type))
+            {
+                XmlObjectSerializer serializer = DataContractSerializerFor<T>(type);
+                using MemoryStream stream = new MemoryStream();
+                if (serializer is DataContractJsonSerializer || IsTextXmlKind(type))
+                {
+                    serializer.WriteObject(stream, instance);
+                }
+                else
+                {
+                    using XmlDictionaryWriter writer = XmlDictionaryWriter.CreateBinaryWriter(stream, null, null, false);
+                    serializer.WriteObject(writer, instance);
+                }
+                ret = stream.ToArray();
+            }
+            else if (type == ESerializerType.ProtoBuf || type == ESerializerType.ProtoBufMiniLZO
+                || type == ESerializerType.ProtoBufQuickLZ || type == ESerializerType.ProtoBufQuickLZEx || IsProtoBufNamedKind(type))
             {
                 
                 MemoryStream stream = new MemoryStream();
@@ -305,7 +365,7 @@ namespace CalvoVia.Functions
                 comp = ret;
             }
 
-            // For a kind without a protobuf branch, unc stays 0 and the totals are unchanged.
+            // For a kind without a branch, unc stays 0 and the totals are unchanged.
             if (ret != null)
             {
                 unc = ret.Length;
