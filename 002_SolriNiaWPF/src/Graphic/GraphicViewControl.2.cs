@@ -74,7 +74,6 @@ using static SolriNia.WPF.StaticHelpers.MediaGeneralHelper;
 using GalmeVo.WPF.CommonControls.Convertors;
 using Syncfusion.UI.Xaml.Maps;
 using CalvoVia.Appearance.CharacterAppearance;
-using Line = Syncfusion.UI.Xaml.Charts.Line;
 using VelnoNia.Localization.Helpers;
 using CalvoVia.ProcessEngine.Helpers;
 using CalvoVia.Controls.Chart;

@@ -42,7 +42,6 @@ using Syncfusion.UI.Xaml.ScrollAxis;
 using Syncfusion.UI.Xaml.TreeMap;
 using Syncfusion.UI.Xaml.TreeNavigator;
 using DataPoint = Syncfusion.UI.Xaml.Charts.DataPoint;
-using Style = Syncfusion.UI.Xaml.Charts.Style;
 using DataLabelSettings = Syncfusion.UI.Xaml.Charts.DataLabelSettings;
 using FastLineSegment = Syncfusion.UI.Xaml.Charts.FastLineSegment;
 using FastPolylineSegment = Syncfusion.UI.Xaml.Charts.FastPolylineSegment;

@@ -142,7 +142,7 @@ namespace SolriNia.WPF.Graphic
 
                         return tooltip;
                     }
-                    else if (valueVis is LineSegment lineSegment)
+                    else if (valueVis is Syncfusion.UI.Xaml.Charts.LineSegment lineSegment)
                     {
                         var series = lineSegment.Series as LineSeries;
                         var rowData = lineSegment.Item as ColumnDataModel;
