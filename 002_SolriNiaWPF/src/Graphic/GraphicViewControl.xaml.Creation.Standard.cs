@@ -9,7 +9,7 @@ using VelnoNia.PresInterfaces;
 using VelnoNia.WcfInterfaces;
 using GalmeVoSyncfusionControls.LanravanChart.Events;
 using GalmeVoSyncfusionControls.LanravanChart.Normal;
-using CalvoVia.AllPower.StarAnalysisOptions;
+using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Graph;
 using CalvoVia.Utils;
