@@ -27,6 +27,7 @@ using Unity;
 using Feature = SharpKml.Dom.Feature;
 using Placemark = SharpKml.Dom.Placemark;
 using Serializer = SharpKml.Base.Serializer;
+using Document = SharpKml.Dom.Document;
 
 namespace SolriNia.WPF.MapOptions
 {
