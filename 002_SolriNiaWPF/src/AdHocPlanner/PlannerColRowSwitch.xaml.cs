@@ -1,4 +1,3 @@
-using PrinoVia.PlannMod;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -10,7 +10,6 @@ using BelveRio.CommonControls;
 using VelnoNia;
 using CalvoVia.AllPower;
 
-using GalmeVo.Globals;
 
 using CalvoVia.Planner;
 using GalmeVo.WPF.Localization;

@@ -1,7 +1,6 @@
 using GalmeVo.WPF.StaticHelpers;
 using VelnoNia;
 
-using CalvoVia.Actions.InitActions;
 using CalvoVia.AllPower;
 using CalvoVia.MetaInfos;
 using CalvoVia.Planner;

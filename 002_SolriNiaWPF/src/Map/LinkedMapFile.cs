@@ -1,6 +1,5 @@
 using Syncfusion.Windows.Controls.Grid;
 using System.Windows.Controls;
-using BelveRio.Commands;
 using CalvoVia.Controls.Map;
 
 namespace SolriNia.WPF.Map;
