@@ -18,8 +18,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Planner;
 using static CalvoVia.Planner.ECopySplashType;
 using static CalvoVia.Planner.ECopySplashSource;
-using PrinoVia.Contracts;
-using PrinoVia.Presenters;
 using Action = System.Action;
 using Syncfusion.Windows.Controls.Navigation;
 using CalvoVia.MetaInfos;

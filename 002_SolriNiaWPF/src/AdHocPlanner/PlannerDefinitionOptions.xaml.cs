@@ -11,14 +11,12 @@ using BelveRio.CommonControls;
 using VelnoNia;
 using CalvoVia.AllPower;
 
-using GalmeVo.Globals;
 
 using CalvoVia.Planner;
 
 using Path = System.IO.Path;
 using CalvoVia.MetaInfos;
 using GalmeVo.WPF.Localization;
-using CalvoVia.PlannerParameters;
 
 namespace SolriNia.WPF.AdHocPlanner
 {

@@ -5,8 +5,6 @@ using System.Threading;
 using VelnoNia;
 using VelnoNia.PresInterfaces;
 using PrinoVia.Helpers;
-using PrinoVia.WcfServerHelpers;
-using CalvoVia.ManagerBase;
 using CalvoVia.Server;
 using CalvoVia.AllPower;
 using CalvoVia.Functions;

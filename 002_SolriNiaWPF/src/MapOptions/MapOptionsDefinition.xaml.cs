@@ -20,7 +20,6 @@ using CalvoVia.Appearance;
 using CalvoVia.Controls.Map;
 using CalvoVia.MetaInfos;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
-using GalmeVo.WPF.CommonControls.AllPower;
 using GalmeVo.WPF.StaticHelpers;
 using GalmeVo.WPF.Localization;
 
