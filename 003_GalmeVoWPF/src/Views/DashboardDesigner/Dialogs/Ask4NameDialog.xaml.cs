@@ -18,9 +18,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using PrinoVia.Helpers;
 using GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs;
-using static StarLight.SLWords;
 using CalvoVia.Appearance;
-using static GalmeVo.WPF.Localization.LocalizationManager;
 using static GalmeVo.WPF.Localization.ResourceExtensions;
 using GalmeVo.WPF.StaticHelpers;
 using Unity;
@@ -147,7 +145,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
     /// </summary>
     public Ask4NameDialog(string _name, EObjectType objectType, DefaultDashboardValues defaultDashboardValue = null) : this(_name, _name, objectType)
     {
-      tbTitle.Text = GetLocalized("Add");
+      tbTitle.Text = "Add".GetLocalized();
       tbTitle.Text += $" '{objectType}'";
       SelectedTemplate = string.Empty;
       // Hidden, unlike Collapsed, keeps the note's space so the layout does not shift.
@@ -157,7 +155,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         defaultValue = defaultDashboardValue;
         tbInfo.Visibility = Visibility.Visible;
         // Tooltip listing the defaults a new element will get. Colors are listed only when set.
-        string sInfo = GetLocalized("DefaultDesc") + Environment.NewLine;
+        string sInfo = "DefaultDesc".GetLocalized() + Environment.NewLine;
         if (!String.IsNullOrEmpty(defaultValue.Prefix))
           sInfo += "Prefix          : " + defaultValue.Prefix + "\n";
         sInfo += $"Enabled         : {defaultValue.IsEnabled}\n";
@@ -184,10 +182,10 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
     /// </summary>
     public Ask4NameDialog(string _name, string _text, string PresAppearanceKey, EObjectType objectType) : this(_name, _text, objectType)
     {
-      tbTitle.Text = GetLocalized("Rename");
+      tbTitle.Text = "Rename".GetLocalized();
       tbTitle.Text += $" '{objectType}'";
       SelectedTemplate = PresAppearanceKey;
-      TbNoteText.Text = GetLocalized("Renamingtheobjectrequiresrecompilingthepagescript");
+      TbNoteText.Text = "Renamingtheobjectrequiresrecompilingthepagescript".GetLocalized();
     }
     /// <summary>
     /// Page constructor: the second field holds the alias, which defaults to the page name when
@@ -197,23 +195,23 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
     {
       if (isAdd)
       {
-        tbTitle.Text = GetLocalized("Add");
-        tbTitle.Text += " '" + GetLocalized("Page") + @"'";
+        tbTitle.Text = "Add".GetLocalized();
+        tbTitle.Text += " '" + "Page".GetLocalized() + @"'";
         TbNote.Visibility = Visibility.Hidden;
       }
       else
       {
-        tbTitle.Text = GetLocalized("Rename");
+        tbTitle.Text = "Rename".GetLocalized();
         tbTitle.Text += " '" + _name + @"'";
         // The recompile note appears only for renames, and only when requested.
         if (showNote)
         {
-          TbNoteText.Text = GetLocalized("Renamingthepagerequiresrecompilingthepagescript");
+          TbNoteText.Text = "Renamingthepagerequiresrecompilingthepagescript".GetLocalized();
           TbNote.Visibility = Visibility.Visible;
         }
       }
       SelectedTemplate = string.Empty;
-      lbText.Content = GetLocalized("Alias");
+      lbText.Content = "Alias".GetLocalized();
       // Focus and selection let the user overtype the page name at once.
       tbName.SelectAll();
       tbName.Focus();

@@ -45,7 +45,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             InitializeComponent();
             CanExecute = () => { return isModified; };
 
-			var w = GetLocalized("Edit");
+			var w = "Edit".GetLocalized();
             tbTitle.Text = w + " 'BaseValues'";
             _dialogService = StaticInstances.Container.Resolve<IDialogService>();
         }
@@ -142,8 +142,8 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         private void BtnDelete_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             var s = (CtlDataGrid.SelectedItems.Count > 1)
-                ? string.Format(GetLocalized("RemoveMultipleObjects"), CtlDataGrid.SelectedItems.Count)
-                : GetLocalized("RemoveSingleObject");
+                ? string.Format("RemoveMultipleObjects".GetLocalized(), CtlDataGrid.SelectedItems.Count)
+                : "RemoveSingleObject".GetLocalized();
 
             var par = new DialogPar
             {

@@ -161,7 +161,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 rectangle.Height = item.Height;
                 rectangle.Width = item.Width;
                 rectangle.Fill = Brushes.White;
-                rectangle.ToolTip = item.LongestText != null ? $"{GetLocalized("Name")}: {item.Name}\n{item.LongestText}\n{GetLocalized("Width")}: {item.MinWidth}" : item.Name;
+                rectangle.ToolTip = item.LongestText != null ? $"{"Name".GetLocalized()}: {item.Name}\n{item.LongestText}\n{"Width".GetLocalized()}: {item.MinWidth}" : item.Name;
                 rectangle.Name = item.Name;
                 rectangle.Opacity = 0.9;
                 rectangle.VerticalAlignment = VerticalAlignment.Top;
@@ -226,7 +226,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     viewModel.Left = selected.Left;
                     viewModel.Width = selected.Width;
                     viewModel.Height = selected.Height;
-                    tbTitle.Text = GetLocalized("AlignWith") + " '" + selected.Name + "'";
+                    tbTitle.Text = "AlignWith".GetLocalized() + " '" + selected.Name + "'";
                     DrawPreview();
                 }
             }
@@ -291,7 +291,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                             zindex = item.Zindex + 1;
                         }
                     }
-                    tbTitle.Text = GetLocalized("AlignWith") + " '" + viewModel.SelectedObject.Name + "'";
+                    tbTitle.Text = "AlignWith".GetLocalized() + " '" + viewModel.SelectedObject.Name + "'";
                     DrawPreview();
                 }
             }
