@@ -17,8 +17,6 @@ using GalmeVo.WPF.Wiring;
 using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.CommonControls.Helpers;
 using System.Net.Http;
-using PrinoVia.DataConnector;
-using GalmeVo.WPF.Presentation.ViewModels;
 using PrinoVia.Helpers;
 using VelnoNia;
 using GalmeVo.WPF.CommonControls.Controls;

@@ -14,7 +14,6 @@ using Microsoft.Win32.SafeHandles;
 using GalmeVo.WPF.CommonControls.Controls.ElementTree;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonModels.SfGrid;
 using GalmeVo.WPF.Config.Models;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;

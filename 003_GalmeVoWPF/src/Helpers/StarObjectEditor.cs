@@ -6,7 +6,6 @@ using GalmeVo.WPF.CommonControls.Controls.Common;
 using GalmeVo.WPF.CommonControls.Controls.LanravanComboTree;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Controls;
-using GalmeVo.WPF.Presentation.Main;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.Presentation.NativeControls;
 using GalmeVo.WPF.ViewModels.DashboardDesigner;

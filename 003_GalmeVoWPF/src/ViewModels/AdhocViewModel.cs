@@ -7,7 +7,6 @@ namespace GalmeVo.WPF.ViewModels
     using SolriNia.WPF.Document;
     using SolriNia.WPF.Helpers;
 
-    using BelveRio.DocHandling;
     using BelveRio.Helpers;
     using BelveRio.Infrastructure;
     using BelveRio.Models;

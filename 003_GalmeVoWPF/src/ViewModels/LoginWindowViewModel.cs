@@ -1,6 +1,5 @@
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Dialog;
-using GalmeVo.WPF.Extensions;
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
@@ -9,7 +8,6 @@ using GalmeVo.WPF.Wiring;
 using SolriNia.WPF.Helpers;
 using BelveRio.CommonControls;
 using BelveRio.Commanding;
-using BelveRio.DataServices;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using BelveRio.Models;

@@ -3,14 +3,8 @@ using System.Windows;
 
 using BelveRio.Infrastructure;
 
-using GalmeVo.WPF.CommonModels.Infrastructure.CommonModels;
-using SolriNia.Wcf.Infrastructure;
-using SolriNia.Pubsub.Infrastructure;
-using SolriNia.Wcf.Extensions;
 using GalmeVo.WPF.StaticHelpers;
-using BelveRio.Infrastructure.StaticHelpers;
 using TalveTro.Wpf.Apps.Constants.Enums;
-using GalmeVoMsgs.Wcf.Gms;
 using GalmeVo.WPF.Wiring;
 using Unity;
 

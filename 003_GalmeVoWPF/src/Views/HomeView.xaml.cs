@@ -10,7 +10,6 @@ using VelnoNia.PresInterfaces;
 using PrinoVia;
 using PrinoVia.Helpers;
 using CalvoVia.MetaInfos;
-using CalvoVia.Models;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using GalmeVo.WPF.Wiring;

@@ -43,7 +43,6 @@ using log4net.Appender;
 using log4net.Config;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
-using CalvoVia.Controls.Helper;
 using GalmeVo.WPF.StaticHelpers;
 using Syncfusion.Licensing;
 using VelnoNia.Delegates;

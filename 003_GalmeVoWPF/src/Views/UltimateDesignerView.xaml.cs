@@ -46,7 +46,7 @@ using CalvoVia.Appearance;
 using CalvoVia.Controls;
 using CalvoVia.Controls.Graph;
 using CalvoVia.Controls.Map;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.Table;
 using CalvoVia.Functions;
 using CalvoVia.MetaInfos;

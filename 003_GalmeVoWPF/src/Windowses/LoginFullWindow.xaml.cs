@@ -13,7 +13,6 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.CommonControls.Structures;
 using GalmeVo.WPF.CommonModels;
 using GalmeVo.WPF.Controls;
-using GalmeVo.WPF.CustomConverters;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Properties;
 using GalmeVo.WPF.StaticHelpers;

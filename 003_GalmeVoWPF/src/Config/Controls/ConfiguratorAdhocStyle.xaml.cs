@@ -15,7 +15,7 @@ using BelveRio.CommonControls;
 using BelveRio.Infrastructure;
 using PrinoVia.Helpers;
 using CalvoVia.Appearance;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.MetaInfos;
 using Unity;
 using Color = System.Windows.Media.Color;

@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using CalvoVia.MetaInfos;
 using BrataTia.Presentation.Config;
 using BrataTia.Presentation.Config.ViewModels;
-using GalmeVo.WPF.Extensions;
 using Syncfusion.SfInput;
 using System;
 using Syncfusion.UI.Xaml.Grid;
@@ -22,8 +21,6 @@ using GalmeVo.WPF.Localization;
 using System.Windows.Controls;
 using BelveRio.CommonControls;
 using System.Xml.Serialization;
-using BelveRio.DTO;
-using BelveRio.Controls;
 using System.Windows.Shapes;
 
 namespace GalmeVo.WPF.Config.Controls

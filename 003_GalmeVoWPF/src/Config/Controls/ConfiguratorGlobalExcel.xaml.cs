@@ -1,6 +1,4 @@
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.Extensions;
-using BelveRio.Extensions;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
 using BrataTia.Presentation.D3p.DataGrid.ColumnValidation;

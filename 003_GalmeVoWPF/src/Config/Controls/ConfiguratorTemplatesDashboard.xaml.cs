@@ -9,12 +9,10 @@ namespace GalmeVo.WPF.Config.Controls
     using GalmeVo.WPF.Wiring;
     using BelveRio.CommonControls;
     using BelveRio.Infrastructure;
-    using BelveRio.LanravanServices.Manager;
     using BelveRio.ViewModels;
     using PrinoVia.Helpers;
     using CalvoVia.Appearance;
-    using CalvoVia.Controls.PresBaseObj;
-    using CalvoVia.Extensions;
+    using static CalvoVia.Controls.PresBaseObj;
     using CalvoVia.MetaInfos;
     using CalvoVia.Themes;
     using System;

@@ -13,7 +13,7 @@ using CalvoVia.Themes;
 using Microsoft.Win32.SafeHandles;
 using Syncfusion.Windows.Tools.Controls;
 using GalmeVo.WPF.Wiring;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using Unity;
 
 namespace GalmeVo.WPF.Config.Controls {

@@ -7,7 +7,6 @@ using System.Windows.Markup;
 using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.CommonControls.Controls.Common;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
-using GalmeVo.WPF.Config.Config;
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.StaticHelpers;
 using GalmeVo.WPF.Wiring;

@@ -11,8 +11,6 @@ using GalmeVo.WPF.StaticHelpers;
 using GalmeVo.WPF.Wiring;
 using BelveRio.CommonControls;
 using BelveRio.Infrastructure;
-using BelveRio.Interfaces;
-using BelveRio.Interfaces.Views;
 using PrinoVia.Helpers;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;

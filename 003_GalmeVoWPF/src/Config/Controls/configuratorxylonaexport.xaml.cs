@@ -1,6 +1,4 @@
-using GalmeVo.WPF.Core.Presentation.Win;
 using BelveRio.CommonControls;
-using VelnoNia.Win32;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using System;

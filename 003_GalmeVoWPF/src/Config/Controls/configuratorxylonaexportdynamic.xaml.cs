@@ -1,5 +1,4 @@
 using BelveRio.CommonControls;
-using VelnoNia.Win32;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using System;

@@ -11,7 +11,6 @@ using GalmeVo.WPF.ViewModels.DashboardDesigner.Commands;
 using VelnoNia;
 using VelnoNia.PresInterfaces;
 using CalvoVia.Server;
-using CalvoVia.StarLanguage;
 
 namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 {

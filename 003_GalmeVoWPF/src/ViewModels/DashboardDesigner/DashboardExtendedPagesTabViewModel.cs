@@ -5,7 +5,6 @@ using Microsoft.Win32.SafeHandles;
 using System.Windows.Media;
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.ViewModels.DashboardDesigner.Base;
 
 namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 {

@@ -11,15 +11,11 @@ using GalmeVo.WPF.Presentation.MainPage;
 using BelveRio.Models;
 using VelnoNia;
 using VelnoNia.PresInterfaces;
-using GalmeVoLibrary.PresInterfaces;
-using PrinoVia.AnalyzeManagerReference;
-using PrinoVia.ProjectManagerReference;
 using CalvoVia;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using System.Xaml;
 using System.IO;
-using GalmeVo.WPF.ViewModels.DashboardDesigner.Base;
 using Syncfusion.SfGrid.WPF;
 
 namespace GalmeVo.WPF.ViewModels.DashboardDesigner

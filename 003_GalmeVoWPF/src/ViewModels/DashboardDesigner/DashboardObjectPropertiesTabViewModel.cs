@@ -1,7 +1,6 @@
 using GalmeVo.WPF.CommonControls.Controls.LanravanComboTree;
 using GalmeVo.WPF.CommonModels;
 using GalmeVo.WPF.Helpers;
-using GalmeVo.WPF.Infrastructure.Enums;
 using GalmeVo.WPF.Presentation.NativeControls;
 using GalmeVo.WPF.StaticHelpers;
 using GalmeVo.WPF.Views.DashboardDesigner.Other;

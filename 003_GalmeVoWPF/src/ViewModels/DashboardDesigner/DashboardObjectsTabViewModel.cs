@@ -1,12 +1,9 @@
-using GalmeVo.WPF.CommonControls.Extensions;
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.MainPage;
-using GalmeVo.WPF.Resources.Base;
 using GalmeVo.WPF.ViewModels.DashboardDesigner.Commands;
 using GalmeVo.WPF.Views.DashboardDesigner;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
-using SolriNia.PresAdapter;
 using BelveRio.Commanding;
 using VelnoNia;
 using VelnoNia.PresInterfaces;

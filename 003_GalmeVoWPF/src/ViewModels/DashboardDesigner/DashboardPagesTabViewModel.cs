@@ -1,4 +1,3 @@
-using GalmeVo.WPF.Commands.PluginHost;
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Controls;
@@ -6,7 +5,6 @@ using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.Views.DashboardDesigner.Other;
 using GalmeVo.WPF.Wiring;
-using SolriNia.WPF.Functions.HistoryFunc;
 using BelveRio.Commanding;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
@@ -30,10 +28,6 @@ using System.Windows.Media;
 using Unity;
 using Microsoft.Win32;
 using GalmeVo.WPF.ViewModels.DashboardDesigner.Commands;
-using PrinoVia.GlobalProxies;
-using CalvoVia.Events;
-using CalvoVia.Server.FileTrans;
-using GalmeVo.WPF.Views.DashboardDesigner.MainText.Dialogs;
 
 namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 {

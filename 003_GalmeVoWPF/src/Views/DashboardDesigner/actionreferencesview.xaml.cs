@@ -2,7 +2,7 @@ using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.ViewModels.DashboardDesigner;
 using BelveRio.Helpers;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Server;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
-using GalmeVo.WPF.ViewModels.DashboardDesigner.Wrapper;
 using VelnoNia;
 using VelnoNia.PresInterfaces;
 using System.Linq;

@@ -1,6 +1,5 @@
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
-using GalmeVo.WPF.ViewModels.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.Wiring;
 using BelveRio.Infrastructure;

@@ -6,7 +6,6 @@ using CalvoVia.Server;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Microsoft.Win32.SafeHandles;
-using GalmeVo.WPF.ViewModels.DashboardDesigner.Wrapper;
 using VelnoNia.PresInterfaces;
 
 namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands

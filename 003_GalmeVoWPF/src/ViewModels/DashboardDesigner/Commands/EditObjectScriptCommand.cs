@@ -3,7 +3,6 @@ using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
 using Microsoft.Win32.SafeHandles;
 using System.Linq;
-using GalmeVo.WPF.ViewModels.DashboardDesigner.Wrapper;
 using VelnoNia.PresInterfaces;
 using CalvoVia.Server;
 

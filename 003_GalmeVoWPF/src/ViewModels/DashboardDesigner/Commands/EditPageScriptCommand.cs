@@ -1,5 +1,4 @@
 using GalmeVo.WPF.Presentation.MainPage;
-using GalmeVo.WPF.ViewModels.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.Wiring;
 using BelveRio.Infrastructure;

@@ -5,7 +5,6 @@ using System.Windows;
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
-using BelveRio.DashboardDesigner.Commands;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using CalvoVia.Server;
@@ -20,7 +19,6 @@ using Microsoft.Win32;
 using BelveRio;
 using CalvoVia;
 using GalmeVo.WPF.Views.DashboardDesigner.Other;
-using GalmeVo.WPF.HtmlEditor;
 using static CalvoVia.Controls.PresBaseObj;
 
 namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands

@@ -11,13 +11,10 @@ using VelnoNia;
 using VelnoNia.PresInterfaces;
 
 using CalvoVia.Controls;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.ItemObjects;
 
 using GalmeVo.WPF.Wiring;
-using GalmeVo.WPF.Models;
-using GalmeVo.WPF.Presentation.View;
-using GalmeVo.WPF.Presentation.Graphs.Map;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Helpers;
@@ -37,9 +34,6 @@ using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Controls;
 
-using GalmeVo.WPF.Presentation.Graphs.Graph;
-using GalmeVo.WPF.Presentation.Graphs.Map.MapAdmins;
-using CalvoVia.Graph;
 using CalvoVia.Themes;
 using Xceed.Wpf.Toolkit;
 

@@ -1,8 +1,6 @@
-using GalmeVo.WPF.Extensions;
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.MainPage;
-using GalmeVo.WPF.ViewModels.Extensions;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.Views.DashboardDesigner.Other;
 using GalmeVo.WPF.Wiring;
@@ -10,7 +8,7 @@ using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using VelnoNia.PresInterfaces;
 using CalvoVia.Controls;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using System;
@@ -18,7 +16,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
-using GalmeVo.WPF.Views.DashboardDesigner.Pages;
 using Unity;
 using Microsoft.Win32.SafeHandles;
 

@@ -3,7 +3,6 @@ using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.MainPage;
 using VelnoNia;
-using VelnoNia.Logger;
 using VelnoNia.PresInterfaces;
 using System;
 using System.Windows.Input;

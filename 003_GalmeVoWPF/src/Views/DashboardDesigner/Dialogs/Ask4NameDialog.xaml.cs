@@ -1,10 +1,7 @@
 using Microsoft.VisualStudio.Threading;
-using GalmeVo.WPF.Views.Common.Dialogs;
 using BelveRio.Infrastructure;
-using GalmeVo.WPF.Views.Common.Dialogs.TestEditorDialogs;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using VelnoNia.PresInterfaces;
-using GalmeVoInformation.Enumerators;
 using GalmeVo.WPF.Presentation.MainPage;
 using TalveTroPresentationBase;
 using System;

@@ -13,10 +13,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
-using PrinoVia.Proxy;
-using GalmeVo.WPF.CommonControls.WeekGrid;
 using Unity;
-using GalmeVo.WPF.Motion;
 using VelnoNia;
 using PrinoVia.Helpers;
 

@@ -1,6 +1,5 @@
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.ViewModels.DashboardDesigner;
-using GalmeVo.WPF.Views.Library;
 using VelnoNia.PresInterfaces;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using GalmeVo.WPF.Localization;
-using GalmeVo.WPF.StaticHelpers.Controls;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.Views.DashboardDesigner.Other;
 
