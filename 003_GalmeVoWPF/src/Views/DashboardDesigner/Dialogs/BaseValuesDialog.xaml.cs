@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PrinoVia.Proxy;
 using CalvoVia.Server;
 using Syncfusion.UI.Xaml.Grid;
 using Unity;
 using static GalmeVo.WPF.Localization.ResourceExtensions;
-using GalmeVo.WPF.Styles;
 using SolriNia.WPF.Helpers;
 using BelveRio.Infrastructure;
 using Unity.Lifetime;
@@ -45,7 +43,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             InitializeComponent();
             CanExecute = () => { return isModified; };
 
-			var w = GetLocalized("Edit");
+			var w = "Edit".GetLocalized();
             tbTitle.Text = w + " 'BaseValues'";
             _dialogService = StaticInstances.Container.Resolve<IDialogService>();
         }
@@ -142,8 +140,8 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         private void BtnDelete_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             var s = (CtlDataGrid.SelectedItems.Count > 1)
-                ? string.Format(GetLocalized("RemoveMultipleObjects"), CtlDataGrid.SelectedItems.Count)
-                : GetLocalized("RemoveSingleObject");
+                ? string.Format("RemoveMultipleObjects".GetLocalized(), CtlDataGrid.SelectedItems.Count)
+                : "RemoveSingleObject".GetLocalized();
 
             var par = new DialogPar
             {
