@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Data;
 using GalmeVo.WPF.SyncfusionControls.Helpers;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.WPF.FormsControls;
 using BelveRio.Helpers;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;

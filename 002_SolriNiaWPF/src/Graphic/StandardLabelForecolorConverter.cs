@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.WPF.FormsControls;
 using BelveRio.Helpers;
 using PrinoVia.Helpers;
 using Syncfusion.UI.Xaml.Charts;

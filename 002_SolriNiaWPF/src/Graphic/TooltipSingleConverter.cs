@@ -5,7 +5,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using GalmeVo.WPF.SyncfusionControls.Helpers;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.WPF.FormsControls;
 using SolriNia.WPF.Models;
 using BelveRio.Helpers;
 using PrinoVia.Helpers;
