@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using CalvoVia.Controls.Map;
 using CalvoVia.MetaInfos;
-using SolriNia.WPF.Controls.Options;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Map;
 using BelveRio.CommonControls;
@@ -27,10 +26,11 @@ using Unity;
 using Feature = SharpKml.Dom.Feature;
 using Placemark = SharpKml.Dom.Placemark;
 using Serializer = SharpKml.Base.Serializer;
-using Document = SharpKml.Dom.Document;
 
 namespace SolriNia.WPF.MapOptions
 {
+    using Document = SharpKml.Dom.Document;
+
     /// <summary>
     /// Interaktionslogik für MapOptionsMapFiles.xaml
     /// </summary>

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
-using SolriNia.WPF.Base;
 using VelnoNia;
 using PrinoVia;
 using PrinoVia.Helpers;

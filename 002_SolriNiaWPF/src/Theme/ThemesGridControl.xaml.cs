@@ -4,7 +4,6 @@ using GalmeVo.WPF.StaticHelpers;
 using BelveRio.Infrastructure;
 using PrinoVia;
 using CalvoVia.Themes;
-using CalvoVia.WCF.DataContracts;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
