@@ -21,7 +21,6 @@ using GalmeVo.WPF.CommonControls.Controls.Slicer;
 using GalmeVo.WPF.CommonControls.Controls.ElementTree;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.SyncfusionControls.ToolBar;
 using BelveRio.Helpers;
 using VelnoNia;
 using PrinoVia.Helpers;
