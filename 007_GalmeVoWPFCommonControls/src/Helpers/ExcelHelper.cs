@@ -585,13 +585,13 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                     {
                         Content = ResourceExtensions.GetLocalized("NoExcelFound") +
                                   "\n\n" + ResourceExtensions.GetLocalized("SearchExcelManual"),
-                        DialogType = DialogType.OKCancel,
+                        DialogType = DialogType.OkCancel,
                         DialogIcon = DialogIcon.Warning,
                         CanMaximize = false,
                         CanDownSize = false
                     }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-                if (dlgResult == DialogResult.OK)
+                if (dlgResult == DialogResult.Ok)
                 {
                     OpenFileDialog dlgOpenFile = new OpenFileDialog
                     {

@@ -1263,7 +1263,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 // The result of the async dialog is awaited by blocking on the UI thread.
                 // ConfigureAwait(true) keeps the continuation on the dispatcher.
                 var res = this.ShowDialog(d1, 600, 300).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (res == DialogResult.OK)
+                if (res == DialogResult.Ok)
                 {
                     rec.Condition = d1.GetData();
                     rec.Description = $"{rec.Condition.Condition} ({rec.Condition.ConditionValue} - {rec.Condition.ReplaceText})";
@@ -1301,7 +1301,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
             // RunOnlyPlause returns null only if localization gives null, so this dialog shows
             // both successes and errors.
-            var result = this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = val, IsLocalized = false, DialogType = DialogType.OkAbbrechen, CanMaximize = false, CanResize = false });
+            var result = this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = val, IsLocalized = false, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false });
         }
 
         /// <summary>
@@ -1364,7 +1364,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
         {
             string mess = "DeleteFormular".GetLocalized();
             var result = this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = mess, IsLocalized = false, DialogType = DialogType.YesNo, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Ok)
             {
                 this.tbFormular.Text = string.Empty;
             }
@@ -1375,7 +1375,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             var v = new FormelReplaceCondition() { ConditionFormel = string.Empty, Condition = EStarFormulaCondition.Equal };
             var addDialog = new FormulaCondDialog(v);
             var result = this.ShowDialog(addDialog, 600, 300).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Ok)
             {
                 v = addDialog.GetData();
                 var test = new SimpleCondition() { Condition = v, Description = $"{v.Condition} ({v.ConditionValue} -  {v.ReplaceText})" };
@@ -1390,7 +1390,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             {
                 var d1 = new FormulaCondDialog(selRow.Condition);
                 var result = this.ShowDialog(d1, 600, 300).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (result == DialogResult.OK)
+                if (result == DialogResult.Ok)
                 {
                     selRow.Condition = d1.GetData();
                     selRow.Description = $"{selRow.Condition.Condition} ({selRow.Condition.ConditionValue} - {selRow.Condition.ReplaceText})";
@@ -1407,7 +1407,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             {
                 string mess = "DeleteFormularCondition".GetLocalized();
                 var result = this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = mess, IsLocalized = false, DialogType = DialogType.YesNo, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (result == DialogResult.OK)
+                if (result == DialogResult.Ok)
                 {
                     // This removes by index, which relies on the grid order matching
                     // listeConditions. No sorting or filtering is set up.

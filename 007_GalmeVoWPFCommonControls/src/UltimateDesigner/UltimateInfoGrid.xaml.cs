@@ -923,14 +923,14 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = dialog,
-                DialogType = DialogType.OK_Cancel,
+                DialogType = DialogType.OkCancel,
                 IsLocalized = true,
                 CanMaximize = false,
                 CanResize = false,
                 Height = 465,
                 Width = 500,
                 CanExecuteOkFunc = dialog.CanExecute
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 var data = dialog.Appearance;
                 var dataHeader = dialog.HeaderAppearance;
@@ -1118,7 +1118,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
             // A declined confirmation sets e.Handled. BtnDeleteAll_Click reads this flag to
             // restore the earlier selection instead of switching the ultimate definition off.
-            if (result != DialogResult.OK)
+            if (result != DialogResult.Ok)
             {
                 e.Handled = true;
                 return;
@@ -1181,11 +1181,11 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                                 {
                                     Content = s,
                                     IsLocalized = false,
-                                    DialogType = DialogType.Message,
+                                    DialogType = DialogType.Ok,
                                     Width = 500,
                                     CanMaximize = false,
                                     CanDownSize = false,
-                                    DialogIcon = DialogIcon.Information
+                                    DialogIcon = DialogIcon.Info
                                 }).ConfigureAwait(true);
                             }
                         }
@@ -1213,7 +1213,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 {
                     Content = "PleaseDisableUltimateUse",
                     IsLocalized = false,
-                    DialogType = DialogType.Message,
+                    DialogType = DialogType.Ok,
                     Width = 500,
                     CanMaximize = false,
                     CanDownSize = false,
@@ -1569,7 +1569,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = "ViewNoteNotFound2",
-                DialogType = DialogType.Message,
+                DialogType = DialogType.Ok,
                 DialogIcon = DialogIcon.Warning,
 
                 IsLocalized = false,
@@ -1599,7 +1599,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
                             control.Init(data.StarUltimateColRow, starUltimateColRows, isCol);
 
-                            if (ShowDialogAsync(control, 800, 630).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                            if (ShowDialogAsync(control, 800, 630).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                             {
                                 control.GetData(data);
                                 data.TextForButton = SetButtonString(data.StarUltimateColRow);
@@ -1617,7 +1617,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                         {
                             var control = new TypeDialog(data.StarUltimateColRow);
 
-                            if (ShowDialogAsync(control, 430, 430).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                            if (ShowDialogAsync(control, 430, 430).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                             {
                                 control.GetData(data.StarUltimateColRow);
                                 data.TextForButton = SetButtonString(data.StarUltimateColRow);
@@ -1636,7 +1636,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                         {
                             var control = new ElementColTypeDialog(data.StarUltimateColRow);
 
-                            if (ShowDialogAsync(control, 430, 280).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                            if (ShowDialogAsync(control, 430, 280).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                             {
                                 control.GetData(data.StarUltimateColRow);
                                 data.TextForButton = SetButtonString(data.StarUltimateColRow);
@@ -1654,7 +1654,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                     case ColRowDefinition.EColRowType.Layout:
                         {
                             var control = new LayoutColDialog(data.StarUltimateColRow);
-                            if (ShowDialogAsync(control, 350, 320).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                            if (ShowDialogAsync(control, 350, 320).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                             {
                                 control.GetData(data.StarUltimateColRow);
                                 data.TextForButton = SetButtonString(data.StarUltimateColRow);
@@ -1708,7 +1708,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                                 return;
                             }
 
-                            if (ShowDialogAsync(control, 600, 620).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                            if (ShowDialogAsync(control, 600, 620).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                             {
                                 ElementTreeGridRow treeNode = null;
                                 control.GetData(ref treeNode, data.StarUltimateColRow);
@@ -1751,7 +1751,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 res = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ele,
-                    DialogType = DialogType.OK_Cancel,
+                    DialogType = DialogType.OkCancel,
                     Width = (int)width,
                     Height = (int)height,
                     CanMaximize = false,
@@ -1764,7 +1764,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 res = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = control,
-                    DialogType = DialogType.OK_Cancel,
+                    DialogType = DialogType.OkCancel,
                     Width = (int)width,
                     Height = (int)height,
                     CanMaximize = false,

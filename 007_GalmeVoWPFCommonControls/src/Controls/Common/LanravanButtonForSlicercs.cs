@@ -53,15 +53,15 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         public void SetStylesForPopupButtonText(PresAppearance? presAppearance)
         {
             if (presAppearance is null) return;
-            if (!presAppearance.BackColor.isEmpty) Background = presAppearance.BackColor.GetSolidColorBrushFromArgbColor();
-            else Background = ((ArgbColor)null).GetSolidColorBrushFromArgbColor();
-            if (!presAppearance.ForeColor.isEmpty) Foreground = presAppearance.ForeColor.GetSolidColorBrushFromArgbColor();
-            if (!presAppearance.BorderColor.isEmpty) BorderBrush = presAppearance.BorderColor.GetSolidColorBrushFromArgbColor();
+            if (!presAppearance.BackColor.isEmpty) Background = StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
+            else Background = StyleHelper.GetSolidColorBrushFromArgbColor(((ArgbColor)null));
+            if (!presAppearance.ForeColor.isEmpty) Foreground = StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.ForeColor);
+            if (!presAppearance.BorderColor.isEmpty) BorderBrush = StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BorderColor);
 
             // Zero is accepted and removes the border; only negative thickness is ignored.
             if (presAppearance.BorderThickness >= 0) BorderThickness = new Thickness(presAppearance.BorderThickness);
             // Point sizes are converted before use, so the stored size is not applied directly.
-            if (presAppearance.FontData.SizeInPoints > 0) FontSize = presAppearance.FontData.SizeInPoints.ConvertPointsToUwp();
+            if (presAppearance.FontData.SizeInPoints > 0) FontSize = StyleHelper.ConvertPointsToUwp(presAppearance.FontData.SizeInPoints);
             if (!string.IsNullOrEmpty(presAppearance.FontData.Name)) FontFamily = new FontFamily(presAppearance.FontData.Name);
             FontWeight = presAppearance.FontData.Bold ? FontWeights.Bold : FontWeights.Normal;
             FontStyle = presAppearance.FontData.Italic ? FontStyles.Italic : FontStyles.Normal;

@@ -280,8 +280,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
             }
             // Duplicate captions are still shown. They are only collected so that each one can be
             // logged.
-            TreeViewModel.StarElements = starDim.Elements
-                .GetElementCaptions(out List<string> doubleCaptionsList);
+            TreeViewModel.StarElements = LanguageHelper.GetElementCaptions(starDim.Elements,
+                out List<string> doubleCaptionsList);
 
             foreach (string caption in doubleCaptionsList)
             {
@@ -703,34 +703,34 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
 
         public void SelectFirstTreeNodeLevel()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         public void SelectPreviousTreeNode()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         public void SelectPreviousTreeNodeParent()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         public void SelectTreeNodeByName(string name)
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
 
         }
 
         public void SelectNextTreeNode()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
 
         }
 
         public void SelectNextTreeNodeChild()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         /// <summary>

@@ -446,7 +446,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
                 //ab Idx = 1 Parent-Child-Child-Child-Parent-...
                 for (int i = 1; i < pmStarDim.Elements.Count; i++)
                 {
-                    ElementTreeGridRow currTI = new ElementTreeGridRow(pmStarDim.Elements[i].GetElementCaptions(),0);
+                    ElementTreeGridRow currTI = new ElementTreeGridRow(LanguageHelper.GetElementCaptions(pmStarDim.Elements[i]),0);
                     if (!ignoreHierarchie) { currTI.Children = new List<ElementTreeGridRow>(); }
                     // A repeated ID is not added to the list a second time. It is still linked
                     // into the hierarchy below.

@@ -898,7 +898,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.ElementTree {
           }
           // Rows after the first are built from GetElementCaptions() rather than from the element
           // itself, unlike element 0.
-          var  lcStarElement  = pmStarDim.Elements[lcI].GetElementCaptions();
+          var  lcStarElement  = LanguageHelper.GetElementCaptions(pmStarDim.Elements[lcI]);
           var  addElement     = new ElementTreeGridRow(lcStarElement, 0);
           if (!ignoreHierarchie) {
             addElement.Children = new List<ElementTreeGridRow>();

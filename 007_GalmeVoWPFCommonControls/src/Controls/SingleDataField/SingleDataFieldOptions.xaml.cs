@@ -196,9 +196,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
                ctlFixedSingleDataField.ComboBoxFontDataFontName.SelectedItem = "Default";
             }
 
-            btnCellFontColor.Background = currentCell.CellAppearance.ForeColor.GetSolidColorBrushFromArgbColor();
-            btnCellBackgroundColor.Background = currentCell.CellAppearance.BackColor.GetSolidColorBrushFromArgbColor();
-            btnCellBorderColor.Background = currentCell.CellAppearance.BorderColor.GetSolidColorBrushFromArgbColor();
+            btnCellFontColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(currentCell.CellAppearance.ForeColor);
+            btnCellBackgroundColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(currentCell.CellAppearance.BackColor);
+            btnCellBorderColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(currentCell.CellAppearance.BorderColor);
          }
          else
          {
@@ -480,12 +480,12 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
          {
             // The button Background always holds a SolidColorBrush set by this class, so the cast
             // holds for the three colour buttons.
-            var fixedColor = ((SolidColorBrush)buttonClicked.Background).GetArgbColorFromBrush();
+            var fixedColor = StyleHelper.GetArgbColorFromBrush(((SolidColorBrush)buttonClicked.Background));
             var newColor = ShowColorPickerDialog(fixedColor);
 
             if (newColor is not null)
             {
-               buttonClicked.Background = newColor.GetSolidColorBrushFromArgbColor();
+               buttonClicked.Background = StyleHelper.GetSolidColorBrushFromArgbColor(newColor);
             }
          }
       }
@@ -511,7 +511,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
 
          // Returns null when the dialog is cancelled, and the caller then keeps the current button
          // colour.
-         return result == DialogResult.OK ? colorPickerDialog.GetData() : null;
+         return result == DialogResult.Ok ? colorPickerDialog.GetData() : null;
       }
 
       void ISettingsView<PresTableDef>.SetData(PresTableDef data)
@@ -625,7 +625,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
          // converted; otherwise fixed fallback colours are used.
          if (rtTableDef.SingleDataFieldsAppearance is not null && rtTableDef.SingleDataFieldsAppearanceIsConverted)
          {
-            btnCellFontColor.Background = rtTableDef.SingleDataFieldsAppearance.ForeColor.GetSolidColorBrushFromArgbColor();
+            btnCellFontColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.SingleDataFieldsAppearance.ForeColor);
          }
          else
          {
@@ -638,7 +638,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
 
          if (rtTableDef.SingleDataFieldsAppearance is not null && rtTableDef.SingleDataFieldsAppearanceIsConverted)
          {
-            btnCellBackgroundColor.Background = rtTableDef.SingleDataFieldsAppearance.BackColor.GetSolidColorBrushFromArgbColor();
+            btnCellBackgroundColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.SingleDataFieldsAppearance.BackColor);
          }
          else
          {

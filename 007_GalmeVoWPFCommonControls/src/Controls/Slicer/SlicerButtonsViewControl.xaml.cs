@@ -331,10 +331,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
             int subsetCount = 1;
             if (rtAllPowerResult != null)
             {
-                var lcExtendedSlicer = rtAllPowerResult.StarDataset.FindExtendedSlicer(pmStarElement.Dim);
+                var lcExtendedSlicer = StarNavigationUtilities.FindExtendedSlicer(rtAllPowerResult.StarDataset, pmStarElement.Dim);
                 if (lcExtendedSlicer == null)
                 {
-                    lcExtendedSlicer = pmStarElement.Dim.CreateDimSubsetFromSelectedElement(pmStarElement);
+                    lcExtendedSlicer = StarNavigationUtilities.CreateDimSubsetFromSelectedElement(pmStarElement.Dim, pmStarElement);
                 }
                 // More than one subset element marks the button as multi-selection. With none
                 // found, a subset is built from the single selected element.
@@ -491,7 +491,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                 {
                     if (rtAllPowerResult.TempDataSource?.AnalysisOptions.SlicerColorSync != null)
                     {
-                        lcBrushForeground = rtAllPowerResult.TempDataSource?.AnalysisOptions.SlicerColorSync.GetSolidColorBrushFromArgbColor();
+                        lcBrushForeground = StyleHelper.GetSolidColorBrushFromArgbColor(rtAllPowerResult.TempDataSource?.AnalysisOptions.SlicerColorSync);
                     }
                 }
 
@@ -625,7 +625,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                 {
                     if (rtAllPowerResult.TempDataSource?.AnalysisOptions.SlicerColorMultiselect != null)
                     {
-                        lcBrushForeground = rtAllPowerResult.TempDataSource?.AnalysisOptions.SlicerColorMultiselect.GetSolidColorBrushFromArgbColor();
+                        lcBrushForeground = StyleHelper.GetSolidColorBrushFromArgbColor(rtAllPowerResult.TempDataSource?.AnalysisOptions.SlicerColorMultiselect);
                     }
                 }
 
@@ -843,10 +843,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                     bool isMultiSlicerChecked = false;
                     if (pmAllPowerResult != null)
                     {
-                        var lcExtendedSlicer = pmAllPowerResult.StarDataset.FindExtendedSlicer(lcStarElement.Dim);
+                        var lcExtendedSlicer = StarNavigationUtilities.FindExtendedSlicer(pmAllPowerResult.StarDataset, lcStarElement.Dim);
                         if (lcExtendedSlicer == null)
                         {
-                            lcExtendedSlicer = lcStarElement.Dim.CreateDimSubsetFromSelectedElement(lcStarElement);
+                            lcExtendedSlicer = StarNavigationUtilities.CreateDimSubsetFromSelectedElement(lcStarElement.Dim, lcStarElement);
                         }
                         isMultiSlicerChecked = lcExtendedSlicer?.SubsetElements?.Count > 1;
                     }
@@ -1809,7 +1809,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                 if (tag is StarElement pmStarElement)
                 {
                     var lcStarCube = rtStarHelper.GetStarCube(rtAllPowerResult);
-                    var lcExtendedSlicer = rtAllPowerResult.StarDataset.FindExtendedSlicer(pmStarElement.Dim);
+                    var lcExtendedSlicer = StarNavigationUtilities.FindExtendedSlicer(rtAllPowerResult.StarDataset, pmStarElement.Dim);
                     _selectedStarElement = rtAllPowerResult.StarDataset.Slicers.FirstOrDefault(slicer => slicer.Dim.Equals(pmStarElement.Dim)) ?? pmStarElement;
                     if (lcExtendedSlicer == null)
                     {
@@ -1822,7 +1822,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                     await lcSubsetLevelControl.Initialization;
                     var lcDialogResult = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcSubsetLevelControl, Width = 1000, Height = 600, DialogType = DialogType.OkCancel }).ConfigureAwait(true);
 
-                    if (lcDialogResult == DialogResult.OK && await lcSubsetLevelControl.IsDataOk())
+                    if (lcDialogResult == DialogResult.Ok && await lcSubsetLevelControl.IsDataOk())
                     {
                         if (lcExtendedSlicer == null)
                         {
@@ -1869,7 +1869,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                 if (tag is StarElement pmStarElement)
                 {
                     var lcairStarCube = rtStarHelper.GetStarCube(rtAllPowerResult);
-                    var lcairExtendedSlicer = rtAllPowerResult.StarDataset.FindExtendedSlicer(pmStarElement.Dim);
+                    var lcairExtendedSlicer = StarNavigationUtilities.FindExtendedSlicer(rtAllPowerResult.StarDataset, pmStarElement.Dim);
                     _selectedStarElement = rtAllPowerResult.StarDataset.Slicers.FirstOrDefault(slicer => slicer.Dim.Equals(pmStarElement.Dim)) ?? pmStarElement;
                     if (lcairExtendedSlicer == null)
                     {
@@ -1882,7 +1882,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                     await lcairSubsetLevelControl.Initialization;
                     var lcairDialogResult = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcairSubsetLevelControl, Width = 1000, Height = 600, DialogType = DialogType.OkCancel }).ConfigureAwait(true);
                     {
-                        if (lcairDialogResult == DialogResult.OK)
+                        if (lcairDialogResult == DialogResult.Ok)
                         {
                             if (await lcairSubsetLevelControl.IsDataOk())
                             {

@@ -240,13 +240,13 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 					if (ss is not null)
 					{
 						String msg = String.Format("DeleteSubset".GetLocalized(), ss.Caption);
-						DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.OKAndCancel };
+						DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.OkCancel };
 						// Blocks the UI thread until the confirmation dialog closes; the delete
 						// runs only when the result is OK, and Cancel leaves the tree and the
 						// selection unchanged.
 						DialogResult result = _dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult();
 
-						if (result == DialogResult.OK)
+						if (result == DialogResult.Ok)
 						{
 							// After a successful delete the metadata is reloaded inside
 							// DeleteSubsetAsync. The selection is cleared before the refill so
@@ -311,9 +311,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 						retVal = string.Format("DeletingSubsetFailed".GetLocalized(), sda.ServerResult);
 
 					String msg = retVal.ToString();
-					DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.OK };
+					DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.Ok };
 
-					if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+					if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
 					{ }
 				}
 			}

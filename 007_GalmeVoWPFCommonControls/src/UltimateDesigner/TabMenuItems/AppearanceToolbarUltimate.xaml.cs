@@ -383,7 +383,7 @@ public partial class AppearanceToolbarUltimate
 
             // The dialog task is waited on synchronously, so the UI thread blocks until the colour
             // dialog closes.
-            if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.Simple, Content = dialog,Width = 680,Height = 540,CanResize = false,CanMaximize = false}).ConfigureAwait(true).GetAwaiter().GetResult()== DialogResult.OK)
+            if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.Simple, Content = dialog,Width = 680,Height = 540,CanResize = false,CanMaximize = false}).ConfigureAwait(true).GetAwaiter().GetResult()== DialogResult.Ok)
             {
                 argb = dialog.GetData();
                 // The same handler serves both colour buttons and tells them apart by their XAML
@@ -1021,7 +1021,7 @@ public partial class AppearanceToolbarUltimate
 
         string msg = ResourceExtensions.GetLocalized("ResetAppearance");
         // Confirmation is waited on synchronously on the UI thread before anything is cleared.
-        if (ultimateDesignerMain.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg,DialogType = DialogType.YesNo,Width = 500,CanMaximize = false,CanDownSize = false}).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+        if (ultimateDesignerMain.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg,DialogType = DialogType.YesNo,Width = 500,CanMaximize = false,CanDownSize = false}).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
         {
 
             cbHorizontalAlignment.SelectedItem = null;
@@ -1078,7 +1078,7 @@ public partial class AppearanceToolbarUltimate
 
         dialog.Init(newName, false, null);
         dialog.SetData(names);
-        if (_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dialog, DialogType = DialogType.Simple,IsOkButtonDefault = true,CanDownSize = false,CanMaximize = false,Width = 450,Height = 200,CanExecuteOkFunc = dialog.CanExecuteOkFunc }).ConfigureAwait(true).GetAwaiter().GetResult() ==DialogResult.OK)
+        if (_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dialog, DialogType = DialogType.Simple,IsOkButtonDefault = true,CanDownSize = false,CanMaximize = false,Width = 450,Height = 200,CanExecuteOkFunc = dialog.CanExecuteOkFunc }).ConfigureAwait(true).GetAwaiter().GetResult() ==DialogResult.Ok)
         {
             // The template is a clone, so later edits to this row do not change the stored
             // template.

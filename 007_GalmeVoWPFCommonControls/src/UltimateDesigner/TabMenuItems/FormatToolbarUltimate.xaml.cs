@@ -250,14 +250,14 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 Task<DialogResult> result = _dialogService.ShowDialogWithResultAsync(currentDialogPar);
                 // This blocks the UI thread until the dialog finishes. CheckBoxClick relies on
                 // that to read the chosen colour right after raising Click.
-                if (result.ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                if (result.ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                 {
                     backgroundColor = colorPicker.GetData();
                     // The button is identified by its x:Name, which must match the XAML. Any other
                     // name ignores the picked colour.
                     if (button.Name.Equals("btnNegativeValuesColor"))
                     {
-                        button.Background = backgroundColor.GetSolidColorBrushFromArgbColor();
+                        button.Background = StyleHelper.GetSolidColorBrushFromArgbColor(backgroundColor);
                         // The tooltip shows the localized label followed by the colour name. The
                         // cast holds because the brush was just created from an ArgbColor as a
                         // solid brush.
@@ -266,7 +266,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     }
                     else if (button.Name.Equals("btnPositiveValuesColor"))
                     {
-                        button.Background = backgroundColor.GetSolidColorBrushFromArgbColor();
+                        button.Background = StyleHelper.GetSolidColorBrushFromArgbColor(backgroundColor);
                         ToolTipService.SetToolTip(button, ResourceExtensions.GetLocalized("BackgroundColor") + "\n" + StyleHelper.GetColorName((SolidColorBrush)button.Background));
                         ultimateDesignerMain.SetPositiveValuesColor(backgroundColor, _isCol);
                     }

@@ -380,7 +380,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = "SubsetLevelsAreNotCompatibel".GetLocalized(),
-                                DialogType = DialogType.MessageBox,
+                                DialogType = DialogType.Ok,
                                 Width = 500,
                                 CanMaximize = false,
                                 CanDownSize = false,
@@ -443,7 +443,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = "SubsetLevelsAreNotCompatibel".GetLocalized(),
-                                DialogType = DialogType.MessageBox,
+                                DialogType = DialogType.Ok,
                                 Width = 500,
                                 CanMaximize = false,
                                 CanDownSize = false,
@@ -622,7 +622,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     {
                         Content="NoErrorsOrHints".GetLocalized(),
                         IsLocalized = false,
-                        DialogType = DialogType.MessageBox,
+                        DialogType = DialogType.Ok,
                         DialogIcon = DialogIcon.Warning,
                     }).ConfigureAwait(true);
             }

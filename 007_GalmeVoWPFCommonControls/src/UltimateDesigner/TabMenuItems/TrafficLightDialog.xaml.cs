@@ -210,7 +210,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       }
       SetGridButtons(cbCompatibilityMode.IsChecked == true);
 
-      BtnGeneralColor.Background = selectedTrafficLights.TrafficLightDefs[0].Color.GetSolidColorBrushFromArgbColor();
+      BtnGeneralColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(selectedTrafficLights.TrafficLightDefs[0].Color);
       SetGeneralIcon();
 
       // Selection-dependent buttons start disabled until a row is selected. This also overrides
@@ -307,7 +307,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       isImage.Visibility = tbImage.Visibility = Visibility.Collapsed;
       if (selectedTrafficLights.TrafficLightDefs[0].Image != null) {
         isImage.Visibility = Visibility.Visible;
-        TooltipImage.Source = isImage.Source = selectedTrafficLights.TrafficLightDefs[0].Image.ByteArrayToBitmapSource();
+        TooltipImage.Source = isImage.Source = BitmapImageHelper.ByteArrayToBitmapSource(selectedTrafficLights.TrafficLightDefs[0].Image);
       }
       else {
         if (!string.IsNullOrEmpty(selectedTrafficLights.TrafficLightDefs[0].ColorInfo)) {
@@ -523,12 +523,12 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       MapRangeOrTrafficLightEntry entry = data as MapRangeOrTrafficLightEntry;
       if (entry != null) {
         ColorPickerDialog colorPicker = new ColorPickerDialog();
-        colorPicker.Init(entry.ARGB.GetArgbColorFromHexValue());
+        colorPicker.Init(StyleHelper.GetArgbColorFromHexValue(entry.ARGB));
         if (_dialogService.ShowDialogWithResultAsync(new DialogPar {
           DialogType = DialogType.OkCancel, Content = colorPicker, Width = 680, Height = 540, CanResize = false, CanMaximize = false
         }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok) {
-          SolidColorBrush sd = colorPicker.GetData().GetSolidColorBrushFromArgbColor();
-          selectedTrafficLights.TrafficLightDefs[CtlDataGrid.SelectedIndex + 1].Color = sd.GetArgbColorFromBrush();
+          SolidColorBrush sd = StyleHelper.GetSolidColorBrushFromArgbColor(colorPicker.GetData());
+          selectedTrafficLights.TrafficLightDefs[CtlDataGrid.SelectedIndex + 1].Color = StyleHelper.GetArgbColorFromBrush(sd);
           FillDataGrid();
         }
       }
@@ -555,8 +555,8 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       if (_dialogService.ShowDialogWithResultAsync(new DialogPar {
         DialogType = DialogType.OkCancel, Content = colorPicker, Width = 680, Height = 540, CanResize = false, CanMaximize = false
       }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok) {
-        SolidColorBrush sd = colorPicker.GetData().GetSolidColorBrushFromArgbColor();
-        selectedTrafficLights.TrafficLightDefs[0].Color = sd.GetArgbColorFromBrush();
+        SolidColorBrush sd = StyleHelper.GetSolidColorBrushFromArgbColor(colorPicker.GetData());
+        selectedTrafficLights.TrafficLightDefs[0].Color = StyleHelper.GetArgbColorFromBrush(sd);
         BtnGeneralColor.Background = sd;
       }
     }
@@ -629,7 +629,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
           DialogType = DialogType.Ok,
           CanMaximize = false,
           CanResize = false,
-          DialogIcon = DialogIcon.DialogWarning
+          DialogIcon = DialogIcon.Warning
         });
       }
     }
@@ -702,7 +702,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       selectedTrafficLights = null;
       selectedTrafficLights = TrafficLights;
       FillDataGrid();
-      BtnGeneralColor.Background = selectedTrafficLights.TrafficLightDefs[0].Color.GetSolidColorBrushFromArgbColor();
+      BtnGeneralColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(selectedTrafficLights.TrafficLightDefs[0].Color);
       SetGeneralIcon();
       lbOptions.Visibility = Visibility.Visible;
       spTop.Visibility = Visibility.Visible;
@@ -716,7 +716,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       selectedTrafficLights = null;
       selectedTrafficLights = TrafficLightsAlter;
       FillDataGrid();
-      BtnGeneralColor.Background = selectedTrafficLights.TrafficLightDefs[0].Color.GetSolidColorBrushFromArgbColor();
+      BtnGeneralColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(selectedTrafficLights.TrafficLightDefs[0].Color);
       SetGeneralIcon();
       lbOptions.Visibility = Visibility.Collapsed;
       spTop.Visibility = Visibility.Collapsed;
@@ -757,7 +757,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       }
       TrafficLights element = cb.DataContext as TrafficLights;
       if (await _dialogService.ShowDialogWithResultAsync(new DialogPar {
-        Content = string.Format("TrafficLightTakeOver".GetLocalized(), element.Name), Width = 500, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.DialogQuestion
+        Content = string.Format("TrafficLightTakeOver".GetLocalized(), element.Name), Width = 500, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.Question
       }) == DialogResult.Ok) {
         // A preset replaces every range but keeps entry 0, the current default colour. The
         // preset's own entries, including its index 0, are appended by reference.
@@ -796,7 +796,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
           DialogType = DialogType.Ok,
           CanMaximize = false,
           CanResize = false,
-          DialogIcon = DialogIcon.DialogWarning
+          DialogIcon = DialogIcon.Warning
         });
         // Unchecking here re-enters the unchecked handler, which enables the buttons and stores
         // false before this line's assignment runs.
