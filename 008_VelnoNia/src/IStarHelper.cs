@@ -32,7 +32,7 @@ namespace VelnoNia
         /// </summary>
         string GetAlias(string pmMemTupelId, string pmViewId, int pmNumber, string pmDatabaseName);
 
-        StarDim GetDimFromDimId(DimId pmDimId, bool pmCheckView);
+        StarDim GetDimFromDimId(DimId pmDimId, bool pmCheckView = true);
 
         StarDim GetDimFromDimType(StarCube pmStarCube, EStarDimType pmDimType, bool pmCheckView);
 

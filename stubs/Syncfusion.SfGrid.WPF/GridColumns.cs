@@ -134,6 +134,12 @@ namespace Syncfusion.UI.Xaml.Grid
         public Style HeaderStyle { get => (Style)GetValue(HeaderStyleProperty); set => SetValue(HeaderStyleProperty, value); }
         public static readonly DependencyProperty FilterRowConditionProperty = DependencyProperty.Register(nameof(FilterRowCondition), typeof(FilterRowCondition), typeof(GridColumnBase), new PropertyMetadata(FilterRowCondition.Equals));
         public FilterRowCondition FilterRowCondition { get => (FilterRowCondition)GetValue(FilterRowConditionProperty); set => SetValue(FilterRowConditionProperty, value); }
+        public static readonly DependencyProperty ImmediateUpdateColumnFilterProperty = DependencyProperty.Register(nameof(ImmediateUpdateColumnFilter), typeof(bool), typeof(GridColumnBase), new PropertyMetadata(false));
+        public bool ImmediateUpdateColumnFilter { get => (bool)GetValue(ImmediateUpdateColumnFilterProperty); set => SetValue(ImmediateUpdateColumnFilterProperty, value); }
+        public static readonly DependencyProperty FilterRowOptionsVisibilityProperty = DependencyProperty.Register(nameof(FilterRowOptionsVisibility), typeof(Visibility), typeof(GridColumnBase), new PropertyMetadata(Visibility.Visible));
+        public Visibility FilterRowOptionsVisibility { get => (Visibility)GetValue(FilterRowOptionsVisibilityProperty); set => SetValue(FilterRowOptionsVisibilityProperty, value); }
+        public static readonly DependencyProperty FilterRowEditorTypeProperty = DependencyProperty.Register(nameof(FilterRowEditorType), typeof(string), typeof(GridColumnBase), new PropertyMetadata(null));
+        public string FilterRowEditorType { get => (string)GetValue(FilterRowEditorTypeProperty); set => SetValue(FilterRowEditorTypeProperty, value); }
 
         public static readonly DependencyProperty VerticalAlignmentProperty = DependencyProperty.Register(nameof(VerticalAlignment), typeof(VerticalAlignment), typeof(GridColumnBase), new PropertyMetadata(VerticalAlignment.Center));
         public VerticalAlignment VerticalAlignment { get => (VerticalAlignment)GetValue(VerticalAlignmentProperty); set => SetValue(VerticalAlignmentProperty, value); }

@@ -311,6 +311,10 @@ namespace Syncfusion.UI.Xaml.Grid
         {
         }
 
+        public void ResetAutoCalculation(GridColumn column)
+        {
+        }
+
         /// <summary>The stand-in measures no text, so it reports no height of its own.</summary>
         public bool GetAutoRowHeight(int rowIndex, GridRowSizingOptions options, out double autoHeight)
         {

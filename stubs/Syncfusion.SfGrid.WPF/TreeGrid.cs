@@ -266,6 +266,34 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         public void ExpandAllNodes(TreeNode node) => SetExpanded(node, true);
 
+        /// <summary>Expands every node down to the given level (root nodes are level 0).</summary>
+        public void ExpandAllNodes(int level)
+        {
+            foreach (var node in View.Nodes)
+            {
+                ExpandToLevel(node, level);
+            }
+        }
+
+        private void ExpandToLevel(TreeNode node, int level)
+        {
+            if (node.Level > level)
+            {
+                return;
+            }
+            ExpandNode(node);
+            foreach (var child in node.ChildNodes)
+            {
+                ExpandToLevel(child, level);
+            }
+        }
+
+        /// <summary>Expands the node shown in the given row.</summary>
+        public void ExpandNode(int rowIndex) => ExpandNode(TreeGridIndexResolver.GetNodeAtRowIndex(this, rowIndex));
+
+        /// <summary>Collapses the node shown in the given row.</summary>
+        public void CollapseNode(int rowIndex) => CollapseNode(TreeGridIndexResolver.GetNodeAtRowIndex(this, rowIndex));
+
         public void CollapseAllNodes(TreeNode node) => SetExpanded(node, false);
 
         private void SetExpanded(TreeNode node, bool expanded)
@@ -321,42 +349,12 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     }
 
     /// <summary>A column of a tree grid.</summary>
-    public class TreeGridColumn : DependencyObject
+    public class TreeGridColumn : GridColumnBase
     {
-        public static readonly DependencyProperty MappingNameProperty = DependencyProperty.Register(nameof(MappingName), typeof(string), typeof(TreeGridColumn), new PropertyMetadata(null));
-        public string MappingName { get => (string)GetValue(MappingNameProperty); set => SetValue(MappingNameProperty, value); }
-        public static readonly DependencyProperty HeaderTextProperty = DependencyProperty.Register(nameof(HeaderText), typeof(string), typeof(TreeGridColumn), new PropertyMetadata(null));
-        public string HeaderText { get => (string)GetValue(HeaderTextProperty); set => SetValue(HeaderTextProperty, value); }
-        public static readonly DependencyProperty WidthProperty = DependencyProperty.Register(nameof(Width), typeof(double), typeof(TreeGridColumn), new PropertyMetadata(double.NaN));
-        public double Width { get => (double)GetValue(WidthProperty); set => SetValue(WidthProperty, value); }
-        public static readonly DependencyProperty MinimumWidthProperty = DependencyProperty.Register(nameof(MinimumWidth), typeof(double), typeof(TreeGridColumn), new PropertyMetadata(double.NaN));
-        public double MinimumWidth { get => (double)GetValue(MinimumWidthProperty); set => SetValue(MinimumWidthProperty, value); }
-        public static readonly DependencyProperty MaximumWidthProperty = DependencyProperty.Register(nameof(MaximumWidth), typeof(double), typeof(TreeGridColumn), new PropertyMetadata(double.NaN));
-        public double MaximumWidth { get => (double)GetValue(MaximumWidthProperty); set => SetValue(MaximumWidthProperty, value); }
-        public static readonly DependencyProperty AllowEditingProperty = DependencyProperty.Register(nameof(AllowEditing), typeof(bool), typeof(TreeGridColumn), new PropertyMetadata(false));
-        public bool AllowEditing { get => (bool)GetValue(AllowEditingProperty); set => SetValue(AllowEditingProperty, value); }
-        public static readonly DependencyProperty AllowSortingProperty = DependencyProperty.Register(nameof(AllowSorting), typeof(bool), typeof(TreeGridColumn), new PropertyMetadata(false));
-        public bool AllowSorting { get => (bool)GetValue(AllowSortingProperty); set => SetValue(AllowSortingProperty, value); }
-        public static readonly DependencyProperty AllowFilteringProperty = DependencyProperty.Register(nameof(AllowFiltering), typeof(bool), typeof(TreeGridColumn), new PropertyMetadata(false));
-        public bool AllowFiltering { get => (bool)GetValue(AllowFilteringProperty); set => SetValue(AllowFilteringProperty, value); }
-        public static readonly DependencyProperty IsHiddenProperty = DependencyProperty.Register(nameof(IsHidden), typeof(bool), typeof(TreeGridColumn), new PropertyMetadata(false));
-        public bool IsHidden { get => (bool)GetValue(IsHiddenProperty); set => SetValue(IsHiddenProperty, value); }
-        public static readonly DependencyProperty ShowToolTipProperty = DependencyProperty.Register(nameof(ShowToolTip), typeof(bool), typeof(TreeGridColumn), new PropertyMetadata(false));
-        public bool ShowToolTip { get => (bool)GetValue(ShowToolTipProperty); set => SetValue(ShowToolTipProperty, value); }
-        public static readonly DependencyProperty ColumnSizerProperty = DependencyProperty.Register(nameof(ColumnSizer), typeof(TreeColumnSizer), typeof(TreeGridColumn), new PropertyMetadata(TreeColumnSizer.None));
-        public TreeColumnSizer ColumnSizer { get => (TreeColumnSizer)GetValue(ColumnSizerProperty); set => SetValue(ColumnSizerProperty, value); }
-        public static readonly DependencyProperty TextAlignmentProperty = DependencyProperty.Register(nameof(TextAlignment), typeof(TextAlignment), typeof(TreeGridColumn), new PropertyMetadata(TextAlignment.Left));
-        public TextAlignment TextAlignment { get => (TextAlignment)GetValue(TextAlignmentProperty); set => SetValue(TextAlignmentProperty, value); }
-        public static readonly DependencyProperty CellTemplateProperty = DependencyProperty.Register(nameof(CellTemplate), typeof(DataTemplate), typeof(TreeGridColumn), new PropertyMetadata(null));
-        public DataTemplate CellTemplate { get => (DataTemplate)GetValue(CellTemplateProperty); set => SetValue(CellTemplateProperty, value); }
+        public static readonly new DependencyProperty ColumnSizerProperty = DependencyProperty.Register(nameof(ColumnSizer), typeof(TreeColumnSizer), typeof(TreeGridColumn), new PropertyMetadata(TreeColumnSizer.None));
+        public new TreeColumnSizer ColumnSizer { get => (TreeColumnSizer)GetValue(ColumnSizerProperty); set => SetValue(ColumnSizerProperty, value); }
         public static readonly DependencyProperty CellTemplateSelectorProperty = DependencyProperty.Register(nameof(CellTemplateSelector), typeof(DataTemplateSelector), typeof(TreeGridColumn), new PropertyMetadata(null));
         public DataTemplateSelector CellTemplateSelector { get => (DataTemplateSelector)GetValue(CellTemplateSelectorProperty); set => SetValue(CellTemplateSelectorProperty, value); }
-        public static readonly DependencyProperty HeaderTemplateProperty = DependencyProperty.Register(nameof(HeaderTemplate), typeof(DataTemplate), typeof(TreeGridColumn), new PropertyMetadata(null));
-        public DataTemplate HeaderTemplate { get => (DataTemplate)GetValue(HeaderTemplateProperty); set => SetValue(HeaderTemplateProperty, value); }
-        public static readonly DependencyProperty CellStyleProperty = DependencyProperty.Register(nameof(CellStyle), typeof(Style), typeof(TreeGridColumn), new PropertyMetadata(null));
-        public Style CellStyle { get => (Style)GetValue(CellStyleProperty); set => SetValue(CellStyleProperty, value); }
-        public static readonly DependencyProperty HeaderStyleProperty = DependencyProperty.Register(nameof(HeaderStyle), typeof(Style), typeof(TreeGridColumn), new PropertyMetadata(null));
-        public Style HeaderStyle { get => (Style)GetValue(HeaderStyleProperty); set => SetValue(HeaderStyleProperty, value); }
     }
 
     public class TreeGridTextColumn : TreeGridColumn

@@ -144,6 +144,18 @@ namespace CalvoVia.Appearance
         public bool isGlobal { get; set; }
 
         /// <summary>
+        /// Localization key of the label shown for the element (column) part of a caption.
+        /// </summary>
+        [ProtoMember(38)]
+        public string ColLabel { get; set; }
+
+        /// <summary>
+        /// Localization key of the label shown for the dimension part of a caption.
+        /// </summary>
+        [ProtoMember(39)]
+        public string DimColLabel { get; set; }
+
+        /// <summary>
         /// Erzeugt eine Kopie
         /// </summary>
         /// <returns>Neue Instanz</returns>
@@ -191,6 +203,8 @@ namespace CalvoVia.Appearance
                 pApp.ImageBackground = this.ImageBackground;
                 pApp.TextVAlign = this.TextVAlign;
                 pApp.isGlobal = this.isGlobal;
+                pApp.ColLabel = this.ColLabel;
+                pApp.DimColLabel = this.DimColLabel;
             }
             catch (Exception eIn)
             {

@@ -303,7 +303,8 @@ namespace CalvoVia.Controls
             XlReport = XLREPORT,
             eColRowDefDesig = 207,
             eFilter = 208,
-            eSelAssDesig = 209
+            eSelAssDesig = 209,
+            Dim = 210
         }
         /// <summary>
         /// Describes the scrollbarmode

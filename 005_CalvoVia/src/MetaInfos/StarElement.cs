@@ -235,6 +235,11 @@ namespace CalvoVia.MetaInfos
 		
 		public StarElement Member {get { return this; } }
 
+        /// <summary>
+        /// Id of this element together with the id of its dimension.
+        /// </summary>
+        public ElementId ElementId => new ElementId { ID = ID, DimId = Dim?.DimId };
+
 		public object Tag { get; set; }
 
         /// <summary>

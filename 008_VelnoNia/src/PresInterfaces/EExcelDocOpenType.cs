@@ -11,6 +11,9 @@ namespace VelnoNia.PresInterfaces
         TableDef,
         LocalSheetRecalc,
         UniveralFile,
-        Image
+        Image,
+        StaticXls,
+        Intern,
+        Extern
     }
 }

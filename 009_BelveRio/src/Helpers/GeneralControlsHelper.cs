@@ -45,7 +45,7 @@ namespace BelveRio.Helpers
         /// into the error log, so that the error display of the status bar shows it; other objects
         /// are written to the info log.
         /// </summary>
-        public static void WriteToDebug(object obj, int line = 0, string method = null)
+        public static void WriteToDebug(this object obj, int line = 0, string method = null)
         {
             var text = FormatEntry(obj, line, method);
             Debug.WriteLine(text);
