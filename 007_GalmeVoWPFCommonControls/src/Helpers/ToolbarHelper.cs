@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.StaticHelpers;
+using SolriNia.WPF.Controls;
 
 namespace GalmeVo.WPF.CommonControls.Helpers{
     public class ToolbarHelper {

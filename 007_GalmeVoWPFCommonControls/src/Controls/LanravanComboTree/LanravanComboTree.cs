@@ -413,7 +413,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.LanravanComboTree
           Visibility = Visibility.Collapsed;
           break;
 
-        case EUIVisibility.Full: return;
+        case EUIVisibility.Enabled: return;
       }
     }
     #endregion
@@ -466,7 +466,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.LanravanComboTree
       if ( _dialogService.ShowDialogWithResultAsync ( new DialogPar
       {
         Content = ed ,
-        DialogType = DialogType.Ok | DialogType.Cancel ,
+        DialogType = DialogType.OkCancel ,
         Width = 650 ,
         Height = 620 ,
         CanMaximize = false ,

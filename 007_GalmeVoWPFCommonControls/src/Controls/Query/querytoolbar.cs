@@ -227,7 +227,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
 
         public async Task ChangeSlicerAsync(StarElement pmStarElement, string actualAllPowerId = "")
         {
-            await rtDocumentViewControl.ChangeSlicerAsync(pmStarElement, pmUpdate: true, actualAllPowerId, rtResultViewControl, true);
+            await rtDocumentViewControl.ChangeSlicerAsync(pmStarElement, changeOnlySyncSlicerIn: true, actualAllPowerId, rtResultViewControl, true);
         }
 
         /// <summary>

@@ -30,6 +30,7 @@ using CalvoVia.AllPower;
 using Syncfusion.UI.Xaml.TreeGrid;
 using CalvoVia.Appearance;
 using CalvoVia.Project;
+using Syncfusion.SfSkinManager;
 
 
 namespace GalmeVo.WPF.CommonControls.Controls.Slicer

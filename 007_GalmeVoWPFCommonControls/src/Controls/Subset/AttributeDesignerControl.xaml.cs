@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using GalmeVo.WPF.CommonControls.Helpers;
+using SolriNia.WPF.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers.Extensions;
 using GalmeVo.WPF.SyncfusionControls.Helpers;

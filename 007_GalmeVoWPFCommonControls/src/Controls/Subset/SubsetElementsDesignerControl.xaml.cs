@@ -14,6 +14,7 @@ using GalmeVo.WPF.CommonControls.Controls.ExclusionDesigner;
 using GalmeVo.WPF.CommonControls.Controls.ExtensionsDesigner;
 using GalmeVo.WPF.CommonControls.Controls.Subset.Queries;
 using GalmeVo.WPF.CommonControls.Helpers;
+using SolriNia.WPF.Helpers;
 using GalmeVo.WPF.SyncfusionControls.Helpers;
 using BelveRio.Infrastructure;
 using BelveRio.Models;
@@ -467,7 +468,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             var dialogPar = new DialogPar
             {
                 Content = lcExclusionControl,
-                DialogType = DialogType.Simple,
+                DialogType = DialogType.OkCancel,
                 Width = 800,
                 Height = 600,
                 CanDownSize = false,
@@ -521,7 +522,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             var dialogPar = new DialogPar
             {
                 Content = lcAttributeControl,
-                DialogType = DialogType.Simple,
+                DialogType = DialogType.OkCancel,
                 Width = 800,
                 Height = 600,
                 CanDownSize = false,
@@ -558,7 +559,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             var dialogPar = new DialogPar
             {
                 Content = queriesDialog,
-                DialogType = DialogType.Simple,
+                DialogType = DialogType.OkCancel,
                 Width = 800,
                 Height = 600,
                 CanDownSize = false,
@@ -1179,7 +1180,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             {
                 Content = parent,
                 IsLocalized = false,
-                DialogType = DialogType.Simple,
+                DialogType = DialogType.OkCancel,
                 CanMaximize = true,
                 CanResize = true,
                 Height = 600,

@@ -81,7 +81,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         public DimSelectDialogView(StarDims allDimsToBeShownStarDimsIn, StarDim toSelectIn)
             : this(null, allDimsToBeShownStarDimsIn, toSelectIn, -1, true)
         { }
-        public DimSelectDialogView(StarCube aktCubeIn, StarDims allDimsToBeShownStarDimsIn, StarDim toSelectIn, int level, bool addAllOtherViewsIn, List<DimId> markSlicerDimIdsIn = null)
+        public DimSelectDialogView(StarCube aktCubeIn, StarDims allDimsToBeShownStarDimsIn, StarDim toSelectIn, int level, bool addAllOtherViewsIn = true, List<DimId> markSlicerDimIdsIn = null)
             : this(null, aktCubeIn, allDimsToBeShownStarDimsIn, toSelectIn, level, addAllOtherViewsIn, markSlicerDimIdsIn)
         {
             TitleTextBlock.Text = ResourceExtensions.GetLocalized("ViewSelection");
