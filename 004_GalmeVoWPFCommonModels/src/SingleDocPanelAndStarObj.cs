@@ -1,5 +1,6 @@
 using VelnoNia;
 using VelnoNia.PresInterfaces;
+using CalvoVia.Themes;
 
 namespace GalmeVo.WPF.CommonModels;
 /// <summary>
@@ -28,4 +29,9 @@ public class SingleDocPanelAndStarObj : ISingleDocPanelAndStarObj
         get => this.isActual;
         set => this.isActual = value;
     }
+
+    /// <summary>
+    /// The catalogue item the document was built from.
+    /// </summary>
+    public LanravanThemeItem LanravanThemeItem { get; set; }
 }
