@@ -11,6 +11,7 @@ using CalvoVia.Controls.MultiDoc;
 using CalvoVia.Controls.Table;
 using CalvoVia.Controls.Tacho;
 using CalvoVia.Themes;
+using GalmeVo.WPF.CommonModels;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
