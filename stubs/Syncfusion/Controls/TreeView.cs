@@ -88,6 +88,10 @@ namespace Syncfusion.UI.Xaml.TreeView
         {
         }
 
+        public void BringIntoView(TreeViewNode node, bool canExpand, bool canSelect, ScrollToPosition scrollToPosition)
+        {
+        }
+
         public void ExpandAll()
         {
         }
