@@ -531,7 +531,7 @@ namespace GalmeVo.WPF.CommonControls.Controls
             lcColorPickerDialog.Init(StyleHelper.GetArgbColorFromBrush(lcIconBackgroundBrush));
             var lcDialogPar = new DialogPar()
             {
-                DialogType = DialogType.CustomContent,
+                DialogType = DialogType.OkCancel,
                 Content = lcColorPickerDialog,
                 Width = 680,
                 Height = 540,
@@ -540,7 +540,7 @@ namespace GalmeVo.WPF.CommonControls.Controls
             };
 
             var lcResult = _dialogService.ShowDialogWithResultAsync(lcDialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (lcResult == DialogResult.Yes)
+            if (lcResult == DialogResult.Ok)
             {
                 var lcSelectedBrush = StyleHelper.GetSolidColorBrushFromArgbColor(lcColorPickerDialog.GetData());
                 BtnIconColor.Background = rtActualBrush = lcSelectedBrush;

@@ -355,7 +355,7 @@ namespace GalmeVo.WPF.CommonControls.Dialog
 
         private void SecondaryCommandExecute(object pmObj)
         {
-            DialogResult = DialogResult.Secondary;
+            DialogResult = DialogResult.No;
             _window.Close();
         }
         private bool CanMaximize()

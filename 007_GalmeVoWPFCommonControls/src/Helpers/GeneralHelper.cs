@@ -384,7 +384,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         /// <summary>
         ///  Payout Combo mit Types aus angegebenem Enum füllen.
         /// </summary>
-        public static void FillComboWithEnum<T>(ComboBox comboBox, string enumName)
+        public static void FillComboWithEnum<T>(this ComboBox comboBox, string enumName = null)
         {
             // Items are appended, not cleared, so a second call duplicates them. Order follows the
             // enum's underlying values.
@@ -393,7 +393,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                 AddOneElement<T>(comboBox, type, enumName);
             }
         }
-        public static void FillComboWithEnum<T>(ComboBoxAdv comboBox, string enumName)
+        public static void FillComboWithEnum<T>(this ComboBoxAdv comboBox, string enumName = null)
         {
             foreach (object type in Enum.GetValues(typeof(T)))
             {

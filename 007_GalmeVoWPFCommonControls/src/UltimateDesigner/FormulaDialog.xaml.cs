@@ -1418,7 +1418,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
         private async Task<DialogResult> ShowDialog(UserControl control, double width, double height)
         {
-            return await this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = control, IsLocalized = false, DialogType = DialogType.OkAbbrechenMaximize, Width = (int)width, Height = (int)height, CanMaximize = false, CanResize = false });
+            return await this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = control, IsLocalized = false, DialogType = DialogType.OkCancel, Width = (int)width, Height = (int)height, CanMaximize = false, CanResize = false });
         }
     }
 }

@@ -355,7 +355,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       // other than OK, the button and tooltip stay as they were and no change is raised.
       if (((IDialogServiceBasic) this._dialogService).ShowDialogWithResultAsync(new DialogPar()
       {
-        DialogType = DialogType.Window,
+        DialogType = DialogType.OkCancel,
         Content = (object) data,
         Width = 680,
         Height = 540,

@@ -117,7 +117,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         /// Throws on a null list. The combo box stays disabled until the clone box is checked; a
         /// negative index leaves no selection.
         /// </summary>
-        public void SetData(List<string> _liste, int selPlannerIndex)
+        public void SetData(List<string> _liste, int selPlannerIndex = -1)
         {
             this.liste = _liste;
             if (this.liste.Count == 0)

@@ -179,7 +179,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
 				StarDims starDims = new StarDims();
 				foreach (DimId dimId in currentStarCube.DimIds)
 				{
-					StarDim dim = this.StarHelper.GetDimFromDimId(dimId, assureMetaInfo: true);
+					StarDim dim = this.StarHelper.GetDimFromDimId(dimId, true);
 					if (dim != null)
 					{
 						starDims.Add(dim);
@@ -204,7 +204,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
                 DimId dimId = this.GetDimByDimId(dim, currentCell);
                 // GetDimByDimId returns null when no stored element matches an allowed view, in
                 // which case the cube's own dimension is used.
-                StarDim dimension = this.StarHelper.GetDimFromDimId(dimId, assureMetaInfo: true) ?? dim;
+                StarDim dimension = this.StarHelper.GetDimFromDimId(dimId, true) ?? dim;
 
                 if (dimension.Elements == null)
                 {

@@ -498,7 +498,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
          // only after the colour dialog is closed.
          var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
          {
-            DialogType = DialogType.Dialog,
+            DialogType = DialogType.OkCancel,
             Content = colorPickerDialog,
             Width = 680,
             Height = 540,
@@ -518,7 +518,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
       {
          // The table definition is cloned so edits stay on the copy until UpdateData hands it to
          // the caller.
-         rtTableDef = ProtobufHelper.Clone<PresTableDef>(data);
+         rtTableDef = ProtobufHelper.Clone<PresTableDef>(data) as PresTableDef;
       }
 
       #region EventHandlers/Methods

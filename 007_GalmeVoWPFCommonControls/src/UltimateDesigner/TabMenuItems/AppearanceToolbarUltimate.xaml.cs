@@ -383,7 +383,7 @@ public partial class AppearanceToolbarUltimate
 
             // The dialog task is waited on synchronously, so the UI thread blocks until the colour
             // dialog closes.
-            if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.Simple, Content = dialog,Width = 680,Height = 540,CanResize = false,CanMaximize = false}).ConfigureAwait(true).GetAwaiter().GetResult()== DialogResult.Ok)
+            if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.OkCancel, Content = dialog,Width = 680,Height = 540,CanResize = false,CanMaximize = false}).ConfigureAwait(true).GetAwaiter().GetResult()== DialogResult.Ok)
             {
                 argb = dialog.GetData();
                 // The same handler serves both colour buttons and tells them apart by their XAML
@@ -1078,7 +1078,7 @@ public partial class AppearanceToolbarUltimate
 
         dialog.Init(newName, false, null);
         dialog.SetData(names);
-        if (_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dialog, DialogType = DialogType.Simple,IsOkButtonDefault = true,CanDownSize = false,CanMaximize = false,Width = 450,Height = 200,CanExecuteOkFunc = dialog.CanExecuteOkFunc }).ConfigureAwait(true).GetAwaiter().GetResult() ==DialogResult.Ok)
+        if (_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dialog, DialogType = DialogType.OkCancel,IsOkButtonDefault = true,CanDownSize = false,CanMaximize = false,Width = 450,Height = 200,CanExecuteOkFunc = dialog.CanExecuteOkFunc }).ConfigureAwait(true).GetAwaiter().GetResult() ==DialogResult.Ok)
         {
             // The template is a clone, so later edits to this row do not change the stored
             // template.

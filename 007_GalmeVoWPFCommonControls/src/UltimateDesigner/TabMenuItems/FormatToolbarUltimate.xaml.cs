@@ -239,7 +239,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 DialogPar currentDialogPar;
                 currentDialogPar = new DialogPar()
                 {
-                    DialogType = DialogType.MediumWithCancel,
+                    DialogType = DialogType.OkCancel,
                     Content = colorPicker,
                     Width = 680,
                     Height = 540,

@@ -137,7 +137,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 // continuation on the dispatcher context.
                 var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    DialogType = DialogType.Default,
+                    DialogType = DialogType.OkCancel,
                     Content = colorPicker,
                     Width = 680,
                     Height = 540,
