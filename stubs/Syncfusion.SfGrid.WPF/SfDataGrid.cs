@@ -218,6 +218,16 @@ namespace Syncfusion.UI.Xaml.Grid
             rtDataGrid?.ClearSelections(exceptCurrentRow);
         }
 
+        public void ClearSelections(bool exceptCurrentRow, bool isSelectionChangedRaised)
+        {
+            ClearSelections(exceptCurrentRow);
+        }
+
+        public void SelectAll(bool canFocus)
+        {
+            SelectAll();
+        }
+
         public void SelectAll()
         {
             SelectedRows.Clear();
