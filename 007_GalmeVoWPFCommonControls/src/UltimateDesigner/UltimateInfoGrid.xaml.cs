@@ -133,7 +133,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
         {
             if (UltimateDesignerView is null)
                 return;
-            if (UltimateDesignerView.ObjType.IsAnyOf(EObjectType.Table, EObjectType.Log))
+            if (UltimateDesignerView.ObjType.IsAnyOf(EObjectType.Table, EObjectType.LogWindow))
             {
                 typTableColCollection.Clear();
                 typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ElementCol));
@@ -221,7 +221,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 CtlDataGrid.Columns.RemoveAt(2);
 
             GridComboBoxColumn gridComboColumn = null;
-            if (UltimateDesignerView.ObjType.IsAnyOf(EObjectType.Table, EObjectType.Log))
+            if (UltimateDesignerView.ObjType.IsAnyOf(EObjectType.Table, EObjectType.LogWindow))
             {
                 if (isCol)
                 {
@@ -916,7 +916,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
         private void BtnTemplate_Click(object sender, RoutedEventArgs e)
         {
             var hasTextMember =
-                UltimateDesignerView.ObjType.IsAnyOf(EObjectType.Table, EObjectType.Log);
+                UltimateDesignerView.ObjType.IsAnyOf(EObjectType.Table, EObjectType.LogWindow);
 
             var dialog = new AddAppearance(isCol, CtlDataGrid.SelectedItems.Count, hasTextMember);
 

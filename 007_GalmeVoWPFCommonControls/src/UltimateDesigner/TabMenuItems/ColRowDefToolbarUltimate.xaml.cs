@@ -174,7 +174,7 @@ public partial class ColRowDefToolbarUltimate
 					AdHocDesignerUtils.SelectActItemInComboBox(this.cmbAction, this.starUltimateColRowToShow, false);
 					if (this.cmbAction.SelectedIndex == -1)
 					{
-						var msg = string.Format(Localization.ResourceExtensions.GetLocalized("ActionListNotExist"), this.starUltimateColRowToShow.ActionListName);
+						var msg = string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ActionListNotExist"), this.starUltimateColRowToShow.ActionListName);
 						this.ultimateDesignerMain!.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg, DialogType = DialogType.Ok, Height = 200, Width = 500, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.Info }).ConfigureAwait(true);
 
 						// Empty Action in this dim, because it does not exist.
@@ -361,7 +361,7 @@ public partial class ColRowDefToolbarUltimate
 						}
 						else
 						{
-							var msg = string.Format(Localization.ResourceExtensions.GetLocalized("ActionListNotExist"), this.starUltimateColRowToShow.ActionListName);
+							var msg = string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ActionListNotExist"), this.starUltimateColRowToShow.ActionListName);
 
 							this.starUltimateColRowToShow.ActionListName = string.Empty;
 							this.cmbAction.SelectedValue = null;
@@ -378,7 +378,7 @@ public partial class ColRowDefToolbarUltimate
 				}
 				catch (Exception ex)
 				{
-					Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+					Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 				}
 			}
 			else
@@ -404,7 +404,7 @@ public partial class ColRowDefToolbarUltimate
 				}
 				catch (Exception ex)
 				{
-					Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+					Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 				}
 			}
 
@@ -637,7 +637,7 @@ public partial class ColRowDefToolbarUltimate
 			}
 			catch (Exception ex)
 			{
-				Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+				Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 			}
 		}
 		else
@@ -665,7 +665,7 @@ public partial class ColRowDefToolbarUltimate
 			}
 			catch (Exception ex)
 			{
-				Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+				Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 			}
 		}
 
@@ -863,12 +863,12 @@ public partial class ColRowDefToolbarUltimate
 	{
 		try
 		{
-			var value = this.cbHidden.IsChecked.ConvertToBool();
+			var value = StarNavigationUtilities.ConvertToBool(this.cbHidden.IsChecked);
 			this.ultimateDesignerMain!.SetFormatHidden(value, this.IsCol);
 		}
 		catch (Exception ex)
 		{
-			Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+			Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 		}
 	}
 
@@ -881,13 +881,13 @@ public partial class ColRowDefToolbarUltimate
 	{
 		try
 		{
-			var value = this.cbReadOnly.IsChecked.ConvertToBool();
+			var value = StarNavigationUtilities.ConvertToBool(this.cbReadOnly.IsChecked);
 
 			this.ultimateDesignerMain!.SetFormatReadOnly(value, this.IsCol);
 		}
 		catch (Exception ex)
 		{
-			Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+			Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 		}
 	}
 
@@ -1086,7 +1086,7 @@ public partial class ColRowDefToolbarUltimate
 	/// <param name="e">Key event args.</param>
 	private void KeyDownInControl(object sender, KeyEventArgs e)
 	{
-		sender.KeyDownInControl(e);
+		StarNavigationUtilities.KeyDownInControl(sender, e);
 	}
 
 	#region Value changed events
@@ -1102,7 +1102,7 @@ public partial class ColRowDefToolbarUltimate
 		{
 			if (!this.isInInit)
 			{
-				int width = this.nbWidth.Value.GetValueOrDefault().ConvertDoubleToInt();
+				int width = StarNavigationUtilities.ConvertDoubleToInt(this.nbWidth.Value.GetValueOrDefault());
 				if (width > 0)
 				{
 					// Format is set via main and not via colrow!
@@ -1117,7 +1117,7 @@ public partial class ColRowDefToolbarUltimate
 		}
 		catch (Exception ex)
 		{
-			Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+			Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 		}
 	}
 
@@ -1138,7 +1138,7 @@ public partial class ColRowDefToolbarUltimate
 		}
 		catch (Exception ex)
 		{
-			Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+			Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 		}
 	}
 
@@ -1159,7 +1159,7 @@ public partial class ColRowDefToolbarUltimate
 		}
 		catch (Exception ex)
 		{
-			Logger.Log(string.Format(Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
+			Logger.Log(string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error0"), ex.Message));
 		}
 	}
 

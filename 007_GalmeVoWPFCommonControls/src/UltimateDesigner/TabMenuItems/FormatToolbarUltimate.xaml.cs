@@ -129,15 +129,15 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     switch (name)
                     {
                         case "cbCopyFormatToChilds":
-                            bool value = cbCopyFormatToChilds.IsChecked.ConvertToBool();
+                            bool value = StarNavigationUtilities.ConvertToBool(cbCopyFormatToChilds.IsChecked);
                             ultimateDesignerMain.SetCopyFormatToChilds(value, _isCol);
                             break;
                         case "cbIgnoreRowFormatInThisCol":
-                            bool value1 = cbIgnoreRowFormatInThisCol.IsChecked.ConvertToBool();
+                            bool value1 = StarNavigationUtilities.ConvertToBool(cbIgnoreRowFormatInThisCol.IsChecked);
                             ultimateDesignerMain.SetIgnoreRowFormatInThisCol(value1, _isCol);
                             break;
                         case "cbShowNegativeValuesRed":
-                            bool value2 = cbShowNegativeValuesRed.IsChecked.ConvertToBool();
+                            bool value2 = StarNavigationUtilities.ConvertToBool(cbShowNegativeValuesRed.IsChecked);
                             ultimateDesignerMain.SetShowNegativeValuesRed(value2, _isCol);
                             if (value2)
                             {
@@ -168,7 +168,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             }
                             break;
                         case "cbShowPositiveValuesRed":
-                            bool value3 = cbShowPositiveValuesRed.IsChecked.ConvertToBool();
+                            bool value3 = StarNavigationUtilities.ConvertToBool(cbShowPositiveValuesRed.IsChecked);
                             ultimateDesignerMain.SetShowPositiveValuesRed(value3, _isCol);
                             if (value3)
                             {
@@ -187,7 +187,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             }
                             break;
                         case "cbSuppressInputColors":
-                            bool value4 = cbSuppressInputColors.IsChecked.ConvertToBool();
+                            bool value4 = StarNavigationUtilities.ConvertToBool(cbSuppressInputColors.IsChecked);
                             ultimateDesignerMain.SetSuppressInputColors(value4, _isCol);
                             break;
                     }

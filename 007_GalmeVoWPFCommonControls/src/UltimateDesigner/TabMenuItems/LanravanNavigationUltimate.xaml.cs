@@ -313,7 +313,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     {
                         Content="SaveDespiteError",
                         IsLocalized = false,
-                        DialogType = DialogType.DialogWithTwoButtons,
+                        DialogType = DialogType.YesNo,
                         DialogIcon = DialogIcon.Question,
                     }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
@@ -364,7 +364,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
         {
             if (object.Equals(sender, this.checkboxUltimateCols))
             {
-                if (this.checkboxUltimateCols.IsChecked.ConvertToBool())
+                if (StarNavigationUtilities.ConvertToBool(this.checkboxUltimateCols.IsChecked))
                 {
                     // Work is done only on the switch from off to on; re-checking an already
                     // active layout does nothing in this block.
@@ -395,24 +395,24 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             var result =  UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = message,
-                                DialogType = DialogType.DialogWithTwoButtons,
+                                DialogType = DialogType.YesNo,
                                 Width = 500,
                                 CanMaximize = false,
                                 CanDownSize = false,
                             }).ConfigureAwait(true).GetAwaiter();
                             if (result.GetResult() == DialogResult.Yes)
                             {
-                                UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, true, true);
+                                UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, true, true, false);
                             }
                         }
                         else
                         {
-                            UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, true, true);
+                            UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, true, true, false);
                         }
                         this.BtnConvertSubsetCol.IsEnabled = true;
                         // Turning the layout on happens after the optional conversion, so the view
                         // sees converted items when it activates.
-                        UltimateDesignerView.SetUseUltimate(false, forColumn: true, selectBoolValue: true);
+                        UltimateDesignerView.SetUseUltimate(false, true, true);
                         ViewModel.CanInfo = this.ViewModel.UseUltimateRows || this.ViewModel.UseUltimateCols;
                     }
                 }
@@ -420,7 +420,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 {
                     // Unchecking only turns the layout off; existing definitions are kept and come
                     // back when it is checked again.
-                    UltimateDesignerView.SetUseUltimate(false, forColumn: true, selectBoolValue: false);
+                    UltimateDesignerView.SetUseUltimate(false, true, false);
                     BtnConvertSubsetCol.IsEnabled = false;
                 }
                 UltimateDesignerView.ShowInfoGrid(true);
@@ -433,7 +433,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
             }
             else if (object.Equals(sender, this.checkboxUltimateRows))
             {
-                if (this.checkboxUltimateRows.IsChecked.ConvertToBool())
+                if (StarNavigationUtilities.ConvertToBool(this.checkboxUltimateRows.IsChecked))
                 {
                     if (!UltimateDesignerView.DataSource.UseUltimateRows)
                     {
@@ -456,28 +456,28 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             var result = UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = message,
-                                DialogType = DialogType.DialogWithTwoButtons,
+                                DialogType = DialogType.YesNo,
                                 Width = 500,
                                 CanMaximize = false,
                                 CanDownSize = false,
                             }).ConfigureAwait(true).GetAwaiter();
                             if (result.GetResult() == DialogResult.Yes)
                             {
-                                UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, false, true);
+                                UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, false, true, false);
                             }
                         }
                         else
                         {
-                            UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, false, true);
+                            UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, false, true, false);
                         }
-                        UltimateDesignerView.SetUseUltimate(false, forColumn: false, selectBoolValue: true);
+                        UltimateDesignerView.SetUseUltimate(false, false, true);
                         BtnConvertSubsetRow.IsEnabled = true;
                         ViewModel.CanInfo = this.ViewModel.UseUltimateRows || this.ViewModel.UseUltimateCols;
                     }
                 }
                 else
                 {
-                    UltimateDesignerView.SetUseUltimate(false, forColumn: false, selectBoolValue: false);
+                    UltimateDesignerView.SetUseUltimate(false, false, false);
                     BtnConvertSubsetRow.IsEnabled = false;
                     ViewModel.CanInfo = this.ViewModel.UseUltimateRows || this.ViewModel.UseUltimateCols;
                 }
@@ -488,7 +488,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
             }
             // Recomputed after every layout change, because preview is only possible while at
             // least one side uses the layout.
-            ShowPreviewCheckbox(this.CheckboxShowPreview.IsChecked.ConvertToBool());
+            ShowPreviewCheckbox(StarNavigationUtilities.ConvertToBool(this.CheckboxShowPreview.IsChecked));
         }
 
         /// <summary>
@@ -583,7 +583,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     {
                         Content="HasErrors".GetLocalized(),
                         IsLocalized = false,
-                        DialogType = DialogType.DialogWithTwoButtons,
+                        DialogType = DialogType.YesNo,
                         DialogIcon = DialogIcon.Warning,
                     }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
@@ -728,16 +728,16 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
         {
             // The argument comes from the column checkbox, but ShowPreviewCheckbox ignores it and
             // reads all checkboxes itself.
-            ShowPreviewCheckbox(this.checkboxUltimateCols.IsChecked.ConvertToBool());
+            ShowPreviewCheckbox(StarNavigationUtilities.ConvertToBool(this.checkboxUltimateCols.IsChecked));
         }
 
         private void ShowPreviewCheckbox(bool showPreviewIn)
         {
-            var colOrRowUsed = this.checkboxUltimateCols.IsChecked.ConvertToBool()
-                               || this.checkboxUltimateRows.IsChecked.ConvertToBool();
+            var colOrRowUsed = StarNavigationUtilities.ConvertToBool(this.checkboxUltimateCols.IsChecked)
+                               || StarNavigationUtilities.ConvertToBool(this.checkboxUltimateRows.IsChecked);
             // Preview is forced off while neither side uses the layout, even if the box was
             // checked.
-            this.showPreview = colOrRowUsed && this.CheckboxShowPreview.IsChecked.ConvertToBool();
+            this.showPreview = colOrRowUsed && StarNavigationUtilities.ConvertToBool(this.CheckboxShowPreview.IsChecked);
             if (this.CheckboxShowPreview.IsChecked != this.showPreview)
             {
                 this.CheckboxShowPreview.IsChecked = this.showPreview;
@@ -829,7 +829,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
             {
                 UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar
                 {
-                    DialogType = DialogType.CustomUserControlDialog,
+                    DialogType = DialogType.Ok,
                     Content = "NoMoreView".GetLocalized(),
                     CanDownSize = false,
                     CanMaximize = false,
@@ -837,10 +837,10 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 return;
             }
 
-            DimSelectDialogView dimSelectHelper = new DimSelectDialogView(cube, starDims, lanravanDim);
+            DimSelectDialogView dimSelectHelper = new DimSelectDialogView(cube, starDims, lanravanDim, -1, true);
             var result = UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.CustomUserControlDialog,
+                DialogType = DialogType.OkCancel,
                 Content = dimSelectHelper,
                 Width = 400,
                 Height = 500,
@@ -849,7 +849,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 CanExecuteOkFunc = dimSelectHelper.CanExecuteOkFunc,
             }).ConfigureAwait(true);
             // Blocks the UI thread until the dialog closes, even though this handler is async.
-            if (result.GetAwaiter().GetResult() == DialogResult.Yes)
+            if (result.GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 Mouse.OverrideCursor = Cursors.Wait;
                 if (dimSelectHelper.GetData())
@@ -928,7 +928,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     UltimateDesignerView.SetStarDim(isCol, _lanravanDim);
                     // Conversion runs after SetStarDim so the layout is rebuilt from the newly
                     // chosen dimension.
-                    UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, isCol, true);
+                    UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, isCol, true, false);
                     UltimateTabMenu.SetHeaderWithUsedDim();
                 }
                 // Reached only after a Yes; if an await above throws, the wait cursor stays set.

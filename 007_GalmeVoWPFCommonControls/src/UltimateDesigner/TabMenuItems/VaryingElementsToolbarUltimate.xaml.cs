@@ -127,9 +127,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     {
                         IsEnabled = false;
                         
-                        ultimateDesignerMain.DesignerStarObj.StarMainPageI.FillDimComboWithGetElements(cbDatasetElement, null, "");
-                        ultimateDesignerMain.DesignerStarObj.StarMainPageI.FillDimComboWithGetElements(cbPeriodElement, null, "");
-                        ultimateDesignerMain.DesignerStarObj.StarMainPageI.FillDimComboWithGetElements(cbVariableElement, null, "");
+                        AdHocDesignerUtils.FillDimComboWithGetElements(ultimateDesignerMain.DesignerStarObj.StarMainPageI, cbDatasetElement, null, "");
+                        AdHocDesignerUtils.FillDimComboWithGetElements(ultimateDesignerMain.DesignerStarObj.StarMainPageI, cbPeriodElement, null, "");
+                        AdHocDesignerUtils.FillDimComboWithGetElements(ultimateDesignerMain.DesignerStarObj.StarMainPageI, cbVariableElement, null, "");
                     }
                     catch (Exception ex)
                     {
@@ -146,7 +146,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
 
         private void FillElementCombosVarDim(StarUltimateColRow starUltimateColRowToShowIn, StarElement iSlicerElement)
         {
-            ultimateDesignerMain.DesignerStarObj.StarMainPageI.FillDimComboWithGetElements(cbVariableElement, iSlicerElement.Dim, starUltimateColRowToShowIn.VariableId);
+            AdHocDesignerUtils.FillDimComboWithGetElements(ultimateDesignerMain.DesignerStarObj.StarMainPageI, cbVariableElement, iSlicerElement.Dim, starUltimateColRowToShowIn.VariableId);
             StarElement? selectedVarElement = null;
             if (!string.IsNullOrEmpty(starUltimateColRowToShowIn.VariableId))
             {
@@ -238,7 +238,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
 
         private void FillElementCombosPeriodDim(StarUltimateColRow starUltimateColRowToShowIn, StarElement iSlicerElement)
         {
-            ultimateDesignerMain.DesignerStarObj.StarMainPageI.FillDimComboWithGetElements(cbPeriodElement, iSlicerElement.Dim, starUltimateColRowToShowIn.PeriodId);
+            AdHocDesignerUtils.FillDimComboWithGetElements(ultimateDesignerMain.DesignerStarObj.StarMainPageI, cbPeriodElement, iSlicerElement.Dim, starUltimateColRowToShowIn.PeriodId);
             StarElement? selectedPeriodElement = null;
             if (!string.IsNullOrEmpty(starUltimateColRowToShowIn.PeriodId))
             {
@@ -261,7 +261,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
 
         private void FillElementCombosDatasetDim(StarUltimateColRow starUltimateColRowToShowIn, StarElement iSlicerElement)
         {
-            ultimateDesignerMain.DesignerStarObj.StarMainPageI.FillDimComboWithGetElements(cbDatasetElement, iSlicerElement.Dim, starUltimateColRowToShowIn.DatasetId);
+            AdHocDesignerUtils.FillDimComboWithGetElements(ultimateDesignerMain.DesignerStarObj.StarMainPageI, cbDatasetElement, iSlicerElement.Dim, starUltimateColRowToShowIn.DatasetId);
             StarElement selectedDataSetElement = null;
             if (!string.IsNullOrEmpty(starUltimateColRowToShowIn.DatasetId))
             {
@@ -313,7 +313,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
             {
                 // A selection that yields no StarElement is not sent to the designer and leaves
                 // the buttons unchanged.
-                var currentElement = cbDatasetElement.GetSelectedStarElement();
+                var currentElement = AdHocDesignerUtils.GetSelectedStarElement(cbDatasetElement);
                 if (currentElement != null)
                 {
                     ultimateDesignerMain.SetDatasetElement(currentElement, isCol);
@@ -327,7 +327,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
         {
             if (!isInInit)
             {
-                var currentElement = cbPeriodElement.GetSelectedStarElement();
+                var currentElement = AdHocDesignerUtils.GetSelectedStarElement(cbPeriodElement);
                 if (currentElement != null)
                 {
                     ultimateDesignerMain.SetPeriodElement(currentElement, isCol);
@@ -346,7 +346,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
             // combos still react during their dialogs.
             if (!isInInit && !varButtonClicked)
             {
-                var currentElement = cbVariableElement.GetSelectedStarElement();
+                var currentElement = AdHocDesignerUtils.GetSelectedStarElement(cbVariableElement);
                 if (currentElement != null)
                 {
                     ultimateDesignerMain.SetVariableElement(currentElement, isCol);
