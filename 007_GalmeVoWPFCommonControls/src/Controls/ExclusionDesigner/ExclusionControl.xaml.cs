@@ -19,6 +19,7 @@ using Syncfusion.Data.Extensions;
 using Syncfusion.UI.Xaml.Grid;
 using Syncfusion.Windows.Controls.Input;
 using Unity;
+using SolriNia.WPF.Helpers;
 
 
 namespace GalmeVo.WPF.CommonControls.Controls.ExclusionDesigner;
