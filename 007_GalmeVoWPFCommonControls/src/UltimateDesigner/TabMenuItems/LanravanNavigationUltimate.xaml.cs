@@ -315,7 +315,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                         IsLocalized = false,
                         DialogType = DialogType.YesNo,
                         DialogIcon = DialogIcon.Question,
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                     {
                         hasErrors = false;
                     }
@@ -400,7 +400,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                                 CanMaximize = false,
                                 CanDownSize = false,
                             }).ConfigureAwait(true).GetAwaiter();
-                            if (result.GetResult() == DialogResult.Yes)
+                            if (result.GetResult() == DialogResult.Ok)
                             {
                                 UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, true, true, false);
                             }
@@ -461,7 +461,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                                 CanMaximize = false,
                                 CanDownSize = false,
                             }).ConfigureAwait(true).GetAwaiter();
-                            if (result.GetResult() == DialogResult.Yes)
+                            if (result.GetResult() == DialogResult.Ok)
                             {
                                 UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, false, true, false);
                             }
@@ -585,7 +585,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                         IsLocalized = false,
                         DialogType = DialogType.YesNo,
                         DialogIcon = DialogIcon.Warning,
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                     {
                         hasErrors = false;
                     }
