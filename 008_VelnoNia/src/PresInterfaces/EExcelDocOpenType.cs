@@ -11,6 +11,11 @@ namespace VelnoNia.PresInterfaces
         TableDef,
         LocalSheetRecalc,
         UniveralFile,
-        Image
+        Image,
+        ExcelDocked,
+        ExcelDockedInButtonPanel,
+        ExcelInternalDocking,
+        ExcelInternalDockingBottom,
+        ExcelWithoutButtonPanelDocked
     }
 }

@@ -46,6 +46,8 @@ namespace VelnoNia.PresInterfaces
         PeriodRolling,
         ClearPeriodsAfterActualPeriod,
         RevertSign,
-        SuppressZeroRowsOnServer
+        SuppressZeroRowsOnServer,
+        ShowHierarchy,
+        ShowFreeComparison
     }
 }

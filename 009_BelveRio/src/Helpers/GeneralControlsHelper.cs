@@ -26,7 +26,7 @@ namespace BelveRio.Helpers
         /// <summary>
         /// A nullable flag (e.g. CheckBox.IsChecked) as bool; null counts as false.
         /// </summary>
-        public static bool ConvertToBool(bool? value)
+        public static bool ConvertToBool(this bool? value)
         {
             return value ?? false;
         }
@@ -45,7 +45,7 @@ namespace BelveRio.Helpers
         /// into the error log, so that the error display of the status bar shows it; other objects
         /// are written to the info log.
         /// </summary>
-        public static void WriteToDebug(object obj, int line = 0, string method = null)
+        public static void WriteToDebug(this object obj, int line = 0, string method = null)
         {
             var text = FormatEntry(obj, line, method);
             Debug.WriteLine(text);
@@ -64,7 +64,7 @@ namespace BelveRio.Helpers
         /// Writes an exception to the log file only: it does not go into the error list and raises
         /// no error event, so nothing is shown to the user.
         /// </summary>
-        public static void WriteToDebugWithoutThrow(Exception ex, int line = 0, string method = null)
+        public static void WriteToDebugWithoutThrow(this Exception ex, int line = 0, string method = null)
         {
             var text = FormatEntry(ex, line, method);
             Debug.WriteLine(text);
