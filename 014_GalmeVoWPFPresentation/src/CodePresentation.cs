@@ -33,7 +33,6 @@ using CalvoVia.Server;
 using GalmeVo.WPF.CommonModels.PresModels;
 using GalmeVo.WPF.Presentation.NativeControls;
 using BelveRio;
-using BelveRio.ActionStore;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using Syncfusion.Windows.Tools.Controls;
@@ -42,7 +41,6 @@ using System.Threading.Tasks;
 using CalvoVia.SerialPdf;
 using GalmeVo.WPF.Localization;
 using System.Diagnostics.CodeAnalysis;
-using GalmeVo.WPF.CommonControls.Controls.Reporting;
 using TextBox = System.Windows.Controls.TextBox;
 
 namespace GalmeVo.WPF.Presentation
@@ -389,7 +387,7 @@ namespace GalmeVo.WPF.Presentation
             {
                 var dialogResult = await this.starmainpage.DialogService.ShowContentDialogWithResultAsync("Do you want to close the application? Project changes won't be saved.", "Closing applicaion", "Yes", "No");
                 // Only an OK result closes the client; any other result leaves the client open.
-                if (dialogResult == DialogResult.OK)
+                if (dialogResult == DialogResult.Ok)
                 {
                     ok = true;
                 }
@@ -486,7 +484,7 @@ namespace GalmeVo.WPF.Presentation
                             {
                                 Title = ResourceExtensions.GetLocalized("OlapImport") + ":" + ResourceExtensions.GetLocalized("Protocol"),
                                 Content = new TextBox { Text = serverResult[1], HorizontalScrollBarVisibility = ScrollBarVisibility.Auto, VerticalScrollBarVisibility = ScrollBarVisibility.Auto },
-                                DialogType = DialogType.Okay,
+                                DialogType = DialogType.Ok,
                                 Width = 600,
                                 Height = 800
                             };
@@ -2091,7 +2089,7 @@ namespace GalmeVo.WPF.Presentation
                     string pathname = "";
 
                     Logger.Log("CallXylonaSheetFromFileSystem");
-                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.LanravanRepository, fileNameIn, s1, kennw, passw,
+                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.RepositorySheet, fileNameIn, s1, kennw, passw,
                             false, pathname);
                 }
                 catch (Exception ex)
@@ -2171,7 +2169,7 @@ namespace GalmeVo.WPF.Presentation
                     fs.Close();
                     string path = fs.Name;
                     Logger.Log("CallXylonaOrXlrRepositorySheet");
-                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.LanravanRepository, path, cryptpw, server, serverurl, isXlreportIn, utfCryptPw);
+                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.RepositorySheet, path, cryptpw, server, serverurl, isXlreportIn, utfCryptPw);
                 }
                 catch (Exception exception)
                 {

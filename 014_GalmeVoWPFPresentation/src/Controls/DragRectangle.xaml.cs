@@ -4,7 +4,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using GalmeVo.WPF.CommonControls.Common;
 
 namespace GalmeVo.WPF.Presentation.Controls
 {

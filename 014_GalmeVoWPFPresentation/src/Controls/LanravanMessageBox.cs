@@ -41,7 +41,7 @@ namespace GalmeVo.WPF.Presentation.Controls
             DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = message,
-                DialogType = DialogType.Window,
+                DialogType = DialogType.Ok,
                 CanMaximize = false,
                 CanResize = false,
 
@@ -53,8 +53,8 @@ namespace GalmeVo.WPF.Presentation.Controls
             DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = message,
-                DialogType = DialogType.Window,
-                DialogIcon = DialogIcon.Exclamation,
+                DialogType = DialogType.Ok,
+                DialogIcon = DialogIcon.Warning,
                 CanMaximize = false,
                 CanResize = false,
 
@@ -66,7 +66,7 @@ namespace GalmeVo.WPF.Presentation.Controls
             DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = message,
-                DialogType = DialogType.Window,
+                DialogType = DialogType.Ok,
                 DialogIcon = DialogIcon.Warning,
                 CanMaximize = false,
                 CanResize = false,
@@ -86,7 +86,7 @@ namespace GalmeVo.WPF.Presentation.Controls
             DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = message,
-                DialogType = DialogType.Window,
+                DialogType = DialogType.Ok,
                 DialogIcon = DialogIcon.Warning,
                 CanMaximize = false,
                 CanDownSize = false
@@ -140,7 +140,7 @@ namespace GalmeVo.WPF.Presentation.Controls
             DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = "This function is not yet implemented: " + function,
-                DialogType = DialogType.Window,
+                DialogType = DialogType.Ok,
                 CanMaximize = false,
                 CanResize = false
 

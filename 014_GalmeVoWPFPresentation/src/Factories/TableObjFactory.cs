@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using GalmeVo.WPF.CommonModels.LayoutItems;
 
 namespace GalmeVo.WPF.Presentation.Factories;
 

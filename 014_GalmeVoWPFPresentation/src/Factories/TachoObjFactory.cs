@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using GalmeVo.WPF.CommonModels.LayoutItems;
 using GalmeVo.WPF.Presentation.Helpers;
 
 namespace GalmeVo.WPF.Presentation.Factories;

@@ -203,7 +203,7 @@ public static class PresHelper
         {
             
             Content = msg,
-            DialogType = DialogType.OK,
+            DialogType = DialogType.Ok,
             DialogIcon = DialogIcon.Warning,
             CanDownSize = false,
             Width = 500,

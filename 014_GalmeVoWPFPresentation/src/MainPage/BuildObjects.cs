@@ -657,15 +657,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 };
                 if (pmPresBaseObj.Visible)
                 {
-                    lcWebTextBox.SetVisibility(EUIVisibility.Normal);
+                    lcWebTextBox.SetVisibility(EUIVisibility.Enabled);
                     if (!(VisibleByUserGroups(pmPresBaseObj, lcStarObj.StarMainPage)))
                     {
-                        lcWebTextBox.SetVisibility(EUIVisibility.Hidden);
+                        lcWebTextBox.SetVisibility(EUIVisibility.Invisible);
                     }
 
                     if (!EnabledByUserGroups(pmPresBaseObj, lcStarObj.StarMainPage))
                     {
-                        lcWebTextBox.SetVisibility(EUIVisibility.ReadOnly);
+                        lcWebTextBox.SetVisibility(EUIVisibility.Disabled);
                     }
                 }
 
@@ -977,15 +977,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                checkBox.SetVisibility(EUIVisibility.Normal);
+                checkBox.SetVisibility(EUIVisibility.Enabled);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    checkBox.SetVisibility(EUIVisibility.Hidden);
+                    checkBox.SetVisibility(EUIVisibility.Invisible);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    checkBox.SetVisibility(EUIVisibility.ReadOnly);
+                    checkBox.SetVisibility(EUIVisibility.Disabled);
                 }
             }
 
@@ -1021,14 +1021,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                radioButton.SetVisibility(EUIVisibility.Visible);
+                radioButton.SetVisibility(EUIVisibility.Enabled);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    radioButton.SetVisibility(EUIVisibility.Hidden);
+                    radioButton.SetVisibility(EUIVisibility.Invisible);
                 }
                 else if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    radioButton.SetVisibility(EUIVisibility.Collapsed);
+                    radioButton.SetVisibility(EUIVisibility.Disabled);
                 }
             }
 
@@ -1049,15 +1049,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                lcBasisCB.SetVisibility(EUIVisibility.Normal);
+                lcBasisCB.SetVisibility(EUIVisibility.Enabled);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    lcBasisCB.SetVisibility(EUIVisibility.Hidden);
+                    lcBasisCB.SetVisibility(EUIVisibility.Invisible);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    lcBasisCB.SetVisibility(EUIVisibility.ReadOnly);
+                    lcBasisCB.SetVisibility(EUIVisibility.Disabled);
                 }
             }
             pmStarObj.AllowSelectEvent = true;
@@ -1080,15 +1080,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 pmStarObj.ItemsObj = new ItemsObj(lcComboBaseObj, pmStarObj, basisComboTree);
                 if (pmPresBaseObj.Visible)
                 {
-                    comboTree.SetVisibility(EUIVisibility.Normal);
+                    comboTree.SetVisibility(EUIVisibility.Enabled);
                     if (!VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                     {
-                        comboTree.SetVisibility(EUIVisibility.Hidden);
+                        comboTree.SetVisibility(EUIVisibility.Invisible);
                     }
 
                     if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                     {
-                        comboTree.SetVisibility(EUIVisibility.ReadOnly);
+                        comboTree.SetVisibility(EUIVisibility.Disabled);
                     }
                 }
             }
@@ -1119,15 +1119,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 return fe;
             }
 
-            lcBasisCB.SetVisibility(EUIVisibility.Normal);
+            lcBasisCB.SetVisibility(EUIVisibility.Enabled);
             if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
             {
-                lcBasisCB.SetVisibility(EUIVisibility.Hidden);
+                lcBasisCB.SetVisibility(EUIVisibility.Invisible);
             }
 
             if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
             {
-                lcBasisCB.SetVisibility(EUIVisibility.ReadOnly);
+                lcBasisCB.SetVisibility(EUIVisibility.Disabled);
             }
 
             pmStarObj.AllowSelectEvent = true;
@@ -1147,15 +1147,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
             pmStarObj.ItemsObj = new ItemsObj(lcBaseObj, pmStarObj, fe);
             if (pmPresBaseObj.Visible)
             {
-                lcBasisCB.SetVisibility(EUIVisibility.Normal);
+                lcBasisCB.SetVisibility(EUIVisibility.Enabled);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    lcBasisCB.SetVisibility(EUIVisibility.Hidden);
+                    lcBasisCB.SetVisibility(EUIVisibility.Invisible);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    lcBasisCB.SetVisibility(EUIVisibility.ReadOnly);
+                    lcBasisCB.SetVisibility(EUIVisibility.Disabled);
                 }
             }
 
@@ -1174,15 +1174,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                lcTextBox.SetVisibility(EUIVisibility.Normal);
+                lcTextBox.SetVisibility(EUIVisibility.Enabled);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    lcTextBox.SetVisibility(EUIVisibility.Hidden);
+                    lcTextBox.SetVisibility(EUIVisibility.Invisible);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    lcTextBox.SetVisibility(EUIVisibility.ReadOnly);
+                    lcTextBox.SetVisibility(EUIVisibility.Disabled);
                 }
             }
 
@@ -1240,15 +1240,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
             }
             if (pmPresBaseObj.Visible)
             {
-                lcDataField.SetVisibility(EUIVisibility.Normal);
+                lcDataField.SetVisibility(EUIVisibility.Enabled);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    lcDataField.SetVisibility(EUIVisibility.Hidden);
+                    lcDataField.SetVisibility(EUIVisibility.Invisible);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    lcDataField.SetVisibility(EUIVisibility.ReadOnly);
+                    lcDataField.SetVisibility(EUIVisibility.Disabled);
                 }
             }
 
@@ -1285,15 +1285,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     pmPresBaseObj.Text = lcNumberFormat;
                     if (pmPresBaseObj.Visible)
                     {
-                        pmDataField.SetVisibility(EUIVisibility.Normal);
+                        pmDataField.SetVisibility(EUIVisibility.Enabled);
                         if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                         {
-                            pmDataField.SetVisibility(EUIVisibility.Hidden);
+                            pmDataField.SetVisibility(EUIVisibility.Invisible);
                         }
 
                         if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                         {
-                            pmDataField.SetVisibility(EUIVisibility.ReadOnly);
+                            pmDataField.SetVisibility(EUIVisibility.Disabled);
                         }
                     }
 
@@ -1382,17 +1382,17 @@ namespace GalmeVo.WPF.Presentation.MainPage
             pmFrameworkElement.Visibility = Visibility.Visible;
             switch (pmVisiStatus)
             {
-                case EUIVisibility.ReadOnly:
+                case EUIVisibility.Disabled:
                     pmFrameworkElement.IsHitTestVisible = false;
                     return;
 
-                case EUIVisibility.Hidden:
+                case EUIVisibility.Invisible:
                     pmFrameworkElement.IsHitTestVisible = false;
                     pmFrameworkElement.Visibility = Visibility.Collapsed;
 
                     break;
 
-                case EUIVisibility.Normal:
+                case EUIVisibility.Enabled:
                     // ok
                     break;
             }
@@ -1408,15 +1408,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                SetVisibility(lcRichTextBox, EUIVisibility.Normal);
+                SetVisibility(lcRichTextBox, EUIVisibility.Enabled);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    SetVisibility(lcRichTextBox, EUIVisibility.Hidden);
+                    SetVisibility(lcRichTextBox, EUIVisibility.Invisible);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    SetVisibility(lcRichTextBox, EUIVisibility.ReadOnly);
+                    SetVisibility(lcRichTextBox, EUIVisibility.Disabled);
                 }
             }
 

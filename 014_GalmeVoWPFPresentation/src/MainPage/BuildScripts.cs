@@ -15,7 +15,6 @@ using PrinoVia.Helpers;
 using CalvoVia.Controls;
 using CalvoVia.Project;
 using CalvoVia.Server;
-using BelveRio.ThemeHelper;
 using GalmeVo.WPF.Presentation.Helpers;
 
 namespace GalmeVo.WPF.Presentation.MainPage
@@ -568,7 +567,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     // The missing-class message is skipped for layout pages and pages with no
                     // script instance.
-                    if (!spage.PageName.Text.IsLayoutPage() ? spage.PageApplicationVBInstance != null : false)
+                    if (!StarPageHelper.IsLayoutPage(spage.PageName.Text) ? spage.PageApplicationVBInstance != null : false)
                     {
                         var pageName2 = "Page" + spage.PageName.Text;
 

@@ -454,7 +454,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             // on its own.
             NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
 
-            navigationService.NavigateToView(NavigationConstants.PageKeysEnum.AdHocWindow, new List<object> { navigationParameters });
+            navigationService.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object> { navigationParameters });
         }
 
 
@@ -562,7 +562,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     var resource = Application.GetResourceStream(uriMed);
                     image = new Image();
                     if (resource == null) return image;
-                    var bitmap = resource.Stream.ToBitmapImage();
+                    var bitmap = BitmapImageHelper.ToBitmapImage(resource.Stream);
                     image.Source = bitmap;
                     image.Width = bitmap.PixelWidth;
                     image.Height = bitmap.PixelHeight;
@@ -573,7 +573,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     var resource = Application.GetResourceStream(uriMed);
                     image = new Image();
                     if (resource == null) return image;
-                    var bitmap = resource.Stream.ToBitmapImage();
+                    var bitmap = BitmapImageHelper.ToBitmapImage(resource.Stream);
                     image.Source = bitmap;
                     image.Width = bitmap.PixelWidth;
                     image.Height = bitmap.PixelHeight;

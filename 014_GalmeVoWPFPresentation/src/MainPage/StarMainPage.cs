@@ -30,7 +30,6 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.CommonControls.Helpers.Settings;
 using GalmeVo.WPF.CommonModels;
 using GalmeVo.WPF.CommonModels.PresModels;
-using GalmeVo.WPF.ExcelUtility.Import;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.Helpers;
@@ -63,10 +62,8 @@ using CalvoVia.SerialPdf;
 using CalvoVia.Server;
 using CalvoVia.Themes;
 using Xceed.Wpf.Toolkit;
-using GalmeVo.WPF.CommonControls.Controls.LanravanGridControl;
 using FontFamily = System.Windows.Media.FontFamily;
 using Microsoft.Win32;
-using GalmeVo.WPF.StaticHelpers.Common;
 using Syncfusion.Windows.Controls.Grid.Converter;
 using Unity;
 using Label = System.Windows.Controls.Label;
@@ -679,7 +676,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 };
                 NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
                 NavigationTemporaryHelper.WasAdhocLaunchedFromDashboardDesigner = true;
-                navService.NavigateToView(NavigationConstants.PageKeysEnum.AdhocPage, new List<object>() { navigationParameters });
+                navService.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object>() { navigationParameters });
             }
             else
             {
@@ -693,7 +690,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     ShowSaveButton = showSaveButton,
                 };
                 NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
-                navService.NavigateToView(NavigationConstants.PageKeysEnum.AdhocPage, new List<object>() { navigationParameters });
+                navService.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object>() { navigationParameters });
             }
         }
 
@@ -1052,7 +1049,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 String msg = ResourceExtensions.GetLocalized("DoImportFailed");
                 msg = string.Format(msg, exc.Message);
-                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = msg, DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false }).ConfigureAwait(true);
+                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = msg, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false }).ConfigureAwait(true);
 
             }
 
@@ -1074,7 +1071,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 PresHelper.LoadedPages.Clear();
                 PresHelper.LoadedPages = new Dictionary<string, bool>();
                 // Turned off so that the restarted instance does not log in again on its own.
-                StarSettings.UserSettings.AutologinAllowed = false;
+                _container.Resolve<IAppSettingsProvider>().AutologinAllowed = false;
                 await _dispatcher.RunAsync(ClearProject);
             }
             catch (Exception exc)
@@ -1210,7 +1207,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// </summary>
         public async Task<Boolean> ShowConfirmDialog(string message, string title, Boolean localize, MessageBoxButtons buttons, MessageBoxIcon icon, params string[] args)
         {
-            if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = string.Format(localize ? ResourceExtensions.GetLocalized(message) : message, args), DialogType = DialogType.YesNoOnly, DialogIcon = DialogIcon.Question, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
+            if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = string.Format(localize ? ResourceExtensions.GetLocalized(message) : message, args), DialogType = DialogType.YesNo, DialogIcon = DialogIcon.Question, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
             {
                 return true;
             }
@@ -2067,7 +2064,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     var msg2 = string.Format(msgOrg, pageName);
                     string message = ResourceExtensions.GetLocalized("PageNotFound") + ". " + msg2;
 
-                    if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = message, DialogType = DialogType.YesNoOnly, IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
+                    if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = message, DialogType = DialogType.YesNo, IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
 
                         foreach (StarPage p in this)
@@ -3843,7 +3840,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public void GetLanravanEtlJobs(Boolean showMessageBox)
         {
             workShowLanravanEtlJobsMessageBox = showMessageBox;
-            (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.ReadLanravanEtlJobs, new byte[0], GotLanravanEtlJobs);
+            (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.GetLanravanEtlJobs, new byte[0], GotLanravanEtlJobs);
         }
 
         private bool workShowLanravanEtlJobsMessageBox;
@@ -4137,7 +4134,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     }
                 }
                 ShowWriteDataResult content = new ShowWriteDataResult(writeDataResults);
-                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = content, DialogType = DialogType.ContentOnly, CanDownSize = false, CanMaximize = false, Width = 900, Height = 500 }).ConfigureAwait(true);
+                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = content, DialogType = DialogType.DialogClose, CanDownSize = false, CanMaximize = false, Width = 900, Height = 500 }).ConfigureAwait(true);
             }
         }
 
@@ -4179,7 +4176,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
                 byte[] serializedParameters = CompressAndSerializer.Serialize(parameters, CompressAndSerializer.ESerializerType.CompressedBinary);
 
-                (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.StartLanravanEtlJob, serializedParameters, LanravanEtlJobFinished);
+                (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.CallLanravanEtlJob, serializedParameters, LanravanEtlJobFinished);
 
             }
             catch (Exception exc)
@@ -4475,7 +4472,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         {
             if (WcfServerFunctions != null)
             {
-                ServerData result = await (WcfServerFunctions as WcfServerFunctions)?.StarlightFunctionAsync(EStarlightFunction.ReadLanravanEtlJobs, new byte[0]);
+                ServerData result = await (WcfServerFunctions as WcfServerFunctions)?.StarlightFunctionAsync(EStarlightFunction.GetLanravanEtlJobs, new byte[0]);
 
                 if (result != null)
                 {
@@ -4614,7 +4611,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public async Task<String[]> GetOlapImportDefsAsync(String cubeNameIn, Boolean showMessageBox)
         {
             workShowOlapImportDefsMessageBox = showMessageBox;
-            await (WcfServerFunctions as WcfServerFunctions).StarlightFunctionAsync(EStarlightFunction.ReadOlapImportDefs, new byte[0], GotOlapImportDefs);
+            await (WcfServerFunctions as WcfServerFunctions).StarlightFunctionAsync(EStarlightFunction.GetOlapImportDefs, new byte[0], GotOlapImportDefs);
 
             GotOlapImportDefs();
             return OlapImportDefs;
@@ -4623,7 +4620,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public void GetOlapImportDefs(Boolean showMessageBox)
         {
             workShowOlapImportDefsMessageBox = showMessageBox;
-            (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.ReadOlapImportDefs, new byte[0], GotOlapImportDefs);
+            (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.GetOlapImportDefs, new byte[0], GotOlapImportDefs);
         }
 
         private void GotOlapImportDefs()
@@ -4938,7 +4935,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 byte[] serializedParameters = CompressAndSerializer.Serialize(parameters, CompressAndSerializer.ESerializerType.CompressedBinary);
 
-                (WcfServerFunctions as WcfServerFunctions).CallStarlightFunction(EStarlightFunction.ReadOlapImport, serializedParameters, OlapImportFinished);
+                (WcfServerFunctions as WcfServerFunctions).CallStarlightFunction(EStarlightFunction.CallOlapImport, serializedParameters, OlapImportFinished);
             }
             catch (Exception exc)
             {
@@ -5380,7 +5377,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 var res = ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ResourceExtensions.GetLocalized("EditWillDestroyObjectsWithSave"),
-                    DialogType = DialogType.Yes_No_Cancel,
+                    DialogType = DialogType.YesNoCancel,
                     DialogIcon = DialogIcon.Question,
                     CanResize = false,
                     CanMaximize = false,
@@ -5404,7 +5401,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 var res = ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ResourceExtensions.GetLocalized("EditWillDestroyObjects"),
-                    DialogType = DialogType.YesNoOnly,
+                    DialogType = DialogType.YesNo,
                     DialogIcon = DialogIcon.Question,
                     CanResize = false,
                     CanMaximize = false,

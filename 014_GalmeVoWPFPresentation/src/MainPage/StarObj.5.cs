@@ -9,22 +9,17 @@ using Microsoft.Web.WebView2.Wpf;
 using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.CommonControls.Controls.Common;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonModels.Common;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.NativeControls;
-using GalmeVo.WPF.StaticHelpers.Helpers;
 using BelveRio.CommonControls;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
-using BelveRio.Presentation.EventsArgs;
-using BelveRio.ServerFunctions;
 using BelveRio.ViewModels;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
-using PrinoVia.Extensions;
 using PrinoVia.Helpers;
 using CalvoVia;
 using CalvoVia.AllPower;
@@ -1516,7 +1511,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							{
 								string message = ResourceExtensions.GetLocalized("ClearAllFavorites");
 								// All favourites are cleared only after the user confirms with OK.
-								if (await DialogService.ShowContentDialogWithResultAsync(message) == DialogResult.OK)
+								if (await DialogService.ShowContentDialogWithResultAsync(message) == DialogResult.Ok)
 								{
 									StarMainPage.StarSettings.UserSettings.FavoritePages.Clear();
 									StarMainPage.UpdateFavorites();
@@ -1573,7 +1568,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									Content = string.Format(ResourceExtensions.GetLocalized("ActionNotAllowedWithRelationalTable"), actionIn.ActionType),
 									CanResize = false,
 									CanMaximize = false,
-									DialogType = DialogType.Normal,
+									DialogType = DialogType.Ok,
 									DialogIcon = DialogIcon.Error
 								});
 
@@ -1597,7 +1592,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									Content = string.Format(ResourceExtensions.GetLocalized("ActionNotAllowedWithUltimate"), actionIn.ActionType),
 									CanResize = false,
 									CanMaximize = false,
-									DialogType = DialogType.Normal,
+									DialogType = DialogType.Ok,
 									DialogIcon = DialogIcon.Error
 								});
 							}
@@ -1631,7 +1626,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									Content = string.Format(ResourceExtensions.GetLocalized("ETLJobNotFound"), actionIn.Item),
 									CanResize = false,
 									CanMaximize = false,
-									DialogType = DialogType.Normal,
+									DialogType = DialogType.Ok,
 									DialogIcon = DialogIcon.Error
 								});
 
@@ -1698,7 +1693,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									Content = message,
 									CanResize = false,
 									CanMaximize = false,
-									DialogType = DialogType.Normal,
+									DialogType = DialogType.Ok,
 									DialogIcon = DialogIcon.Error
 								});
 							}
@@ -1714,7 +1709,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									CanMaximize = true,
 									Height = 300,
 									Width = 400,
-									DialogType = DialogType.Normal,
+									DialogType = DialogType.Ok,
 								});
 							}
                   
@@ -1727,7 +1722,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							Content = $"{actionIn.ActionType} is not yet implemented.",
 							CanResize = false,
 							CanMaximize = false,
-							DialogType = DialogType.Normal,
+							DialogType = DialogType.Ok,
 							DialogIcon = DialogIcon.Error
 						});
 						var errormessage = "RETURN StarObj.ExecuteInternalAction  TODO: switch (actionIn.ActionType) " + actionIn.ActionType.ToString();

@@ -29,9 +29,7 @@ using CalvoVia.Themes;
 using BelveRio;
 using BelveRio.Helpers;
 
-using GalmeVo.WPF.CommonControls.Config;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonModels.Config;
 
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
@@ -39,13 +37,9 @@ using GalmeVo.WPF.StaticHelpers;
 using PrinoVia;
 using PrinoVia.Helpers;
 
-using GalmeVo.WPF.CommonControls.Views;
 using GalmeVo.WPF.Presentation.Helpers;
 
 using DragEventArgs = System.Windows.DragEventArgs;
-using ListBox = GalmeVo.WPF.CommonControls.Controls.Common.ListBox;
-using TreeView = GalmeVo.WPF.CommonControls.Controls.Common.TreeView;
-using UserControl = GalmeVo.WPF.CommonControls.Controls.Common.UserControl;
 using CommonDims = CalvoVia.MetaInfos.StarDims;
 using DispatcherPriority = System.Windows.Threading.DispatcherPriority;
 

@@ -97,12 +97,12 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisibilityStatus)
             {
-                case EUIVisibility.visibility:
+                case EUIVisibility.Enabled:
                     break;
-                case EUIVisibility.editableGray:
+                case EUIVisibility.Disabled:
                     IsEnabled = false;
                     break;
-                case EUIVisibility.noVisibilityt:
+                case EUIVisibility.Invisible:
                     IsEnabled = false;
                     Visibility = Visibility.Collapsed;
                     break;

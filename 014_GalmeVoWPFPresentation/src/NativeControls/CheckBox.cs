@@ -90,10 +90,10 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             this.Visibility = Visibility.Visible;
             switch (pmVisiStatus)
             {
-                case EUIVisibility.editableGray:
+                case EUIVisibility.Disabled:
                     this.IsEnabled = false;
                     break;
-                case EUIVisibility.noVisibilityt:
+                case EUIVisibility.Invisible:
                     this.IsEnabled = false;
                     this.Visibility = Visibility.Collapsed;
                     break;

@@ -11,7 +11,6 @@ using System.Windows.Media.Media3D;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
 using Syncfusion.Windows.Tools.Controls;
-using PrinoVia.SPAxisCoordinate;
 using GalmeVo.WPF.CommonControls.Controls;
 using System.Windows;
 using System.Windows.Controls;
@@ -21,7 +20,6 @@ using CalvoVia.Appearance;
 using GalmeVo.WPF.CommonControls.Helpers;
 using Microsoft.Web.WebView2.Wpf;
 using GalmeVo.WPF.StaticHelpers;
-using BelveRio.Restrictions;
 
 namespace GalmeVo.WPF.Presentation.NativeControls
 {
@@ -374,11 +372,11 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisiStatus)
             {
-                case EUIVisibility.LetButtonBeVisibleButForbidPressing:
+                case EUIVisibility.Disabled:
                     this.IsEnabled = false;
                     break;
 
-                case EUIVisibility.LetButtonBeInvisible:
+                case EUIVisibility.Invisible:
                     this.IsEnabled = false;
                     // Hidden keeps the control's layout space, unlike Collapsed.
                     this.Visibility = Visibility.Hidden;

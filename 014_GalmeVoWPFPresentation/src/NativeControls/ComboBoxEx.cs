@@ -301,12 +301,12 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             base.Visibility = Visibility.Visible;
             switch (pmVisiStatus)
             {
-                case EUIVisibility.visible:
+                case EUIVisibility.Enabled:
                     break;
-                case EUIVisibility.readonly_:
+                case EUIVisibility.Disabled:
                     base.IsEnabled = false;
                     break;
-                case EUIVisibility.hide:
+                case EUIVisibility.Invisible:
                     base.IsEnabled = false;
                     base.Visibility = Visibility.Collapsed;
                     break;

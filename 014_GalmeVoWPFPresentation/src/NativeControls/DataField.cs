@@ -71,10 +71,10 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisiStatus)
             {
-                case EUIVisibility.VisibleButNotEnabled:
+                case EUIVisibility.Disabled:
                     IsEnabled = false;
                     break;
-                case EUIVisibility.Collapsed:
+                case EUIVisibility.Invisible:
                     IsEnabled = false;
                     Visibility = Visibility.Collapsed;
                     break;

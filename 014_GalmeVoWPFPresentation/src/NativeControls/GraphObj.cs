@@ -2,7 +2,6 @@ using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
-using BelveRio.Controls.CommonModelHandling;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;

@@ -87,16 +87,16 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisibilityStatus)
             {
-                case EUIVisibility.VisibleButNotEnabled:
+                case EUIVisibility.Disabled:
                     IsEnabled = false;
                     break;
-                case EUIVisibility.Collapsed:
+                case EUIVisibility.Invisible:
                     IsEnabled = false;
                     Visibility = Visibility.Collapsed;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(pmVisibilityStatus), pmVisibilityStatus, null);
-                case EUIVisibility.Visible:
+                case EUIVisibility.Enabled:
                     return;
             }
         }

@@ -9,7 +9,6 @@ using CalvoVia.Appearance;
 using CalvoVia.Controls;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
-using BelveRio.Handler;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -366,14 +365,14 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
 
         switch (pmVisiStatus)
         {
-            case BelveRio.Helpers.EUIVisibility.DISABLED:
+            case BelveRio.Helpers.EUIVisibility.Disabled:
                 this.IsEnabled = false;
                 break;
-            case BelveRio.Helpers.EUIVisibility.INVI:
+            case BelveRio.Helpers.EUIVisibility.Invisible:
                 this.IsEnabled = false;
                 this.Visibility = Visibility.Collapsed;
                 break;
-            case BelveRio.Helpers.EUIVisibility.SHOW:
+            case BelveRio.Helpers.EUIVisibility.Enabled:
             default:
                 break;
         }

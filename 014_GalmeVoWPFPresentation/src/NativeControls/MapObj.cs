@@ -3,7 +3,6 @@ using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.StaticHelpers;
 using CalvoVia.Controls;
 using CalvoVia.Controls.Map;
-using BelveRio.Handler;
 using CalvoVia.Server;
 
 namespace GalmeVo.WPF.Presentation.NativeControls;

@@ -6,7 +6,6 @@ using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.StaticHelpers;
-using BelveRio.BaseModels;
 using BelveRio.Infrastructure;
 using CalvoVia.Appearance;
 using CalvoVia.Controls;
@@ -568,7 +567,7 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
                     {
                         string message = "RemoveAllFavorites".GetLocalized();
 
-                        if (await _starMainPage.DialogService.ShowContentDialogWithResultAsync(message, "", "Ok", "cancel", width: 500) == DialogResult.OK)
+                        if (await _starMainPage.DialogService.ShowContentDialogWithResultAsync(message, "", "Ok", "cancel", width: 500) == DialogResult.Ok)
                         {
                             _starMainPage.StarSettings.UserSettings.FavoritePages.Clear();
                             UpdateAllFavorites();

@@ -61,12 +61,12 @@ public class RadioButton : System.Windows.Controls.RadioButton, IStandardLanrava
         Visibility = Visibility.Visible;
         switch (pmVisibilityStatus)
         {
-            case EUIVisibility.Visible:
+            case EUIVisibility.Enabled:
                 break;
-            case EUIVisibility.Collapsed:
+            case EUIVisibility.Disabled:
                 IsEnabled = false;
                 break;
-            case EUIVisibility.Hidden:
+            case EUIVisibility.Invisible:
                 IsEnabled = false;
                 Visibility = Visibility.Hidden;
                 break;

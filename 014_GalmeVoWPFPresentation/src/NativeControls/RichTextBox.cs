@@ -88,10 +88,10 @@ public sealed class RichTextBox : System.Windows.Controls.RichTextBox, IStandard
             Visibility = Visibility.Visible;
             switch (pmVisiStatus)
             {
-                case EUIVisibility.Collapsed:
+                case EUIVisibility.Disabled:
                     IsEnabled = false;
                     break;
-                case EUIVisibility.Hidden:
+                case EUIVisibility.Invisible:
                     IsEnabled = false;
                     Visibility = Visibility.Hidden;
                     break;

@@ -69,11 +69,11 @@ public sealed class TextBox : System.Windows.Controls.TextBox, IStandardLanravan
         Visibility = Visibility.Visible;
         switch (pmVisiStatus)
         {
-            case EUIVisibility.Editable:
+            case EUIVisibility.Disabled:
                 // Editable turns input off here.
                 IsEnabled = false;
                 break;
-            case EUIVisibility.Hidden:
+            case EUIVisibility.Invisible:
                 IsEnabled = false;
                 Visibility = Visibility.Collapsed;
                 break;

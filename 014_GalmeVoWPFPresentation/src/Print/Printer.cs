@@ -20,7 +20,6 @@ using Syncfusion.Pdf;
 using Syncfusion.Pdf.Graphics;
 using GalmeVo.WPF.PresentationBase.Executables;
 using GalmeVo.WPF.CommonModels;
-using GalmeVo.WPF.CommonModels.Models;
 using CalvoVia.Controls;
 using GalmeVo.WPF.Presentation.MainPage;
 using BelveRio.Infrastructure;

@@ -1,4 +1,3 @@
-using GalmeVo.WPF.CommonControls.AllPower;
 using GalmeVo.WPF.Presentation.NativeControls;
 using BelveRio;
 using VelnoNia;
