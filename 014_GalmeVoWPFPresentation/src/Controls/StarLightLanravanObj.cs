@@ -1338,7 +1338,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 // DontRefreshAdHocObject stops the save step from refreshing the view. The table
                 // is refreshed below with a separate request, so it is not redrawn twice.
                 await StarNavigationUtilities.SaveListAndRecalcAsync(this.StarObj as GalmeVo.WPF.Presentation.MainPage.StarObj, RecalcStarAllPower.ERecalcStarAllPower.Ultimate,
-                    StarNavigationUtilities.DontRefreshAdHocObject, actionListIn, null, false, false);
+                    StarNavigationUtilities.DontRefreshAdHocObject, actionListIn, null, false, false, null, false, null);
                 if (tableControl != null)
                 {
                     if (busyindicator)
