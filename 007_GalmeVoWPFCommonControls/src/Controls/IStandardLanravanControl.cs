@@ -1,6 +1,7 @@
 using System.Windows;
 using CalvoVia.Appearance;
 using CalvoVia.Controls;
+using VelnoNia.PresInterfaces;
 
 namespace GalmeVo.WPF.CommonControls.Controls
 {
@@ -18,6 +19,9 @@ namespace GalmeVo.WPF.CommonControls.Controls
 
         /// <summary>Gets or sets the presentation object the control shows.</summary>
         PresBaseObj PresBaseObject { get; set; }
+
+        /// <summary>Gets or sets the page object the control belongs to.</summary>
+        IStarObj StarObj { get; set; }
 
         /// <summary>Gets or sets whether printing changed the control's visibility.</summary>
         bool VisibilityChangedDuringPrinting { get; set; }

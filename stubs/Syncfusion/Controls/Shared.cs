@@ -48,6 +48,9 @@ namespace Syncfusion.Windows.Shared
     {
         public static readonly DependencyProperty ExpandModeProperty = DependencyProperty.Register(nameof(ExpandMode), typeof(ExpandModes), typeof(MenuAdv), new PropertyMetadata(ExpandModes.ExpandOnClick));
         public ExpandModes ExpandMode { get => (ExpandModes)GetValue(ExpandModeProperty); set => SetValue(ExpandModeProperty, value); }
+
+        public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register(nameof(Orientation), typeof(Orientation), typeof(MenuAdv), new PropertyMetadata(Orientation.Horizontal));
+        public Orientation Orientation { get => (Orientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
     }
 
     public enum ExpandModes
