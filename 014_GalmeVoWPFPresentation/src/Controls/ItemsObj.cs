@@ -1,5 +1,6 @@
 using GalmeVo.WPF.CommonControls.Controls.Common;
 using GalmeVo.WPF.CommonControls.Helpers;
+using BelveRio.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;

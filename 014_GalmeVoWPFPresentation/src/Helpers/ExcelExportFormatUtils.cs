@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Media;
 using GalmeVo.WPF.Presentation.NativeControls;
 using CalvoVia.AllPower;
+using BelveRio.Helpers;
 using CalvoVia.Appearance;
 using Syncfusion.XlsIO;
 

@@ -69,7 +69,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                         // disabled.
                         if (task)
                         {
-                            StarMainPage.DialogService.ShowMessageDialogBox(CalvoVia.Resources.ApplicationResources.CtlLockWarning, CalvoVia.Resources.ControlResources.Warning, System.Windows.MessageBoxButton.OK, CalvoVia.StarData.EMessageType.Warning);
+                            StarMainPage.DialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar { Content = "CtlLockWarning".GetLocalized(), DialogType = BelveRio.Infrastructure.DialogType.Ok, DialogIcon = BelveRio.Infrastructure.DialogIcon.Warning, CanMaximize = false, CanResize = false });
                             //dis/enable all buttons and boxes
                             ChangeLockStatus(true);
                         }
@@ -86,7 +86,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     // Errors are shown and logged rather than thrown, so a failed lock query
                     // leaves the controls in their previous state.
-                    GalmeVo.WPF.CommonControls.MsgBox.Show("Exception in StarObj.cs _CheckCtlLockStatus(): " + ex.Message);
+                    LanravanMessageBox.Show("Exception in StarObj.cs _CheckCtlLockStatus(): " + ex.Message);
                     Logger.LogError("StarObj.cs _CheckCtlLockStatus(): " + ex);
                 }
 

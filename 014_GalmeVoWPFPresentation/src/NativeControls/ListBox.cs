@@ -1,5 +1,6 @@
 using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.CommonControls.Helpers;
+using BelveRio.Helpers;
 using GalmeVo.WPF.Presentation.Controls;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
