@@ -39,7 +39,6 @@ using Syncfusion.Linq;
 using Syncfusion.Windows.Controls.Cells;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
 using MessageBox = System.Windows.MessageBox;
-using OlapQueryDesigner = SolriNia.WPF.Result.OlapQueryDesigner;
 using PlannerActionsControl = SolriNia.WPF.AdHocDesigner.PlannerActionsControl;
 using PlannerControlTreeNavigator = SolriNia.WPF.AdHocPlanner.PlannerControlTreeNavigator;
 using DialogResult = BelveRio.Infrastructure.DialogResult;
@@ -199,7 +198,7 @@ namespace SolriNia.WPF.Table
                                                                         lcSecondaryText,
                                                                         1000,
                                                                         720,
-                                                                        lcPlannerDefinitionControl.CanExecuteOkFunc) == DialogResult.OK)
+                                                                        lcPlannerDefinitionControl.CanExecuteOkFunc) == DialogResult.Ok)
                 {
                     // UpdateOptions is called before PlannerDefs is read, so the definitions taken
                     // back include the edits made in the dialog. On Cancel nothing is written back
@@ -240,7 +239,7 @@ namespace SolriNia.WPF.Table
                                                                         lcSecondaryText,
                                                                         600,
                                                                         650,
-                                                                        lcPlannerActionsControl.CanExecuteOkFunc) == DialogResult.OK)
+                                                                        lcPlannerActionsControl.CanExecuteOkFunc) == DialogResult.Ok)
                 {
                     // Both lists are replaced before SetTableDefChanged runs, so the recalc sees
                     // the edited actions. On Cancel the table definition stays untouched.
@@ -296,7 +295,7 @@ namespace SolriNia.WPF.Table
                                                                                     lcSecondaryText,
                                                                                     1000,
                                                                                     600,
-                                                                                    lcSubsetLevelControl.CanExecuteOkFunc) == DialogResult.OK)
+                                                                                    lcSubsetLevelControl.CanExecuteOkFunc) == DialogResult.Ok)
                             {
                                 // Cleared before the server action on OK only.
                                 this.rtBlockedFatherMessage = false;
@@ -492,7 +491,7 @@ namespace SolriNia.WPF.Table
                                             Content = lcSingleDataFieldControl,
                                             Width = 950,
                                             Height = 570,
-                                            DialogType = DialogType.OkCloseWithDelete,
+                                            DialogType = DialogType.OkCancel,
                                             PrimaryButtonText = "AcceptChanges",
                                             SecondaryButtonText = "Remove",
                                             CancelButtonText = "cancel",
@@ -508,7 +507,7 @@ namespace SolriNia.WPF.Table
                                             Content = lcSingleDataFieldControl,
                                             Width = 950,
                                             Height = 570,
-                                            DialogType = DialogType.OkClose,  
+                                            DialogType = DialogType.OkCancel,  
                                             PrimaryButtonText = "AcceptChanges",
                                             CancelButtonText = "cancel",
                                             IsLocalized = false,
@@ -518,7 +517,7 @@ namespace SolriNia.WPF.Table
                                     // Both OK and Cancel (Remove) take the control's result and
                                     // table definition before doing anything else. Any other
                                     // result, such as a plain close, leaves the table unchanged.
-                                    if (result == DialogResult.OK || result == DialogResult.Cancel)
+                                    if (result == DialogResult.Ok || result == DialogResult.Cancel)
                                 {
                                     lcSingleDataFieldControl.UpdateOptions();
                                     this.rtAllPowerResult = lcSingleDataFieldControl.AllPowerResult;

@@ -33,7 +33,6 @@ namespace SolriNia.WPF.Table
     using GalmeVo.WPF.Presentation.NativeControls;
     using SolriNia.WPF.TableOptions;
     using SolriNia.WPF.Document;
-    using PrinoVia.WPF.Ixlavo;
     using Syncfusion.Windows.Controls.Input;
 
     /// <summary>
@@ -736,7 +735,7 @@ namespace SolriNia.WPF.Table
                 lcTreeOptionsControl.SetTitle(title);
 
                 if (await _dialogService.ShowDialogWithResultAsync(lcTreeOptionsControl, "AcceptChanges".GetLocalized(), "cancel".GetLocalized(), 950, 650, 
-                    null, 575, 950) == DialogResult.OK)
+                    null, 575, 950) == DialogResult.Ok)
                   
                 {
                     // The old relational source type and clones of the table definition and

@@ -17,7 +17,6 @@ using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Table;
-using CalvoVia.Data.UserGuide;
 using Syncfusion.UI.Xaml.Grid;
 using Syncfusion.Windows.Controls.Grid;
 using DataRow = System.Data.DataRow;
@@ -228,11 +227,11 @@ namespace SolriNia.WPF.Table
                            {
                               if (rtTableDefHelper.UseTrafficLightForeColor(pmOlapArrayColIndex, false))
                               {
-                                 pmE.Style.Foreground = argbColor.LanravanBrushes();
+                                 pmE.Style.Foreground = StyleHelper.LanravanBrushes(argbColor);
                               }
                               else
                               {
-                                 pmE.Style.Background = argbColor.LanravanBrushes();
+                                 pmE.Style.Background = StyleHelper.LanravanBrushes(argbColor);
                                  if (rtAllPowerResult.StarDataset.Cols[pmOlapArrayColIndex].Appearance.ForeColor.isEmpty && argbColor.Brightness < 60)
                                  {
                                     pmE.Style.Foreground = Brushes.White;
@@ -292,11 +291,11 @@ namespace SolriNia.WPF.Table
                         {
                            if (rtTableDefHelper.UseTrafficLightForeColor(colIndex, true))
                            {
-                              pmE.Style.Foreground = argbColor.LanravanBrushes();
+                              pmE.Style.Foreground = StyleHelper.LanravanBrushes(argbColor);
                            }
                            else
                            {
-                              pmE.Style.Background = argbColor.LanravanBrushes();
+                              pmE.Style.Background = StyleHelper.LanravanBrushes(argbColor);
                               if (argbColor?.Brightness < 60)
                               {
                                  pmE.Style.Foreground = Brushes.White;

@@ -12,7 +12,6 @@ namespace SolriNia.WPF.Table
     using PrinoVia.Helpers;
     using CalvoVia;
     using CalvoVia.AllPower;
-    using CalvoVia.AllPower.StarAnalysisOptions;
     using CalvoVia.Controls.Table;
     using CalvoVia.Project;
     using Syncfusion.Windows.Controls.Grid;
@@ -32,7 +31,6 @@ namespace SolriNia.WPF.Table
     using Syncfusion.Windows.Tools.Controls;
     using Syncfusion.PdfExport;
     using Syncfusion.Linq;
-    using CalvoVia.Advanced.Rules;
     using GalmeVo.WPF.Presentation;
     using Syncfusion.UI.Xaml.Grid.Cells;
     using Syncfusion.Pdf;
@@ -207,7 +205,7 @@ namespace SolriNia.WPF.Table
                 string message = EnumHelper.GetLocalizedText("MsgNoTableDefDataReadError");
                 string caption = EnumHelper.GetLocalizedText("ErrorTitle");
 
-                await rtDialogService.ShowMessageAsync(message, caption, DialogIcon.warning);
+                await rtDialogService.ShowMessageAsync(message, caption, DialogIcon.Warning);
                 initResult = message + Environment.NewLine + caption;
             }
 
@@ -712,7 +710,7 @@ namespace SolriNia.WPF.Table
             DialogResult result = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = content,
-                DialogType = DialogType.OK,
+                DialogType = DialogType.Ok,
                 PrimaryButtonText = ResourceExtensions.GetLocalized("SearchRow"),
                 CanDownSize = false,
                 CanMaximize = false,
@@ -721,7 +719,7 @@ namespace SolriNia.WPF.Table
                 Height = 270
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (result == DialogResult.ok)
+            if (result == DialogResult.Ok)
             {
                 LastSearchPar = content.GetData();
                 RunSelectRow(LastSearchPar);
@@ -897,8 +895,8 @@ namespace SolriNia.WPF.Table
             _ = _dialogService.ShowDialogWithResultAsync(
                 new DialogPar
                 {
-                    DialogType = DialogType.OK,
-                    DialogIcon = DialogIcon.warning,
+                    DialogType = DialogType.Ok,
+                    DialogIcon = DialogIcon.Warning,
                     Content = showText,
                     Width = 500,
                     Height = defaultFirstColWidth,

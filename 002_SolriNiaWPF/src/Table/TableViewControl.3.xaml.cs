@@ -1,11 +1,8 @@
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.WPF.StarSelects.ContextMenuInterfaces;
-using SolriNia.WPF.StarSelects.ResultFormatter;
 using BelveRio;
 using VelnoNia.CtrlInterfaces;
-using CalvoVia.AdHoc.WcfInterfaces;
 using CalvoVia.Appearance;
 using Syncfusion.Windows.Controls.Grid;
 using Syncfusion.Windows.Controls.Cells;

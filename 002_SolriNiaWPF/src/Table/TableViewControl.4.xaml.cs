@@ -567,7 +567,7 @@ namespace SolriNia.WPF.Table
                         result = await _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = rtCellCommentControl,
-                            DialogType = DialogType.Close,
+                            DialogType = DialogType.DialogClose,
                             IsLocalized = false,
                             CanDownSize = false,
                             CanMaximize = true,
@@ -582,7 +582,7 @@ namespace SolriNia.WPF.Table
                         result = await _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = rtCellCommentControl,
-                            DialogType = DialogType.OkCancelAndSecondaryButton,
+                            DialogType = DialogType.OkCancel,
                             PrimaryButtonText = "AcceptChanges",
                             SecondaryButtonText = "Delete",
                             IsLocalized = false,

@@ -8,7 +8,6 @@ using SolriNia.WPF.AdHocPlanner;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using BelveRio.Infrastructure;
-using BelveRio.StarLanravan.VBAWrapper;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
@@ -387,7 +386,7 @@ namespace SolriNia.WPF.Table
                                 // the planner.
                                 if (await _dialogService.ShowDialogWithResultAsync(plannerStartDialog,
                                     Localization.ResourceExtensions.GetLocalized("Run"), Localization.ResourceExtensions.GetLocalized("cancel"), 600, 550) ==
-                                    DialogResult.OK)
+                                    DialogResult.Ok)
                                 {
                                     rtDocumentViewControl.IsBusy = true;
                                     int colindexItem = plannerStartDialog.PlannerStartInfosIn.ColIndex;

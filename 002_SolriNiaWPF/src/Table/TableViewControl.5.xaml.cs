@@ -20,9 +20,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Controls.Table;
 using PrinoVia.Helpers;
 using static GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
-using static SolriNia.WPF.Helpers.TableHelpers;
-using static BelveRio.Helpers.ColorAndExcelColorHelpers;
-using static BelveRio.Infrastructure.ExceptionHelper;
 using static SolriNia.WPF.Helpers.StaticInstances;
 
 namespace SolriNia.WPF.Table;

@@ -530,7 +530,7 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
       _dialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = cellInfoDialog,
-        DialogType = DialogType.DialogControl,
+        DialogType = DialogType.OkCancel,
         CanDownSize = false,
         CanMaximize = false,
         Width = 930.0,
@@ -587,7 +587,7 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
       Content = obj,
       Height = 280.0,
       Width = 450.0,
-      DialogType = DialogType.DialogControl,
+      DialogType = DialogType.OkCancel,
       CanResize = false,
       CanMaximize = false
     }).ConfigureAwait(continueOnCapturedContext: true).GetAwaiter().GetResult() != DialogResult.Ok)

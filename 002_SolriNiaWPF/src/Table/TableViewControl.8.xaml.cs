@@ -17,7 +17,7 @@ using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.Localization;
 using BelveRio.Helpers;
 using VelnoNia.CtrlInterfaces;
-using CultureInfo = GalmeVo.WPF.Localization.CultureInfo;
+using CultureInfo = System.Globalization.CultureInfo;
 
 namespace SolriNia.WPF.Table
 {
@@ -250,7 +250,7 @@ namespace SolriNia.WPF.Table
             var resTask = this._dialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar
             {
                 Content = cntr,
-                DialogType = BelveRio.Infrastructure.DialogType.ReportWindow,
+                DialogType = BelveRio.Infrastructure.DialogType.DialogClose,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 900,

@@ -2,7 +2,6 @@ using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.Infrastructure.InfraHelper;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Map;
@@ -21,7 +20,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using CalvoVia.Planner;
-using CalvoVia.Shared.Functions;
 using Syncfusion.Data.Extensions;
 using Syncfusion.Windows.Controls;
 using Syncfusion.Windows.Controls.Cells;
@@ -41,15 +39,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using SolriNia.WPF.Table.CellTypes.Animators;
-using SolriNia.WPF.Table.CellTypes.Sparklines;
-using SolriNia.WPF.Table.CellTypes.DataBar;
-using SolriNia.WPF.Table.CellTypes.HierarchyExpander;
-using SolriNia.WPF.Table.CellTypes.GridButton;
-using SolriNia.WPF.Table.CellTypes.Star;
-using SolriNia.WPF.Table.CellTypes.Notification;
-using SolriNia.WPF.Table.CellTypes.TextInfo;
-using SolriNia.WPF.Table.CellTypes.Classification;
 
 namespace SolriNia.WPF.Table
 {

@@ -13,10 +13,8 @@
     using System.Drawing;
     using System.Linq;
     using System.Windows.Media;
-    using static SolriNia.WPF.PowerGridHelperWPF;
     using CalvoVia.MetaInfos;
     using BelveRio.Infrastructure;
-    using SolriNia.Main.MainViewModel;
     using Syncfusion.Windows.Controls.Cells;
     using GalmeVo.WPF.Localization;
 

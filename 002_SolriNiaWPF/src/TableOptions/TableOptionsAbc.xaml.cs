@@ -61,7 +61,7 @@ namespace SolriNia.WPF.TableOptions
         /// </summary>
         public void SetData(PresTableDef data)
         {
-            rtTableDef = ProtobufHelper.Clone<PresTableDef>(data);
+            rtTableDef = ProtobufHelper.Clone<PresTableDef>(data) as PresTableDef;
         }
         public void Init()
         {
@@ -96,10 +96,10 @@ namespace SolriNia.WPF.TableOptions
                 nupdAbcClassBPercentage.Value = rtTableDef.AbcdDef.ClassBPercent;
                 nupdAbcClassCPercentage.Value = rtTableDef.AbcdDef.ClassCPercent;
                 nupdAbcClassDPercentage.Value = rtTableDef.AbcdDef.ClassDPercent;
-                btnClassAColor.Background = rtTableDef.AbcdDef.ClassAColor.GetSolidColorBrushFromArgbColor();
-                btnClassBColor.Background = rtTableDef.AbcdDef.ClassBColor.GetSolidColorBrushFromArgbColor();
-                btnClassCColor.Background = rtTableDef.AbcdDef.ClassCColor.GetSolidColorBrushFromArgbColor();
-                btnClassDColor.Background = rtTableDef.AbcdDef.ClassDColor.GetSolidColorBrushFromArgbColor();
+                btnClassAColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.AbcdDef.ClassAColor);
+                btnClassBColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.AbcdDef.ClassBColor);
+                btnClassCColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.AbcdDef.ClassCColor);
+                btnClassDColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.AbcdDef.ClassDColor);
 
                 SetToolTipsColors();
             }
@@ -155,7 +155,7 @@ namespace SolriNia.WPF.TableOptions
                 ArgbColor tmColor = ShowColorPickerDialog(color);
                 if (tmColor != null)
                 {
-                    tmOrigButton.Background = tmColor.GetSolidColorBrushFromArgbColor();
+                    tmOrigButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(tmColor);
 
                     SetToolTipsColors();
                 }
@@ -169,7 +169,7 @@ namespace SolriNia.WPF.TableOptions
             // The async dialog is waited on synchronously, and this call blocks until the dialog
             // closes. OK is the only result that returns a colour; every other result returns
             // null.
-            if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.Dialog, Content = tmColorPicker, Width=680,Height=540,CanResize=false,CanMaximize=false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.OkCancel, Content = tmColorPicker, Width=680,Height=540,CanResize=false,CanMaximize=false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 return tmColorPicker.GetData();
             }

@@ -182,7 +182,7 @@ namespace SolriNia.WPF.TableOptions
 
                 // The button background holds the current filter colour for this page.
                 // UpdateOptionsCols reads the colour back from it.
-                btnFilterIndicatorColor.Background = rtTableDef.FilterIndicatorColor.GetSolidColorBrushFromArgbColor();
+                btnFilterIndicatorColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.FilterIndicatorColor);
                 btnFilterIndicatorColor.ToolTip =
                     btnFilterIndicatorColor.ToolTip =
                         $"{ResourceExtensions.GetLocalized("Color")} : {btnFilterIndicatorColor.Background}";
@@ -275,7 +275,7 @@ namespace SolriNia.WPF.TableOptions
 
                 // The colour is taken from the button, which holds either the loaded colour or the
                 // last one picked.
-                rtTableDef.FilterIndicatorColor = btnFilterIndicatorColor.Background.GetArgbColorFromBrush();
+                rtTableDef.FilterIndicatorColor = StyleHelper.GetArgbColorFromBrush(btnFilterIndicatorColor.Background);
             }
             catch (Exception pmException)
             {
@@ -389,18 +389,18 @@ namespace SolriNia.WPF.TableOptions
             // background right after raising Click.
             DialogResult result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
-                DialogType = DialogType.Content_OK_CANCEL, Content = ctColorPickerDialog, Width = 680, Height = 540,
+                DialogType = DialogType.OkCancel, Content = ctColorPickerDialog, Width = 680, Height = 540,
                 CanResize = false, CanMaximize = false
             }).GetAwaiter().GetResult();
 
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Ok)
             {
                 // Only OK changes anything. On Cancel the button and the definition keep their
                 // previous colour.
-                btnFilterIndicatorColor.Background = ctColorPickerDialog.GetData().GetSolidColorBrushFromArgbColor();
+                btnFilterIndicatorColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(ctColorPickerDialog.GetData());
                 // Writes the colour into the definition immediately, in addition to the write in
                 // UpdateOptionsCols.
-                rtTableDef.FilterIndicatorColor = btnFilterIndicatorColor.Background.GetArgbColorFromBrush();
+                rtTableDef.FilterIndicatorColor = StyleHelper.GetArgbColorFromBrush(btnFilterIndicatorColor.Background);
                 btnFilterIndicatorColor.ToolTip = btnFilterIndicatorColor.ToolTip =
                     $"{ResourceExtensions.GetLocalized("Color")} : {btnFilterIndicatorColor.Background}";
             }

@@ -188,7 +188,7 @@ public partial class TableOptionsComment : ISettingsView<PresTableDef>, IDisposa
             rtTableDef.CommentFormatted = cbColorizeComment.IsChecked.Value;
             // The colour is read back from the button background, which is the only place a chosen
             // colour is kept.
-            rtTableDef.CommentAppearance.BackColor = BtnCommentColor.Background.GetArgbColorFromBrush();
+            rtTableDef.CommentAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnCommentColor.Background);
             rtTableDef.AllowAdvancedCommentFormatting = cbAllowFormattingComments.IsChecked.Value;
         }
         catch (Exception ex)
@@ -213,7 +213,7 @@ public partial class TableOptionsComment : ISettingsView<PresTableDef>, IDisposa
 
         var dialogPar = new DialogPar
         {
-            DialogType = DialogType.Okay_Abort,
+            DialogType = DialogType.OkCancel,
             Content = colorDialog, 
             Width = 680,
             Height = 540,
@@ -224,7 +224,7 @@ public partial class TableOptionsComment : ISettingsView<PresTableDef>, IDisposa
         // Blocks the UI thread until the dialog closes; ConfigureAwait(true) keeps the
         // continuation on the UI context.
         DialogResult res = _dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
-        if (res == DialogResult.Okay)
+        if (res == DialogResult.Ok)
         {
             return colorDialog.GetData();
         }
@@ -240,7 +240,7 @@ public partial class TableOptionsComment : ISettingsView<PresTableDef>, IDisposa
             ArgbColor fixedColor;
             if (btn == BtnCommentColor)
             {
-                fixedColor = ((SolidColorBrush)BtnCommentColor.Background).GetArgbColorFromBrush();
+                fixedColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)BtnCommentColor.Background);
             }
             else
             {

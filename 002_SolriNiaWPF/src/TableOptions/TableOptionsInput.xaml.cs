@@ -166,9 +166,9 @@ namespace SolriNia.WPF.TableOptions
                 cbRecalcAfterSendData.IsChecked = rtTableDef.RecalcAfterSendData;
 
                 cbUseBasisColor.IsChecked = rtTableDef.UseBasisColor;
-                btnBasisColor.Background = rtTableDef.BasisColor.GetSolidColorBrushFromArgbColor();
+                btnBasisColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.BasisColor);
                 cbUseCalcColor.IsChecked = rtTableDef.UseCalcedColor;
-                btnCalcColor.Background = rtTableDef.AggregationColor.GetSolidColorBrushFromArgbColor();
+                btnCalcColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTableDef.AggregationColor);
 
                 cbMinValue.IsChecked = rtTableDef.CheckMinInputValue;
                 nupdMinValue.Value = rtTableDef.MinInputValue;
@@ -224,10 +224,10 @@ namespace SolriNia.WPF.TableOptions
                     rtTableDef.UseBasisColor = cbUseBasisColor.IsChecked.Value;
                 // The background is cast to SolidColorBrush; any other brush type throws and the
                 // rest of the update is skipped after logging.
-                rtTableDef.BasisColor = ((SolidColorBrush)btnBasisColor.Background).GetArgbColorFromBrush();
+                rtTableDef.BasisColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnBasisColor.Background);
                 if (cbUseCalcColor.IsChecked.HasValue)
                     rtTableDef.UseCalcedColor = cbUseCalcColor.IsChecked.Value;
-                rtTableDef.AggregationColor = ((SolidColorBrush)btnCalcColor.Background).GetArgbColorFromBrush();
+                rtTableDef.AggregationColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnCalcColor.Background);
 
                 if (cbMinValue.IsChecked.HasValue)
                     rtTableDef.CheckMinInputValue = cbMinValue.IsChecked.Value;
@@ -258,12 +258,12 @@ namespace SolriNia.WPF.TableOptions
         {
             if (sender is Button btn)
             {
-                var fixedColor = ((SolidColorBrush)btn.Background).GetArgbColorFromBrush();
+                var fixedColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btn.Background);
                 var chosenColor = ShowColorPickerDialog(fixedColor);
 
                 if (chosenColor != null)
                 {
-                    btn.Background = chosenColor.GetSolidColorBrushFromArgbColor();
+                    btn.Background = StyleHelper.GetSolidColorBrushFromArgbColor(chosenColor);
                     SetToolTipsColors();
 
                     // If the picker returns a transparent colour, the matching "use colour"
@@ -289,8 +289,8 @@ namespace SolriNia.WPF.TableOptions
             // The asynchronous dialog is waited on synchronously on the UI thread;
             // ConfigureAwait(true) keeps the continuation on that thread. Only an OK result yields
             // a colour; any other result returns null and the button is left as it was.
-            if (_dialogService.ShowDialogWithResultAsync(new DialogPar() { DialogType = DialogType.ScrollableCustomContent, Content = colorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
-                    .ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            if (_dialogService.ShowDialogWithResultAsync(new DialogPar() { DialogType = DialogType.OkCancel, Content = colorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
+                    .ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 return colorPickerDialog.GetData();
             }

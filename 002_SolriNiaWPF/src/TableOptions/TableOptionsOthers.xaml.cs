@@ -190,7 +190,7 @@ public partial class TableOptionsOthers : UserControl, ISettingsView<PresTableDe
         // this thread.
         var res = _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
-            DialogType = DialogType.UserControl,
+            DialogType = DialogType.OkCancel,
             Content = colorPicker,
             Width = 680,
             Height = 540,
@@ -198,7 +198,7 @@ public partial class TableOptionsOthers : UserControl, ISettingsView<PresTableDe
             CanMaximize = false
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-        if (res == DialogResult.OK)
+        if (res == DialogResult.Ok)
             return colorPicker.GetData();
         // Null means the dialog was cancelled, and callers keep the current colour.
         return null;

@@ -206,7 +206,7 @@ namespace SolriNia.WPF.TableOptions
                             if (await WcfStaticInstances.Container.Resolve<IDialogService>().ShowDialogWithResultAsync(rtTextBlockContent,
                                     ResourceExtensions.GetLocalized("Reset"),
                                     ResourceExtensions.GetLocalized("cancel"), 400, 200) ==
-                                DialogResult.Result1)
+                                DialogResult.Ok)
                             {
                                 ResetSettings(GeneralAppearanceHorizontal, GeneralAppearanceVertical,
                                     LabelGeneralAppearancePanel, GeneralAppearanceColor, GeneralAppearanceBorderColor,
@@ -265,14 +265,14 @@ namespace SolriNia.WPF.TableOptions
 
                 if (_dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    DialogType = DialogType.SingleButtonsNoIcon,
+                    DialogType = DialogType.OkCancel,
                     Content = colorPickerDialog,
                     Width = 680,
                     Height = 540,
                     CanResize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true).GetAwaiter()
-                    .GetResult() == DialogResult.Result1)
+                    .GetResult() == DialogResult.Ok)
                 {
                     rtActiveColorButton.Background =
                         StyleHelper.GetSolidColorBrushFromArgbColor(colorPickerDialog.GetData());

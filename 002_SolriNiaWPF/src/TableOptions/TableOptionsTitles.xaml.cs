@@ -75,11 +75,11 @@ public partial class TableOptionsTitles : UserControl, ISettingsView<PresTableDe
 
         CtlOptionsControlTitles.Title1Translations.AddRange(rtTableDef.Title1Translations);
 
-        if (rtTableDef.Title1Appearance.ForeColor.ColorIsTransparent())
+        if (StyleHelper.ColorIsTransparent(rtTableDef.Title1Appearance.ForeColor))
         {
             // A transparent title colour is replaced with opaque black in both the definition and
             // the control.
-            rtTableDef.Title1Appearance.ForeColor = new SolidColorBrush(Colors.Black).GetArgbColorFromBrush();
+            rtTableDef.Title1Appearance.ForeColor = StyleHelper.GetArgbColorFromBrush(new SolidColorBrush(Colors.Black));
         }
 
         CtlOptionsControlTitles.Title1Appearance = rtTableDef.Title1Appearance;
@@ -89,9 +89,9 @@ public partial class TableOptionsTitles : UserControl, ISettingsView<PresTableDe
         CtlOptionsControlTitles.FootNote = rtTableDef.FootNote;
         CtlOptionsControlTitles.ShowFootNote = rtTableDef.ShowFootNote;
         CtlOptionsControlTitles.PrintFootnote = rtTableDef.PrintFootnote;
-        if (rtTableDef.FootNoteAppearance.ForeColor.ColorIsTransparent())
+        if (StyleHelper.ColorIsTransparent(rtTableDef.FootNoteAppearance.ForeColor))
         {
-            rtTableDef.FootNoteAppearance.ForeColor = new SolidColorBrush(Colors.Black).GetArgbColorFromBrush();
+            rtTableDef.FootNoteAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(new SolidColorBrush(Colors.Black));
         }
         CtlOptionsControlTitles.FootNoteAppearance = rtTableDef.FootNoteAppearance;
         // TitleCenter overrides the stored alignment: when true, the title is shown centered

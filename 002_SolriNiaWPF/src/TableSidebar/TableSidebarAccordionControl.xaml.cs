@@ -507,7 +507,7 @@ public partial class TableSidebarActions : UserControl, IDisposable
 	private async void ToolbarControlClicked(object pmSender, RoutedEventArgs pmRoutedEventArgs)
 	{
 		// Only handle when a toolbar control was clicked
-		if (!string.IsNullOrEmpty(pmSender.GetControlNameFromObject()))
+		if (!string.IsNullOrEmpty(ToolbarHelper.GetControlNameFromObject(pmSender)))
 		{
 			// This opens the fourth item in the accordion, counting from zero. It applies only
 			// when the sender yields a non-empty control name.

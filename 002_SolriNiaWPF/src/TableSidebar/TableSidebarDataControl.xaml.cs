@@ -353,7 +353,7 @@ namespace SolriNia.WPF.TableSidebar
             string lcCanceltext = "cancel".GetLocalized();
             var lcResult = await _dialogService.ShowDialogWithResultAsync(lcAttributeControl,
                 lcAcceptText, lcCanceltext, 800, 600);
-            if (lcResult == BelveRio.Infrastructure.DialogResult.OK)
+            if (lcResult == BelveRio.Infrastructure.DialogResult.Ok)
             {
                 rtAllPowerResult.TempDataSource.StarAttributes = lcAttributeControl.GetAttributes();
             }
@@ -599,7 +599,7 @@ namespace SolriNia.WPF.TableSidebar
                 lcCubesSelectDialogVM.CanExecuteOkFunc,
                 false);
 
-            if (result == BelveRio.Infrastructure.DialogResult.OK)
+            if (result == BelveRio.Infrastructure.DialogResult.Ok)
             {
                 CubeTreeElementRow lcCubeRow = lcCubesSelectDialogVM.GetSelectedCubeTreeElementRow();
 

@@ -61,7 +61,7 @@ namespace SolriNia.WPF.TachoOptions
         {
             // The colour is read back from the button's brush, which is the only place the picked
             // colour is stored. This cast assumes FillOptions or the picker set a SolidColorBrush.
-            rtTachoDef.BackGroundColor = ((SolidColorBrush)GeneralButton.Background).GetArgbColorFromBrush();
+            rtTachoDef.BackGroundColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)GeneralButton.Background);
             afterUpdateAction(rtTachoDef);
         }
 
@@ -77,20 +77,20 @@ namespace SolriNia.WPF.TachoOptions
             // Nothing is shown until SetData provides a definition.
             if (rtTachoDef == null) return;
 
-            GeneralButton.Background = rtTachoDef.BackGroundColor.GetSolidColorBrushFromArgbColor();
-            ToolTipService.SetToolTip(GeneralButton, "Background".GetLocalized() + "\n" + ((SolidColorBrush)GeneralButton.Background).GetColorName());
+            GeneralButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.BackGroundColor);
+            ToolTipService.SetToolTip(GeneralButton, "Background".GetLocalized() + "\n" + StyleHelper.GetColorName((SolidColorBrush)GeneralButton.Background));
         }
 
         private void GeneralButton_Click(object pmSender, RoutedEventArgs pmEventArgs)
         {
-            ArgbColor lcFixedColor = ShowColorPickerDialog(((SolidColorBrush)GeneralButton.Background).GetArgbColorFromBrush());
+            ArgbColor lcFixedColor = ShowColorPickerDialog(StyleHelper.GetArgbColorFromBrush((SolidColorBrush)GeneralButton.Background));
             // A null result means the dialog was cancelled, so the current colour and tooltip stay
             // as they are.
             if (lcFixedColor != null)
             {
-                SolidColorBrush lcNewBrush = lcFixedColor.GetSolidColorBrushFromArgbColor();
+                SolidColorBrush lcNewBrush = StyleHelper.GetSolidColorBrushFromArgbColor(lcFixedColor);
                 GeneralButton.Background = lcNewBrush;
-                ToolTipService.SetToolTip(GeneralButton, "Background".GetLocalized() + "\n" + ((SolidColorBrush)GeneralButton.Background).GetColorName());
+                ToolTipService.SetToolTip(GeneralButton, "Background".GetLocalized() + "\n" + StyleHelper.GetColorName((SolidColorBrush)GeneralButton.Background));
             }
         }
 
@@ -102,7 +102,7 @@ namespace SolriNia.WPF.TachoOptions
             // synchronous.
             var lcResult = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
-                DialogType = DialogType.LANRAVANControl,
+                DialogType = DialogType.OkCancel,
                 Content = lcSfColorPicker,
                 Width = 680,
                 Height = 540,
@@ -110,7 +110,7 @@ namespace SolriNia.WPF.TachoOptions
                 CanMaximize = false,
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (lcResult == DialogResult.OK)
+            if (lcResult == DialogResult.Ok)
             {
                 return lcSfColorPicker.GetData();
             }

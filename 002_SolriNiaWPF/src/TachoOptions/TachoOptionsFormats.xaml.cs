@@ -105,19 +105,19 @@ namespace SolriNia.WPF.TachoOptions
         {
             // Every colour button is cast to SolidColorBrush. This depends on FillOptions or a
             // colour pick having set each background first.
-            rtTachoDef.PointerFill = ((SolidColorBrush)btnNeedlePointerColor.Background).GetArgbColorFromBrush();
-            rtTachoDef.PointerCapFill = ((SolidColorBrush)btnPointerCapColor.Background).GetArgbColorFromBrush();
+            rtTachoDef.PointerFill = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnNeedlePointerColor.Background);
+            rtTachoDef.PointerCapFill = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnPointerCapColor.Background);
             // Stored as a fraction and shown as a percentage: a box value of 15 is saved as 0.15.
             // FillOptions reverses this, so the two conversions must change together.
             rtTachoDef.PointerCapSizeX = Convert.ToDouble(nupdPointerCapSize.Value) / 100.0;
             rtTachoDef.TickLength = Convert.ToDouble(nupdTickLength.Value);
             rtTachoDef.TickStrokeThickness =  Convert.ToDouble(nupdTickStrokeThickness.Value);
-            rtTachoDef.TickStroke = ((SolidColorBrush)btnTickStroke.Background).GetArgbColorFromBrush();
+            rtTachoDef.TickStroke = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnTickStroke.Background);
 
             rtTachoDef.SmallTickLength =  Convert.ToDouble(nupdSmallTickLength.Value);
             rtTachoDef.SmallTickStrokeThickness =  Convert.ToDouble(nupdSmallTickStrokeThickness.Value);
-            rtTachoDef.SmallTickStroke = ((SolidColorBrush)btnSmallTickStroke.Background).GetArgbColorFromBrush();
-            rtTachoDef.LabelStroke = ((SolidColorBrush)btnLabelStroke.Background).GetArgbColorFromBrush();
+            rtTachoDef.SmallTickStroke = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnSmallTickStroke.Background);
+            rtTachoDef.LabelStroke = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnLabelStroke.Background);
             rtTachoDef.MinorTicksPerInterval = Convert.ToInt32(nupdMinorTicksPerInterval.Value);
 
             // With nothing selected, the previously stored pointer type is kept.
@@ -130,7 +130,7 @@ namespace SolriNia.WPF.TachoOptions
                 rtTachoDef.LinearPointerType = vType;
             }
 
-            rtTachoDef.LinearPointerStroke = ((SolidColorBrush)btnLinearPointerColor.Background).GetArgbColorFromBrush();
+            rtTachoDef.LinearPointerStroke = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnLinearPointerColor.Background);
             rtTachoDef.LinearSymbolPointerHeight = Convert.ToInt32(nupdLinearSymbolPointerHeight.Value);
             rtTachoDef.LinearSymbolPointerWidth = Convert.ToInt32(nupdLinearSymbolPointerWidth.Value);
             // The "scale bar size" box is stored in LinearPointerStrokeThickness; FillOptions
@@ -148,13 +148,13 @@ namespace SolriNia.WPF.TachoOptions
             // cancelled or closed the dialog, and the caller keeps the old colour.
             return _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.Modal,
+                DialogType = DialogType.OkCancel,
                 Content = fColorDialogForm,
                 Width = 680,
                 Height = 540,
                 CanResize = false,
                 CanMaximize = false
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK ? fColorDialogForm.GetData() : null;
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok ? fColorDialogForm.GetData() : null;
         }
 
         private void ColorButton_Click(object pmSender, RoutedEventArgs pmEventArgs)
@@ -168,27 +168,27 @@ namespace SolriNia.WPF.TachoOptions
                 {
                     case "btnNeedlePointerColor":
                         rtActiveButton = btnNeedlePointerColor;
-                        vIni = ((SolidColorBrush)btnNeedlePointerColor.Background).GetArgbColorFromBrush();
+                        vIni = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnNeedlePointerColor.Background);
                         break;
                     case "btnPointerCapColor":
                         rtActiveButton = btnPointerCapColor;
-                        vIni = ((SolidColorBrush)btnPointerCapColor.Background).GetArgbColorFromBrush();
+                        vIni = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnPointerCapColor.Background);
                         break;
                     case "btnSmallTickStroke":
                         rtActiveButton = btnSmallTickStroke;
-                        vIni = ((SolidColorBrush)btnSmallTickStroke.Background).GetArgbColorFromBrush();
+                        vIni = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnSmallTickStroke.Background);
                         break;
                     case "btnTickStroke":
                         rtActiveButton = btnTickStroke;
-                        vIni = ((SolidColorBrush)btnTickStroke.Background).GetArgbColorFromBrush();
+                        vIni = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnTickStroke.Background);
                         break;
                     case "btnLabelStroke":
                         rtActiveButton = btnLabelStroke;
-                        vIni = ((SolidColorBrush)btnLabelStroke.Background).GetArgbColorFromBrush();
+                        vIni = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnLabelStroke.Background);
                         break;
                     case "btnLinearPointerColor":
                         rtActiveButton = btnLinearPointerColor;
-                        vIni = ((SolidColorBrush)btnLinearPointerColor.Background).GetArgbColorFromBrush();
+                        vIni = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)btnLinearPointerColor.Background);
                         break;
                     default:
                         return;
@@ -196,7 +196,7 @@ namespace SolriNia.WPF.TachoOptions
                 var vColor = ShowColorPickerDialog(vIni);
                 if (vColor != null)
                 {
-                    ((Button)pmSender).Background = vColor.GetSolidColorBrushFromArgbColor();
+                    ((Button)pmSender).Background = StyleHelper.GetSolidColorBrushFromArgbColor(vColor);
                     // Tooltips show colour names, so they are refreshed after every change.
                     SetToolTipsColors();
                 }
@@ -211,8 +211,8 @@ namespace SolriNia.WPF.TachoOptions
                 return;
 
             //Radial
-            btnNeedlePointerColor.Background = rtTachoDef.PointerFill.GetSolidColorBrushFromArgbColor();
-            btnPointerCapColor.Background = rtTachoDef.PointerCapFill.GetSolidColorBrushFromArgbColor();
+            btnNeedlePointerColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.PointerFill);
+            btnPointerCapColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.PointerCapFill);
             // Values below 1 are taken as a stored fraction and scaled to a percentage (0.15 shows
             // as 15). A value of 1 or more is shown unchanged, so it becomes a hundredth of itself
             // on the next save.
@@ -222,18 +222,18 @@ namespace SolriNia.WPF.TachoOptions
             // Empty or transparent tick and label strokes are shown as black, so the swatch stays
             // visible. UpdateOptions then saves black, which replaces the empty value even if the
             // user made no change.
-            btnTickStroke.Background = (rtTachoDef.TickStroke.isEmpty || rtTachoDef.TickStroke.isTransparent) ? new SolidColorBrush(Colors.Black) : rtTachoDef.TickStroke.GetSolidColorBrushFromArgbColor();
+            btnTickStroke.Background = (rtTachoDef.TickStroke.isEmpty || rtTachoDef.TickStroke.isTransparent) ? new SolidColorBrush(Colors.Black) : StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.TickStroke);
             nupdSmallTickLength.Value = rtTachoDef.SmallTickLength;
             nupdSmallTickStrokeThickness.Value = rtTachoDef.SmallTickStrokeThickness;
-            btnSmallTickStroke.Background = (rtTachoDef.SmallTickStroke.isEmpty || rtTachoDef.SmallTickStroke.isTransparent) ? new SolidColorBrush(Colors.Black) : rtTachoDef.SmallTickStroke.GetSolidColorBrushFromArgbColor();
-            btnLabelStroke.Background = (rtTachoDef.LabelStroke.isEmpty || rtTachoDef.LabelStroke.isTransparent) ? new SolidColorBrush(Colors.Black) : rtTachoDef.LabelStroke.GetSolidColorBrushFromArgbColor();
+            btnSmallTickStroke.Background = (rtTachoDef.SmallTickStroke.isEmpty || rtTachoDef.SmallTickStroke.isTransparent) ? new SolidColorBrush(Colors.Black) : StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.SmallTickStroke);
+            btnLabelStroke.Background = (rtTachoDef.LabelStroke.isEmpty || rtTachoDef.LabelStroke.isTransparent) ? new SolidColorBrush(Colors.Black) : StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.LabelStroke);
             nupdMinorTicksPerInterval.Value = rtTachoDef.MinorTicksPerInterval;
 
             //Linear
             cmbPointerType.Items.Clear();
             GeneralHelper.FillComboWithEnum<ELinearPointerType>(cmbPointerType, "ELinearPointerType");
             GeneralHelper.SelectItemInComboBox<ELinearPointerType>(cmbPointerType, rtTachoDef.LinearPointerType);
-            btnLinearPointerColor.Background = rtTachoDef.LinearPointerStroke.GetSolidColorBrushFromArgbColor();
+            btnLinearPointerColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.LinearPointerStroke);
             nupdLinearSymbolPointerWidth.Value = rtTachoDef.LinearSymbolPointerWidth;
             nupdLinearSymbolPointerHeight.Value = rtTachoDef.LinearSymbolPointerHeight;
             nupdLinearScaleBarSize.Value = rtTachoDef.LinearPointerStrokeThickness;
@@ -247,13 +247,13 @@ namespace SolriNia.WPF.TachoOptions
             try
             {
                 //Radial
-                btnNeedlePointerColor.ToolTip = "Color:\n" + ((SolidColorBrush)btnNeedlePointerColor.Background).GetColorName();
-                btnPointerCapColor.ToolTip = "Color:\n" + ((SolidColorBrush)btnPointerCapColor.Background).GetColorName();
-                btnSmallTickStroke.ToolTip = "Color:\n" + ((SolidColorBrush)btnSmallTickStroke.Background).GetColorName();
-                btnTickStroke.ToolTip = "Color:\n" + ((SolidColorBrush)btnTickStroke.Background).GetColorName();
-                btnLabelStroke.ToolTip = "Color:\n" + ((SolidColorBrush)btnLabelStroke.Background).GetColorName();
+                btnNeedlePointerColor.ToolTip = "Color:\n" + StyleHelper.GetColorName((SolidColorBrush)btnNeedlePointerColor.Background);
+                btnPointerCapColor.ToolTip = "Color:\n" + StyleHelper.GetColorName((SolidColorBrush)btnPointerCapColor.Background);
+                btnSmallTickStroke.ToolTip = "Color:\n" + StyleHelper.GetColorName((SolidColorBrush)btnSmallTickStroke.Background);
+                btnTickStroke.ToolTip = "Color:\n" + StyleHelper.GetColorName((SolidColorBrush)btnTickStroke.Background);
+                btnLabelStroke.ToolTip = "Color:\n" + StyleHelper.GetColorName((SolidColorBrush)btnLabelStroke.Background);
                 //Linear
-                btnLinearPointerColor.ToolTip = "Color:\n" + ((SolidColorBrush)btnLinearPointerColor.Background).GetColorName();
+                btnLinearPointerColor.ToolTip = "Color:\n" + StyleHelper.GetColorName((SolidColorBrush)btnLinearPointerColor.Background);
             }
             catch (Exception ex)
             {

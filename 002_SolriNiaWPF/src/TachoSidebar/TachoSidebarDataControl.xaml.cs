@@ -256,7 +256,7 @@ namespace SolriNia.WPF.TachoSidebar
                 // The item is the localized name, so GetEScaleTypeFromString has to map localized
                 // text back to the enum.
                 string lcScalingOption = (string)cmbScaling.SelectedItem;
-                rtAnalysisOptions.ScaleType = lcScalingOption.GetEScaleTypeFromString();
+                rtAnalysisOptions.ScaleType = GeneralHelper.GetEScaleTypeFromString(lcScalingOption);
                 lcScaleOptionsChanged = true;
             }
            
@@ -275,7 +275,7 @@ namespace SolriNia.WPF.TachoSidebar
 
             var lcCtlCubeSelectDialog = StaticInstances.Container.Resolve<GalmeVo.WPF.CommonControls.Models.CubeSelectDialogViewModel>();
             lcCtlCubeSelectDialog.Init(lcAllStarCubes, lcCubeId, lcDatabase, lcCubeName);
-            if (await _dialogService.ShowContentDialogWithResultAsync<ICubeSelectDialog>(lcCtlCubeSelectDialog, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 400, 500, null, null, null, lcCtlCubeSelectDialog.CanExecuteOkFunc, false, false) == DialogResult.OK)
+            if (await _dialogService.ShowContentDialogWithResultAsync<ICubeSelectDialog>(lcCtlCubeSelectDialog, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 400, 500, null, null, null, lcCtlCubeSelectDialog.CanExecuteOkFunc, false, false) == DialogResult.Ok)
             {
                 var lcCubeElementRow = lcCtlCubeSelectDialog.GetSelectedCubeTreeElementRow();
 
