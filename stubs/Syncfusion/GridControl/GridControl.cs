@@ -299,8 +299,9 @@ namespace Syncfusion.Windows.Controls.Grid
         HideRows
     }
 
-    /// <summary>A range of cells, rows, columns or the whole table.</summary>
-    public class GridRangeInfo
+    /// <summary>A range of cells, rows, columns or the whole table. Enumerating it gives its edges once
+    /// (nothing when it is empty).</summary>
+    public class GridRangeInfo : IEnumerable<GridRangeEdges>
     {
         private GridRangeInfo(GridRangeInfoType rangeType, int top, int left, int bottom, int right)
         {
@@ -355,6 +356,16 @@ namespace Syncfusion.Windows.Controls.Grid
         public GridRangeInfo ExpandRange(int top, int left, int bottom, int right) => new GridRangeInfo(RangeType == GridRangeInfoType.Empty ? GridRangeInfoType.Cells : RangeType, Math.Min(Top, top), Math.Min(Left, left), Math.Max(Bottom, bottom), Math.Max(Right, right));
 
         public bool Contains(int row, int column) => !IsEmpty && row >= Top && row <= Bottom && column >= Left && column <= Right;
+
+        public IEnumerator<GridRangeEdges> GetEnumerator()
+        {
+            if (!IsEmpty)
+            {
+                yield return new GridRangeEdges(Top, Left, Bottom, Right);
+            }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>A list of ranges.</summary>
