@@ -615,7 +615,7 @@ namespace SolriNia.WPF.Table
             /// <summary>
             /// Performs an immediate server collapse or expand of a row.
             /// </summary>
-            private async Task ProcRowDrill(int pmRowIndex, RecalcStarAllPower.ERecalcStarAllPower pmDrillType)
+            private async Task ProcRowDrill(int pmRowIndex, RecalcStarAllPower.ERecalcStarAllPower pmDrillType = RecalcStarAllPower.ERecalcStarAllPower.DrillDownRowWithFather)
             {
                 try
                 {

@@ -102,7 +102,7 @@ namespace SolriNia.WPF.Table
             return rtAlternateColumnTrafficLights[pmColIndex] is not null;
         }
 
-        public ArgbColor TrafficLightBrush(ColRowDefinition pmColRowDefinition, int pmColRowIndex, double pmCellValue, bool pmAlternateTrafficLights, bool pmUseRowTrafficLights = false)
+        public ArgbColor TrafficLightBrush(ColRowDefinition pmColRowDefinition, int pmColRowIndex, double pmCellValue, bool pmAlternateTrafficLights = false, bool pmUseRowTrafficLights = false)
         {
             try
             {

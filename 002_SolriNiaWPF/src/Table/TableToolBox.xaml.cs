@@ -47,6 +47,20 @@ namespace SolriNia.WPF.Table
                 this.Visibility = Visibility.Collapsed;
         }
         
+        /// <summary>
+        /// This chains through the bool constructor to the parameterless one, so the components and
+        /// _wcfConnector exist before the query toolbar and the accordion are set up. Visibility
+        /// follows the document's toggle button.
+        /// </summary>
+        public TableToolBox(IDocumentViewControl pmDocumentViewControl, Result.ResultViewControl pmResultViewControl, AllPowerResult pmAllPowerResult, IQueryHelper pmQueryHelper, TableViewControl pmParentTableViewControl)
+            : this(pmDocumentViewControl.IsToggleButtonChecked())
+        {
+            _queryHelper = pmQueryHelper;
+            // An empty cube name is passed when there is no dataset or it has no cube name.
+            CtlQueryToolBar.Init(pmDocumentViewControl, pmResultViewControl, true, pmAllPowerResult.StarDataset?.CubeName ?? "");
+            InitAccordion(pmResultViewControl, pmAllPowerResult, pmParentTableViewControl);
+        }
+
         public GalmeVo.WPF.CommonControls.Controls.Query.QueryToolBar QueryToolBar
         {
             get { return CtlQueryToolBar; }
@@ -59,8 +73,8 @@ namespace SolriNia.WPF.Table
 
         public void InitAccordion(Result.ResultViewControl pmResultViewControl, AllPowerResult pmAllPowerResult, TableViewControl pmParentTableViewControl, bool pmKeepSidebarSelection = false)
         {
-            // _queryHelper is never assigned in this class, so the accordion receives whatever the
-            // field holds, which is null unless it is set elsewhere.
+            // The accordion gets the query helper the constructor was given (null for a toolbox
+            // built without one).
             CtlTableAccordion.Init(pmResultViewControl.StarHelper, _queryHelper, pmAllPowerResult, pmParentTableViewControl, pmKeepSidebarSelection);
 
             // Pivoting is left as it was when there is no temporary data source.

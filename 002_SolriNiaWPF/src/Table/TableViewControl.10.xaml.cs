@@ -60,7 +60,7 @@ namespace SolriNia.WPF.Table
         /// <summary>
         /// Reinitializes the view control and forces the generation of the GridControl.
         /// </summary>
-        public string Refresh(bool pmReloadFromAllPower)
+        public string Refresh(bool pmReloadFromAllPower = true)
         {
             // Scroll position and selection are captured before the Init call rebuilds the grid,
             // and are put back afterwards.

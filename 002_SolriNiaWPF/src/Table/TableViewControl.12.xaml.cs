@@ -201,7 +201,7 @@ namespace SolriNia.WPF.Table
         /// </summary>
         private string GetParentElementId(string pmElementIdTupel)
         {
-            CalvoVia.MetaInfos.StarDim? lmStarDimWithElements = this.WcfConnector.GetDimFromDimId(this.rtAllPowerResult.StarDataset.RowDimIDs[0], lmLoadHierLevelsMode: true);
+            CalvoVia.MetaInfos.StarDim? lmStarDimWithElements = this.WcfConnector.GetDimFromDimId(this.rtAllPowerResult.StarDataset.RowDimIDs[0], true);
             CalvoVia.MetaInfos.StarElement? lmStarElement = lmStarDimWithElements.GetElementById(pmElementIdTupel);
             if (lmStarElement != null)
             {
@@ -215,7 +215,7 @@ namespace SolriNia.WPF.Table
         /// </summary>
         private string GetElementCaption(string pmElementIdTupel)
         {
-            CalvoVia.MetaInfos.StarDim? lmStarDimWithElements = this.WcfConnector.GetDimFromDimId(this.rtAllPowerResult.StarDataset.RowDimIDs[0], lmLoadHierLevelsMode: true);
+            CalvoVia.MetaInfos.StarDim? lmStarDimWithElements = this.WcfConnector.GetDimFromDimId(this.rtAllPowerResult.StarDataset.RowDimIDs[0], true);
             CalvoVia.MetaInfos.StarElement? lmStarElement = lmStarDimWithElements.GetElementById(pmElementIdTupel);
             if (lmStarElement != null)
             {
@@ -615,7 +615,7 @@ namespace SolriNia.WPF.Table
                     string lmMessage = $"{rtBlockedFathersMsg}{System.Environment.NewLine}{"BlockedFatherElement".GetLocalized()}: {rtBlockedFathersElementsMsg}";
                     Logger.Log(lmMessage);
                     // The dialog is not awaited, so the build continues while it is open.
-                    _dialogService.ShowContentDialogWithResultAsync(lmMessage, "Warning".GetLocalized(), "OK".GetLocalized(), string.Empty, 600, 250, lmSmallContent: false);
+                    _dialogService.ShowContentDialogWithResultAsync(lmMessage, "Warning".GetLocalized(), "OK".GetLocalized(), string.Empty, 600, 250, localize: false);
                     rtBlockedFatherMessage = true;
 
                     Logger.LogWarning(lmMessage);

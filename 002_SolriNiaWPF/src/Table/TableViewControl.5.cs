@@ -608,7 +608,7 @@ namespace SolriNia.WPF.Table
                         }
                         ColRowDefinition lcColdef = rtAllPowerResult.StarDataset.Cols[colIndex];
                         DimId lcDimid = rtAllPowerResult.StarDataset.ColDimIDs[0];
-                        StarDim lcStardim = rtStarHelper.GetDimFromDimId(lcDimid);
+                        StarDim lcStardim = rtStarHelper.GetDimFromDimId(lcDimid, true);
                         lcStardim = await rtStarHelper.AssureMetaData(lcStardim);
                         // Only the first member of the tuple and the first column dimension locate
                         // the target element.
@@ -664,7 +664,7 @@ namespace SolriNia.WPF.Table
                         }
                         ColRowDefinition lcColdef = rtAllPowerResult.StarDataset.Rows[rowIndex];
                         DimId lcDimid = rtAllPowerResult.StarDataset.RowDimIDs[0];
-                        StarDim lcStardim = rtStarHelper.GetDimFromDimId(lcDimid);
+                        StarDim lcStardim = rtStarHelper.GetDimFromDimId(lcDimid, true);
                         lcStardim = await rtStarHelper.AssureMetaData(lcStardim);
                         string lcElemId = lcColdef.MemIdTupel[0];
                         StarElement lcElem = lcStardim.GetElementById(lcElemId);

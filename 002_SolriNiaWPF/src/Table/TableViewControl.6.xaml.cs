@@ -398,7 +398,7 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
   {
     try
     {
-      await rtResultViewControl.SelectSavedSubsetDialog(isColumn: true);
+      await rtResultViewControl.SelectSavedSubsetDialog(isCol: true);
     }
     catch (Exception pmException)
     {
@@ -410,7 +410,7 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
   {
     try
     {
-      await rtResultViewControl.SelectSavedSubsetDialog(isColumn: false);
+      await rtResultViewControl.SelectSavedSubsetDialog(isCol: false);
     }
     catch (Exception pmException)
     {
@@ -486,7 +486,7 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
     if (rtAllPowerResult.TableDef?.StarDataCells?.Count > 0)
     {
       rtAllPowerResult.TableDef?.StarDataCells.Clear();
-      Refresh(removeSingleDataField: true);
+      Refresh(pmReloadFromAllPower: true);
     }
   }
 

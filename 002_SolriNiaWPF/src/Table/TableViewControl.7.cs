@@ -299,7 +299,7 @@ namespace SolriNia.WPF.Table
                     {
                         writeData = await AskSplashAsync(rtActCellColIndex, rtActCellRowIndex, rtActStarCellColIndex, rtActStarCellRowIndex,
                             columnDefinition, rowDefinition, pmNewVal,
-                            pmOldVal, pmNewText: "", saveValuesToDb: true).ConfigureAwait(true);
+                            pmOldVal, text: "", calledFromInput: true, starPlannerDefIn: null).ConfigureAwait(true);
                     }
 
                     if (writeData == false)

@@ -86,10 +86,13 @@ namespace SolriNia.WPF.Table
             }
         }
 
+        // second copy of TableViewControl.WriteDouble (7.cs kept)
+#if SECOND_COPY
         private async Task<bool> WriteDouble(System.Windows.Controls.TextBox pmTextBox)
         {
             return false;
         }
+#endif
 
         /// <summary>
         /// Keeps at most one pending entry per (Col, Row, Comp) cell. Editing the same cell again

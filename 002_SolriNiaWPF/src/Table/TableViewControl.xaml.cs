@@ -242,9 +242,9 @@ namespace SolriNia.WPF.Table
             if (pmE.Cell.RowIndex >= rtLayoutHeadersRowsCount)
             {
                 if (lcUltimateLayoutHeaderNeeded)
-                    ApplyAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, ignoreAll: true);
+                    ApplyAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, initColorsAndFonts: true);
                 else
-                    ApplyHeaderAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, ignoreAll: true);
+                    ApplyHeaderAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, initColorsAndFonts: true);
             }
 
             if (pmE.Cell.ColumnIndex < rtHeaderColsCount)
@@ -338,7 +338,7 @@ namespace SolriNia.WPF.Table
                         else if (rtDoubleArray != null)
                         {
                             double lcCellValue = rtDoubleArray[lcShownColIndex, lcShownRowIndex, 0];
-                            CreateTextCell(lcCellValue, lcShownColIndex, lcShownDatasetRowIndex, 0, pmE, onlyString: true);
+                            CreateTextCell(lcCellValue, lcShownColIndex, lcShownDatasetRowIndex, 0, pmE, applyOnlyFormatsIn: false);
                         }
                     }
 
@@ -397,7 +397,7 @@ namespace SolriNia.WPF.Table
 
                 if (pmE.Cell.RowIndex >= rtLayoutHeadersRowsCount)
                 {
-                    ApplyAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, ignoreAll: true);
+                    ApplyAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, initColorsAndFonts: true);
                 }
                 if (pmE.Cell.RowIndex == rtHeaderRowsCount - 1)
                 {

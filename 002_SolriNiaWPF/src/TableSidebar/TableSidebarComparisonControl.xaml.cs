@@ -151,7 +151,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 				var sp = sse?.ElementId.Split(new[] { '.' });
 				if (sp is { Length: 2 })
 				{
-					var dim = rtStarHelper.GetDimFromDimId(sse.DimId);
+					var dim = rtStarHelper.GetDimFromDimId(sse.DimId, true);
 					if (dim != null)
 					{
 						if (dim.Type == pmDimTypeIn)
@@ -250,8 +250,8 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 					case 3:
 					{
 						// CSDZ-96 / CSDZ-146: show warning if Comparison with previous period is not available for time dimensions
-						var currentColStarDim = rtStarHelper.GetDimFromDimId(allPowerResult.TempDataSource.ColSubsets.Subsets[0].DimId);
-						var currentRowStarDim = rtStarHelper.GetDimFromDimId(allPowerResult.TempDataSource.RowSubsets.Subsets[0].DimId);
+						var currentColStarDim = rtStarHelper.GetDimFromDimId(allPowerResult.TempDataSource.ColSubsets.Subsets[0].DimId, true);
+						var currentRowStarDim = rtStarHelper.GetDimFromDimId(allPowerResult.TempDataSource.RowSubsets.Subsets[0].DimId, true);
 						if (currentColStarDim.Type == EStarDimType.HVariable || currentRowStarDim.Type == EStarDimType.HVariable)
 						{
 							if (allPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.ShowHistHorizontal) == false)
@@ -297,7 +297,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 		if (!this.rtHandlerBusy)
 		{
 			this.rtHandlerBusy = true;
-			this.CheckIfClearComparisonElements(EStarDimType.Version);
+			this.CheckIfClearComparisonElements(EStarDimType.Version, true);
 			await this.ShowComparisonDialog(EStarComparison.Vip);
 			// rtContentChanged means at least two elements were accepted. rtContentComparisonAbort
 			// means the dialog was cancelled or fewer than two were chosen. On abort the saved
@@ -351,7 +351,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 			this.rtHandlerBusy = true;
 			// Previous-year-plus elements come from the TimeDimPrev dimension, so elements from
 			// other dimensions are set aside first.
-			this.CheckIfClearComparisonElements(EStarDimType.TimeDimPrev);
+			this.CheckIfClearComparisonElements(EStarDimType.TimeDimPrev, true);
 			if (allPowerResult.TempDataSource.ComparisonElements == null || allPowerResult.TempDataSource.ComparisonElements.Count < 2)
 			{
 				foreach (var element in allPowerResult.StarDataset.Slicers)
@@ -402,7 +402,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 				allPowerResult.TempDataSource.ComparisonElements.RemoveAt(0);
 			}
 
-			this.CheckIfClearComparisonElements(EStarDimType.Version); // scenario --> version
+			this.CheckIfClearComparisonElements(EStarDimType.Version, true); // scenario --> version
 			await this.ShowComparisonDialog(EStarComparison.Scenario);
 			if (this.rtContentChanged)
 			{
@@ -427,7 +427,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 
 	private async Task ConfigComparisonPap()
 	{
-		this.CheckIfClearComparisonElements(EStarDimType.Version);
+		this.CheckIfClearComparisonElements(EStarDimType.Version, true);
 		await this.ShowComparisonDialog(EStarComparison.Vip);
 		// This is the config-button path. Fewer than two elements falls back to no comparison. The
 		// busy flag is not set here.
@@ -446,7 +446,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 
 	private async Task ConfigComparisonPrevYearPlus()
 	{
-		this.CheckIfClearComparisonElements(EStarDimType.TimeDimPrev);
+		this.CheckIfClearComparisonElements(EStarDimType.TimeDimPrev, true);
 		await this.ShowComparisonDialog(EStarComparison.PreviousYearPlus);
 		if (this.rtContentChanged)
 		{
@@ -465,7 +465,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 
 	private async Task ConfigComparisonScenario()
 	{
-		this.CheckIfClearComparisonElements(EStarDimType.Version); // scenario --> version
+		this.CheckIfClearComparisonElements(EStarDimType.Version, true); // scenario --> version
 		await this.ShowComparisonDialog(EStarComparison.Scenario);
 		if (this.rtContentChanged)
 		{
@@ -594,15 +594,15 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 			switch (pmComparisonType)
 			{
 				case EStarComparison.PreviousYearPlus:
-					lcStarDim = rtStarHelper.GetDimFromDimType(starCube, EStarDimType.TimeDimPrev);
+					lcStarDim = rtStarHelper.GetDimFromDimType(starCube, EStarDimType.TimeDimPrev, true);
 					lcTitle = ResKeys.ElementSelectionPrevYearPlus.GetLocalized();
 					break;
 				case EStarComparison.Scenario:
-					lcStarDim = rtStarHelper.GetDimFromDimType(starCube, EStarDimType.Version);
+					lcStarDim = rtStarHelper.GetDimFromDimType(starCube, EStarDimType.Version, true);
 					lcTitle = ResKeys.ElementSelectionScenario.GetLocalized();
 					break;
 				case EStarComparison.Vip:
-					lcStarDim = rtStarHelper.GetDimFromDimType(starCube, EStarDimType.Version);
+					lcStarDim = rtStarHelper.GetDimFromDimType(starCube, EStarDimType.Version, true);
 					lcTitle = "ElementSelectionVIP".GetLocalized();
 					// This must run before Init so the dialog starts from a valid pair.
 					this.CheckVipElements(); // has to have 2 elements: first = GridBackColor/Base, second = GridForeColor/Comparison

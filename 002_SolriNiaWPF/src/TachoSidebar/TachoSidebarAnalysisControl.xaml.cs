@@ -49,7 +49,7 @@ namespace SolriNia.WPF.TachoSidebar
         {
             InitializeComponent();
             _wcfConnector = WcfStaticInstances.Container.Resolve<IWcfConnector>();
-            var lcAppearance = StyleHelper.ApplyAppGuiAppearances(lightBackgroundStyle: false, "AdhocDocumentStyle");
+            var lcAppearance = StyleHelper.ApplyAppGuiAppearances(foreground: false, "AdhocDocumentStyle");
             if (lcAppearance != null)
                 Background = lcAppearance;
 
