@@ -243,11 +243,11 @@ namespace SolriNia.WPF.Table
                 // sorting by the marked cell.
                 if (rtSortRowsStarDatasetColNumber > 0)
                 {
-                    if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.markedCellSort_desc))
+                    if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.SortRowsDown))
                     {
                         rtSortRowsAscending = false;
                     }
-                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.markedCellSort_asc))
+                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.SortRowsUp))
                     {
                         rtSortRowsAscending = true;
                     }

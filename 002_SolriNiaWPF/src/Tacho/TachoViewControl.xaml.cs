@@ -210,6 +210,14 @@ public sealed partial class TachoViewControl : ITachoViewControl
         catch (Exception ex) { Logger.Log(ex); }
     }
 
+    /// <summary>
+    /// The content this view shows: its main grid with the titles and the gauges.
+    /// </summary>
+    public object GetContentControl()
+    {
+        return Content;
+    }
+
     public IDocumentViewControl GetDocumentView()
     {
         // Without an attached document, the view is taken from the query helper. That helper must
@@ -224,7 +232,7 @@ public sealed partial class TachoViewControl : ITachoViewControl
             // The tacho object's latest result is used when it has one. Otherwise the stored
             // result is used.
             AllPowerResult pmAllPowerResult = ((IStarLightLanravanObj)TachoObj)?.LastAllPowerResult ?? rtAllPowerResult;
-            return await rtQueryHelper.StartRecalc(this, pmAllPowerResult, ERecalcStarAllPower.GetFont, pmAllPowerResult.TempDataSource).ConfigureAwait(true);
+            return await rtQueryHelper.StartRecalc(this, pmAllPowerResult, ERecalcStarAllPower.Recalc, pmAllPowerResult.TempDataSource).ConfigureAwait(true);
         }
         catch (Exception ex)
         {
@@ -315,7 +323,7 @@ public sealed partial class TachoViewControl : ITachoViewControl
                                                    // A history entry is added after the document object
                                                    // is updated, so that the entry captures the new
                                                    // state.
-                                                   StarNavigationUtilities.AddHistory(starObjToUpdateWhenButtonsWereHidden, ERecalcStarAllPower.TachoDefChange);
+                                                   StarNavigationUtilities.AddHistory(starObjToUpdateWhenButtonsWereHidden, ERecalcStarAllPower.ChangeTachoDef);
                                                    ((DocumentViewControl)rtDocumentViewControl).CtlToolBar.SetHistoryButtonsVisibility();
                                                }
                                            }
@@ -331,8 +339,8 @@ public sealed partial class TachoViewControl : ITachoViewControl
     {
         ActualAllPowerResult.TachoDef = pmTachoDef;
 
-        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.TachoDefChange, ActualAllPowerResult.TempDataSource);
-        StarNavigationUtilities.AddHistory(rtDocumentViewControl.GetStarObjectForDocument(), ERecalcStarAllPower.TachoDefChange);
+        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.ChangeTachoDef, ActualAllPowerResult.TempDataSource);
+        StarNavigationUtilities.AddHistory(rtDocumentViewControl.GetStarObjectForDocument(), ERecalcStarAllPower.ChangeTachoDef);
         ((DocumentViewControl)rtDocumentViewControl).CtlToolBar.SetHistoryButtonsVisibility();
     }
 
@@ -352,7 +360,7 @@ public sealed partial class TachoViewControl : ITachoViewControl
         objToUpdateWhenButtonsWereHidden.LanravanObj.AllPowerData = pmAllPowerResult;
         objToUpdateWhenButtonsWereHidden.LanravanObj.AllPowerData = pmAllPowerResult;
         objToUpdateWhenButtonsWereHidden.LanravanObj.DataSource.CubeId = pmAllPowerResult.CubeID;
-        StarNavigationUtilities.AddHistory(objToUpdateWhenButtonsWereHidden, ERecalcStarAllPower.SelectOtherCube);
+        StarNavigationUtilities.AddHistory(objToUpdateWhenButtonsWereHidden, ERecalcStarAllPower.ChangeCube);
         ((DocumentViewControl)DocumentViewControl).CtlToolBar.SetHistoryButtonsVisibility();
     }
 
@@ -362,8 +370,8 @@ public sealed partial class TachoViewControl : ITachoViewControl
         DocumentViewControl dc = (DocumentViewControl)DocumentViewControl;
         dc.SetCurrentStarObjAnalysisOptions(rtAllPowerResult.TempDataSource.AnalysisOptions);
 
-        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.AnalysisRow, ActualAllPowerResult.TempDataSource).ConfigureAwait(true);
-        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisRow);
+        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.AnalysisDataOptionsChanged, ActualAllPowerResult.TempDataSource).ConfigureAwait(true);
+        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisDataOptionsChanged);
         dc.CtlToolBar.SetHistoryButtonsVisibility();
     }
 
@@ -375,8 +383,8 @@ public sealed partial class TachoViewControl : ITachoViewControl
         dc.SetCurrentStarObjAnalysisOptions(rtAllPowerResult.TempDataSource.AnalysisOptions);
 
         await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.AnalysisPeriod, ActualAllPowerResult.TempDataSource);
-        // The period change is recorded in history with the AnalysisRow kind, not AnalysisPeriod.
-        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisRow);
+        // The period change is recorded in history with the AnalysisDataOptionsChanged kind, not AnalysisPeriod.
+        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisDataOptionsChanged);
        dc.CtlToolBar.SetHistoryButtonsVisibility();
     }
 
@@ -387,8 +395,8 @@ public sealed partial class TachoViewControl : ITachoViewControl
         DocumentViewControl dc = (DocumentViewControl)DocumentViewControl;
         dc.SetCurrentStarObjAnalysisOptions(rtAllPowerResult.TempDataSource.AnalysisOptions);
 
-        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.AnalysisCol, ActualAllPowerResult.TempDataSource);
-        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisCol);
+        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.SetScaleOption, ActualAllPowerResult.TempDataSource);
+        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.SetScaleOption);
         dc.CtlToolBar.SetHistoryButtonsVisibility();
     }
     #endregion Public Methods
@@ -499,7 +507,7 @@ public sealed partial class TachoViewControl : ITachoViewControl
 
     private async void MenuItemColSubset_ClickAsync(object sender, RoutedEventArgs e) { await rtResultViewControl.ColumnSubset(); }
 
-    private async void MenuItemRecalculate_ClickAsync(object sender, RoutedEventArgs e) { await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.GetFont, rtAllPowerResult.TempDataSource); }
+    private async void MenuItemRecalculate_ClickAsync(object sender, RoutedEventArgs e) { await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.Recalc, rtAllPowerResult.TempDataSource); }
 
     private async void MenuItemOptions_ClickAsync(object sender, RoutedEventArgs e)
     {
@@ -563,7 +571,7 @@ public sealed partial class TachoViewControl : ITachoViewControl
         // These flags tell the ad-hoc view that it was opened from runtime.
         NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
         NavigationTemporaryHelper.WasAnalyseDocumentLaunchedFromRuntime = true;
-        nv.NavigateToView(NavigationConstants.PageKeysEnum.AdHocView, new List<object> { navigationParameters });
+        nv.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object> { navigationParameters });
     }
 
     #endregion Protected Methods
@@ -1125,11 +1133,11 @@ public sealed partial class TachoViewControl : ITachoViewControl
                                            switch (pmAxisType)
                                            {
                                                case AxisType.RowAxis:
-                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilteredRows);
+                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilterRowDimensionsRecalcData);
                                                    break;
 
                                                case AxisType.ColAxis:
-                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilteredCols);
+                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilterColumnDimensionsRecalcData);
                                                    break;
                                            }
 
