@@ -20,9 +20,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Controls.Table;
 using PrinoVia.Helpers;
 using static GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
-using static SolriNia.WPF.Helpers.TableHelpers;
-using static BelveRio.Helpers.ColorAndExcelColorHelpers;
-using static BelveRio.Infrastructure.ExceptionHelper;
 using static SolriNia.WPF.Helpers.StaticInstances;
 
 namespace SolriNia.WPF.Table;
@@ -343,7 +340,7 @@ public partial class TableViewControl : ITableViewControl
         // NavigateToView.
         NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
         NavigationTemporaryHelper.WasAnalyseDocumentLaunchedFromRuntime = true;
-        lcNavigation.NavigateToView(NavigationConstants.PageKeysEnum.AdHocAnalysis, new List<object> { lcNParam });
+        lcNavigation.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object> { lcNParam });
     }
 
     #endregion private Methods
