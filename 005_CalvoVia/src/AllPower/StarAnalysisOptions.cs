@@ -369,6 +369,27 @@ namespace CalvoVia.AllPower
             Singular = 9
         };
 
+        /// <summary>
+        /// Index of a scaling choice in the scaling combo lists: None, Units (automatic), Thousand,
+        /// Million, Milliard
+        /// </summary>
+        public enum EAnalysisScalingOptions
+        {
+            None,
+            Units,
+            Thousand,
+            Million,
+            Milliard
+        };
+
+        /// <summary>
+        /// Index of the decimals choice in the decimals combo lists; None is the first entry
+        /// </summary>
+        public enum EAnalysisDecimalOptions
+        {
+            None
+        };
+
       /// <summary>
       /// The numbers in ProtoMember attributes are the keys stored in serialized data. They must
       /// stay fixed, and a number must not be reused for a member of another type, or previously
