@@ -7,6 +7,8 @@ using System.Globalization;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Data;
+using System.Windows.Media.Imaging;
+using GalmeVo.WPF.CommonControls.Helpers;
 using Unity;
 
 namespace SolriNia.WPF.Converters
@@ -25,6 +27,29 @@ namespace SolriNia.WPF.Converters
             // Resolved once at construction. This requires prior registration and the concrete
             // WcfConnector type.
             _wcfConnector = (WcfConnector)WcfStaticInstances.Container.Resolve<IWcfConnector>();
+        }
+
+        /// <summary>
+        /// Gives the icon image of a theme: public themes that are visible to additional groups,
+        /// other public themes and private themes each get their own image.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value is LanravanTheme lanravanTheme)
+            {
+                string imageName = "theme_private.png";
+
+                if (lanravanTheme.IsPublic)
+                {
+                    imageName = UserInfosAcessHelper.IsAdditionalVisibilityTheme(lanravanTheme.GroupId, _wcfConnector.ExtendedUserInfos)
+                        ? "theme_public_additional.png"
+                        : "theme_public.png";
+                }
+
+                return new BitmapImage(new Uri(imagePath + imageName));
+            }
+
+            return null;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -12,7 +12,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
-using CalvoVia.SymbolKit;
 using CalvoVia.Themes;
 using DataType = GalmeVo.WPF.Localization.DataType;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;

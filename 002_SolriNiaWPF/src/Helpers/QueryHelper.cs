@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Xml.Serialization;
 using GalmeVo.WPF.CommonControls.Controls.Query;
-using BelveRio.AllPower;
 using BelveRio.Helpers;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
@@ -963,7 +962,7 @@ namespace SolriNia.WPF.Helpers
             IndicateChange(true);
             ReArrangeMultiDocument(pmMultiDocDefChanged);
 
-            var lcModiyMultiDocDefServerAction = ServerActionHelper.CreateModifyMultiDocDefServerAction(pmMultiDocDefChanged,
+            var lcModiyMultiDocDefServerAction = BelveRio.Helpers.ServerActionHelper.CreateModifyMultiDocDefServerAction(pmMultiDocDefChanged,
                 rtDocumentViewControl.MasterAllPowerResult, rtDocumentViewControl.LanravanTheme);
             await rtDocumentViewControl.ExecuteServerActionAsync(lcModiyMultiDocDefServerAction, default(CancellationToken), "");
 
