@@ -1,4 +1,3 @@
-using GalmeVo.WPF.CommonControls.Coordination;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation;
 using GalmeVo.WPF.StaticHelpers;
@@ -14,9 +13,7 @@ using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Controls.Graph;
 using CalvoVia.Controls.MultiDoc;
-using CalvoVia.Documents;
 using CalvoVia.MetaInfos;
-using CalvoVia.Templates;
 using CalvoVia.Themes;
 using Syncfusion.UI.Xaml.Charts;
 using System;

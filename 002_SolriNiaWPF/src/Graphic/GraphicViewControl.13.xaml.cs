@@ -28,7 +28,6 @@ using PrinoVia.Helpers;
 using CalvoVia;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
-using CalvoVia.Controls.Components;
 using CalvoVia.Controls.Graph;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;

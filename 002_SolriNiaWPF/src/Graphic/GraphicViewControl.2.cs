@@ -16,36 +16,24 @@ using VelnoNia.PresInterfaces;
 using CalvoVia.Controls;
 using CalvoVia.Controls.Graph;
 using VelnoNia;
-using CalvoVia.Structures;
 using PrinoVia.Helpers;
 using SolriNia.WPF.Document;
 using CalvoVia.Appearance;
 using CalvoVia.AllPower;
-using CalvoVia.Interfaces;
 using System.Windows.Threading;
 using System.Windows.Markup;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Media.Effects;
 
 using System.Windows.Documents;
-using static VelnoNia.Helpers.LocalizationToBusinessHelper;
-using VelnoNia.CtrlInterfaces.EventArgs;
-using VelnoNia.Exceptions;
 using System.IO;
 
-using System.Windows.Data.Exceptions;
 using Unity;
 using System.Windows.Interop;
-using GalmeVo.WPF.Presentation.EventArgs;
 using GalmeVo.WPF.SyncfusionControls.Helpers;
-using SolriNia.WPF.Graphic.Converters;
-using SolriNia.WPF.Helpers.EventArgs;
 
 using GalmeVo.WPF.StaticHelpers;
 using VelnoNia.Helpers;
-using SolriNia.WPF.Helpers.DrilldownHelper;
-using SolriNia.WPF.Save;
-using BelveRio.Presentation;
 using System.Xml.Linq;
 using Localization = GalmeVo.WPF.Localization.Localization;
 using Syncfusion.UI.Xaml.Charts;
@@ -53,34 +41,22 @@ using GalmeVo.WPF.Localization;
 using GalmeVo.Resources.Localization;
 
 using System.Windows.Media.TextFormatting;
-using static VelnoNia.Helpers.BusinessToLocalizationHelper;
-using CalvoVia.Appearance.Fonts;
-using static VelnoNia.Helpers.LocalizedStringsHelper;
-using SolriNia.WPF.Helpers.ContextMenu;
 using System.Windows.Markup.Localizer;
 using System.Windows.Media.Converters;
 
 using Microsoft.Win32.SafeHandles;
-using GalmeVo.WPF.Presentation.Helpers.Preview;
 using BelveRio.Infrastructure;
-using SolriNia.WPF.Graphic.Structures;
-using GalmeVo.WPF.Localization.XamlAddOns;
 using GalmeVo.WPF.Presentation.Helpers;
-using CalvoVia.ProcessEngine;
 using Syncfusion.UI.Xaml.Charts.Helpers;
 using Syncfusion.UI.Xaml.Charts.Palette;
 using System.Windows.Media.Animation;
 using static SolriNia.WPF.StaticHelpers.MediaGeneralHelper;
-using GalmeVo.WPF.CommonControls.Convertors;
 using Syncfusion.UI.Xaml.Maps;
-using CalvoVia.Appearance.CharacterAppearance;
 using VelnoNia.Localization.Helpers;
 using CalvoVia.ProcessEngine.Helpers;
-using CalvoVia.Controls.Chart;
 using CalvoVia.Appearance.Fonts.CellFormats;
 using Syncfusion.UI.Xaml.Charts.Model;
 using SolriNia.WPF.Models;
-using SolriNia.WPF.Graphic.WaterfallLogic;
 
 
 namespace SolriNia.WPF.Graphic

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
-using GalmeVo.WPF.SyncfusionControls.Core;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Models;
 using SolriNia.WPF.Result;

@@ -6,7 +6,6 @@ namespace SolriNia.WPF.Graphic {
   using PrinoVia.Helpers;
   using CalvoVia;
   using CalvoVia.AllPower;
-  using CalvoVia.DataBasics;
   using Syncfusion.UI.Xaml.Charts;
   using System;
   using System.Collections.ObjectModel;

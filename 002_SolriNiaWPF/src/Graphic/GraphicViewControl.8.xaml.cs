@@ -1,9 +1,5 @@
-using GalmeVo.WPF.CommonModels.Enums;
 using GalmeVo.WPF.Localization;
-using GalmeVo.WPF.Models;
-using GalmeVo.WPF.Presentation.TreeNavigator;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.WPF.Dialogs;
 using SolriNia.WPF.Models;
 using VelnoNia.CtrlInterfaces;
 using PrinoVia.Helpers;

@@ -1,18 +1,13 @@
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.WPF.Damage;
-using SolriNia.WPF.DataStructures;
-using SolriNia.WPF.Info;
 using SolriNia.WPF.Models;
 using SolriNia.WPF.Properties;
 using VelnoNia.PresInterfaces;
-using VelnoNia.WcfInterfaces;
 using GalmeVoSyncfusionControls.LanravanChart.Events;
 using GalmeVoSyncfusionControls.LanravanChart.Normal;
 using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Graph;
-using CalvoVia.Utils;
 using Syncfusion.UI.Xaml.Charts;
 using Syncfusion.Windows.Controls;
 using System;
@@ -40,13 +35,8 @@ using VelnoNia;
 using GalmeVoSyncfusionControls.Chart;
 using ChartTypeInterleaved = GalmeVoSyncfusionControls.LanravanChart.Normal.ChartTypeInterleaved;
 using GalmeVoSyncfusionControls.LanravanChart.Combined;
-using CalvoVia.Appearance.Coloring;
- using SolriNia.WPF.Dialogs;
-using SolriNia.WPF.DataSource;
-using CalvoVia.AnalysisOptions;
 using CalvoVia.MetaInfos;
 using VelnoNia.DataStructures.Documents;
-using GalmeVo.WPF.StaticHelpers.Navigation;
 
 namespace SolriNia.WPF.Graphic
 {

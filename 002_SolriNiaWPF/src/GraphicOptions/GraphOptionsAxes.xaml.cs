@@ -8,7 +8,6 @@ using SolriNia.WPF.Graphic;
 using BelveRio.CommonControls;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
-using BelveRio.Infrastructure.Common;
 using VelnoNia;
 using PrinoVia.Helpers;
 using CalvoVia;

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonControls.Model;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Helpers;

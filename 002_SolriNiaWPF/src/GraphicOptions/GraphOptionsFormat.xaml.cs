@@ -12,7 +12,6 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Graphic;
 using BelveRio.CommonControls;
-using BelveRio.CommonLib;
 using BelveRio.Infrastructure;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;

@@ -1,4 +1,3 @@
-using SolriNia.WPF.Annotations;
 using BelveRio.CommonControls;
 using BelveRio.Helpers;
 using PrinoVia.Helpers;

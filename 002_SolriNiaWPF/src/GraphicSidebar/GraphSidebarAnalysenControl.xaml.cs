@@ -12,7 +12,6 @@ using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Graphic;
 using SolriNia.WPF.Helpers;
-using BelveRio.Extensions;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using VelnoNia;

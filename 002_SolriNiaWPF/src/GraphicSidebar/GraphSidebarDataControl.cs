@@ -18,15 +18,11 @@ using GalmeVo.WPF.CommonControls.Models;
 using SolriNia.WPF.Helpers;
 using BelveRio.CommonControls;
 using BelveRio.Helpers;
-using CalvoVia.MetaInfos.Prominences;
 using CalvoVia.Server;
-using static CalvoVia.AllPower.ProminenceAttributeTuples;
 using CalvoVia.Controls.Graph;
 using SolriNia.WPF.Graphic;
-using CalvoVia.MetaInfos.Templates;
 using Syncfusion.Data.Extensions;
 using Syncfusion.Windows.Controls.Layout;
-using CalvoVia.AllPower.Mosaic;
 using StaticInstances = SolriNia.WPF.Helpers.StaticInstances;
 
 namespace SolriNia.WPF.GraphicSidebar;
