@@ -431,7 +431,7 @@ namespace GalmeVo.WPF.StaticHelpers
             return VerticalAlignment.Center;
         }
 
-        public static SolidColorBrush GetSolidColorBrushFromArgbColor(ArgbColor pmArgbColor)
+        public static SolidColorBrush GetSolidColorBrushFromArgbColor(this ArgbColor pmArgbColor)
         {
             return LanravanBrushes(pmArgbColor);
         }
@@ -526,7 +526,7 @@ namespace GalmeVo.WPF.StaticHelpers
         /// ArgbColor takes alpha last (red, green, blue, alpha), the reverse of Color.FromArgb, and
         /// every new ArgbColor in this file follows that order. A null brush throws.
         /// </summary>
-        public static ArgbColor GetArgbColorFromBrush(SolidColorBrush pmBrush)
+        public static ArgbColor GetArgbColorFromBrush(this SolidColorBrush pmBrush)
         {
             byte alpha = ((System.Windows.Media.Color)pmBrush.GetValue(SolidColorBrush.ColorProperty)).A;
             byte red = ((System.Windows.Media.Color)pmBrush.GetValue(SolidColorBrush.ColorProperty)).R;
@@ -538,7 +538,7 @@ namespace GalmeVo.WPF.StaticHelpers
         /// <summary>
         /// A null brush is logged and answered with a fixed colour instead of throwing.
         /// </summary>
-        public static ArgbColor GetArgbColorFromBrush(System.Windows.Media.Brush pmBrush)
+        public static ArgbColor GetArgbColorFromBrush(this System.Windows.Media.Brush pmBrush)
         {
             if (pmBrush != null)
             {
@@ -1073,7 +1073,7 @@ namespace GalmeVo.WPF.StaticHelpers
             }
         }
         
-        public static string GetColorName(SolidColorBrush pmBrush)
+        public static string GetColorName(this SolidColorBrush pmBrush)
         {
             if (pmBrush != null)
             {
