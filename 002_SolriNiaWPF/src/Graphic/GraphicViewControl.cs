@@ -60,18 +60,6 @@ namespace SolriNia.WPF.Graphic;
 public partial class GraphicViewControl : UserControl, IDisposable, IGraphicViewControl {
 	#region Attributes
 
-	public bool rtAutoRotateDataPointLabels;
-	private double rtOldRangeChangeVal;
-	public NumberFormatInfo NumberFormatInfo;
-	public EChartType ChartType;
-	public PresGraphDef PresGraphDef;
-	private PresGraphDef rtGraphDef;
-	private double rtYaxisPosIntervalOffset;
-	private string rtYLabelFormatString;
-	private double rtYMax;
-	private double rtYMin;
-	private double rtSecondYMax;
-	private double rtSecondYMin;
 
 	internal SfChart rtChart;
 	#endregion

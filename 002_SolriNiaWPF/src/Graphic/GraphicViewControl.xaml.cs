@@ -118,7 +118,6 @@ namespace SolriNia.WPF.Graphic
 		private bool rtBusyChartOnLayoutUpdatedHideZeroValues = false;
 
 		private bool rtUseFastBitMapSeries;
-        private bool rtInitXRange;
         private double rtOldRangeChangeVal;
         private bool initSuppressZeroLineValues;
         private ActualRangeChangedEventArgs actualRangeChangedEventArgs;

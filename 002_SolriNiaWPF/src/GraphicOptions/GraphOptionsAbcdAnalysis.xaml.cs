@@ -5,7 +5,6 @@ using BelveRio.CommonControls;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using PrinoVia.Helpers;
-using PrinoVia.WcfClientServices.Services.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,7 +147,7 @@ namespace SolriNia.WPF.GraphicOptions
 
                 System.Runtime.CompilerServices.ConfiguredTaskAwaitable<DialogResult> task = _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
-                    DialogType = DialogType.CustomDialog,
+                    DialogType = DialogType.OkCancel,
                     Content = colorPickerDlg,
                     Width = 680,
                     Height = 540,
@@ -157,7 +156,7 @@ namespace SolriNia.WPF.GraphicOptions
                 }).ConfigureAwait(true);
                 // Blocks the UI thread until the dialog returns; ConfigureAwait(true) keeps the
                 // continuation on the dispatcher context.
-                if (task.GetAwaiter().GetResult() == DialogResult.OK)
+                if (task.GetAwaiter().GetResult() == DialogResult.Ok)
                 {
                     // Only an OK result changes the button, so cancelling keeps the previous
                     // colour.

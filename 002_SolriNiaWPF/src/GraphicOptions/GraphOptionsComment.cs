@@ -285,7 +285,7 @@ namespace SolriNia.WPF.GraphicOptions
             colorPicker.Init(fixedColor);
             var par = new DialogPar
             {
-                DialogType = DialogType.Standard,
+                DialogType = DialogType.OkCancel,
                 Content = colorPicker,
                 Width = 680,
                 Height = 540,
@@ -295,7 +295,7 @@ namespace SolriNia.WPF.GraphicOptions
 
             // Blocks on the async dialog so the caller receives the picked colour synchronously.
             // Any result other than OK returns null.
-            if (this._dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            if (this._dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 return colorPicker.GetData();
             }

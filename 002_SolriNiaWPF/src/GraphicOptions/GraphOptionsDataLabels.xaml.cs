@@ -459,7 +459,7 @@ namespace SolriNia.WPF.GraphicOptions
 				// a message loop that this call is blocking.
 				var awaiter = _dialogService.ShowDialogWithResultAsync(new DialogPar()
 				{
-					DialogType = DialogType.Custom,
+					DialogType = DialogType.OkCancel,
 					Content = dlg,
 					Width = 680,
 					Height = 540,
@@ -468,7 +468,7 @@ namespace SolriNia.WPF.GraphicOptions
 				})
 					.ConfigureAwait(true)
 					.GetAwaiter();
-				if (awaiter.GetResult() == DialogResult.OK)
+				if (awaiter.GetResult() == DialogResult.Ok)
 				{
 					// Only the button brush changes here. The chart definition picks up the colour
 					// in UpdateGraphDef, which reads the brush back.

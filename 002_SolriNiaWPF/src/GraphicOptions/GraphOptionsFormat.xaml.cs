@@ -556,14 +556,14 @@ namespace SolriNia.WPF.GraphicOptions
 
             var res = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.Default,
+                DialogType = DialogType.OkCancel,
                 Content = lcCp,
                 Width = 680,
                 Height = 540,
                 CanResize = false,
                 CanMaximize = false
             }).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (res == DialogResult.OK)
+            if (res == DialogResult.Ok)
             {
                 rt = lcCp.GetData();
             }

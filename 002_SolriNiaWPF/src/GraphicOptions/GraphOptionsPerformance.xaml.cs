@@ -6,7 +6,6 @@ using GalmeVo.WPF.Localization;
 using BelveRio.CommonControls;
 using PrinoVia.Helpers;
 using CalvoVia.Controls.Graph;
-using static BelveRio.Helper.LayoutHelper;
 
 namespace SolriNia.WPF.GraphicOptions
 {

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using BelveRio.CommonControls;
 using BelveRio.Helpers;
 using PrinoVia.Helpers;

@@ -107,8 +107,8 @@ namespace SolriNia.WPF.GraphicOptions
         {
             // The combo is cleared first, so calling Init again does not add the entries twice.
             cmbExplosionValue.Items.Clear();
-            cmbExplosionValue.FillComboWithEnum<PresGraphDef.ExplodingMode>("ExplodingMode");
-            cmbExplosionValue.SelectItemInComboBox<PresGraphDef.ExplodingMode>(pmSelItem);
+            GalmeVo.WPF.CommonControls.Helpers.GeneralHelper.FillComboWithEnum<PresGraphDef.ExplodingMode>(cmbExplosionValue, "ExplodingMode");
+            GalmeVo.WPF.CommonControls.Helpers.GeneralHelper.SelectItemInComboBox<PresGraphDef.ExplodingMode>(cmbExplosionValue, pmSelItem);
         }
 
         /// <summary>
