@@ -850,7 +850,7 @@ namespace SolriNia.WPF.Helpers
       /// True when any ultimate row is a line, stock or area chart. This does not compare against
       /// the main chart type.
       /// </summary>
-      public static bool IsCombinationUltimateChartWithLineType(CalvoVia.AllPower.AllPowerResult pmAllPowerResult)
+      public static bool IsCombinationUltimateChartWithLineType(this CalvoVia.AllPower.AllPowerResult pmAllPowerResult)
       {
          try
          {
@@ -867,6 +867,39 @@ namespace SolriNia.WPF.Helpers
                   {
                      // Combination found
                      return true;
+                  }
+               }
+            }
+            return false;
+         }
+         catch (Exception ex)
+         {
+            Logger.Log(ex);
+            return false;
+         }
+      }
+
+      /// <summary>
+      /// True when, without ultimate rows, a deviant entry of pmGraphDef that matches the first
+      /// member id of a dataset row draws that row as a line, stock or area chart.
+      /// </summary>
+      public static bool HasLineTypeInDeviationRows(this CalvoVia.AllPower.AllPowerResult pmAllPowerResult, CalvoVia.Controls.Graph.PresGraphDef pmGraphDef)
+      {
+         try
+         {
+            if (pmAllPowerResult.TempDataSource?.UseUltimateRows != true && pmGraphDef?.ChartTypeDeviant?.Count > 0)
+            {
+               foreach (var row in pmAllPowerResult.StarDataset.Rows)
+               {
+                  foreach (var deviantChart in pmGraphDef.ChartTypeDeviant)
+                  {
+                     if (row.MemIdTupel[0].Equals(deviantChart.ElementId) &&
+                         (deviantChart.ChartType == CalvoVia.AllPower.EChartType.Line ||
+                          deviantChart.ChartType == CalvoVia.AllPower.EChartType.Stock ||
+                          deviantChart.ChartType == CalvoVia.AllPower.EChartType.Area))
+                     {
+                        return true;
+                     }
                   }
                }
             }
