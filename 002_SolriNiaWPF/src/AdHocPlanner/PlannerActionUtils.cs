@@ -13,8 +13,6 @@ using VelnoNia.PresInterfaces;
 using PrinoVia.Helpers;
 using CalvoVia;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.Charts;
-using CalvoVia.Constants;
 using CalvoVia.MetaInfos;
 using CalvoVia.Planner;
 using StarObjects = GalmeVo.WPF.StarObjects;

@@ -350,8 +350,8 @@ public partial class PlannerControlTreeNavigator : UserControl {
                 new DialogPar {
                     Content =
                         string.Format("WrongPlannerType".GetLocalized(), copySplashTypeIn),
-                    DialogType = DialogType.Warning,
-                    DialogIcon = DialogIcon.ExclamationMark,
+                    DialogType = DialogType.Ok,
+                    DialogIcon = DialogIcon.Warning,
                     Height = 250,
                     Width = 450
                 }
@@ -710,7 +710,7 @@ public partial class PlannerControlTreeNavigator : UserControl {
             Content = lcSimpleDialog,
             Width = 530,
             Height = 250,
-            DialogType = DialogType.OkCancelAdd,
+            DialogType = DialogType.AddCancel,
             CanExecuteOkFunc = lcSimpleDialog.CanExecuteOkFunc
         }).ConfigureAwait(true);
         var dialogResult = lcAddDialogWorkflowTask.GetAwaiter().GetResult();
@@ -802,7 +802,7 @@ public partial class PlannerControlTreeNavigator : UserControl {
             Content = lcSimpleDialog,
             Width = 500,
             IsLocalized = false,
-            DialogType = DialogType.OkCancelRename,
+            DialogType = DialogType.RenameCancel,
             CanExecuteOkFunc=lcSimpleDialog.CanExecuteOkFunc
         }).ConfigureAwait(true);
         var dialogResult = lcRenameDialogWorkflowTask.GetAwaiter().GetResult();

@@ -306,7 +306,7 @@ namespace SolriNia.WPF.AdHocStatusBar
                     {
                         Content = "ThemeItemNotFound",
                         DialogIcon = DialogIcon.Info,
-                        DialogType = DialogType.OkOnly,
+                        DialogType = DialogType.Ok,
                     };
                     _dialogService.ShowDialogWithResultAsync(dp2).ConfigureAwait(true);
                 }

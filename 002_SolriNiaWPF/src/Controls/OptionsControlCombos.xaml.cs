@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using Microsoft.Win32.SafeHandles;
 using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
-using GalmeVo.WPF.CommonControls.Misc;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Helpers;
@@ -1055,7 +1054,7 @@ namespace SolriNia.WPF.Controls
 
             var dialogPar = new DialogPar
             {
-                DialogType = DialogType.CenterOwner,
+                DialogType = DialogType.OkCancel,
                 Content = dlg,
                 Width = 680,
                 Height = 540,
@@ -1069,7 +1068,7 @@ namespace SolriNia.WPF.Controls
                 .ShowDialogWithResultAsync(dialogPar)
                 .ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (dialogResult == DialogResult.OK)
+            if (dialogResult == DialogResult.Ok)
             {
                 return dlg.GetData();
             }

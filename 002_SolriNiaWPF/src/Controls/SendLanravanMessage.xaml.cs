@@ -233,8 +233,8 @@ namespace SolriNia.WPF.Controls
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = $"{result.ServerResult}",
-                        DialogIcon = DialogIcon.Critical,
-                        DialogType = DialogType.OK
+                        DialogIcon = DialogIcon.Error,
+                        DialogType = DialogType.Ok
                     }).ConfigureAwait(true);
                 else
                 {

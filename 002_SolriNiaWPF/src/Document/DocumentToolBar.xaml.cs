@@ -33,7 +33,6 @@ using BelveRio.Infrastructure;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
-using PrinoVia.AdhocPresentation;
 using CalvoVia.AllPower;
 using CalvoVia.Controls;
 using CalvoVia.Controls.MultiDoc;

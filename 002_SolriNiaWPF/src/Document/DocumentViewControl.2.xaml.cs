@@ -1,15 +1,11 @@
 #nullable disable
-using GalmeVo.WPF.CommonControls.ModalDialog;
 using GalmeVo.WPF.CommonModels;
-using GalmeVo.WPF.Document;
-using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Presentation;
 using SolriNia.WPF.Graphic;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Result;
 using SolriNia.WPF.Table;
 using SolriNia.WPF.Theme;
-using SolriNia.WPF.Toolbox;
 using SolriNia.WPF.UltimatePreview;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;

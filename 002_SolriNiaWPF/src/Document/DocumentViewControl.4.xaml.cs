@@ -1,6 +1,5 @@
 using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonControls.Primitives;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Helpers;
@@ -13,7 +12,6 @@ using VelnoNia.PresInterfaces;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.AllPower.RecalcStarAllPower;
-using CalvoVia.AllPower.UltimatePreview;
 using CalvoVia.AllPower.UltimatePreview.SummaryObject;
 using CalvoVia.Controls.MultiDoc;
 using CalvoVia.MetaInfos;

@@ -616,7 +616,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl
         {
             Content = lcContent,
             Title = "LANRAVAN.starlight+",
-            DialogType = DialogType.MsgBox_1Button,
+            DialogType = DialogType.Ok,
             DialogIcon = DialogIcon.Warning,
             CanMaximize = false,
             CanResize = false

@@ -12,14 +12,11 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.SyncfusionControls.WPF;
-using SolriNia.WPF.Chart;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.MapOptions;
 using SolriNia.WPF.Query;
 using SolriNia.WPF.Result;
-using SolriNia.WPF.Tree;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using CalvoVia;
@@ -27,12 +24,10 @@ using CalvoVia.AllPower;
 using CalvoVia.Controls.Map;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
-using GalmeVo.WPF.CommonModels.Helpers;
 using BelveRio.Models;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.Delegates;
-using VelnoNia.Helper;
 using VelnoNia.PresInterfaces;
 using PrinoVia;
 using PrinoVia.Helpers;
@@ -225,8 +220,8 @@ namespace SolriNia.WPF.Map
                                 {
                                     Content = lcSorry,
                                     Title = "LANRAVAN.starlight+",
-                                    DialogType = DialogType.OK,
-                                    DialogIcon = DialogIcon.Information,
+                                    DialogType = DialogType.Ok,
+                                    DialogIcon = DialogIcon.Info,
                                     CanMaximize = false,
                                     CanResize = false
                                 });
@@ -591,7 +586,7 @@ namespace SolriNia.WPF.Map
 
                     if (await _dialogService.ShowDialogWithResultAsync(lcTreeOptionsControl,
                             "AcceptChanges".GetLocalized(), "cancel".GetLocalized(), 950, 660, null, 500,
-                            950) == DialogResult.OK)
+                            950) == DialogResult.Ok)
                     {
                         lcTreeOptionsControl.UpdateOptions();
 

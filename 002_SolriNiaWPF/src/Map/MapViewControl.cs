@@ -11,24 +11,18 @@ using System.Windows.Media;
 using GalmeVo.WPF.AppInfrastructure.Controls;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
-using GalmeVo.WPF.SyncfusionControls.EventModel;
 using GalmeVo.WPF.SyncfusionControls.Helpers;
-using GalmeVo.WPF.SyncfusionControls.TreeNavigator;
 using GalmeVo.WPF.Presentation.Helpers;
-using GalmeVo.WPF.Presentation.Mapping;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Result;
 using BelveRio.Infrastructure;
-using BelveRio.Interfaces;
 using VelnoNia.CtrlInterfaces;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Map;
-using CalvoVia.DataConnector;
-using CalvoVia.Interfaces;
 
 namespace SolriNia.WPF.Map;
 
@@ -529,7 +523,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			{
 				_ = _dialogService.ShowDialogWithResultAsync(new DialogPar
 				{
-					DialogType = DialogType.Info,
+					DialogType = DialogType.Ok,
 					DialogIcon = DialogIcon.Error,
 					Content = ex.Message,
 					CanResize = false

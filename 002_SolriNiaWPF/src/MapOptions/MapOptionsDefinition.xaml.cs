@@ -408,7 +408,7 @@ namespace SolriNia.WPF.MapOptions
             // context. A null return means the user cancelled.
             var lResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.DialogOkCancel,
+                DialogType = DialogType.OkCancel,
                 Content = colorPicker,
                 Width = 680,
                 Height = 540,
@@ -681,7 +681,7 @@ namespace SolriNia.WPF.MapOptions
             var lTask = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = pmText,
-                DialogType = DialogType.DialogOk,
+                DialogType = DialogType.Ok,
                 DialogIcon = DialogIcon.Warning,
                 CanResize = false
             });
@@ -771,7 +771,7 @@ namespace SolriNia.WPF.MapOptions
                 var lResult = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = "DeleteMapRanges".GetLocalized(),
-                    DialogType = DialogType.DialogYesNo,
+                    DialogType = DialogType.YesNo,
                     DialogIcon = DialogIcon.Warning,
                     CanResize = false
                 }).ConfigureAwait(true).GetAwaiter().GetResult();

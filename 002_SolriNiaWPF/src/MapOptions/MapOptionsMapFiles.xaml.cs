@@ -557,8 +557,8 @@ namespace SolriNia.WPF.MapOptions
                 var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = content,
-                    DialogType = DialogType.Question,
-                    DialogIcon = DialogIcon.Information2,
+                    DialogType = DialogType.OkCancel,
+                    DialogIcon = DialogIcon.Info,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 500
@@ -569,13 +569,13 @@ namespace SolriNia.WPF.MapOptions
                     _dialogService.ShowDialogWithResultAsync(new DialogPar()
                     {
                         Content = "KmzOutputFolder".GetLocalized(),
-                        DialogType = DialogType.Information,
+                        DialogType = DialogType.Ok,
                         CanMaximize = false,
                         CanResize = false,
-                        DialogIcon = DialogIcon.Information
+                        DialogIcon = DialogIcon.Info
                     }).ConfigureAwait(true);
                     System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
-                    if (folderBrowserDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    if (folderBrowserDialog1.ShowDialog() == System.Windows.Forms.DialogResult.Ok)
                     {
                         // The KMZ's "doc.kml" is extracted into a "$tempkml" subfolder of the
                         // chosen folder. If the archive has no such entry, no file exists and the
@@ -616,8 +616,8 @@ namespace SolriNia.WPF.MapOptions
                                     _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                     {
                                         Content = content,
-                                        DialogType = DialogType.Information,
-                                        DialogIcon = DialogIcon.Information2,
+                                        DialogType = DialogType.Ok,
+                                        DialogIcon = DialogIcon.Info,
                                         CanDownSize = false,
                                         CanMaximize = false,
                                         Width = 500,
@@ -646,8 +646,8 @@ namespace SolriNia.WPF.MapOptions
                                     _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                     {
                                         Content = content,
-                                        DialogType = DialogType.Information,
-                                        DialogIcon = DialogIcon.Information2,
+                                        DialogType = DialogType.Ok,
+                                        DialogIcon = DialogIcon.Info,
                                         CanDownSize = false,
                                         CanMaximize = false,
                                         Width = 500,
@@ -665,8 +665,8 @@ namespace SolriNia.WPF.MapOptions
                                     result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                     {
                                         Content = content,
-                                        DialogType = DialogType.Question,
-                                        DialogIcon = DialogIcon.Information2,
+                                        DialogType = DialogType.OkCancel,
+                                        DialogIcon = DialogIcon.Info,
                                         CanDownSize = false,
                                         CanMaximize = false,
                                         Width = 500
@@ -705,8 +705,8 @@ namespace SolriNia.WPF.MapOptions
                                                 _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                                 {
                                                     Content = content,
-                                                    DialogType = DialogType.Information,
-                                                    DialogIcon = DialogIcon.Information2,
+                                                    DialogType = DialogType.Ok,
+                                                    DialogIcon = DialogIcon.Info,
                                                     CanDownSize = false,
                                                     CanMaximize = false,
                                                     Width = 600,
@@ -732,7 +732,7 @@ namespace SolriNia.WPF.MapOptions
                                             _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                             {
                                                 Content = "CreatePhysicalFilesError".GetLocalized(),
-                                                DialogType = DialogType.Information,
+                                                DialogType = DialogType.Ok,
                                                 CanMaximize = false,
                                                 CanResize = false,
                                                 DialogIcon = DialogIcon.Error
@@ -764,8 +764,8 @@ namespace SolriNia.WPF.MapOptions
             var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = content,
-                    DialogType = DialogType.Question,
-                    DialogIcon = DialogIcon.Information2,
+                    DialogType = DialogType.OkCancel,
+                    DialogIcon = DialogIcon.Info,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 500
@@ -781,7 +781,7 @@ namespace SolriNia.WPF.MapOptions
                     Content = uc,
                     Height = 480,
                     Width = 600,
-                    DialogType = DialogType.Question,
+                    DialogType = DialogType.OkCancel,
                     CanResize = false,
                     CanMaximize = false,
                     
@@ -849,8 +849,8 @@ namespace SolriNia.WPF.MapOptions
                                             _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                             {
                                                 Content = string.Format(questionContent, rtMapDef.MapRanges.Ranges.Count),
-                                                DialogType = DialogType.Question,
-                                                DialogIcon = DialogIcon.Information2,
+                                                DialogType = DialogType.OkCancel,
+                                                DialogIcon = DialogIcon.Info,
                                                 CanDownSize = false,
                                                 CanMaximize = false,
                                                 Width = 500
@@ -865,8 +865,8 @@ namespace SolriNia.WPF.MapOptions
                                                     new DialogPar()
                                                     {
                                                         Content = string.Format(questionContent, rtMapDef.MapRanges.Ranges.Count),
-                                                        DialogType = DialogType.Question,
-                                                        DialogIcon = DialogIcon.Information2,
+                                                        DialogType = DialogType.OkCancel,
+                                                        DialogIcon = DialogIcon.Info,
                                                         CanDownSize = false,
                                                         CanMaximize = false,
                                                         Width = 500
@@ -892,8 +892,8 @@ namespace SolriNia.WPF.MapOptions
                                                     _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                                     {
                                                         Content = string.Format(questionContent, rtMapDef.MapRanges.Ranges.Count),
-                                                        DialogType = DialogType.Question,
-                                                        DialogIcon = DialogIcon.Information2,
+                                                        DialogType = DialogType.OkCancel,
+                                                        DialogIcon = DialogIcon.Info,
                                                         CanDownSize = false,
                                                         CanMaximize = false,
                                                         Width = 500
@@ -1060,8 +1060,8 @@ namespace SolriNia.WPF.MapOptions
                                     {
                                         Content =
                                             string.Format(content, rtMapDef.MapRanges.Ranges.Count),
-                                        DialogType = DialogType.Question,
-                                        DialogIcon = DialogIcon.Information2,
+                                        DialogType = DialogType.OkCancel,
+                                        DialogIcon = DialogIcon.Info,
                                         CanDownSize = false,
                                         CanMaximize = false,
                                         Width = 500
@@ -1079,8 +1079,8 @@ namespace SolriNia.WPF.MapOptions
                                         {
                                             Content = string.Format(content,
                                                 rtMapDef.MapRanges.Ranges.Count),
-                                            DialogType = DialogType.Question,
-                                            DialogIcon = DialogIcon.Information2,
+                                            DialogType = DialogType.OkCancel,
+                                            DialogIcon = DialogIcon.Info,
                                             CanDownSize = false,
                                             CanMaximize = false,
                                             Width = 500
@@ -1108,8 +1108,8 @@ namespace SolriNia.WPF.MapOptions
                                         {
                                             Content = string.Format(content,
                                                 rtMapDef.MapRanges.Ranges.Count),
-                                            DialogType = DialogType.Question,
-                                            DialogIcon = DialogIcon.Information2,
+                                            DialogType = DialogType.OkCancel,
+                                            DialogIcon = DialogIcon.Info,
                                             CanDownSize = false,
                                             CanMaximize = false,
                                             Width = 500
@@ -1165,7 +1165,7 @@ namespace SolriNia.WPF.MapOptions
                 _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = "WrongDataType".GetLocalized(),
-                    DialogType = DialogType.Information,
+                    DialogType = DialogType.Ok,
                     DialogIcon = DialogIcon.Error,
                     CanDownSize = false,
                     CanMaximize = false
@@ -1203,8 +1203,8 @@ namespace SolriNia.WPF.MapOptions
             var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = "DeleteAllEntries".GetLocalized(),
-                DialogType = DialogType.Question,
-                DialogIcon = DialogIcon.Information2,
+                DialogType = DialogType.OkCancel,
+                DialogIcon = DialogIcon.Info,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 500
@@ -1245,7 +1245,7 @@ namespace SolriNia.WPF.MapOptions
             var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = mod,
-                DialogType = DialogType.SaveCancel,
+                DialogType = DialogType.OkCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Height = 580,

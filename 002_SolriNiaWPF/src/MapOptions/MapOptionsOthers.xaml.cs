@@ -181,7 +181,7 @@ namespace SolriNia.WPF.MapOptions
             lclDialogContent.Init(pmColor: fixedColor);
             DialogPar lclDialogPar = new DialogPar
             {
-                DialogType = DialogType.CuteDialogControl,
+                DialogType = DialogType.OkCancel,
                 Content = lclDialogContent,
                 Width = 680,
                 Height = 540,
@@ -194,7 +194,7 @@ namespace SolriNia.WPF.MapOptions
             DialogResult lclResult = lclTask.ConfigureAwait(continueOnCapturedContext: true).GetAwaiter().GetResult();
 
             // Cancelling returns null, so the caller keeps the current colour.
-            return lclResult == DialogResult.OK ? lclDialogContent.GetData() : null;
+            return lclResult == DialogResult.Ok ? lclDialogContent.GetData() : null;
         }
 
         private void NupdRowKeyNumberOnValueChanged(object sender, RoutedPropertyChangedEventArgs<double?> e)

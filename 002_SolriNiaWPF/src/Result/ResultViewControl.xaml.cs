@@ -2,7 +2,6 @@ using GalmeVo.WPF.CommonControls.Controls.Slicer;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.SyncfusionControls.Result;
 using SolriNia.WPF.AdHocPlanner;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Graphic;
@@ -17,13 +16,11 @@ using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
 using PrinoVia.Helpers;
-using CalvoVia.AllDesigner;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using CalvoVia.Planner;
 using CalvoVia.Project;
-using CalvoVia.Table;
 using CalvoVia.Themes;
 using Microsoft.Win32.SafeHandles;
 using Syncfusion.Windows.Tools.Controls;
@@ -49,7 +46,6 @@ using Grid = System.Windows.Controls.Grid;
 using GridSplitter = System.Windows.Controls.GridSplitter;
 using MessageBox = System.Windows.MessageBox;
 using TextBox = System.Windows.Controls.TextBox;
-using SolriNia.WPF.Result.imps;
 using Process = System.Diagnostics.Process;
 using Syncfusion.Windows.Controls.Grid;
 
@@ -251,7 +247,7 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
             if (sb.Length > 0)
             {
                 var info = $"{"PleaseDisableMultiSlicer".GetLocalized()}\n{sb}";
-                var dialogPar = new DialogPar { Content = info, DialogType = DialogType.Info, DialogIcon = DialogIcon.Exclamation, CanResize = false, CanMaximize = false };
+                var dialogPar = new DialogPar { Content = info, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanResize = false, CanMaximize = false };
                 // The dialog is not awaited, so the caller returns while the message is still
                 // shown.
                 _dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true);
@@ -287,7 +283,7 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
                 if (_dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = cont,
-                    DialogType = DialogType.Question,
+                    DialogType = DialogType.YesNo,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 600,
@@ -363,7 +359,7 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
                 if (_dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = text,
-                    DialogType = DialogType.Question,
+                    DialogType = DialogType.YesNo,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 600,
@@ -765,8 +761,8 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = extDefCheck,
-                        DialogType = DialogType.Info,
-                        DialogIcon = DialogIcon.Exclamation,
+                        DialogType = DialogType.Ok,
+                        DialogIcon = DialogIcon.Warning,
                         Height = 300,
                         Width = 500,
                         CanDownSize = false

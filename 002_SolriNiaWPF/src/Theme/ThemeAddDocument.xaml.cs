@@ -1,19 +1,13 @@
-using SolriNia.WPF.Services;
 using Microsoft.Win32.SafeHandles;
 using GalmeVo.WPF.CommonControls.Controls.Common;
 using GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational;
-using GalmeVo.WPF.CommonControls.Controls.Common.Wpf;
 using GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.StaticHelpers;
-using BelveRio.AbstractClasses;
-using BelveRio.Classes;
-using BelveRio.Exceptions;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
-using BelveRio.Wcf;
 using VelnoNia.PresInterfaces;
 using PrinoVia;
 using PrinoVia.Helpers;
@@ -30,14 +24,12 @@ using System.Windows.Input;
 using System.Windows.Media;
 using CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.Table;
-using CalvoVia.Enums;
 using CalvoVia.MetaInfos;
 using CalvoVia.Themes;
 using Unity;
 
 using System.Diagnostics.CodeAnalysis;
 using CalvoVia.Controls;
-using GalmeVo.WPF.StaticHelpers.WorkingResources;
 
 namespace SolriNia.WPF.Theme
 {
@@ -799,7 +791,7 @@ namespace SolriNia.WPF.Theme
                 if (await _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = mikboxLines,
-                    DialogType = DialogType.Custom,
+                    DialogType = DialogType.OkCancel,
                     Height = 320,
                     Width = 650,
                     CanMaximize = false,
@@ -823,7 +815,7 @@ namespace SolriNia.WPF.Theme
                 if (await _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = mikboxLines,
-                    DialogType = DialogType.Custom,
+                    DialogType = DialogType.OkCancel,
                     Height = 340,
                     Width = 400,
                     CanMaximize = false,
@@ -880,7 +872,7 @@ namespace SolriNia.WPF.Theme
                 }
                 var folderSelect = new WinFormsHelper(false);
                 folderSelect.SetInitialDirectory(directoryInfo.FullName + "\\");
-                if (folderSelect.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (folderSelect.ShowDialog() != System.Windows.Forms.DialogResult.Ok)
                 {
                     return;
                 }

@@ -281,7 +281,7 @@ public partial class ThemeEditDocument
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
             Content = dialog,
-            DialogType = DialogType.AdHocPlugin3,
+            DialogType = DialogType.OkCancel,
             Height = 580,
             Width = 620,
             CanMaximize = false,
@@ -290,7 +290,7 @@ public partial class ThemeEditDocument
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
         //Settings were saved
-        if(result == DialogResult.OK)
+        if(result == DialogResult.Ok)
         {
             // The specs are replaced only on OK, so cancelling leaves the table definition as it
             // was.
@@ -313,7 +313,7 @@ public partial class ThemeEditDocument
         var dialogParams = new DialogPar
         {
             Content = optionsControlRelDatasourceDialog,
-            DialogType = DialogType.AdHocPlugin3,
+            DialogType = DialogType.OkCancel,
             Height = 580,
             Width = 620,
             CanMaximize = false,
@@ -322,7 +322,7 @@ public partial class ThemeEditDocument
 
         var result = _dialogService.ShowDialogWithResultAsync(dialogParams).ConfigureAwait(true).GetAwaiter().GetResult();
 
-        if (result == DialogResult.OK)
+        if (result == DialogResult.Ok)
         {
             // Options are applied to TableDef before its path slot is read into the text box.
             await optionsControlRelDatasourceDialog.GetOptionsAsync();
@@ -397,14 +397,14 @@ public partial class ThemeEditDocument
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
             Content = editCaptionDialog,
-            DialogType = DialogType.UltimateDesigner2,
+            DialogType = DialogType.OkCancel,
             Height = editCaptionDialog.CalculateHeight(),
             Width = 500,
             CanMaximize = false,
             CanResize = false,
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-        if (result == DialogResult.OK)
+        if (result == DialogResult.Ok)
         {
             var (caption, captionList) = editCaptionDialog.GetData();
             _LanravanThemeItem.CaptionList = captionList.ToArray();

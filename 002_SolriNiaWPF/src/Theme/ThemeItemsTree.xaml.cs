@@ -1,5 +1,4 @@
 using Microsoft.Win32.SafeHandles;
-using GalmeVo.WPF.CommonControls.Base;
 using GalmeVo.WPF.CommonControls.Helpers;
 using BelveRio.Helpers;
 using BelveRio.Models;

@@ -166,7 +166,7 @@ namespace SolriNia.WPF.Theme
             var res2 = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = grd,
-                DialogType = DialogType.TopLeftMiddleButtonAndBlockMainWindow,
+                DialogType = DialogType.OkCancel,
                 PrimaryButtonText = "ThemeDoOpen".GetLocalized(),
                 CanMaximize = true,
                 CanDownSize = false,
@@ -176,7 +176,7 @@ namespace SolriNia.WPF.Theme
             }).ConfigureAwait(true);
             // Only an OK result opens the selected theme and tree item; any other result leaves
             // the tree unchanged.
-            if (res2.GetAwaiter().GetResult() == DialogResult.OK)
+            if (res2.GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 grd.GetSelectedThemeAndItem(out var themeName, out var itemid);
                 ThemesCompositeControl.ShowThemeAndThemeTreeItem(themeName, itemid);
@@ -357,7 +357,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                                                          {
                                                              Content = "NoThemeAvailable".GetLocalized(),
-                                                             DialogType = DialogType.MessageBoxCancelCloseAbort,
+                                                             DialogType = DialogType.Ok,
                                                              CanMaximize = false,
                                                              CanResize = false
                                                          }).ConfigureAwait(true);
@@ -378,7 +378,7 @@ namespace SolriNia.WPF.Theme
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = res,
-                DialogType = DialogType.MessageBoxCancelCloseAbort,
+                DialogType = DialogType.Ok,
                 CanMaximize = false,
                 CanResize = true,
                 CanDownSize = false,
@@ -413,7 +413,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msg,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -442,7 +442,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msg,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -480,7 +480,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -499,7 +499,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -518,7 +518,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -537,7 +537,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -561,7 +561,7 @@ namespace SolriNia.WPF.Theme
             var res2 = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = grd,
-                DialogType = DialogType.TopLeftMiddleButtonAndBlockMainWindow,
+                DialogType = DialogType.OkCancel,
                 PrimaryButtonText = "ThemeDoOpen".GetLocalized(),
                 CanMaximize = true,
                 CanDownSize = false,
@@ -569,7 +569,7 @@ namespace SolriNia.WPF.Theme
                 Width = 1200,
                 CanExecuteOkFunc = grd.canExecute
             }).ConfigureAwait(true);
-            if (res2.GetAwaiter().GetResult() == DialogResult.OK)
+            if (res2.GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 grd.GetSelectedThemeAndItem(out var themeName, out var itemid);
                 ThemesCompositeControl.ShowThemeAndThemeTreeItem(themeName, itemid);
@@ -584,7 +584,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -603,7 +603,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -622,7 +622,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -648,7 +648,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.MessageBoxCancelCloseAbort,
+                    DialogType = DialogType.Ok,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);

@@ -4,25 +4,18 @@ using GalmeVo.WPF.Presentation.Server;
 using GalmeVo.WPF.StaticHelpers;
 using GalmeVo.WPF.SyncfusionControls.Themes.Syncfusion;
 using SolriNia.WPF.Helpers;
-using BelveRio.Commands;
-using BelveRio.Extensions;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
-using BelveRio.Interfaces;
 using BelveRio.Models;
-using BelveRio.Navigations;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
-using VelnoNia.Entities;
 using VelnoNia.Themes;
 using VelnoNia.Views.User;
 using PrinoVia;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
-using CalvoVia.Entities;
 using CalvoVia.MetaInfos;
-using CalvoVia.OlapPres;
 using CalvoVia.Server;
 using CalvoVia.Themes;
 using TalveTroLanguage;
@@ -791,8 +784,8 @@ namespace SolriNia.WPF.Theme
 
             // The dialog result is awaited synchronously on the UI thread; the theme is created on
             // the server only after OK, and the tree then reloads with the new theme selected.
-            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcContent, DialogType = DialogType.OkClose, CanDownSize = false, CanMaximize = false, Width = 450, Height = 320 ,CanExecuteOkFunc = lcContent.canExecute, Validate4OK = lcContent.validate4Ok}).ConfigureAwait(true).GetAwaiter().GetResult() ==
-                DialogResult.OK)
+            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcContent, DialogType = DialogType.OkCancel, CanDownSize = false, CanMaximize = false, Width = 450, Height = 320 ,CanExecuteOkFunc = lcContent.canExecute, Validate4OK = lcContent.validate4Ok}).ConfigureAwait(true).GetAwaiter().GetResult() ==
+                DialogResult.Ok)
             {
                 LanravanTheme newTheme = lcContent.GetData();
                 // neues theme erzeugen
@@ -810,7 +803,7 @@ namespace SolriNia.WPF.Theme
                 new LanravanTheme { IsPublic = false, Caption = string.Empty, CaptionList = LanguagesHelper.CreateEmptyStrings(0), Description = string.Empty, UserRights = EStarUserRights.Public }, this.rtWcfConnector, this._dialogService);
             lcThemeAdd.LanravanThemes = rtLanravanThemesList;
 
-            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcThemeAdd, DialogType = DialogType.OkClose, CanDownSize = false, CanMaximize = false, Width = 420, Height = 250, CanExecuteOkFunc = lcThemeAdd.canExecute, Validate4OK = lcThemeAdd.validate4Ok }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcThemeAdd, DialogType = DialogType.OkCancel, CanDownSize = false, CanMaximize = false, Width = 420, Height = 250, CanExecuteOkFunc = lcThemeAdd.canExecute, Validate4OK = lcThemeAdd.validate4Ok }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 // The target theme is taken from the left toolbar's theme box, not from the
                 // dialog. If any of the five selections is missing, nothing is created and the

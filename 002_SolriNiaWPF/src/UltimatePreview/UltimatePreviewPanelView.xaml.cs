@@ -1,6 +1,5 @@
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
-using GalmeVo.WPF.SyncfusionControls.Dialogs;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Result;
 using BelveRio.Infrastructure;
@@ -12,7 +11,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Controls.Graph;
 using CalvoVia.Controls.Map;
 using CalvoVia.Controls.Table;
-using CalvoVia.Controls.Text;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Themes;
