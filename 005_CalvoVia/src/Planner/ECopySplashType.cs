@@ -42,7 +42,18 @@ namespace CalvoVia.Planner
         RESERVIERT2 = 32,
         SIMPLE = 33,
         SPLITYEAR = 34,
-        VomReferenzKopieren = 35
+        VomReferenzKopieren = 35,
+        /// <summary>
+        /// Planner action types the planner dialog switches on.
+        /// </summary>
+        Copy = 36,
+        CopyAfterCheck = 37,
+        Spread = 38,
+        SpreadAfterCheck = 39,
+        MPResult = 40,
+        Fill = 41,
+        Period = 42,
+        DiffCluster = 43
     }
 
     /// <summary>
