@@ -32,9 +32,12 @@ namespace VelnoNia
         /// </summary>
         string GetAlias(string pmMemTupelId, string pmViewId, int pmNumber, string pmDatabaseName);
 
-        StarDim GetDimFromDimId(DimId pmDimId, bool pmCheckView);
+        /// <summary>
+        /// pmCheckView defaults to true, as in GetDims.
+        /// </summary>
+        StarDim GetDimFromDimId(DimId pmDimId, bool pmCheckView = true);
 
-        StarDim GetDimFromDimType(StarCube pmStarCube, EStarDimType pmDimType, bool pmCheckView);
+        StarDim GetDimFromDimType(StarCube pmStarCube, EStarDimType pmDimType, bool pmCheckView = true);
 
         /// <summary>
         /// pmCheckViews defaults to true, so views are checked unless the caller opts out.
