@@ -551,7 +551,7 @@ namespace GalmeVo.WPF
             // because the dialog call does not wait for the user.
             WpfContainerManager.Container
                 .Resolve<INavigationService>()
-                .NavigateToView(NavigationConstants.PageKeysEnum.LoginView, new List<object>());
+                .NavigateToView(NavigationConstants.PageKeysEnum.LoginPage, new List<object>());
         }
 
         /// <summary>
@@ -586,7 +586,7 @@ namespace GalmeVo.WPF
 
             try
             {
-                var oldAdhocConfigModel = adhocConfigService.Read(includeDebugProperties: true);
+                var oldAdhocConfigModel = adhocConfigService.Read(forceReadIn: true);
                 adhocConfigService.Write(oldAdhocConfigModel);
             }
             catch (Exception x)
@@ -596,7 +596,7 @@ namespace GalmeVo.WPF
 
             try
             {
-                var oldThemesConfigModel = themesConfigService.Read(includeDebugProperties: true);
+                var oldThemesConfigModel = themesConfigService.Read(forceReadIn: true);
                 themesConfigService.Write(oldThemesConfigModel);
             }
             catch (Exception x)
@@ -759,7 +759,8 @@ namespace GalmeVo.WPF
             DialogPar dialogPar = new DialogPar()
             {
                 Content = (object)dataGrid,
-                DialogType = DialogType.Info,
+                DialogType = DialogType.Ok,
+                DialogIcon = DialogIcon.Info,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 525,

@@ -10,6 +10,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
+using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 using GalmeVo.WPF.CommonControls.Controls.ElementTree;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
@@ -343,7 +344,7 @@ namespace GalmeVo.WPF.Config
             lcColorPicker.Init(fixedColor);
             var lcDialogPar = new DialogPar
             {
-                DialogType = DialogType.MyUserControl,
+                DialogType = DialogType.OkCancel,
                 Content = lcColorPicker,
                 Width = 680,
                 Height = 540,

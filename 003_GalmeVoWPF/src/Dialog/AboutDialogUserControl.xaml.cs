@@ -604,7 +604,7 @@ namespace GalmeVo.WPF.Dialog
 
             // The level is passed both as the level and as the last argument, matching the single
             // value the combo box supplies.
-            Log4NetUtils.SetLogLevel(levelIn, fileNameLog, fileName, fileNameTemplate, Log4NetUtils.EAppenderTypes.FileAppender, levelIn);
+            Log4NetUtils.SetLogLevel(levelIn, fileNameLog, fileName, fileNameTemplate, Log4NetUtils.EAppenderTypes.FileAppender, levelIn, true);
 
             // ConfigureAndWatch reloads the configuration whenever the file changes later. It is
             // only called if SetLogLevel actually produced the file.

@@ -569,7 +569,7 @@ namespace GalmeVo.WPF.Helpers
                     if (_starMainPage.ServerCommandResult != null && _starMainPage.ServerCommandResult.ServerResult == CalvoVia.Project.EServerResult.CommandResult && _starMainPage.ServerCommandResult.BooleanResult)
                     {
                         _dialogService ??= Container.Resolve<IDialogService>();
-                        _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser") + "\n" + GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser2"), DialogType = DialogType.Message, DialogIcon = DialogIcon.Error, IsOkButtonDefault = false, CanResize = false, CanMaximize = false, Width = 600, Height = 200 }).ConfigureAwait(true);
+                        _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser") + "\n" + GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser2"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, IsOkButtonDefault = false, CanResize = false, CanMaximize = false, Width = 600, Height = 200 }).ConfigureAwait(true);
                         // The process ends right after the dialog is started, so nothing after
                         // this line runs in that case.
                         System.Diagnostics.Process.GetCurrentProcess().Kill();
@@ -693,7 +693,7 @@ namespace GalmeVo.WPF.Helpers
                         if (_starMainPage.ServerCommandResult != null && _starMainPage.ServerCommandResult.ServerResult == CalvoVia.Project.EServerResult.CommandResult && _starMainPage.ServerCommandResult.BooleanResult)
                         {
                             _dialogService ??= Container.Resolve<IDialogService>();
-                            _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser"), DialogType = DialogType.Message, DialogIcon = DialogIcon.Error, IsOkButtonDefault = false, CanResize = false, CanMaximize = false, Width = 600, Height = 200 }).ConfigureAwait(true); ;
+                            _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, IsOkButtonDefault = false, CanResize = false, CanMaximize = false, Width = 600, Height = 200 }).ConfigureAwait(true); ;
                             System.Diagnostics.Process.GetCurrentProcess().Kill();
                         }
                     }
@@ -766,14 +766,14 @@ namespace GalmeVo.WPF.Helpers
                     var kill = _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = msg,
-                        DialogType = DialogType.Checkout,
-                        DialogIcon = DialogIcon.CheckMark,
+                        DialogType = DialogType.OkCancel,
+                        DialogIcon = DialogIcon.Question,
                         IsOkButtonDefault = false,
                         CanResize = false,
                         CanMaximize = false,
                         Width = 500,
                         Height = 200
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK;
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok;
                     if (kill)
                     {
                         commandInfos.KillOtherCheckout = true;
@@ -808,14 +808,14 @@ namespace GalmeVo.WPF.Helpers
                 if (_dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("DoYouChangeGlobalSettings"),
-                    DialogType = DialogType.Checkout,
-                    DialogIcon = DialogIcon.CheckMark,
+                    DialogType = DialogType.OkCancel,
+                    DialogIcon = DialogIcon.Question,
                     IsOkButtonDefault = false,
                     CanResize = false,
                     CanMaximize = false,
                     Width = 500,
                     Height = 200
-                }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                 {
                     type = CalvoVia.Project.WcfServerommands.EServerComand.StartCheckOutDevServerGenSettings;
                     var serializedStructure = CalvoVia.Functions.CompressAndSerializer.Serialize(new Project.CommandInfos(), CalvoVia.Functions.CompressAndSerializer.ESerializerType.Binary);
@@ -834,7 +834,7 @@ namespace GalmeVo.WPF.Helpers
                             _dialogService.ShowDialogWithResultAsync(new DialogPar
                             {
                                 Content = msg2,
-                                DialogType = DialogType.Message,
+                                DialogType = DialogType.Ok,
                                 DialogIcon = DialogIcon.Warning,
                                 IsOkButtonDefault = false,
                                 CanResize = false,
@@ -875,14 +875,14 @@ namespace GalmeVo.WPF.Helpers
                         var kill = _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = msg,
-                            DialogType = DialogType.Checkout,
-                            DialogIcon = DialogIcon.CheckMark,
+                            DialogType = DialogType.OkCancel,
+                            DialogIcon = DialogIcon.Question,
                             IsOkButtonDefault = false,
                             CanResize = false,
                             CanMaximize = false,
                             Width = 500,
                             Height = 200
-                        }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK;
+                        }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok;
                         // If the user does not take over the page, the other pages are tried in
                         // order, skipping the current page and any name starting with "(Layout".
                         // The loop stops at the first page the server grants, which is kept in
@@ -914,7 +914,7 @@ namespace GalmeVo.WPF.Helpers
                                             _dialogService.ShowDialogWithResultAsync(new DialogPar
                                             {
                                                 Content = msg,
-                                                DialogType = DialogType.Message,
+                                                DialogType = DialogType.Ok,
                                                 CanMaximize = false,
                                                 CanResize = false,
                                                 DialogIcon = DialogIcon.Warning,
@@ -966,7 +966,7 @@ namespace GalmeVo.WPF.Helpers
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = msg,
-                        DialogType = DialogType.Message,
+                        DialogType = DialogType.Ok,
                         DialogIcon = DialogIcon.Warning,
                         IsOkButtonDefault = false,
                         CanResize = false,

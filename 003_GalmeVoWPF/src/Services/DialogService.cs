@@ -96,7 +96,7 @@ namespace GalmeVo.WPF.Services
                     window.Closed += (pmSender, pmArgs) =>
                     {
                         // TrySetResult rather than SetResult, because the catch block may already
-                        // have set eNone and a second SetResult would throw.
+                        // have set None and a second SetResult would throw.
                         completion.TrySetResult(window.ViewModel.DialogResult);
 
                         Window owner = window.Owner as Window;
@@ -114,7 +114,7 @@ namespace GalmeVo.WPF.Services
                 }
                 catch (Exception ex)
                 {
-                    // Every failure is logged and reported to the caller as eNone, so waiters on
+                    // Every failure is logged and reported to the caller as None, so waiters on
                     // the task are released instead of blocking forever. When a debugger is
                     // attached, execution breaks here first.
                     Logger.Log(ex);
@@ -123,11 +123,11 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.eNone);
+                    completion.TrySetResult(DialogResult.None);
                 }
             });
 
-            // Blocks here until the window has closed or the catch block has set eNone. The task
+            // Blocks here until the window has closed or the catch block has set None. The task
             // returned on the next line is therefore always completed, and awaiting it hands back
             // the result straight away.
             completion.Task.Wait();
@@ -166,7 +166,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.eNone);
+                    completion.TrySetResult(DialogResult.None);
                 }
             });
 
@@ -211,7 +211,7 @@ namespace GalmeVo.WPF.Services
                             // Only an OK close can be vetoed by the view. Cancel and other results
                             // always close, and the view still gets CloseNotificationAction with
                             // that result.
-                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -222,18 +222,18 @@ namespace GalmeVo.WPF.Services
 
                         // Only reached when the view did not veto the close above, so okPressed
                         // never fires for a close the view rejected.
-                        if (window.ViewModel.DialogResult == DialogResult.eOK)
+                        if (window.ViewModel.DialogResult == DialogResult.Ok)
                         {
                             okPressed?.Invoke();
                         }
-                        if (window.ViewModel.DialogResult == DialogResult.eCancel)
+                        if (window.ViewModel.DialogResult == DialogResult.Cancel)
                         {
                             cancelPressed?.Invoke();
                         }
 
                         // Runs after okPressed has already fired. If okPressedFunc returns true,
                         // the window stays open, so okPressed can fire again on the next OK press.
-                        if (window.ViewModel.DialogResult == DialogResult.eOK && okPressedFunc is not null && okPressedFunc())
+                        if (window.ViewModel.DialogResult == DialogResult.Ok && okPressedFunc is not null && okPressedFunc())
                         {
                             args.Cancel = true;
                         }
@@ -301,7 +301,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.eNone);
+                    completion.TrySetResult(DialogResult.None);
                 }
             });
 
@@ -342,7 +342,7 @@ namespace GalmeVo.WPF.Services
                     {
                         if (view is INotifyAboutClosing n)
                         {
-                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -526,7 +526,7 @@ namespace GalmeVo.WPF.Services
                     {
                         if (view is INotifyAboutClosing n)
                         {
-                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -580,7 +580,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.eNone);
+                    completion.TrySetResult(DialogResult.None);
                 }
             });
 
@@ -608,7 +608,7 @@ namespace GalmeVo.WPF.Services
                     {
                         if (view is INotifyAboutClosing n)
                         {
-                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -655,7 +655,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.eNone);
+                    completion.TrySetResult(DialogResult.None);
                 }
             });
 
@@ -688,7 +688,7 @@ namespace GalmeVo.WPF.Services
                     {
                         if (view is INotifyAboutClosing n)
                         {
-                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -733,7 +733,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.eNone);
+                    completion.TrySetResult(DialogResult.None);
                 }
             });
 
@@ -827,7 +827,7 @@ namespace GalmeVo.WPF.Services
                 {
                     if (par.Content is INotifyAboutClosing n)
                     {
-                        if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
+                        if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
                         {
                             args.Cancel = true;
                             return;
@@ -838,13 +838,13 @@ namespace GalmeVo.WPF.Services
 
                     // Cancel handling runs only if the view did not veto the close. A veto is
                     // possible only for OK, so a Cancel close always reaches this point.
-                    if (window.ViewModel.DialogResult == DialogResult.eCancel)
+                    if (window.ViewModel.DialogResult == DialogResult.Cancel)
                     {
                         par.CancelPressed?.Invoke();
                     }
 
                     // Returning true from OkPressedFunc keeps the window open after OK.
-                    if (window.ViewModel.DialogResult == DialogResult.eOK && par.OkPressedFunc is not null && par.OkPressedFunc())
+                    if (window.ViewModel.DialogResult == DialogResult.Ok && par.OkPressedFunc is not null && par.OkPressedFunc())
                     {
                         args.Cancel = true;
                     }
@@ -871,16 +871,16 @@ namespace GalmeVo.WPF.Services
                     }
                 }
 
-                // Only one icon is made visible. eNone, or any other value, shows no icon.
-                if (par.DialogIcon == DialogIcon.eError)
+                // Only one icon is made visible. None, or any other value, shows no icon.
+                if (par.DialogIcon == DialogIcon.Error)
                 {
                     window.ViewModel.ErrorIconVisible = true;
                 }
-                else if (par.DialogIcon == DialogIcon.eInfo)
+                else if (par.DialogIcon == DialogIcon.Info)
                 {
                     window.ViewModel.InfoIconVisible = true;
                 }
-                else if (par.DialogIcon == DialogIcon.eQuestion)
+                else if (par.DialogIcon == DialogIcon.Question)
                 {
                     window.ViewModel.QuestionIconVisible = true;
                 }
@@ -888,10 +888,10 @@ namespace GalmeVo.WPF.Services
                 // To discover, if dialog has to change the vertical alignment
                 if (window.Content is TextBlock txtContent)
                 {
-                    if (par.DialogIcon != DialogIcon.eNone)
+                    if (par.DialogIcon != DialogIcon.None)
                     {
                         // Indents the text 80 units so it does not overlap the icon shown for any
-                        // icon other than eNone.
+                        // icon other than None.
                         txtContent.Margin = new Thickness(80, 0, 0, 0);
                     }
                 }
@@ -931,7 +931,7 @@ namespace GalmeVo.WPF.Services
                 {
                     Debugger.Break();
                 }
-                completion.TrySetResult(DialogResult.eNone);
+                completion.TrySetResult(DialogResult.None);
             }
 
             completion.Task.ConfigureAwait(true);
@@ -1003,7 +1003,7 @@ namespace GalmeVo.WPF.Services
         }
 
         /// <summary>
-        /// Yes maps to eOK, the same as OK. No maps to eYesNoCancel. Any result not listed throws
+        /// Yes maps to Ok, the same as OK. No maps to No. Any result not listed throws
         /// instead of mapping silently.
         /// </summary>
         private DialogResult MapToDialogResult(MessageBoxResult result)
@@ -1011,15 +1011,15 @@ namespace GalmeVo.WPF.Services
             switch (result)
             {
                 case MessageBoxResult.OK:
-                    return DialogResult.eOK;
+                    return DialogResult.Ok;
                 case MessageBoxResult.Cancel:
-                    return DialogResult.eCancel;
+                    return DialogResult.Cancel;
                 case MessageBoxResult.No:
-                    return DialogResult.eYesNoCancel;
+                    return DialogResult.No;
                 case MessageBoxResult.Yes:
-                    return DialogResult.eOK;
+                    return DialogResult.Ok;
                 case MessageBoxResult.None:
-                    return DialogResult.eNone;
+                    return DialogResult.None;
                 default:
                     throw new NotImplementedException("Other results not mapped");
             }

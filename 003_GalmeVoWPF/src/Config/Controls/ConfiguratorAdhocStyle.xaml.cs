@@ -235,7 +235,7 @@ namespace GalmeVo.WPF.Config.Controls
                 // The dialog task's result is read synchronously, so this handler does not return
                 // until the picker is closed. Cancel leaves both the stored colour and the button
                 // unchanged.
-                if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.CustomWithOKCancel, Content = cpd, Width = 680, Height = 540, CanResize = false, CanMaximize = false}).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.OkCancel, Content = cpd, Width = 680, Height = 540, CanResize = false, CanMaximize = false}).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                 {
                     color = cpd.GetData();
 
@@ -291,7 +291,7 @@ namespace GalmeVo.WPF.Config.Controls
         async void Reset_OnClick(object pmSender, RoutedEventArgs pmE)
         {
             if (await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("ResetStylesQuestion"), DialogType = DialogType.YesNoCancel,
-                                                                       DialogIcon = DialogIcon.Question, Width = 500 }).ConfigureAwait(true) == DialogResult.OK)
+                                                                       DialogIcon = DialogIcon.Question, Width = 500 }).ConfigureAwait(true) == DialogResult.Ok)
             {
                 // Writes the checkbox states back first because SetData below reloads every
                 // checkbox from the settings, so without this the user's unsaved ticks would be

@@ -10,7 +10,7 @@ using Unity;
 #nullable disable
 namespace GalmeVo.WPF.Config.Controls;
 
-public partial class ConfiguratorDashboard : UserControl, IConfiguratorDashboard
+public partial class ConfiguratorDashboard : UserControl, IConfiguratorDashboard, ISettingsView<StarSettings>, IInitializableSettingsView
 {
     /// <summary>
     /// Replaced by SetData; the container-resolved instance only serves until settings are pushed

@@ -5,8 +5,6 @@ using BelveRio.MVVM;
 using BelveRio.Models;
 using Microsoft.Win32;
 using CalvoVia.MetaInfos;
-using BrataTia.Presentation.Config;
-using BrataTia.Presentation.Config.ViewModels;
 using Syncfusion.SfInput;
 using System;
 using Syncfusion.UI.Xaml.Grid;

@@ -1,8 +1,6 @@
 using GalmeVo.WPF.StaticHelpers;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
-using BrataTia.Presentation.D3p.DataGrid.ColumnValidation;
-using BrataTia.Presentation.Config;
 using Syncfusion.UI.Xaml.Grid;
 using System;
 using System.IO;

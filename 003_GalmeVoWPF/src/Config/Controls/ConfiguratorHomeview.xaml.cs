@@ -137,7 +137,7 @@ namespace GalmeVo.WPF.Config.Controls
                 // button can be updated afterwards on the same thread.
                 var vlResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
                                                                              {
-                                                                                 DialogType = DialogType.Custom,
+                                                                                 DialogType = DialogType.OkCancel,
                                                                                  Content = vlColorPickerDialog,
                                                                                  Width = 680,
                                                                                  Height = 540,
@@ -149,7 +149,7 @@ namespace GalmeVo.WPF.Config.Controls
                                                                                    .GetResult();
                 // Any result other than OK leaves the button and its tooltip as they were, so
                 // cancelling discards the picked colour.
-                if (vlResult == DialogResult.OK)
+                if (vlResult == DialogResult.Ok)
                 {
                     vlButton.Background = vlColorPickerDialog.GetData().GetSolidColorBrushFromArgbColor();
                     // The tooltip shows the colour name, so it has to be refreshed after every

@@ -61,8 +61,8 @@ namespace GalmeVo.WPF.Config.Controls
         void IInitializableSettingsView.Init()
         {
             // Reads the config as writable, so UpdateData can change the same model instance.
-            // forceReload_ false may return a previously loaded model.
-            this.config = _adhocConfigService.Read(readonly_: false, forceReload_: false);
+            // forceReadIn false may return a previously loaded model.
+            this.config = _adhocConfigService.Read(forceReadIn: false);
 
             // Init must run before UpdateData, because config is only assigned here.
             this.NupdMaxLines.Value = (double?)this.config.MaxRowsInfoLog;

@@ -87,7 +87,7 @@ public partial class ConfiguratorPdf : IConfiguratorPdf, ISettingsView<StarGenSe
             var dialogResult =
                 this._dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
-                    DialogType = DialogType.ContentDialogSmallButtonsRight,
+                    DialogType = DialogType.OkCancel,
                     Content = clrPicker,
                     Width = 680d,
                     Height = 540d,
@@ -96,7 +96,7 @@ public partial class ConfiguratorPdf : IConfiguratorPdf, ISettingsView<StarGenSe
                 }).ConfigureAwait(true).GetAwaiter().GetResult();
 
             // if result = OK fills background of the clicked button with colorpicker result
-            if (dialogResult == DialogResult.OK)
+            if (dialogResult == DialogResult.Ok)
             {
                 // A result other than OK leaves the previous colour untouched.
                 clickedButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(clrPicker.GetData());

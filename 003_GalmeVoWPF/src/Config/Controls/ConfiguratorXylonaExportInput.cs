@@ -351,7 +351,7 @@ public partial class ConfiguratorXylonaExportInput : UserControl, IConfiguratorX
             rdColorPickerControl.Init(rdColor);
             DialogPar lmDialogParBasic = new DialogPar()
             {
-                DialogType = DialogType.CancelDialog,
+                DialogType = DialogType.OkCancel,
                 Content = rdColorPickerControl,
                 Width = 680,
                 Height = 540,

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
+using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.Localization;
@@ -125,7 +126,7 @@ namespace GalmeVo.WPF.Config.Controls
 
             var lclDialogPar = new DialogPar
                                {
-                                  DialogType = DialogType.WithOkCancelButtons,
+                                  DialogType = DialogType.OkCancel,
                                   Content    = lclColorPicker,
                                   Width      = 680,
                                   Height     = 540,
@@ -137,7 +138,7 @@ namespace GalmeVo.WPF.Config.Controls
             // result.
             var lclResult   = _dialogService.ShowDialogWithResultAsync(lclDialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
             // Cancel or any non-OK result leaves the button colour unchanged.
-            if (lclResult == DialogResult.OK)
+            if (lclResult == DialogResult.Ok)
             {
                lclColor                                        = lclColorPicker.GetData();
                lclColorButton.Background = lclColor.GetSolidColorBrushFromArgbColor();
@@ -160,7 +161,7 @@ namespace GalmeVo.WPF.Config.Controls
 
             var lclDialogPar = new DialogPar
                                {
-                                  DialogType = DialogType.WithOkCancelButtons,
+                                  DialogType = DialogType.OkCancel,
                                   Content    = lclColorPicker,
                                   Width      = 680,
                                   Height     = 540,
@@ -170,7 +171,7 @@ namespace GalmeVo.WPF.Config.Controls
             _ = pmEventArgs;
             var lclResult   = _dialogService.ShowDialogWithResultAsync(lclDialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
             // Only OK applies the picked colour. Any other result keeps the old background.
-            if (lclResult == DialogResult.OK)
+            if (lclResult == DialogResult.Ok)
             {
                lclColor                                        = lclColorPicker.GetData();
                lclColorButton.Background = lclColor.GetSolidColorBrushFromArgbColor();
