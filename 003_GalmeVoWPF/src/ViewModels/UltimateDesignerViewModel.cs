@@ -221,7 +221,7 @@ namespace GalmeVo.WPF.ViewModels
         {
             string content = string.Format(ResourceExtensions.GetLocalized("P0PleaseSaveOrDiscard"), ResourceExtensions.GetLocalized("OpenChanges"));
             // Only the primary button counts as consent; any other result keeps the view open.
-            return await _dialogService.ShowContentDialogWithResultAsync(content, ResourceExtensions.GetLocalized("NavigateBackConfirmation"), ResourceExtensions.GetLocalized("DiscardAllChangesNowAndNavigateBack"), ResourceExtensions.GetLocalized("CheckChanges"), 700, 200, false) == DialogResult.Primary;
+            return await _dialogService.ShowContentDialogWithResultAsync(content, ResourceExtensions.GetLocalized("NavigateBackConfirmation"), ResourceExtensions.GetLocalized("DiscardAllChangesNowAndNavigateBack"), ResourceExtensions.GetLocalized("CheckChanges"), 700, 200, false) == DialogResult.Ok;
         }
 
         public override IEnumerable<object> NavigateBackParameters => null;
@@ -256,7 +256,8 @@ namespace GalmeVo.WPF.ViewModels
                 _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ResourceExtensions.GetLocalized("PrivatePasswordSSOWarning"),
-                    DialogType = DialogType.Warning,
+                    DialogType = DialogType.Ok,
+                    DialogIcon = DialogIcon.Warning,
                     CanMaximize = false,
                     CanResize = false
                 });
@@ -308,7 +309,7 @@ namespace GalmeVo.WPF.ViewModels
                 configuratorViewModel.SettingsHeader = ResourceExtensions.GetLocalized("ConfiguratorHeader4Admin");
             }
             if (await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(
-                configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 1070, height) == DialogResult.Primary)
+                configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 1070, height) == DialogResult.Ok)
             {
                 //remove empty TL-Groups
                 configuratorViewModel?.StarGenSettings?.TrafficLightsList.RemoveAll(item => { return item.TrafficLightDefs.Count == 0; });

@@ -1,3 +1,5 @@
+using System.Windows.Controls;
+
 namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
 {
     /// <summary>
