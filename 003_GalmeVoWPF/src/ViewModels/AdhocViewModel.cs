@@ -156,7 +156,7 @@ namespace GalmeVo.WPF.ViewModels
             if (haveUnsavedDocs && isToQuit)
             {
                 var result = await this.ShowDiscardAllOpenChanges(this.AdhocPageMdiController.UnsavedDocuments, "ExitApplication").ConfigureAwait(true);
-                if (result == DialogResult.Primary)
+                if (result == DialogResult.Ok)
                 {
                     // Each pass activates the next unsaved document and saves it. The loop ends
                     // only once ActivateUnsavedDocuments stops returning a DocumentViewControl, so

@@ -123,10 +123,10 @@ namespace GalmeVo.WPF.ViewModels
             }
             else
             {
-                res = DialogResult.OK;
+                res = DialogResult.Ok;
             }
 
-            if (res == DialogResult.OK || fromClosingDialog)
+            if (res == DialogResult.Ok || fromClosingDialog)
             {
                 SaveConnection(_selectedLoginConnection);
                 IsDirty = false;
@@ -145,7 +145,7 @@ namespace GalmeVo.WPF.ViewModels
                 ResourceExtensions.GetLocalized("Save"),
                 ResourceExtensions.GetLocalized("cancel"), 500, 300, false).Result;
 
-            if (res == DialogResult.OK)
+            if (res == DialogResult.Ok)
             {
                 SaveConnection(_selectedLoginConnection);
                 IsDirty = false;
@@ -384,7 +384,7 @@ namespace GalmeVo.WPF.ViewModels
 
             dpar = new DialogPar
             {
-                DialogType = DialogType.DoWorkWindowFullModal,
+                DialogType = DialogType.Ok,
                 Content = string.Format(ResourceExtensions.GetLocalized("ConnectToServer"), serverNameIn),
                 Width = 400,
                 Height = 200,
@@ -412,7 +412,7 @@ namespace GalmeVo.WPF.ViewModels
             var connectionListImport = new ConnectionListImportExport(forExportIn);
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.OkCancelWindowFullModal,
+                DialogType = DialogType.OkCancel,
                 Content = connectionListImport,
                 Width = 500,
                 Height = 400,
@@ -808,14 +808,14 @@ namespace GalmeVo.WPF.ViewModels
             simpleAddOrRename.SetData(names, selectedIndex);
             var res = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.UserControlOkCancelWindowFullModal,
+                DialogType = DialogType.OkCancel,
                 Content = simpleAddOrRename,
                 Width = 500,
                 CanResize = false,
                 CanMaximize = false,
                 CanExecuteOkFunc = simpleAddOrRename.CanExecuteOkFunc
             }).ConfigureAwait(true);
-            if (res.GetAwaiter().GetResult() == DialogResult.OK)
+            if (res.GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 newName = simpleAddOrRename.GetData();
 
@@ -1444,12 +1444,12 @@ namespace GalmeVo.WPF.ViewModels
                     Content = string.Format(
                         ResourceExtensions.GetLocalized("RemoveConnectionListServer"),
                         SelectedConnectionServerListEntry.Server!),
-                    DialogType = DialogType.OkCancelWindowFullModal,
+                    DialogType = DialogType.OkCancel,
                     DialogIcon = DialogIcon.Question,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
-                if (dlgResult.GetAwaiter().GetResult() == DialogResult.OK)
+                if (dlgResult.GetAwaiter().GetResult() == DialogResult.Ok)
                 {
                     // Holds the removed entry's index. The new selection is the entry before it
                     // when the index is above 1, otherwise the first one.

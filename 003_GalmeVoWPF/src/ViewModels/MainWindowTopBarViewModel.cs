@@ -82,7 +82,7 @@ namespace GalmeVo.WPF.ViewModels
             Dialog = null;
 
             //Show confirmation dialog and proceed closing of the window
-            return (res == DialogResult.OK);
+            return (res == DialogResult.Ok);
         }
 
         private void _dispatcherHelper_ShuttingDown(object? sender, EventArgs e)

@@ -308,7 +308,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
         await _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
             Content = grid,
-            DialogType = DialogType.OkOnly,
+            DialogType = DialogType.Ok,
             CanDownSize = false,
             CanMaximize = true,
             Width = 550,
@@ -765,7 +765,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
         {
             Content = "Do you want to save the changes of the project?",
             IsLocalized = false,
-            DialogType = DialogType.Menu,
+            DialogType = DialogType.YesNoCancel,
             DialogIcon = DialogIcon.Question,
             CanResize = false,
             CanMaximize = false,
@@ -777,7 +777,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
         switch (result)
         {
             // Save
-            case DialogResult.OK:
+            case DialogResult.Ok:
                 await DashboardDesignerHelper.Save(false, true);
                 break;
 
@@ -789,7 +789,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
 
         await DashboardDesignerHelper.ClearCheckOutPage(starMainPage.ActPage.PresPage.PageName.Text);
 
-        return result != DialogResult.Close;
+        return result != DialogResult.None;
     }
 
     /// <summary>
@@ -817,14 +817,14 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = "EditWillDestroyObjects".GetLocalized(),
-                    DialogType = DialogType.Question,
+                    DialogType = DialogType.YesNo,
                     DialogIcon = DialogIcon.Question,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 500,
                     Height = 200
                 }).ConfigureAwait(true).GetAwaiter().GetResult() !=
-                DialogResult.OK)
+                DialogResult.Ok)
             {
                 return;
             }
@@ -847,7 +847,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = "PrivatePasswordSSOWarning".GetLocalized(),
-                DialogType = DialogType.OkOnly,
+                DialogType = DialogType.Ok,
                 CanMaximize = false,
                 CanResize = false
             });
@@ -904,7 +904,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
 
         DialogResult result = await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 1070, height);
 
-        if (result == DialogResult.OK)
+        if (result == DialogResult.Ok)
         {
             //Remove all empty Traffic Lights that do not have a Traffic Light Definition
             configuratorViewModel?.StarGenSettings?.TrafficLightsList.RemoveAll(item => item.TrafficLightDefs.Count == 0);

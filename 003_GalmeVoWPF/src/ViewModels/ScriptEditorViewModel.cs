@@ -286,7 +286,7 @@ namespace GalmeVo.WPF.ViewModels
 
         private void CloseDialogOk()
         {
-            CloseDialog(DialogResult.OK);
+            CloseDialog(DialogResult.Ok);
         }
 
         private void CloseDialogCancel()
@@ -399,7 +399,7 @@ namespace GalmeVo.WPF.ViewModels
                             _dialogService.ShowDialogWithResultAsync(new DialogPar
                             {
                                 Content = string.Format(message, SelectedPageName),
-                                DialogType = DialogType.OK,
+                                DialogType = DialogType.Ok,
                                 DialogIcon = DialogIcon.Info,
                                 CanResize = false,
                                 CanMaximize = false,
@@ -413,7 +413,7 @@ namespace GalmeVo.WPF.ViewModels
                         _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = "NotValidScript".GetLocalized(),
-                            DialogType = DialogType.OK,
+                            DialogType = DialogType.Ok,
                             DialogIcon = DialogIcon.Info,
                             CanResize = false,
                             CanMaximize = false,

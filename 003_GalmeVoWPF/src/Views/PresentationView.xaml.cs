@@ -734,7 +734,7 @@ namespace GalmeVo.WPF.Views
                 MessageBoxIsOpen = false;
                 // OK opens the message list by raising the button's own Click event, so
                 // BtnMessages_Click handles it.
-                if (lcResult.GetAwaiter().GetResult() == DialogResult.OK)
+                if (lcResult.GetAwaiter().GetResult() == DialogResult.Ok)
                 {
                     BtnMessages.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnMessages));
                 }
@@ -745,7 +745,7 @@ namespace GalmeVo.WPF.Views
                 {
                     Content = "NewLanravanMessage".GetLocalized(),
                     DialogIcon = DialogIcon.Info,
-                    DialogType = DialogType.OK,
+                    DialogType = DialogType.Ok,
                     CanResize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true);
@@ -1020,7 +1020,7 @@ namespace GalmeVo.WPF.Views
             _starMainPage.DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = lcMessageControl,
-                DialogType = DialogType.OK,
+                DialogType = DialogType.Ok,
                 Width = 450,
                 CanMaximize = false,
                 CanDownSize = false,
@@ -1419,13 +1419,13 @@ namespace GalmeVo.WPF.Views
                 var lcResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = lcUserInfo,
-                    DialogType = DialogType.OKCancel,
+                    DialogType = DialogType.OkCancel,
                     Width = 830,
                     Height = 730,
                     CanDownSize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (lcResult == DialogResult.OK)
+                if (lcResult == DialogResult.Ok)
                 {
                     lcConfig = lcUserInfo.GetAdhocConfigModel();
                     lcConfigService.Write(lcConfig, false);
@@ -1576,7 +1576,7 @@ namespace GalmeVo.WPF.Views
                     if (!object.Equals(lcItem.Tag, lcHierarchy.Root.Level.Name))
                     {
                         string lcDialogText = "ChangeLogLevel".GetLocalized();
-                        if (await _dialogService.ShowContentDialogWithResultAsync(lcDialogText, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized()) == DialogResult.OK)
+                        if (await _dialogService.ShowContentDialogWithResultAsync(lcDialogText, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized()) == DialogResult.Ok)
                         {
                             ModifyAndCreateLog4NetFile(lcItem.Tag as string);
                             ShowErrorText(string.Format(

@@ -385,8 +385,8 @@ namespace GalmeVo.WPF.Views
       var dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar 
       {
         Content = "UseExtendedMode", 
-        DialogType = DialogType.Question, 
-        DialogIcon = DialogIcon.Information, 
+        DialogType = DialogType.YesNo, 
+        DialogIcon = DialogIcon.Info, 
         IsLocalized = false, 
         CanMaximize = false, 
         CanResize = false
@@ -435,10 +435,10 @@ namespace GalmeVo.WPF.Views
         var dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
           Content = ViewModel.IsColumnSelected ? "ColsAlreadyUltimateImport" : "RowsAlreadyUltimateImport",
-          DialogType = DialogType.Question,
+          DialogType = DialogType.YesNo,
           Width = 500,
           IsLocalized = false,
-          DialogIcon = DialogIcon.Information,
+          DialogIcon = DialogIcon.Info,
           CanMaximize = false,
           CanResize = false
         }).ConfigureAwait(true).GetAwaiter().GetResult();
@@ -896,10 +896,10 @@ namespace GalmeVo.WPF.Views
           var dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
           {
             Content = "ColsAlreadyUltimate",
-            DialogType = DialogType.Question,
+            DialogType = DialogType.YesNo,
             Width = 500,
             IsLocalized = false,
-            DialogIcon = DialogIcon.Information,
+            DialogIcon = DialogIcon.Info,
             CanMaximize = false,
             CanResize = false
           }).ConfigureAwait(true).GetAwaiter().GetResult();
@@ -927,9 +927,9 @@ namespace GalmeVo.WPF.Views
           {
             Content = "RowsAlreadyUltimate",
             IsLocalized = false,
-            DialogType = DialogType.Question,
+            DialogType = DialogType.YesNo,
             Width = 500,
-            DialogIcon = DialogIcon.Information,
+            DialogIcon = DialogIcon.Info,
             CanMaximize = false,
             CanResize = false
           }).ConfigureAwait(true).GetAwaiter().GetResult();
@@ -1039,7 +1039,7 @@ namespace GalmeVo.WPF.Views
       var result = DialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = plannerControlTreeNavigator,
-        DialogType = DialogType.Text,
+        DialogType = DialogType.OkCancel,
         Width = 1000,
         Height = 720,
         CanMaximize = false,
@@ -1109,7 +1109,7 @@ namespace GalmeVo.WPF.Views
       var result = DialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = plannerActionsControl,
-        DialogType = DialogType.Text,
+        DialogType = DialogType.OkCancel,
         Width = 600,
         Height = 650,
         CanMaximize = false,
@@ -1157,11 +1157,11 @@ namespace GalmeVo.WPF.Views
         var warningResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
           Content = "ActivateTrafficLights",
-          DialogType = DialogType.Question,
+          DialogType = DialogType.YesNo,
           CanMaximize = false,
           CanResize = false,
           IsLocalized = false,
-          DialogIcon = DialogIcon.Information
+          DialogIcon = DialogIcon.Info
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
         if (warningResult != DialogResult.Yes)
@@ -1221,7 +1221,7 @@ namespace GalmeVo.WPF.Views
       {
         Content = dlgTraffic,
         CanExecuteOkFunc = dlgTraffic.CanExecuteOkFunc,
-        DialogType = DialogType.Text,
+        DialogType = DialogType.OkCancel,
         Width = 650,
         Height = 760,
         CanDownSize = false,
@@ -1250,7 +1250,7 @@ namespace GalmeVo.WPF.Views
       var result = await DialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = placeHolderControl,
-        DialogType = DialogType.Content,
+        DialogType = DialogType.OkCancel,
         Height = 630,
         Width = 300,
         CanMaximize = false,
@@ -1271,7 +1271,7 @@ namespace GalmeVo.WPF.Views
       var result = await DialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = editCaptionsDialog,
-        DialogType = DialogType.Text,
+        DialogType = DialogType.OkCancel,
         Height = editCaptionsDialog.CalculateHeight(),
         Width = 500,
         CanMaximize = false,
@@ -2290,7 +2290,7 @@ namespace GalmeVo.WPF.Views
         var dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
           Content = selectOneElement,
-          DialogType = DialogType.Text,
+          DialogType = DialogType.OkCancel,
           CanMaximize = false,
           CanResize = false,
           Width = 700,
@@ -2449,7 +2449,7 @@ namespace GalmeVo.WPF.Views
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
           Content = elementDialog,
-          DialogType = DialogType.Text,
+          DialogType = DialogType.OkCancel,
           Width = 600,
           Height = 620,
           CanMaximize = false,

@@ -405,7 +405,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             var dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = elementsControl,
-                DialogType = DialogType.OKCancel,
+                DialogType = DialogType.OkCancel,
                 CanMaximize = false,
                 CanDownSize = false,
                 Height = 700,
@@ -470,7 +470,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             {
 
                 Content = editControl,
-                DialogType = DialogType.OKCancel,
+                DialogType = DialogType.OkCancel,
                 CanMaximize = false,
                 CanDownSize = false,
                 Height = 500,

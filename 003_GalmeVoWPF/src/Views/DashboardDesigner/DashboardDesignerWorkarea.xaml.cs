@@ -383,13 +383,13 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
             this._dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = (object)string.Format(ResourceExtensions.GetLocalized("LayoutObjectPageSelected"), (object)objectName),
-                DialogType = DialogType.OKCancel,
+                DialogType = DialogType.OkCancel,
                 CanMaximize = false,
                 CanResize = false,
                 DialogIcon = DialogIcon.Question
             }).ContinueWith(dialogResult =>
             {
-                if (dialogResult.Result != DialogResult.OK)
+                if (dialogResult.Result != DialogResult.Ok)
                     return;
                 this._dispatcher.Run((Action)(() =>
                 {

@@ -118,7 +118,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 // nothing changes.
                 if (string.IsNullOrEmpty(_starMainPage.PresProject.GlobalScript))
                 {
-                    _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = "ExistNoGlobalScriptInStarlight".GetLocalized(), DialogType = DialogType.Info, DialogIcon = DialogIcon.Warning, CanResize = false, CanMaximize = false });
+                    _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = "ExistNoGlobalScriptInStarlight".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanResize = false, CanMaximize = false });
                     return;
                 }
             }

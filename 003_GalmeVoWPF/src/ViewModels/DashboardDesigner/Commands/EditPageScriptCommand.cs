@@ -241,7 +241,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 {
                     var message2 = Localization.Localization.LocalizationFuncs.GetTs("ExistNoPageScriptInStarlight", "PageScript ({0}) has not yet been defined in Starlight");
                     // The warning is not awaited, so the method returns while it is shown.
-                    _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = string.Format(message2, _starMainPage.ActPage.PresPage.PageName.Text), DialogType = DialogType.Info, DialogIcon = DialogIcon.Warning, CanResize = false, CanMaximize = false }).ConfigureAwait(true);
+                    _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = string.Format(message2, _starMainPage.ActPage.PresPage.PageName.Text), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanResize = false, CanMaximize = false }).ConfigureAwait(true);
                     return;
                 }
             }

@@ -126,7 +126,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 {
                     Content = ResourceExtensions.GetLocalized("NonPageForSetPageExists"),
                     IsLocalized = false,
-                    DialogType = DialogType.Error,
+                    DialogType = DialogType.Ok,
                     DialogIcon = DialogIcon.Error,
                     CanDownSize = false,
                     CanMaximize = false,
@@ -142,7 +142,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = dialogContent,
-                DialogType = DialogType.Ok_Cancel,
+                DialogType = DialogType.OkCancel,
                 IsOkButtonDefault = true,
 
                 CanDownSize = false,
@@ -150,7 +150,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 Width = 450,
                 Height = 450
 
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 return dialogContent.GetData();
             }
@@ -172,7 +172,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = string.Format(strTemp, actionType),
-                        DialogType = DialogType.Error,
+                        DialogType = DialogType.Ok,
                         DialogIcon = DialogIcon.Error,
                         CanResize = false,
                         CanMaximize = false
@@ -221,14 +221,14 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = fillActionForm,
-                DialogType = DialogType.Ok_Cancel,
+                DialogType = DialogType.OkCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 810,
                 Height = 700,
                 Validate4OK = fillActionForm.Validate4ok,
 
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 var serverAction = fillActionForm.GetData();
                 // The uniqueness check uses OnVBACode, not the type chosen in the form. An enabled
@@ -265,14 +265,14 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = actionOrderForm,
-                DialogType = DialogType.Ok_Cancel,
+                DialogType = DialogType.OkCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 700,
                 Height = nHeight,
                 CanExecuteOkFunc = actionOrderForm.CanExecute
 
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 // The history entry is recorded before the action list is replaced, so undo
                 // captures the old order.
@@ -359,7 +359,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = ResourceExtensions.GetLocalized("CreateFirstAction"),
-                        DialogType = DialogType.Yes_No,
+                        DialogType = DialogType.YesNo,
                         DialogIcon = DialogIcon.Warning,
                         CanResize = false,
 
@@ -367,7 +367,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
 
                     // The dialog is Yes_No, but the check compares with OK. The method continues
                     // only when the dialog result equals OK.
-                    if (result != DialogResult.OK)
+                    if (result != DialogResult.Ok)
                         return;
 
                     serverAction = new ServerAction
@@ -394,7 +394,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             var result1 = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = fillAction,
-                DialogType = DialogType.Ok_Cancel,
+                DialogType = DialogType.OkCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 860,
@@ -403,7 +403,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
 
             }).ConfigureAwait(true);
 
-            if (result1.GetAwaiter().GetResult() != DialogResult.OK)
+            if (result1.GetAwaiter().GetResult() != DialogResult.Ok)
                 return;
 
             // History is recorded only after the user confirms, and before the object's actions
@@ -465,13 +465,13 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 var result1 = _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = ResourceExtensions.GetLocalized("CreateFirstExecuteAction"),
-                    DialogType = DialogType.Yes_No,
+                    DialogType = DialogType.YesNo,
                     DialogIcon = DialogIcon.Warning,
                     CanResize = false,
 
                 }).ConfigureAwait(true);
 
-                if (result1.GetAwaiter().GetResult() != DialogResult.OK)
+                if (result1.GetAwaiter().GetResult() != DialogResult.Ok)
                     return;
 
                 serverAction = new ServerAction

@@ -218,7 +218,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 DialogPar dlgPar = new DialogPar()
                 {
                     Content = "Methode '" + missingObject + "' is not defined yet",
-                    DialogType = DialogType.Info, DialogIcon = DialogIcon.Ok, CanResize = false, CanMaximize = false, Width = 400,
+                    DialogType = DialogType.Ok, DialogIcon = DialogIcon.Info, CanResize = false, CanMaximize = false, Width = 400,
                     Height = 200
                 };
                 _dialogService.ShowDialogWithResultAsync(dlgPar);
@@ -229,7 +229,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             DialogPar dlgPar = new DialogPar()
             {
                 Content = "Name '" + missingObject + "' is not correct defined in code behind.",
-                DialogType = DialogType.Info, DialogIcon = DialogIcon.Ok, CanResize = false, CanMaximize = false, Width = 400,
+                DialogType = DialogType.Ok, DialogIcon = DialogIcon.Info, CanResize = false, CanMaximize = false, Width = 400,
                 Height = 200
             };
             _dialogService.ShowDialogWithResultAsync(dlgPar);

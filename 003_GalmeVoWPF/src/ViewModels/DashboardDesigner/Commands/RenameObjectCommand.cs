@@ -155,13 +155,13 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 if (_dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = message.ToString(),
-                    DialogType = DialogType.Question,
+                    DialogType = DialogType.YesNo,
                     DialogIcon = DialogIcon.Question,
                     IsOkButtonDefault = true,
                     Height = useHeight,
                     Width = 500,
                     CanMaximize = false,
-                }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.OK)
+                }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.Ok)
                 {
                     return;
                 }
@@ -169,7 +169,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = ask4NameDialog,
-                DialogType = DialogType.Dialog,
+                DialogType = DialogType.OkCancel,
                 CanExecuteOkFunc = ask4NameDialog.CanExecute,
                 IsOkButtonDefault = true,
                 Height = objectType == EObjectType.Shape ? 280 : 250,
@@ -177,7 +177,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 CanResize = false,
                 CanMaximize = false,
             }).ConfigureAwait(true);
-            if (result.GetAwaiter().GetResult() == DialogResult.OK)
+            if (result.GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 // The history entry is created before any change so that the reference updates
                 // below can add their undo details to it.
@@ -220,7 +220,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = "PleaseCompileScript".GetLocalized(),
-                            DialogType = DialogType.Info,
+                            DialogType = DialogType.Ok,
                             DialogIcon = DialogIcon.Warning,
                             CanMaximize = false,
                             CanResize = false,

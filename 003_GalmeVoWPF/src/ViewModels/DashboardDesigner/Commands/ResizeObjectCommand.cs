@@ -72,13 +72,13 @@ public class ResizeObjectCommand : ADesignerModeCommand
             var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = resizeDialog,
-                DialogType = DialogType.Window,
+                DialogType = DialogType.OkCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 1050,
                 Height = 710,
             }).ConfigureAwait(true);
-            if (result.GetAwaiter().GetResult() == DialogResult.OK)
+            if (result.GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 // The history entry is written before the grid is rebuilt so the old definitions
                 // can be restored by undo.
@@ -126,14 +126,14 @@ public class ResizeObjectCommand : ADesignerModeCommand
             var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = resizeDialog,
-                DialogType = DialogType.Window,
+                DialogType = DialogType.OkCancel,
                 CanResize = false,
                 CanMaximize = false,
                 Width = 960,
                 Height = 540,
             }).ConfigureAwait(true);
             // No history entry is written when the dialog was confirmed without changes.
-            if (result.GetAwaiter().GetResult() == DialogResult.OK && resizeDialog.IsModified())
+            if (result.GetAwaiter().GetResult() == DialogResult.Ok && resizeDialog.IsModified())
             {
                 _dashboardDesignerMenuViewModel?.InsertHistory(DashboardHistoryWork.ChangeObject, _selectionManager.SelectedItems);
 

@@ -39,7 +39,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = simpleInfoDialog,
-                DialogType = DialogType.Info,
+                DialogType = DialogType.Ok,
                 Width = 500,
                 Height = 500,
                 CanDownSize = false,

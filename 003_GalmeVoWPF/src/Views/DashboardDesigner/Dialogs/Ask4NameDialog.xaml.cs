@@ -628,7 +628,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
       DialogPar dp = new DialogPar
       {
         Content = box,
-        DialogType = DialogType.Custom,
+        DialogType = DialogType.OkCancel,
         Height = box.CalculateHeight(),
         Width = 500,
         CanMaximize = false,
@@ -636,7 +636,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
       };
       // Blocks until the translation dialog closes. ConfigureAwait(true) keeps the continuation on
       // the UI context.
-      if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+      if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
       {
         var result = box.GetData();
         string s = result.standardText; //to match the language of the list 

@@ -125,7 +125,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     var par = new DialogPar
                     {
                         Content = ex.Message,
-                        DialogType = DialogType.Simple,
+                        DialogType = DialogType.Ok,
                         DialogIcon = DialogIcon.Error,
                         CanMaximize = false,
                         CanResize = false,
@@ -147,7 +147,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             {
                 Content = s,
                 Width = 500,
-                DialogType = DialogType.Query,
+                DialogType = DialogType.YesNo,
                 DialogIcon = DialogIcon.Question,
                 CanResize = false
             };

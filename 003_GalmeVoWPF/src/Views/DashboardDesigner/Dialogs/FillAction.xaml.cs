@@ -1331,7 +1331,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 _ = this._dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = exp.Message,
-                    DialogType = DialogType.Error,
+                    DialogType = DialogType.Ok,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 400,

@@ -279,7 +279,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 new DialogPar()
                 {
                     Content = text,
-                    DialogType = DialogType.Message,
+                    DialogType = DialogType.Ok,
                     DialogIcon = DialogIcon.Question,
                     CanResize = false,
                     CanMaximize = false,
@@ -329,7 +329,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         CanMaximize = false,
                         Width = 500,
                         Height = 400,
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.OK)
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.Ok)
                 {
                     return;
                 }
@@ -797,7 +797,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         CanMaximize = false,
                         Width = 500,
                         Height = 400,
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.OK)
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.Ok)
             {
                 return;
             }
@@ -824,7 +824,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     new DialogPar()
                     {
                         Content = "VBAssemblytooold".GetLocalized(),
-                        DialogType = DialogType.Message,
+                        DialogType = DialogType.Ok,
                         CanDownSize = false,
                         CanMaximize = false,
                         Width = 400,
@@ -846,7 +846,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     new DialogPar()
                     {
                         Content = ex.Message,
-                        DialogType = DialogType.Message,
+                        DialogType = DialogType.Ok,
                         CanDownSize = false,
                         CanMaximize = false,
                         Width = 400,
@@ -868,7 +868,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         Width = 500,
                         Height = 400,
                     }).ConfigureAwait(true);
-            if (ret.GetAwaiter().GetResult() == DialogResult.OK)
+            if (ret.GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 // Same as for pages: the focus lets the later LostFocus store the picked function
                 // name into the model.

@@ -282,8 +282,8 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         {
                             Content = "Do you want to save the changes of the project?",
                             IsLocalized = false,
-                            DialogType = DialogType.MessageBoxYesNo,
-                            DialogIcon = DialogIcon.Information,
+                            DialogType = DialogType.YesNo,
+                            DialogIcon = DialogIcon.Info,
                             CanResize = false,
                             CanMaximize = false,
                             Width = 500
@@ -318,7 +318,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     var messageBoxPar = new DialogPar
                     {
                         Content = ex.Message,
-                        DialogType = DialogType.MessageBoxOK,
+                        DialogType = DialogType.Ok,
                         DialogIcon = DialogIcon.Error,
                         Height = 300,
                         Width = 500,
@@ -390,7 +390,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = ex.Message,
-                        DialogType = DialogType.MessageBoxOK,
+                        DialogType = DialogType.Ok,
                         DialogIcon = DialogIcon.Error,
                         CanMaximize = false,
                         CanResize = false
@@ -424,7 +424,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                                         {
                                             Content = delMessage,
                                             Title = $"{sobj.PresObj.ObjectType}: {sobj.PresObj.Name}",
-                                            DialogType = DialogType.MessageBoxYesNo,
+                                            DialogType = DialogType.YesNo,
                                             CanMaximize = false,
                                             CanResize = false,
                                             IsOkButtonDefault = true,

@@ -163,8 +163,8 @@ public partial class ScriptEditor : UserControl, IScripEditorView
                     _ = dialogService.ShowDialogWithResultAsync(new DialogPar()
                     {
                         Content = $"Line: {obj.Line}\nColumn: {obj.Col}\n\n{obj.Message}",
-                        DialogType = DialogType.ShowDialog,
-                        DialogIcon = DialogIcon.Information,
+                        DialogType = DialogType.Ok,
+                        DialogIcon = DialogIcon.Info,
                         CanResize = false,
                         CanMaximize = false
                     }).ConfigureAwait(true);

@@ -47,14 +47,14 @@ public partial class ActionsTab : UserControl
             {
                 Content = str,
                 DialogType = DialogType.YesNo,
-                DialogIcon = DialogIcon.AskMark,
+                DialogIcon = DialogIcon.Question,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 500,
                 Height = 200
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Ok)
             {
                 StarObj? starObject = dashboardActionsTabViewModel.StarObj;
 
@@ -107,7 +107,7 @@ public partial class ActionsTab : UserControl
             var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = fillAction,
-                DialogType = DialogType.OKCancel,
+                DialogType = DialogType.OkCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 860,
@@ -115,7 +115,7 @@ public partial class ActionsTab : UserControl
                 Validate4OK = fillAction.Validate4ok,
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Ok)
             {
                 // History is recorded before the replacement so the entry holds the action as it
                 // was.

@@ -100,14 +100,14 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = commentEditor,
-                DialogType = DialogType.OKCancel,
+                DialogType = DialogType.OkCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 800,
                 Height = 500,
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Ok)
             {
                 // Only the first value is used by both callers; the second is ignored.
                 return commentEditor.GetData();

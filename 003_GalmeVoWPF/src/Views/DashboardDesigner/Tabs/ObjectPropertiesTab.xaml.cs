@@ -42,7 +42,7 @@ public partial class ObjectPropertiesTab
         var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
         {
             Content = gridValues,
-            DialogType = DialogType.OKCancel,
+            DialogType = DialogType.OkCancel,
             CanResize = false,
             CanMaximize = false,
             Width = 320,
@@ -50,7 +50,7 @@ public partial class ObjectPropertiesTab
             IsOkButtonDefault = true
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-        if (result == DialogResult.OK)
+        if (result == DialogResult.Ok)
         {
             var model = gridValues.GetData();
 

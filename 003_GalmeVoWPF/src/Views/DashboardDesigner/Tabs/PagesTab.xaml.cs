@@ -99,7 +99,7 @@ public partial class PagesTab : UserControl
         _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
             Content = dialog,
-            DialogType = DialogType.Modal,
+            DialogType = DialogType.DialogClose,
             CanDownSize = false,
             CanMaximize = false,
             Width = 800,
@@ -123,7 +123,7 @@ public partial class PagesTab : UserControl
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
             Content = ce,
-            DialogType = DialogType.Dialog,
+            DialogType = DialogType.OkCancel,
             CanDownSize = false,
             CanMaximize = false,
             Width = 800,

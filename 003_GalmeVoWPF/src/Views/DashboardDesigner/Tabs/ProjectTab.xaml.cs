@@ -62,7 +62,7 @@ public partial class ProjectTab : UserControl
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
             Content = dialog,
-            DialogType = DialogType.Dialog,
+            DialogType = DialogType.OkCancel,
             CanDownSize = false,
             CanMaximize = false,
             Width = 450,
@@ -151,7 +151,7 @@ public partial class ProjectTab : UserControl
         _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
             Content = dialog,
-            DialogType = DialogType.Modal,
+            DialogType = DialogType.DialogClose,
             CanDownSize = false,
             CanMaximize = false,
             Width = 800,
@@ -171,7 +171,7 @@ public partial class ProjectTab : UserControl
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
             Content = ce,
-            DialogType = DialogType.Dialog,
+            DialogType = DialogType.OkCancel,
             CanDownSize = false,
             CanMaximize = false,
             Width = 800,
