@@ -102,13 +102,13 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         CallFilllDimensionDialog(EObjectType.ComboBox, comboObj);
                         break;
                     case "AddComboTree":
-                        objectName = GetNextName("ComboTree", EObjectType.Combotree);
+                        objectName = GetNextName("ComboTree", EObjectType.ComboTree);
                         ComboBaseObj combotreeObj = new ComboBaseObj()
                         {
-                            ObjectType = EObjectType.Combotree, ExpandNodeLevel = 0, Width = 120, Height = 25,
+                            ObjectType = EObjectType.ComboTree, ExpandNodeLevel = 0, Width = 120, Height = 25,
                             Name = objectName, Text = objectName, ShowElementsButton = true
                         };
-                        CallFilllDimensionDialog(EObjectType.Combotree, combotreeObj);
+                        CallFilllDimensionDialog(EObjectType.ComboTree, combotreeObj);
                         break;
                     case "AddListBox":
                         objectName = GetNextName("Listbox", EObjectType.Listbox);

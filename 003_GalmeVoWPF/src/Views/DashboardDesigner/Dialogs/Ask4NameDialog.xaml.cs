@@ -188,7 +188,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
     /// Page constructor: the second field holds the alias, which defaults to the page name when
     /// _alias is null.
     /// </summary>
-    public Ask4NameDialog(string _name, bool isAdd, string _alias = null, bool showNote = true) : this(_name, _alias, EObjectType.Unknown)
+    public Ask4NameDialog(string _name, bool isAdd, string _alias = null, bool showNote = true) : this(_name, _alias, EObjectType.None)
     {
       if (isAdd)
       {
