@@ -303,7 +303,17 @@ namespace CalvoVia.Controls
             XlReport = XLREPORT,
             eColRowDefDesig = 207,
             eFilter = 208,
-            eSelAssDesig = 209
+            eSelAssDesig = 209,
+            GraphArea = 220,
+            TableArea = 221,
+            MapArea = 222,
+            TachoArea = 223,
+            StarMenu = 224,
+            MenuButton = 225,
+            PresValueList = 226,
+            StarDataCell = 227,
+            GraphDesigner = 228,
+            MapDesigner = 229
         }
         /// <summary>
         /// Describes the scrollbarmode

@@ -16,6 +16,8 @@ namespace VelnoNia.PresInterfaces
         Tacho,
         Map,
         TimeLine,
-        MultiGraph
+        MultiGraph,
+        Script,
+        AppScript
     }
 }

@@ -14,7 +14,8 @@ namespace BelveRio.Helpers
             Presentation,
             Statistics,
             UltimateDesigner,
-            Error
+            Error,
+            Empty
         }
     }
 }
