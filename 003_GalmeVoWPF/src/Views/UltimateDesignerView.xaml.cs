@@ -1938,7 +1938,7 @@ namespace GalmeVo.WPF.Views
 
           if (isCheckedIn == false)
           {
-            SelectedStarCol.NegativeValuesColor = Brushes.Transparent.GetArgbColorFromBrush();
+            SelectedStarCol.NegativeValuesColor = StyleHelper.GetArgbColorFromBrush(Brushes.Transparent);
           }
         }
       }
@@ -1950,7 +1950,7 @@ namespace GalmeVo.WPF.Views
 
           if (isCheckedIn == false)
           {
-            SelectedStarRow.NegativeValuesColor = Brushes.Transparent.GetArgbColorFromBrush();
+            SelectedStarRow.NegativeValuesColor = StyleHelper.GetArgbColorFromBrush(Brushes.Transparent);
           }
         }
       }
@@ -2007,7 +2007,7 @@ namespace GalmeVo.WPF.Views
           SelectedStarCol.ShowPositiveValuesRed = isCheckedIn;
           if (isCheckedIn == false)
           {
-            SelectedStarCol.PositiveValuesColor = Brushes.Transparent.GetArgbColorFromBrush();
+            SelectedStarCol.PositiveValuesColor = StyleHelper.GetArgbColorFromBrush(Brushes.Transparent);
           }
         }
       }
@@ -2018,7 +2018,7 @@ namespace GalmeVo.WPF.Views
           SelectedStarRow.ShowPositiveValuesRed = isCheckedIn;
           if (isCheckedIn == false)
           {
-            SelectedStarRow.PositiveValuesColor = Brushes.Transparent.GetArgbColorFromBrush();
+            SelectedStarRow.PositiveValuesColor = StyleHelper.GetArgbColorFromBrush(Brushes.Transparent);
           }
         }
       }

@@ -1546,7 +1546,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 
             // The list is copied and cleared, then refilled in order with entries whose alias part
             // equals the old alias rewritten.
-            List<string> temp = _starMainPage.StarSettings.UserSettings.FavoritePages.Copy();
+            List<string> temp = _starMainPage.StarSettings.UserSettings.FavoritePages.ToList();
 
             _starMainPage.StarSettings.UserSettings.FavoritePages.Clear();
 

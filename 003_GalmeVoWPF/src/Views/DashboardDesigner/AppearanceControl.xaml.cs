@@ -422,7 +422,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
         private SolidColorBrush OpenColorPicker(System.Windows.Media.SolidColorBrush currentColor)
         {
             var colorPickerDialog = new ColorPickerDialog();
-            colorPickerDialog.Init(currentColor.GetArgbColorFromBrush());
+            colorPickerDialog.Init(StyleHelper.GetArgbColorFromBrush(currentColor));
 
             var dialogPar = new DialogPar
             {

@@ -162,12 +162,12 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         sInfo += "Fontname        : " + defaultValue.PresAppearance.FontData.Name + "\n";
         sInfo += $"Fontsize        : {defaultValue.PresAppearance.FontData.SizeInPoints}\n";
         if (!defaultValue.PresAppearance.ForeColor.isEmpty)
-          sInfo += "FontColor       : " + defaultValue.PresAppearance.ForeColor.GetColorName() + "\n";
+          sInfo += "FontColor       : " + StyleHelper.GetColorName(defaultValue.PresAppearance.ForeColor) + "\n";
         if (!defaultValue.PresAppearance.BackColor.isEmpty)
-          sInfo += "BackColor       : " + defaultValue.PresAppearance.BackColor.GetColorName() + "\n";
+          sInfo += "BackColor       : " + StyleHelper.GetColorName(defaultValue.PresAppearance.BackColor) + "\n";
         sInfo += $"BorderThickness : {defaultValue.PresAppearance.BorderThickness}\n";
         if (!defaultValue.PresAppearance.BorderColor.isEmpty)
-          sInfo += "BorderColor     : " + defaultValue.PresAppearance.BorderColor.GetColorName() + "\n";
+          sInfo += "BorderColor     : " + StyleHelper.GetColorName(defaultValue.PresAppearance.BorderColor) + "\n";
         sInfo += $"AlignmentV      : {defaultValue.PresAppearance.TextVAlign}\n";
         sInfo += $"AlignmentH      : {defaultValue.PresAppearance.TextHAlign}\n";
         ToolTipService.SetToolTip(tbInfo, sInfo);

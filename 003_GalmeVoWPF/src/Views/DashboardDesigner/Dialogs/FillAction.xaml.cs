@@ -1019,12 +1019,12 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                                     // The multi-year comparison needs at least two
                                     // semicolon-separated values, for example "2022;2023" splits
                                     // into 2 parts.
-                                    if (cmbTarget.SelectedItem.ToString().Equals(ELanravanDataOption.eOptComparisonPrevYearMulti.ToString()))
+                                    if (cmbTarget.SelectedItem.ToString().Equals(ELanravanDataOption.ComparisonPrevYearMulti.ToString()))
                                     {
                                         if (tbParameter.Text.Split(';').Length < 2)
                                         {
                                             var errmsg = "BadComparisonPrevYearMulti".GetLocalized();
-                                            tbErrorMessage.Text = string.Format(errmsg, ELanravanDataOption.eOptComparisonPrevYearMulti);
+                                            tbErrorMessage.Text = string.Format(errmsg, ELanravanDataOption.ComparisonPrevYearMulti);
                                             tbErrorMessage.Visibility = Visibility.Visible;
                                             tbParameter.Focus();
                                             return false;
@@ -1196,7 +1196,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
 
                     case EActionType.SetDataOptions:
                         lbParameter.Content = "Parameter";
-                        if (this.cmbAttributes.SelectedItem.ToString().Equals(ELanravanDataOption.eOptComparisonPrevYearMulti.ToString()))
+                        if (this.cmbAttributes.SelectedItem.ToString().Equals(ELanravanDataOption.ComparisonPrevYearMulti.ToString()))
                         {
                             ServerAction.Parameter = this.cmbAttributes.SelectedItem.ToString();
                             lbParameter.Visibility = visible;

@@ -23,6 +23,7 @@ using BelveRio.Infrastructure;
 using VelnoNia;
 using VelnoNia.DIalogsInterfaces;
 using PrinoVia.Helpers;
+using CalvoVia.Functions;
 using CalvoVia.AllPower;
 using CalvoVia.Controls.ItemObjects;
 using CalvoVia.MetaInfos;
