@@ -4,7 +4,6 @@ using System.Windows;
 using BelveRio.Infrastructure;
 
 using GalmeVo.WPF.StaticHelpers;
-using TalveTro.Wpf.Apps.Constants.Enums;
 using GalmeVo.WPF.Wiring;
 using Unity;
 

@@ -204,7 +204,7 @@ namespace GalmeVo.WPF.ViewModels
 
         public RelayCommand<SyntaxEditor> DocumentChangedCommand { get; }
 
-        public DialogResult DialogResultOnExit { get; private set; }
+        public DialogResult? DialogResultOnExit { get; private set; }
 
         public int? Height { get; set; }
 

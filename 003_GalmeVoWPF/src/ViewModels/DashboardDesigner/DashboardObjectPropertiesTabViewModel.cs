@@ -573,6 +573,14 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 			IsGridInfoPosition = _starMainPage.ActPage.PresPage.UseGridInfo;
 		}
 
+		/// <summary>
+		/// The tab shows the single selected object; no or several selected objects clear it.
+		/// </summary>
+		protected override void SelectionChanged(StarObjectViewModelWrapper selection)
+		{
+			SelectedObject = selection;
+		}
+
 		private void DashboardEvents_PageChanged(object sender, EventArgs e)
 		{
 			IsDirectPosition = !_starMainPage.ActPage.PresPage.UseGridInfo;

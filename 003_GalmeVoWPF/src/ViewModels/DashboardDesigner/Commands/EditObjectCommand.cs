@@ -1,6 +1,11 @@
 using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.Wiring;
+using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
+using GalmeVo.WPF.Views.DashboardDesigner.Other;
+using BelveRio.Infrastructure;
+using CalvoVia.Controls.ItemObjects;
+using Unity;
 using CalvoVia;
 using CalvoVia.Server;
 using System.Runtime.InteropServices;
@@ -42,6 +47,53 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
         private void _designerEvents_SelectionChanged(object sender, IEnumerable<StarObjectViewModelWrapper> e)
         {
             InvokeCanExecuteChanged(null, null);
+        }
+
+        /// <summary>
+        /// Edits the single selected object. An object filled from a dimension or subset gets the
+        /// fill dialog again and is refilled on OK; any other object shows its properties tab.
+        /// </summary>
+        public override void Execute(object parameter)
+        {
+            var viewModelWrapper = _selectionManager.SelectedItems.FirstOrDefault();
+            if (viewModelWrapper == null)
+            {
+                return;
+            }
+
+            StarObj starObj = viewModelWrapper.StarObject;
+            if (starObj.PresObj is ItemsBasisObj basisObj)
+            {
+                var dialogService = WpfContainerManager.Container.Resolve<IDialogService>();
+                var control = new FillDimsOrSubset(basisObj, starObj.StarMainPage, starObj.WcfConnector.StarHelper);
+                DialogResult result = dialogService.ShowDialogWithResultAsync(new DialogPar()
+                {
+                    Content = control, DialogType = DialogType.OkCancel, CanDownSize = false, CanMaximize = false,
+                    Width = 800, Height = 600, CanExecuteOkFunc = control.canExecute
+                }).ConfigureAwait(true).GetAwaiter().GetResult();
+                if (result != DialogResult.Ok)
+                {
+                    return;
+                }
+
+                // A null result is treated like cancel and leaves the object as it was.
+                ItemsBasisObj newObj = control.GetData();
+                if (newObj == null)
+                {
+                    return;
+                }
+
+                _dashboardDesignerMenuViewModel?.InsertHistory(DashboardHistoryWork.ChangeDimOrSubset, starObj);
+                basisObj.StarDim = newObj.StarDim;
+                basisObj.ItemInfos = newObj.ItemInfos;
+                _starObjectEditor.FillStarObjectWithData(starObj);
+                DashboardDesignerHelper.Changed = true;
+                DashboardDesignerHelper.ChangedForCollaboration = true;
+            }
+            else
+            {
+                _tabSelectionViewModel.IsObjectPropertiesTabSelected = true;
+            }
         }
 
         public override void Execute(object parameter, object parameter2)

@@ -8,7 +8,6 @@ using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using CalvoVia.Server;
-using TalveTroPresentationBase.Controls.PresentationBaseObj;
 using Unity;
 using WpfContainerManager = GalmeVo.WPF.Wiring.WpfContainerManager;
 using VelnoNia.PresInterfaces;
@@ -100,6 +99,51 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             }
             
             return true;
+        }
+
+        /// <summary>
+        /// The parameter picks the work on the selected object: "EditVBAction" opens its script
+        /// actions, "EditFirstAction" edits its first action, "SimpleAction" adds an action the
+        /// simple way, "ActionsOrder" reorders its actions; anything else creates a new action with
+        /// the fill action dialog.
+        /// </summary>
+        public override void Execute(object parameter)
+        {
+            switch (parameter as string)
+            {
+                case "EditVBAction":
+                    MiAddExecuteAction();
+                    break;
+                case "EditFirstAction":
+                    MiEditFirstAction(true);
+                    break;
+                case "SimpleAction":
+                    MiEditFirstAction(false);
+                    break;
+                case "ActionsOrder":
+                    CallActionsOrderDialog();
+                    break;
+                default:
+                    var serverAction = CallFillAction();
+                    if (serverAction == null)
+                    {
+                        return;
+                    }
+
+                    var starObjectViewModelWrapper = _selectionManager.SelectedItems.FirstOrDefault();
+                    _dashboardDesignerMenuViewModel?.InsertHistory(DashboardHistoryWork.ActionChange, starObjectViewModelWrapper.StarObject);
+                    starObjectViewModelWrapper.StarObject.PresObj.Actions.Add(serverAction);
+                    _action.Invoke(serverAction);
+
+                    _designerEvents.InvokeActionChanged();
+                    _starMainPage.ActPageContentChanged = true;
+                    _starMainPage.ActPageContentForCollaborationChanged = true;
+
+                    DashboardDesignerHelper.Changed = true;
+                    DashboardDesignerHelper.ChangedForCollaboration = true;
+                    _starMainPage.PresProject.Changed = true;
+                    break;
+            }
         }
 
         public override void Execute(object parameter, object parameter2)

@@ -115,7 +115,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 // If a clone is not a PresBaseObj, it is skipped silently.
                 if (newObject != null)
                 {
-                    newObject.Uid = Funcs.UniqeID();
+                    newObject.Uid = Funcs.UniqeID(true);
                     newObject.Name = DashboardDesignerHelper.GetUniqueName(newObject.Name, all);
 
                     // Objects pasted onto the layout page are flagged as layout objects.
@@ -137,8 +137,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                                 MarginLeft = 0,
                                 MarginRight = 0,
                                 MarginTop = 0,
-                                HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch,
-                                VerticalAlignment = System.Windows.VerticalAlignment.Stretch
+                                HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Stretch,
+                                VerticalAlignment = (int)System.Windows.VerticalAlignment.Stretch
                             };
                         }
                         newObject.Left = 0;

@@ -96,7 +96,7 @@ public class ResizeObjectCommand : ADesignerModeCommand
                         Name = $"Row{lineNumber++}",
                         Object = grid
                     });
-                    _ = _starMainPage.ActPage.PresPage.GridInfo.GridRowDefinitions.Add(grid);
+                    _starMainPage.ActPage.PresPage.GridInfo.GridRowDefinitions.Add(grid);
                 }
 
                 _dashboardPagesTabViewModel.ListOfCols.Clear();
@@ -109,7 +109,7 @@ public class ResizeObjectCommand : ADesignerModeCommand
                         Name = $"Col{lineNumber++}",
                         Object = grid
                     });
-                    _ = _starMainPage.ActPage.PresPage.GridInfo.GridColDefinitions.Add(grid);
+                    _starMainPage.ActPage.PresPage.GridInfo.GridColDefinitions.Add(grid);
                 }
                 DashboardDesignerHelper.DrawGridLines(_starMainPage as StarMainPage, _dashboardPagesTabViewModel.ListOfRows, _dashboardPagesTabViewModel.ListOfCols);
                 // The dialog's object placement is applied only after the new grid exists, and the

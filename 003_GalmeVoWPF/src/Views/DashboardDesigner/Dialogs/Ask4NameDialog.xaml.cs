@@ -3,7 +3,6 @@ using BelveRio.Infrastructure;
 using static CalvoVia.Controls.PresBaseObj;
 using VelnoNia.PresInterfaces;
 using GalmeVo.WPF.Presentation.MainPage;
-using TalveTroPresentationBase;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

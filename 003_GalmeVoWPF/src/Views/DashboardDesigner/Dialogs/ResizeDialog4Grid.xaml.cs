@@ -2,6 +2,7 @@ using GalmeVo.WPF.Presentation.MainPage;
 using BelveRio.MVVM;
 using PrinoVia.Helpers;
 using CalvoVia;
+using Project = CalvoVia.Project;
 using System;
 using System.Collections.Generic;
 using System.Windows;

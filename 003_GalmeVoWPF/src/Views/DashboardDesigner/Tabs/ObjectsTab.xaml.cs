@@ -116,7 +116,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             var res = _dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
             if (res == DialogResult.Yes)
             {
-                var uid = Funcs.UniqeID();
+                var uid = Funcs.UniqeID(true);
                 var rb = new RadioButtonBaseObj { Name = dlg.RbName, Text = dlg.RbText, RadioButtonGroupId = dlg.GroupId, Uid = uid, Top = 200, Left = 200, Width = 100, Height = 30, ObjectType = PresBaseObj.EObjectType.RadioButton };
                 IStarObj so = DashboardDesignerHelper.NewObject(PresBaseObj.EObjectType.RadioButton, rb, null, null);
                 var captions = dlg.CaptionTranslations;
@@ -149,7 +149,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             var result = _dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult();
             if (result == DialogResult.Yes)
             {
-                var uid = Funcs.UniqeID();
+                var uid = Funcs.UniqeID(true);
                 var wb = new WebBrowserBaseObj { URL = dlg.BrowserUrl, Uid = uid, Width = 500, Height = 300, Name = nextName, Text = nextName, ObjectType = PresBaseObj.EObjectType.WebBrowser };
                 IStarObj so = DashboardDesignerHelper.NewObject(PresBaseObj.EObjectType.WebBrowser, wb, null, null);
                 RefreshPage(so);
@@ -175,7 +175,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             }
             // Name and Text start equal, e.g. "PictureBox1" on a page without picture boxes.
             pic.Text = pic.Name = nextName;
-            pic.Uid = Funcs.UniqeID();
+            pic.Uid = Funcs.UniqeID(true);
             pic.Height = pic.Width = 60;
             pic.ImageWidth = pic.ImageHeight = 16;
             pic.SizeMode = ImageBaseObj.ESizeMode.Zoom;
