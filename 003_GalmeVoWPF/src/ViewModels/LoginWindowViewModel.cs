@@ -1051,7 +1051,7 @@ namespace GalmeVo.WPF.ViewModels
             {
                 lcIsSSOLogin = true;
                 string lcDomain = null;
-                if (!NetworkHelpers.CurrentUser(ref _userName, ref lcDomain))
+                if (!NetworkHelpers.CurrentUser(out _userName, out lcDomain))
                 {
                     _userName = System.Environment.UserName;
                     lcDomain = System.Environment.UserDomainName;

@@ -60,7 +60,7 @@ namespace GalmeVo.WPF.ViewModels
 
             // The dialog is started here, when GetDialog runs, not when the returned function is
             // invoked.
-            var res = _dialogService.ShowContentDialogWithResultAsync(content, topic, OkLabel, CancelLabel, windowWidth: 600, ValueWindowMaxHeight: 200, false);
+            var res = _dialogService.ShowContentDialogWithResultAsync(content, topic, OkLabel, CancelLabel, 600, 200, false);
 
             return new Func<Task<DialogResult>>(() => res);
         }

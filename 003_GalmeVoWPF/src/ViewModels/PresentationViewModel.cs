@@ -705,7 +705,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
             IStarMainPage main = WpfContainerManager.Container.Resolve<IStarMainPage>();
             if (main != null)
             {
-                await _dispatcherHelper.RunAsync(async () => { await main.ResetPageFromContextMenu(reset: false, force: true); });
+                await _dispatcherHelper.RunAsync(async () => { await main.ResetPageFromContextMenu(false, true); });
             }
             else
             {

@@ -758,7 +758,7 @@ namespace GalmeVo.WPF.Views
          {
             // Rewrites the log4net configuration file from the template with level OFF, then
             // reloads it below so the change applies without a restart.
-            Log4NetUtils.SetLogLevel(levelIn: "OFF", logfileTargetPath: logfilePath, log4NetFilePath: log4NetFilePath, sourcePath: sourcePath, appender: Log4NetUtils.EAppenderTypes.FileAppender, resetTo: "OFF", overwriteFile: true);
+            Log4NetUtils.SetLogLevel("OFF", logfilePath, log4NetFilePath, sourcePath, Log4NetUtils.EAppenderTypes.FileAppender, "OFF", true);
 
             if (File.Exists(log4NetFilePath))
             {
@@ -832,7 +832,7 @@ namespace GalmeVo.WPF.Views
          var logfilePath = this.GetLogfile();
          var log4NetFilePath = System.IO.Path.Combine(Log4NetUtils.AssemblyLoadDirectory, "BrataTia.log4net");
 
-         BelveRio.Helpers.Log4NetUtils.SetLogLevel(levelIn: levelIn, logfileTargetPath: logfilePath, log4NetFilePath: log4NetFilePath, sourcePath: sourcePath, appender: Log4NetUtils.EAppenderTypes.FileAppender, resetTo: levelIn, overwriteFile: true);
+         BelveRio.Helpers.Log4NetUtils.SetLogLevel(levelIn, logfilePath, log4NetFilePath, sourcePath, Log4NetUtils.EAppenderTypes.FileAppender, levelIn, true);
          if (System.IO.File.Exists(log4NetFilePath))
             log4net.Config.XmlConfigurator.ConfigureAndWatch(new System.IO.FileInfo(log4NetFilePath));
       }
@@ -913,7 +913,7 @@ namespace GalmeVo.WPF.Views
          {
             // Any running calculation is aborted before the view model and controller go away, so
             // no result arrives for a disposed document.
-            this.rtWcfConnector.AbortCurrentCalculation();
+            this.rtWcfConnector.AbortCurrentCalculation(null);
             this.rtHandle.Dispose();
             if (this.ViewModel != null)
             {

@@ -43,6 +43,7 @@ using log4net.Appender;
 using log4net.Config;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
+using Logger = PrinoVia.Helpers.Logger;
 using GalmeVo.WPF.StaticHelpers;
 using Syncfusion.Licensing;
 using VelnoNia.Delegates;

@@ -2955,8 +2955,8 @@ namespace GalmeVo.WPF.Views
               }
             }
 
-            StarNavigationUtilities.GetColOrRowViewList(starObj.LanravanObj.AllPowerData.StarDataset, starObj.StarMainPageI.MetaData, true, ref allColDims);
-            StarNavigationUtilities.GetColOrRowViewList(starObj.LanravanObj.AllPowerData.StarDataset, starObj.StarMainPageI.MetaData, false, ref allRowDims);
+            StarNavigationUtilities.GetColOrRowViewList(starObj.LanravanObj.AllPowerData.StarDataset, starObj.StarMainPageI.MetaData, true, out allColDims);
+            StarNavigationUtilities.GetColOrRowViewList(starObj.LanravanObj.AllPowerData.StarDataset, starObj.StarMainPageI.MetaData, false, out allRowDims);
 
             TableHasTextCube = starObj.LanravanObj.AllPowerData.StarDataset.TextCube;
             UltimateDesignerTabMenu.Initialize(this, myUltimateInfoGrid);

@@ -77,11 +77,22 @@ namespace GalmeVo.WPF.Helpers
         }
 
         /// <summary>
-        /// Makes the object with that name the only selection; no match clears the selection.
+        /// Replaces the selection with the wrappers of the objects built from the given
+        /// definitions.
         /// </summary>
-        public void SelectByName(string name)
+        public void ChangeSelectionTo(params PresBaseObj[] presObjects)
         {
-            ChangeSelectionTo(SelectableObjects.Where(x => x.Name == name).ToArray());
+            ChangeSelectionTo(FindWrappers(presObjects));
+        }
+
+        /// <summary>
+        /// Makes the page object with the same name as the given definition the only selection;
+        /// the definition may be another instance, for example one coming back from ad hoc. No
+        /// match clears the selection.
+        /// </summary>
+        public void SelectByName(PresBaseObj presObj)
+        {
+            ChangeSelectionTo(SelectableObjects.Where(x => x.Name == presObj.Name).ToArray());
         }
 
         public void Unselect(StarObjectViewModelWrapper item)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VelnoNia;
 using VelnoNia.PresInterfaces;
 
 namespace GalmeVo.WPF.Helpers

@@ -682,6 +682,36 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
         #endregion Properties
 
         /// <summary>
+        /// Wraps the object of the page. An object without a tooltip of its own shows its name as
+        /// tooltip, which then follows renames. On a page positioned by grid the limits of the
+        /// grid editors are taken from the page's grid definitions.
+        /// </summary>
+        public StarObjectViewModelWrapper(StarObj starObject, bool isLayoutObject, StarMainPage starMainPage)
+        {
+            StarObject = starObject;
+            IsLayoutObject = isLayoutObject;
+            this.starMainPage = starMainPage;
+            _nameAsTooltip = string.IsNullOrEmpty(starObject.PresObj.ToolTip);
+            Tooltip = _nameAsTooltip ? starObject.PresObj.Name : starObject.PresObj.ToolTip;
+
+            var presPage = starMainPage?.ActPage?.PresPage;
+            var objGridInfo = starObject.PresObj.GridInfo;
+            if (presPage != null && presPage.UseGridInfo && presPage.GridInfo != null && objGridInfo != null)
+            {
+                MaxGridRow = presPage.GridInfo.GridRowDefinitions.Count;
+                MaxGridCol = presPage.GridInfo.GridColDefinitions.Count;
+                MaxGridRowSpan = MaxGridRow - objGridInfo.Row + 1;
+                MaxGridColSpan = MaxGridCol - objGridInfo.Column + 1;
+                if (objGridInfo.Row > 0 && objGridInfo.Row <= MaxGridRow && objGridInfo.Column > 0 && objGridInfo.Column <= MaxGridCol)
+                {
+                    SetMaxValues();
+                }
+            }
+
+            SetHistoryValues();
+        }
+
+        /// <summary>
         /// Reads the declared size of the object's first cell. A negative size falls back to the
         /// rendered ActualWidth or ActualHeight. Row and Column must be at least 1, or the index is
         /// out of range.

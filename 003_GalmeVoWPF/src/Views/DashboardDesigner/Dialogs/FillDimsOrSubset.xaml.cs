@@ -344,7 +344,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             {
                 var dim = _starHelper.GetDimFromDimId(
                     ss.DimId,
-                    useDimId: true);
+                    true);
                 // A subset whose dimension cannot be resolved keeps its previous
                 // LastSearchCaption. That property feeds the second column.
                 if (dim != null)

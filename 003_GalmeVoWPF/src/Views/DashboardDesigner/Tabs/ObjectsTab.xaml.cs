@@ -26,6 +26,7 @@ using CalvoVia.MetaInfos;
 using SolriNia.WPF.Theme;
 using SolriNia.WPF.Helpers;
 using PrinoVia;
+using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
 
 namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
 {

@@ -59,8 +59,8 @@ public partial class TemplateFormatsTab : UserControl
             }
         }
 
-        simpleAddOrRename.Init(newFormatName);
-        simpleAddOrRename.SetData(listeAppearanceKeys);
+        simpleAddOrRename.Init(newFormatName, false);
+        simpleAddOrRename.SetData(listeAppearanceKeys, -1);
 
         var dialog = new DialogPar
         {
@@ -210,8 +210,8 @@ public partial class TemplateFormatsTab : UserControl
             listeAppearanceKeys.AddRange(dashboardTemplateFormatsTabViewModel.StarMainPage.PresProject.PresAppearances.Cast<PresAppearance>().Select(presAppearance1 => presAppearance1.AppKey));
         }
 
-        simpleAddOrRename.Init(oldName);
-        simpleAddOrRename.SetData(listeAppearanceKeys);
+        simpleAddOrRename.Init(oldName, false);
+        simpleAddOrRename.SetData(listeAppearanceKeys, -1);
 
         var dialog = new DialogPar { Content = simpleAddOrRename, DialogType = DialogType.YesNo, 
             CanDownSize = false, CanMaximize = false, Width = 500, Height = 200, CanExecuteOkFunc = simpleAddOrRename.CanExecuteOkFunc};
@@ -243,7 +243,7 @@ public partial class TemplateFormatsTab : UserControl
 
     private void BtnInfoFormat_Click(object sender, RoutedEventArgs e)
     {
-        TemplatesInfo templatesInfo = new(dashboardTemplateFormatsTabViewModel!.StarMainPage);
+        TemplatesInfo templatesInfo = new((StarMainPage)dashboardTemplateFormatsTabViewModel!.StarMainPage);
         templatesInfo.Init();
 
         var dialog = new DialogPar { Content = templatesInfo, DialogType = DialogType.Ok, CanDownSize = false, CanMaximize = false, Width = 700, Height = 550};
