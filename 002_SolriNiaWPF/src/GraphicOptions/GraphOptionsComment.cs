@@ -8,7 +8,6 @@ using System.Windows.Media;
 using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonControls.Model;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Helpers;
@@ -286,7 +285,7 @@ namespace SolriNia.WPF.GraphicOptions
             colorPicker.Init(fixedColor);
             var par = new DialogPar
             {
-                DialogType = DialogType.Standard,
+                DialogType = DialogType.OkCancel,
                 Content = colorPicker,
                 Width = 680,
                 Height = 540,
@@ -296,7 +295,7 @@ namespace SolriNia.WPF.GraphicOptions
 
             // Blocks on the async dialog so the caller receives the picked colour synchronously.
             // Any result other than OK returns null.
-            if (this._dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+            if (this._dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
                 return colorPicker.GetData();
             }

@@ -8,7 +8,6 @@ using SolriNia.WPF.AdHocPlanner;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using BelveRio.Infrastructure;
-using BelveRio.StarLanravan.VBAWrapper;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
@@ -387,7 +386,7 @@ namespace SolriNia.WPF.Table
                                 // the planner.
                                 if (await _dialogService.ShowDialogWithResultAsync(plannerStartDialog,
                                     Localization.ResourceExtensions.GetLocalized("Run"), Localization.ResourceExtensions.GetLocalized("cancel"), 600, 550) ==
-                                    DialogResult.OK)
+                                    DialogResult.Ok)
                                 {
                                     rtDocumentViewControl.IsBusy = true;
                                     int colindexItem = plannerStartDialog.PlannerStartInfosIn.ColIndex;
@@ -609,7 +608,7 @@ namespace SolriNia.WPF.Table
                         }
                         ColRowDefinition lcColdef = rtAllPowerResult.StarDataset.Cols[colIndex];
                         DimId lcDimid = rtAllPowerResult.StarDataset.ColDimIDs[0];
-                        StarDim lcStardim = rtStarHelper.GetDimFromDimId(lcDimid);
+                        StarDim lcStardim = rtStarHelper.GetDimFromDimId(lcDimid, true);
                         lcStardim = await rtStarHelper.AssureMetaData(lcStardim);
                         // Only the first member of the tuple and the first column dimension locate
                         // the target element.
@@ -665,7 +664,7 @@ namespace SolriNia.WPF.Table
                         }
                         ColRowDefinition lcColdef = rtAllPowerResult.StarDataset.Rows[rowIndex];
                         DimId lcDimid = rtAllPowerResult.StarDataset.RowDimIDs[0];
-                        StarDim lcStardim = rtStarHelper.GetDimFromDimId(lcDimid);
+                        StarDim lcStardim = rtStarHelper.GetDimFromDimId(lcDimid, true);
                         lcStardim = await rtStarHelper.AssureMetaData(lcStardim);
                         string lcElemId = lcColdef.MemIdTupel[0];
                         StarElement lcElem = lcStardim.GetElementById(lcElemId);

@@ -17,7 +17,7 @@ using GalmeVo.WPF.CommonControls.Controls;
 using GalmeVo.WPF.Localization;
 using BelveRio.Helpers;
 using VelnoNia.CtrlInterfaces;
-using CultureInfo = GalmeVo.WPF.Localization.CultureInfo;
+using CultureInfo = System.Globalization.CultureInfo;
 
 namespace SolriNia.WPF.Table
 {
@@ -86,10 +86,13 @@ namespace SolriNia.WPF.Table
             }
         }
 
+        // second copy of TableViewControl.WriteDouble (7.cs kept)
+#if SECOND_COPY
         private async Task<bool> WriteDouble(System.Windows.Controls.TextBox pmTextBox)
         {
             return false;
         }
+#endif
 
         /// <summary>
         /// Keeps at most one pending entry per (Col, Row, Comp) cell. Editing the same cell again
@@ -250,7 +253,7 @@ namespace SolriNia.WPF.Table
             var resTask = this._dialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar
             {
                 Content = cntr,
-                DialogType = BelveRio.Infrastructure.DialogType.ReportWindow,
+                DialogType = BelveRio.Infrastructure.DialogType.DialogClose,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 900,

@@ -2,7 +2,6 @@ using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.StaticHelpers;
-using SolriNia.Infrastructure.InfraHelper;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Map;
@@ -21,7 +20,6 @@ using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using CalvoVia.Planner;
-using CalvoVia.Shared.Functions;
 using Syncfusion.Data.Extensions;
 using Syncfusion.Windows.Controls;
 using Syncfusion.Windows.Controls.Cells;
@@ -41,15 +39,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using SolriNia.WPF.Table.CellTypes.Animators;
-using SolriNia.WPF.Table.CellTypes.Sparklines;
-using SolriNia.WPF.Table.CellTypes.DataBar;
-using SolriNia.WPF.Table.CellTypes.HierarchyExpander;
-using SolriNia.WPF.Table.CellTypes.GridButton;
-using SolriNia.WPF.Table.CellTypes.Star;
-using SolriNia.WPF.Table.CellTypes.Notification;
-using SolriNia.WPF.Table.CellTypes.TextInfo;
-using SolriNia.WPF.Table.CellTypes.Classification;
 
 namespace SolriNia.WPF.Table
 {
@@ -253,9 +242,9 @@ namespace SolriNia.WPF.Table
             if (pmE.Cell.RowIndex >= rtLayoutHeadersRowsCount)
             {
                 if (lcUltimateLayoutHeaderNeeded)
-                    ApplyAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, ignoreAll: true);
+                    ApplyAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, initColorsAndFonts: true);
                 else
-                    ApplyHeaderAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, ignoreAll: true);
+                    ApplyHeaderAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, initColorsAndFonts: true);
             }
 
             if (pmE.Cell.ColumnIndex < rtHeaderColsCount)
@@ -349,7 +338,7 @@ namespace SolriNia.WPF.Table
                         else if (rtDoubleArray != null)
                         {
                             double lcCellValue = rtDoubleArray[lcShownColIndex, lcShownRowIndex, 0];
-                            CreateTextCell(lcCellValue, lcShownColIndex, lcShownDatasetRowIndex, 0, pmE, onlyString: true);
+                            CreateTextCell(lcCellValue, lcShownColIndex, lcShownDatasetRowIndex, 0, pmE, applyOnlyFormatsIn: false);
                         }
                     }
 
@@ -408,7 +397,7 @@ namespace SolriNia.WPF.Table
 
                 if (pmE.Cell.RowIndex >= rtLayoutHeadersRowsCount)
                 {
-                    ApplyAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, ignoreAll: true);
+                    ApplyAppearance(pmE, rtAllPowerResult.TableDef?.Appearance, lcUltimateLayoutHeaderNeeded, initColorsAndFonts: true);
                 }
                 if (pmE.Cell.RowIndex == rtHeaderRowsCount - 1)
                 {
