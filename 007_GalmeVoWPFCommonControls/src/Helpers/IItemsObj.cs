@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using System.Windows;
 using CalvoVia.Controls.ItemObjects;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
@@ -21,7 +22,16 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         PresItemInfos ItemInfos { get; set; }
 
         /// <summary>The text the object shows before anything is selected.</summary>
-        string BaseText { get; }
+        string BaseText { get; set; }
+
+        /// <summary>The control that shows the items on the page.</summary>
+        FrameworkElement Control { get; set; }
+
+        /// <summary>Position of the selected item in the control.</summary>
+        int SelectedIndex { get; set; }
+
+        /// <summary>Caption of the selected item; null clears the selection.</summary>
+        string SelectedItem { get; set; }
 
         /// <summary>The selected element; setting it selects the element.</summary>
         StarElement SelectedElement { get; set; }

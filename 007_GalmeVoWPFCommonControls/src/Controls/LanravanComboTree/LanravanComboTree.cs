@@ -494,7 +494,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.LanravanComboTree
     /// path raises a four-item event marked as init, so the form is notified even when the value
     /// did not change if forceEventIn or _isInit is set.
     /// </summary>
-    public async Task SetSelectedIndex ( int eindex , StarElement? value , bool forceEventIn = false )
+    public async Task SetSelectedIndex ( int eindex , StarElement? value = null , bool forceEventIn = false )
     {
       // Opening and closing the popup at once lets the tree inside it be realised, so its grid can
       // take a selection before the user has ever opened it.
