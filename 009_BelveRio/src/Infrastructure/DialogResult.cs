@@ -8,7 +8,8 @@ namespace BelveRio.Infrastructure
         None,
         Ok,
         Cancel,
-        Yes,
-        No
+        // the dialog's OK button answers Yes too: DialogService maps MessageBoxResult.Yes to Ok
+        Yes = Ok,
+        No = 4
     }
 }
