@@ -41,7 +41,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         /// <summary>
         /// Focus and select-all let typing replace the given name at once.
         /// </summary>
-        public void Init(string name, bool withClone, string _tooltip = null)
+        public void Init(string name, bool withClone = false, string _tooltip = null)
         {
             if (!string.IsNullOrEmpty(name))
             {
