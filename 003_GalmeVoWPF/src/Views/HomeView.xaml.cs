@@ -450,7 +450,7 @@ namespace GalmeVo.WPF.Views
 
                     // The dialog task is awaited synchronously on the UI thread.
                     // ConfigureAwait(true) keeps the continuation on that thread.
-                    if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+                    if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                     {
                         model = view.GetAdhocConfigModel();
                         adhocService.Write(model);
@@ -542,7 +542,7 @@ namespace GalmeVo.WPF.Views
 
             // File logging is switched off by rewriting the config from the template. It is
             // reloaded only when the config file exists.
-            Log4NetUtils.SetLogLevel("OFF", output, log4netFullFilename, templateFullname, Log4NetUtils.EAppenderTypes.File, "OFF", true);
+            Log4NetUtils.SetLogLevel("OFF", output, log4netFullFilename, templateFullname, Log4NetUtils.EAppenderTypes.FileAppender, "OFF", true);
 
             if (File.Exists(log4netFullFilename))
             {
@@ -565,7 +565,7 @@ namespace GalmeVo.WPF.Views
             var log4netFullFilename = Path.Combine(Log4NetUtils.AssemblyLoadDirectory, "BrataTia.log4net");
 
             // Update log4net config
-            Log4NetUtils.SetLogLevel(levelIn, output, log4netFullFilename, templateFullname, Log4NetUtils.EAppenderTypes.File, levelIn, true);
+            Log4NetUtils.SetLogLevel(levelIn, output, log4netFullFilename, templateFullname, Log4NetUtils.EAppenderTypes.FileAppender, levelIn, true);
 
             if (File.Exists(log4netFullFilename))
             {
@@ -632,7 +632,7 @@ namespace GalmeVo.WPF.Views
                     if (!Equals(item.Tag, levelName))
                     {
                         string msg = "ChangeLogLevel".GetLocalized();
-                        if (await _dialogService.ShowContentDialogWithResultAsync(msg, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized(), 500, 300) == DialogResult.OK)
+                        if (await _dialogService.ShowContentDialogWithResultAsync(msg, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized(), 500, 300) == DialogResult.Ok)
                         {
                             ModifyAndCreateLog4NetFile(item.Tag as string);
                             ShowErrorText(string.Format("\'{0}\' log is enabled and can decrease runtime performance.", item.Tag));

@@ -304,7 +304,17 @@ namespace CalvoVia.Controls
             eColRowDefDesig = 207,
             eFilter = 208,
             eSelAssDesig = 209,
-            Dim = 210
+            Dim = 210,
+            GraphArea = 220,
+            TableArea = 221,
+            MapArea = 222,
+            TachoArea = 223,
+            StarMenu = 224,
+            MenuButton = 225,
+            PresValueList = 226,
+            StarDataCell = 227,
+            GraphDesigner = 228,
+            MapDesigner = 229
         }
         /// <summary>
         /// Describes the scrollbarmode

@@ -14,6 +14,11 @@ namespace VelnoNia.PresInterfaces
         Image,
         StaticXls,
         Intern,
-        Extern
+        Extern,
+        ExcelDocked,
+        ExcelDockedInButtonPanel,
+        ExcelInternalDocking,
+        ExcelInternalDockingBottom,
+        ExcelWithoutButtonPanelDocked
     }
 }

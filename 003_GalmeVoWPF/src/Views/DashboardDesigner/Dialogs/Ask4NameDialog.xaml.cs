@@ -3,7 +3,6 @@ using BelveRio.Infrastructure;
 using static CalvoVia.Controls.PresBaseObj;
 using VelnoNia.PresInterfaces;
 using GalmeVo.WPF.Presentation.MainPage;
-using TalveTroPresentationBase;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -162,12 +161,12 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         sInfo += "Fontname        : " + defaultValue.PresAppearance.FontData.Name + "\n";
         sInfo += $"Fontsize        : {defaultValue.PresAppearance.FontData.SizeInPoints}\n";
         if (!defaultValue.PresAppearance.ForeColor.isEmpty)
-          sInfo += "FontColor       : " + defaultValue.PresAppearance.ForeColor.GetColorName() + "\n";
+          sInfo += "FontColor       : " + StyleHelper.GetColorName(defaultValue.PresAppearance.ForeColor) + "\n";
         if (!defaultValue.PresAppearance.BackColor.isEmpty)
-          sInfo += "BackColor       : " + defaultValue.PresAppearance.BackColor.GetColorName() + "\n";
+          sInfo += "BackColor       : " + StyleHelper.GetColorName(defaultValue.PresAppearance.BackColor) + "\n";
         sInfo += $"BorderThickness : {defaultValue.PresAppearance.BorderThickness}\n";
         if (!defaultValue.PresAppearance.BorderColor.isEmpty)
-          sInfo += "BorderColor     : " + defaultValue.PresAppearance.BorderColor.GetColorName() + "\n";
+          sInfo += "BorderColor     : " + StyleHelper.GetColorName(defaultValue.PresAppearance.BorderColor) + "\n";
         sInfo += $"AlignmentV      : {defaultValue.PresAppearance.TextVAlign}\n";
         sInfo += $"AlignmentH      : {defaultValue.PresAppearance.TextHAlign}\n";
         ToolTipService.SetToolTip(tbInfo, sInfo);
@@ -188,7 +187,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
     /// Page constructor: the second field holds the alias, which defaults to the page name when
     /// _alias is null.
     /// </summary>
-    public Ask4NameDialog(string _name, bool isAdd, string _alias = null, bool showNote = true) : this(_name, _alias, EObjectType.Unknown)
+    public Ask4NameDialog(string _name, bool isAdd, string _alias = null, bool showNote = true) : this(_name, _alias, EObjectType.None)
     {
       if (isAdd)
       {
@@ -628,7 +627,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
       DialogPar dp = new DialogPar
       {
         Content = box,
-        DialogType = DialogType.Custom,
+        DialogType = DialogType.OkCancel,
         Height = box.CalculateHeight(),
         Width = 500,
         CanMaximize = false,
@@ -636,7 +635,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
       };
       // Blocks until the translation dialog closes. ConfigureAwait(true) keeps the continuation on
       // the UI context.
-      if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
+      if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
       {
         var result = box.GetData();
         string s = result.standardText; //to match the language of the list 
