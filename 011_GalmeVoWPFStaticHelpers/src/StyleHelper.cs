@@ -431,7 +431,7 @@ namespace GalmeVo.WPF.StaticHelpers
             return VerticalAlignment.Center;
         }
 
-        public static SolidColorBrush GetSolidColorBrushFromArgbColor(ArgbColor pmArgbColor)
+        public static SolidColorBrush GetSolidColorBrushFromArgbColor(this ArgbColor pmArgbColor)
         {
             return LanravanBrushes(pmArgbColor);
         }
@@ -1148,7 +1148,7 @@ namespace GalmeVo.WPF.StaticHelpers
         /// Applies the background rules of GetBackColor and creates a new, uncached brush on each
         /// call.
         /// </summary>
-        public static SolidColorBrush SolidColorBrushFromArgbColor(ArgbColor color)
+        public static SolidColorBrush SolidColorBrushFromArgbColor(this ArgbColor color)
         {
             return new SolidColorBrush(GetBackColor(color));
         }

@@ -54,5 +54,10 @@ namespace VelnoNia.CtrlInterfaces
         /// The key code defaults to '%' when the caller omits it.
         /// </summary>
         Task Refresh(char keyCode = '%');
+
+        /// <summary>
+        /// Whether the graph is locked, so that the page's buttons and boxes must not be used.
+        /// </summary>
+        Task<bool> GetLockStatusAsync();
     }
 }
