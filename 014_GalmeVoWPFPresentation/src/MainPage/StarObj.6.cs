@@ -57,10 +57,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 try
                 {
-                    // Only a graph view model wrapped in a control that can report its lock is
-                    // checked; any other object leaves the lock state as it was.
-                    if (SilverlightControlWrappedFe.DataContext is TalveTroPresentationBase.Controls.DataContainers.ViewModelObjGraphView &&
-                        SilverlightControlWrappedFe is IGraphicViewControl control)
+                    // Only a graph view control, which can report its lock, is checked; any other
+                    // object leaves the lock state as it was.
+                    if (SilverlightControlWrappedFe is IGraphicViewControl control)
                     {
 
                         var task = await control.GetLockStatusAsync();

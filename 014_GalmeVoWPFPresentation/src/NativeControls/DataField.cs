@@ -94,15 +94,15 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             Background = presAppearance.BackColor.isEmpty
                 ? TransparentBrush
-                : GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
+                : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
 
             Foreground = presAppearance.ForeColor.isEmpty
                 ? BlackBrush
-                : GetSolidColorBrushFromArgbColor(presAppearance.ForeColor);
+                : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.ForeColor);
 
             BorderBrush = presAppearance.BorderColor.isEmpty
                 ? BlackBrush
-                : GetSolidColorBrushFromArgbColor(presAppearance.BorderColor);
+                : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BorderColor);
 
             // Zero is kept as a real border-less setting; only negative values fall back to 1.
             BorderThickness = presAppearance.BorderThickness >= 0

@@ -115,7 +115,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             if (!pmStarObjIn.PresObj.PresAppearance.BackColor.isEmpty)
             {
-                Background = GetSolidColorBrushFromArgbColor(pmStarObjIn.PresObj.PresAppearance.BackColor);
+                Background = StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(pmStarObjIn.PresObj.PresAppearance.BackColor);
             }
             else
             {
@@ -124,12 +124,12 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             if (!pmStarObjIn.PresObj.PresAppearance.ForeColor.isEmpty)
             {
-                Foreground = GetSolidColorBrushFromArgbColor(pmStarObjIn.PresObj.PresAppearance.ForeColor);
+                Foreground = StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(pmStarObjIn.PresObj.PresAppearance.ForeColor);
             }
 
             if (!pmStarObjIn.PresObj.PresAppearance.BorderColor.isEmpty)
             {
-                BorderBrush = GetSolidColorBrushFromArgbColor(pmStarObjIn.PresObj.PresAppearance.BorderColor);
+                BorderBrush = StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(pmStarObjIn.PresObj.PresAppearance.BorderColor);
             }
 
             if (pmStarObjIn.PresObj.PresAppearance.BorderThickness >= 0)
@@ -179,12 +179,12 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                     }
                     else
                     {
-                        Background = GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
+                        Background = StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
                     }
                 }
                 else
                 {
-                    Background = GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
+                    Background = StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
                 }
             }
             else
@@ -192,10 +192,10 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                 Background = TransparentBrush;
             }
 
-            Foreground = presAppearance.ForeColor.isEmpty ? BlackBrush : GetSolidColorBrushFromArgbColor(presAppearance.ForeColor);
+            Foreground = presAppearance.ForeColor.isEmpty ? BlackBrush : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.ForeColor);
 
             // Unlike DataField, an empty border colour gives no visible border rather than black.
-            BorderBrush = presAppearance.BorderColor.isEmpty ? TransparentBrush : GetSolidColorBrushFromArgbColor(presAppearance.BorderColor);
+            BorderBrush = presAppearance.BorderColor.isEmpty ? TransparentBrush : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BorderColor);
 
             BorderThickness = presAppearance.BorderThickness >= 0 ? new Thickness(presAppearance.BorderThickness) : new Thickness(DefaultBorderThickness);
 

@@ -414,7 +414,7 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
                                 comboDataEx.FillUserControl(obj, comboData.StarDim);
                             }
                         }
-                        else if (obj.SilverlightControlWrappedFe is LanravanComboTree.LanravanComboTree comboTree)
+                        else if (obj.SilverlightControlWrappedFe is CommonControls.Controls.LanravanComboTree.LanravanComboTree comboTree)
                         {
                             if (obj.PresObj is ComboBaseObj comboData && comboData.StarDim.Caption == "Favoriten-Liste")
                             {

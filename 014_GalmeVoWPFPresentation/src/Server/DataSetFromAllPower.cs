@@ -1,3 +1,4 @@
+using GalmeVo.WPF.CommonControls.AllPower;
 using GalmeVo.WPF.Presentation.NativeControls;
 using BelveRio;
 using VelnoNia;
