@@ -222,7 +222,7 @@ namespace SolriNia.WPF.TableSidebar
 			string lcAcceptstringstring = "AcceptChanges".GetLocalized();
 			string lcCancelstring = "cancel".GetLocalized();
 			DialogResult lcDsRes = await this._dialogService.ShowDialogWithResultAsync(lcAttributeControl, lcAcceptstringstring, lcCancelstring, 800, 600);
-			if (lcDsRes == DialogResult.OK)
+			if (lcDsRes == DialogResult.Ok)
 			{
 				this.rtAllPowerResult.TempDataSource.StarAttributes = lcAttributeControl.GetAttributes();
 				await this.rtParentViewControl.AttributesFromAnalysysChanged(this.rtAllPowerResult);
@@ -284,7 +284,7 @@ namespace SolriNia.WPF.TableSidebar
 			// The period count is a whole number from 0 to 500.
 			NupdMovingPeriodCount.Minimum = 0;
 			NupdMovingPeriodCount.Maximum = 500;
-			NupdMovingPeriodCount.NumericInputMode = GalmeVo.WPF.CommonControls.Controls.Common.LanravanUpDown.NumericInput.Integer;
+			NupdMovingPeriodCount.NumericInputMode = GalmeVo.WPF.CommonControls.Controls.Common.LanravanUpDown.NumericInput.Numbers;
 			NupdMovingPeriodCount.ParsingNumberStyle = NumberStyles.Integer;
 			this.VisibilityMovingPeriodCount();
 
