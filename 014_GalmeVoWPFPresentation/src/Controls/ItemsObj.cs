@@ -432,7 +432,7 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
             else if (LanravanComboTree != null)
             {
                 if (value >= 0)
-                    LanravanComboTree.SetSelectedIndex(value);
+                    LanravanComboTree.SetSelectedIndex(value, null);
             }
             else if (Tree != null)
             {
