@@ -70,7 +70,6 @@ public sealed class TextBox : System.Windows.Controls.TextBox, IStandardLanravan
         switch (pmVisiStatus)
         {
             case EUIVisibility.Disabled:
-                // Editable turns input off here.
                 IsEnabled = false;
                 break;
             case EUIVisibility.Invisible:
