@@ -659,7 +659,8 @@ namespace Syncfusion.UI.Xaml.Charts
 
         public Panel RootPanel { get; set; }
 
-        public object Value { get; set; }
+        /// <summary>The point under the mouse: X along the sparkline, Y its value there.</summary>
+        public Point Value { get; set; }
     }
 
     public class Annotation : DependencyObject
