@@ -61,12 +61,12 @@ namespace SolriNia.WPF.Table
                if (hasValidCellValue)
                {                  
                   if (rtAllPowerResult.StarDataset.Rows.Length > pmOlapArrayRowIndex && !rtAllPowerResult.StarDataset.Cols[pmOlapArrayColIndex].IgnoreRowFormatInThisCol && 
-                      (rtAllPowerResult.StarDataset.Rows[pmOlapArrayRowIndex]?.CellFormat != ColRowDefinition.ECellFormat.EColRow || 
+                      (rtAllPowerResult.StarDataset.Rows[pmOlapArrayRowIndex]?.CellFormat != ECellFormat.NotSet || 
                        rtAllPowerResult.StarDataset.Rows[pmOlapArrayRowIndex]?.NrDecimals > -1))
                   {
                      pmE.Style.CellValue = GetFormattedCellValue(pmDoubleVal, rtAllPowerResult.StarDataset.Rows[pmOlapArrayRowIndex]);
                   }
-                  else  if (rtAllPowerResult.StarDataset.Cols[pmOlapArrayColIndex]?.CellFormat != ColRowDefinition.ECellFormat.EColRow ||
+                  else  if (rtAllPowerResult.StarDataset.Cols[pmOlapArrayColIndex]?.CellFormat != ECellFormat.NotSet ||
                             rtAllPowerResult.StarDataset.Cols[pmOlapArrayColIndex]?.NrDecimals > -1)
                   {
                      pmE.Style.CellValue = GetFormattedCellValue(pmDoubleVal, rtAllPowerResult.StarDataset.Cols[pmOlapArrayColIndex]);        

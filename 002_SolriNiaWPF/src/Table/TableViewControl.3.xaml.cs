@@ -39,7 +39,7 @@ namespace SolriNia.WPF.Table
                         || !foundCell.CellAppearance.ForeColor.isWhite && !foundCell.CellAppearance.ForeColor.isEmpty
                         || !foundCell.CellAppearance.BackColor.isWhite && !foundCell.CellAppearance.BackColor.isEmpty
                         || !StyleHelper.IsTransparent(foundCell.CellAppearance.BorderColor) && !foundCell.CellAppearance.BorderColor.isEmpty
-                        || ProtobufHelper.CompareAllMembers(new PresAppearance.WinFontData(), foundCell.CellAppearance.FontData))
+                        || ProtobufHelper.CompareAllMembers<PresAppearance.WinFontData>(new PresAppearance.WinFontData(), foundCell.CellAppearance.FontData))
                     {
                         if (foundCell.CellAppearance.TextHAlign == PresAppearance.HAlign.Left)
                         {

@@ -25,6 +25,7 @@ using System.Windows;
 using GalmeVo.WPF.Presentation.Helpers;
 using Syncfusion.Windows.Controls.Grid;
 using GalmeVo.WPF.Localization;
+using Localization = GalmeVo.WPF.Localization;
 
 namespace SolriNia.WPF.Table
 {
@@ -626,10 +627,10 @@ namespace SolriNia.WPF.Table
                             lcStarObj.LanravanObj.AllPowerData = rtAllPowerResult.Clone();
                             if (lcStarObj.LanravanObj.Table != null)
                             {
-                                lcStarObj.LanravanObj.Table.TableDef = rtAllPowerResult.TableDef.Clone<CalvoVia.Controls.Table.PresTableDef>();
-                                lcStarObj.LanravanObj.Table.TableBaseObj.TableDef = rtAllPowerResult.TableDef.Clone<CalvoVia.Controls.Table.PresTableDef>();
+                                lcStarObj.LanravanObj.Table.TableDef = rtAllPowerResult.TableDef.Clone();
+                                lcStarObj.LanravanObj.Table.TableBaseObj.TableDef = rtAllPowerResult.TableDef.Clone();
                             }
-                            lcStarObj.LanravanObj.DataSource = rtAllPowerResult.TempDataSource.Clone<StarDataSource>();
+                            lcStarObj.LanravanObj.DataSource = rtAllPowerResult.TempDataSource.Clone();
                             StarNavigationUtilities.AddHistory(lcStarObj, RecalcStarAllPower.ERecalcStarAllPower.QUERYROWSORTCORDERCHANGED);
                             this.rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                         }
@@ -677,10 +678,10 @@ namespace SolriNia.WPF.Table
                             lcStarObj.LanravanObj.AllPowerData = rtAllPowerResult.Clone();
                             if (lcStarObj.LanravanObj.Table != null)
                             {
-                                lcStarObj.LanravanObj.Table.TableDef = rtAllPowerResult.TableDef.Clone<CalvoVia.Controls.Table.PresTableDef>();
-                                lcStarObj.LanravanObj.Table.TableBaseObj.TableDef = rtAllPowerResult.TableDef.Clone<CalvoVia.Controls.Table.PresTableDef>();
+                                lcStarObj.LanravanObj.Table.TableDef = rtAllPowerResult.TableDef.Clone();
+                                lcStarObj.LanravanObj.Table.TableBaseObj.TableDef = rtAllPowerResult.TableDef.Clone();
                             }
-                            lcStarObj.LanravanObj.DataSource = rtAllPowerResult.TempDataSource.Clone<StarDataSource>();
+                            lcStarObj.LanravanObj.DataSource = rtAllPowerResult.TempDataSource.Clone();
                             StarNavigationUtilities.AddHistory(lcStarObj, RecalcStarAllPower.ERecalcStarAllPower.QUERYCOLSORTORDERCHANGED);
                             this.rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                         }

@@ -565,7 +565,7 @@ namespace SolriNia.WPF.Table
                         }
                     }
                 }
-                else if (rtAllPowerResult.TableDef?.AlternateRowAppearance.IsAppearanceSet() == true)
+                else if (StyleHelper.IsAppearanceSet(rtAllPowerResult.TableDef?.AlternateRowAppearance))
                 {
                     // Odd rows use the alternate appearance and even rows use the normal row
                     // appearance.

@@ -164,7 +164,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 				}
 
 				// Elements are from another dimension -> clear
-				savedComparisonElements = allPowerResult.TempDataSource.ComparisonElements.Clone();
+				savedComparisonElements = ProtobufHelper.Clone(allPowerResult.TempDataSource.ComparisonElements);
 				allPowerResult.TempDataSource.ComparisonElements.Clear();
 			}
 			else
@@ -174,7 +174,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 					if (element.Dim.Type != pmDimTypeIn)
 					{
 						// Elements are from another dimension
-						savedComparisonElements = allPowerResult.TempDataSource.ComparisonElements.Clone();
+						savedComparisonElements = ProtobufHelper.Clone(allPowerResult.TempDataSource.ComparisonElements);
 						allPowerResult.TempDataSource.ComparisonElements.Clear();
 					}
 				}
@@ -297,7 +297,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 		if (!this.rtHandlerBusy)
 		{
 			this.rtHandlerBusy = true;
-			this.CheckIfClearComparisonElements(EStarDimType.Version, true);
+			this.CheckIfClearComparisonElements(EStarDimType.Version);
 			await this.ShowComparisonDialog(EStarComparison.Vip);
 			// rtContentChanged means at least two elements were accepted. rtContentComparisonAbort
 			// means the dialog was cancelled or fewer than two were chosen. On abort the saved
@@ -313,7 +313,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 				{
 					// A clone is stored back, and the field is then cleared, so one saved snapshot
 					// is restored at most once.
-					allPowerResult.TempDataSource.ComparisonElements = savedComparisonElements.Clone();
+					allPowerResult.TempDataSource.ComparisonElements = ProtobufHelper.Clone(savedComparisonElements);
 					savedComparisonElements = null;
 				}
 
@@ -351,7 +351,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 			this.rtHandlerBusy = true;
 			// Previous-year-plus elements come from the TimeDimPrev dimension, so elements from
 			// other dimensions are set aside first.
-			this.CheckIfClearComparisonElements(EStarDimType.TimeDimPrev, true);
+			this.CheckIfClearComparisonElements(EStarDimType.TimeDimPrev);
 			if (allPowerResult.TempDataSource.ComparisonElements == null || allPowerResult.TempDataSource.ComparisonElements.Count < 2)
 			{
 				foreach (var element in allPowerResult.StarDataset.Slicers)
@@ -378,7 +378,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 				cmbComparisonTypes.SelectionChanged -= cmbComparisonTypes_SelectionChanged;
 				if (savedComparisonElements != null)
 				{
-					allPowerResult.TempDataSource.ComparisonElements = savedComparisonElements.Clone();
+					allPowerResult.TempDataSource.ComparisonElements = ProtobufHelper.Clone(savedComparisonElements);
 					savedComparisonElements = null;
 				}
 
@@ -402,7 +402,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 				allPowerResult.TempDataSource.ComparisonElements.RemoveAt(0);
 			}
 
-			this.CheckIfClearComparisonElements(EStarDimType.Version, true); // scenario --> version
+			this.CheckIfClearComparisonElements(EStarDimType.Version); // scenario --> version
 			await this.ShowComparisonDialog(EStarComparison.Scenario);
 			if (this.rtContentChanged)
 			{
@@ -413,7 +413,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 				this.cmbComparisonTypes.SelectionChanged -= cmbComparisonTypes_SelectionChanged;
 				if (savedComparisonElements != null)
 				{
-					allPowerResult.TempDataSource.ComparisonElements = savedComparisonElements.Clone();
+					allPowerResult.TempDataSource.ComparisonElements = ProtobufHelper.Clone(savedComparisonElements);
 					savedComparisonElements = null;
 				}
 
@@ -427,7 +427,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 
 	private async Task ConfigComparisonPap()
 	{
-		this.CheckIfClearComparisonElements(EStarDimType.Version, true);
+		this.CheckIfClearComparisonElements(EStarDimType.Version);
 		await this.ShowComparisonDialog(EStarComparison.Vip);
 		// This is the config-button path. Fewer than two elements falls back to no comparison. The
 		// busy flag is not set here.
@@ -446,7 +446,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 
 	private async Task ConfigComparisonPrevYearPlus()
 	{
-		this.CheckIfClearComparisonElements(EStarDimType.TimeDimPrev, true);
+		this.CheckIfClearComparisonElements(EStarDimType.TimeDimPrev);
 		await this.ShowComparisonDialog(EStarComparison.PreviousYearPlus);
 		if (this.rtContentChanged)
 		{
@@ -465,7 +465,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 
 	private async Task ConfigComparisonScenario()
 	{
-		this.CheckIfClearComparisonElements(EStarDimType.Version, true); // scenario --> version
+		this.CheckIfClearComparisonElements(EStarDimType.Version); // scenario --> version
 		await this.ShowComparisonDialog(EStarComparison.Scenario);
 		if (this.rtContentChanged)
 		{

@@ -298,10 +298,10 @@ public sealed partial class TachoViewControl : ITachoViewControl
                                            // first update the data
                                            lcTreeOptionsControl.UpdateData();
 
-                                           bool optionsChanged = ProtobufHelper.CompareAllMembers(analysisOptionsBefore, lcTreeOptionsControl.AllPowerResult.TempDataSource.AnalysisOptions);
+                                           bool optionsChanged = ProtobufHelper.CompareAllMembers<StarAnalysisOptions>(analysisOptionsBefore, lcTreeOptionsControl.AllPowerResult.TempDataSource.AnalysisOptions);
                                            // The result is applied only if the definition or the
                                            // analysis options changed.
-                                           if (ProtobufHelper.CompareAllMembers(tachoDefBefore, lcTreeOptionsControl.TachoDef) || (optionsChanged))
+                                           if (ProtobufHelper.CompareAllMembers<PresTachoDef>(tachoDefBefore, lcTreeOptionsControl.TachoDef) || (optionsChanged))
                                            {
                                                ActualAllPowerResult       = lcTreeOptionsControl.AllPowerResult;
                                                ActualAllPowerResult.TachoDef = lcTreeOptionsControl.TachoDef;
