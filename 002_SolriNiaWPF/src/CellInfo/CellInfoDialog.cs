@@ -243,8 +243,8 @@ namespace SolriNia.WPF.CellInfo
 			TblCubeName.Text = fpCubeName;
 
 
-			StarDatasetCol starDatasetCol = this._allPowerResult.StarDataset.Cols[pmStarDatasetColIndex];
-			StarDatasetRow starDatasetRow = this._allPowerResult.StarDataset.Rows[pmStarDatasetRowIndex];
+			ColRowDefinition starDatasetCol = this._allPowerResult.StarDataset.Cols[pmStarDatasetColIndex];
+			ColRowDefinition starDatasetRow = this._allPowerResult.StarDataset.Rows[pmStarDatasetRowIndex];
 
 			StarUltimateColRow starUltimateCol = null;
 			if (this._allPowerResult.TempDataSource.UltimateCols.Items.Count > pmStarDatasetColIndex)

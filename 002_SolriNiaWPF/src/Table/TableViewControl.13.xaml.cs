@@ -388,7 +388,7 @@ namespace SolriNia.WPF.Table
                         ColIndex = colindex - 1,
                         RowIndex = rowindex
                     };
-                    StarMainPage.LanravanObjectServerFunctions.CallServerAction(true, nameof(StarMainPage.LanravanObjectServerFunctions.WriteOlapData), action, TableObj.StarObj);
+                    StarMainPage.LanravanObjectServerFunctions.CallServerAction(true, "WriteOlapData", action, TableObj.StarObj);
                 }
                 else
                 {

@@ -126,7 +126,7 @@ public partial class TableViewControl : ITableViewControl, ITreeNavigator, IDisp
         rtDisposed = true;
     }
 
-    public async Task<string> InitAsync(DocumentViewControl pmDocumentViewControl, AllPowerResult pmAllPowerResult, IStarHelper pmStarHelper, QueryHelper pmQueryHelper, ResultViewControl pmResultViewControl, ContentControl pmToolBoxContainer)
+    public async Task<string> Init(DocumentViewControl pmDocumentViewControl, ResultViewControl pmResultViewControl, AllPowerResult pmAllPowerResult, IStarHelper pmStarHelper, QueryHelper pmQueryHelper, ContentControl pmToolBoxContainer)
     {
         if(pmDocumentViewControl.rtLanravanThemeItem == null)
         {
@@ -142,7 +142,7 @@ public partial class TableViewControl : ITableViewControl, ITreeNavigator, IDisp
         if(CellGrid != null)
         {
             CellGrid.AllowDrop = pmDocumentViewControl != null;
-            // Removing before adding keeps exactly one subscription when InitAsync runs again on
+            // Removing before adding keeps exactly one subscription when Init runs again on
             // the same grid.
             CellGrid.Model.ClipboardCopy -= Model_ClipboardCopy;
             CellGrid.Model.ClipboardCopy += Model_ClipboardCopy;
@@ -173,7 +173,7 @@ public partial class TableViewControl : ITableViewControl, ITreeNavigator, IDisp
             rtTableToolBox = new TableToolBox(pmDocumentViewControl, pmResultViewControl, pmAllPowerResult, QueryHelper, this);
             pmToolBoxContainer.Content = rtTableToolBox;
         }
-        // This handler is added on every InitAsync call without being removed first, so repeated
+        // This handler is added on every Init call without being removed first, so repeated
         // calls stack subscriptions.
         SizeChanged += TableViewControl_SizeChanged;
 

@@ -530,10 +530,10 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
       _dialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = cellInfoDialog,
-        DialogType = DialogType.OkCancel,
+        DialogType = DialogType.DialogClose,
         CanDownSize = false,
         CanMaximize = false,
-        Width = 930.0,
+        Width = 930,
         Height = cellInfoDialog.CalculateHeight()
       }).ConfigureAwait(continueOnCapturedContext: true);
       Logger.LogDebug("END ShowCellInfos");
@@ -585,8 +585,8 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
     if (_dialogService.ShowDialogWithResultAsync(new DialogPar
     {
       Content = obj,
-      Height = 280.0,
-      Width = 450.0,
+      Height = 280,
+      Width = 450,
       DialogType = DialogType.OkCancel,
       CanResize = false,
       CanMaximize = false

@@ -144,7 +144,7 @@ namespace SolriNia.WPF.Table
         private ResultViewControl rtResultViewControl;
         private int rtSelectedCellGridRowIndex;
         private IStarHelper rtStarHelper;
-        private readonly DisabledLanravanObjectVisualManager _disabledOpacityManager = new();
+        private readonly DisabledLanravanObjectVisualManager _disabledOpacityManager;
         #endregion
 
         // second copy of TableViewControl.ButtonPressed: the copy in TableViewControl.7.cs is kept
