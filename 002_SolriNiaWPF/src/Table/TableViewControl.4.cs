@@ -161,7 +161,7 @@ namespace SolriNia.WPF.Table
                     #region PreviewSplashing
                     if (pmE.RowIndex < rtHeaderRowsCount && pmE.ColumnIndex >= rtHeaderColsCount)
                     {
-                        TableActionList atl = rtAllPowerResult.TableDef.ActionsList;
+                        UltimateInitActionsList atl = rtAllPowerResult.TableDef.ActionsList;
                         if (atl != null)
                         {
                             foreach (var act in atl.Items)
@@ -170,7 +170,7 @@ namespace SolriNia.WPF.Table
                                 {
                                     case EActionTrigger.DoubleClickColName:
                                         // A double-click on a column header runs each action item
-                                        // that has a DefSplasher. It first opens the preview
+                                        // that names a copy-splash definition. It first opens the preview
                                         // dialog, which supplies the positional definitions that
                                         // HandleAction needs.
                                         if (pmE.ClickCount == 2)
@@ -178,7 +178,7 @@ namespace SolriNia.WPF.Table
                                             rtActStarCellColIndex = pmE.ColumnIndex - rtHeaderColsCount;
                                             foreach (var ua in act.Items)
                                             {
-                                                if (ua.DefSplasher != null)
+                                                if (ua.CopySplashDefName != null)
                                                 {
                                                     this.rtDocumentViewControl.CallPreviewDialog(
                                                         ua,
@@ -281,7 +281,7 @@ namespace SolriNia.WPF.Table
                                     }
                                     if (retval)
                                     {
-                                        rtDocumentViewControl.StartInputDialog(null, pmc - rtHeaderColsCount, EColRowType.NotSet, this as ITableViewControl);
+                                        rtDocumentViewControl.StartInputDialog(null, pmc - rtHeaderColsCount, EColRowType.Unspecified, this as ITableViewControl);
                                     }
                                 };
                                 act2(pmE.ColumnIndex);

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 using System.Threading;
 using CalvoVia.MetaInfos;
@@ -54,6 +56,28 @@ namespace Program.Tests.SolriNiaWPFTable
             Assert.True(clone.IsTextCol);
             Assert.Single(filter.FilterList);
             Assert.False(item.Checked);
+        }
+
+        [Fact]
+        public void FilterViewModelEnablesAllWhileAnyIsUncheckedAndNoneWhileAnyIsChecked()
+        {
+            var model = new TableFilterViewModel();
+            model.InitializeCheckedItemList(new List<TableFilterItem>
+            {
+                new TableFilterItem { CellValue = "A", Checked = true },
+                new TableFilterItem { CellValue = "B", Checked = false }
+            });
+            Assert.True(model.IsButtonAllEnabled);
+            Assert.True(model.IsButtonNoEnabled);
+
+            model.SetAllItemsToTheValue(false);
+            model.SetButtons();
+            Assert.True(model.IsButtonAllEnabled);
+            Assert.False(model.IsButtonNoEnabled);
+
+            var list = model.GetFilteredList();
+            Assert.Equal(new[] { "A", "B" }, list.Select(x => x.CellValue));
+            Assert.All(list, x => Assert.False(x.Checked));
         }
     }
 }
