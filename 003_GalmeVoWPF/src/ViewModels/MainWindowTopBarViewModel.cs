@@ -4,7 +4,6 @@ using System.Windows;
 using BelveRio.Infrastructure;
 
 using GalmeVo.WPF.StaticHelpers;
-using TalveTro.Wpf.Apps.Constants.Enums;
 using GalmeVo.WPF.Wiring;
 using Unity;
 
@@ -61,7 +60,7 @@ namespace GalmeVo.WPF.ViewModels
 
             // The dialog is started here, when GetDialog runs, not when the returned function is
             // invoked.
-            var res = _dialogService.ShowContentDialogWithResultAsync(content, topic, OkLabel, CancelLabel, windowWidth: 600, ValueWindowMaxHeight: 200, false);
+            var res = _dialogService.ShowContentDialogWithResultAsync(content, topic, OkLabel, CancelLabel, 600, 200, false);
 
             return new Func<Task<DialogResult>>(() => res);
         }
@@ -82,7 +81,7 @@ namespace GalmeVo.WPF.ViewModels
             Dialog = null;
 
             //Show confirmation dialog and proceed closing of the window
-            return (res == DialogResult.OK);
+            return (res == DialogResult.Ok);
         }
 
         private void _dispatcherHelper_ShuttingDown(object? sender, EventArgs e)

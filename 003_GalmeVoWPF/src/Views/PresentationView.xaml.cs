@@ -43,6 +43,7 @@ using log4net.Appender;
 using log4net.Config;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
+using Logger = PrinoVia.Helpers.Logger;
 using GalmeVo.WPF.StaticHelpers;
 using Syncfusion.Licensing;
 using VelnoNia.Delegates;
@@ -539,7 +540,7 @@ namespace GalmeVo.WPF.Views
             _wcfConnector.OnNewMessage -= _wcfConnectorOnNewMessage;
             // The project is torn down only when the user goes from this view to Home; other
             // navigation targets keep _starMainPage.
-            if (_starMainPage != null && lcNavigationService.CurrentPageKey == NavigationConstants.PageKeysEnum.Home &&
+            if (_starMainPage != null && lcNavigationService.CurrentPageKey == NavigationConstants.PageKeysEnum.HomePage &&
                 lcNavigationService.LastPageKey == NavigationConstants.PageKeysEnum.Presentation)
             {
                 // go to home from presentation view
@@ -588,7 +589,7 @@ namespace GalmeVo.WPF.Views
                 {
                     lcIsFromAdhoc = true;
                 }
-                if (lcNavigatedEventArgs.From == NavigationConstants.PageKeysEnum.Home && 
+                if (lcNavigatedEventArgs.From == NavigationConstants.PageKeysEnum.HomePage && 
                     _wcfConnector.ActualProject != null)
                 {
                     ViewModel.CurrentPresentationPageName = _wcfConnector.ActualProject.StartPage;
@@ -603,7 +604,7 @@ namespace GalmeVo.WPF.Views
                     lcIsFromAdhoc = true;
                 }
 
-                if (lcArgs.From == NavigationConstants.PageKeysEnum.Home && _wcfConnector.ActualProject != null)
+                if (lcArgs.From == NavigationConstants.PageKeysEnum.HomePage && _wcfConnector.ActualProject != null)
                 {
                     ViewModel.CurrentPresentationPageName = _wcfConnector.ActualProject.StartPage;
                 }
@@ -734,7 +735,7 @@ namespace GalmeVo.WPF.Views
                 MessageBoxIsOpen = false;
                 // OK opens the message list by raising the button's own Click event, so
                 // BtnMessages_Click handles it.
-                if (lcResult.GetAwaiter().GetResult() == DialogResult.OK)
+                if (lcResult.GetAwaiter().GetResult() == DialogResult.Ok)
                 {
                     BtnMessages.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnMessages));
                 }
@@ -745,7 +746,7 @@ namespace GalmeVo.WPF.Views
                 {
                     Content = "NewLanravanMessage".GetLocalized(),
                     DialogIcon = DialogIcon.Info,
-                    DialogType = DialogType.OK,
+                    DialogType = DialogType.Ok,
                     CanResize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true);
@@ -1020,7 +1021,7 @@ namespace GalmeVo.WPF.Views
             _starMainPage.DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = lcMessageControl,
-                DialogType = DialogType.OK,
+                DialogType = DialogType.Ok,
                 Width = 450,
                 CanMaximize = false,
                 CanDownSize = false,
@@ -1140,7 +1141,7 @@ namespace GalmeVo.WPF.Views
         {
             var lcHomeWindowViewModel = WpfContainerManager.Container.Resolve<HomeWindowViewModel>();
             var lcNavigationService = WpfContainerManager.Container.Resolve<INavigationService>();
-            lcNavigationService.NavigateToView(NavigationConstants.PageKeysEnum.Login,
+            lcNavigationService.NavigateToView(NavigationConstants.PageKeysEnum.LoginPage,
                 new List<object>
                     {
                         true
@@ -1419,13 +1420,13 @@ namespace GalmeVo.WPF.Views
                 var lcResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = lcUserInfo,
-                    DialogType = DialogType.OKCancel,
+                    DialogType = DialogType.OkCancel,
                     Width = 830,
                     Height = 730,
                     CanDownSize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (lcResult == DialogResult.OK)
+                if (lcResult == DialogResult.Ok)
                 {
                     lcConfig = lcUserInfo.GetAdhocConfigModel();
                     lcConfigService.Write(lcConfig, false);
@@ -1576,7 +1577,7 @@ namespace GalmeVo.WPF.Views
                     if (!object.Equals(lcItem.Tag, lcHierarchy.Root.Level.Name))
                     {
                         string lcDialogText = "ChangeLogLevel".GetLocalized();
-                        if (await _dialogService.ShowContentDialogWithResultAsync(lcDialogText, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized()) == DialogResult.OK)
+                        if (await _dialogService.ShowContentDialogWithResultAsync(lcDialogText, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized()) == DialogResult.Ok)
                         {
                             ModifyAndCreateLog4NetFile(lcItem.Tag as string);
                             ShowErrorText(string.Format(
