@@ -227,7 +227,14 @@ namespace CalvoVia.AllPower
             m10_Randomizer = Randomize,
             ShowFreeComparison = 111,
             ShowHierarchy = 112,
-            Superslicers = 113
+            Superslicers = 113,
+            // Statistical comparisons, set one at a time like the EStarComparison values of the
+            // same names
+            COMPMEANPERCENTCHANGE = 114,
+            COMPMEANPERCENTPOINTSCHANGE = 115,
+            COMPMEANZ = 116,
+            COMPPERCENTCHANGE = 117,
+            COMPTIMEFUNCTIONPLOT = 118
         }
 
         // SLAL_STAR_VARS.

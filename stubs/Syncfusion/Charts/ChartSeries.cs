@@ -50,6 +50,25 @@ namespace Syncfusion.UI.Xaml.Charts
 
         public static readonly DependencyProperty IsSeriesVisibleProperty = DependencyProperty.Register(nameof(IsSeriesVisible), typeof(bool), typeof(ChartSeriesBase), new PropertyMetadata(true));
         public bool IsSeriesVisible { get => (bool)GetValue(IsSeriesVisibleProperty); set => SetValue(IsSeriesVisibleProperty, value); }
+        public static readonly DependencyProperty ShowEmptyPointsProperty = DependencyProperty.Register(nameof(ShowEmptyPoints), typeof(bool), typeof(ChartSeriesBase), new PropertyMetadata(false));
+        public bool ShowEmptyPoints { get => (bool)GetValue(ShowEmptyPointsProperty); set => SetValue(ShowEmptyPointsProperty, value); }
+
+        /// <summary>The number of data points: the items of ItemsSource.</summary>
+        public int DataCount
+        {
+            get
+            {
+                int count = 0;
+                if (ItemsSource != null)
+                {
+                    foreach (object item in ItemsSource)
+                    {
+                        count++;
+                    }
+                }
+                return count;
+            }
+        }
     }
 
     /// <summary>A series of a chart.</summary>

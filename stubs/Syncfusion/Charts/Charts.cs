@@ -100,6 +100,8 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class LineSeries : XyDataSeries
     {
+        public static readonly DependencyProperty CustomTemplateProperty = DependencyProperty.Register(nameof(CustomTemplate), typeof(DataTemplate), typeof(LineSeries), new PropertyMetadata(null));
+        public DataTemplate CustomTemplate { get => (DataTemplate)GetValue(CustomTemplateProperty); set => SetValue(CustomTemplateProperty, value); }
     }
 
     public class SplineSeries : XyDataSeries
@@ -175,6 +177,10 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class AccumulationSeriesBase : AdornmentSeries
     {
+        public static readonly DependencyProperty ExplodeIndexProperty = DependencyProperty.Register(nameof(ExplodeIndex), typeof(int), typeof(AccumulationSeriesBase), new PropertyMetadata(-1));
+        public int ExplodeIndex { get => (int)GetValue(ExplodeIndexProperty); set => SetValue(ExplodeIndexProperty, value); }
+        public static readonly DependencyProperty ExplodeAllProperty = DependencyProperty.Register(nameof(ExplodeAll), typeof(bool), typeof(AccumulationSeriesBase), new PropertyMetadata(false));
+        public bool ExplodeAll { get => (bool)GetValue(ExplodeAllProperty); set => SetValue(ExplodeAllProperty, value); }
         public static readonly DependencyProperty YBindingPathProperty = DependencyProperty.Register(nameof(YBindingPath), typeof(string), typeof(AccumulationSeriesBase), new PropertyMetadata(null));
         public string YBindingPath { get => (string)GetValue(YBindingPathProperty); set => SetValue(YBindingPathProperty, value); }
     }
@@ -193,6 +199,8 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class PieSeries : CircularSeriesBase
     {
+        public static readonly DependencyProperty PieCoefficientProperty = DependencyProperty.Register(nameof(PieCoefficient), typeof(double), typeof(PieSeries), new PropertyMetadata(0.8d));
+        public double PieCoefficient { get => (double)GetValue(PieCoefficientProperty); set => SetValue(PieCoefficientProperty, value); }
     }
 
     public class DoughnutSeries : CircularSeriesBase
@@ -283,15 +291,24 @@ namespace Syncfusion.UI.Xaml.Charts
 
         public double Y2 { get; set; }
 
+        /// <summary>The data values of the segment's two points (X1..Y2 are their positions).</summary>
+        public double X1Value { get; set; }
+
+        public double Y1Value { get; set; }
+
+        public double X2Value { get; set; }
+
+        public double Y2Value { get; set; }
+
         /// <summary>Takes x1, y1, x2 and y2.</summary>
         public override void SetData(params double[] values)
         {
             if (values.Length >= 4)
             {
-                X1 = values[0];
-                Y1 = values[1];
-                X2 = values[2];
-                Y2 = values[3];
+                X1 = X1Value = values[0];
+                Y1 = Y1Value = values[1];
+                X2 = X2Value = values[2];
+                Y2 = Y2Value = values[3];
             }
         }
     }
