@@ -661,7 +661,7 @@ namespace SolriNia.WPF.Graphic
                         // first.
                         var lcResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
-                            DialogType = DialogType.Advanced,
+                            DialogType = DialogType.OkCancel,
                             Content = lcTreeOptionsControl,
                             Width = 1070,
                             Height = 650,

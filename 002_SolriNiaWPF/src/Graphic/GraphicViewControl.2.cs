@@ -193,7 +193,7 @@ namespace SolriNia.WPF.Graphic
         {
             List<double> allSumVals = new List<double>();
 
-            if (rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.Elementary)
+            if (rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.Estandard)
             {
                 foreach (ColumnDataModel dataEl in OcStandardDataWithComparisonNewSum)
                 {

@@ -79,7 +79,7 @@ namespace SolriNia.WPF.Graphic
                 if (lcWcfConnector.ExtendedUserInfos.UserInfos.BlockInput && !lcWcfConnector.ExtendedUserInfos.UserInfos.HasSyreVoAdmin)
                     result = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                     {
-                        Content = rtCellCommentControl, DialogType = DialogType.Information, IsLocalized = false, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
+                        Content = rtCellCommentControl, DialogType = DialogType.Ok, IsLocalized = false, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
                         CanExecuteOkFunc = rtCellCommentControl.canExecute
                     }).ConfigureAwait(true);
                 else
@@ -88,7 +88,7 @@ namespace SolriNia.WPF.Graphic
                     // delete branch further down relies on that mapping.
                     result = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                     {
-                        Content = rtCellCommentControl, DialogType = DialogType.OkCancelDelete, PrimaryButtonText = "AcceptChanges", SecondaryButtonText = "Delete", IsLocalized = false, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
+                        Content = rtCellCommentControl, DialogType = DialogType.OkCancel, PrimaryButtonText = "AcceptChanges", SecondaryButtonText = "Delete", IsLocalized = false, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
                         CanExecuteOkFunc = rtCellCommentControl.canExecute
                     }).ConfigureAwait(true);
                 }
@@ -97,14 +97,14 @@ namespace SolriNia.WPF.Graphic
             {
                 result = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    Content = rtCellCommentControl, DialogType = DialogType.OkCancelEdit, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
+                    Content = rtCellCommentControl, DialogType = DialogType.OkCancel, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
                     CanExecuteOkFunc = rtCellCommentControl.canExecute
                 }).ConfigureAwait(true);
             }
 
             // Formatted comments are stored as XAML of the whole FlowDocument. Unformatted
             // comments are stored as plain text.
-            if (result == DialogResult.OK)
+            if (result == DialogResult.Ok)
             {
                 // Save
                 var lcText = System.Windows.Markup.XamlWriter.Save(rtCellCommentControl.CtlTextBox.Document);
@@ -178,9 +178,9 @@ namespace SolriNia.WPF.Graphic
                 // Delete
                 var lcDialogResult = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    Content = "Comment".GetLocalized() + " " + "Delete".GetLocalized(), DialogType = DialogType.OkCancel, DialogIcon = DialogIcon.Hand, CanDownSize = false, CanMaximize = false, CanResize = false
+                    Content = "Comment".GetLocalized() + " " + "Delete".GetLocalized(), DialogType = DialogType.OkCancel, DialogIcon = DialogIcon.Error, CanDownSize = false, CanMaximize = false, CanResize = false
                 }).ConfigureAwait(true);
-                if (lcDialogResult == DialogResult.OK)
+                if (lcDialogResult == DialogResult.Ok)
                 {
                     if(IsAbcChart(this.rtAllPowerResult))
                     {
@@ -769,7 +769,7 @@ namespace SolriNia.WPF.Graphic
         /// </summary>
         private bool isSideBySide(AllPowerResult pmAllPowerResult)
         {
-            if (pmAllPowerResult.GraphDef.StackedChartType == PresGraphDef.EStackedChartType.SIDE_BY_SIDE)
+            if (pmAllPowerResult.GraphDef.StackedChartType == PresGraphDef.EStackedChartType.Esidebyside)
             {
                 if (pmAllPowerResult.GraphDef.ChartType == EChartType.BAR || pmAllPowerResult.GraphDef.ChartType == EChartType.ABC_TORNADO) // only with "3D-Bar"
                 {

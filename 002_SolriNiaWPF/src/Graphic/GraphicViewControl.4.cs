@@ -81,11 +81,11 @@ namespace SolriNia.WPF.Graphic
                     double legendWidth = ((ChartLegend)rtChart.Legend).ActualWidth;
                     if (legendWidth > 0d)
                     {
-                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.dockareaRight)
+                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
                         {
                             tbChartHeader.Margin = new Thickness(-legendWidth, 0, 0, 0);
                         }
-                        else if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.dockareaLeft)
+                        else if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Left)
                         {
                             tbChartHeader.Margin = new Thickness(legendWidth, 0, 0, 0);
                         }
@@ -201,13 +201,13 @@ namespace SolriNia.WPF.Graphic
                     // data. Any other mode explodes nothing.
                     switch (rtGraphDef.PieExplodeType)
                     {
-                        case (PresGraphDef.ExplodingMode.first):
+                        case (PresGraphDef.ExplodingMode.First):
                             series1.ExplodeIndex = 0;
                             break;
-                        case (PresGraphDef.ExplodingMode.last):
+                        case (PresGraphDef.ExplodingMode.Last):
                             series1.ExplodeIndex = pmOcPieData.Count - 1;
                             break;
-                        case (PresGraphDef.ExplodingMode.all):
+                        case (PresGraphDef.ExplodingMode.All):
                             series1.ExplodeAll = true;
                             break;
                     }

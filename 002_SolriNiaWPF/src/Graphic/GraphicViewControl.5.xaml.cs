@@ -579,8 +579,8 @@ namespace SolriNia.WPF.Graphic
                                                     if (labelWidth > 0)
                                                     {
                                                         double legendWidth = 0;
-                                                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.left ||
-                                                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
+                                                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Left ||
+                                                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
                                                         {
                                                             // The cast assumes the legend is a ChartLegend
                                                             // whenever the legend sits left or right.
@@ -774,7 +774,7 @@ namespace SolriNia.WPF.Graphic
                         // Only a right-docked legend takes width from the connector space.
                         // Example: a 600 px chart with a 100 px legend gives (600-100)/2-20 = 230.
                         if (!legend.ActualWidth.Equals(double.NaN) && rtGraphDef.ShowLegend &&
-                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
+                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
                         {
                             legendwidth = legend.ActualWidth;
                         }
@@ -791,7 +791,7 @@ namespace SolriNia.WPF.Graphic
                     if (legend != null)
                     {
                         if (!legend.ActualWidth.Equals(double.NaN) && rtGraphDef.ShowLegend &&
-                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
+                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
                         {
                             legendwidth = legend.ActualWidth;
                         }

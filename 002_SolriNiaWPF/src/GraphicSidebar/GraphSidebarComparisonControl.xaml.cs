@@ -410,7 +410,7 @@ namespace SolriNia.WPF.GraphicSidebar
 
                     var lcDrv = await StaticInstances.Container.Resolve<IDialogService>().ShowDialogWithResultAsync(lcComparisonControl, "AcceptChanges".GetLocalized(), "cancel".GetLocalized());
 
-                    if (lcDrv == DialogResult.OK)
+                    if (lcDrv == DialogResult.Ok)
                     {
                         // The dialog result replaces the list. Elements that arrive without a
                         // resolved StarElement are looked up by id, view and database so the chart
@@ -606,7 +606,7 @@ namespace SolriNia.WPF.GraphicSidebar
                         IsLocalized = false,
                         Width = 600,
                         Height = 200,
-                        DialogType = DialogType.MsgOk,
+                        DialogType = DialogType.Ok,
                         CanResize = false
                     }).ConfigureAwait(true);
                 }
