@@ -54,5 +54,10 @@ namespace VelnoNia.CtrlInterfaces
         /// The key code defaults to '%' when the caller omits it.
         /// </summary>
         Task Refresh(char keyCode = '%');
+
+        /// <summary>
+        /// True when the graphic is locked for the current user, so its controls are disabled.
+        /// </summary>
+        Task<bool> GetLockStatusAsync();
     }
 }
