@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Unity;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Models;
 using SolriNia.WPF.Result;
@@ -922,6 +923,16 @@ namespace SolriNia.WPF.Graphic
         public void GraphToolBoxInitAccordion()
         {
             rtGraphicToolBox?.InitAccordion(rtResultViewControl as ResultViewControl, ActualAllPowerResult, this);
+        }
+
+        /// <summary>
+        /// The graphic is locked for a user whose input is blocked, unless the user is an admin;
+        /// the same rule keeps cell comments read-only.
+        /// </summary>
+        public Task<bool> GetLockStatusAsync()
+        {
+            var lcUserInfos = SolriNia.WPF.Helpers.StaticInstances.Container.Resolve<IWcfConnector>()?.ExtendedUserInfos?.UserInfos;
+            return Task.FromResult(lcUserInfos != null && lcUserInfos.BlockInput && !lcUserInfos.HasSyreVoAdmin);
         }
 
         /// <summary>
