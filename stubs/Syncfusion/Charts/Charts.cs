@@ -1,6 +1,7 @@
 // Stand-in for the chart classes of Syncfusion.UI.Xaml.Charts: plain controls and data holders with the
 // members the program's code and XAML use; no drawing.
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
@@ -630,11 +631,11 @@ namespace Syncfusion.UI.Xaml.Charts
         }
 
         /// <summary>The brushes of a palette; the custom palette gives <see cref="CustomBrushes"/>.</summary>
-        public ObservableCollection<Brush> GetBrushes(ChartColorPalette palette)
+        public List<Brush> GetBrushes(ChartColorPalette palette)
         {
             if (palette == ChartColorPalette.Custom)
             {
-                return CustomBrushes;
+                return new List<Brush>(CustomBrushes);
             }
             var colors = palette switch
             {
@@ -643,7 +644,7 @@ namespace Syncfusion.UI.Xaml.Charts
                 ChartColorPalette.FloraHues => new[] { "#FFC9E28D", "#FFA1D46C", "#FF73B44A", "#FF4E943C", "#FF2A6627", "#FFE6F2B7", "#FFB6D98B", "#FF8AC167", "#FF5FA04B", "#FF387B35" },
                 _ => new[] { "#FF1BA1E2", "#FFA05000", "#FF339933", "#FFA2C139", "#FFD80073", "#FFF09609", "#FFE671B8", "#FFE51400", "#FF8CBF26", "#FF00ABA9" }
             };
-            return new ObservableCollection<Brush>(colors.Select(c => (Brush)new SolidColorBrush((Color)ColorConverter.ConvertFromString(c))));
+            return colors.Select(c => (Brush)new SolidColorBrush((Color)ColorConverter.ConvertFromString(c))).ToList();
         }
     }
 
