@@ -80,7 +80,7 @@ public sealed partial class GraphicToolBox : IDisposable
 		// the button is always shown.
 		CtlQueryToolBar.EnableOrDisableUltimateDesigner(UserInfosAcessHelper.AllowChangingDocProps(pmDocumentViewControl.LanravanTheme, _wcfConnector.ExtendedUserInfos.UserInfos));
 		CtlQueryToolBar.VisibleUltimateDesigner(blnVisible: true);
-		Brush brush = StyleHelper.ApplyAppGuiAppearances(blnInitApplicationStyle: false, "AdhocDocumentStyle");
+		Brush brush = StyleHelper.ApplyAppGuiAppearances(foreground: false, "AdhocDocumentStyle");
 		// The theme brush may be null, in which case the default background stays.
 		if (brush != null)
 		{

@@ -296,7 +296,7 @@ namespace SolriNia.WPF.Graphic
                 if (!string.IsNullOrEmpty(key))
                 {
                     string arg = ResourceExtensions.GetLocalized("UltimateDefinitionColDefAppearancesNotSupported") + "\n\n" + ResourceExtensions.GetLocalized("FollowingColsAffected") + "\n" + key;
-                    await _dialogService.ShowDialogWithResultAsync(arg, ResourceExtensions.GetLocalized("ok"));
+                    await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = arg, DialogType = DialogType.Ok });
                 }
             }
             catch (Exception pmException)

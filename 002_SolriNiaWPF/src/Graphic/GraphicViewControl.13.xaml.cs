@@ -490,12 +490,12 @@ public partial class GraphicViewControl : IGraphicViewControl
 
         if (pmAxisType == AxisType.ColAxis)
         {
-            lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null,
+            lcServerAction = BelveRio.Helpers.ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null,
                 lcStarDimSubsets, null, ActualAllPowerResult);
         }
         else
         {
-            lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null,
+            lcServerAction = BelveRio.Helpers.ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null,
                 lcStarDimSubsets, ActualAllPowerResult);
         }
 

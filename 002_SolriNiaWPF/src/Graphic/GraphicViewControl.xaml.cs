@@ -45,7 +45,7 @@ namespace SolriNia.WPF.Graphic
 		private double rtPresObjWidth;
 		private SolriNia.WPF.Helpers.QueryHelper rtQueryHelper = null;
 		private VelnoNia.IResultViewControl rtResultViewControl = null;
-		private RowColumnIndex rtRowColumnIndex = null;
+		private RowColumnIndex rtRowColumnIndex;
 		private double rtSegmentValue;
 		private int rtSelectedMarkerColIndex = -1;
 		private TextAnnotation rtSelectedMarkerTextAnnotation = null;

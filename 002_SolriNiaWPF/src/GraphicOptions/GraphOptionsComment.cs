@@ -132,7 +132,7 @@ namespace SolriNia.WPF.GraphicOptions
 
                     // The combo is filled only with snapshot cubes, with the stored comment cube
                     // id as the preselection.
-                    GeneralHelper.FillCubeCombo(this.ComboBoxCommentCubes, allCubes, EStarCubeType.Snapshot, this.rtGraphDef.CommentCubeId, actCube, true);
+                    GalmeVo.WPF.CommonControls.Helpers.GeneralHelper.FillCubeCombo(this.ComboBoxCommentCubes, allCubes, EStarCubeType.Snapshot, this.rtGraphDef.CommentCubeId, actCube, true);
                 }
                 else
                 {
@@ -217,7 +217,7 @@ namespace SolriNia.WPF.GraphicOptions
                 {
                     this.rtGraphDef.AllowComments = this.cbAllowComments.IsChecked.Value;
 
-                    var selectedItem = this.ComboBoxCommentCubes.GetSelectedStarCube();
+                    var selectedItem = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper.GetSelectedStarCube(this.ComboBoxCommentCubes);
                     if (selectedItem != null)
                     {
                         this.rtGraphDef.CommentCubeId = selectedItem.CubeId.ID;

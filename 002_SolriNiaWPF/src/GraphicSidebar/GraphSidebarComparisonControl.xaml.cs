@@ -408,7 +408,7 @@ namespace SolriNia.WPF.GraphicSidebar
                     lcComparisonControl.Init(starCube, lcStarDim, rtStarHelper, allPowerResult.TempDataSource.ComparisonElements,
                                              lcMaxAllowedElements, pmComparisonType);
 
-                    var lcDrv = await StaticInstances.Container.Resolve<IDialogService>().ShowDialogWithResultAsync(lcComparisonControl, "AcceptChanges".GetLocalized(), "cancel".GetLocalized());
+                    var lcDrv = await StaticInstances.Container.Resolve<IDialogService>().ShowDialogWithResultAsync(lcComparisonControl, "AcceptChanges".GetLocalized(), "cancel".GetLocalized(), 900, 500);
 
                     if (lcDrv == DialogResult.Ok)
                     {

@@ -644,7 +644,7 @@ public partial class GraphSidebarDataControl : IDisposable
         {
             // Prepare change of cube on server.
             CubeTreeElementRow lcRow = lcDialogViewModel.GetSelectedCubeTreeElementRow();
-            var lcCubeSelectServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction(lcRow.StarCube.CubeId.DatabaseCaption, lcRow.StarCube.CubeId.ID, null, null, null, rtAllPowerResult);
+            var lcCubeSelectServerAction = BelveRio.Helpers.ServerActionHelper.CreateChangeSubsetsRecalcServerAction(lcRow.StarCube.CubeId.DatabaseCaption, lcRow.StarCube.CubeId.ID, null, null, null, rtAllPowerResult);
 
             await rtDispatcher.RunAsync(async () =>
             {
