@@ -391,7 +391,7 @@ namespace SolriNia.WPF.Graphic
           if (rtContextMenuYAxis == null)
           {
             // Built once on first use; later chart type changes do not rebuild it.
-            rtContextMenuYAxis = InitContextMenuOnAxis(rtGraphDef.ChartType);
+            rtContextMenuYAxis = InitContextMenuOnAxis(rtGraphDef.ChartType, true);
           }
         }
       }

@@ -185,7 +185,7 @@ namespace SolriNia.WPF.Graphic
         {
             var lcGraphicPopupModel = new GraphicPopupModel(rtDocumentViewControl.LanravanThemeItem);
             lcGraphicPopupModel.AllPowerResult = rtAllPowerResult;
-            await DoPopup(lcGraphicPopupModel);
+            await DoPopup(lcGraphicPopupModel, null);
         }
 
         private async void MenuItemDrillDownRow_ClickAsync(object sender, RoutedEventArgs e)
@@ -201,8 +201,8 @@ namespace SolriNia.WPF.Graphic
         
                 // The local drill runs first so the drill-down subsets exist when the document is
                 // synced with them.
-                await ProcRowDrill(rtRowColumnIndex);
-                await rtDocumentViewControl.SyncDrillDownFromRuntime(rtQueryHelper, GraphicObj, null, rtStarDimSubsetForDrillDownRow, rtStarDimSubsetForDrillDownCol, true);
+                await ProcRowDrill(rtRowColumnIndex, RecalcStarAllPower.ERecalcStarAllPower.DrillDown);
+                await rtDocumentViewControl.SyncDrillDownFromRuntime(rtQueryHelper, GraphicObj, null, rtStarDimSubsetForDrillDownRow, rtStarDimSubsetForDrillDownCol, true, RecalcStarAllPower.ERecalcStarAllPower.DrillDown);
             }
             catch (Exception exception)
             {
