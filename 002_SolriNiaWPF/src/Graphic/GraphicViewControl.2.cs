@@ -357,12 +357,12 @@ namespace SolriNia.WPF.Graphic
                 abc.SummaryBindingPath = nameof(WaterfallDataModel.IsSummary);
                 abc.AdornmentsInfo =
                     SetSeriesAdornmentsInfos(
-                        pmFormatString: FormatString,
-                        pmAdornmentsLabelPosition: AdornmentsLabelPosition.Outer,
+                        pmSegmentLabelFormat: FormatString,
+                        pmLabelPosition: AdornmentsLabelPosition.Outer,
                         pmAdornmentsPosition: AdornmentsPosition.Top,
-                        pmShowConnectorLine: false,
-                        pmLabelForeColor: null,
-                        pmLabelBackColor: null);
+                        pmShowMarker: false,
+                        pmMarkerBrush: null,
+                        pmSeriesColor: null);
                 // Rotation is applied only when adornments exist for the explicit setting, but the
                 // automatic-rotation flag bypasses that null check.
                 if ((abc.AdornmentsInfo != null && pmGraphDef.RotateDataPointLabels) || rtAutoRotateDataPointLabels)
