@@ -53,8 +53,8 @@ namespace SolriNia.WPF.Graphic
                     IStarObj starObj = rtDocumentViewControl.GetStarObjectForDocument(true);
                     // The result and its options are cloned into the document object, so later
                     // edits to the live result do not change the snapshot recorded in history.
-                    starObj.LanravanObj.AllPowerData = Clone<AllPowerResult>(rtAllPowerResult);
-                    starObj.LanravanObj.DataSource.AnalysisOptions = Clone<StarAnalysisOptions>(rtAllPowerResult.TempDataSource.AnalysisOptions);
+                    starObj.LanravanObj.AllPowerData = Clone(rtAllPowerResult);
+                    starObj.LanravanObj.DataSource.AnalysisOptions = Clone(rtAllPowerResult.TempDataSource.AnalysisOptions);
                     StarNavigationUtilities.AddHistory(starObj, RecalcStarAllPower.ERecalcStarAllPower.rf_SetAnalyseOptions);
                     rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                 }

@@ -676,9 +676,9 @@ namespace SolriNia.WPF.Graphic
                             // The result is used as "something changed": any difference in the
                             // analysis options or in the graph definition leads to the rebuild and
                             // history update below.
-                            var needRebuild = ProtobufHelper.CompareAllMembers(lcTempDataSource,
+                            var needRebuild = ProtobufHelper.CompareAllMembers<StarAnalysisOptions>(lcTempDataSource,
                                 lcTreeOptionsControl.AllPowerResult.TempDataSource.AnalysisOptions);
-                            if (ProtobufHelper.CompareAllMembers(lcPresGraphDef, lcTreeOptionsControl.GraphDef) ||
+                            if (ProtobufHelper.CompareAllMembers<PresGraphDef>(lcPresGraphDef, lcTreeOptionsControl.GraphDef) ||
                                 needRebuild)
                             {
                                 lcAllPowerResult = lcTreeOptionsControl.AllPowerResult;
