@@ -11,6 +11,7 @@ using GalmeVo.WPF.CommonControls.Controls.Subset;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Graphic;
+using SolriNia.WPF.Helpers;
 using BelveRio.CommonControls;
 using BelveRio.Infrastructure;
 using PrinoVia.Helpers;
