@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using BelveRio;
-using BelveRio.LanravanBase.Exceptions;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
@@ -15,7 +14,6 @@ using CalvoVia;
 using CalvoVia.AllPower;
 using CalvoVia.MetaInfos;
 using CalvoVia.Planner;
-using StarObjects = GalmeVo.WPF.StarObjects;
 using Syncfusion.Windows.Controls.Grid;
 
 namespace SolriNia.WPF.AdHocPlanner;

@@ -261,7 +261,7 @@ public partial class PlannerControlTreeNavigator : UserControl {
 
         SelectActItemInComboBox(cmbPlannerSource, pmPlannerDef.CopySplashSource);
         //Set IsEnabled nbOffsetSpalte and nbOffsetZeile
-        nbOffsetSpalte.IsEnabled = nbOffsetZeile.IsEnabled = pmPlannerDef.CopySplashSource == None ? false : true;
+        nbOffsetSpalte.IsEnabled = nbOffsetZeile.IsEnabled = pmPlannerDef.CopySplashSource == ECopySplashSource.None ? false : true;
         nbOffsetSpalte.Value = pmPlannerDef.NeighbourCellColOffset;
         nbOffsetZeile.Value = pmPlannerDef.NeighbourCellRowOffset;
         //Delete before/after
@@ -371,7 +371,7 @@ public partial class PlannerControlTreeNavigator : UserControl {
     /// controls are then rebuilt for it. A selection that is not an ECopySplashType is ignored.
     /// </summary>
     private void cmbPlannerType_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-        ECopySplashType selectedPlannerType = None;
+        ECopySplashType selectedPlannerType = ECopySplashType.None;
         object selectedPlannerTypeDC = GetSelectedDataContext(cmbPlannerType);
         if (selectedPlannerTypeDC is ECopySplashType) {
             selectedPlannerType = (ECopySplashType)selectedPlannerTypeDC;
@@ -422,7 +422,7 @@ public partial class PlannerControlTreeNavigator : UserControl {
             rtSelectedPlannerDef.CopySplashSource = (Neighbour);
         } else {
             isChecked = false;
-            rtSelectedPlannerDef.CopySplashSource = (None);
+            rtSelectedPlannerDef.CopySplashSource = (ECopySplashSource.None);
         }
         nbOffsetSpalte.IsEnabled = nbOffsetZeile.IsEnabled = isChecked;
     }

@@ -266,17 +266,17 @@ namespace SolriNia.WPF.AdHocPlanner
             {
                 // The stored ids are applied to the combos that were just refilled. If an id is
                 // not in the list, the combo keeps its current selection.
-                cmbTypePrognose.SelectActStarElementInComboBox(PlannerDef.SecondDatasetId, false);
+                StarNavigationUtilities.SelectActStarElementInComboBox(cmbTypePrognose, PlannerDef.SecondDatasetId, false);
             }
 
             if (!String.IsNullOrEmpty(PlannerDef.ActPeriodId))
             {
-                cmbFixedPeriod.SelectActStarElementInComboBox(PlannerDef.ActPeriodId, false);
+                StarNavigationUtilities.SelectActStarElementInComboBox(cmbFixedPeriod, PlannerDef.ActPeriodId, false);
             }
 
             if (!String.IsNullOrEmpty(PlannerDef.CymemId))
             {
-                cmbCurrency.SelectActStarElementInComboBox(PlannerDef.CymemId, false);
+                StarNavigationUtilities.SelectActStarElementInComboBox(cmbCurrency, PlannerDef.CymemId, false);
                 PanelSubsystem.Visibility = Visibility.Visible;
             }
             else
@@ -289,7 +289,7 @@ namespace SolriNia.WPF.AdHocPlanner
 
             if (!String.IsNullOrEmpty(PlannerDef.CySsId))
             {
-                cmbSubsystem.SelectActStarElementInComboBox(PlannerDef.CySsId, false);
+                StarNavigationUtilities.SelectActStarElementInComboBox(cmbSubsystem, PlannerDef.CySsId, false);
             }
         }
 

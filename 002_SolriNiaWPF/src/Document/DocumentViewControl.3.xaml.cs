@@ -11,7 +11,7 @@ using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.RecalcStarAllPower;
+using static CalvoVia.AllPower.RecalcStarAllPower;
 using CalvoVia.Controls.MultiDoc;
 using CalvoVia.Controls.Table;
 using CalvoVia.Functions;

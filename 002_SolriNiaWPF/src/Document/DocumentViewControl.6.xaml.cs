@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Map;
 using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Helpers;
-using BelveRio.Controls.DesignerBridge;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using VelnoNia;
@@ -20,7 +19,6 @@ using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Themes;
-using BelveRio.Controls.Graphics;
 
 namespace SolriNia.WPF.Document
 {

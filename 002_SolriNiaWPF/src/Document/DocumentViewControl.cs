@@ -5,7 +5,6 @@ using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Helpers;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.Model.Query;
 using CalvoVia.Project;
 using CalvoVia.Themes;
 using SolriNia.WPF.Table;
@@ -21,9 +20,7 @@ using SolriNia.WPF.Tacho;
 using VelnoNia.PresInterfaces;
 using Syncfusion.Windows.Tools.Controls;
 using BelveRio;
-using BelveRio.Data.Common;
 using System.Windows.Media;
-using AddInCapabilities.Basic;
 
 namespace SolriNia.WPF.Document
 {

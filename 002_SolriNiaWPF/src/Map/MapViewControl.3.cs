@@ -15,7 +15,7 @@ using VelnoNia.DIalogsInterfaces;
 using VelnoNia.PresInterfaces;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.RecalcStarAllPower;
+using static CalvoVia.AllPower.RecalcStarAllPower;
 using CalvoVia.Appearance;
 using CalvoVia.Controls;
 using CalvoVia.MetaInfos;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using GalmeVo.WPF.AppInfrastructure.Controls;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.SyncfusionControls.Helpers;

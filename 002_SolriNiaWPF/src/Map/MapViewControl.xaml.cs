@@ -1,20 +1,16 @@
 using DevExpress.Map;
 using DevExpress.Xpf.Map;
-using GalmeVo.WPF.CommonControls.Settings;
 using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Result;
 using CalvoVia;
 using CalvoVia.Controls.Map;
-using TalveTroPresentationBase.Helpers;
-using TalveTroPresentationBase.Models;
 using SharpKml.Dom;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls.Primitives;
 using GalmeVo.WPF.CommonControls.Helpers;
-using Document = DevExpress.Map.Document;
 using KmlElement = DevExpress.Map.KmlElement;
 using Placemark = SharpKml.Dom.Placemark;
 using System;
@@ -22,19 +18,15 @@ using System.IO.Compression;
 using SharpKml.Base;
 using Size = System.Windows.Size;
 using System.Windows.Media;
-using SolriNia.WPF.AdHoc.Helpers;
-using SolriNia.WPF.AdHoc.Models;
 using System.Windows.Threading;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using DioStarwindHelpers = CalvoVia.DioStarwindHelpers;
 using BelveRio.Infrastructure;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
 using GalmeVo.WPF.Presentation.Helpers;
-using LinkedMapFile = VelnoNia.PresInterfaces.LinkedMapFile;
 using PrinoVia.Helpers;
 using System.Security.Cryptography;
 using System.Windows.Media.Animation;
@@ -42,6 +34,7 @@ using Window = System.Windows.Window;
 using Place = DevExpress.Xpf.Map.Place;
 
 namespace SolriNia.WPF.Map;
+using Document = DevExpress.Map.Document;
 
 /// <summary>
 /// Interaktionslogik für MapViewControl.xaml

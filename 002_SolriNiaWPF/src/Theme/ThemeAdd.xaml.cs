@@ -56,7 +56,7 @@ public partial class ThemeAdd : UserControl
         // The caption list is expanded when its length differs from the number of login languages.
         // GetData and BtnEditLanguage_Click then index it by the user's language index.
         if (_LanravanTheme.CaptionList.Length != _starSettings.LoginLanguages.Count)
-            _LanravanTheme.CaptionList = _LanravanTheme.CaptionList.ExpandCaptionList();
+            _LanravanTheme.CaptionList = LanguagesHelper.ExpandCaptionList(_LanravanTheme.CaptionList);
 
         var selectedIndex = -1;
         var list = new List<string>();
@@ -108,8 +108,8 @@ public partial class ThemeAdd : UserControl
         }
 
         if (_LanravanTheme.Caption != null) TbxCaption.Text = _LanravanTheme.Caption;
-        CbxRights.FillComboWithEnum<EStarUserRights>("EStarUserRights");
-        CbxRights.SelectItemInComboBox<EStarUserRights>(_LanravanTheme.UserRights);
+        GeneralHelper.FillComboWithEnum<EStarUserRights>(CbxRights, "EStarUserRights");
+        GeneralHelper.SelectItemInComboBox<EStarUserRights>(CbxRights, _LanravanTheme.UserRights);
         // The starting rights are kept here so that CanExecute can detect a change of rights.
         _starUserRights = _LanravanTheme.UserRights;
         if (_LanravanTheme.Description != null) TbxDescription.Text = _LanravanTheme.Description;

@@ -22,7 +22,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using CalvoVia.Themes;

@@ -1,16 +1,12 @@
-using GalmeVo.WPF.CommonControls.MessageControls.MessageBox;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Server;
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.SyncfusionControls.Themes.Syncfusion;
 using SolriNia.WPF.Helpers;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using BelveRio.Models;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
-using VelnoNia.Themes;
-using VelnoNia.Views.User;
 using PrinoVia;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
@@ -18,10 +14,6 @@ using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
 using CalvoVia.Themes;
-using TalveTroLanguage;
-using TalveTroPresentationBase;
-using TalveTroPresentationBase.Views;
-using TalveTroTables;
 using Syncfusion.Windows.Controls.Input;
 using System;
 using System.Collections.Generic;
@@ -38,7 +30,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using Unity;
-using static TalveTroLanguage.LanguageHelper;
 using StyleHelper = GalmeVo.WPF.StaticHelpers.StyleHelper;
 
 namespace SolriNia.WPF.Theme
