@@ -1,25 +1,17 @@
 using DevExpress.Map;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Map;
-using SolriNia.WPF.DataPoints;
 using BelveRio.Source.Common;
 using BelveRio.Source.DataManager;
 using BelveRio.Source.Helpers;
 using BelveRio.Source.Model;
 using BelveRio.Source.Model.Helpers;
-using GalmeVoDatasaver;
 using VelnoNia.CtrlInterfaces;
-using VelnoNia.Events;
-using VelnoNia.Global;
-using VelnoNia.ProvideClasses;
 using PrinoVia.Helpers;
 using PrinoViaMsgBaseLib.Messages;
 using CalvoVia.AllPower;
-using CalvoVia.AllPower.Communication;
-using CalvoVia.AllPower.DataSet;
 using CalvoVia.AllPower.DataSet.Container;
 using CalvoVia.AllPower.DataSet.Container.Filter;
-using CalvoVia.AllPower.Reply;
 using CalvoVia.AllPower.Request.PeriodPres;
 using CalvoVia.Common.DataSet;
 using CalvoVia.Common.DataSet.Container;
@@ -27,16 +19,10 @@ using CalvoVia.Common.DataSet.Container.Filter;
 using CalvoVia.Common.Definition;
 using CalvoVia.Common.Definition.Container;
 using CalvoVia.Controls.Graph;
-using CalvoVia.Controls.Graph.IDynamicPerformanceSource;
-using CalvoVia.ExtendedReplyParsing;
-using CalvoVia.HeleperClasses;
-using CalvoVia.Interfaces;
 using TalveTroPresentationBase.LanravanErrorsWarnings.Common;
 using LanravanWpfBase.Global;
 using LanravanWpfBase.ProvideClasses;
 using Microsoft.Win32;
-using GalmeVo.WPF.CommonControls.Controls.Xrd;
-using GalmeVo.WPF.Presentation.Extensions;
 using BelveRio.Source.Model.GIS;
 using Syncfusion.Data.Extensions;
 using Syncfusion.Grid;
@@ -74,18 +60,6 @@ namespace SolriNia.WPF.Graphic;
 public partial class GraphicViewControl : UserControl, IDisposable, IGraphicViewControl {
 	#region Attributes
 
-	public bool rtAutoRotateDataPointLabels;
-	private double rtOldRangeChangeVal;
-	public NumberFormatInfo NumberFormatInfo;
-	public EChartType ChartType;
-	public PresGraphDef PresGraphDef;
-	private PresGraphDef rtGraphDef;
-	private double rtYaxisPosIntervalOffset;
-	private string rtYLabelFormatString;
-	private double rtYMax;
-	private double rtYMin;
-	private double rtSecondYMax;
-	private double rtSecondYMin;
 
 	internal SfChart rtChart;
 	#endregion

@@ -1,5 +1,4 @@
 using SolriNia.WPF.Document;
-using BelveRio.LocalServer.StarClient;
 using VelnoNia;
 using VelnoNia.CtrlInterfaces;
 using VelnoNia.Helpers;
@@ -18,14 +17,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
-using CalvoVia.Controls.Structure.MemberId;
-using CalvoVia.Controls.Structure.Object;
-using CalvoVia.Controls.Structure.Script;
-using CalvoVia.Controls.Structure.StructureInfo;
 using CalvoVia.Appearance;
-using CalvoVia.CeleraProtocoll.Data;
-using CalvoVia.StarClient.RegionDefinition;
-using CalvoVia.StarClient.RegProtocoll.Data.SearchCriteria;
 using Syncfusion.Windows.Controls.Cells.CellRenderers;
 using System.Windows.Controls.Primitives;
 using Syncfusion.Windows.Controls.ComponentModel;
@@ -33,17 +25,14 @@ using Syncfusion.Windows.Controls.Grid.ConditionalCells;
 using Syncfusion.Windows.Controls.ScrollAxis;
 using static System.Net.Mime.MediaTypeNames;
 using CalvoVia;
-using CalvoVia.CeleraProtocoll.Data.Requests;
 using System.Runtime;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Table;
-using static SolriNia.WPF.ProgressBarControlExt;
 using Image = System.Windows.Controls.Image;
 using Color = System.Windows.Media.Color;
 using Path = System.IO.Path;
 using System.Windows.Media.Animation;
 using Syncfusion.Linq;
-using BelveRio.LocalServer.SQLWcfServices;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
 
@@ -71,7 +60,7 @@ namespace SolriNia.WPF.Table
         /// <summary>
         /// Reinitializes the view control and forces the generation of the GridControl.
         /// </summary>
-        public string Refresh(bool pmReloadFromAllPower)
+        public string Refresh(bool pmReloadFromAllPower = true)
         {
             // Scroll position and selection are captured before the Init call rebuilds the grid,
             // and are put back afterwards.

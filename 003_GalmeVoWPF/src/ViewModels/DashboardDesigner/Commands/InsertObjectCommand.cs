@@ -102,13 +102,13 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         CallFilllDimensionDialog(EObjectType.ComboBox, comboObj);
                         break;
                     case "AddComboTree":
-                        objectName = GetNextName("ComboTree", EObjectType.Combotree);
+                        objectName = GetNextName("ComboTree", EObjectType.ComboTree);
                         ComboBaseObj combotreeObj = new ComboBaseObj()
                         {
-                            ObjectType = EObjectType.Combotree, ExpandNodeLevel = 0, Width = 120, Height = 25,
+                            ObjectType = EObjectType.ComboTree, ExpandNodeLevel = 0, Width = 120, Height = 25,
                             Name = objectName, Text = objectName, ShowElementsButton = true
                         };
-                        CallFilllDimensionDialog(EObjectType.Combotree, combotreeObj);
+                        CallFilllDimensionDialog(EObjectType.ComboTree, combotreeObj);
                         break;
                     case "AddListBox":
                         objectName = GetNextName("Listbox", EObjectType.Listbox);
@@ -218,7 +218,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 DialogPar dlgPar = new DialogPar()
                 {
                     Content = "Methode '" + missingObject + "' is not defined yet",
-                    DialogType = DialogType.Info, DialogIcon = DialogIcon.Ok, CanResize = false, CanMaximize = false, Width = 400,
+                    DialogType = DialogType.Ok, DialogIcon = DialogIcon.Info, CanResize = false, CanMaximize = false, Width = 400,
                     Height = 200
                 };
                 _dialogService.ShowDialogWithResultAsync(dlgPar);
@@ -229,7 +229,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             DialogPar dlgPar = new DialogPar()
             {
                 Content = "Name '" + missingObject + "' is not correct defined in code behind.",
-                DialogType = DialogType.Info, DialogIcon = DialogIcon.Ok, CanResize = false, CanMaximize = false, Width = 400,
+                DialogType = DialogType.Ok, DialogIcon = DialogIcon.Info, CanResize = false, CanMaximize = false, Width = 400,
                 Height = 200
             };
             _dialogService.ShowDialogWithResultAsync(dlgPar);
