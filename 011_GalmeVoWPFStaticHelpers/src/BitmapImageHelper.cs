@@ -194,7 +194,7 @@ namespace GalmeVo.WPF.StaticHelpers
         /// No cache option is set and the stream stays open, because the image may still read from
         /// it later.
         /// </summary>
-        public static BitmapSource ByteArrayToBitmapSource(Byte[] BArray)
+        public static BitmapSource ByteArrayToBitmapSource(this Byte[] BArray)
         {
             BitmapImage bmp = new BitmapImage();
             MemoryStream ms = new MemoryStream(BArray);

@@ -560,7 +560,7 @@ namespace GalmeVo.WPF.StaticHelpers
         /// True for the isTransparent flag or for exact transparent white; other alpha-zero values
         /// are not transparent here.
         /// </summary>
-        public static bool ColorIsTransparent(ArgbColor pmArgbColor) => pmArgbColor.isTransparent || (pmArgbColor.A == 0 && pmArgbColor.R == 255 && pmArgbColor.G == 255 && pmArgbColor.B == 255);
+        public static bool ColorIsTransparent(this ArgbColor pmArgbColor) => pmArgbColor.isTransparent || (pmArgbColor.A == 0 && pmArgbColor.R == 255 && pmArgbColor.G == 255 && pmArgbColor.B == 255);
 
         /// <summary>
         /// Accepts "#RRGGBB" (alpha 255) or "#AARRGGBB", and skips the first character without
