@@ -54,6 +54,20 @@ namespace PrinoVia.Helpers
             return CompressAndSerializer.Deserialize<T>(CompressAndSerializer.Serialize(source, CompressAndSerializer.ESerializerType.Protobuf), out var _, CompressAndSerializer.ESerializerType.Protobuf);
         }
 
+
+        /// <summary>
+        /// Deep copy of any protobuf contract through one protobuf round trip; the typed overloads
+        /// above take precedence for their types. A null input gives null.
+        /// </summary>
+        public static T Clone<T>(T value)
+        {
+            if (value == null)
+            {
+                return default(T);
+            }
+            return (T)CompressAndSerializer.Deserialize<T>(CompressAndSerializer.Serialize(value, CompressAndSerializer.ESerializerType.Protobuf), out var _, CompressAndSerializer.ESerializerType.Protobuf);
+        }
+
     
         public static UltimateInitActionList Clone(UltimateInitActionList pmActionList)
         {
