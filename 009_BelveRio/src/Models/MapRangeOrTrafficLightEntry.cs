@@ -21,6 +21,14 @@ namespace BelveRio.Models
         public ArgbColor QueryColor { get; set; }
 
 
+        /// <summary>
+        /// An entry without a custom icon: IconArray and IconColorInfo stay null.
+        /// </summary>
+        public MapRangeOrTrafficLightEntry(double pmThreshold, string pmColorHex, string pmIconNamePoi, string pmIconNameDelButton)
+            : this(pmThreshold, pmColorHex, pmIconNamePoi, pmIconNameDelButton, null, null)
+        {
+        }
+
         public MapRangeOrTrafficLightEntry(double pmThreshold, string pmColorHex, string pmIconNamePoi, string pmIconNameDelButton,
             byte[] pmIconArray, string pmIconColorInfo)
         {
