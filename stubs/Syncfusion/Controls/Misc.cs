@@ -15,8 +15,12 @@ namespace Syncfusion.Windows.Controls.Layout
     }
 
     /// <summary>An accordion stand-in: a selector of headered items.</summary>
-    public class SfAccordion : System.Windows.Controls.Primitives.Selector
+    public class SfAccordion : System.Windows.Controls.Primitives.Selector, System.IDisposable
     {
+        public void Dispose()
+        {
+        }
+
         public static readonly DependencyProperty SelectionModeProperty = DependencyProperty.Register(nameof(SelectionMode), typeof(AccordionSelectionMode), typeof(SfAccordion), new PropertyMetadata(AccordionSelectionMode.One));
         public AccordionSelectionMode SelectionMode { get => (AccordionSelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
         public static readonly DependencyProperty HeaderTemplateProperty = DependencyProperty.Register(nameof(HeaderTemplate), typeof(DataTemplate), typeof(SfAccordion), new PropertyMetadata(null));
