@@ -451,7 +451,7 @@ namespace SolriNia.WPF.AdHocDesigner
             }
 
             SimpleAddOrRename ccse = new SimpleAddOrRename("RenamePlannerActionsList");
-            ccse.Init(rtSelectedActions.Name ?? "");
+            ccse.Init(rtSelectedActions.Name ?? "", false);
             ccse.SetData(myList); // Set the raw data
             // Blocks on the dialog task on the UI thread; ConfigureAwait(true) keeps the
             // continuation on that thread.
@@ -545,7 +545,7 @@ namespace SolriNia.WPF.AdHocDesigner
             SimpleAddOrRename ccse = new SimpleAddOrRename("AddPlannerActionsList");
             // Proposes ActionList followed by count plus one, e.g. ActionList3 when two lists
             // exist; the dialog decides if the name can be used.
-            ccse.Init($"ActionList{myList.Count + 1}");
+            ccse.Init($"ActionList{myList.Count + 1}", false);
             ccse.SetData(myList); // Set the raw data
             var dlg = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
@@ -609,7 +609,7 @@ namespace SolriNia.WPF.AdHocDesigner
             }
 
             SimpleAddOrRename ccse = new SimpleAddOrRename("RenamePlannerAction");
-            ccse.Init(rtSelectedAction.Name ?? "");
+            ccse.Init(rtSelectedAction.Name ?? "", false);
             ccse.SetData(myList); // Set the raw data
             var dlg = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
@@ -640,7 +640,7 @@ namespace SolriNia.WPF.AdHocDesigner
             }
 
             SimpleAddOrRename ccse = new SimpleAddOrRename("AddPlannerAction");
-            ccse.Init($"Action{myList.Count + 1}");
+            ccse.Init($"Action{myList.Count + 1}", false);
             ccse.SetData(myList); // Set the raw data
             var dlg = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
@@ -713,7 +713,7 @@ namespace SolriNia.WPF.AdHocDesigner
             }
 
             SimpleAddOrRename ccse = new SimpleAddOrRename("RenameActionButton");
-            ccse.Init(rtSelectedButton.Name ?? "");
+            ccse.Init(rtSelectedButton.Name ?? "", false);
             ccse.SetData(myList); // Set the raw data
             var dlg = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
@@ -745,7 +745,7 @@ namespace SolriNia.WPF.AdHocDesigner
             }
 
             SimpleAddOrRename ccse = new SimpleAddOrRename("AddActionButton");
-            ccse.Init($"Button{myList.Count + 1}");
+            ccse.Init($"Button{myList.Count + 1}", false);
             // The default caption counts the same as the proposed name, e.g. Click Action3 for
             // Button3.
             string lsSetText = $"Click Action{myList.Count + 1}";

@@ -10,6 +10,7 @@ using Microsoft.Win32.SafeHandles;
 using Syncfusion.UI.Xaml.Grid;
 using Unity;
 using SolriNia.WPF.Helpers;
+using SolriNia.WPF.Models;
 using BelveRio.CommonControls;
 using BelveRio.Infrastructure;
 using BelveRio.Models;

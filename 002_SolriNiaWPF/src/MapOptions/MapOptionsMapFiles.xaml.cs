@@ -575,7 +575,7 @@ namespace SolriNia.WPF.MapOptions
                         DialogIcon = DialogIcon.Info
                     }).ConfigureAwait(true);
                     System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
-                    if (folderBrowserDialog1.ShowDialog() == System.Windows.Forms.DialogResult.Ok)
+                    if (folderBrowserDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         // The KMZ's "doc.kml" is extracted into a "$tempkml" subfolder of the
                         // chosen folder. If the archive has no such entry, no file exists and the

@@ -178,7 +178,7 @@ namespace SolriNia.WPF.MapOptions
         private ArgbColor ShowColorPickerDialog(ArgbColor fixedColor)
         {
             ColorPickerDialog lclDialogContent = new ColorPickerDialog();
-            lclDialogContent.Init(pmColor: fixedColor);
+            lclDialogContent.Init(fixedColor);
             DialogPar lclDialogPar = new DialogPar
             {
                 DialogType = DialogType.OkCancel,
@@ -188,7 +188,7 @@ namespace SolriNia.WPF.MapOptions
                 CanResize = false,
                 CanMaximize = false
             };
-            Task<DialogResult> lclTask = _dialogService.ShowDialogWithResultAsync(pmDialogPar: lclDialogPar);
+            Task<DialogResult> lclTask = _dialogService.ShowDialogWithResultAsync(lclDialogPar);
             // The dialog result is awaited synchronously, so the colour returned is the one chosen
             // when the dialog closed.
             DialogResult lclResult = lclTask.ConfigureAwait(continueOnCapturedContext: true).GetAwaiter().GetResult();

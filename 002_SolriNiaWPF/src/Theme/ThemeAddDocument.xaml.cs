@@ -872,7 +872,7 @@ namespace SolriNia.WPF.Theme
                 }
                 var folderSelect = new WinFormsHelper(false);
                 folderSelect.SetInitialDirectory(directoryInfo.FullName + "\\");
-                if (folderSelect.ShowDialog() != System.Windows.Forms.DialogResult.Ok)
+                if (folderSelect.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }

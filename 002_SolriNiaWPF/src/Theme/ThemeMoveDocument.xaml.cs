@@ -48,7 +48,7 @@ namespace SolriNia.WPF.Theme
             var langELanravanThemeItemType = ($"ELanravanThemeItemType.{selectedThemeItemType}").GetLocalized();
             // The item is cloned so changes made in this dialog, such as rights, do not reach the
             // caller's instance until it is applied.
-            _LanravanThemeItem = pmLanravanThemeItem.DeepClone();
+            _LanravanThemeItem = ProtobufHelper.DeepClone(pmLanravanThemeItem);
             userRights = _LanravanThemeItem.UserRights;
 
             PreSelectedTheme = selectedTheme = pmLanravanTheme;

@@ -204,23 +204,23 @@ namespace SolriNia.WPF.Theme
                     tbCustomSortCheck.Visibility = Visibility.Visible;
                     ToolTipService.SetToolTip(BtnSort, ThemesOrder.Custom.ToString().GetLocalized());
                     break;
-                case ThemesOrder.Ascending:
+                case ThemesOrder.AlphabeticAscending:
                     tbBtnReset.Text = "\uE74B";
-                    HideAllThemesOrderCheks(ThemesOrder.Ascending);
+                    HideAllThemesOrderCheks(ThemesOrder.AlphabeticAscending);
                     tbAscendingCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.Ascending.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.AlphabeticAscending.ToString().GetLocalized());
                     break;
-                case ThemesOrder.PrivateFirst:
+                case ThemesOrder.PrivatThemesFirst:
                     tbBtnReset.Text = "\uE77B";
-                    HideAllThemesOrderCheks(ThemesOrder.PrivateFirst);
+                    HideAllThemesOrderCheks(ThemesOrder.PrivatThemesFirst);
                     tbPrivateFirstCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.PrivateFirst.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.PrivatThemesFirst.ToString().GetLocalized());
                     break;
-                case ThemesOrder.Descending:
+                case ThemesOrder.AlphabeticDescending:
                     tbBtnReset.Text = "\uE74A";
-                    HideAllThemesOrderCheks(ThemesOrder.Descending);
+                    HideAllThemesOrderCheks(ThemesOrder.AlphabeticDescending);
                     tbDescendingCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.Descending.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.AlphabeticDescending.ToString().GetLocalized());
                     break;
             }
 
@@ -247,15 +247,15 @@ namespace SolriNia.WPF.Theme
             {
                 tbCustomSortCheck.Visibility = Visibility.Collapsed;
             }
-            if (themesOrder != ThemesOrder.Ascending)
+            if (themesOrder != ThemesOrder.AlphabeticAscending)
             {
                 tbAscendingCheck.Visibility = Visibility.Collapsed;
             }
-            if (themesOrder != ThemesOrder.Descending)
+            if (themesOrder != ThemesOrder.AlphabeticDescending)
             {
                 tbDescendingCheck.Visibility = Visibility.Collapsed;
             }
-            if (themesOrder != ThemesOrder.PrivateFirst)
+            if (themesOrder != ThemesOrder.PrivatThemesFirst)
             {
                 tbPrivateFirstCheck.Visibility = Visibility.Collapsed;
             }
@@ -318,14 +318,14 @@ namespace SolriNia.WPF.Theme
         {
             await ThemesPanel.ReorderAscendingThemesAsync();
             exportPopup.IsOpen = false;
-            await UpdateSortButtonIcon(ThemesOrder.Ascending);
+            await UpdateSortButtonIcon(ThemesOrder.AlphabeticAscending);
         }
 
         private async void BtnPrivateSort_Click(object sender, RoutedEventArgs e)
         {
             await ThemesPanel.ReorderPrivateFirstThemesAsync();
             exportPopup.IsOpen = false;
-            await UpdateSortButtonIcon(ThemesOrder.PrivateFirst);
+            await UpdateSortButtonIcon(ThemesOrder.PrivatThemesFirst);
         }
 
         private async void BtnPredefinedSort_Click(object sender, RoutedEventArgs e)
@@ -339,7 +339,7 @@ namespace SolriNia.WPF.Theme
         {
             await ThemesPanel.ReorderDescendingThemesAsync();
             exportPopup.IsOpen = false;
-            await UpdateSortButtonIcon(ThemesOrder.Descending);
+            await UpdateSortButtonIcon(ThemesOrder.AlphabeticDescending);
         }
 
         /// <summary>

@@ -541,7 +541,7 @@ namespace SolriNia.WPF.Theme
         }
 
         public async Task<bool> RefreshThemes(bool pmUseThemeCache, string pmThemeToSelectCaption,
-            string pmThemeItemToSelectResourceId, bool openDoc)
+            string pmThemeItemToSelectResourceId = "", bool openDoc = false)
         {
             // The search button is disabled while the themes load and enabled again afterwards, so
             // a second search cannot start during the reload. If loading throws, the button and
