@@ -417,6 +417,18 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         public bool CanAutoExpand { get; set; }
 
+        public System.TimeSpan AutoExpandDelay { get; set; }
+
+        /// <summary>The stand-in draws no rows, so no drop position is under the pointer.</summary>
+        protected virtual DropPosition GetDropPosition(DragEventArgs args, RowColumnIndex rowColumnIndex)
+        {
+            return DropPosition.None;
+        }
+
+        protected virtual void CloseDragIndicators()
+        {
+        }
+
         public event EventHandler<TreeGridRowDragStartEventArgs> DragStart;
 
         public event EventHandler<TreeGridRowDragOverEventArgs> DragOver;
