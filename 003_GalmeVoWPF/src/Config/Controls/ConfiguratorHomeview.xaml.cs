@@ -131,7 +131,7 @@ namespace GalmeVo.WPF.Config.Controls
                 // The picker opens on the button's current fill. This cast assumes every colour
                 // button's Background is a SolidColorBrush, which holds once UpdateSettingControls
                 // or Reset_OnClick has run.
-                vlColorPickerDialog.Init(((SolidColorBrush)vlButton.Background).GetArgbColorFromBrush());
+                vlColorPickerDialog.Init(StyleHelper.GetArgbColorFromBrush((SolidColorBrush)vlButton.Background));
                 // Blocks the UI thread until the dialog closes by waiting on the async result.
                 // ConfigureAwait(true) keeps the continuation on the dispatcher context, so the
                 // button can be updated afterwards on the same thread.
@@ -151,7 +151,7 @@ namespace GalmeVo.WPF.Config.Controls
                 // cancelling discards the picked colour.
                 if (vlResult == DialogResult.Ok)
                 {
-                    vlButton.Background = vlColorPickerDialog.GetData().GetSolidColorBrushFromArgbColor();
+                    vlButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(vlColorPickerDialog.GetData());
                     // The tooltip shows the colour name, so it has to be refreshed after every
                     // change to a button's Background.
                     this.SetToolTipsColors();
@@ -195,7 +195,7 @@ namespace GalmeVo.WPF.Config.Controls
             // A null colour leaves the button unchanged, but the font panel is still initialised.
             if (pmColorIn != null)
             {
-                if (pmFillBackgroundIn) { pmButtonIn.Background = pmColorIn.GetSolidColorBrushFromHexValue(); } else { pmButtonIn.Foreground = pmColorIn.GetSolidColorBrushFromHexValue(); }
+                if (pmFillBackgroundIn) { pmButtonIn.Background = StyleHelper.GetSolidColorBrushFromHexValue(pmColorIn); } else { pmButtonIn.Foreground = StyleHelper.GetSolidColorBrushFromHexValue(pmColorIn); }
             }
 
             // Background-only calls pass null for the panel, so no font is applied for those.
@@ -211,10 +211,10 @@ namespace GalmeVo.WPF.Config.Controls
             switch ((pmSender as Control).Name)
             {
                 case nameof(this.AdhocAppearanceReset):
-                    this.BtnAdhocBackgroundColor.Background = DefaultAdhocColor.GetSolidColorBrushFromHexValue();
+                    this.BtnAdhocBackgroundColor.Background = StyleHelper.GetSolidColorBrushFromHexValue(DefaultAdhocColor);
                     // Text colours are stored on the button's Background, not its Foreground.
                     // UpdateConfigurator and SetToolTipsColors read text colour from Background.
-                    this.BtnAdhocTextColor.Background = "#FF000000".GetSolidColorBrushFromHexValue();
+                    this.BtnAdhocTextColor.Background = StyleHelper.GetSolidColorBrushFromHexValue("#FF000000");
                     // Font defaults here (14 pt, "Segoe UI") match the fallbacks in
                     // UpdateSettingControls, so a reset looks like a fresh, unset tile.
                     this.AdhocTilesFontData.Init(new()
@@ -225,8 +225,8 @@ namespace GalmeVo.WPF.Config.Controls
                     });
                     break;
                 case nameof(this.ProjectAppearanceReset):
-                    this.BtnProjectBackgroundColor.Background = DefaultProjectColor.GetSolidColorBrushFromHexValue();
-                    this.BtnProjectTextColor.Background = "#FF000000".GetSolidColorBrushFromHexValue();
+                    this.BtnProjectBackgroundColor.Background = StyleHelper.GetSolidColorBrushFromHexValue(DefaultProjectColor);
+                    this.BtnProjectTextColor.Background = StyleHelper.GetSolidColorBrushFromHexValue("#FF000000");
                     this.ProjectTilesFontData.Init(new()
                     {
                         SizeInPoints = 14,
@@ -235,7 +235,7 @@ namespace GalmeVo.WPF.Config.Controls
                     });
                     break;
                 case nameof(this.HomepageBackgroundReset):
-                    this.BtnHomepageBackgroundColor.Background = DefaultHomepageBgColor.GetSolidColorBrushFromHexValue();
+                    this.BtnHomepageBackgroundColor.Background = StyleHelper.GetSolidColorBrushFromHexValue(DefaultHomepageBgColor);
                     break;
                 default:
                     break;
@@ -253,11 +253,11 @@ namespace GalmeVo.WPF.Config.Controls
         /// </summary>
         private void SetToolTipsColors()
         {
-            ToolTipService.SetToolTip(this.BtnProjectTextColor, ((SolidColorBrush)this.BtnProjectTextColor.Background).GetColorName());
-            ToolTipService.SetToolTip(this.BtnProjectBackgroundColor, ((SolidColorBrush)this.BtnProjectBackgroundColor.Background).GetColorName());
-            ToolTipService.SetToolTip(this.BtnAdhocTextColor, ((SolidColorBrush)this.BtnAdhocTextColor.Background).GetColorName());
-            ToolTipService.SetToolTip(this.BtnAdhocBackgroundColor, ((SolidColorBrush)this.BtnAdhocBackgroundColor.Background).GetColorName());
-            ToolTipService.SetToolTip(this.BtnHomepageBackgroundColor, ((SolidColorBrush)this.BtnHomepageBackgroundColor.Background).GetColorName());
+            ToolTipService.SetToolTip(this.BtnProjectTextColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnProjectTextColor.Background));
+            ToolTipService.SetToolTip(this.BtnProjectBackgroundColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnProjectBackgroundColor.Background));
+            ToolTipService.SetToolTip(this.BtnAdhocTextColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnAdhocTextColor.Background));
+            ToolTipService.SetToolTip(this.BtnAdhocBackgroundColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnAdhocBackgroundColor.Background));
+            ToolTipService.SetToolTip(this.BtnHomepageBackgroundColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnHomepageBackgroundColor.Background));
         }
 
         private void UpdateConfigurator()
@@ -276,12 +276,12 @@ namespace GalmeVo.WPF.Config.Controls
                 this.rtStarGenSettings.AdhocTileFontFamily = vlFontData.Name;
                 this.rtStarGenSettings.AdhocTileFontItalic = vlFontData.Italic;
                 this.rtStarGenSettings.AdhocTileFontUnderline = vlFontData.Underline;
-                ArgbColor vlColor = this.BtnAdhocBackgroundColor.Background.GetArgbColorFromBrush();
+                ArgbColor vlColor = StyleHelper.GetArgbColorFromBrush(this.BtnAdhocBackgroundColor.Background);
                 // Each channel is passed as an int from 0 to 255 and turned into a hex string, the
                 // same format as the defaults such as "#FF7BB6F8".
                 this.rtStarGenSettings.AdhocTileBackgroundColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColor.A), Convert.ToInt32(vlColor.R), Convert.ToInt32(vlColor.G),
                                                                                            Convert.ToInt32(vlColor.B));
-                ArgbColor vlColorText = this.BtnAdhocTextColor.Background.GetArgbColorFromBrush();
+                ArgbColor vlColorText = StyleHelper.GetArgbColorFromBrush(this.BtnAdhocTextColor.Background);
                 this.rtStarGenSettings.AdhocTileTextColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColorText.A),
                                                                                      Convert.ToInt32(vlColorText.R),
                                                                                      Convert.ToInt32(vlColorText.G),
@@ -292,17 +292,17 @@ namespace GalmeVo.WPF.Config.Controls
                 this.rtStarGenSettings.ProjectTileFontFamily = vlFontData.Name;
                 this.rtStarGenSettings.ProjectTileFontItalic = vlFontData.Italic;
                 this.rtStarGenSettings.ProjectTileFontUnderline = vlFontData.Underline;
-                vlColor = this.BtnProjectBackgroundColor.Background.GetArgbColorFromBrush();
+                vlColor = StyleHelper.GetArgbColorFromBrush(this.BtnProjectBackgroundColor.Background);
                 this.rtStarGenSettings.ProjectTileBackgroundColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColor.A), Convert.ToInt32(vlColor.R), Convert.ToInt32(vlColor.G),
                                                                                              Convert.ToInt32(vlColor.B));
-                vlColorText = this.BtnProjectTextColor.Background.GetArgbColorFromBrush();
+                vlColorText = StyleHelper.GetArgbColorFromBrush(this.BtnProjectTextColor.Background);
                 this.rtStarGenSettings.ProjectTileTextColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColorText.A),
                                                                                        Convert.ToInt32(vlColorText.R),
                                                                                        Convert.ToInt32(vlColorText.G),
                                                                                        Convert.ToInt32(vlColorText.B));
                 // An indeterminate check box is saved as false.
                 this.rtStarGenSettings.HidePageNumbers = this.CbHidePageNumbers.IsChecked ?? false;
-                vlColor = this.BtnHomepageBackgroundColor.Background.GetArgbColorFromBrush();
+                vlColor = StyleHelper.GetArgbColorFromBrush(this.BtnHomepageBackgroundColor.Background);
                 this.rtStarGenSettings.HomepageBackgroundColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColor.A),
                                                                                           Convert.ToInt32(vlColor.R),
                                                                                           Convert.ToInt32(vlColor.G),

@@ -308,7 +308,7 @@ namespace GalmeVo.WPF.Config.Controls
                            this.MailTextBoxSmtpUser.Text, this.MailTextBoxSmtpPassword.Password,
                            "LANRAVAN.starlight+ .NET TestMail",
                            "This is a test mail sent by LANRAVAN.starlight+ .NET",
-                           to, (bool)this.cbUseAuth.IsChecked, ref str))
+                           to, (bool)this.cbUseAuth.IsChecked, out str))
               tbMailStatus.Foreground = new SolidColorBrush(Colors.LightGreen);
 
           }

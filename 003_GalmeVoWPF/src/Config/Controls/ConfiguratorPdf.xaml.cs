@@ -89,8 +89,8 @@ public partial class ConfiguratorPdf : IConfiguratorPdf, ISettingsView<StarGenSe
                 {
                     DialogType = DialogType.OkCancel,
                     Content = clrPicker,
-                    Width = 680d,
-                    Height = 540d,
+                    Width = 680,
+                    Height = 540,
                     CanResize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true).GetAwaiter().GetResult();

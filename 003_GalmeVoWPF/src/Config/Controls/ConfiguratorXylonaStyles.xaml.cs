@@ -121,7 +121,7 @@ namespace GalmeVo.WPF.Config.Controls
             var lclColorPicker     = new ColorPickerDialog();
             // This cast requires a SolidColorBrush background, which FillColorAppearance and Reset
             // always set. Any other brush type throws InvalidCastException.
-            var lclColor = ((SolidColorBrush)lclColorButton.Background).GetArgbColorFromBrush();
+            var lclColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)lclColorButton.Background);
             lclColorPicker.Init(lclColor);
 
             var lclDialogPar = new DialogPar
@@ -141,7 +141,7 @@ namespace GalmeVo.WPF.Config.Controls
             if (lclResult == DialogResult.Ok)
             {
                lclColor                                        = lclColorPicker.GetData();
-               lclColorButton.Background = lclColor.GetSolidColorBrushFromArgbColor();
+               lclColorButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(lclColor);
                // The tooltip shows the colour's name, so it must be refreshed after every colour
                // change.
                SetToolTipsColors();
@@ -156,7 +156,7 @@ namespace GalmeVo.WPF.Config.Controls
             var lclColorPicker     = new ColorPickerDialog();
             // This cast requires a SolidColorBrush background, as in ColorButton_Click. A
             // different brush throws InvalidCastException.
-            var lclColor = ((SolidColorBrush)lclColorButton.Background).GetArgbColorFromBrush();
+            var lclColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)lclColorButton.Background);
             lclColorPicker.Init(lclColor);
 
             var lclDialogPar = new DialogPar
@@ -174,7 +174,7 @@ namespace GalmeVo.WPF.Config.Controls
             if (lclResult == DialogResult.Ok)
             {
                lclColor                                        = lclColorPicker.GetData();
-               lclColorButton.Background = lclColor.GetSolidColorBrushFromArgbColor();
+               lclColorButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(lclColor);
                SetToolTipsColors();
             }
 
@@ -312,16 +312,16 @@ namespace GalmeVo.WPF.Config.Controls
             // GetFontData is read from the panel each time, so the settings hold the panel's state
             // at the moment UpdateData runs.
             rtXylonaExportSettings.CaptionAppearance.FontData  = CaptionFontData.GetFontData();
-            rtXylonaExportSettings.CaptionAppearance.BackColor = BtnSlicerElementsBackgroundColor.Background.GetArgbColorFromBrush();
-            rtXylonaExportSettings.CaptionAppearance.ForeColor = BtnSlicerElementsColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.CaptionAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnSlicerElementsBackgroundColor.Background);
+            rtXylonaExportSettings.CaptionAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnSlicerElementsColor.Background);
          }
          else
          {
             rtXylonaExportSettings.CaptionAppearance = new PresAppearance()
                                                        {
                                                           FontData  = CaptionFontData.GetFontData(),
-                                                          BackColor = BtnSlicerElementsBackgroundColor.Background.GetArgbColorFromBrush(),
-                                                          ForeColor = BtnSlicerElementsColor.Background.GetArgbColorFromBrush(),
+                                                          BackColor = StyleHelper.GetArgbColorFromBrush(BtnSlicerElementsBackgroundColor.Background),
+                                                          ForeColor = StyleHelper.GetArgbColorFromBrush(BtnSlicerElementsColor.Background),
                                                        };
          }
          // Separate clones stop the input and static tables from sharing one appearance instance
@@ -332,16 +332,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.HeaderAppearance != null)
          {
             rtXylonaExportSettings.HeaderAppearance.FontData  = HeaderFontData.GetFontData();
-            rtXylonaExportSettings.HeaderAppearance.BackColor = BtnColumnElementsBackgroundColor.Background.GetArgbColorFromBrush();
-            rtXylonaExportSettings.HeaderAppearance.ForeColor = BtnColumnElementsColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.HeaderAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnColumnElementsBackgroundColor.Background);
+            rtXylonaExportSettings.HeaderAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnColumnElementsColor.Background);
          }
          else
          {
             rtXylonaExportSettings.HeaderAppearance = new PresAppearance()
                                                       {
                                                          FontData  = HeaderFontData.GetFontData(),
-                                                         BackColor = BtnColumnElementsBackgroundColor.Background.GetArgbColorFromBrush(),
-                                                         ForeColor = BtnColumnElementsColor.Background.GetArgbColorFromBrush(),
+                                                         BackColor = StyleHelper.GetArgbColorFromBrush(BtnColumnElementsBackgroundColor.Background),
+                                                         ForeColor = StyleHelper.GetArgbColorFromBrush(BtnColumnElementsColor.Background),
                                                       };
          }
          rtXylonaExportSettingsExt.InputTable.HeaderAppearance = rtXylonaExportSettings.HeaderAppearance.Clone();
@@ -350,16 +350,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.RowAppearance != null)
          {
             rtXylonaExportSettings.RowAppearance.FontData  = RowFontData.GetFontData();
-            rtXylonaExportSettings.RowAppearance.BackColor = BtnRowElementsBackgroundColor.Background.GetArgbColorFromBrush();
-            rtXylonaExportSettings.RowAppearance.ForeColor = BtnRowElementsColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.RowAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnRowElementsBackgroundColor.Background);
+            rtXylonaExportSettings.RowAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnRowElementsColor.Background);
          }
          else
          {
             rtXylonaExportSettings.RowAppearance = new PresAppearance()
                                                    {
                                                       FontData  = RowFontData.GetFontData(),
-                                                      BackColor = BtnRowElementsBackgroundColor.Background.GetArgbColorFromBrush(),
-                                                      ForeColor = BtnRowElementsColor.Background.GetArgbColorFromBrush(),
+                                                      BackColor = StyleHelper.GetArgbColorFromBrush(BtnRowElementsBackgroundColor.Background),
+                                                      ForeColor = StyleHelper.GetArgbColorFromBrush(BtnRowElementsColor.Background),
                                                    };
          }
          rtXylonaExportSettingsExt.InputTable.RowAppearance = rtXylonaExportSettings.RowAppearance.Clone();
@@ -368,16 +368,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.RowAlternateAppearance != null)
          {
             rtXylonaExportSettings.RowAlternateAppearance.FontData  = RowAlternateFontData.GetFontData();
-            rtXylonaExportSettings.RowAlternateAppearance.BackColor = BtnAlternateRowElementsBackgroundColor.Background.GetArgbColorFromBrush();
-            rtXylonaExportSettings.RowAlternateAppearance.ForeColor = BtnAlternateRowElementsColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.RowAlternateAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnAlternateRowElementsBackgroundColor.Background);
+            rtXylonaExportSettings.RowAlternateAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnAlternateRowElementsColor.Background);
          }
          else
          {
             rtXylonaExportSettings.RowAlternateAppearance = new PresAppearance()
                                                             {
                                                                FontData  = RowAlternateFontData.GetFontData(),
-                                                               BackColor = BtnAlternateRowElementsBackgroundColor.Background.GetArgbColorFromBrush(),
-                                                               ForeColor = BtnAlternateRowElementsColor.Background.GetArgbColorFromBrush(),
+                                                               BackColor = StyleHelper.GetArgbColorFromBrush(BtnAlternateRowElementsBackgroundColor.Background),
+                                                               ForeColor = StyleHelper.GetArgbColorFromBrush(BtnAlternateRowElementsColor.Background),
                                                             };
          }
          rtXylonaExportSettingsExt.InputTable.RowAlternateAppearance = rtXylonaExportSettings.RowAlternateAppearance.Clone();
@@ -386,16 +386,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.AggregatedRowAppearance != null)
          {
             rtXylonaExportSettings.AggregatedRowAppearance.FontData  = AggregatedRowFontData.GetFontData();
-            rtXylonaExportSettings.AggregatedRowAppearance.BackColor = BtnAggregatedRowElementsBackgroundColor.Background.GetArgbColorFromBrush();
-            rtXylonaExportSettings.AggregatedRowAppearance.ForeColor = BtnAggregatedRowElementsColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.AggregatedRowAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnAggregatedRowElementsBackgroundColor.Background);
+            rtXylonaExportSettings.AggregatedRowAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnAggregatedRowElementsColor.Background);
          }
          else
          {
             rtXylonaExportSettings.AggregatedRowAppearance = new PresAppearance()
                                                              {
                                                                 FontData  = AggregatedRowFontData.GetFontData(),
-                                                                BackColor = BtnAggregatedRowElementsBackgroundColor.Background.GetArgbColorFromBrush(),
-                                                                ForeColor = BtnAggregatedRowElementsColor.Background.GetArgbColorFromBrush(),
+                                                                BackColor = StyleHelper.GetArgbColorFromBrush(BtnAggregatedRowElementsBackgroundColor.Background),
+                                                                ForeColor = StyleHelper.GetArgbColorFromBrush(BtnAggregatedRowElementsColor.Background),
                                                              };
          }
          rtXylonaExportSettingsExt.InputTable.AggregatedRowAppearance = rtXylonaExportSettings.AggregatedRowAppearance.Clone();
@@ -404,16 +404,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.BasisRowAppearance != null)
          {
             rtXylonaExportSettings.BasisRowAppearance.FontData  = BasisRowFontData.GetFontData();
-            rtXylonaExportSettings.BasisRowAppearance.BackColor = BtnBasisRowElementsBackgroundColor.Background.GetArgbColorFromBrush();
-            rtXylonaExportSettings.BasisRowAppearance.ForeColor = BtnBasisRowElementsColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.BasisRowAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnBasisRowElementsBackgroundColor.Background);
+            rtXylonaExportSettings.BasisRowAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnBasisRowElementsColor.Background);
          }
          else
          {
             rtXylonaExportSettings.BasisRowAppearance = new PresAppearance()
                                                         {
                                                            FontData  = BasisRowFontData.GetFontData(),
-                                                           BackColor = BtnBasisRowElementsBackgroundColor.Background.GetArgbColorFromBrush(),
-                                                           ForeColor = BtnBasisRowElementsColor.Background.GetArgbColorFromBrush(),
+                                                           BackColor = StyleHelper.GetArgbColorFromBrush(BtnBasisRowElementsBackgroundColor.Background),
+                                                           ForeColor = StyleHelper.GetArgbColorFromBrush(BtnBasisRowElementsColor.Background),
                                                         };
          }
          rtXylonaExportSettingsExt.InputTable.BasisRowAppearance = rtXylonaExportSettings.BasisRowAppearance.Clone();
@@ -455,11 +455,11 @@ namespace GalmeVo.WPF.Config.Controls
          {
             if (pmFillBackgroundIn)
             {
-               pmButtonIn.Background = pmColorIn.GetSolidColorBrushFromArgbColor();
+               pmButtonIn.Background = StyleHelper.GetSolidColorBrushFromArgbColor(pmColorIn);
             }
             else
             {
-               pmButtonIn.Background = pmColorIn.GetSolidColorBrushFromArgbColor();
+               pmButtonIn.Background = StyleHelper.GetSolidColorBrushFromArgbColor(pmColorIn);
             }
          }
 
