@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using BelveRio.Models;
+using System.Xml.Serialization;
+using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Services;
 using Xunit;
 
@@ -44,6 +46,59 @@ namespace Program.Tests.GalmeVoWPF
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public async Task MissingUserFileFallsBackToTheCfgFileArgument()
+        {
+            var fileName = "Auth-" + Guid.NewGuid().ToString("N") + ".cfg";
+            var cfgFile = Path.Combine(Path.GetTempPath(), "Auth-" + Guid.NewGuid().ToString("N") + ".cfg");
+            var oldDefaultConfigFile = ConnectionHelper.DefaultConfigFile;
+            try
+            {
+                using (var stream = new FileStream(cfgFile, FileMode.Create))
+                {
+                    new XmlSerializer(typeof(AuthConfigModelEx)).Serialize(stream, new AuthConfigModelEx { Project = "FromCfgFile" });
+                }
+                ConnectionHelper.DefaultConfigFile = cfgFile;
+
+                var read = await new ProtectedAuthConfigService(fileName).ReadAsync();
+
+                Assert.NotNull(read);
+                Assert.Equal("FromCfgFile", read!.Project);
+            }
+            finally
+            {
+                ConnectionHelper.DefaultConfigFile = oldDefaultConfigFile;
+                File.Delete(cfgFile);
+            }
+        }
+
+        [Fact]
+        public async Task ShortUserFileIsSkippedAndAnUnreadableCfgFileGivesNull()
+        {
+            var fileName = "Auth-" + Guid.NewGuid().ToString("N") + ".cfg";
+            var userFile = Path.Combine(ProtectedAuthConfigService.AppDataLanravanFolderPath, fileName);
+            var cfgFile = Path.Combine(Path.GetTempPath(), "Auth-" + Guid.NewGuid().ToString("N") + ".cfg");
+            var oldDefaultConfigFile = ConnectionHelper.DefaultConfigFile;
+            try
+            {
+                // A valid but short (under 250 bytes) user file does not count as a config file.
+                Directory.CreateDirectory(ProtectedAuthConfigService.AppDataLanravanFolderPath);
+                File.WriteAllText(userFile, "<?xml version=\"1.0\"?><AuthConfigModelEx><Project>Short</Project></AuthConfigModelEx>");
+                File.WriteAllText(cfgFile, "not xml");
+                ConnectionHelper.DefaultConfigFile = cfgFile;
+
+                // The cfg file is read instead; it cannot be parsed, so the result is null, not a
+                // default model.
+                Assert.Null(await new ProtectedAuthConfigService(fileName).ReadAsync());
+            }
+            finally
+            {
+                ConnectionHelper.DefaultConfigFile = oldDefaultConfigFile;
+                File.Delete(userFile);
+                File.Delete(cfgFile);
             }
         }
     }
