@@ -20,6 +20,7 @@ using GalmeVo.WPF.ViewModels;
 using BelveRio.CommonControls;
 using SolriNia.WPF.Helpers;
 using Unity;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 
 
 
@@ -237,7 +238,7 @@ public partial class LoginFullWindow : Window, ILoginWindowView, IDisposable
 		MenuItem lmCutMenuitem = new()
 		{
 			Header = GetHeaderForContextMenu("Cut".GetLocalized()),
-			Icon = GeneralHelper.TextBlockSegoe(res.SegoeMDL2.CutIcon),
+			Icon = GeneralHelper.TextBlockSegoe("\uE8C6"),
 			InputGestureText = ("CtrlX").GetLocalized()
 		};
 		// For the PasswordBox, all three items stay visible but disabled. Their handlers act on
@@ -256,7 +257,7 @@ public partial class LoginFullWindow : Window, ILoginWindowView, IDisposable
 		MenuItem lmCopyMenuItem = new()
 		{
 			Header = GetHeaderForContextMenu("Copy".GetLocalized()),
-			Icon = GeneralHelper.TextBlockSegoe(res.SegoeMDL2.CopyIcon),
+			Icon = GeneralHelper.TextBlockSegoe("\uE8C8"),
 			InputGestureText = ("CtrlC").GetLocalized()
 		};
 
@@ -274,7 +275,7 @@ public partial class LoginFullWindow : Window, ILoginWindowView, IDisposable
 		MenuItem lmPasteMenuItem = new()
 		{
 			Header = GetHeaderForContextMenu("Paste".GetLocalized()),
-			Icon = GeneralHelper.TextBlockSegoe(res.SegoeMDL2.PasteIcon),
+			Icon = GeneralHelper.TextBlockSegoe("\uE77F"),
 			InputGestureText = ("CtrlV").GetLocalized()
 		};
 		if (control is TextBox)

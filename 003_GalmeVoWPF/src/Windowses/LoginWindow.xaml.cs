@@ -19,6 +19,7 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
 using static GalmeVo.WPF.CommonControls.Helpers.ConnectionHelper;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 
 namespace GalmeVo.WPF.Windowses
 {
