@@ -3,6 +3,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using ActiproSoftware.Text;
 using ActiproSoftware.Text.Languages.DotNet.Reflection;
 using ActiproSoftware.Text.Languages.VB.Implementation;
+using GalmeVo.WPF.ViewModels;
 using GalmeVo.WPF.ViewModels.DashboardDesigner;
 using GalmeVo.WPF.Wiring;
 using BelveRio.Infrastructure;

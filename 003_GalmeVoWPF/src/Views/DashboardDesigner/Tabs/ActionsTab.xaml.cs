@@ -1,6 +1,14 @@
+using System.Windows.Controls;
+using BelveRio.Infrastructure;
+using CalvoVia.Server;
+using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Localization;
+using GalmeVo.WPF.Presentation.MainPage;
+using GalmeVo.WPF.ViewModels.DashboardDesigner;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
 using GalmeVo.WPF.Views.DashboardDesigner.Other;
+using GalmeVo.WPF.Wiring;
+using Unity;
 
 namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs;
 

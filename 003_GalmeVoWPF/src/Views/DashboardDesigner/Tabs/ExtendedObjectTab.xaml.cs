@@ -1,5 +1,11 @@
+using System.Windows.Controls;
+using BelveRio.Infrastructure;
+using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Localization;
+using GalmeVo.WPF.ViewModels.DashboardDesigner;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
+using SolriNia.WPF.Helpers;
+using Unity;
 
 namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
 {

@@ -1,5 +1,17 @@
+using System.Windows.Controls;
+using BelveRio.Infrastructure;
+using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
+using CalvoVia.Project;
+using static CalvoVia.Project.WcfServerommands;
+using GalmeVo.WPF.Helpers;
 using GalmeVo.WPF.Localization;
+using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
+using GalmeVo.WPF.Wiring;
+using SolriNia.WPF.Helpers;
+using Unity;
+using VelnoNia;
 
 namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs;
 

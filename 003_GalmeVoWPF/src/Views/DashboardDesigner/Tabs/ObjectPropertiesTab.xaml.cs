@@ -1,4 +1,8 @@
+using BelveRio.Infrastructure;
+using GalmeVo.WPF.ViewModels.DashboardDesigner;
 using GalmeVo.WPF.Views.DashboardDesigner.Dialogs;
+using GalmeVo.WPF.Wiring;
+using Unity;
 
 namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs;
 
