@@ -1,4 +1,4 @@
-using SolriNia.WPF.Annotations;
+using JetBrains.Annotations;
 using BelveRio.CommonControls;
 using BelveRio.Helpers;
 using PrinoVia.Helpers;

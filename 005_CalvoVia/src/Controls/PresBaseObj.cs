@@ -304,6 +304,7 @@ namespace CalvoVia.Controls
             eColRowDefDesig = 207,
             eFilter = 208,
             eSelAssDesig = 209,
+            Dim = 210,
             GraphArea = 220,
             TableArea = 221,
             MapArea = 222,

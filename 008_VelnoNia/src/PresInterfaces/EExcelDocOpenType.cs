@@ -11,6 +11,14 @@ namespace VelnoNia.PresInterfaces
         TableDef,
         LocalSheetRecalc,
         UniveralFile,
-        Image
+        Image,
+        StaticXls,
+        Intern,
+        Extern,
+        ExcelDocked,
+        ExcelDockedInButtonPanel,
+        ExcelInternalDocking,
+        ExcelInternalDockingBottom,
+        ExcelWithoutButtonPanelDocked
     }
 }
