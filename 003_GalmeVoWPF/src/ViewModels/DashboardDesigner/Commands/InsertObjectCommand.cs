@@ -334,6 +334,47 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
         }
 
         /// <summary>
+        /// Asks for the name and caption of a new simple object (and for a shape its form), then
+        /// creates it with the type's defaults and the chosen template and puts it on the page.
+        /// Cancelling inserts nothing.
+        /// </summary>
+        /// <param name="objectType">objectType for new object</param>
+        /// <param name="objectName">proposed unique name</param>
+        private void CallDialog4Name(EObjectType objectType, string objectName)
+        {
+            Ask4NameDialog ask4NameDialog = new Ask4NameDialog(objectName, objectType, defaultValue);
+            ask4NameDialog.ListOfExists = GetAllNames();
+            ask4NameDialog.SetData(_starMainPage as StarMainPage, null);
+            DialogResult result = _dialogService.ShowDialogWithResultAsync(new DialogPar
+            {
+                Content = ask4NameDialog,
+                DialogType = DialogType.OkCancel,
+                CanExecuteOkFunc = ask4NameDialog.CanExecute,
+                IsOkButtonDefault = true,
+                Height = objectType == EObjectType.Shape ? 280 : 250,
+                Width = objectType == EObjectType.Shape ? 480 : 420,
+                CanResize = false,
+                CanMaximize = false,
+            }).ConfigureAwait(true).GetAwaiter().GetResult();
+            if (result != DialogResult.Ok)
+            {
+                return;
+            }
+
+            IStarObj starObj = DashboardDesignerHelper.NewObject(objectType, null, ask4NameDialog.ObjectName, ask4NameDialog.ObjectText);
+            if (starObj == null)
+            {
+                return;
+            }
+            if (starObj.PresObj is ShapeBaseObj shape)
+            {
+                shape.PathData = ask4NameDialog.PathData;
+            }
+            SetTemplate(starObj, ask4NameDialog.SelectedTemplate, defaultValue);
+            RefreshPage(starObj);
+        }
+
+        /// <summary>
         /// Method for single dataField to fill by visibility of
         /// </summary>
         /// <param name="starObj">starObj</param>
