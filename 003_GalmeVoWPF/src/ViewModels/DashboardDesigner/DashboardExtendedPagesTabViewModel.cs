@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using VelnoNia;
 using VelnoNia.PresInterfaces;
 using Microsoft.Win32.SafeHandles;

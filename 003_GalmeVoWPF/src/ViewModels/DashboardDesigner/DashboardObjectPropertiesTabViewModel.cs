@@ -23,7 +23,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using Unity;
-using MessageBox = GalmeVo.WPF.StaticHelpers.MessageBox;
 using RadioButton = GalmeVo.WPF.Presentation.NativeControls.RadioButton;
 using CheckBox = GalmeVo.WPF.Presentation.NativeControls.CheckBox;
 

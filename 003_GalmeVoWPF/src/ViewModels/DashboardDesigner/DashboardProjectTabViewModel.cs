@@ -148,7 +148,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 DashboardDesignerHelper.Changed = true;
                 // Every Lanravan object on the page is added again so it is redrawn with the new
                 // border setting; the cast assumes the main page is a StarMainPage.
-                foreach (StarObj allObj in _objectsProvider.SelectableObjects.Where(x => x.StarObject is LanravanObj).Select(x => x.StarObject))
+                foreach (StarObj allObj in _objectsProvider.SelectableObjects.Where(x => x.StarObject.LanravanObj != null).Select(x => x.StarObject))
                 {
                     ((StarMainPage)_starMainPage).BuildPage.AddPageObject(allObj);
                 }

@@ -104,6 +104,106 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             return false;
         }
 
+        /// <summary>
+        /// Rebuilds the overview from the pages loaded in the main page: one row per page, below it
+        /// one row per object with its actions (menus list their menu actions). Pages without a
+        /// compiled page class and calls of page methods that do not exist are flagged and listed
+        /// in the message combo box; pages of the project that are not loaded yet are offered in
+        /// the unloaded combo box. With "show all" off, objects without actions are left out.
+        /// </summary>
+        public void SetData(StarMainPage _starMainPage)
+        {
+            starMainPage = _starMainPage;
+            objList.Clear();
+            errRows.Clear();
+
+            foreach (StarPage spage in starMainPage)
+            {
+                string pageName = spage.PageName.Text;
+                try
+                {
+                    methods = spage.PageApplicationVBType?.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly) ?? Array.Empty<MethodInfo>();
+                }
+                catch
+                {
+                    methods = Array.Empty<MethodInfo>();
+                }
+
+                var pageRow = new TreeRow(0) { Caption = $"{PageText} {pageName}", Page = pageName, Children = new List<TreeRow>() };
+                if (!CheckPageClassName(starMainPage, spage))
+                {
+                    pageRow.HasError = true;
+                    pageRow.CanCompile = true;
+                    pageRow.ShortText = spage.PresPage.PageScriptPlus == null || string.IsNullOrEmpty(spage.PresPage.PageScriptPlus.Script)
+                        ? PageWithoutScript
+                        : $"{ClassNameNotFound} / {NotCompiledText}";
+                    pageRow.ErrorText = $"{PageText} [{pageName}] {pageRow.ShortText}";
+                    errRows.Add(pageRow);
+                }
+
+                foreach (IStarObj sobj in spage)
+                {
+                    var objRow = new TreeRow(1) { Caption = $"{ObjectText} {sobj.PresObj.Name}", Page = pageName, Object = sobj.PresObj.Name };
+                    if (sobj.PresObj is MenuBaseObj menu)
+                    {
+                        objRow.Children = AddActionsFromMenu(spage, menu, pageName);
+                    }
+                    else
+                    {
+                        var actionsGroup = new TreeRow(2) { Caption = "Actions".GetLocalized(), Children = new List<TreeRow>() };
+                        foreach (ServerAction action in sobj.PresObj.Actions)
+                        {
+                            var actionRow = new TreeRow(3)
+                            {
+                                Caption = action.ToString(),
+                                Page = pageName,
+                                Object = sobj.PresObj.Name,
+                                Uid = action.UiD,
+                                Action2Remove = true
+                            };
+                            if (action.ActionType == EActionType.CallJavaScriptFunction && !IfExistMethode(action.Parameter1))
+                            {
+                                actionRow.HasError = true;
+                                actionRow.ShortText = $"{MethodeText} [{action.Parameter1}] {NotFoundText}";
+                                actionRow.ErrorText = $"{PageText} [{pageName}] {ObjectText} [{sobj.PresObj.Name}] {ActionText} [{action.ActionType}] {actionRow.ShortText}";
+                                errRows.Add(actionRow);
+                            }
+                            actionsGroup.Children.Add(actionRow);
+                        }
+                        objRow.Children = new List<TreeRow> { actionsGroup };
+                    }
+
+                    bool hasActions = objRow.Children.Any(x => x.Children?.Count > 0);
+                    if (ShowEmptyObject || hasActions)
+                    {
+                        pageRow.Children.Add(objRow);
+                    }
+                }
+
+                objList.Add(pageRow);
+            }
+
+            // Pages marked for delete are not offered; loaded pages are not offered again.
+            var loaded = starMainPage.Select(x => x.PageName.Text).ToList();
+            unloadedList = starMainPage.PresProject.PageNames.Where(x => !loaded.Contains(x)).ToList();
+            CmbUnloaded.ItemsSource = null;
+            CmbUnloaded.ItemsSource = unloadedList;
+            spUnloaded.Visibility = unloadedList.Count > 0 ? visible : Visibility.Collapsed;
+
+            lbErrors.Content = $"{errRows.Count}";
+            CmbMessages.ItemsSource = null;
+            CmbMessages.ItemsSource = errRows;
+            spErrors.Visibility = errRows.Count > 0 ? visible : Visibility.Collapsed;
+
+            tbTitle.Text = $"{PageText}: {loaded.Count}";
+            ctlTreeGrid.RequestTreeItems -= RequestCtlTreeItems;
+            ctlTreeGrid.RequestTreeItems += RequestCtlTreeItems;
+            ctlTreeGrid.SelectionChanged -= CtlTreeGrid_SelectionChanged;
+            ctlTreeGrid.SelectionChanged += CtlTreeGrid_SelectionChanged;
+            ctlTreeGrid.ItemsSource = null;
+            ctlTreeGrid.ItemsSource = objList;
+        }
+
         public bool HasModifiedPages()
         {
             return hasModifiedPage;
