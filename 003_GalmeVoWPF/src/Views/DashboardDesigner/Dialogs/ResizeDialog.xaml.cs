@@ -54,6 +54,97 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             };
         }
 
+        /// <summary>
+        /// Takes the selected objects as the ones to align; their position, size and z-index are
+        /// edited on copies, which GetData writes back in the same order. The first object is the
+        /// alignment reference until another is chosen.
+        /// </summary>
+        internal void Init(List<StarObj> selectedObjects)
+        {
+            listOfObjects = new List<OneValue>();
+            foreach (StarObj starObj in selectedObjects)
+            {
+                listOfObjects.Add(CreateOneValue(starObj, true));
+            }
+            CmbObjects.ItemsSource = listOfObjects;
+            if (listOfObjects.Count > 0)
+            {
+                CmbObjects.SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// Copy of one object's position and size; with withTextInfo the caption width the object
+        /// needs is measured, so a too narrow object can be marked.
+        /// </summary>
+        private OneValue CreateOneValue(StarObj starObj, bool withTextInfo)
+        {
+            var oneValue = new OneValue
+            {
+                Name = starObj.PresObj.Name,
+                Uid = starObj.PresObj.Uid,
+                Left = starObj.PresObj.Left,
+                Top = starObj.PresObj.Top,
+                Width = starObj.PresObj.Width,
+                Height = starObj.PresObj.Height,
+                Zindex = starObj.PresObj.ZIndex
+            };
+            if (withTextInfo && starObj.PresObj.Captions != null && starObj.PresObj.Captions.Length > 0)
+            {
+                (oneValue.MinWidth, oneValue.LongestText) = GetInfo(starObj);
+            }
+            return oneValue;
+        }
+
+        /// <summary>
+        /// Draws the other objects of the page behind the selected ones: the visible ones
+        /// (visible true) or the hidden ones (visible false). A click on one of them makes it the
+        /// alignment reference.
+        /// </summary>
+        private void PreviewAll(bool visible)
+        {
+            foreach (IStarObj item in _starPage.OrderBy(x => x.PresObj.ZIndex))
+            {
+                if (item.PresObj.Visible != visible || listOfObjects.Any(x => x.Uid == item.PresObj.Uid))
+                {
+                    continue;
+                }
+                AddReferenceRectangle(CreateOneValue((StarObj)item, false), visible ? Brushes.LightBlue : Brushes.Gray);
+            }
+        }
+
+        /// <summary>
+        /// Draws the objects of the layout page on top, half transparent, as alignment references.
+        /// </summary>
+        private void DrawLayoutPage()
+        {
+            foreach (IStarObj item in _layoutPage.OrderBy(x => x.PresObj.ZIndex))
+            {
+                AddReferenceRectangle(CreateOneValue((StarObj)item, false), Brushes.LightGreen);
+            }
+        }
+
+        private void AddReferenceRectangle(OneValue oneValue, Brush fill)
+        {
+            var rectangle = new Rectangle
+            {
+                Height = oneValue.Height,
+                Width = oneValue.Width,
+                Fill = fill,
+                Opacity = 0.5,
+                Stroke = viewModel.SelectedObject != null && oneValue.Uid == viewModel.SelectedObject.Uid ? Brushes.Red : Brushes.DarkGray,
+                StrokeThickness = 1,
+                ToolTip = oneValue.Name,
+                Tag = oneValue,
+                VerticalAlignment = VerticalAlignment.Top,
+                HorizontalAlignment = HorizontalAlignment.Left
+            };
+            rectangle.MouseUp += Rectangle_MouseUp2;
+            Canvas.SetTop(rectangle, oneValue.Top);
+            Canvas.SetLeft(rectangle, oneValue.Left);
+            PreviewGrid.Children.Add(rectangle);
+        }
+
         private (int, string) GetInfo(StarObj starObj)
         {
             string longestText = string.Empty;
