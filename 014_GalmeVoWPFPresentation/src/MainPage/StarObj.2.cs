@@ -24,7 +24,7 @@ using CalvoVia.Server;
 using BelveRio.Helpers;
 using GalmeVo.WPF.CommonControls;
 using GalmeVo.WPF.CommonControls.Helpers;
-using GalmeVo.WPF.CommonControls.AllPower;
+using SolriNia.WPF.Models;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.Helpers;
 using GalmeVo.WPF.CommonControls.Controls.Common;

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using GalmeVo.WPF.CommonControls.AllPower;
+using SolriNia.WPF.Models;
 using GalmeVo.WPF.CommonControls.Controls.Common;
 using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.ExcelUtility;

@@ -1,4 +1,4 @@
-using GalmeVo.WPF.CommonControls.AllPower;
+using SolriNia.WPF.Models;
 using GalmeVo.WPF.Presentation.NativeControls;
 using BelveRio;
 using VelnoNia;

@@ -235,6 +235,28 @@ namespace SolriNia.WPF.Models
         }
 
         /// <summary>
+        /// Get a cell array with the comment texts of all power data, laid out as GetCellArrayTextFromAllPowerData.
+        /// </summary>
+        public static string[,,] GetCommentTextFromAllPowerData(AllPowerResult pmAllPowerResult)
+        {
+            string[,,] values = new string[pmAllPowerResult.StarDataset.NumberCols, pmAllPowerResult.StarDataset.NumberRows, pmAllPowerResult.StarDataset.NumberComparisons];
+            if (pmAllPowerResult.StarDataset.CommentText == null)
+            {
+                return values;
+            }
+
+            foreach (LanravanDataText comment in pmAllPowerResult.StarDataset.CommentText)
+            {
+                if (comment.Col < pmAllPowerResult.StarDataset.NumberCols && comment.Row < pmAllPowerResult.StarDataset.NumberRows)
+                {
+                    values[comment.Col, comment.Row, comment.Comp] = comment.Text;
+                }
+            }
+
+            return values;
+        }
+
+        /// <summary>
         /// Gets value cell arrays from all power data.
         /// </summary>
         /// <param name="pmAllPowerResult"></param>
