@@ -42,7 +42,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers{
 	    /// The sheet's own read/write right is checked only for public sheets and only when
 	    /// checkReadWrite is set; admins pass anyway.
 	    /// </summary>
-	    public static bool AllowChangingThemeProps(LanravanTheme themeIn, UserInfos userfuncrightsIn, bool checkReadWrite) {
+	    public static bool AllowChangingThemeProps(LanravanTheme themeIn, UserInfos userfuncrightsIn, bool checkReadWrite = false) {
 			bool enable = false;
 
 			if (themeIn != null) { // Edit eines Blatts
@@ -159,6 +159,17 @@ namespace GalmeVo.WPF.CommonControls.Helpers{
 				return true;
 
 			return false;
+		}
+
+		/// <summary>
+		/// Same rule as CanDragDropThemeItem, taken from the sheet data the tree item carries.
+		/// </summary>
+		public static bool CanDragDropThemeTreeItem(LanravanThemeItem lanravanThemeItem, UserInfos userfuncrightsIn) {
+			if (userfuncrightsIn == null || lanravanThemeItem == null) {
+				return false;
+			}
+
+			return userfuncrightsIn.HasSyreVoAdmin || ((userfuncrightsIn.AllowChangePublicThemes || !lanravanThemeItem.ThemeIsPublic) && lanravanThemeItem.ThemeUserRights == EStarUserRights.ReadWrite);
 		}
         #endregion
     }

@@ -16,6 +16,13 @@ namespace GalmeVo.WPF.CommonControls.Helpers {
       }
 
 
+      /// <summary>
+      /// The active window, or the given fallback (e.g. the main window) while none is active.
+      /// </summary>
+      public static Window GetWindow(Window fallbackWindow) {
+          return CurrentWindow ?? fallbackWindow;
+      }
+
       public static void  SetFullWIndowMode() {
           // Maximizing together with WindowStyle None gives a full-screen window with no title
           // bar.

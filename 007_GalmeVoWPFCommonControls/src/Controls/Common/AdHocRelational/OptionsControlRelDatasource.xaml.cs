@@ -42,7 +42,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 			_dialogService = CommonControlsStaticInstances.Container.Resolve<IDialogService>();
 			Localize();
 		}
-		public OptionsControlRelDatasource(bool withTitle)
+		public OptionsControlRelDatasource(bool forTheme)
 		{
 			InitializeComponent();
 			_dialogService = CommonControlsStaticInstances.Container.Resolve<IDialogService>(); tbTitle.Visibility = Visibility.Visible;
@@ -173,6 +173,104 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 		}
 
 		#endregion
+		#region Create or edit in a dialog
+		/// <summary>
+		/// Source type fixed by the caller; setting it hides the type combo and shows the matching
+		/// sub-view (Csv the file view, any other type the SQL view).
+		/// </summary>
+		public PresTableDef.ERelDatasourceType RelDatasourceType
+		{
+			get { return rtTableDef.RelDatasourceType; }
+			set
+			{
+				rtTableDef.RelDatasourceType = value;
+				spRelDatasourceType.Visibility = Visibility.Collapsed;
+				if (value == PresTableDef.ERelDatasourceType.Csv)
+				{
+					var csvView = CommonControlsStaticInstances.Container.Resolve<OptionsControlRelDatasourceCsv>();
+					csvView.StarHelper = rtStarHelper;
+					csvView.TableDef = rtTableDef;
+					// With doUseSys the file tree of the server's file system is loaded at once.
+					if (rtDoUseSys)
+					{
+						_ = csvView.FillOptionsAsync();
+					}
+					rtCurrentView = csvView;
+				}
+				else
+				{
+					var sqlView = CommonControlsStaticInstances.Container.Resolve<OptionsControlRelDatasourceMsSql>();
+					sqlView.StarHelper = rtStarHelper;
+					sqlView.TableDef = rtTableDef;
+					sqlView.FillOptions();
+					rtCurrentView = sqlView;
+				}
+				CtlOptionsRelDatasourceSelectionType.Content = rtCurrentView;
+			}
+		}
+		bool rtDoUseSys;
+
+		/// <summary>
+		/// Takes the star helper of the connector for the sub-views; the owner window is the one
+		/// the hosting dialog opens over.
+		/// </summary>
+		public Task SetDataAsync(IWcfConnector wcfConnector, Window owner, bool doUseSys = false)
+		{
+			rtStarHelper = wcfConnector.StarHelper;
+			rtDoUseSys = doUseSys;
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Edits the given definition, or a new one when it is null.
+		/// </summary>
+		public Task SetForCreateOrEditRelDataAsync(PresTableDef tableDef)
+		{
+			rtTableDef = tableDef ?? new PresTableDef();
+			return Task.CompletedTask;
+		}
+
+		public void SetOkButton()
+		{
+			btnOk.Visibility = Visibility.Visible;
+		}
+
+		public void SetHeaderLineVisible(Visibility visibility)
+		{
+			HeaderLine.Visibility = visibility;
+		}
+
+		public void SetTitle(string title)
+		{
+			tbTitle.Text = title;
+			tbTitle.Visibility = Visibility.Visible;
+		}
+
+		/// <summary>
+		/// Reads the options of the shown sub-view into the definition and returns it.
+		/// </summary>
+		public PresTableDef GetData()
+		{
+			if (rtCurrentView is OptionsControlRelDatasourceCsv csvView)
+			{
+				rtTableDef.RelDatasourceSpecs = csvView.GetOptions();
+			}
+			else if (rtCurrentView is OptionsControlRelDatasourceMsSql sqlView)
+			{
+				rtTableDef.RelDatasourceSpecs = sqlView.GetOptions();
+			}
+			return rtTableDef;
+		}
+
+		/// <summary>
+		/// Applies the chosen source to the definition without closing the dialog.
+		/// </summary>
+		private void BtnOk_Click(object sender, RoutedEventArgs e)
+		{
+			GetData();
+		}
+		#endregion
+
 		private void Localize()
 		{
 			tbRelDatasourceType.Text = "RelDatasourceType".GetLocalized();
