@@ -42,6 +42,7 @@ using MessageBox = System.Windows.MessageBox;
 using PlannerActionsControl = SolriNia.WPF.AdHocDesigner.PlannerActionsControl;
 using PlannerControlTreeNavigator = SolriNia.WPF.AdHocPlanner.PlannerControlTreeNavigator;
 using DialogResult = BelveRio.Infrastructure.DialogResult;
+using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
 
 namespace SolriNia.WPF.Table
 {

@@ -26,6 +26,7 @@ using GalmeVo.WPF.Presentation.Helpers;
 using Syncfusion.Windows.Controls.Grid;
 using GalmeVo.WPF.Localization;
 using Localization = GalmeVo.WPF.Localization;
+using UiHelper = GalmeVo.WPF.CommonControls.Helpers.UiHelper;
 
 namespace SolriNia.WPF.Table
 {

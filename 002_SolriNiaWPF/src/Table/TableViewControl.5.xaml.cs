@@ -21,6 +21,7 @@ using CalvoVia.Controls.Table;
 using PrinoVia.Helpers;
 using static GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 using static SolriNia.WPF.Helpers.StaticInstances;
+using UiHelper = GalmeVo.WPF.CommonControls.Helpers.UiHelper;
 
 namespace SolriNia.WPF.Table;
 

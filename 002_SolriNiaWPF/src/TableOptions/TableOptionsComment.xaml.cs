@@ -19,6 +19,7 @@ using CalvoVia.Appearance;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using Unity;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 
 namespace SolriNia.WPF.TableOptions;
 

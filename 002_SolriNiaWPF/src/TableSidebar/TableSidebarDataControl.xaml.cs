@@ -24,6 +24,7 @@ using GalmeVo.WPF.CommonControls.Models;
 using BelveRio.Helpers;
 using Microsoft.Win32.SafeHandles;
 using Unity;
+using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
 
 namespace SolriNia.WPF.TableSidebar
 {

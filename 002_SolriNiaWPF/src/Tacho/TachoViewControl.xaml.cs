@@ -39,6 +39,9 @@ using CalvoVia.Themes;
 using Syncfusion.UI.Xaml.Gauges;
 using Unity;
 using Range = CalvoVia.Controls.Tacho.Range;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
+using UiHelper = GalmeVo.WPF.CommonControls.Helpers.UiHelper;
+using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
 
 namespace SolriNia.WPF.Tacho;
 

@@ -25,6 +25,7 @@ using Syncfusion.Windows.Tools.Controls;
 using Unity;
 using ComboBoxItem = System.Windows.Controls.ComboBoxItem;
 using Range = CalvoVia.Controls.Tacho.Range;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 
 namespace SolriNia.WPF.TachoOptions
 {

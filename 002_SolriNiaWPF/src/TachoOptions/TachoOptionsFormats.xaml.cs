@@ -16,6 +16,7 @@ using CalvoVia.Appearance;
 using CalvoVia.Controls.Tacho;
 using Syncfusion.Windows.Tools.Controls;
 using Unity;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 
 namespace SolriNia.WPF.TachoOptions
 {

@@ -21,6 +21,9 @@ using CalvoVia.MetaInfos;
 using CalvoVia.Server;
 using Syncfusion.Windows.Controls.Layout;
 using Unity;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
+using ToolbarHelper = GalmeVo.WPF.CommonControls.Helpers.ToolbarHelper;
+using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
 
 namespace SolriNia.WPF.TachoSidebar
 {
