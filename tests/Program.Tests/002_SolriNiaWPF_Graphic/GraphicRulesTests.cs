@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using CalvoVia.AllPower;
 using CalvoVia.Controls.Graph;
+using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Models;
 using Xunit;
@@ -152,6 +153,17 @@ namespace Program.Tests.SolriNiaWPFGraphic
             Assert.Equal(0, GeneralHelper.GetSelectedAnalysisDecimalPlaces(new StarAnalysisOptions { Decimals = -1 }, 4));
             Assert.Equal(3, GeneralHelper.GetSelectedAnalysisDecimalPlaces(new StarAnalysisOptions { Decimals = 2 }, 4));
             Assert.Equal(5, GeneralHelper.GetSelectedAnalysisDecimalPlaces(new StarAnalysisOptions { Decimals = 7 }, 4));
+        }
+
+        [Fact]
+        public void UnitTextsAndScalingCaptionsComeFromTheResourceKeys()
+        {
+            Assert.Equal("Tsd $", GeneralHelper.GetFormattedCellValue(ECellFormat.TauUSD));
+            Assert.Equal("Mio €", GeneralHelper.GetFormattedCellValue(ECellFormat.MioEuro));
+            Assert.Equal("%", GeneralHelper.GetFormattedCellValue(ECellFormat.Percent1));
+
+            Assert.Equal(StarAnalysisOptions.EScaleType.Thousand, GeneralHelper.GetEScaleTypeFromString("Thousand".GetLocalized()));
+            Assert.Equal(StarAnalysisOptions.EScaleType.None, GeneralHelper.GetEScaleTypeFromString("unknown"));
         }
     }
 }
