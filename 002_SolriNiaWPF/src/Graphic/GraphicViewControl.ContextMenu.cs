@@ -139,6 +139,91 @@ namespace SolriNia.WPF.Graphic
         }
 
         /// <summary>
+        /// Appends the entry of the given kind, with its localized caption and click handler, to
+        /// the menu that was passed in and returns it. The deviant chart type entry opens a
+        /// submenu with the row chart types and the two reset entries.
+        /// </summary>
+        private ContextMenu AddMenuItem(ContextMenu pmContextMenu, EMenuItemType pmMenuItemType)
+        {
+            switch (pmMenuItemType)
+            {
+                case EMenuItemType.DrillUpRow:
+                    AddMenuItem(pmContextMenu.Items, rtDrillUpRowsString, MenuItemDrillUpRow_ClickAsync);
+                    break;
+                case EMenuItemType.DrillUpCol:
+                    AddMenuItem(pmContextMenu.Items, rtDrillUpColumnsString, MenuItemDrillUpColumns_ClickAsync);
+                    break;
+                case EMenuItemType.DrillDownRow:
+                    AddMenuItem(pmContextMenu.Items, rtDrillDownRowsString, MenuItemDrillDownRow_ClickAsync);
+                    break;
+                case EMenuItemType.DrillDownCol:
+                    AddMenuItem(pmContextMenu.Items, rtDrillDownColumnString, DrillDownClick_AsyncVoid);
+                    break;
+                case EMenuItemType.Recalculate:
+                    AddMenuItem(pmContextMenu.Items, rtRecalculateString, Refresh);
+                    break;
+                case EMenuItemType.Options:
+                    AddMenuItem(pmContextMenu.Items, rtOptionsDotDotDotString, OpenGraphOptions);
+                    break;
+                case EMenuItemType.RowSubset:
+                    AddMenuItem(pmContextMenu.Items, rtRowSubsetDotDotDotString, OpenRowSubsetDesigner);
+                    break;
+                case EMenuItemType.ColSubset:
+                    AddMenuItem(pmContextMenu.Items, rtColSubsetDotDotDotString, OpenColumnSubsetDesigner);
+                    break;
+                case EMenuItemType.HideShowDataLabelForRow:
+                    AddMenuItem(pmContextMenu.Items, rtHideShowDataLabelForRowString, HideShowDataLabelForRow);
+                    break;
+                case EMenuItemType.HideShowAllDataLabels:
+                    AddMenuItem(pmContextMenu.Items, rtHideShowAllDataLabelsString, HideShowAllDataLabels);
+                    break;
+                case EMenuItemType.CallAdhoc:
+                    AddMenuItem(pmContextMenu.Items, rtCallAdhocFromRuntimeString, AdHocAnalysisItemOnClick);
+                    break;
+                case EMenuItemType.DeviantChartTypeForSingleRow:
+                    var lcDeviantMenuItem = new MenuItem { Header = "DeviantChartTypeForSingleRow".GetLocalized() };
+                    AddMenuItem(lcDeviantMenuItem.Items, "Lines".GetLocalized(), MenuItemDeviantChartTypeLine_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "Curve".GetLocalized(), MenuItemDeviantChartTypeCurve_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "Stair".GetLocalized(), MenuItemDeviantChartTypeStair_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "Bar".GetLocalized(), MenuItemDeviantChartTypeBar_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "DashedLine".GetLocalized(), MenuItemDeviantChartTypeDashedLine_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "DottedLine".GetLocalized(), MenuItemDeviantChartTypeDottedLine_Click);
+                    lcDeviantMenuItem.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                    AddMenuItem(lcDeviantMenuItem.Items, "Reset".GetLocalized(), MenuItemDeviantChartTypeReset_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "ResetAll".GetLocalized(), MenuItemDeviantChartTypeResetAll_Click);
+                    pmContextMenu.Items.Add(lcDeviantMenuItem);
+                    break;
+                case EMenuItemType.Comment:
+                    AddMenuItem(pmContextMenu.Items, rtCommentString, EditCommentAsync);
+                    break;
+                case EMenuItemType.ResetZooming:
+                    AddMenuItem(pmContextMenu.Items, rtResetZoomingString, MenuItemResetZooming_Click);
+                    break;
+                case EMenuItemType.HideShowDataForRow:
+                    AddMenuItem(pmContextMenu.Items, "HideShowDataForRow".GetLocalized(), HideShowDataForRow);
+                    break;
+                case EMenuItemType.SavedRowSubset:
+                    AddMenuItem(pmContextMenu.Items, rtSavedRowSubsetDotDotDotString, OpenSavedRowSubsetDialog);
+                    break;
+                case EMenuItemType.SavedColSubset:
+                    AddMenuItem(pmContextMenu.Items, rtSavedColSubsetDotDotDotString, OpenSavedColumnSubsetDialog);
+                    break;
+                case EMenuItemType.ShowTablePopup:
+                    AddMenuItem(pmContextMenu.Items, rtShowTablePopupString, MenuItemShowTablePopup_Click);
+                    break;
+            }
+
+            return pmContextMenu;
+        }
+
+        private static void AddMenuItem(ItemCollection pmItems, string pmHeader, RoutedEventHandler pmClick)
+        {
+            var lcMenuItem = new MenuItem { Header = pmHeader };
+            lcMenuItem.Click += pmClick;
+            pmItems.Add(lcMenuItem);
+        }
+
+        /// <summary>
         /// Adds the saved-subset entries to the menu that was passed in and returns it. Relational
         /// datasets get no such entries.
         /// </summary>
