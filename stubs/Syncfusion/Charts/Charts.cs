@@ -571,6 +571,10 @@ namespace Syncfusion.UI.Xaml.Charts
         public ChartDock DockPosition { get => (ChartDock)GetValue(DockPositionProperty); set => SetValue(DockPositionProperty, value); }
         public static readonly DependencyProperty LegendPositionProperty = DependencyProperty.Register(nameof(LegendPosition), typeof(LegendPosition), typeof(ChartLegend), new PropertyMetadata(LegendPosition.Outside));
         public LegendPosition LegendPosition { get => (LegendPosition)GetValue(LegendPositionProperty); set => SetValue(LegendPositionProperty, value); }
+        public static readonly DependencyProperty ToggleSeriesVisibilityProperty = DependencyProperty.Register(nameof(ToggleSeriesVisibility), typeof(bool), typeof(ChartLegend), new PropertyMetadata(false));
+        public bool ToggleSeriesVisibility { get => (bool)GetValue(ToggleSeriesVisibilityProperty); set => SetValue(ToggleSeriesVisibilityProperty, value); }
+        public static readonly DependencyProperty CheckBoxVisibilityProperty = DependencyProperty.Register(nameof(CheckBoxVisibility), typeof(Visibility), typeof(ChartLegend), new PropertyMetadata(Visibility.Collapsed));
+        public Visibility CheckBoxVisibility { get => (Visibility)GetValue(CheckBoxVisibilityProperty); set => SetValue(CheckBoxVisibilityProperty, value); }
     }
 
     public class ChartBehavior : DependencyObject
