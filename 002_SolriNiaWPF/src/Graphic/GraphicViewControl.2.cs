@@ -38,23 +38,19 @@ using System.Xml.Linq;
 using Localization = GalmeVo.WPF.Localization.Localization;
 using Syncfusion.UI.Xaml.Charts;
 using GalmeVo.WPF.Localization;
-using GalmeVo.Resources.Localization;
 
 using System.Windows.Media.TextFormatting;
 using System.Windows.Markup.Localizer;
 using System.Windows.Media.Converters;
 
 using Microsoft.Win32.SafeHandles;
+using System.Runtime.InteropServices;
 using BelveRio.Infrastructure;
 using GalmeVo.WPF.Presentation.Helpers;
 using Syncfusion.UI.Xaml.Charts.Helpers;
 using Syncfusion.UI.Xaml.Charts.Palette;
 using System.Windows.Media.Animation;
-using static SolriNia.WPF.StaticHelpers.MediaGeneralHelper;
 using Syncfusion.UI.Xaml.Maps;
-using VelnoNia.Localization.Helpers;
-using CalvoVia.ProcessEngine.Helpers;
-using CalvoVia.Appearance.Fonts.CellFormats;
 using Syncfusion.UI.Xaml.Charts.Model;
 using SolriNia.WPF.Models;
 
@@ -987,6 +983,15 @@ namespace SolriNia.WPF.Graphic
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// A left click toggles series again as the definition says; a right click switches the
+        /// toggling off so that it does not hide a series.
+        /// </summary>
+        private void ChartLegend_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            chartLegend.ToggleSeriesVisibility = rtGraphDef.ToggleRows;
         }
 
         private void ChartLegend_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)

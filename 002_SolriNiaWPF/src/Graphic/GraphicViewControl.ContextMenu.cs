@@ -507,6 +507,142 @@ namespace SolriNia.WPF.Graphic
         }
 
         /// <summary>
+        /// Builds the menu of a chart element: drill entries, the row entries when asked for, the
+        /// comment when allowed, then subsets, table popup, recalculate and options.
+        /// </summary>
+        private ContextMenu InitContextMenuOnGraphElement(bool pmIsPieType, bool pmWithRowEntries = false, bool pmAllowComments = false)
+        {
+            try
+            {
+                var lcContextMenu = new ContextMenu();
+
+                if (AllowDrillDown)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillDownRow);
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillUpRow);
+                    // Pie charts have no columns to drill.
+                    if (!pmIsPieType)
+                    {
+                        lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillDownCol);
+                        lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillUpCol);
+                    }
+                    lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                }
+
+                if (pmWithRowEntries)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.HideShowDataLabelForRow);
+                    if (!pmIsPieType)
+                    {
+                        lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DeviantChartTypeForSingleRow);
+                    }
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.HideShowDataForRow);
+                    lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                }
+
+                if (pmAllowComments)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Comment);
+                    lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                }
+
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.RowSubset);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ColSubset);
+                lcContextMenu = AddSavedSubsetMenu(lcContextMenu);
+
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ShowTablePopup);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Recalculate);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Options);
+
+                return lcContextMenu;
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e);
+                return new ContextMenu();
+            }
+        }
+
+        /// <summary>
+        /// Builds the menu of the empty chart area: data label switches, subsets, zoom reset,
+        /// table popup, recalculate and options. Without an element there is nothing to drill.
+        /// </summary>
+        private ContextMenu InitContextMenuOnChartBackground(bool pmIsPieType)
+        {
+            try
+            {
+                var lcContextMenu = new ContextMenu();
+
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.HideShowAllDataLabels);
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.RowSubset);
+                // A pie shows one column only, so it offers no column subset.
+                if (!pmIsPieType)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ColSubset);
+                }
+                lcContextMenu = AddSavedSubsetMenu(lcContextMenu);
+
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ResetZooming);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ShowTablePopup);
+
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Recalculate);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Options);
+
+                return lcContextMenu;
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e);
+                return new ContextMenu();
+            }
+        }
+
+        /// <summary>
+        /// Builds the menu of a legend entry: the entries that act on that row.
+        /// </summary>
+        private ContextMenu GetContextMenuOnLegend()
+        {
+            return InitContextMenuOnGraphElement(IsPieType(rtGraphDef.ChartType), true, false);
+        }
+
+        /// <summary>
+        /// Builds the menu shown at runtime (outside the ad hoc designer): drill when allowed, the
+        /// switch to ad hoc analysis, zoom reset, table popup and recalculate; no options.
+        /// </summary>
+        private ContextMenu GetRuntimeContextMenu()
+        {
+            try
+            {
+                var lcContextMenu = new ContextMenu();
+
+                if (AllowDrillDown)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillDownRow);
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillUpRow);
+                    lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                }
+
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.CallAdhoc);
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ResetZooming);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ShowTablePopup);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Recalculate);
+
+                return lcContextMenu;
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e);
+                return new ContextMenu();
+            }
+        }
+
+        /// <summary>
         /// Opens ad hoc analysis for this view. When the project has unsaved changes the user is
         /// asked first, and cancelling stops the navigation.
         /// </summary>
