@@ -61,7 +61,6 @@ public partial class GraphicViewControl : UserControl, IDisposable, IGraphicView
 	#region Attributes
 
 
-	internal SfChart rtChart;
 	#endregion
 
 	#region Chart-Methoden
