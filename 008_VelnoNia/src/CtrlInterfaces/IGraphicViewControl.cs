@@ -56,7 +56,7 @@ namespace VelnoNia.CtrlInterfaces
         Task Refresh(char keyCode = '%');
 
         /// <summary>
-        /// True when the graphic is locked for the current user, so its controls are disabled.
+        /// Whether the graph is locked, so that the page's buttons and boxes must not be used.
         /// </summary>
         Task<bool> GetLockStatusAsync();
     }

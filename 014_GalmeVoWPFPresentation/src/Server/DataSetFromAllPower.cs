@@ -1,3 +1,4 @@
+using SolriNia.WPF.Models;
 using GalmeVo.WPF.Presentation.NativeControls;
 using BelveRio;
 using VelnoNia;
