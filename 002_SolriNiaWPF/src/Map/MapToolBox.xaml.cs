@@ -31,6 +31,21 @@ namespace SolriNia.WPF.Map
             Visibility = Visibility.Collapsed;
         }
 
+        /// <summary>
+        /// Visibility follows the document view's toggle button; the query tool bar and the
+        /// accordion are set up for the map.
+        /// </summary>
+        public MapToolBox(DocumentViewControl pmDocumentViewControl, ResultViewControl pmResultViewControl, AllPowerResult pmAllPowerResult, MapViewControl pmParentViewControl)
+            : this(pmDocumentViewControl.IsToggleButtonChecked())
+        {
+            rtDocumentViewControl = pmDocumentViewControl;
+            rtResultViewControl = pmResultViewControl;
+            rtAllPowerResult = pmAllPowerResult;
+            rtMapViewControl = pmParentViewControl;
+            CtlQueryToolBar.Init(pmDocumentViewControl, pmResultViewControl, true, pmAllPowerResult.StarDataset?.CubeName ?? "");
+            InitAccordion(pmResultViewControl, pmAllPowerResult, pmParentViewControl);
+        }
+
         public QueryToolBar QueryToolBar
         {
             get

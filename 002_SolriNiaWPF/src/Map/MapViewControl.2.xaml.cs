@@ -62,7 +62,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl
     }
 
     public async Task<string> Init(DocumentViewControl pmDocumentViewControl, ResultViewControl pmResultViewControl, AllPowerResult pmAllPowerResult, IStarHelper pmStarHelper, QueryHelper pmQueryHelper
-                            , ContentControl pmToolBoxContainer)
+                            , ContentControl pmToolBoxContainer = null)
     {
         Logger.Log("START MapControl.Init");
 

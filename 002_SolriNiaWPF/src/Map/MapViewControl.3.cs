@@ -757,11 +757,11 @@ namespace SolriNia.WPF.Map
                     switch (pmAxisType)
                     {
                         case CalvoVia.AllPower.AxisType.Row:
-                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.ChangeColSubset);
+                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.eChangeColSubsets);
                             break;
 
                         case CalvoVia.AllPower.AxisType.Col:
-                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.ChangeRowSubset);
+                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.eChangeRowSubsets);
                             break;
                     }
 

@@ -200,10 +200,10 @@ namespace SolriNia.WPF.Map
                                 break;
                             }
 
-                            // Drilling only happens when a range with LevelId 0 exists; otherwise
+                            // Drilling only happens when a range with DrilldownLevel 0 exists; otherwise
                             // the user sees the localized NoMapFileFor message with the element
                             // caption.
-                            if (rtMapDef.MapRangesList.FirstOrDefault(range => range.LevelId == 0) is
+                            if (rtMapDef.MapRangesList.FirstOrDefault(range => range.DrilldownLevel == 0) is
                                 not null)
                             {
                                 DrillUpOrDownColNeu(null, lcObj, lcSlicerElement,
@@ -318,7 +318,7 @@ namespace SolriNia.WPF.Map
                                     : RecalcStarAllPower.ERecalcStarAllPower.DrillUpCols;
 
                             StarNavigationUtilities.GetBusyAnSaveListAndRecalcRefreshOrDontRefresh(
-                                documentPanelIn, starObjIn, lcRecalcStarAllPower, lcRecalcString);
+                                documentPanelIn, starObjIn, lcRecalcStarAllPower, lcRecalcString, null, false);
 
                             // Runs only after the recalculation call returns; the result view is
                             // rebuilt from the object's AllPowerData, not from rtAllPowerResult.

@@ -302,7 +302,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			}
 			else
 			{
-				mapDocument.ContextMenu = CreateContextMenu(blockSaveSettings: false);
+				mapDocument.ContextMenu = CreateContextMenu(false);
 				mapDocument.ContextMenu.Opened += ContextMenu_Opened;
 			}
 		}

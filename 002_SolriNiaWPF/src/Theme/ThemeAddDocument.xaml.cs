@@ -456,7 +456,7 @@ namespace SolriNia.WPF.Theme
         }
         private async Task<bool> FillComboThemeAsync()
         {
-            var allThemes = await _wcfConnector.GetAllThemesAsync().ConfigureAwait(true);
+            var allThemes = await _wcfConnector.GetAllThemesAsync(true).ConfigureAwait(true);
             foreach (var theme in allThemes.Themes)
             {
                 if (!string.IsNullOrEmpty(theme.Caption) && theme.Caption != "WebSpread" && theme.Caption != "pseudo-dummy-notreferenced")

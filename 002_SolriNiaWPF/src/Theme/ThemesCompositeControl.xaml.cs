@@ -10,6 +10,7 @@ using CalvoVia.Server;
 using CalvoVia.Themes;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
@@ -26,7 +27,7 @@ namespace SolriNia.WPF.Theme
         /// <summary>
         /// The themes shown in the list, in the order the panel passed them.
         /// </summary>
-        public List<LanravanTheme> rtLanravanThemesList = new List<LanravanTheme>();
+        public ObservableCollection<LanravanTheme> rtLanravanThemesList = new ObservableCollection<LanravanTheme>();
 
         private WcfConnector rtWcfConnector;
 
@@ -47,7 +48,7 @@ namespace SolriNia.WPF.Theme
 
         public ThemesPanel ThemesPanel { get; private set; }
 
-        public List<LanravanTheme> RtLanravanThemesList
+        public ObservableCollection<LanravanTheme> RtLanravanThemesList
         {
             get { return rtLanravanThemesList; }
         }
@@ -62,7 +63,7 @@ namespace SolriNia.WPF.Theme
             ThemesPanel = pmThemesPanel;
             rtWcfConnector = pmWcfConnector;
             rtAdhocPageMdiController = pmAdhocPageMdiController;
-            rtLanravanThemesList = pmLanravanThemesList ?? new List<LanravanTheme>();
+            rtLanravanThemesList = new ObservableCollection<LanravanTheme>(pmLanravanThemesList ?? new List<LanravanTheme>());
 
             rtInitializing = true;
             CtlThemesListView.ItemsSource = null;
@@ -150,7 +151,7 @@ namespace SolriNia.WPF.Theme
             lcThemesConfig.ThemesConfig.SortedThemeNames = rtLanravanThemesList.Select(x => new SimpleTheme(x)).ToList();
             if (pmSaveExpanded && lcThemesConfig.ThemesConfig.LanravanThemesExpanded != null)
             {
-                lcThemesConfig.ThemesConfig.LanravanThemesExpanded.RemoveUnknownThemes(rtLanravanThemesList);
+                lcThemesConfig.ThemesConfig.LanravanThemesExpanded.RemoveUnknownThemes(rtLanravanThemesList.ToList());
                 lcThemesConfig.ThemesConfig.LanravanThemesExpanded.RemoveEmptyThemes();
             }
 
@@ -308,7 +309,7 @@ namespace SolriNia.WPF.Theme
             }
 
             CtlThemeItemsTree?.Dispose();
-            rtLanravanThemesList = new List<LanravanTheme>();
+            rtLanravanThemesList = new ObservableCollection<LanravanTheme>();
             rtDisposed = true;
             GC.SuppressFinalize(this);
         }
