@@ -401,7 +401,7 @@ namespace SolriNia.WPF.Document
                                         && LanravanTheme != null && !isAdditionalVisibility;
                 // Save As depends only on the user's general right to change themes, since the
                 // target theme is chosen in the dialog.
-                BtnSaveAs.IsEnabled = UserInfosAcessHelper.AllowChangingThemeProps(null, extUserInfos.UserInfos);
+                BtnSaveAs.IsEnabled = UserInfosAcessHelper.AllowChangingThemeProps(null, extUserInfos.UserInfos, false);
             });
         }
 

@@ -58,7 +58,7 @@ public partial class DocumentViewControl : IDocumentViewControl
                     results.Add(pmAllPowerResult.Clone());
                 }
 
-                return await InitMultiDocAsync(results, pmLanravanThemeItem.Type);
+                return await InitMultiDocAsync(pmLanravanThemeItem.Type, results, Token);
             }
             else
             {
@@ -82,7 +82,7 @@ public partial class DocumentViewControl : IDocumentViewControl
                     results.Add(pmAllPowerResult.Clone());
                 }
 
-                return await InitMultiDocAsync(results, pmLanravanThemeItem.Type);
+                return await InitMultiDocAsync(pmLanravanThemeItem.Type, results, Token);
             }
         }
         catch (Exception e)

@@ -629,7 +629,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
         pmGraphicViewControl.ActualAllPowerResult.MultiDocDef.SyncDimIds = pmSyncDimIds;
         pmAllPowerResult = QueryHelper.PreservePresDefs(pmGraphicViewControl.ActualAllPowerResult,
           pmAllPowerResult);
-        await pmResultView.UpdateContentControlAsync(pmAllPowerResult);
+        await pmResultView.UpdateContentControlAsync(pmAllPowerResult, null);
       }
     }
     catch (Exception ex)

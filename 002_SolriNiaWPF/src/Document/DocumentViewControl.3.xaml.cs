@@ -36,7 +36,7 @@ namespace SolriNia.WPF.Document
     public partial class DocumentViewControl : UserControl, IDisposable, IDocumentViewControl
     {
         public async Task<string> SaveDocAsAsync(LanravanThemeItem pmLanravanThemeItem, LanravanTheme pmTheme, PresMultiDocDef pmMultiDocDef,
-            ELanravanThemeItemType[] pmMultiDocResourceTypes, bool pmClosing, int multiDocIndexIn,
+            ELanravanThemeItemType[] pmMultiDocResourceTypes, bool pmClosing = false, int multiDocIndexIn = -1,
             LanravanThemeItem pmSourceLanravanThemeItem = null, LanravanTheme pmSourceTheme = null)
         {
             Logger.LogDebug($"START SaveDocAsAsync as '{pmLanravanThemeItem.Caption}'");

@@ -339,7 +339,7 @@ namespace SolriNia.WPF.Document
 			}
 			else
 			{
-				IStarObj lcMultiStarObj = GetMultiStarObj();
+				IStarObj lcMultiStarObj = GetMultiStarObj(false);
 				if (lcMultiStarObj != null && getSingleObjectinMultiDocIn)
 				{
 					return GetAktStarObj() ?? lcMultiStarObj;
@@ -434,7 +434,7 @@ namespace SolriNia.WPF.Document
 
 							this.MasterAllPowerResult = lcAllPowerResultList[0];
 
-							lcError = await InitMultiDocAsync(lcAllPowerResultList, pmLanravanThemeItem.Type);
+							lcError = await InitMultiDocAsync(pmLanravanThemeItem.Type, lcAllPowerResultList, Token);
 						}
 					}
 					else if (lcAllPowerResultList.Count > 0 && _currentStarObj != null)
