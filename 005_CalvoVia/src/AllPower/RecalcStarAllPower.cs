@@ -256,7 +256,14 @@ namespace CalvoVia.AllPower
             rf_SetFromSortRow = 238,
             rf_SetOptions = 239,
             rf_SetPeriodFields = 240,
-            rf_SetThreeXPeriods = 241
+            rf_SetThreeXPeriods = 241,
+            /// <summary>
+            /// History entries of the document view: a document opened, slicers changed for
+            /// filtering, a multi document confirmed.
+            /// </summary>
+            Opening = 242,
+            CHANGEDFORSLICERFILTERING = 243,
+            MULTISTARDOCCONFIRM = 244
         }
 
         /// <summary>
