@@ -50,9 +50,6 @@ namespace CalvoVia.Controls.MultiDoc
 			return string.Format("MultiDocStyle:{0}, NrMultiDocs:{1}, LastOf3Or5Position:{2}, VerticalAlignment:{3}, HorizontalAlignment:{4}, SyncDimIds:{5}", MultiDocStyle, NrMultiDocs, LastOf3Or5Position, VerticalAlignment, HorizontalAlignment, sIds);
 		}
 		/// <summary>
-		/// Serialized properties are plain ints; this enum is not bound to MultiDocStyle here.
-		/// </summary>
-		/// <summary>
 		/// Values of HorizontalAlignment: where the panels of a multi document sit across.
 		/// </summary>
 		public enum EHorizontalAlignment { Left, Middle, Right, Stretched }
@@ -62,6 +59,9 @@ namespace CalvoVia.Controls.MultiDoc
 		/// </summary>
 		public enum EVerticalAlignment { Top, UpperThird, Middle, Bottom }
 
+		/// <summary>
+		/// Serialized properties are plain ints; this enum is not bound to MultiDocStyle here.
+		/// </summary>
 		public enum EMultiDocStyle { None, TwoSideBySide, TwoStacked, Three, Four, Five, Six, Combined = 7, Double = 8, EMDM_Grid2x2Graphics = 9, EMDM_Grid3x3Graphics = 10, EMDM_Grid4x4Graphics = 11, EMDM_Results3RowsGraphics = 12, EMDM_ResultsAndFilterResult = 13, EMDM_ResultsAndGraphic = 14, EMDM_SingleDoc = 15, Eleven = 16, FiveDocumentsMatrix = 17, FourDocumentsMatrix = 18, Horinzontal2Way = 19, Nine = 20, OneDocument = 21, PlusMinus = 22, Single = 23, SixDocumentsMatrix = 24, ThreeDocuments = 25, TileTop2Bottom2 = 26, TileTop3Bottom2 = 27, TileTop3Bottom3 = 28, Triple = 29, Twice = 30, Twinned = 31, TwoDocumentsHorizontal = 32, TwoDocumentsVertical = 33, Vertical2Way = 34, Vertical3Way = 35 }
 
 	}
