@@ -809,7 +809,7 @@ namespace SolriNia.WPF.Theme
                 {
                     var lcCube = selectedCube;
                     LanravanTheme lcLanravanTheme = GetTheme(selectedTheme.Caption);
-                    lcCube.Dims = new List<StarDim>();
+                    lcCube.Dims = new StarDims();
                     lcCube.Dims.Add(selectedCol);
                     // The row dimension is added only if it differs from the column dimension,
                     // ignoring the view, so the cube never holds the same dimension twice.
