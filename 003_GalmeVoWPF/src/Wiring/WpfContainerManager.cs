@@ -190,15 +190,6 @@ public class WpfContainerManager
         _container.RegisterType<IControlsVisualPrinter, GalmeVo.WPF.Presentation.Print.ControlsVisualPrinter>();
         _container.RegisterType<IMultiObj, GalmeVo.WPF.Presentation.Controls.MultiObj>();
         _container.RegisterType<VelnoNia.Helpers.IStarNavigationUtilitiesWrapper, GalmeVo.WPF.Presentation.Helpers.StarNavigationUtilitiesWrapper>();
-        _container.RegisterType<IQueryHelper, SolriNia.WPF.Helpers.QueryHelper>();
-        _container.RegisterType<IDocumentViewControl, SolriNia.WPF.Document.DocumentViewControl>();
-        _container.RegisterType<IResultViewControl, SolriNia.WPF.Result.ResultViewControl>();
-        _container.RegisterType<ITableViewControl, SolriNia.WPF.Table.TableViewControl>();
-        _container.RegisterType<IGraphicViewControl, SolriNia.WPF.Graphic.GraphicViewControl>();
-        _container.RegisterType<IMapViewControl, SolriNia.WPF.Map.MapViewControl>();
-        _container.RegisterType<ITachoViewControl, SolriNia.WPF.Tacho.TachoViewControl>();
-        _container.RegisterType<ITableSidebarAnalysenControl, SolriNia.WPF.TableSidebar.TableSidebarAnalysenControl>();
-        _container.RegisterType<ITableSidebarDataControl, SolriNia.WPF.TableSidebar.TableSidebarDataControl>();
         _container.RegisterType<IAskCredentials, GalmeVo.WPF.CommonControls.Controls.AskCredentials>();
         _container.RegisterType<ICubeSelectDialog, GalmeVo.WPF.CommonControls.Controls.CubeSelectDialog>();
         _container.RegisterType<IPrivatePasswordControl, GalmeVo.WPF.CommonControls.Controls.PrivatePassword>();
