@@ -163,7 +163,7 @@ namespace GalmeVo.WPF.Config.Controls
                     DialogIcon = DialogIcon.Question,
                     Width = 650
                 });
-                if (dialogResult == DialogResult.Yes)
+                if (dialogResult == DialogResult.Ok)
                 {
                     try
                     {
@@ -211,7 +211,7 @@ namespace GalmeVo.WPF.Config.Controls
                     DialogIcon = DialogIcon.Question,
                     Width = 650
                 });
-                if (dialogResult == DialogResult.Yes)
+                if (dialogResult == DialogResult.Ok)
                 {
                     try
                     {
