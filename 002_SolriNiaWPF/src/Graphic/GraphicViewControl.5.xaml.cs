@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Unity;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Models;
 using SolriNia.WPF.Result;
@@ -579,8 +580,8 @@ namespace SolriNia.WPF.Graphic
                                                     if (labelWidth > 0)
                                                     {
                                                         double legendWidth = 0;
-                                                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.left ||
-                                                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
+                                                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Left ||
+                                                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
                                                         {
                                                             // The cast assumes the legend is a ChartLegend
                                                             // whenever the legend sits left or right.
@@ -774,7 +775,7 @@ namespace SolriNia.WPF.Graphic
                         // Only a right-docked legend takes width from the connector space.
                         // Example: a 600 px chart with a 100 px legend gives (600-100)/2-20 = 230.
                         if (!legend.ActualWidth.Equals(double.NaN) && rtGraphDef.ShowLegend &&
-                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
+                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
                         {
                             legendwidth = legend.ActualWidth;
                         }
@@ -791,7 +792,7 @@ namespace SolriNia.WPF.Graphic
                     if (legend != null)
                     {
                         if (!legend.ActualWidth.Equals(double.NaN) && rtGraphDef.ShowLegend &&
-                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
+                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
                         {
                             legendwidth = legend.ActualWidth;
                         }
@@ -922,6 +923,16 @@ namespace SolriNia.WPF.Graphic
         public void GraphToolBoxInitAccordion()
         {
             rtGraphicToolBox?.InitAccordion(rtResultViewControl as ResultViewControl, ActualAllPowerResult, this);
+        }
+
+        /// <summary>
+        /// The graphic is locked for a user whose input is blocked, unless the user is an admin;
+        /// the same rule keeps cell comments read-only.
+        /// </summary>
+        public Task<bool> GetLockStatusAsync()
+        {
+            var lcUserInfos = SolriNia.WPF.Helpers.StaticInstances.Container.Resolve<IWcfConnector>()?.ExtendedUserInfos?.UserInfos;
+            return Task.FromResult(lcUserInfos != null && lcUserInfos.BlockInput && !lcUserInfos.HasSyreVoAdmin);
         }
 
         /// <summary>

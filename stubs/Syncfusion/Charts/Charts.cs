@@ -1,6 +1,7 @@
 // Stand-in for the chart classes of Syncfusion.UI.Xaml.Charts: plain controls and data holders with the
 // members the program's code and XAML use; no drawing.
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
@@ -100,6 +101,8 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class LineSeries : XyDataSeries
     {
+        public static readonly DependencyProperty CustomTemplateProperty = DependencyProperty.Register(nameof(CustomTemplate), typeof(DataTemplate), typeof(LineSeries), new PropertyMetadata(null));
+        public DataTemplate CustomTemplate { get => (DataTemplate)GetValue(CustomTemplateProperty); set => SetValue(CustomTemplateProperty, value); }
     }
 
     public class SplineSeries : XyDataSeries
@@ -175,6 +178,10 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class AccumulationSeriesBase : AdornmentSeries
     {
+        public static readonly DependencyProperty ExplodeIndexProperty = DependencyProperty.Register(nameof(ExplodeIndex), typeof(int), typeof(AccumulationSeriesBase), new PropertyMetadata(-1));
+        public int ExplodeIndex { get => (int)GetValue(ExplodeIndexProperty); set => SetValue(ExplodeIndexProperty, value); }
+        public static readonly DependencyProperty ExplodeAllProperty = DependencyProperty.Register(nameof(ExplodeAll), typeof(bool), typeof(AccumulationSeriesBase), new PropertyMetadata(false));
+        public bool ExplodeAll { get => (bool)GetValue(ExplodeAllProperty); set => SetValue(ExplodeAllProperty, value); }
         public static readonly DependencyProperty YBindingPathProperty = DependencyProperty.Register(nameof(YBindingPath), typeof(string), typeof(AccumulationSeriesBase), new PropertyMetadata(null));
         public string YBindingPath { get => (string)GetValue(YBindingPathProperty); set => SetValue(YBindingPathProperty, value); }
     }
@@ -193,6 +200,8 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class PieSeries : CircularSeriesBase
     {
+        public static readonly DependencyProperty PieCoefficientProperty = DependencyProperty.Register(nameof(PieCoefficient), typeof(double), typeof(PieSeries), new PropertyMetadata(0.8d));
+        public double PieCoefficient { get => (double)GetValue(PieCoefficientProperty); set => SetValue(PieCoefficientProperty, value); }
     }
 
     public class DoughnutSeries : CircularSeriesBase
@@ -283,15 +292,24 @@ namespace Syncfusion.UI.Xaml.Charts
 
         public double Y2 { get; set; }
 
+        /// <summary>The data values of the segment's two points (X1..Y2 are their positions).</summary>
+        public double X1Value { get; set; }
+
+        public double Y1Value { get; set; }
+
+        public double X2Value { get; set; }
+
+        public double Y2Value { get; set; }
+
         /// <summary>Takes x1, y1, x2 and y2.</summary>
         public override void SetData(params double[] values)
         {
             if (values.Length >= 4)
             {
-                X1 = values[0];
-                Y1 = values[1];
-                X2 = values[2];
-                Y2 = values[3];
+                X1 = X1Value = values[0];
+                Y1 = Y1Value = values[1];
+                X2 = X2Value = values[2];
+                Y2 = Y2Value = values[3];
             }
         }
     }
@@ -613,11 +631,11 @@ namespace Syncfusion.UI.Xaml.Charts
         }
 
         /// <summary>The brushes of a palette; the custom palette gives <see cref="CustomBrushes"/>.</summary>
-        public ObservableCollection<Brush> GetBrushes(ChartColorPalette palette)
+        public List<Brush> GetBrushes(ChartColorPalette palette)
         {
             if (palette == ChartColorPalette.Custom)
             {
-                return CustomBrushes;
+                return new List<Brush>(CustomBrushes);
             }
             var colors = palette switch
             {
@@ -626,7 +644,7 @@ namespace Syncfusion.UI.Xaml.Charts
                 ChartColorPalette.FloraHues => new[] { "#FFC9E28D", "#FFA1D46C", "#FF73B44A", "#FF4E943C", "#FF2A6627", "#FFE6F2B7", "#FFB6D98B", "#FF8AC167", "#FF5FA04B", "#FF387B35" },
                 _ => new[] { "#FF1BA1E2", "#FFA05000", "#FF339933", "#FFA2C139", "#FFD80073", "#FFF09609", "#FFE671B8", "#FFE51400", "#FF8CBF26", "#FF00ABA9" }
             };
-            return new ObservableCollection<Brush>(colors.Select(c => (Brush)new SolidColorBrush((Color)ColorConverter.ConvertFromString(c))));
+            return colors.Select(c => (Brush)new SolidColorBrush((Color)ColorConverter.ConvertFromString(c))).ToList();
         }
     }
 
@@ -659,7 +677,8 @@ namespace Syncfusion.UI.Xaml.Charts
 
         public Panel RootPanel { get; set; }
 
-        public object Value { get; set; }
+        /// <summary>The point under the mouse: X along the sparkline, Y its value there.</summary>
+        public Point Value { get; set; }
     }
 
     public class Annotation : DependencyObject
