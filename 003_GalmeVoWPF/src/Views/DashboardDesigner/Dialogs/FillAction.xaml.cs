@@ -705,6 +705,153 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             }
         }
 
+        /// <summary>
+        /// Lays the fields out for the action type: the attribute combo gets the values the type
+        /// chooses from (pages, languages, enum values, workbook sheets), the target combo shows
+        /// where the action works on another object, the parameter box where the type takes a free
+        /// text, and the method picker where it calls a page method. The need flags that
+        /// ValidateActions checks are set here.
+        /// </summary>
+        private void ActionsChanged(EActionType actionTypeIn)
+        {
+            tbErrorMessage.Visibility = collapsed;
+            needstarget = false;
+            needsattributes = false;
+            needsparameter = false;
+
+            IEnumerable<string> attributes = null;
+            string selectedAttribute = ServerAction.Parameter1;
+            string attributesCaption = "Attribute".GetLocalized();
+            bool usesThemeSheets = false;
+            switch (actionTypeIn)
+            {
+                case EActionType.SetPage:
+                    attributes = pageList;
+                    attributesCaption = "Page".GetLocalized();
+                    needsattributes = true;
+                    break;
+                case EActionType.SetLanguage:
+                    attributes = starMainPage.StarSettings?.LoginLanguages;
+                    selectedAttribute = ServerAction.StringParam1;
+                    needsattributes = true;
+                    break;
+                case EActionType.SetDataOptions:
+                    attributes = Enum.GetNames(typeof(ELanravanDataOption));
+                    selectedAttribute = ServerAction.Parameter;
+                    needsattributes = true;
+                    needstarget = true;
+                    break;
+                case EActionType.SetColElement:
+                    attributes = Enum.GetNames(typeof(EColElement));
+                    needstarget = true;
+                    break;
+                case EActionType.SetRowElement:
+                    attributes = Enum.GetNames(typeof(ERowElement));
+                    needstarget = true;
+                    break;
+                case EActionType.SetColExtension:
+                    attributes = Enum.GetNames(typeof(EColExtension));
+                    needstarget = true;
+                    break;
+                case EActionType.SetChildrenFromFather:
+                    attributes = Enum.GetNames(typeof(ChildrenFromFatherAttribute.Axes));
+                    needstarget = true;
+                    break;
+                case EActionType.SetColChildrenForAllLanravanObjects:
+                case EActionType.SetRowChildrenForAllLanravanObjects:
+                case EActionType.CallExcelForAllTables:
+                case EActionType.CallUltimateExcelForAllTables:
+                    attributes = Enum.GetNames(typeof(EColRowSlicerAttributeForAxes));
+                    selectedAttribute = ServerAction.Attribute.ToString();
+                    break;
+                case EActionType.CallXylonaRepositorySheet:
+                case EActionType.CallXylonaSheet:
+                    usesThemeSheets = true;
+                    needsattributes = true;
+                    break;
+                case EActionType.SetAttribute:
+                case EActionType.SetAttributesFromCheckedListBox:
+                case EActionType.SetElementValue:
+                    needstarget = true;
+                    needsparameter = true;
+                    break;
+                case EActionType.ClearAttribute:
+                case EActionType.SetSlicerElement:
+                case EActionType.SetPeriodOptions:
+                case EActionType.ShowCols:
+                case EActionType.HideCols:
+                case EActionType.ClearDataOptions:
+                case EActionType.Recalc:
+                case EActionType.DrillDownRow:
+                case EActionType.DrillDownCol:
+                case EActionType.DrillUpCol:
+                case EActionType.DrillUpRow:
+                case EActionType.DrillUpRowWithFather:
+                case EActionType.SetElementsFromCheckedListbox:
+                case EActionType.SetScaleOption:
+                case EActionType.DrillUpTable:
+                case EActionType.ReadOnly:
+                case EActionType.ReadWrite:
+                case EActionType.SyncScroll:
+                case EActionType.SyncDrilldownUpRowsSelectedGraphOrTable:
+                case EActionType.SyncDrilldownUpColsSelectedGraph:
+                case EActionType.FilterMapPois:
+                case EActionType.PrintLanravanObject:
+                case EActionType.PrintLanravanObjectWithSelection:
+                case EActionType.PrintTableToPDF:
+                case EActionType.Visible:
+                case EActionType.Invisible:
+                case EActionType.Enable:
+                case EActionType.Disable:
+                case EActionType.ShowPrintableIfHidden:
+                case EActionType.HidePrintableIfHidden:
+                case EActionType.ShowObjectComment:
+                case EActionType.Export:
+                case EActionType.CallExcel:
+                case EActionType.ExportUltimate:
+                case EActionType.CallUltimateExcel:
+                case EActionType.CallLanravanObjectDesigner:
+                    needstarget = true;
+                    break;
+            }
+
+            // The target list keeps the stored target selected; without a target the "-" entry
+            // stays selected and ValidateActions clears the stored name.
+            FillDialogTargetCombo();
+            lbTarget.Visibility = cmbTarget.Visibility = needstarget ? visible : collapsed;
+            lbParameter.Visibility = tbParameter.Visibility = needsparameter ? visible : collapsed;
+
+            bool callsPageMethod = actionTypeIn == EActionType.CallJavaScriptFunction;
+            lbParameter1.Visibility = BtnParameter1.Visibility = BtnClearParameter1.Visibility = tbParameter1.Visibility = callsPageMethod ? visible : collapsed;
+            if (callsPageMethod)
+            {
+                tbParameter1.Text = ServerAction.Parameter1;
+            }
+
+            cmbAttributes.SelectionChanged -= CbmAttributes_SelectionChanged;
+            cmbAttributes.ItemsSource = null;
+            if (usesThemeSheets)
+            {
+                FillActionXylonaOrXlreport(actionTypeIn == EActionType.CallXylonaSheet && ServerAction.BoolParam1
+                    ? ELanravanThemeItemType.eXlWorkbook
+                    : ELanravanThemeItemType.eXylonaCWorkbook);
+            }
+            else if (attributes != null)
+            {
+                lbAttributes.Content = attributesCaption;
+                cmbAttributes.ItemsSource = attributes.ToList();
+                cmbAttributes.SelectedItem = selectedAttribute;
+            }
+            bool showAttributes = usesThemeSheets || attributes != null;
+            lbAttributes.Visibility = cmbAttributes.Visibility = showAttributes ? visible : collapsed;
+            cbIsXlReport.Visibility = actionTypeIn == EActionType.CallXylonaSheet ? visible : collapsed;
+            cmbAttributes.SelectionChanged += CbmAttributes_SelectionChanged;
+            if (cmbAttributes.SelectedItem != null)
+            {
+                CbmAttributes_SelectionChanged(cmbAttributes, null);
+            }
+        }
+
         private void SetVisibility(PresBaseObj presBase)
         {
             Type type = presBase.GetType();
