@@ -22,7 +22,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using CalvoVia.Controls.PresBaseObj;
+using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.Controls.Table;
 using CalvoVia.MetaInfos;
 using CalvoVia.Themes;
@@ -872,7 +872,7 @@ namespace SolriNia.WPF.Theme
                 }
                 var folderSelect = new WinFormsHelper(false);
                 folderSelect.SetInitialDirectory(directoryInfo.FullName + "\\");
-                if (folderSelect.ShowDialog() != System.Windows.Forms.DialogResult.Ok)
+                if (folderSelect.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
