@@ -68,7 +68,8 @@ namespace CalvoVia.Functions
             Protobuf = ProtoBuf,
             SERIALIZER_PROTOBUF = 28,
             SerializerProtobuf = 29,
-            Xml = 30
+            Xml = 30,
+            BinarySerializerWithIdent = 31
         }
 
         /// <summary>
