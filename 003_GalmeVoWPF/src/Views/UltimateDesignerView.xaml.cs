@@ -548,7 +548,7 @@ namespace GalmeVo.WPF.Views
         
         // The action toolbar is refilled so that imported action lists become visible before the
         // grid is rebuilt.
-        UltimateDesignerTabMenu.ColRowDefToolbarUltimate.FillActionInfos(updateView: true);
+        UltimateDesignerTabMenu.ColRowDefToolbarUltimate.FillActionInfos(true);
         myUltimateInfoGrid.SetItemsSourceForGrid(ViewModel.IsColumnSelected, allColDims[0], allRowDims[0]);
       }
     }
@@ -2362,7 +2362,7 @@ namespace GalmeVo.WPF.Views
         await dialog.Initialization;
 
         var dialogResult = await _dialogService.ShowDialogWithResultAsync(dialog, header,
-          primaryButtonText: primaryButtonText, secondaryButtonText: secondaryButtonText, 900, 905);
+          primaryButtonText, secondaryButtonText, 900, 905);
 
         // The dialog counts as accepted when either its own result is OK or the dialog service
         // returns Yes.

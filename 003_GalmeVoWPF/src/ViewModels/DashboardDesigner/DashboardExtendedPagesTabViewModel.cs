@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using VelnoNia;
+using GalmeVo.WPF.Presentation.MainPage;
 using VelnoNia.PresInterfaces;
 using Microsoft.Win32.SafeHandles;
 using System.Windows.Media;
@@ -111,7 +112,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 _starMainPage.ActPage.PresPage.DontUseLayoutObjects = value;
                 // Page objects are rebuilt immediately so the canvas shows or hides inherited
                 // layout objects to match the new flag.
-                _starMainPage.BuildPage.AddPageObjects();
+                ((StarMainPage)_starMainPage).BuildPage.AddPageObjects();
 
                 DashboardDesignerHelper.Changed = true;
                 DashboardDesignerHelper.ChangedForCollaboration = true;

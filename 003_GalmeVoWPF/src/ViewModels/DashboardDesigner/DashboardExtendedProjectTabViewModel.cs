@@ -483,7 +483,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 				{
 					_starMainPage.PresProject.MinPageWidth = value;
                     DashboardDesignerHelper.Changed = true;
-					_starMainPage.BuildPage.ResizeDesignerRectangle();
+					((StarMainPage)_starMainPage).BuildPage.ResizeDesignerRectangle();
 				}
 			}
 		}
@@ -505,7 +505,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 				{
 					_starMainPage.PresProject.MinPageHeight = value;
                     DashboardDesignerHelper.Changed = true;
-					_starMainPage.BuildPage.ResizeDesignerRectangle();
+					((StarMainPage)_starMainPage).BuildPage.ResizeDesignerRectangle();
 				}
 			}
 		}

@@ -677,7 +677,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                             starMainPage.Canvas.Height = scrollViewer.ActualHeight + 160;
                         }
 
-                        _starMainPage.BuildPage.AddPageObjects();
+                        ((StarMainPage)_starMainPage).BuildPage.AddPageObjects();
                         DashboardDesignerHelper.DrawGridLines(starMainPage, ListOfRows, ListOfCols);
                     }
 
@@ -1282,7 +1282,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             // pages get the designer rectangle instead.
             if (UseGridMode && _starSettings.DesignerMode == EDesignerMode.Developer)
             {
-                _starMainPage.BuildPage.AddPageObjects();
+                ((StarMainPage)_starMainPage).BuildPage.AddPageObjects();
                 DashboardDesignerHelper.DrawGridLines(starMainPage, ListOfRows, ListOfCols);
                 RefreshObjectWrapper();
 
@@ -1291,7 +1291,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             }
             else if(_starSettings.DesignerMode == EDesignerMode.Developer)
             {
-                _starMainPage.BuildPage.DrawDesgigerRectangle();
+                ((StarMainPage)_starMainPage).BuildPage.DrawDesgigerRectangle();
             }
         }
 
@@ -1308,7 +1308,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 
             if (UseGridMode)
             {
-                _starMainPage.BuildPage.AddPageObjects();
+                ((StarMainPage)_starMainPage).BuildPage.AddPageObjects();
 
                 if (_starMainPage.StarSettings.DesignerMode == EDesignerMode.Developer)
                 {
@@ -1323,7 +1323,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             }
             else if(_starMainPage.StarSettings.DesignerMode == EDesignerMode.Developer)
             {
-                _starMainPage.BuildPage.DrawDesgigerRectangle();
+                ((StarMainPage)_starMainPage).BuildPage.DrawDesgigerRectangle();
             }
 
             _objectPropertiesTabViewModel.IsDirectPosition = !_starMainPage.ActPage.PresPage.UseGridInfo;

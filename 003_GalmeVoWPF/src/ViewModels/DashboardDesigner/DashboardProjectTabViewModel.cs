@@ -397,8 +397,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             elementsControl.Init(dims,
                 DefaultElements,
                 starMainPage.MetaData.Databases.Count > 1,
-                null,
-                updateStarMainPage: true);
+                null);
             elementsControl.allowDoubleClick = true;
             // The async dialog is waited on synchronously on the UI thread; this relies on the
             // dialog service completing without needing this thread to be free.
@@ -543,7 +542,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 // the just-loaded page. For example, objects ending at 1200 and 1920 give a width
                 // of 1920.
                 int xScale = 0, yScale = 0;
-                getScale(_starMainPage.GetLayoutPage().PresPage, ref xScale, ref yScale);
+                getScale(((StarPage)_starMainPage.GetLayoutPage()).PresPage, ref xScale, ref yScale);
                 getScale(((StarMainPage)_starMainPage).JustLoadedPage, ref xScale, ref yScale);
                 // When no object has a positive extent, the existing base size is left unchanged.
                 if (xScale > 0)

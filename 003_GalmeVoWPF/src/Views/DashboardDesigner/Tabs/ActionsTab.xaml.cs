@@ -87,7 +87,7 @@ public partial class ActionsTab : UserControl
                 }
 
                 // Refresh after the list changed so the count shown matches the remaining actions.
-                dashboardActionsTabViewModel.DoRefreshCount();
+                dashboardActionsTabViewModel.DoRefreshCount(null);
                 dashboardActionsTabViewModel.InvokeObjectActionChanged();
             }
         }
