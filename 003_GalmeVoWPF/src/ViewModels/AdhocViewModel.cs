@@ -166,7 +166,7 @@ namespace GalmeVo.WPF.ViewModels
                         await document.ToolBar.RunBtnSave();
                     }
                 }
-                else if (result == DialogResult.Secondary)
+                else if (result == DialogResult.No)
                 {
                     // Leaving without saving still detaches the message handler. It also returns
                     // before the open document keys are stored.
