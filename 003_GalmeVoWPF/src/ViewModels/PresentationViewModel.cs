@@ -830,7 +830,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
             }
         }
 
-        await ((StarMainPage)starMainPage).ContextMenuHandler.ResetPage(reset: true, force: true).ConfigureAwait(true);
+        await ((StarMainPage)starMainPage).ContextMenuHandler.ResetPage(true, true).ConfigureAwait(true);
     }
 
     private async void ShowPrivatePasswordExecute()

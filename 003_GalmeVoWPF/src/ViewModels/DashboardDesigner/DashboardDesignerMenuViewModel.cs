@@ -1241,7 +1241,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                         obj.ImageHeight = dashboardHistory.ImageBase.ImageHeight;
                         obj.ImageWidth = dashboardHistory.ImageBase.ImageWidth;
                     }
-                    if (vmo.StarObject.SilverlightControlWrappedFe is PictureObject img)
+                    if (vmo.StarObject.SilverlightControlWrappedFe is BuildObjects.PictureObject img)
                     {
                         img.Refresh();
                     }

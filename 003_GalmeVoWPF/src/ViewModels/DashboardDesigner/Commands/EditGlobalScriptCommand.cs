@@ -76,7 +76,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 _starMainPage.PresProject.DoNotAllowCompileScriptForStarlightPlus = true;
                 _starMainPage.PresProject.Changed = true;
                 DashboardDesignerHelper.Changed = true;
-                await _starMainPage.CallCompileAssembly(true, editorViewModel.ScriptContent, forPage: false, "global", null);
+                await _starMainPage.CallCompileAssembly(true, editorViewModel.ScriptContent, false, "global", null);
                 // Only entries flagged as errors are shown; the rest of the compile output is
                 // skipped.
                 foreach (var item in _starMainPage.BuildScripts.CompileErrors)

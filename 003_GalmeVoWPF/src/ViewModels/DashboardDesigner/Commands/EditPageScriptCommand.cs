@@ -174,7 +174,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 _starMainPage.ActPage.PresPage.SetChanged();
                 DashboardDesignerHelper.Changed = true;
                 DashboardDesignerHelper.ChangedForCollaboration = true;
-                await _starMainPage.CallCompileAssembly(true, editorViewModel.ScriptContent, forPage: true, _starMainPage.ActPage.PresPage.PageName.Text);
+                await _starMainPage.CallCompileAssembly(true, editorViewModel.ScriptContent, true, _starMainPage.ActPage.PresPage.PageName.Text);
                 // Restoring the page is skipped if the compile throws, so the other page stays
                 // active.
                 if (activePageTmp is not null)

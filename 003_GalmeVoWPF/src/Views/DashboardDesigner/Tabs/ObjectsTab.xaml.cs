@@ -466,7 +466,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             var addDocument = new AddDocument(eObjectType, eLanravanThemeItemType);
             // If the user agrees to create a theme but then cancels the theme dialog, the code
             // does not return here. It goes on to the second existence check, which returns null.
-            if (!(await addDocument.PublicThemeExists(dashboardObjectsTabViewModel.StarMainPage)))
+            if (!(await addDocument.PublicThemeExists(dashboardObjectsTabViewModel.StarMainPage, true)))
             {
                 var resultDialog = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("LaunchCreateThemeDialog"), DialogType = DialogType.YesNo, DialogIcon = DialogIcon.Question, Width = 500 }).ConfigureAwait(true);
                 if (resultDialog == DialogResult.Yes)
@@ -489,7 +489,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             }
             // Checked again instead of assuming success, because theme creation may have been
             // cancelled or failed on the server.
-            if (await addDocument.PublicThemeExists(dashboardObjectsTabViewModel.StarMainPage))
+            if (await addDocument.PublicThemeExists(dashboardObjectsTabViewModel.StarMainPage, false))
             {
                 await addDocument.SetDataAsync(dashboardObjectsTabViewModel.StarMainPage);
                 var result = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = addDocument, DialogType = DialogType.AcceptCancel, CanExecuteOkFunc = addDocument.canExecute,Validate4OK = addDocument.validate4OK, IsOkButtonDefault = true, CanMaximize = false, CanDownSize = false, Height = 390 ,Width = 440}).ConfigureAwait(true);
