@@ -1,11 +1,7 @@
 using CalvoVia.AllPower;
 
-namespace GalmeVo.WPF.CommonControls.AllPower
+namespace SolriNia.WPF.Models
 {
-    /// <summary>
-    /// Reads the cells of an AllPower result into [column, row, comparison] arrays; it sits here
-    /// so that the presentation part can use it as well as the views above it.
-    /// </summary>
     public static class LanravanDataPoints
     {
         /// <summary>
@@ -239,6 +235,28 @@ namespace GalmeVo.WPF.CommonControls.AllPower
         }
 
         /// <summary>
+        /// Get a cell array with the comment texts of all power data, laid out as GetCellArrayTextFromAllPowerData.
+        /// </summary>
+        public static string[,,] GetCommentTextFromAllPowerData(AllPowerResult pmAllPowerResult)
+        {
+            string[,,] values = new string[pmAllPowerResult.StarDataset.NumberCols, pmAllPowerResult.StarDataset.NumberRows, pmAllPowerResult.StarDataset.NumberComparisons];
+            if (pmAllPowerResult.StarDataset.CommentText == null)
+            {
+                return values;
+            }
+
+            foreach (LanravanDataText comment in pmAllPowerResult.StarDataset.CommentText)
+            {
+                if (comment.Col < pmAllPowerResult.StarDataset.NumberCols && comment.Row < pmAllPowerResult.StarDataset.NumberRows)
+                {
+                    values[comment.Col, comment.Row, comment.Comp] = comment.Text;
+                }
+            }
+
+            return values;
+        }
+
+        /// <summary>
         /// Gets value cell arrays from all power data.
         /// </summary>
         /// <param name="pmAllPowerResult"></param>
@@ -297,28 +315,6 @@ namespace GalmeVo.WPF.CommonControls.AllPower
             // Fills both out arrays in the same [column, row, comparison] layout and returns the
             // per-column text flags.
             return (isTextColumn);
-        }
-
-        /// <summary>
-        /// Get a cell array with the comment texts from all power data; cells without a comment
-        /// stay null, and comments outside the dataset are skipped.
-        /// </summary>
-        public static string[,,] GetCommentTextFromAllPowerData(AllPowerResult pmAllPowerResult)
-        {
-            StarDataset dataset = pmAllPowerResult.StarDataset;
-            string[,,] values = new string[dataset.NumberCols, dataset.NumberRows, dataset.NumberComparisons];
-            if (dataset.CommentText != null)
-            {
-                foreach (LanravanDataText comment in dataset.CommentText)
-                {
-                    if (comment.Col < dataset.NumberCols && comment.Row < dataset.NumberRows && comment.Comp < dataset.NumberComparisons)
-                    {
-                        values[comment.Col, comment.Row, comment.Comp] = comment.Text;
-                    }
-                }
-            }
-
-            return values;
         }
     }
 }
