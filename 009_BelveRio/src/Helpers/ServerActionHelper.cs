@@ -61,6 +61,14 @@ namespace BelveRio.Helpers
         }
 
         /// <summary>
+        /// CheckChangeSlicer without a secondary result.
+        /// </summary>
+        public static bool CheckChangeSlicer(StarElement pmChangedSlicer, AllPowerResult pmAllPowerResult)
+        {
+            return CheckChangeSlicer(pmChangedSlicer, pmAllPowerResult, null);
+        }
+
+        /// <summary>
         /// Returns true when the changed slicer's dimension is among the current slicers, or when
         /// the secondary result holds another slicer on a shared dimension with a different element
         /// ID. Any exception is logged and gives false.
