@@ -315,9 +315,8 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
     ServerData lcRetVal = null;
     try
     {
-      // Uses the control's own token, so a new StartSelectedTask call that cancels _cts also
-      // cancels this request.
-      lcRetVal = await WcfConnector.ExecuteServerActionWithServerDataAsync(pmServeraction, Token);
+      // The connector's server-data request takes no token, so this request is not cancelled.
+      lcRetVal = await WcfConnector.GetServerDataByServerActionAsync(pmServeraction);
     }
     catch (Exception ex)
     {
@@ -336,7 +335,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
     AllPowerResult lcRetVal = null;
     try
     {
-      lcRetVal = await WcfConnector.ExecuteServerActionAsync(pmServeraction, token, pmAllPowerResultInstanceId);
+      lcRetVal = await WcfConnector.GetAllPowerResultByServerActionAsync(pmServeraction, token, pmAllPowerResultInstanceId);
     }
     catch (Exception ex)
     {
@@ -354,7 +353,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
     List<AllPowerResult> lcRetVal = null;
     try
     {
-      lcRetVal = await WcfConnector.ExecuteServerActionMultiAsync(pmServeraction, token);
+      lcRetVal = await WcfConnector.GetAllPowerResultByServerActionListAsync(pmServeraction, token);
     }
     catch (Exception ex)
     {

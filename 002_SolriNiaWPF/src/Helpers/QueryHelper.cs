@@ -360,7 +360,7 @@ namespace SolriNia.WPF.Helpers
         }
         #region DATA
 
-        public async Task<ServerData> WriteOlapDataAsync(int pmColindex, int pmRowindex, string pmObjectuid, double pmVal, double pmOldval, string pmValtext, byte[] pmSerCompElementIn)
+        public async Task<ServerData> WriteOlapDataAsync(int pmColindex, int pmRowindex, string pmObjectuid, double pmVal, double pmOldval, string pmValtext = "", byte[] pmSerCompElementIn = null)
         {
             return await rtWcfConnector.WriteOlapDataAsync(pmColindex, pmRowindex, pmObjectuid, pmVal, pmOldval, pmValtext, pmSerCompElementIn);
         }
@@ -1318,17 +1318,31 @@ namespace SolriNia.WPF.Helpers
         /// Planner data is always sent without marking a change, and with pmDoUpdate false no view
         /// is refreshed.
         /// </summary>
-        public async Task<string> SendData(TableViewControl pmTableViewControl, AllPowerResult pmAllPowerResult, SendData pmSendData, CancellationToken token = default(CancellationToken), bool pmDoUpdate = true)
+        public async Task<string> SendData(TableViewControl pmTableViewControl, AllPowerResult pmAllPowerResult, SendData pmSendData, CancellationToken token = default(CancellationToken), bool pmDoUpdate = true, bool showBusyIndication = false)
         {
             var lcServerAction =CreateSendDataRecalcServerAction(pmAllPowerResult, pmSendData);
             string result;
-            if (pmDoUpdate)
+            if (showBusyIndication && rtDocumentViewControl != null)
             {
-                result = await ProcessServerActionAndUpdate(pmTableViewControl, lcServerAction,false, token);
+                rtDocumentViewControl.IsBusy = true;
             }
-            else
+            try
             {
-                result = await ProcessServerActionNoUpdate(lcServerAction, false);
+                if (pmDoUpdate)
+                {
+                    result = await ProcessServerActionAndUpdate(pmTableViewControl, lcServerAction,false, token);
+                }
+                else
+                {
+                    result = await ProcessServerActionNoUpdate(lcServerAction, false);
+                }
+            }
+            finally
+            {
+                if (showBusyIndication && rtDocumentViewControl != null)
+                {
+                    rtDocumentViewControl.IsBusy = false;
+                }
             }
             return result; 
         }
@@ -1530,7 +1544,7 @@ namespace SolriNia.WPF.Helpers
             return lcError;
         }
 
-        internal async Task<string> SetTableDefChanged(TableViewControl pmTableViewControl, AllPowerResult pmAllPowerResult, PresTableDef pmTableDef, bool pmUpdate, bool pmDoIndicateChange = true)
+        internal async Task<string> SetTableDefChanged(TableViewControl pmTableViewControl, AllPowerResult pmAllPowerResult, PresTableDef pmTableDef, bool pmUpdate = false, bool pmDoIndicateChange = true)
         {
             if (pmDoIndicateChange)
             {

@@ -139,7 +139,7 @@ namespace SolriNia.WPF.Helpers
         /// <param name="pmMultiDocResourceTypes">ResTypes contained in Multidoc</param>
         /// <param name="pmClosing">true if added Resources are currently registered</param>
         /// <returns>a server action</returns>
-        public static ServerAction CreateCreateMultiDocServerAction(AllPowerResult pmAllPowerResult, LanravanThemeItem pmLanravanThemeItem, LanravanTheme pmTheme, PresMultiDocDef pmMultiDocDef,  ELanravanThemeItemType[] pmMultiDocResourceTypes, bool pmClosing, string pmMasterAllPowerMultiObjectUid)
+        public static ServerAction CreateCreateMultiDocServerAction(AllPowerResult pmAllPowerResult, LanravanThemeItem pmLanravanThemeItem, LanravanTheme pmTheme, PresMultiDocDef pmMultiDocDef,  ELanravanThemeItemType[] pmMultiDocResourceTypes, bool pmClosing, string pmMasterAllPowerMultiObjectUid = null)
         {
             ServerAction servAction = new ServerAction()
             {
@@ -282,7 +282,7 @@ namespace SolriNia.WPF.Helpers
         /// <param name="pmMulti">determines if new doc or multi-doc shall be saved</param>
         /// <param name="pmClosing">determines if added Resources are currently registered</param>
         /// <returns>a server action</returns>
-        public static ServerAction CreateSaveDocAsServerAction(AllPowerResult pmAllPowerResult, LanravanThemeItem pmLanravanThemeItem, LanravanTheme pmTheme, bool pmMulti, bool pmClosing)
+        public static ServerAction CreateSaveDocAsServerAction(AllPowerResult pmAllPowerResult, LanravanThemeItem pmLanravanThemeItem, LanravanTheme pmTheme, bool pmMulti = false, bool pmClosing = false)
         {
             // Favorites may be null here, unlike the theme actions, which require a caption list.
             ServerAction servAction = new ServerAction()
@@ -310,12 +310,13 @@ namespace SolriNia.WPF.Helpers
         /// This sends only the control id and its temporary data source. Theme and item details are
         /// not included.
         /// </summary>
-        public static ServerAction CreateSaveDocServerAction(AllPowerResult pmAllPowerResult, bool pmMulti = false)
+        public static ServerAction CreateSaveDocServerAction(AllPowerResult pmAllPowerResult, bool pmMulti = false, bool checkHasChanged = false)
         {
             ServerAction servAction = new ServerAction()
             {
                 ActionType = EActionType.SaveDoc,
                 BoolParam1 = pmMulti,
+                BoolParam3 = checkHasChanged,
                 ObjectUid = pmAllPowerResult.ActiveAllPowerControlID,
                 ChangedStarDataSource = pmAllPowerResult.TempDataSource,
             };
@@ -610,7 +611,7 @@ namespace SolriNia.WPF.Helpers
         /// <param name="pmAllPowerResult">the currently valid all power result from mainwindow</param>
         /// <param name="pmAllPowerResult2">an optional secondary all power result whose slicers are taken over, too</param>
         /// <returns>a server action</returns>
-        public static ServerAction CreateChangeSlicerRecalcServerAction(StarElement pmChangedSlicer, AllPowerResult pmAllPowerResult, AllPowerResult pmAllPowerResult2)
+        public static ServerAction CreateChangeSlicerRecalcServerAction(StarElement pmChangedSlicer, AllPowerResult pmAllPowerResult, AllPowerResult pmAllPowerResult2 = null)
         {
             return CreateServerAction(CreateChangeSlicerRecalcStarAllPowerList(pmChangedSlicer, pmAllPowerResult, pmAllPowerResult2), pmAllPowerResult);
         }
@@ -623,6 +624,14 @@ namespace SolriNia.WPF.Helpers
         public static ServerAction CreatePivotRecalcServerAction(AllPowerResult pmAllPowerResult)
         {
             return CreateServerAction(CreatePivotRecalcStarAllPowerList(pmAllPowerResult), pmAllPowerResult);
+        }
+
+        /// <summary>
+        /// create a server action for a recalculation without a table, graph or map def
+        /// </summary>
+        public static ServerAction CreateRecalcServerAction(AllPowerResult pmAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower pmRecalcType)
+        {
+            return CreateServerAction(new List<RecalcStarAllPower>() { CreateRecalcStarAllPower(pmRecalcType, null, pmAllPowerResult) }, pmAllPowerResult);
         }
 
         /// <summary>

@@ -305,7 +305,7 @@ public partial class TableViewControl : ITableViewControl, ITreeNavigator, IDisp
             // both a row and a column drill.
             if(rtColDrillDownState)
             {
-                await ProcColumnDrill();
+                await ProcColumnDrill(rtActStarCellColIndex, RecalcStarAllPower.ERecalcStarAllPower.DrillDownForColumns);
                 PrinoVia.Helpers.Logger.LogDebug("CellGrid_MouseLeftButtonUpAsync <- ProcColumnDrill");
                 if(rtDocumentViewControl != null)
                 {
@@ -314,6 +314,15 @@ public partial class TableViewControl : ITableViewControl, ITreeNavigator, IDisp
             }
         }
     }
+
+    /// <summary>
+    /// true when the current cell is a column header cell above the data of a dataset column, so
+    /// that a click there drills into that column.
+    /// </summary>
+    private bool rtColDrillDownState =>
+        CellGrid.CurrentCell.RowIndex >= 0 && CellGrid.CurrentCell.RowIndex < rtHeaderRowsCount
+        && CellGrid.CurrentCell.ColumnIndex >= rtHeaderColsCount
+        && rtActStarCellColIndex >= 0 && rtActStarCellColIndex < rtAllPowerResult.StarDataset.Cols.Length;
 
     #endregion EventHandlers
 }

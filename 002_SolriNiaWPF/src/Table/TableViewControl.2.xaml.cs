@@ -691,9 +691,9 @@ namespace SolriNia.WPF.Table
             if ((lcOlapArrayColIndex < colCount) && (lcOlapArrayRowIndex < rowCount) && lcOlapArrayComparisonIndex < comparisonCount)
             {
                 val = rtDoubleArray[lcOlapArrayColIndex, lcOlapArrayRowIndex, lcOlapArrayComparisonIndex];
-                // The number is positioned on the left through the named argument. Format-only
+                // A traffic-light bitmap is assumed for the cell. Format-only
                 // passes still go through the text builder.
-                CreateTextCell(val, lcOlapArrayColIndex, lcOlapArrayRowIndex, lcOlapArrayComparisonIndex, e, applyOnlyFormatIn, position_double_left: true);
+                CreateTextCell(val, lcOlapArrayColIndex, lcOlapArrayRowIndex, lcOlapArrayComparisonIndex, e, applyOnlyFormatIn, pmHasTrafficLightBitmapImage: true);
             }
             else
             {

@@ -722,20 +722,20 @@ namespace SolriNia.WPF.Table
                 this._canUserLaunchAdhoc = true;
             }
             rtDocumentViewControl = (DocumentViewControl)queryHelper.GetDocumentView();
-            rtDocumentViewControl.SetMikThemeItem(theme);
+            rtDocumentViewControl.SetLanravanThemeItem(theme);
 
             rtResultViewControl = Unity.UnityContainerExtensions.Resolve<IResultViewControl>(StaticInstances.Container) as ResultViewControl;
             try
             {
                 // The result view is created and this table embedded only once per document view.
                 // Later runs reuse the existing content control.
-                if (rtDocumentViewControl.ResultContentControl == null)
+                if (((IDocumentViewControl)rtDocumentViewControl).ResultContentControl == null)
                 {
                     rtResultViewControl?.InitForRuntimeAfterburner(pmAllPowerResult, ELanravanThemeItemType.Table, StarHelper, QueryHelper, rtDocumentViewControl);
                     if (rtResultViewControl != null)
                     {
                         rtResultViewControl.CtlContentControl.Content = this;
-                        rtDocumentViewControl.ResultContentControl = rtResultViewControl;
+                        ((IDocumentViewControl)rtDocumentViewControl).ResultContentControl = rtResultViewControl;
                     }
                 }
                 // This runs even when resolving the result view returned null. The resulting
