@@ -8,5 +8,10 @@ namespace VelnoNia.PresInterfaces
     public interface IMultiObj
     {
         PresMultiDocDef MultiDocDef { get; set; }
+
+        /// <summary>
+        /// The object type of the multi document object.
+        /// </summary>
+        CalvoVia.Controls.PresBaseObj.EObjectType ObjectType { get; set; }
     }
 }
