@@ -23,6 +23,7 @@ using SolriNia.WPF.Result;
 using SolriNia.WPF.Table;
 using SolriNia.WPF.Tacho;
 using SolriNia.WPF.Helpers;
+using UiHelper = GalmeVo.WPF.CommonControls.Helpers.UiHelper;
 using SolriNia.WPF.Map;
 using SolriNia.WPF.MapSidebar;
 using SolriNia.WPF.Theme;
@@ -1426,7 +1427,7 @@ namespace SolriNia.WPF.Document
                 // The history is replaced with a single ResetHistory entry, so undo cannot go back
                 // past the discarded state.
                 starObjIn.Histories = new StarHistories();
-                starObjIn.AddHistory(RecalcStarAllPower.ERecalcStarAllPower.ResetHistory);
+                StarNavigationUtilities.AddHistory(starObjIn, RecalcStarAllPower.ERecalcStarAllPower.ResetHistory);
 
                 SetHistoryButtonsVisibility();
                 DocumentViewControl.UnsavedChanges = DocumentViewControl.UnsavedChangesMultiDocDef = false;
@@ -2308,7 +2309,7 @@ namespace SolriNia.WPF.Document
                     // After saving, the history is reset to a single entry, so undo cannot go back
                     // past the saved state.
                     starObjIn.Histories = new StarHistories();
-                    starObjIn.AddHistory(RecalcStarAllPower.ERecalcStarAllPower.ResetHistory);
+                    StarNavigationUtilities.AddHistory(starObjIn, RecalcStarAllPower.ERecalcStarAllPower.ResetHistory);
                 }
 
                 await ThemesCompositeControl.RefreshAfterSave(true, DocumentViewControl.LanravanThemeItem.ResourceID).ConfigureAwait(true);

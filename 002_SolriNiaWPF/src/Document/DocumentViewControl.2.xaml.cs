@@ -310,9 +310,9 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
   /// <summary>
   /// Failures are logged and null is returned instead of throwing, so callers must check for null.
   /// </summary>
-  public async Task<ServerData> ExecuteServerActionWithServerDataAsync(ServerAction pmServeraction)
+  public async Task<CalvoVia.Project.ServerData> ExecuteServerActionWithServerDataAsync(ServerAction pmServeraction)
   {
-    ServerData lcRetVal = null;
+    CalvoVia.Project.ServerData lcRetVal = null;
     try
     {
       // The connector's server-data request takes no token, so this request is not cancelled.

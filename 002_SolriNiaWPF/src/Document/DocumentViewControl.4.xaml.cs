@@ -3,6 +3,7 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Helpers;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 using SolriNia.WPF.Result;
 using SolriNia.WPF.Theme;
 using SolriNia.WPF.UltimatePreview;

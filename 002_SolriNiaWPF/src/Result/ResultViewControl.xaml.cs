@@ -1138,7 +1138,7 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
                             var lcErrMsg = String.Empty;
                             // An empty or null document name falls back to "Export" as the mail
                             // subject. lcErrMsg is filled by SendMail but not passed on.
-                            var lcSuccess = SmtpClass.SendMail(rtStarHelper.StarGenSettings, string.IsNullOrEmpty(DocumentName) ? "Export" : DocumentName, bodyText, attachmentFileName, lcReceivers, ref lcErrMsg);
+                            var lcSuccess = SmtpClass.SendMail(rtStarHelper.StarGenSettings, string.IsNullOrEmpty(DocumentName) ? "Export" : DocumentName, bodyText, attachmentFileName, lcReceivers, out lcErrMsg);
                             completedAction?.Invoke(lcSuccess, mailAdressIn.Address);
                         }
                         else
@@ -1217,7 +1217,7 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
                         lcReceivers.Add(mailAdressIn);
                         var bodyText = string.Format("{0}{1}{2}", DocumentName, Environment.NewLine, string.Format("MailSentByUser".GetLocalized(), " ", mailAdressIn.Address));
                         var lcErrMsg = String.Empty;
-                        var lcSuccess = SmtpClass.SendMail(rtStarHelper.StarGenSettings, string.IsNullOrEmpty(DocumentName) ? "Export" : DocumentName, bodyText, attachmentFileName, lcReceivers, ref lcErrMsg);
+                        var lcSuccess = SmtpClass.SendMail(rtStarHelper.StarGenSettings, string.IsNullOrEmpty(DocumentName) ? "Export" : DocumentName, bodyText, attachmentFileName, lcReceivers, out lcErrMsg);
                         // The forced white background is written back to the ArgbColor value used
                         // here only after the mail is sent. An exception before this point leaves
                         // the background white.
