@@ -3,7 +3,7 @@ using CalvoVia.AllPower;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Themes;
-using GalmeVo.WPF.CommonControls.AllPower;
+using SolriNia.WPF.Models;
 using GalmeVo.WPF.CommonControls.Helpers;
 using Xunit;
 
