@@ -139,6 +139,91 @@ namespace SolriNia.WPF.Graphic
         }
 
         /// <summary>
+        /// Appends the entry of the given kind, with its localized caption and click handler, to
+        /// the menu that was passed in and returns it. The deviant chart type entry opens a
+        /// submenu with the row chart types and the two reset entries.
+        /// </summary>
+        private ContextMenu AddMenuItem(ContextMenu pmContextMenu, EMenuItemType pmMenuItemType)
+        {
+            switch (pmMenuItemType)
+            {
+                case EMenuItemType.DrillUpRow:
+                    AddMenuItem(pmContextMenu.Items, rtDrillUpRowsString, MenuItemDrillUpRow_ClickAsync);
+                    break;
+                case EMenuItemType.DrillUpCol:
+                    AddMenuItem(pmContextMenu.Items, rtDrillUpColumnsString, MenuItemDrillUpColumns_ClickAsync);
+                    break;
+                case EMenuItemType.DrillDownRow:
+                    AddMenuItem(pmContextMenu.Items, rtDrillDownRowsString, MenuItemDrillDownRow_ClickAsync);
+                    break;
+                case EMenuItemType.DrillDownCol:
+                    AddMenuItem(pmContextMenu.Items, rtDrillDownColumnString, DrillDownClick_AsyncVoid);
+                    break;
+                case EMenuItemType.Recalculate:
+                    AddMenuItem(pmContextMenu.Items, rtRecalculateString, Refresh);
+                    break;
+                case EMenuItemType.Options:
+                    AddMenuItem(pmContextMenu.Items, rtOptionsDotDotDotString, OpenGraphOptions);
+                    break;
+                case EMenuItemType.RowSubset:
+                    AddMenuItem(pmContextMenu.Items, rtRowSubsetDotDotDotString, OpenRowSubsetDesigner);
+                    break;
+                case EMenuItemType.ColSubset:
+                    AddMenuItem(pmContextMenu.Items, rtColSubsetDotDotDotString, OpenColumnSubsetDesigner);
+                    break;
+                case EMenuItemType.HideShowDataLabelForRow:
+                    AddMenuItem(pmContextMenu.Items, rtHideShowDataLabelForRowString, HideShowDataLabelForRow);
+                    break;
+                case EMenuItemType.HideShowAllDataLabels:
+                    AddMenuItem(pmContextMenu.Items, rtHideShowAllDataLabelsString, HideShowAllDataLabels);
+                    break;
+                case EMenuItemType.CallAdhoc:
+                    AddMenuItem(pmContextMenu.Items, rtCallAdhocFromRuntimeString, AdHocAnalysisItemOnClick);
+                    break;
+                case EMenuItemType.DeviantChartTypeForSingleRow:
+                    var lcDeviantMenuItem = new MenuItem { Header = "DeviantChartTypeForSingleRow".GetLocalized() };
+                    AddMenuItem(lcDeviantMenuItem.Items, "Lines".GetLocalized(), MenuItemDeviantChartTypeLine_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "Curve".GetLocalized(), MenuItemDeviantChartTypeCurve_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "Stair".GetLocalized(), MenuItemDeviantChartTypeStair_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "Bar".GetLocalized(), MenuItemDeviantChartTypeBar_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "DashedLine".GetLocalized(), MenuItemDeviantChartTypeDashedLine_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "DottedLine".GetLocalized(), MenuItemDeviantChartTypeDottedLine_Click);
+                    lcDeviantMenuItem.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                    AddMenuItem(lcDeviantMenuItem.Items, "Reset".GetLocalized(), MenuItemDeviantChartTypeReset_Click);
+                    AddMenuItem(lcDeviantMenuItem.Items, "ResetAll".GetLocalized(), MenuItemDeviantChartTypeResetAll_Click);
+                    pmContextMenu.Items.Add(lcDeviantMenuItem);
+                    break;
+                case EMenuItemType.Comment:
+                    AddMenuItem(pmContextMenu.Items, rtCommentString, EditCommentAsync);
+                    break;
+                case EMenuItemType.ResetZooming:
+                    AddMenuItem(pmContextMenu.Items, rtResetZoomingString, MenuItemResetZooming_Click);
+                    break;
+                case EMenuItemType.HideShowDataForRow:
+                    AddMenuItem(pmContextMenu.Items, "HideShowDataForRow".GetLocalized(), HideShowDataForRow);
+                    break;
+                case EMenuItemType.SavedRowSubset:
+                    AddMenuItem(pmContextMenu.Items, rtSavedRowSubsetDotDotDotString, OpenSavedRowSubsetDialog);
+                    break;
+                case EMenuItemType.SavedColSubset:
+                    AddMenuItem(pmContextMenu.Items, rtSavedColSubsetDotDotDotString, OpenSavedColumnSubsetDialog);
+                    break;
+                case EMenuItemType.ShowTablePopup:
+                    AddMenuItem(pmContextMenu.Items, rtShowTablePopupString, MenuItemShowTablePopup_Click);
+                    break;
+            }
+
+            return pmContextMenu;
+        }
+
+        private static void AddMenuItem(ItemCollection pmItems, string pmHeader, RoutedEventHandler pmClick)
+        {
+            var lcMenuItem = new MenuItem { Header = pmHeader };
+            lcMenuItem.Click += pmClick;
+            pmItems.Add(lcMenuItem);
+        }
+
+        /// <summary>
         /// Adds the saved-subset entries to the menu that was passed in and returns it. Relational
         /// datasets get no such entries.
         /// </summary>
@@ -422,6 +507,142 @@ namespace SolriNia.WPF.Graphic
         }
 
         /// <summary>
+        /// Builds the menu of a chart element: drill entries, the row entries when asked for, the
+        /// comment when allowed, then subsets, table popup, recalculate and options.
+        /// </summary>
+        private ContextMenu InitContextMenuOnGraphElement(bool pmIsPieType, bool pmWithRowEntries = false, bool pmAllowComments = false)
+        {
+            try
+            {
+                var lcContextMenu = new ContextMenu();
+
+                if (AllowDrillDown)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillDownRow);
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillUpRow);
+                    // Pie charts have no columns to drill.
+                    if (!pmIsPieType)
+                    {
+                        lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillDownCol);
+                        lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillUpCol);
+                    }
+                    lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                }
+
+                if (pmWithRowEntries)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.HideShowDataLabelForRow);
+                    if (!pmIsPieType)
+                    {
+                        lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DeviantChartTypeForSingleRow);
+                    }
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.HideShowDataForRow);
+                    lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                }
+
+                if (pmAllowComments)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Comment);
+                    lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                }
+
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.RowSubset);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ColSubset);
+                lcContextMenu = AddSavedSubsetMenu(lcContextMenu);
+
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ShowTablePopup);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Recalculate);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Options);
+
+                return lcContextMenu;
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e);
+                return new ContextMenu();
+            }
+        }
+
+        /// <summary>
+        /// Builds the menu of the empty chart area: data label switches, subsets, zoom reset,
+        /// table popup, recalculate and options. Without an element there is nothing to drill.
+        /// </summary>
+        private ContextMenu InitContextMenuOnChartBackground(bool pmIsPieType)
+        {
+            try
+            {
+                var lcContextMenu = new ContextMenu();
+
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.HideShowAllDataLabels);
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.RowSubset);
+                // A pie shows one column only, so it offers no column subset.
+                if (!pmIsPieType)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ColSubset);
+                }
+                lcContextMenu = AddSavedSubsetMenu(lcContextMenu);
+
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ResetZooming);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ShowTablePopup);
+
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Recalculate);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Options);
+
+                return lcContextMenu;
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e);
+                return new ContextMenu();
+            }
+        }
+
+        /// <summary>
+        /// Builds the menu of a legend entry: the entries that act on that row.
+        /// </summary>
+        private ContextMenu GetContextMenuOnLegend()
+        {
+            return InitContextMenuOnGraphElement(IsPieType(rtGraphDef.ChartType), true, false);
+        }
+
+        /// <summary>
+        /// Builds the menu shown at runtime (outside the ad hoc designer): drill when allowed, the
+        /// switch to ad hoc analysis, zoom reset, table popup and recalculate; no options.
+        /// </summary>
+        private ContextMenu GetRuntimeContextMenu()
+        {
+            try
+            {
+                var lcContextMenu = new ContextMenu();
+
+                if (AllowDrillDown)
+                {
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillDownRow);
+                    lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.DrillUpRow);
+                    lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                }
+
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.CallAdhoc);
+                lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ResetZooming);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.ShowTablePopup);
+                lcContextMenu = AddMenuItem(lcContextMenu, EMenuItemType.Recalculate);
+
+                return lcContextMenu;
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e);
+                return new ContextMenu();
+            }
+        }
+
+        /// <summary>
         /// Opens ad hoc analysis for this view. When the project has unsaved changes the user is
         /// asked first, and cancelling stops the navigation.
         /// </summary>
@@ -458,7 +679,7 @@ namespace SolriNia.WPF.Graphic
             // runtime.
             NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
             NavigationTemporaryHelper.WasAnalyseDocumentLaunchedFromRuntime = true;
-            lcNavigationService.NavigateToView(NavigationConstants.PageKeysEnum.ADHOC, new List<object> { lcNavigationParameters });
+            lcNavigationService.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object> { lcNavigationParameters });
         }
 
         /// <summary>
