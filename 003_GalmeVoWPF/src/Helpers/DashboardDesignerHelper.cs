@@ -616,7 +616,7 @@ namespace GalmeVo.WPF.Helpers
             if (restartIn)
             {
                 _starMainPage?.SetBusyIndicator(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Restart Server"), true);
-                await _starMainPage.RestartServerNewProject(false, false);
+                await _starMainPage.RestartServerNewProject(false, false, null);
             }
             return true;
         }
