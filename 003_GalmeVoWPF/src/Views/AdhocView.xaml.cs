@@ -246,7 +246,7 @@ namespace GalmeVo.WPF.Views
                   if (theme.IsPublic && this.ViewModel.ShowPublicThemes.Equals(false))
                   {
                      this.ThemesPanel.AddTheme(theme, resurceCaption);
-                     await this.ThemesPanel.RefreshThemes(true);
+                     await this.ThemesPanel.RefreshThemes(true, string.Empty, string.Empty, false);
                   }
 
                   var newCaption = themeItem.Caption;
@@ -316,7 +316,7 @@ namespace GalmeVo.WPF.Views
             return;
 
          // Without a stored configuration the controller allows a single document.
-         this.rtAdhocPageMdiController = new AdhocPageMdiController(this.CtlDockingManager, this.DocumentTabClosed, this.NewDocumentActivated, this, this.CtlCommandBar, this.CtlCommandBarBottom, maxDocs: configModel?.MaxDocs ?? 1, closeUnsavedBehaviour: closeUnsavedDocumentsBehaviour);
+         this.rtAdhocPageMdiController = new AdhocPageMdiController(this.CtlDockingManager, this.DocumentTabClosed, this.NewDocumentActivated, this, this.CtlCommandBar, this.CtlCommandBarBottom, configModel?.MaxDocs ?? 1, closeUnsavedDocumentsBehaviour);
          this.ViewModel.AdhocPageMdiController = this.rtAdhocPageMdiController;
 
          // Add background image
@@ -506,7 +506,7 @@ namespace GalmeVo.WPF.Views
 
       private void NewDocumentActivated(string pmThemeCaption, string pmThemeItemResourceId)
       {
-         this.ThemesPanel?.ShowThemeAndItem(pmThemeCaption, pmThemeItemResourceId);
+         this.ThemesPanel?.ShowThemeAndItem(pmThemeCaption, pmThemeItemResourceId, false);
       }
 
       private void ViewModelOnMaxDocsSettingsChanged(object pmSender, int maxDocs)
@@ -539,7 +539,7 @@ namespace GalmeVo.WPF.Views
             var activeDocument = this.rtAdhocPageMdiController.GetDocumentViewControlByResourceName(this.ViewModel.ResourceName, this.ViewModel.LanravanControl);
             if (activeDocument != null)
             {
-               var resultView = activeDocument.GetResultView();
+               var resultView = activeDocument.GetResultView(null);
                PresTableDef tableDefIn = resultView.ActualAllPowerResult.TableDef;
                PresGraphDef graphDefIn = resultView.ActualAllPowerResult.GraphDef;
                PresMapDef mapDefIn = resultView.ActualAllPowerResult.MapDef;

@@ -6,6 +6,7 @@ using BelveRio.Infrastructure;
 using static CalvoVia.Controls.PresBaseObj;
 using CalvoVia.MetaInfos;
 using CalvoVia.Themes;
+using static SolriNia.WPF.Theme.ThemeAddDocument;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

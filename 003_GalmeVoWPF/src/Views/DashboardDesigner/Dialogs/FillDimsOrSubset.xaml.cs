@@ -927,13 +927,13 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     await lcSubsetLevelControl.Init(
                         lcStarCube,
                         _queryHelper,
-                        isForPoint: false,
+                        false,
                         _starHelper,
                         lcStarDims,
                         lcSubsetLevelControl.AllPowerResult,
                         AxisType.Row,
-                        onlyOneDim: false,
-                        createNewSubset: false,
+                        false,
+                        false,
                         subsetFromStarDim);
 
                     var dialogResult =
@@ -1094,13 +1094,13 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     await lcSubsetLevelControl.Init(
                         lcStarCube,
                         _queryHelper,
-                        isForPoint: false,
+                        false,
                         _starHelper,
                         lcStarDims,
                         lcSubsetLevelControl.AllPowerResult,
                         AxisType.Row,
-                        onlyOneDim: false,
-                        createNewSubset: true,
+                        false,
+                        true,
                         null);
 
                     dialogResult =
