@@ -151,7 +151,7 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
                 }
                 // Line labels sit inside, above the point, with markers shown and tinted with the
                 // series brush.
-                lineSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(colRow, rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, true, null, currSeriesBrush);
+                lineSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, true, currSeriesBrush, null);
                 lineSeries.ShowTooltip = rtGraphDef.ShowTooltip;
                 ChartTooltip.SetShowDuration(lineSeries, TooltipDuration);
                 lineSeries.TooltipTemplate = TooltipDataTemplateFromXAML;
@@ -233,7 +233,7 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
                 // When labels go at top and bottom, they are centred in the segment. Otherwise
                 // they sit outside it.
                 Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition dataLabelSide = (dataLabelPosition == AdornmentsPosition.TopAndBottom) ? Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Center : Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Outer;
-                scsHorizontal.AdornmentsInfo = SetSeriesAdornmentsInfos(colRow, rowsFormatString, dataLabelSide, dataLabelPosition, false, adornmentColor, null, dataLabelValueMaxHorz);
+                scsHorizontal.AdornmentsInfo = SetSeriesAdornmentsInfos(rowsFormatString, dataLabelSide, dataLabelPosition, false, null, adornmentColor);
 
                 scsHorizontal.ShowTooltip = rtGraphDef.ShowTooltip;
                 ChartTooltip.SetShowDuration(scsHorizontal, TooltipDuration);
@@ -307,7 +307,7 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
                         }
                     }
                 }
-                splineSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(colRow, rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, true, null, currSeriesBrush);
+                splineSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, true, currSeriesBrush, null);
 
                 splineSeries.ShowTooltip = rtGraphDef.ShowTooltip;
                 ChartTooltip.SetShowDuration(splineSeries, TooltipDuration);
@@ -323,7 +323,7 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
                 stepLineSeries.Label = rowCaptions != null && rowCaptions.Count > 0 ?
                     rowCaptions[row] : "";
                 stepLineSeries.StrokeThickness = rtGraphDef.LineWidth;
-                stepLineSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(colRow, rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, false, null);
+                stepLineSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, false, null);
 
                 stepLineSeries.FontWeight = rtGraphDef.DataLabelAppearance.FontData.Bold ? FontWeights.Bold : FontWeights.Normal;
                 if (colRow.Element == null && rowDim != null && rowDim.Elements != null)
@@ -369,7 +369,7 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
                         }
                     }
                 }
-                stepLineSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(colRow, rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, true, null, currSeriesBrush);
+                stepLineSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, true, currSeriesBrush, null);
 
                 stepLineSeries.ShowTooltip = rtGraphDef.ShowTooltip;
                 ChartTooltip.SetShowDuration(stepLineSeries, TooltipDuration);
@@ -384,7 +384,7 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
                 // rowCaptions must be non-null here, with row in range.
                 stackingAreaSeries.Label = rowCaptions[row];
                 // Area labels get no series brush, and markers follow the ShowMarker setting.
-                stackingAreaSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(colRow, rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, rtGraphDef.ShowMarker, null, null);
+                stackingAreaSeries.AdornmentsInfo = SetSeriesAdornmentsInfos(rowsFormatString, Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Inner, Syncfusion.UI.Xaml.Charts.AdornmentsPosition.Top, rtGraphDef.ShowMarker, null, null);
 
                 stackingAreaSeries.FontWeight = rtGraphDef.DataLabelAppearance.FontData.Bold ? FontWeights.Bold : FontWeights.Normal;
                 if (colRow.Element == null && rowDim != null && rowDim.Elements != null)
@@ -497,7 +497,7 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
                 Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition barDataLabelSide = (dataLabelPosition == AdornmentsPosition.TopAndBottom) ? Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Center : Syncfusion.UI.Xaml.Charts.AdornmentsLabelPosition.Outer;
                 // Bar labels get the resolved colour as an ArgbColor, not a series brush. No
                 // maximum value is passed, unlike the horizontal case.
-                sbs.AdornmentsInfo = SetSeriesAdornmentsInfos(colRow, rowsFormatString, barDataLabelSide, dataLabelPosition, false, adorColor, null);
+                sbs.AdornmentsInfo = SetSeriesAdornmentsInfos(rowsFormatString, barDataLabelSide, dataLabelPosition, false, null, adorColor);
                 if (colRow.Element == null && rowDim != null && rowDim.Elements != null)
                 {
                     string eindex = string.Format("{0}.{1}", rowDim.DimId.MasterId, colRow.ElementNumID);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -46,6 +47,7 @@ using System.Windows.Media.Converters;
 using Microsoft.Win32.SafeHandles;
 using System.Runtime.InteropServices;
 using BelveRio.Infrastructure;
+using BelveRio.Helpers;
 using GalmeVo.WPF.Presentation.Helpers;
 using Syncfusion.UI.Xaml.Charts.Helpers;
 using Syncfusion.UI.Xaml.Charts.Palette;
@@ -206,6 +208,207 @@ namespace SolriNia.WPF.Graphic
             }
             AddAnnotations(allSumVals, anzValsForSumCounter);
         }
+        #endregion
+
+        #region CreateAsync
+
+        /// <summary>
+        /// Builds the chart of the result: takes over the result, its helpers and its graph
+        /// definition, reads the cell array and draws the chart type the definition names (pie,
+        /// sunburst, waterfall, ABC/ABCD, portfolio, else the standard series chart). Returns the
+        /// instance id of this view.
+        /// </summary>
+        public async Task<string> CreateAsync(AllPowerResult pmAllPowerResult, IStarHelper pmStarHelper, QueryHelper pmQueryHelper)
+        {
+            rtAllPowerResult = pmAllPowerResult;
+            rtStarHelper = pmStarHelper;
+            rtQueryHelper = pmQueryHelper;
+            rtGraphDef = pmAllPowerResult.GraphDef ??= new PresGraphDef();
+            rtCellArray = LanravanDataPoints.GetCellArrayFromAllPowerData(pmAllPowerResult);
+            InitTitlesAndFooter(pmAllPowerResult);
+            ClearChartSeries();
+            rtChart.Annotations.Clear();
+
+            EChartType lcChartType = rtGraphDef.ChartType;
+            if (IsPieType(lcChartType))
+            {
+                var lcOcPieData = GeneratePieDataAsync(pmAllPowerResult, rtCellArray, out List<string> lcPieRowCaptions, out _);
+                await BindPieChart(pmAllPowerResult, lcOcPieData, lcPieRowCaptions);
+            }
+            else if (lcChartType.IsAnyOf(EChartType.Sunburst, EChartType.SunburstChart))
+            {
+                var lcOcSunburstData = GenerateSunburstData(pmAllPowerResult, rtCellArray, out int lcMaxLevel, out bool lcNotValidData);
+                if (!lcNotValidData)
+                {
+                    DrawSunburstChart(pmAllPowerResult, lcOcSunburstData, lcMaxLevel);
+                }
+            }
+            else if (IsWaterfallType(lcChartType))
+            {
+                var lcOcWaterfallData = GenerateWaterfallData(pmAllPowerResult, rtCellArray, out double lcMax, out double lcMin, out double lcAbsMax);
+                DrawWaterfallChart(rtGraphDef, lcOcWaterfallData, lcMax, lcMin, lcAbsMax);
+            }
+            else if (IsAbcChart(pmAllPowerResult) || IsAbcdChart(pmAllPowerResult))
+            {
+                bool lcIsAbcd = IsAbcdChart(pmAllPowerResult);
+                var lcOcAbcdData = GenerateAbcdData(pmAllPowerResult, rtCellArray, out List<string> lcAbcdColCaptions, out _, lcIsAbcd);
+                DrawAbcdChart(rtGraphDef, lcOcAbcdData, lcAbcdColCaptions, lcIsAbcd);
+            }
+            else if (lcChartType == EChartType.Bubble)
+            {
+                DrawPortfolioChart(rtGraphDef, GeneratePortfolioData(pmAllPowerResult, rtCellArray));
+            }
+            else
+            {
+                // One model per column; the values of row r and comparison k sit at
+                // RowValues[r * compCount + k], the index the series bind to.
+                int lcRows = rtCellArray.GetLength(0), lcCols = rtCellArray.GetLength(1), lcComps = rtCellArray.GetLength(2);
+                var lcOcData = new ObservableCollection<ColumnDataModel>();
+                var lcColCaptions = new List<string>();
+                double lcColValMax = double.MinValue, lcColValMin = double.MaxValue;
+                for (int c = 0; c < lcCols; c++)
+                {
+                    var lcColumnData = new ColumnDataModel(this)
+                    {
+                        ColCaption = pmAllPowerResult.StarDataset.Cols[c].Text,
+                        RowValues = new double?[lcRows * lcComps]
+                    };
+                    for (int r = 0; r < lcRows; r++)
+                    {
+                        for (int k = 0; k < lcComps; k++)
+                        {
+                            double lcValue = rtCellArray[r, c, k];
+                            lcColumnData.RowValues[r * lcComps + k] = lcValue;
+                            if (k > 0) continue;
+                            lcColumnData.ColValSum += lcValue;
+                            if (lcValue > 0) lcColumnData.ColValPosSum += lcValue;
+                            lcColValMax = Math.Max(lcColValMax, lcValue);
+                            lcColValMin = Math.Min(lcColValMin, lcValue);
+                        }
+                    }
+                    lcColumnData.HasColValPosSum = true;
+                    lcColCaptions.Add(lcColumnData.ColCaption);
+                    lcOcData.Add(lcColumnData);
+                }
+                var lcRowCaptions = pmAllPowerResult.StarDataset.Rows.SelectMany(lcRow => Enumerable.Repeat(lcRow.Text, lcComps)).ToList();
+                await CreateStandardChart(pmAllPowerResult, lcOcData, lcRowCaptions, lcColCaptions, lcColValMax, lcColValMin);
+            }
+            return Guid;
+        }
+
+        /// <summary>
+        /// Draws the series chart: the category axis, the value axis over the column values (for
+        /// stacked charts over the column sums), one series per row in the row's own chart type
+        /// (deviant types per row, else the definition's), the sum labels, the annotations and
+        /// the legend.
+        /// </summary>
+        private async Task CreateStandardChart(AllPowerResult pmAllPowerResult, ObservableCollection<ColumnDataModel> pmOcColumnDataModelIn,
+            List<string> pmRowCaptions, List<string> pmColCaptions, double pmColValMax, double pmColValMin)
+        {
+            OcStandardDataWithComparison = pmOcColumnDataModelIn;
+            OcStandardDataWithComparisonNewSum = pmOcColumnDataModelIn;
+            rtRowCaptions = pmRowCaptions;
+            RowsVisibilityListForSum = InitRowsVisibilityList();
+            ClearChartSeries();
+            rtChart.Annotations.Clear();
+
+            bool lcIsStacked = rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.Estandard;
+            if (lcIsStacked && pmOcColumnDataModelIn.Count > 0)
+            {
+                pmColValMax = Math.Max(pmColValMax, pmOcColumnDataModelIn.Max(lcCol => lcCol.ColValPosSum));
+                pmColValMin = Math.Min(pmColValMin, pmOcColumnDataModelIn.Min(lcCol => lcCol.ColValSum));
+            }
+            rtYMax = pmColValMax;
+            rtYMin = pmColValMin;
+
+            rtChart.PrimaryAxis = DefineXAxis(true);
+            NumericalAxis lcYAxis = new NumericalAxis();
+            lcYAxis.ActualRangeChanged += YAxisOnActualRangeChanged;
+            DefineYAxis(lcYAxis, pmColValMax, pmColValMin, lcIsStacked && rtGraphDef.ShowDataPointLabels, pmOcColumnDataModelIn);
+            rtChart.SecondaryAxis = lcYAxis;
+
+            ChartColorModel lcCustomColors = GetCustomColors(out ChartColorPalette _);
+            int lcCompCount = rtCellArray.GetLength(2);
+            int lcRowCount = pmAllPowerResult.StarDataset.Rows.Length;
+            bool lcIsCombinationChart = rtGraphDef.ChartTypeDeviant?.Count > 0;
+            for (int lcRow = 0; lcRow < lcRowCount; lcRow++)
+            {
+                ColRowDefinition lcColRow = pmAllPowerResult.StarDataset.Rows[lcRow];
+                if (lcColRow.Hidden)
+                {
+                    RowsVisibilityListForSum[lcRow] = false;
+                    continue;
+                }
+                string lcRowsFormatString = GetFormatString(false, FormatString, lcColRow, false);
+                EChartType lcRowChartType = GetResultingRowChartType(lcColRow.MemIdTupel?.FirstOrDefault());
+                for (int k = 0; k < lcCompCount; k++)
+                {
+                    AddSeriesToChart(lcRowChartType, lcColRow, null, pmOcColumnDataModelIn, pmRowCaptions, lcRow * lcCompCount + k,
+                        lcRowCount, lcRowsFormatString, lcCustomColors, lcCompCount, lcIsCombinationChart);
+                }
+            }
+
+            if (lcIsStacked && rtGraphDef.ShowDataPointLabels)
+            {
+                await AddDataLabelSumSeries(rtGraphDef, pmAllPowerResult, pmOcColumnDataModelIn, null);
+            }
+            RecalcAndAddAnnotations(pmOcColumnDataModelIn);
+            AddLegend();
+        }
+
+        /// <summary>
+        /// Adds one horizontal line per activated annotation of the definition: the average, the
+        /// median, the given percentile of the values (the column sums for stacked charts, else
+        /// every shown value), or the fixed value. With no visible row nothing is added.
+        /// </summary>
+        private void AddAnnotations(List<double> pmSumValues, int pmVisibleRowCount)
+        {
+            if (rtGraphDef.AnnotationsDefList == null || pmVisibleRowCount == 0) return;
+            foreach (GraphAnnotations lcDef in rtGraphDef.AnnotationsDefList.Where(lcA => lcA.Activated))
+            {
+                List<double> lcValues = pmSumValues.Count > 0
+                    ? new List<double>(pmSumValues)
+                    : (OcStandardDataWithComparison ?? new ObservableCollection<ColumnDataModel>())
+                        .SelectMany(lcCol => lcCol.RowValues.Where((lcV, lcI) => lcV.HasValue && RowsVisibilityListForSum.ElementAtOrDefault(lcI / Math.Max(1, rtCellArray.GetLength(2)))).Select(lcV => lcV.Value)).ToList();
+                if (lcDef.SkipLeadingNullValues)
+                    lcValues = lcValues.SkipWhile(lcV => Math.Abs(lcV) < rtHideValueTolerance).ToList();
+                if (lcDef.SkipTrackingNullValues)
+                    lcValues = Enumerable.Reverse(lcValues).SkipWhile(lcV => Math.Abs(lcV) < rtHideValueTolerance).Reverse().ToList();
+                lcValues.Sort();
+
+                double lcY;
+                switch (lcDef.Type)
+                {
+                    case GraphAnnotations.EAnnotationType.Average:
+                        if (lcValues.Count == 0) continue;
+                        lcY = lcValues.Average();
+                        break;
+                    case GraphAnnotations.EAnnotationType.Median:
+                        lcY = getQuartile(lcValues, 50);
+                        break;
+                    case GraphAnnotations.EAnnotationType.Percent:
+                        lcY = getQuartile(lcValues, (int)lcDef.PercentValue);
+                        break;
+                    default:
+                        lcY = lcDef.FixedYValue;
+                        break;
+                }
+
+                string lcText = (lcDef.Text ?? "") + (lcDef.ShowValue ? " " + lcY.ToString(FormatString ?? "0") : "");
+                rtChart.Annotations.Add(new HorizontalLineAnnotation
+                {
+                    Y1 = lcY,
+                    Stroke = lcDef.Color != null ? StyleHelper.GetSolidColorBrushFromArgbColor(lcDef.Color) : Brushes.Black,
+                    StrokeThickness = lcDef.LineThickness,
+                    StrokeDashArray = lcDef.LineDottedWidth > 0 && lcDef.LineDottedSpace > 0
+                        ? new DoubleCollection { lcDef.LineDottedWidth, lcDef.LineDottedSpace } : null,
+                    Text = lcText.Trim(),
+                    HorizontalTextAlignment = lcDef.TextHAlign == PresAppearance.HAlign.Left ? HorizontalAlignment.Left
+                        : lcDef.TextHAlign == PresAppearance.HAlign.Center ? HorizontalAlignment.Center : HorizontalAlignment.Right
+                });
+            }
+        }
+
         #endregion
 
         #region getQuartile

@@ -259,7 +259,7 @@ namespace SolriNia.WPF.Graphic
 				locCsBar.LegendIcon = Syncfusion.UI.Xaml.Charts.ChartLegendIcon.SeriesType;
 			}
 
-					locCsBar.AdornmentsInfo = SetSeriesAdornmentsInfos(pmColRow, pmRowsFormatString, AdornmentsLabelPosition.Center, AdornmentsPosition.TopAndBottom, false, null, null, double.MaxValue);
+					locCsBar.AdornmentsInfo = SetSeriesAdornmentsInfos(pmRowsFormatString, AdornmentsLabelPosition.Center, AdornmentsPosition.TopAndBottom, false, null, null);
 
 			locCsBar.FontWeight = rtGraphDef.DataLabelAppearance.FontData.Bold ? FontWeights.Bold : FontWeights.Normal;
 
