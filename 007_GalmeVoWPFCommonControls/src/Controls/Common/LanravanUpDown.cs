@@ -42,6 +42,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum",
         typeof(double?), typeof(LanravanUpDown), new PropertyMetadata((MinimumPropertyChanged)));
 
+        /// <summary>
+        /// Style of the value box (TbValue).
+        /// </summary>
+        public static readonly DependencyProperty EditorStyleProperty = DependencyProperty.Register("EditorStyle",
+        typeof(Style), typeof(LanravanUpDown), new PropertyMetadata(null, (d, e) => ((LanravanUpDown)d).TbValue.Style = (Style)e.NewValue));
+
+        public Style EditorStyle { get => (Style)GetValue(EditorStyleProperty); set => SetValue(EditorStyleProperty, value); }
+
         public NumericInput NumericInputMode { get; set; }
 
         public NumberStyles ParsingNumberStyle { get; set; }
