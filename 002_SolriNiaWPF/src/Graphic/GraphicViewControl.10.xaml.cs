@@ -6,8 +6,6 @@ using CalvoVia;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
-using PresentationBase.ModalDlgs;
-using PresentationBase.TaskManagerHelper;
 using Syncfusion.UI.Xaml.Charts;
 using Syncfusion.UI.Xaml.Grid;
 using System;

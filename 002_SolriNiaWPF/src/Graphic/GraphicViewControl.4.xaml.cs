@@ -9,16 +9,11 @@ using PrinoVia.Helpers;
 using SolriNia.WPF.Models;
 using Syncfusion.UI.Xaml.Charts;
 using Syncfusion.UI.Xaml.ScrollAxis;
-using ADHOC = SolriNia.WPF.Api.GraphicApi;
-using LanravanSm.ClStDbModelLib.ModelsStarHcExcelDefinition;
 using CalvoVia.Controls.Graph;
 using VelnoNia.CtrlInterfaces;
-using SolriNia.WPF.Services.Graph;
-using TalveTroStarDatasetPlugins.Base.DbSource.Factory;
 using BelveRio.Helpers;
 using System.Reflection;
 using System.Windows.Media.Media3D;
-using MikadoModel.Generic;
 
 namespace SolriNia.WPF.Graphic
 {

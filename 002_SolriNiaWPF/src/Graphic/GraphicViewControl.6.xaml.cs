@@ -19,7 +19,6 @@ using PrinoVia;
 using PrinoVia.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.Controls.Graph;
-using CalvoVia.Helpers.Array;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
 using CalvoVia.Themes;

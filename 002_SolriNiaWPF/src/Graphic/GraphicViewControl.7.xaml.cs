@@ -1,7 +1,6 @@
 namespace SolriNia.WPF.Graphic {
   using SolriNia.WPF.Models;
   using BelveRio;
-  using BelveRio.Controls.Graph;
   using VelnoNia.CtrlInterfaces;
   using PrinoVia.Helpers;
   using CalvoVia;

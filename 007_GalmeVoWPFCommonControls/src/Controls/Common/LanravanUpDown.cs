@@ -43,10 +43,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         typeof(double?), typeof(LanravanUpDown), new PropertyMetadata((MinimumPropertyChanged)));
 
         /// <summary>
-        /// Style of the value box (TbValue).
+        /// Style of the text box that edits the value.
         /// </summary>
         public static readonly DependencyProperty EditorStyleProperty = DependencyProperty.Register("EditorStyle",
-        typeof(Style), typeof(LanravanUpDown), new PropertyMetadata(null, (d, e) => ((LanravanUpDown)d).TbValue.Style = (Style)e.NewValue));
+        typeof(Style), typeof(LanravanUpDown), new PropertyMetadata((d, e) => ((LanravanUpDown)d).TbValue.Style = (Style)e.NewValue));
 
         public Style EditorStyle { get => (Style)GetValue(EditorStyleProperty); set => SetValue(EditorStyleProperty, value); }
 
