@@ -305,6 +305,48 @@ namespace SolriNia.WPF.GraphicOptions
 			TreeItemAnnotationsHeader = TreeItemAnnotationsName.GetLocalized();
 		}
 
+		/// <summary>
+		/// Binds the navigator to the view model, fills it with one item per options page and
+		/// selects the page the user chose last (else the first).
+		/// </summary>
+		private void InitializeTreeNavigator()
+		{
+			ViewModel.Models.Clear();
+			CtlOptionsControlTreeNavigator.Header = null;
+			CtlOptionsControlTreeNavigator.Header = "Options".GetLocalized();
+			CtlOptionsControlTreeNavigator.SetBinding(ItemsControl.ItemsSourceProperty, new Binding()
+			{
+				Source = ViewModel,
+				Path = new PropertyPath(nameof(GraphTreeNavigatorViewModel.Models)),
+				Mode = BindingMode.TwoWay,
+				UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+			});
+			CtlOptionsControlTreeNavigator.SetBinding(SfTreeNavigator.SelectedItemProperty, new Binding()
+			{
+				Source = ViewModel,
+				Path = new PropertyPath(nameof(GraphTreeNavigatorViewModel.SelectedItem)),
+				Mode = BindingMode.TwoWay,
+				UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+			});
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemRowsColsName, TreeItemRowsColsHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemFormatName, TreeItemFormatHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemAxesName, TreeItemAxesHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemAnnotationsName, TreeItemAnnotationsHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemDataLabelsLegendName, TreeItemDataLabelsLegendHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemGraphTypesName, TreeItemGraphTypesHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemAbcdName, TreeItemAbcdHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemTitleName, TreeItemTitleHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemGraphBackgroundName, TreeItemGraphBackgroundHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemCombosName, TreeItemCombosHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemCommentsName, TreeItemCommentsHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemTemplatesName, TreeItemTemplatesHeader));
+			ViewModel.Models.Add(new NavigatorItemModel(TreeItemPerformanceName, TreeItemPerformanceHeader));
+			var nameToSelect = ToolbarHelper.GetSelectedItem(nameof(GraphOptionsControlTreeNavigator), ViewModel.Models[0].Name) as string;
+			var item = ViewModel.Models.FirstOrDefault(lcItem => lcItem.Name.Equals(nameToSelect)) ?? ViewModel.Models[0];
+			item.IsSelected = true;
+			ViewModel.SelectedItem = item;
+		}
+
 		private void ProvideSettingsView(out object currentView, string lcControlName)
 		{
 			// An unknown name or a failed resolve leaves currentView null, and the details area is
