@@ -343,6 +343,13 @@ namespace SolriNia.WPF.Graphic
                 EChartType lcRowChartType = GetResultingRowChartType(lcColRow.MemIdTupel?.FirstOrDefault());
                 for (int k = 0; k < lcCompCount; k++)
                 {
+                    // Column types get plain column series; every other type its own series kind.
+                    if (lcRowChartType.IsAnyOf(EChartType.COLUMN, EChartType.ColumnChart, EChartType.Columns, EChartType.ClusteredColumn))
+                    {
+                        AddColumnSeries(pmOcColumnDataModelIn, pmRowCaptions, lcRow * lcCompCount + k, lcRowCount, lcCompCount,
+                            lcIsCombinationChart, lcColRow, lcRowsFormatString, GetChartColorModelFromGenSettings(lcColRow));
+                        continue;
+                    }
                     AddSeriesToChart(lcRowChartType, lcColRow, null, pmOcColumnDataModelIn, pmRowCaptions, lcRow * lcCompCount + k,
                         lcRowCount, lcRowsFormatString, lcCustomColors, lcCompCount, lcIsCombinationChart);
                 }
