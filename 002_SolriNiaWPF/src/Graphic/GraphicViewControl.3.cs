@@ -22,7 +22,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Color = CalvoVia.Appearance.Color;
 using Rectangle = System.Windows.Shapes.Rectangle;
 
 namespace SolriNia.WPF.Graphic

@@ -1,6 +1,4 @@
-using GalmeVo.WPF.CommonResources.Localization;
 using SolriNia.WPF.Models;
-using SolriNia.WPF.DV.LocalReports;
 using SolriNia.WPF.Table;
 using VelnoNia.CtrlInterfaces;
 using PrinoVia.Helpers;
@@ -9,15 +7,10 @@ using CalvoVia.Appearance;
 using CalvoVia.Controls;
 using CalvoVia.Controls.Graph;
 using CalvoVia.Controls.Map;
-using CalvoVia.Util.GEO;
-using TalveTroPresentationBase.StarCom;
-using TalveTroPresentationBase.Supervisor;
-using TalveTroPresentationBase.Util;
 using Syncfusion.UI.Xaml.Charts;
 using Syncfusion.UI.Xaml.Grid;
 using Syncfusion.UI.Xaml.Gauges;
 using Syncfusion.UI.Xaml.Maps;
-using CalvoVia.Util.FunctionalTest;
 
 using System;
 using System.Collections.Generic;
@@ -26,8 +19,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Threading.Tasks;
-using CalvoVia.Chart.Utilization;
-using TalveTroPresentationBase.Controls.Table.Publication;
 using SolriNia.WPF.Graphic;
 using Syncfusion.UI.Xaml.Grid.Helpers;
 
@@ -259,7 +250,7 @@ namespace SolriNia.WPF.Graphic
 				locCsBar.LegendIcon = Syncfusion.UI.Xaml.Charts.ChartLegendIcon.SeriesType;
 			}
 
-					locCsBar.AdornmentsInfo = SetSeriesAdornmentsInfos(pmColRow, pmRowsFormatString, AdornmentsLabelPosition.Center, AdornmentsPosition.TopAndBottom, false, null, null, double.MaxValue);
+					locCsBar.AdornmentsInfo = SetSeriesAdornmentsInfos(pmRowsFormatString, AdornmentsLabelPosition.Center, AdornmentsPosition.TopAndBottom, false, null, null);
 
 			locCsBar.FontWeight = rtGraphDef.DataLabelAppearance.FontData.Bold ? FontWeights.Bold : FontWeights.Normal;
 

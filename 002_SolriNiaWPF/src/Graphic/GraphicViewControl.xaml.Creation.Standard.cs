@@ -3,8 +3,6 @@ using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Models;
 using SolriNia.WPF.Properties;
 using VelnoNia.PresInterfaces;
-using GalmeVoSyncfusionControls.LanravanChart.Events;
-using GalmeVoSyncfusionControls.LanravanChart.Normal;
 using static CalvoVia.AllPower.StarAnalysisOptions;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Graph;
@@ -30,13 +28,8 @@ using CalvoVia.AllPower;
 using System.Net.Mail;
 using VelnoNia.CtrlInterfaces;
 using BelveRio.Infrastructure;
-using CalvoVia.Utils.CsCycle;
 using VelnoNia;
-using GalmeVoSyncfusionControls.Chart;
-using ChartTypeInterleaved = GalmeVoSyncfusionControls.LanravanChart.Normal.ChartTypeInterleaved;
-using GalmeVoSyncfusionControls.LanravanChart.Combined;
 using CalvoVia.MetaInfos;
-using VelnoNia.DataStructures.Documents;
 
 namespace SolriNia.WPF.Graphic
 {
