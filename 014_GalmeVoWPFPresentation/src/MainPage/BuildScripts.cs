@@ -323,15 +323,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     foreach (var methodInfo in mips)
                     {
                         // Method names are matched ignoring case, so a script method named
-                        // differently only in case is still found. InvokeMember below is then
-                        // called with the requested name, not with methodInfo.Name.
+                        // differently only in case is still found and invoked under its own name.
                         if (methodInfo.Name.ToUpper() == methodName.ToUpper())
                         {
                             // All script invocations in this class share one lock, so scripts from
                             // different pages never run at the same time through these methods.
                             lock (_scriptLock)
                             {
-                                result = spage.PageApplicationVBType.InvokeMember(methodName,
+                                result = spage.PageApplicationVBType.InvokeMember(methodInfo.Name,
                          BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod, null,
                          spage.PageApplicationVBInstance, args);
                             }
@@ -349,7 +348,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                         {
                             lock (_scriptLock)
                             {
-                                result = spage.PageApplicationVBType.InvokeMember(newmethodName,
+                                result = spage.PageApplicationVBType.InvokeMember(methodInfo.Name,
                          BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod, null,
                          spage.PageApplicationVBInstance, args);
                             }
@@ -407,7 +406,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                             {
                                 lock (_scriptLock)
                                 {
-                                    result = spage.PageApplicationVBType.InvokeMember(methodName,
+                                    result = spage.PageApplicationVBType.InvokeMember(methodInfo.Name,
                              BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod, null,
                              spage.PageApplicationVBInstance, args);
                                 }
