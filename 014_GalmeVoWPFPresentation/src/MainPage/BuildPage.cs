@@ -1017,6 +1017,8 @@ public partial class BuildPage
             rtStarMainPage.Deferredpagescript = true;
         }
 
+        spage.FirstTimeInitiated = true;
+
         Logger.Log("END ActivatePageAndExecuteInitialEvents page=" + spage.PageName.Text + "'");
     }
 

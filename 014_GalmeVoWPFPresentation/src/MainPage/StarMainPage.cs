@@ -225,6 +225,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             // initialised.
             if (WcfConnector.ExtendedUserInfos == null) {return;}
             UserInfos = WcfConnector.ExtendedUserInfos.UserInfos;
+            HasPresenationDesignerFromLogin = UserInfos.HasSyreVoPresentationDesigner;
             Themes = WcfConnector.ExtendedUserInfos.Themes;
             ThemesColRows = WcfConnector.ExtendedUserInfos.ThemesColRows;
             InitStarSettings();
@@ -922,6 +923,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             // The new user infos and themes are read before ClearExtendedUserInfos below; reading
             // them after that call would not get these values.
             UserInfos = WcfConnector.ExtendedUserInfos.UserInfos;
+            HasPresenationDesignerFromLogin = UserInfos.HasSyreVoPresentationDesigner;
             Themes = WcfConnector.ExtendedUserInfos.Themes;
             ThemesColRows = WcfConnector.ExtendedUserInfos.ThemesColRows;
             StatisticItems = new Statistics();
