@@ -390,6 +390,13 @@ namespace CalvoVia.AllPower
         [ProtoMember(123)]
         public bool DisableRowTrafficLight { get; set; }
 
+        /// <summary>
+        /// Setting flags of this column or row, read through StarDataset.GetRowColSettings; values
+        /// are multiples of 0x80 times an EStarDatasetRowColSetting.
+        /// </summary>
+        [ProtoMember(124)]
+        public int[] Settings { get; set; }
+
         // nicht serialisieren
         public StarElement Element { get; set; }
 

@@ -149,5 +149,22 @@ namespace CalvoVia.AllPower
         public StarElement[] ComparisonElements { get; set; }
         [ProtoBuf.ProtoMember(69)]
         public string FooterTitle { get; set; }
+        /// <summary>
+        /// Setting entry pmSettingIndex of column pmColIndex, 0 when the column or the entry does
+        /// not exist.
+        /// </summary>
+        public int GetRowColSettings(int pmColIndex, int pmSettingIndex)
+        {
+            if (Cols == null || pmColIndex < 0 || pmColIndex >= Cols.Length)
+            {
+                return 0;
+            }
+            int[] settings = Cols[pmColIndex]?.Settings;
+            if (settings == null || pmSettingIndex < 0 || pmSettingIndex >= settings.Length)
+            {
+                return 0;
+            }
+            return settings[pmSettingIndex];
+        }
     }
 }

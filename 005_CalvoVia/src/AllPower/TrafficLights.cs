@@ -131,6 +131,11 @@ namespace CalvoVia.AllPower
         public string Name { get; set; }
         [ProtoBuf.ProtoMember(3)]
         public bool ExecuteInit { get; set; }
+        /// <summary>
+        /// Which table event runs this list (a header double-click, or a double-click with Control).
+        /// </summary>
+        [ProtoBuf.ProtoMember(4)]
+        public EActionTrigger Auslöser { get; set; }
     }
 
     /// <summary>
