@@ -61,6 +61,12 @@ namespace SolriNia.WPF.Table
             InitAccordion(pmResultViewControl, pmAllPowerResult, pmParentTableViewControl);
         }
 
+        /// <summary>
+        /// True while the table runs an action list, so that a header click does not start
+        /// another action on top of it.
+        /// </summary>
+        public bool InPerformActionState { get; set; }
+
         public GalmeVo.WPF.CommonControls.Controls.Query.QueryToolBar QueryToolBar
         {
             get { return CtlQueryToolBar; }

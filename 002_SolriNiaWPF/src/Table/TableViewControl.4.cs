@@ -301,6 +301,87 @@ namespace SolriNia.WPF.Table
             }
             return;
         }
+        /// <summary>
+        /// A click on a data cell makes it the active cell (grid and dataset indexes) and, unless
+        /// pmOnlySelect is set, opens the in-place editor on it when the cell allows input.
+        /// </summary>
+        private void TableViewControl_DataCell_Click(object pmSender, GridCellClickEventArgs pmE, bool pmOnlySelect)
+        {
+            rtActCellColIndex = pmE.ColumnIndex;
+            rtActCellRowIndex = pmE.RowIndex;
+            rtActStarCellColIndex = GetStarDatasetColIndex(pmE.ColumnIndex);
+            rtActStarCellRowIndex = GetStarDatasetRowIndex(pmE.RowIndex);
+            if (!pmOnlySelect)
+            {
+                StartCellInput(pmE.ColumnIndex, pmE.RowIndex);
+            }
+        }
+
+        /// <summary>
+        /// Opens the in-place editor on a grid cell when the cell allows input and is not already
+        /// being edited.
+        /// </summary>
+        private void StartCellInput(int pmColumnIndex, int pmRowIndex)
+        {
+            if (rtOlapWriting || !CellAllowEdit(pmColumnIndex, pmRowIndex))
+            {
+                return;
+            }
+            if (rtEditCellColumnIndex != pmColumnIndex || rtEditCellRowIndex != pmRowIndex)
+            {
+                rtEditCellColumnIndex = pmColumnIndex;
+                rtEditCellRowIndex = pmRowIndex;
+                dontResetEditMode = true;
+                Refresh(false);
+            }
+        }
+
+        /// <summary>
+        /// Opens the input of dataset column pmStarColIndex on the active row. A row type other
+        /// than Unspecified limits it to rows of that type.
+        /// </summary>
+        internal void StartColumnInput(int pmStarColIndex, EColRowType pmRowType)
+        {
+            if (rtActCellRowIndex < rtHeaderRowsCount)
+            {
+                return;
+            }
+            if (pmRowType != EColRowType.Unspecified)
+            {
+                ColRowDefinition[] rows = rtAllPowerResult?.StarDataset?.Rows;
+                if (rows == null || rtActStarCellRowIndex < 0 || rtActStarCellRowIndex >= rows.Length ||
+                    rows[rtActStarCellRowIndex].ColRowType != pmRowType)
+                {
+                    return;
+                }
+            }
+            StartCellInput(pmStarColIndex + rtHeaderColsCount, rtActCellRowIndex);
+        }
+
+        /// <summary>
+        /// Fills the row of the cut cell from the clipboard: the whole data part of the grid row
+        /// is selected, so the paste repeats the cut value over it. The cut mark is cleared.
+        /// </summary>
+        private async void FillGridWithClipBoard(int pmStarRowIndex, int pmStarColIndex)
+        {
+            try
+            {
+                int gridRow = Array.IndexOf(rtShownDatasetRowIndexes ?? new int[0], pmStarRowIndex);
+                if (gridRow < 0)
+                {
+                    return;
+                }
+                gridRow += rtHeaderRowsCount;
+                CellGrid.Model.Selections.Clear();
+                CellGrid.Model.Selections.Add(GridRangeInfo.Cells(gridRow, rtHeaderColsCount, gridRow, CellGrid.Model.ColumnCount - 1));
+                await PasteTableGridDataAsync();
+                CMisc.datCut = false;
+            }
+            catch (Exception e)
+            {
+                Logger.LogError(e);
+            }
+        }
         #endregion UI handler
         /// <summary>
         /// Returns true only when a list with this name, compared case-insensitively, has none of
@@ -1062,6 +1143,12 @@ namespace SolriNia.WPF.Table
         {
             if (foundActionList.Items != null && foundActionList.Items.Count > 0)
             {
+                if (rtTableToolBox != null)
+                {
+                    rtTableToolBox.InPerformActionState = true;
+                }
+                try
+                {
                 if (this.TableObj != null)
                 {
                     await this.TableObj.PerformActionList(foundActionList, (IDocumentViewControl)null, (ITableViewControl)null);
@@ -1078,7 +1165,26 @@ namespace SolriNia.WPF.Table
                         }
                     }
                 }
+                }
+                finally
+                {
+                    if (rtTableToolBox != null)
+                    {
+                        rtTableToolBox.InPerformActionState = false;
+                    }
+                }
             }
         }
+    }
+
+    /// <summary>
+    /// The table cell marked by the last cut: its dataset row and column. A double-click on that
+    /// column's header fills the row from the clipboard.
+    /// </summary>
+    internal static class CMisc
+    {
+        public static bool datCut;
+        public static int datRowIndex = -1;
+        public static int datColIndex = -1;
     }
 }
