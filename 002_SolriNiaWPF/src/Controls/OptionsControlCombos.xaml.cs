@@ -59,7 +59,7 @@ namespace SolriNia.WPF.Controls
             rbShowNone.Checked += RbShowNone_Checked;
             // The dialog service is resolved from the global container while the control is being
             // constructed. That container must be configured before this control is created.
-            _dialogService = StaticInstances.Container.Resolve<IDialogService>();
+            _dialogService = PrinoVia.Helpers.WcfStaticInstances.Container.Resolve<IDialogService>();
 
             Localize();
         }
