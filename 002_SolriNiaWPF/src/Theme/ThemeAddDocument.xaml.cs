@@ -700,6 +700,29 @@ namespace SolriNia.WPF.Theme
                 selectedType == ELanravanThemeItemType.Comment || selectedType == ELanravanThemeItemType.File
                 || selectedType == ELanravanThemeItemType.FileLocal));
         }
+
+        /// <summary>
+        /// Shows in tbError what is still missing for the chosen type (name, theme, cube and
+        /// dimensions where the cube grid is shown) and returns whether nothing is missing.
+        /// </summary>
+        private bool Validate4Ok()
+        {
+            string lcError = string.Empty;
+            if (string.IsNullOrWhiteSpace(tbName.Text))
+            {
+                lcError = ResourceExtensions.GetLocalized("NameMissing");
+            }
+            else if (selectedTheme == null)
+            {
+                lcError = ResourceExtensions.GetLocalized("ThemeMissing");
+            }
+            else if (GridCube.Visibility == Visibility.Visible && (selCube == null || selColDim == null || selRowDim == null))
+            {
+                lcError = ResourceExtensions.GetLocalized("CubeMissing");
+            }
+            tbError.Text = lcError;
+            return lcError.Length == 0;
+        }
         #endregion
 
         #region SyreVoCommands
@@ -836,7 +859,7 @@ namespace SolriNia.WPF.Theme
             var item = sender is Button btn ? btn.DataContext as LanravanThemeItem : null;
             if (item != null)
             {
-                fileName = item.ItemName;
+                fileName = item.FileName;
             }
 		
             // When themes are not stored locally, the name is made server-relative. Slashes become
