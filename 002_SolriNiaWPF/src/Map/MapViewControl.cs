@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using GalmeVo.WPF.CommonControls.Helpers;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.SyncfusionControls.Helpers;
 using GalmeVo.WPF.Presentation.Helpers;

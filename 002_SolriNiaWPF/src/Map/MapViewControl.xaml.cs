@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls.Primitives;
 using GalmeVo.WPF.CommonControls.Helpers;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 using KmlElement = DevExpress.Map.KmlElement;
 using Placemark = SharpKml.Dom.Placemark;
 using System;

@@ -531,7 +531,7 @@ namespace SolriNia.WPF.MapSidebar
       {
         var selectedCube = viewModel.GetSelectedCubeTreeElementRow();
         var lcServerAction =
-          ServerActionHelper.CreateChangeSubsetsRecalcServerAction(selectedCube.StarCube.CubeId.DatabaseCaption, selectedCube.StarCube.CubeId.ID,
+          BelveRio.Helpers.ServerActionHelper.CreateChangeSubsetsRecalcServerAction(selectedCube.StarCube.CubeId.DatabaseCaption, selectedCube.StarCube.CubeId.ID,
                                                                    null, null, null, rtAllPowerResult);
 
 

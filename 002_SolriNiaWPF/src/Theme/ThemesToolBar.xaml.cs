@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using Microsoft.Win32.SafeHandles;
 using GalmeVo.WPF.CommonControls.Controls.Query;
 using GalmeVo.WPF.CommonControls.Helpers;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Helpers;
 using BelveRio.Infrastructure;
