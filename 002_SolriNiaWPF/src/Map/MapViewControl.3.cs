@@ -686,7 +686,7 @@ namespace SolriNia.WPF.Map
                 var lcAcceptChangesCaption = "AcceptChanges".GetLocalized();
                 var lcCancelCaption = "cancel".GetLocalized();
 
-                var lcDialogResult = await _dialogService.ShowDialogWithResultAsync(lcSubsetLevelControl, lcAcceptChangesCaption, lcCancelCaption);
+                var lcDialogResult = await _dialogService.ShowDialogWithResultAsync(lcSubsetLevelControl, lcAcceptChangesCaption, lcCancelCaption, 1000, 600);
                 if (lcDialogResult == BelveRio.Infrastructure.DialogResult.Ok)
                 {
                     // The server round trip runs off the UI thread.

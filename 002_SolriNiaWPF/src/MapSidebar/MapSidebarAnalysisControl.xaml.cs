@@ -266,7 +266,7 @@ namespace SolriNia.WPF.MapSidebar
             await lcAttributeControl.Init(rtStarHelper, rtAllPowerResult.TempDataSource.StarAttributes);
             string lcOk = "AcceptChanges".GetLocalized();
             string lcCancel = "cancel".GetLocalized();
-            var lcResult = await _dialogService.ShowDialogWithResultAsync(lcAttributeControl, lcOk, lcCancel);
+            var lcResult = await _dialogService.ShowDialogWithResultAsync(lcAttributeControl, lcOk, lcCancel, 800, 600);
             if (lcResult ==  DialogResult.Ok)
             {
                 rtAllPowerResult.TempDataSource.StarAttributes = lcAttributeControl.GetAttributes();
