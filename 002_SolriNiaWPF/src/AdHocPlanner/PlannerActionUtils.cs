@@ -1386,8 +1386,9 @@ namespace SolriNia.WPF.AdHocPlanner;
 
         /// <summary>
         /// The optional empty entry carries a null DataContext. No item is selected afterwards.
+        /// With onlyLocalized, elements without translated captions are left out.
         /// </summary>
-        internal static void AddAllComboItems(StarDim datasetDim, ComboBox comboIn, bool allowEmpty = false)
+        internal static void AddAllComboItems(StarDim datasetDim, ComboBox comboIn, bool allowEmpty = false, bool onlyLocalized = false)
         {
             if (allowEmpty)
             {
@@ -1400,6 +1401,10 @@ namespace SolriNia.WPF.AdHocPlanner;
             }
             foreach (StarElement actElement in datasetDim.Elements)
             {
+                if (onlyLocalized && (actElement.Captions == null || actElement.Captions.Count == 0))
+                {
+                    continue;
+                }
                 ComboBoxItem cb2 = new ComboBoxItem()
                 {
                     Content = actElement.Caption,

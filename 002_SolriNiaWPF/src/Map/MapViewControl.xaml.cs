@@ -5,6 +5,7 @@ using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Result;
 using CalvoVia;
+using AllPowerResult = CalvoVia.AllPower.AllPowerResult;
 using CalvoVia.Controls.Map;
 using SharpKml.Dom;
 using System.Collections.Generic;

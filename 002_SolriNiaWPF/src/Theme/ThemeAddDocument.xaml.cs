@@ -342,7 +342,7 @@ namespace SolriNia.WPF.Theme
             cmbCube.SelectionChanged += CmbCube_SelectionChanged;
             cmbRights.SelectionChanged += CmbRights_SelectionChanged;
             cmbRights.FillComboWithEnum<EStarUserRights>("EStarUserRights");
-            cmbRights.SelectItemInComboBox<EStarUserRights>(EStarUserRights.Write);
+            GalmeVo.WPF.CommonControls.Helpers.GeneralHelper.SelectItemInComboBox<EStarUserRights>(cmbRights, EStarUserRights.Write);
             countInvalidAdditionalVisibility = 0;
             InvalidThemeNames = new List<string>();
             // The theme combo must be filled before the counter is read, because
