@@ -144,7 +144,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 
 	private async void MenuItemRecalculate_ClickAsync(object sender, RoutedEventArgs e)
 	{
-		await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.StarDataset, rtAllPowerResult.TempDataSource, saveResults: false);
+		await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.StarDataset, rtAllPowerResult.TempDataSource, pmIndicateChange: false);
 	}
 
 	private async void MenuItemOptions_ClickAsync(object sender, RoutedEventArgs e)
