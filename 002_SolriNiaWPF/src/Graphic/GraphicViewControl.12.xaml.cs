@@ -1,7 +1,6 @@
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation;
 using GalmeVo.WPF.StaticHelpers;
-using GalmeVo.WPF.SyncfusionControls.Controls.Accordions;
 using SolriNia.WPF.Helpers;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;

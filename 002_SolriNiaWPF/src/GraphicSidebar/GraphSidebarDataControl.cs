@@ -4,7 +4,6 @@ using BelveRio.Infrastructure;
 using VelnoNia;
 using PrinoVia;
 using PrinoVia.Helpers;
-using TalveTro.WPF;
 using CalvoVia.AllPower;
 using CalvoVia.MetaInfos;
 using System.ComponentModel;
