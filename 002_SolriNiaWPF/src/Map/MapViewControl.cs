@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using GalmeVo.WPF.CommonControls.Helpers;
+using GeneralHelper = GalmeVo.WPF.CommonControls.Helpers.GeneralHelper;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.SyncfusionControls.Helpers;
 using GalmeVo.WPF.Presentation.Helpers;
@@ -143,7 +144,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 
 	private async void MenuItemRecalculate_ClickAsync(object sender, RoutedEventArgs e)
 	{
-		await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.StarDataset, rtAllPowerResult.TempDataSource, saveResults: false);
+		await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.StarDataset, rtAllPowerResult.TempDataSource, pmIndicateChange: false);
 	}
 
 	private async void MenuItemOptions_ClickAsync(object sender, RoutedEventArgs e)
