@@ -188,8 +188,8 @@ namespace SolriNia.WPF.Graphic
           lcWhatShouldMove.Element = lcSourceElement;
         }
 
-        var lcSlicerDimId = pmSlicerElement.TempSmallDimID;
-        var lcDestStarDimId = pmDestElement.TempSmallDimID;
+        var lcSlicerDimId = pmSlicerElement.Dim.DimId;
+        var lcDestStarDimId = pmDestElement.Dim.DimId;
 
         StarSourcePosSpec.QuickInitStarSourcePosSpecStatus TempInitStarSourcePosSpecStatus = (pmIsCol) ? StarSourcePosSpec.QuickInitStarSourcePosSpecStatus.SlicerElementOnCol : StarSourcePosSpec.QuickInitStarSourcePosSpecStatus.SlicerElementOnRow;
 
@@ -587,7 +587,7 @@ namespace SolriNia.WPF.Graphic
       // ColumnIndex must lie within Cols; callers only reach this with ColumnIndex >= 0.
       StarElement lcDestElement = rtAllPowerResult.StarDataset.Cols[lcColIndex].Element;
 
-      var lcDestStarDimId = lcDestElement.TempSmallDimID;
+      var lcDestStarDimId = lcDestElement.Dim.DimId;
       var lcSourceElement = rtAllPowerResult.TempDataSource.Element;
 
       StarSourcePosSpec.QuickInitStarSourcePosSpecStatus TempInitStarSourcePosSpecStatus = StarSourcePosSpec.QuickInitStarSourcePosSpecStatus.Clicked;
@@ -615,24 +615,24 @@ namespace SolriNia.WPF.Graphic
       // entry or this throws.
       rtAllPowerResult.StarDataset.RowDimIDs[0] = lcDestStarDimId;
 
-      GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
+      GraphicObj.GraphBaseObj.GraphDef = rtGraphDef;
 
       //'---------------------> die History-Datei für Rückwärtsnavigation <-----------------------------------------
       if (AllowDrillDown)
       {
         // History is appended only when AllowDrillDown is true, but because that getter clears
         // BlockedAllowDrilldown, this read also consumes a pending block.
-        GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Add(GraphicObj.LanravanObj.GraphBaseObj.DataSource);
+        GraphicObj.GraphBaseObj.HistoryDataSources.Add(GraphicObj.GraphBaseObj.DataSource);
         // HistoryDataSources and HistoryAllPowerResults are appended together so that the same
         // index refers to the same navigation step in both lists.
-        GraphicObj.LanravanObj.GraphBaseObj.HistoryAllPowerResults.Add(GraphicObj.LanravanObj.GraphBaseObj.AllPowerData);
+        GraphicObj.GraphBaseObj.HistoryAllPowerResults.Add(GraphicObj.GraphBaseObj.AllPowerData);
       }
 
       // CurHistoryPos is set to the list count whether or not an entry was added, so after three
       // recorded steps it is 3, pointing one past the last entry.
-      GraphicObj.LanravanObj.GraphBaseObj.CurHistoryPos = GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Count;
+      GraphicObj.GraphBaseObj.CurHistoryPos = GraphicObj.GraphBaseObj.HistoryDataSources.Count;
 
-      var lcHistPos = GraphicObj.LanravanObj.GraphBaseObj.CurHistoryPos;
+      var lcHistPos = GraphicObj.GraphBaseObj.CurHistoryPos;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
@@ -640,7 +640,7 @@ namespace SolriNia.WPF.Graphic
         // down once the query subsets are set, so with 3 entries the result carries HistLen 2 and
         // HistMax 3.
         rtAllPowerResult.TempDataSource.HistLen = lcHistPos;
-        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Count;
+        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.GraphBaseObj.HistoryDataSources.Count;
 
       }
       else
@@ -660,7 +660,7 @@ namespace SolriNia.WPF.Graphic
 
       // The graph object stores a clone, so later edits to rtAllPowerResult in this method
       // (HistLen, query subsets) do not reach the stored copy.
-      GraphicObj.LanravanObj.GraphBaseObj.AllPowerData = rtAllPowerResult.Clone();
+      GraphicObj.GraphBaseObj.AllPowerData = rtAllPowerResult.Clone();
       SetContextMenuElements(lcColIndex, false);
 
       if (pmRowColumnIndex.ColumnIndex >= 0)
@@ -675,11 +675,11 @@ namespace SolriNia.WPF.Graphic
         {
           rtStarDimSubsetForDrillDownCol = new StarDimSubset { DimId = rtGraphDef.MoveColInOnIndex };
 
-          rtStarDimSubsetForDrillDownCol.Elements = new List<string>();
+          rtStarDimSubsetForDrillDownCol.SubsetElements = new List<StarSubsetElement>();
           foreach (var lcCol in rtAllPowerResult.StarDataset.ColElements)
           {
             {
-              rtStarDimSubsetForDrillDownCol.Elements.Add(lcCol.ID);
+              rtStarDimSubsetForDrillDownCol.SubsetElements.Add(new StarSubsetElement { DimId = rtStarDimSubsetForDrillDownCol.DimId, Element = lcCol, ElementId = lcCol.ID, SubsetElementSpec = EStarSubsetElementSpec.Itself });
             }
           }
         }
@@ -698,14 +698,14 @@ namespace SolriNia.WPF.Graphic
         {
           rtStarDimSubsetForDrillDownRow = new StarDimSubset { DimId = rtGraphDef.MoveRowInOnIndex };
 
-          rtStarDimSubsetForDrillDownRow.Elements = new List<string>();
+          rtStarDimSubsetForDrillDownRow.SubsetElements = new List<StarSubsetElement>();
           foreach (var lcRow in rtAllPowerResult.StarDataset.RowElements)
           {
             // Rows with an empty caption are left out of the row subset; column elements below are
             // all added without such a filter.
             if (lcRow.Caption != "")
             {
-              rtStarDimSubsetForDrillDownRow.Elements.Add(lcRow.ID);
+              rtStarDimSubsetForDrillDownRow.SubsetElements.Add(new StarSubsetElement { DimId = rtStarDimSubsetForDrillDownRow.DimId, Element = lcRow, ElementId = lcRow.ID, SubsetElementSpec = EStarSubsetElementSpec.Itself });
             }
           }
         }
@@ -736,7 +736,7 @@ namespace SolriNia.WPF.Graphic
         }
       }
 
-      GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
+      GraphicObj.GraphBaseObj.GraphDef = rtGraphDef;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
@@ -831,7 +831,7 @@ namespace SolriNia.WPF.Graphic
       // that guard with RowIndex >= 0, except MoveSlicerElementToAxis, which forces 0.
       StarElement lcDestElement = rtAllPowerResult.StarDataset.Rows[lcRowIndex].Element;
 
-      var lcDestStarDimId = lcDestElement.TempSmallDimID;
+      var lcDestStarDimId = lcDestElement.Dim.DimId;
       var lcSourceElement = rtAllPowerResult.TempDataSource.Element;
 
       StarSourcePosSpec.QuickInitStarSourcePosSpecStatus TempInitStarSourcePosSpecStatus = StarSourcePosSpec.QuickInitStarSourcePosSpecStatus.Clicked;
@@ -858,24 +858,24 @@ namespace SolriNia.WPF.Graphic
       // RowDimIDs must be non-empty in the new result; its first entry is forced to the clicked
       // row element's dimension.
       rtAllPowerResult.StarDataset.RowDimIDs[0] = lcDestStarDimId;
-      GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
+      GraphicObj.GraphBaseObj.GraphDef = rtGraphDef;
 
       // die History-Datei für Rückwärtsnavigation
 
       if (AllowDrillDown)
       {
-        GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Add(GraphicObj.LanravanObj.GraphBaseObj.DataSource);
-        GraphicObj.LanravanObj.GraphBaseObj.HistoryAllPowerResults.Add(GraphicObj.LanravanObj.GraphBaseObj.AllPowerData);
+        GraphicObj.GraphBaseObj.HistoryDataSources.Add(GraphicObj.GraphBaseObj.DataSource);
+        GraphicObj.GraphBaseObj.HistoryAllPowerResults.Add(GraphicObj.GraphBaseObj.AllPowerData);
       }
 
-      GraphicObj.LanravanObj.GraphBaseObj.CurHistoryPos = GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Count;
+      GraphicObj.GraphBaseObj.CurHistoryPos = GraphicObj.GraphBaseObj.HistoryDataSources.Count;
 
-      var lcHistPos = GraphicObj.LanravanObj.GraphBaseObj.CurHistoryPos;
+      var lcHistPos = GraphicObj.GraphBaseObj.CurHistoryPos;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
         rtAllPowerResult.TempDataSource.HistLen = lcHistPos;
-        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Count;
+        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.GraphBaseObj.HistoryDataSources.Count;
 
       }
       else
@@ -899,7 +899,7 @@ namespace SolriNia.WPF.Graphic
 
       // Cloned before the row/column subset and HistLen adjustments below, so those adjustments
       // affect only the live result.
-      GraphicObj.LanravanObj.GraphBaseObj.AllPowerData = rtAllPowerResult.Clone();
+      GraphicObj.GraphBaseObj.AllPowerData = rtAllPowerResult.Clone();
       SetContextMenuElements(lcRowIndex);
 
 
@@ -915,12 +915,12 @@ namespace SolriNia.WPF.Graphic
         {
           rtStarDimSubsetForDrillDownRow = new StarDimSubset { DimId = rtGraphDef.MoveRowInOnIndex };
 
-          rtStarDimSubsetForDrillDownRow.Elements = new List<string>();
+          rtStarDimSubsetForDrillDownRow.SubsetElements = new List<StarSubsetElement>();
           foreach (var lcRow in rtAllPowerResult.StarDataset.RowElements)
           {
             if (lcRow.Caption != "")
             {
-              rtStarDimSubsetForDrillDownRow.Elements.Add(lcRow.ID);
+              rtStarDimSubsetForDrillDownRow.SubsetElements.Add(new StarSubsetElement { DimId = rtStarDimSubsetForDrillDownRow.DimId, Element = lcRow, ElementId = lcRow.ID, SubsetElementSpec = EStarSubsetElementSpec.Itself });
             }
           }
         }
@@ -941,11 +941,11 @@ namespace SolriNia.WPF.Graphic
         {
           rtStarDimSubsetForDrillDownCol = new StarDimSubset { DimId = rtGraphDef.MoveColInOnIndex };
 
-          rtStarDimSubsetForDrillDownCol.Elements = new List<string>();
+          rtStarDimSubsetForDrillDownCol.SubsetElements = new List<StarSubsetElement>();
           foreach (var lcCol in rtAllPowerResult.StarDataset.ColElements)
           {
             {
-              rtStarDimSubsetForDrillDownCol.Elements.Add(lcCol.ID);
+              rtStarDimSubsetForDrillDownCol.SubsetElements.Add(new StarSubsetElement { DimId = rtStarDimSubsetForDrillDownCol.DimId, Element = lcCol, ElementId = lcCol.ID, SubsetElementSpec = EStarSubsetElementSpec.Itself });
             }
           }
         }
@@ -976,7 +976,7 @@ namespace SolriNia.WPF.Graphic
         }
       }
 
-      GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
+      GraphicObj.GraphBaseObj.GraphDef = rtGraphDef;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
@@ -1035,7 +1035,7 @@ namespace SolriNia.WPF.Graphic
               &&
               (ChartType == EChartType.eScatter || ChartType == EChartType.eScatterJoin || ChartType == EChartType.eScatterJoinStraight))
           {
-            rtStarDimSubsetForDrillDownCol.Elements = rtQueryHelper.StarDimSubsetForCol.Elements;
+            rtStarDimSubsetForDrillDownCol.SubsetElements = rtQueryHelper.StarDimSubsetForCol.SubsetElements;
           }
         }
 
