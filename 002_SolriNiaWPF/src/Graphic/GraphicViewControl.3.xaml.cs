@@ -622,17 +622,14 @@ namespace SolriNia.WPF.Graphic
       {
         // History is appended only when AllowDrillDown is true, but because that getter clears
         // BlockedAllowDrilldown, this read also consumes a pending block.
-        GraphicObj.GraphBaseObj.HistoryDataSources.Add(GraphicObj.GraphBaseObj.DataSource);
-        // HistoryDataSources and HistoryAllPowerResults are appended together so that the same
-        // index refers to the same navigation step in both lists.
-        GraphicObj.GraphBaseObj.HistoryAllPowerResults.Add(GraphicObj.GraphBaseObj.AllPowerData);
+        StarNavigationUtilities.AddHistory(GraphicObj.StarObj, pmDrillType);
       }
 
-      // CurHistoryPos is set to the list count whether or not an entry was added, so after three
+      // ActualHistoryIndex is set to the history count whether or not an entry was added, so after three
       // recorded steps it is 3, pointing one past the last entry.
-      GraphicObj.GraphBaseObj.CurHistoryPos = GraphicObj.GraphBaseObj.HistoryDataSources.Count;
+      GraphicObj.StarObj.Histories.ActualHistoryIndex = GraphicObj.StarObj.Histories.Count;
 
-      var lcHistPos = GraphicObj.GraphBaseObj.CurHistoryPos;
+      var lcHistPos = GraphicObj.StarObj.Histories.ActualHistoryIndex;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
@@ -640,7 +637,7 @@ namespace SolriNia.WPF.Graphic
         // down once the query subsets are set, so with 3 entries the result carries HistLen 2 and
         // HistMax 3.
         rtAllPowerResult.TempDataSource.HistLen = lcHistPos;
-        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.GraphBaseObj.HistoryDataSources.Count;
+        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.StarObj.Histories.Count;
 
       }
       else
@@ -660,7 +657,7 @@ namespace SolriNia.WPF.Graphic
 
       // The graph object stores a clone, so later edits to rtAllPowerResult in this method
       // (HistLen, query subsets) do not reach the stored copy.
-      GraphicObj.GraphBaseObj.AllPowerData = rtAllPowerResult.Clone();
+      GraphicObj.AllPowerData = rtAllPowerResult.Clone();
       SetContextMenuElements(lcColIndex, false);
 
       if (pmRowColumnIndex.ColumnIndex >= 0)
@@ -864,18 +861,17 @@ namespace SolriNia.WPF.Graphic
 
       if (AllowDrillDown)
       {
-        GraphicObj.GraphBaseObj.HistoryDataSources.Add(GraphicObj.GraphBaseObj.DataSource);
-        GraphicObj.GraphBaseObj.HistoryAllPowerResults.Add(GraphicObj.GraphBaseObj.AllPowerData);
-      }
+        StarNavigationUtilities.AddHistory(GraphicObj.StarObj, pmDrillType);
+              }
 
-      GraphicObj.GraphBaseObj.CurHistoryPos = GraphicObj.GraphBaseObj.HistoryDataSources.Count;
+      GraphicObj.StarObj.Histories.ActualHistoryIndex = GraphicObj.StarObj.Histories.Count;
 
-      var lcHistPos = GraphicObj.GraphBaseObj.CurHistoryPos;
+      var lcHistPos = GraphicObj.StarObj.Histories.ActualHistoryIndex;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
         rtAllPowerResult.TempDataSource.HistLen = lcHistPos;
-        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.GraphBaseObj.HistoryDataSources.Count;
+        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.StarObj.Histories.Count;
 
       }
       else
@@ -899,7 +895,7 @@ namespace SolriNia.WPF.Graphic
 
       // Cloned before the row/column subset and HistLen adjustments below, so those adjustments
       // affect only the live result.
-      GraphicObj.GraphBaseObj.AllPowerData = rtAllPowerResult.Clone();
+      GraphicObj.AllPowerData = rtAllPowerResult.Clone();
       SetContextMenuElements(lcRowIndex);
 
 
