@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
+using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Map;
 using SolriNia.WPF.Result;
@@ -589,14 +590,16 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
         string actualAllPowerId = "", IResultViewControl resultViewControlIn = null, bool indicateChange = true)
     {
         MandatoryHelper.CheckForNull(pmStarElement, nameof(pmStarElement));
+        // The element belongs to the cube of the result it is changed in.
+        var elementCube = rtWcfConnector.StarHelper.GetStarCube((resultViewControlIn ?? GetResultView(actualAllPowerId))?.ActualAllPowerResult);
         // Returns at once when no stored element preset matches a dimension of this cube.
         // HasPreSettings also reloads the preset list used below.
-        if (!HasPreSettings(pmStarElement.Cube))
+        if (!HasPreSettings(elementCube))
         {
             await Task.CompletedTask;
             return;
         }
-        foreach (var dim in pmStarElement.Cube.Dims)
+        foreach (var dim in elementCube.Dims)
         {
             var viewnodeId = GetPreSettingViewnodeId(dim.DimId);
             if (!string.IsNullOrEmpty(viewnodeId))
@@ -605,13 +608,13 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                 // itself, same database and master; any other dimension uses its first AllPower
                 // id, so AllPowerIds must not be empty.
                 var allPowerId = !string.IsNullOrEmpty(actualAllPowerId) &&
-                                 dim.DimId.DatabaseId == pmStarElement.Cube.DatabaseId &&
-                                 dim.DimId.MasterId == pmStarElement.Cube.CubeMasterId
+                                 dim.DimId.DatabaseId == elementCube.CubeId.DatabaseCaption &&
+                                 dim.DimId.MasterId == elementCube.CubeId.ID
                     ? actualAllPowerId
                     : dim.AllPowerIds[0];
                 // The current slicer member is saved before the preset is applied and restored
                 // after the loop body ("set the original slicer preset again").
-                var currentViewnodeId = PresAppearance.GetDisplayMemberX(pmStarElement, allPowerId);
+                var currentViewnodeId = GetDisplayMemberX(pmStarElement, allPowerId);
                 var j = await DataService.GetDataForMetaTaskAsync(null, viewnodeId, "", allPowerId, 0, 0, null,
                     pmStarElement);
                 if (j != null)
@@ -621,21 +624,21 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                     // No members for the preset means this dimension is skipped, which also skips
                     // the restore step below.
                     if (memberArray.Length <= 0) continue;
-                    switch (pmStarElement)
+                    switch (pmStarElement.Dim)
                     {
                         case StarDim starDim:
                         {
                             var value = (object[]) StaticHelpers.PropertyHelper.GetPropValue(memberArray[0], "Value");
                             dynamic dynValue = value[0];
                             dynamic starDimOld =
-                                pmStarElement.Cube.Dims.FirstOrDefault(t => t.DimId.Equals(starDim.DimId));
+                                elementCube.Dims.FirstOrDefault(t => t.DimId.Equals(starDim.DimId));
                             if (starDimOld != null)
                             {
                                 // A preset view node of "0" clears the slicer member instead of
                                 // naming one.
                                 if (viewnodeId.Equals("0"))
                                 {
-                                    starDimOld.DisplayMemberXOfSlicer = null;
+                                    starDimOld.ActualElementID = null;
                                 }
                                 else
                                 {
@@ -643,11 +646,11 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                                     // clear the slicer rather than being stored as a member.
                                     if (string.IsNullOrEmpty(dynValue.Name) || dynValue.Name == "timeline" || dynValue.Name == "senseless")
                                     {
-                                        starDimOld.DisplayMemberXOfSlicer = null;
+                                        starDimOld.ActualElementID = null;
                                     }
                                     else
                                     {
-                                        starDimOld.DisplayMemberXOfSlicer = dynValue.Name;
+                                        starDimOld.ActualElementID = dynValue.Name;
                                     }
                                 }
 
@@ -655,7 +658,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                             }
                             else
                             {
-                                this.CtlResult.PortalInformation("Notify", "ElementPreSettingMissing");
+                                await CtlToolBar.DialogService.ShowInfoDialogAsync("ElementPreSettingMissing".GetLocalized(), "OK", "Notify".GetLocalized());
                             }
                             break;
                         }
@@ -664,29 +667,29 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                             var value = (object[]) StaticHelpers.PropertyHelper.GetPropValue(memberArray[0], "Value");
                             dynamic dynValue = value[0];
                             // Looked up by the element's own DimId among the cube's dimensions.
-                            dynamic starTimeline = pmStarElement.Cube.Dims.FirstOrDefault(t => t.DimId.Equals(pmStarElement.DimId));
+                            dynamic starTimeline = elementCube.Dims.FirstOrDefault(t => t.DimId.Equals(pmStarElement.Dim.DimId));
                             if (starTimeline != null)
                             {
                                 if (viewnodeId.Equals("0"))
                                 {
-                                    starTimeline.DisplayMemberXOfSlicer = null;
+                                    starTimeline.ActualElementID = null;
                                 }
                                 else
                                 {
                                     if (string.IsNullOrEmpty(dynValue.Name) || dynValue.Name == "timeline" || dynValue.Name == "senseless")
                                     {
-                                        starTimeline.DisplayMemberXOfSlicer = null;
+                                        starTimeline.ActualElementID = null;
                                     }
                                     else
                                     {
-                                        starTimeline.DisplayMemberXOfSlicer = dynValue.Name;
+                                        starTimeline.ActualElementID = dynValue.Name;
                                     }
                                 }
                                 changeStarElement = starTimeline;
                             }
                             else
                             {
-                                this.CtlResult.PortalInformation("Notify", "ElementPreSettingMissing");
+                                await CtlToolBar.DialogService.ShowInfoDialogAsync("ElementPreSettingMissing".GetLocalized(), "OK", "Notify".GetLocalized());
                             }
                             break;
                         }
@@ -699,20 +702,20 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                         {
                             foreach (var resultVC in Context.ResultViewControls)
                             {
-                                var starElement = resultVC.StarDataset.Cube.Dims.FirstOrDefault(t => t.DimId.Equals(changeStarElement.DimId));
+                                var starElement = rtWcfConnector.StarHelper.GetStarCube(resultVC.ActualAllPowerResult)?.Dims.FirstOrDefault(t => t.DimId.Equals(changeStarElement.DimId));
                                 if (starElement == null) continue;
                                 // In sync-only mode the triggering control itself is skipped; only
                                 // the synchronized ones change.
-                                if (changeOnlySyncSlicerIn && resultVC.MingiNo == resultViewControlIn?.MingiNo) continue;
+                                if (changeOnlySyncSlicerIn && resultVC.Guid == resultViewControlIn?.Guid) continue;
                                 // A control is updated when its cube shares a non-empty SyncJobId
                                 // with the trigger's cube, or when no trigger control is given and
                                 // the cube syncs with the current dataset's AllPower, or when it
                                 // is the trigger control itself.
-                                if (!string.IsNullOrEmpty(cube.SyncJobId) && cube.SyncJobId == resultViewControlIn?.StarDataset.Cube.SyncJobId || StarDatasetHelper.SyncWithOtherAllPowers(cube, StarDatasetHelper.ActualStarDataset.AllPower) && resultViewControlIn == null || resultVC.MingiNo == resultViewControlIn?.MingiNo)
+                                if (!string.IsNullOrEmpty(cube.SyncJobId) && cube.SyncJobId == resultViewControlIn?.ActualAllPowerResult.StarDataset.Cube.SyncJobId || StarDatasetHelper.SyncWithOtherAllPowers(cube, StarDatasetHelper.ActualStarDataset.AllPower) && resultViewControlIn == null || resultVC.Guid == resultViewControlIn?.Guid)
                                 {
                                     // Controls on the same cube as the element get the caller's
                                     // AllPower id; others keep their own.
-                                    var allPowerIdNew = resultVC.StarDataset.Cube.CubeMasterId.Equals(pmStarElement.Cube.CubeMasterId) && resultVC.StarDataset.Cube.DatabaseId.Equals(pmStarElement.Cube.DatabaseId) ? actualAllPowerId : resultVC.StarDataset.AllPower.AllPowerId;
+                                    var allPowerIdNew = resultVC.ActualAllPowerResult.StarDataset.CubeID.Equals(elementCube.CubeId.ID) && resultVC.ActualAllPowerResult.StarDataset.DatabaseName.Equals(elementCube.CubeId.DatabaseCaption) ? actualAllPowerId : resultVC.ActualAllPowerResult.ActiveAllPowerControlID;
                                     switch (starElement)
                                     {
                                         case StarDim starDim:
@@ -723,13 +726,13 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                                                     // changeToScreen returning false leaves the
                                                     // control's slicer member unchanged.
                                                     if (!changeToScreen(resultVC, starDim, null, allPowerIdNew, indicateChange)) break;
-                                                    starDim.DisplayMemberXOfSlicer = null;
+                                                    starDim.ActualElementID = null;
                                                     break;
                                                 }
                                                 case StarTimeline starTimeline:
                                                 {
                                                     if (!changeToScreen(resultVC, starDim, starTimeline, allPowerIdNew, indicateChange)) break;
-                                                    starDim.DisplayMemberXOfSlicer = starTimeline.DisplayMemberXOfSlicer;
+                                                    starDim.ActualElementID = starTimeline.ActualElementID;
                                                     break;
                                                 }
                                             }
@@ -741,13 +744,13 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                                                 case StarDim oDim:
                                                 {
                                                     if (!changeToScreen(resultVC, oDim, starTimeline, allPowerIdNew, indicateChange)) break;
-                                                    starTimeline.DisplayMemberXOfSlicer = null;
+                                                    starTimeline.ActualElementID = null;
                                                     break;
                                                 }
                                                 case StarTimeline _:
                                                 {
                                                     if (!changeToScreen(resultVC, null, starTimeline, allPowerIdNew, indicateChange)) break;
-                                                    starTimeline.DisplayMemberXOfSlicer = null;
+                                                    starTimeline.ActualElementID = null;
                                                     break;
                                                 }
                                             }
@@ -761,7 +764,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                 }
 
                 //wieder die ursprüngliche Slicervorgabe setzen
-                var dimOld = pmStarElement.Cube.Dims.FirstOrDefault(t => t.DimId.Equals(dim.DimId));
+                var dimOld = elementCube.Dims.FirstOrDefault(t => t.DimId.Equals(dim.DimId));
                 if (dimOld != null)
                 {
                     // Timeline dimensions restore through the cube's TimelineDim, not the matched
@@ -771,17 +774,17 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                         case DimType.NormalDim:
                         case DimType.Entity:
                         case DimType.Predict:
-                            dimOld.DisplayMemberXOfSlicer = currentViewnodeId;
+                            dimOld.ActualElementID = currentViewnodeId;
                             break;
                         case DimType.Timeline:
-                            pmStarElement.Cube.TimelineDim.DisplayMemberXOfSlicer = currentViewnodeId;
+                            elementCube.TimelineDim.ActualElementID = currentViewnodeId;
                             break;
                     }
                 }
             }
             else
             {
-                var currentViewnodeId = PresAppearance.GetDisplayMemberX(pmStarElement, actualAllPowerId);
+                var currentViewnodeId = GetDisplayMemberX(pmStarElement, actualAllPowerId);
                 if (string.IsNullOrEmpty(currentViewnodeId))
                 {
                     // With no current member, the notice appears only when the first timeline
@@ -791,13 +794,23 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                             t.DimType == DimType.Timeline))
                         .RelatedViewNodeIdKeyFigure.Equals("0"))
                     {
-                        MessageBoxHelper.AtlasInformation("Notify", "ElementsHavePresetting");
+                        await CtlToolBar.DialogService.ShowInfoDialogAsync("ElementsHavePresetting".GetLocalized(), "OK", "Notify".GetLocalized());
                     }
                 }
             }
         }
 
         await Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// The id of the slicer element that the result with the given AllPower id shows for the
+    /// element's dimension; null when that result has no slicer on the dimension.
+    /// </summary>
+    private string GetDisplayMemberX(StarElement pmStarElement, string pmAllPowerId)
+    {
+        var slicers = GetResultView(pmAllPowerId)?.ActualAllPowerResult?.StarDataset?.Slicers;
+        return slicers?.FirstOrDefault(t => t.Dim?.DimId?.Equals(pmStarElement.Dim?.DimId) == true)?.ID;
     }
 
     /// <summary>
