@@ -700,7 +700,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                         //in allen synchronisierten ResultViewControlns den gleichen Slicer anzeigen
                         foreach (var cube in pmStarElement.AllPower.Cubes)
                         {
-                            foreach (var resultVC in Context.ResultViewControls)
+                            foreach (var resultVC in ResultViewControls)
                             {
                                 var starElement = rtWcfConnector.StarHelper.GetStarCube(resultVC.ActualAllPowerResult)?.Dims.FirstOrDefault(t => t.DimId.Equals(changeStarElement.DimId));
                                 if (starElement == null) continue;
@@ -802,6 +802,14 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
 
         await Task.CompletedTask;
     }
+
+    /// <summary>
+    /// The result views the document shows: the single one, or each one in a multi-document grid.
+    /// </summary>
+    private IEnumerable<IResultViewControl> ResultViewControls =>
+        CtlResult.Content is Grid grid
+            ? grid.Children.OfType<IResultViewControl>()
+            : CtlResult.Content is IResultViewControl single ? new[] { single } : Enumerable.Empty<IResultViewControl>();
 
     /// <summary>
     /// The id of the slicer element that the result with the given AllPower id shows for the
