@@ -284,7 +284,7 @@ namespace SolriNia.WPF.Helpers
       /// Lists every EAnalysisPeriodOptions name in declaration order, so the item index equals the
       /// enum value and SelectedIndex can be set from the cast.
       /// </summary>
-      internal static void FillAnalysisItemsLocalized(StarAnalysisOptions.EPLanravanPeriodOption pmAnalysisPeriodOptions, ComboBox pmComboBox, int movingCountIn)
+      internal static void FillAnalysisItemsLocalized(StarAnalysisOptions.EPLanravanPeriodOption pmAnalysisPeriodOptions, ComboBox pmComboBox, int movingCountIn = 0)
       {
          try
          {
