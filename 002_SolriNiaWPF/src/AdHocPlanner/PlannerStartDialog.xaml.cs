@@ -32,6 +32,15 @@ namespace SolriNia.WPF.AdHocPlanner
         private readonly double oldabsval = 0.0;
         private readonly bool onlyrel = false;
 
+        public PlannerStartDialog(StarCube pmAktCube, PlannerStartInfos pmPlannerStartInfos, IStarHelper pmStarHelper)
+        {
+            InitializeComponent();
+            aktCube = pmAktCube;
+            plannerStartInfosIn = pmPlannerStartInfos;
+            starHelper = pmStarHelper;
+            FillcmbDataset();
+        }
+
         #endregion .ctor und Felder
 
         #region Properties
