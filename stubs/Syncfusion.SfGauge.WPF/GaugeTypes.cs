@@ -92,6 +92,8 @@ namespace Syncfusion.UI.Xaml.Gauges
         public double Maximum { get => (double)GetValue(MaximumProperty); set => SetValue(MaximumProperty, value); }
         public static readonly DependencyProperty IntervalProperty = DependencyProperty.Register(nameof(Interval), typeof(double), typeof(LinearScale), new PropertyMetadata(10d));
         public double Interval { get => (double)GetValue(IntervalProperty); set => SetValue(IntervalProperty, value); }
+        public static readonly DependencyProperty MinorTicksPerIntervalProperty = DependencyProperty.Register(nameof(MinorTicksPerInterval), typeof(int), typeof(LinearScale), new PropertyMetadata(0));
+        public int MinorTicksPerInterval { get => (int)GetValue(MinorTicksPerIntervalProperty); set => SetValue(MinorTicksPerIntervalProperty, value); }
         public static readonly DependencyProperty ScaleBarSizeProperty = DependencyProperty.Register(nameof(ScaleBarSize), typeof(double), typeof(LinearScale), new PropertyMetadata(10d));
         public double ScaleBarSize { get => (double)GetValue(ScaleBarSizeProperty); set => SetValue(ScaleBarSizeProperty, value); }
 

@@ -17,6 +17,22 @@ namespace Syncfusion.Windows.Controls.Layout
     /// <summary>An accordion stand-in: a selector of headered items.</summary>
     public class SfAccordion : System.Windows.Controls.Primitives.Selector, System.IDisposable
     {
+        /// <summary>Raised after the selection changed: Remove for each item closed, Add for each item opened.</summary>
+        public event System.Collections.Specialized.NotifyCollectionChangedEventHandler SelectedItemsChanged;
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            if (e.RemovedItems.Count > 0)
+            {
+                SelectedItemsChanged?.Invoke(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Remove, e.RemovedItems));
+            }
+            if (e.AddedItems.Count > 0)
+            {
+                SelectedItemsChanged?.Invoke(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Add, e.AddedItems));
+            }
+        }
+
         public void Dispose()
         {
         }
