@@ -477,7 +477,7 @@ namespace SolriNia.WPF.Helpers
       /// <summary>
       /// pmIsCol chooses whether the column or the row sort flags determine the selection.
       /// </summary>
-      public static void FillSortItemsLocalized(List<StarAnalysisOptions.EPLanravanDataOption> pmDataOptions, ComboBox pmCombo, bool pmIsCol)
+      public static void FillSortItemsLocalized(List<StarAnalysisOptions.EPLanravanDataOption> pmDataOptions, ComboBox pmCombo, bool pmIsCol = false)
       {
          if (pmCombo.Items != null)
          {

@@ -384,6 +384,8 @@ namespace Syncfusion.Windows.Controls.Grid
         public void Add(GridRangeInfo range) => Ranges.Add(range);
 
         public void Clear() => Ranges.Clear();
+
+        public void Clear(bool setCurrent) => Ranges.Clear();
     }
 
     /// <summary>The options of a grid model.</summary>
