@@ -17,8 +17,8 @@ namespace Syncfusion.UI.Xaml.SunburstChart
         public string ValueMemberPath { get => (string)GetValue(ValueMemberPathProperty); set => SetValue(ValueMemberPathProperty, value); }
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(nameof(Header), typeof(object), typeof(SfSunburstChart), new PropertyMetadata(null));
         public object Header { get => (object)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
-        public static readonly DependencyProperty LegendProperty = DependencyProperty.Register(nameof(Legend), typeof(object), typeof(SfSunburstChart), new PropertyMetadata(null));
-        public object Legend { get => (object)GetValue(LegendProperty); set => SetValue(LegendProperty, value); }
+        public static readonly DependencyProperty LegendProperty = DependencyProperty.Register(nameof(Legend), typeof(SunburstLegend), typeof(SfSunburstChart), new PropertyMetadata(null));
+        public SunburstLegend Legend { get => (SunburstLegend)GetValue(LegendProperty); set => SetValue(LegendProperty, value); }
         public static readonly DependencyProperty PaletteProperty = DependencyProperty.Register(nameof(Palette), typeof(SunburstColorPalette), typeof(SfSunburstChart), new PropertyMetadata(SunburstColorPalette.Metro));
         public SunburstColorPalette Palette { get => (SunburstColorPalette)GetValue(PaletteProperty); set => SetValue(PaletteProperty, value); }
         public static readonly DependencyProperty ColorModelProperty = DependencyProperty.Register(nameof(ColorModel), typeof(SunburstColorModel), typeof(SfSunburstChart), new PropertyMetadata(null));
