@@ -61,11 +61,11 @@ public sealed partial class GraphicToolBox : IDisposable
 		}
 		if (pmAllPowerResult.StarDataset?.CubeName != null)
 		{
-			CtlQueryToolBar.Init(pmDocumentViewControl, pmResultViewControl, blnIsGraphicQueryToolbar: true, pmAllPowerResult.StarDataset.CubeName);
+			CtlQueryToolBar.Init(pmDocumentViewControl, pmResultViewControl, pmShowPivotButton: true, pmAllPowerResult.StarDataset.CubeName);
 		}
 		else
 		{
-			CtlQueryToolBar.Init(pmDocumentViewControl, pmResultViewControl, blnIsGraphicQueryToolbar: true, "");
+			CtlQueryToolBar.Init(pmDocumentViewControl, pmResultViewControl, pmShowPivotButton: true, "");
 		}
 		// The cast gives null when the resolved connector is not a WcfConnector, and the
 		// dereferences below would then throw.
@@ -74,12 +74,12 @@ public sealed partial class GraphicToolBox : IDisposable
 		// A result whose pivot query is cached keeps the pivot button disabled.
 		if (pmParentViewControl.ActualAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.PivotQueryCached))
 		{
-			CtlQueryToolBar.EnableOrDisablePivot(blnEnable: false);
+			CtlQueryToolBar.EnableOrDisablePivot(value: false);
 		}
 		// Whether the designer button is enabled depends on the user's rights for this theme, yet
 		// the button is always shown.
 		CtlQueryToolBar.EnableOrDisableUltimateDesigner(UserInfosAcessHelper.AllowChangingDocProps(pmDocumentViewControl.LanravanTheme, _wcfConnector.ExtendedUserInfos.UserInfos));
-		CtlQueryToolBar.VisibleUltimateDesigner(blnVisible: true);
+		CtlQueryToolBar.VisibleUltimateDesigner(pmValue: true);
 		Brush brush = StyleHelper.ApplyAppGuiAppearances(foreground: false, "AdhocDocumentStyle");
 		// The theme brush may be null, in which case the default background stays.
 		if (brush != null)
