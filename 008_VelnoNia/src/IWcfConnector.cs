@@ -72,6 +72,7 @@ namespace VelnoNia
         Task<AllPowerResult> GetAllPowerResultByServerActionAsync(ServerAction pmServeraction, CancellationToken token = default(CancellationToken), string pmAllPowerResultInstanceId = "");
 
         Task<List<AllPowerResult>> GetAllPowerResultByServerActionListAsync(ServerAction pmServeraction, CancellationToken token = default(CancellationToken));
+        Task<string> GetDashboardExportByAllPowerResultList(List<AllPowerResult> pmAllPowerResultList, CancellationToken token, ELanravanThemeItemType pmType);
 
         StarSubset CallGetPdfSubsetElements(StarDim starDimIn, PresItemInfos itemInfos);
 

@@ -12,6 +12,9 @@ using CalvoVia.Server;
 using CalvoVia.SerialPdf;
 using CalvoVia.Themes;
 using System;
+using System.Linq;
+using System.Threading;
+using CalvoVia.AllPower;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection.Metadata;
@@ -515,6 +518,23 @@ namespace PrinoVia
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Sends the results as one export action in the given theme and returns the server's export text; cancellation
+        /// throws, other errors are logged and give an empty string.
+        /// </summary>
+        public async Task<string> GetDashboardExportByAllPowerResultList(List<AllPowerResult> pmAllPowerResultList, CancellationToken token, ELanravanThemeItemType pmType)
+        {
+            var lcServerAction = new ServerAction
+            {
+                ActionType = EActionType.Export,
+                ResType = pmType,
+                SaveList = pmAllPowerResultList.Select(r => new RecalcStarAllPower { RecalcType = RecalcStarAllPower.ERecalcStarAllPower.Recalc, DataSource = r.TempDataSource, ObjectUid = r.ActiveAllPowerControlID }).ToList()
+            };
+            token.ThrowIfCancellationRequested();
+            var lcServerData = await CallExecuteServerActionAsync(lcServerAction).WithCancellation(token);
+            return lcServerData?.StringResult ?? "";
         }
 
         /// <summary>

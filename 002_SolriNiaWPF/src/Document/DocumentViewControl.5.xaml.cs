@@ -579,6 +579,8 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
         }
     }
 
+    // second copy of DocumentViewControl.ChangeSlicerAsync: the copy in DocumentViewControl.6.xaml.cs is kept
+#if SECOND_COPY
     /// <summary>
     /// Setzt bei aktivierter Serienelemente-Vorgabe den Slicer auf die entsprechende Slicervorgabe und versorgt die neuen Choose-Elemente-Äste mit Daten. Alle synchronisierten Choose-Elemente-Äste erhalten die gleiche Slicervorgabe.
     /// </summary>
@@ -802,24 +804,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
 
         await Task.CompletedTask;
     }
-
-    /// <summary>
-    /// The result views the document shows: the single one, or each one in a multi-document grid.
-    /// </summary>
-    private IEnumerable<IResultViewControl> ResultViewControls =>
-        CtlResult.Content is Grid grid
-            ? grid.Children.OfType<IResultViewControl>()
-            : CtlResult.Content is IResultViewControl single ? new[] { single } : Enumerable.Empty<IResultViewControl>();
-
-    /// <summary>
-    /// The id of the slicer element that the result with the given AllPower id shows for the
-    /// element's dimension; null when that result has no slicer on the dimension.
-    /// </summary>
-    private string GetDisplayMemberX(StarElement pmStarElement, string pmAllPowerId)
-    {
-        var slicers = GetResultView(pmAllPowerId)?.ActualAllPowerResult?.StarDataset?.Slicers;
-        return slicers?.FirstOrDefault(t => t.Dim?.DimId?.Equals(pmStarElement.Dim?.DimId) == true)?.ID;
-    }
+#endif
 
     /// <summary>
     /// Reloads the ad hoc config each call and refreshes usePreSettingsOnOpening and the preset

@@ -67,7 +67,7 @@ namespace SolriNia.WPF.Document
         /// <summary>
         /// Does nothing when pmStarElement is null.
         /// </summary>
-        public async Task ChangeSlicerAsync(StarElement pmStarElement, bool indicateChange = true, IResultViewControl resultViewControlIn = null, string actualAllPowerId = null, bool changeOnlySyncSlicerIn = false)
+        public async Task ChangeSlicerAsync(StarElement pmStarElement, bool changeOnlySyncSlicerIn, string actualAllPowerId = "", IResultViewControl resultViewControlIn = null, bool indicateChange = true)
         {
             if (pmStarElement != null)
             {

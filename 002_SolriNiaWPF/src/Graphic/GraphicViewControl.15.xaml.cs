@@ -350,6 +350,8 @@ namespace SolriNia.WPF.Graphic
 
     public partial class GraphicViewControl
     {
+        // not joined: OnPreloadAsync names a query model (UID, QueryAide, AllPowerDef, Liste, QueryRequestMemberToken, IssueReporter) that no part of the program holds, and nothing calls it
+#if UNJOINED_QUERY_MODEL
         /// <summary>
         /// Binds every horizontal-axis reference of each graph to the element values selected in
         /// the query result before drawing. It also fills UID, and the related definition fields,
@@ -509,6 +511,7 @@ namespace SolriNia.WPF.Graphic
             // callbacks have necessarily finished.
             return lvDoWork;
         }
+#endif
     }
 
     #endregion private GraphicViewControl

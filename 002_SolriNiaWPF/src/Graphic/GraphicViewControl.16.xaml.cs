@@ -14,7 +14,6 @@ using VelnoNia.CtrlInterfaces;
 using VelnoNia.PresInterfaces;
 using PrinoVia;
 using PrinoVia.Helpers;
-using PrinoVia.Providers.Helpers;
 using CalvoVia.AllPower;
 using CalvoVia.MetaInfos;
 using Syncfusion.UI.Xaml.Charts;

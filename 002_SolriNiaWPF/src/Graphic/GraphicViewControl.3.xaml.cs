@@ -73,7 +73,7 @@ namespace SolriNia.WPF.Graphic
             var lcDestStarElement = await rtStarHelper.GetElementFromCaption(lcStarDim, rtAllPowerResult.StarDataset.Cols[0].Caption);
             if (lcDestStarElement != null)
             {
-              await MoveSlicerElementToAxis(lcStarElement, lcDestStarElement, true);
+              await ProcDrillForSlicerMemberToAxis(lcDestStarElement, lcStarElement, true);
             }
           }
           else
@@ -90,7 +90,7 @@ namespace SolriNia.WPF.Graphic
               var lcDestStarElement = await rtStarHelper.GetElementFromCaptionKeyOrAlias(lcStarDim, rtAllPowerResult.StarDataset.Cols[lcIndexOfDestElement].Caption, rtGraphDef.RowKeyNr, rtGraphDef.RowAliasNr);
               if (lcDestStarElement != null)
               {
-                await MoveSlicerElementToAxis(lcStarElement, lcDestStarElement, true);
+                await ProcDrillForSlicerMemberToAxis(lcDestStarElement, lcStarElement, true);
               }
             }
           }
@@ -164,6 +164,8 @@ namespace SolriNia.WPF.Graphic
       RestoreLegendItems();
     }
 
+    // second copy of GraphicViewControl.MoveSlicerElementToAxis: its callers use ProcDrillForSlicerMemberToAxis of GraphicViewControl.16.xaml.cs, which is kept
+#if SECOND_COPY
     public async Task MoveSlicerElementToAxis(StarElement pmSlicerElement, StarElement pmDestElement, bool pmIsCol)
     {
 
@@ -229,6 +231,7 @@ namespace SolriNia.WPF.Graphic
         Logger.Log(lcException);
       }
     }
+#endif
 
     private async void SvLegend_OnDrop(object sender, DragEventArgs e)
     {
@@ -268,7 +271,7 @@ namespace SolriNia.WPF.Graphic
 
           if (lcColOrRowElement != null && lcComparisonDragAndDrop)
           {
-            await MoveSlicerElementToAxis(lcDragDropStarElement, lcColOrRowElement, false);
+            await ProcDrillForSlicerMemberToAxis(lcColOrRowElement, lcDragDropStarElement, false);
             DocumentViewControl.CtlToolBar.UnsavedChanges = true;
           }
         }
@@ -576,6 +579,8 @@ namespace SolriNia.WPF.Graphic
       }
     }
 
+    // second copy of GraphicViewControl.ProcColumnDrill: the copy in GraphicViewControl.16.xaml.cs is kept
+#if SECOND_COPY
     private async Task ProcColumnDrill(RowColumnIndex pmRowColumnIndex, RecalcStarAllPower.ERecalcStarAllPower pmDrillType)
     {
       var lcMoveRowAllPower = new RecalcStarAllPower();
@@ -813,8 +818,11 @@ namespace SolriNia.WPF.Graphic
       }
 
     }
+#endif
 
 
+    // second copy of GraphicViewControl.ProcRowDrill: the copy in GraphicViewControl.16.xaml.cs is kept
+#if SECOND_COPY
     private async Task ProcRowDrill(RowColumnIndex pmRowColumnIndex, RecalcStarAllPower.ERecalcStarAllPower pmDrillType)
     {
       var lcMoveRowAllPower = new RecalcStarAllPower();
@@ -1055,6 +1063,7 @@ namespace SolriNia.WPF.Graphic
       }
 
     }
+#endif
 
 
     public async void DrillUpClick(object pmSender, RoutedEventArgs pmE)

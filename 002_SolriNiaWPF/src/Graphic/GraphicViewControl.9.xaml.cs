@@ -179,6 +179,8 @@ namespace SolriNia.WPF.Graphic
 			}
 		}
 
+		// not joined: AddSumSeriesToChart names a query model (AllPower, StarEntries, StarLayout, MDComponent, MemberKey) that no part of the program holds, and nothing calls it
+#if UNJOINED_QUERY_MODEL
 		/// <summary>
 		/// Rebuilds pmOcColumnDataModel as one summed row per result row, labelled with
 		/// pmFatherElementCaption. Entries that contain non-summable members in any layout
@@ -231,6 +233,7 @@ namespace SolriNia.WPF.Graphic
 
 			return true;
 		}
+#endif
 
 		private bool AddColumnSeries(ObservableCollection<ColumnDataModel> pmOcColumnDataModelIn, List<string> pmRowCaptions, int pmRow, int pmRowCount, int pmCompCount, bool pmIsCombinationChart, ColRowDefinition pmColRow, string pmRowsFormatString, ChartColorModel pmGenChartColorModel)
 		{

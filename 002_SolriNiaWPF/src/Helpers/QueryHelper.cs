@@ -402,6 +402,27 @@ namespace SolriNia.WPF.Helpers
         }
 
         /// <summary>
+        /// Takes the row member out of the row subsets of the data source (the result's own when none is given),
+        /// suppresses rows without data when asked, and recalculates the chart.
+        /// </summary>
+        public async Task<string> RecalcHideShowRow(GraphicViewControl pmGraphicViewControl, AllPowerResult pmAllPowerResult, string pmRowMemberId,
+            StarDataSource pmStarDataSource, string pmInstanceIdForMulti, bool pmHideIfNoDataRows)
+        {
+            var lcStarDataSource = pmStarDataSource ?? pmAllPowerResult.TempDataSource;
+            foreach (var lcSubset in lcStarDataSource.RowSubsets.Subsets)
+            {
+                lcSubset.SubsetElements.RemoveAll(lcElement => lcElement.ElementId == pmRowMemberId);
+            }
+            var lcDataOptions = lcStarDataSource.AnalysisOptions.DataOptions;
+            if (pmHideIfNoDataRows && !lcDataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.SuppressZeroRows))
+            {
+                lcDataOptions.Add(StarAnalysisOptions.EPLanravanDataOption.SuppressZeroRows);
+            }
+            var lcServerAction = CreateChangeGraphDefRecalcServerAction(pmAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.Recalc, lcStarDataSource);
+            return await ProcessServerActionAndUpdate(pmGraphicViewControl, lcServerAction, pmInstanceIdForMulti);
+        }
+
+        /// <summary>
         /// With no multi instance id the result goes to the main document slot. With one,
         /// pmGraphDef is copied onto the result and the change is always marked, whatever
         /// pmDoIndicateChange says.

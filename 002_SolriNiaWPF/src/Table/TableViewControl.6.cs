@@ -131,8 +131,7 @@ namespace SolriNia.WPF.Table
 
                     Logger.LogDebug($"{"InitLocally -> CtlSlicerButtons.Init"}");
                     var tssb=DateTime.Now;
-                    // With superslicers the buttons are built without preferring single selection;
-                    // otherwise single selection is preferred.
+                    // With superslicers the slicer buttons are fixed; otherwise they can be dragged.
                     if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Superslicers))
                     {
                         ret = await CtlSlicerButtons.Init(rtAllPowerResult, rtStarHelper, rtTableToolBox.QueryToolBar,   
@@ -141,7 +140,7 @@ namespace SolriNia.WPF.Table
                     else
                     {
                         ret = await CtlSlicerButtons.Init(rtAllPowerResult, rtStarHelper, rtTableToolBox.QueryToolBar,   
-                            preferSingle:true, rtDocumentViewControl, isPreview);
+                            allowDragAndDrop: true, rtDocumentViewControl, isPreview);
                     }
                     tsTotalSclicer = DateTime.Now - tssb;
                     var s = tsTotalSclicer.TotalSeconds;

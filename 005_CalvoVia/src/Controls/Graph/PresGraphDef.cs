@@ -736,6 +736,11 @@ namespace CalvoVia.Controls.Graph
         [ProtoMember(103)]
         public int EmptyRowsThreshold { get; set; }
 
+        /// <summary>
+        /// Rows without data are left out of the chart when the server's zero-line suppression is on.
+        /// </summary>
+        public bool HideIfNoDataRows() => ActivateServerZeroLinesZeroCols;
+
         #endregion
         #region Unused0001
 
