@@ -140,6 +140,12 @@ namespace VelnoNia
         /// </summary>
         Task<EServerResult> WriteRepositoryFileAsync(ManagedAutoResetEvent ar, string documentName, ExcelBaseObj.EDocumentType documentType, string groupId, string userId, byte[] compressedDocumentBuffer);
 
+        /// <summary>
+        /// Reads a repository file by its path, from the shared repository or the user's; Data of
+        /// the answer holds the whole file. Null when there is no session.
+        /// </summary>
+        Task<ServerData> ReadRepositoryFileAsync(string sourceFullPath, bool shared);
+
         Task<ServerData> CallOpenAllPowerObjectAsync(ManagedAutoResetEvent ar, AllPowerInfos infos, IStarObj starobj, bool adHocIn, IStarMainPage starMainPage);
 
         void OpenAllPowerObjectSetInfos(IStarLightLanravanObj starLightLanravanObj, AllPowerResult result);

@@ -284,6 +284,59 @@ public partial class WcfConnector : IWcfConnector
         return result;
     }
 
+    /// <summary>
+    /// Size of the chunks in which ReadRepositoryFileAsync fetches a file.
+    /// </summary>
+    private const int RepositoryFileChunkSize = 1024 * 1024;
+
+    /// <summary>
+    /// Fetches the file chunk after chunk until the server sends one shorter than
+    /// RepositoryFileChunkSize, and returns the first answer with the whole file in Data. A failed
+    /// chunk is returned in its place. Without a client it returns null without calling the server.
+    /// </summary>
+    public async Task<ServerData> ReadRepositoryFileAsync(string sourceFullPath, bool shared)
+    {
+        ServerData result = null;
+        LogStarFunktion("ReadRepositoryFileAsync", true);
+        try
+        {
+            if (rtTalveTroWcfServiceClient is not null)
+            {
+                var answer = await rtTalveTroWcfServiceClient.GetFirstFileContentPathedAsync(rtSessionInfos, sourceFullPath, RepositoryFileChunkSize, shared);
+                result = answer;
+                using var content = new System.IO.MemoryStream();
+                while (answer != null && answer.ServerResult == EServerResult.Ok && answer.Data != null)
+                {
+                    content.Write(answer.Data, 0, answer.Data.Length);
+                    if (answer.Data.Length < RepositoryFileChunkSize)
+                    {
+                        break;
+                    }
+                    answer = await rtTalveTroWcfServiceClient.GetNextFileContentAsync(rtSessionInfos, RepositoryFileChunkSize);
+                }
+
+                if (answer != null && answer.ServerResult == EServerResult.Ok)
+                {
+                    result.Data = content.ToArray();
+                }
+                else
+                {
+                    result = answer;
+                }
+            }
+
+            LogPastAsyncWoErrorAndSetLastServerInfos("ReadRepositoryFileAsync", result, null);
+            EndedServerFunc(EWcfFunction.GetFile, result, 0);
+        }
+        catch (Exception ex)
+        {
+            Logger.LogError(ex);
+            LogAndSetErrorString("ReadRepositoryFileAsync", ex);
+        }
+
+        return result;
+    }
+
     public async Task<ExtendedUserInfos> GetExtendedUserInfosAsync(int pmLanguageIndex = 0)
     {
         try

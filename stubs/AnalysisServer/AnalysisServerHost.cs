@@ -1,7 +1,8 @@
 // Stands in for the analysis server that hosts the TalveTro WCF service (ITalveTroWCFService).
 // A plain ASP.NET Core app bound to 127.0.0.1 that answers, as SOAP 1.1 (basicHttpBinding), the
 // operations the connector calls for its jobs: Ping, OpenWcfSession2, SyreVoLogin2,
-// GetExtendedUserInfos, OpenAllPowerObject, ExecuteServerAction and SyreVoLogout.
+// GetExtendedUserInfos, OpenAllPowerObject, ExecuteServerAction, SyreVoLogout, WriteRepositoryFile,
+// GetFirstFileContentPathed and GetNextFileContent.
 
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
@@ -39,7 +40,8 @@ namespace AnalysisServer
         /// <summary>
         /// Starts the stand-in on 127.0.0.1. "--port N" (or the setting Port) picks the port;
         /// port 0 takes a free one. The user names that may log in come from the setting Users
-        /// (default: demo), the database name from Database (default: Demo).
+        /// (default: demo), the database name from Database (default: Demo), the folder of the
+        /// repository files from Repository (default: Repository beside the program).
         /// </summary>
         public static AnalysisServerHost Start(string[] args)
         {
@@ -53,7 +55,8 @@ namespace AnalysisServer
             {
                 users.Add("demo");
             }
-            var service = new TalveTroService(users, builder.Configuration["Database"] ?? "Demo");
+            var service = new TalveTroService(users, builder.Configuration["Database"] ?? "Demo",
+                builder.Configuration["Repository"] ?? Path.Combine(AppContext.BaseDirectory, "Repository"));
             var app = builder.Build();
             app.MapPost(ServicePath, service.HandleAsync);
             app.Start();

@@ -1,6 +1,8 @@
 // Stands in for the TalveTro WCF service of the analysis server (ITalveTroWCFService). Answers the
 // SOAP 1.1 operations the connector calls for its jobs, with the project's own data classes and
-// serializer, and keeps the open sessions in memory. Any other operation gets a SOAP fault.
+// serializer, and keeps the open sessions in memory. Repository files lie in a folder: Shared/ for
+// the shared repository, Users/<user name>/ for a user's, Groups/<group id>/ for a group's. Any other
+// operation gets a SOAP fault.
 
 using System.Collections.Concurrent;
 using System.Runtime.Serialization;
@@ -21,6 +23,7 @@ namespace AnalysisServer
 
         private readonly HashSet<string> users;
         private readonly string database;
+        private readonly string repositoryFolder;
         private readonly ConcurrentDictionary<int, Session> sessions = new ConcurrentDictionary<int, Session>();
         private int lastSessionId;
 
@@ -29,14 +32,18 @@ namespace AnalysisServer
             public string UserName;
             public string Project;
             public bool LoggedIn;
+            public byte[] FileContent;
+            public int FileOffset;
         }
 
         /// <param name="usersIn">the user names that may open a session; others are refused</param>
         /// <param name="databaseIn">the database the sessions work on</param>
-        public TalveTroService(IEnumerable<string> usersIn, string databaseIn)
+        /// <param name="repositoryFolderIn">the folder that holds the repository files</param>
+        public TalveTroService(IEnumerable<string> usersIn, string databaseIn, string repositoryFolderIn)
         {
             users = new HashSet<string>(usersIn, StringComparer.OrdinalIgnoreCase);
             database = databaseIn;
+            repositoryFolder = repositoryFolderIn;
         }
 
         /// <summary>
@@ -63,6 +70,9 @@ namespace AnalysisServer
                     "OpenAllPowerObject" => OpenAllPowerObject(Param<SessionInfos>(call, "sessioninfos"), Param<AllPowerInfos>(call, "infos")),
                     "ExecuteServerAction" => ExecuteServerAction(Param<SessionInfos>(call, "sessioninfos")),
                     "SyreVoLogout" => SyreVoLogout(Param<SessionInfos>(call, "sessioninfos")),
+                    "WriteRepositoryFile" => WriteRepositoryFile(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "documentName"), Param<string>(call, "groupId"), Param<string>(call, "userId"), Param<byte[]>(call, "compressedDocumentBuffer")),
+                    "GetFirstFileContentPathed" => GetFirstFileContentPathed(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "sourceFullPath"), Param<int>(call, "maxSize"), Param<bool>(call, "shared")),
+                    "GetNextFileContent" => GetNextFileContent(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "maxSize")),
                     _ => throw new NotSupportedException("The stand-in does not answer " + operation)
                 };
             }
@@ -189,6 +199,63 @@ namespace AnalysisServer
         private string SyreVoLogout(SessionInfos sessioninfos)
         {
             return sessioninfos != null && sessions.TryRemove(sessioninfos.SessionID, out _) ? "OK" : "No session";
+        }
+
+        /// <summary>
+        /// Stores the file in the repository of the user, else of the group, else in the shared one.
+        /// The stand-in knows a session's user by name only, so a file for a user id goes to the
+        /// repository of the session's user.
+        /// </summary>
+        private ServerData WriteRepositoryFile(SessionInfos sessioninfos, string documentName, string groupId, string userId, byte[] compressedDocumentBuffer)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            var folder = !string.IsNullOrEmpty(userId) ? Path.Combine("Users", session.UserName)
+                : !string.IsNullOrEmpty(groupId) ? Path.Combine("Groups", groupId)
+                : "Shared";
+            var path = Path.Combine(repositoryFolder, folder, documentName);
+            var content = (byte[])CompressAndSerializer.Deserialize<byte[]>(compressedDocumentBuffer, out _, CompressAndSerializer.ESerializerType.Binary);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, content);
+            return new ServerData { ServerResult = EServerResult.Ok };
+        }
+
+        /// <summary>
+        /// Answers the first maxSize bytes of a file of the shared repository or of the session's
+        /// user; GetNextFileContent answers the rest.
+        /// </summary>
+        private ServerData GetFirstFileContentPathed(SessionInfos sessioninfos, string sourceFullPath, int maxSize, bool shared)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            var path = Path.Combine(repositoryFolder, shared ? "Shared" : Path.Combine("Users", session.UserName), sourceFullPath);
+            if (!File.Exists(path))
+            {
+                return new ServerData { ServerResult = EServerResult.FileMissing, ErrorList = new[] { "File not found: " + sourceFullPath } };
+            }
+            session.FileContent = File.ReadAllBytes(path);
+            session.FileOffset = 0;
+            return GetNextFileContent(sessioninfos, maxSize);
+        }
+
+        private ServerData GetNextFileContent(SessionInfos sessioninfos, int maxSize)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null || session.FileContent == null)
+            {
+                return new ServerData { ServerResult = session == null ? EServerResult.NoSession : EServerResult.FileMissing };
+            }
+            var length = Math.Min(maxSize, session.FileContent.Length - session.FileOffset);
+            var data = new byte[length];
+            Array.Copy(session.FileContent, session.FileOffset, data, 0, length);
+            session.FileOffset += length;
+            return new ServerData { ServerResult = EServerResult.Ok, Data = data };
         }
 
         private Session LoggedInSession(SessionInfos sessioninfos)
