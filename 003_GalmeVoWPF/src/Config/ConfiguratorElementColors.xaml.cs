@@ -629,7 +629,7 @@ namespace GalmeVo.WPF.Config
                     lcActDelRowIndices.Add(lcSelectedRow.RowIndex - 1);
                 }
 
-                lcActDelRowIndices.Sort(new DescendingIntComparer());
+                lcActDelRowIndices.Sort(new SolriNia.WPF.Helpers.DescendingIntComparer());
 
                 CtlDataGrid.ItemsSource = null;
                 foreach (var lcIndex in lcActDelRowIndices)

@@ -461,7 +461,7 @@ public sealed partial class ConfiguratorElementPreSettings : UserControl, IConfi
 
             // Removing from the highest index down keeps the lower indexes valid. Deleting rows 1
             // and 3 in ascending order would shift row 3 to row 2 first.
-            lcRowIndices.Sort(new DescendingIntComparer());
+            lcRowIndices.Sort(new SolriNia.WPF.Helpers.DescendingIntComparer());
             // The grid is detached before the list changes, so it never shows entries that were
             // removed.
             CtlDataGrid.ItemsSource = null;

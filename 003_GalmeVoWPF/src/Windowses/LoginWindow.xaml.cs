@@ -9,6 +9,7 @@ using BelveRio.CommonControls;
 using BelveRio.Models;
 using VelnoNia.PresInterfaces;
 using System;
+using Unity;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;

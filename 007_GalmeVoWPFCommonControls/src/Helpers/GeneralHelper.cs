@@ -445,12 +445,29 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         }
 
         /// <summary>
+        /// The first element of the given type below parentIn in the visual tree, depth first; null when there is none.
+        /// </summary>
+        public static T FindVisualChildOfType<T>(this DependencyObject parentIn) where T : DependencyObject
+        {
+            for (var i = 0; i < VisualTreeHelper.GetChildrenCount(parentIn); i++)
+            {
+                var child = VisualTreeHelper.GetChild(parentIn, i);
+                var found = child as T ?? child.FindVisualChildOfType<T>();
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Selektiert Element in der übergebenen Combobox, dessen Datacontext die Enum "type" repräsentiert.
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <param name="comboBoxIn"></param>
         /// <param name="type"></param>
-        public static void SelectItemInComboBox<T>(ComboBox comboBoxIn, object type)
+        public static void SelectItemInComboBox<T>(this ComboBox comboBoxIn, object type)
         {
             int itemIndex = 0;
             string typeString = Enum.GetName(typeof(T), type);

@@ -325,7 +325,7 @@ private void DeleteSelectedRows()
 
         // Removing from the highest index down keeps the lower indexes valid. For rows 2 and 4,
         // removing 4 first leaves row 2 in place.
-        indexes.Sort(new DescendingIntComparer());
+        indexes.Sort(new SolriNia.WPF.Helpers.DescendingIntComparer());
         // The grid is detached before the list is changed. It is rebound by FillMapColorsGrid
         // afterwards.
         CtlDataGrid.ItemsSource = null;

@@ -333,6 +333,17 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
 			}
 		}
 		
+		/// <summary>
+		/// A double click selects the object and opens its editor.
+		/// </summary>
+		private void SelectableObject_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+		{
+			if (((FrameworkElement)sender).DataContext is StarObjectViewModelWrapper starObjectViewModel)
+			{
+				this.dashboardDesignerMenuViewModel?.SelectAndEditObjectCommand.Execute(starObjectViewModel);
+			}
+		}
+
 		private void SelectableObject_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
 		{
 			if (this.dragInProgress || this.dragBorderSelectionInProgress)
