@@ -48,7 +48,7 @@ namespace SolriNia.WPF.Tacho;
 /// <summary>
 /// Interaktionslogik für TachoViewControl.xaml
 /// </summary>
-public sealed partial class TachoViewControl : ITachoViewControl
+public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
 {
     #region Private Fields
 
