@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using CalvoVia.AllPower;
+using CalvoVia.Appearance;
 using CalvoVia.Controls.Graph;
+using CalvoVia.MetaInfos;
+using CalvoVia.Project;
 using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Helpers;
 using SolriNia.WPF.Models;
@@ -164,6 +167,60 @@ namespace Program.Tests.SolriNiaWPFGraphic
 
             Assert.Equal(StarAnalysisOptions.EScaleType.Thousand, GeneralHelper.GetEScaleTypeFromString("Thousand".GetLocalized()));
             Assert.Equal(StarAnalysisOptions.EScaleType.None, GeneralHelper.GetEScaleTypeFromString("unknown"));
+        }
+
+        [Fact]
+        public void SidebarIndicesFollowTheFirstMatchingDataOptionPerAxis()
+        {
+            var options = new List<StarAnalysisOptions.EPLanravanDataOption>
+            {
+                StarAnalysisOptions.EPLanravanDataOption.DiffInPercent,
+                StarAnalysisOptions.EPLanravanDataOption.DiffInAbs,
+                StarAnalysisOptions.EPLanravanDataOption.SortStrOnRow,
+                StarAnalysisOptions.EPLanravanDataOption.SortRelOnRow
+            };
+
+            Assert.Equal((int)GeneralHelper.EAnalysisDeviationOptions.DeviationAbsolute, GeneralHelper.GetSelectedAnalysisDeviationOption(options));
+            Assert.Equal((int)EAnalysisSorting.RelativeSize, GeneralHelper.GetSelectedAnalysisSortRowOption(options));
+            Assert.Equal((int)EAnalysisSorting.None, GeneralHelper.GetSelectedAnalysisSortColOption(options));
+        }
+
+        [Fact]
+        public void TheFirstComboSettingOfADimDecidesWhetherItsComboShows()
+        {
+            var dim = new StarDim { DimId = new DimId { MasterId = "7", DatabaseId = "DB" } };
+            var settings = new List<PresElementSetting>
+            {
+                new PresElementSetting { DimId = new DimId { MasterId = "8" } },
+                new PresElementSetting { DimId = new DimId { MasterId = "7", DatabaseId = "db" }, DontShowCombo = true },
+                new PresElementSetting { DimId = new DimId { MasterId = "7", DatabaseId = "db" } }
+            };
+
+            Assert.False(GeneralHelper.CheckDimFromComboElementSettings(dim, settings));
+            settings[1].DontShowCombo = false;
+            Assert.True(GeneralHelper.CheckDimFromComboElementSettings(dim, settings));
+            Assert.False(GeneralHelper.CheckDimFromComboElementSettings(dim, null));
+        }
+
+        [Fact]
+        public void HistoryCopiesShareTheDrillDownColoursOnlyWhileTheyAreKept()
+        {
+            var colours = new List<ArgbColor> { new ArgbColor(1, 2, 3) };
+            var entry = new StarHistory
+            {
+                ResourceId = "doc",
+                GraphDef = new PresGraphDef { KeepColorsOnDrillDown = true, DrillDownColorsForElements = colours, DrillDownColorsIndexForElements = new List<int> { 4 } }
+            };
+
+            var copy = HistoryHelper.CloneInstance(entry);
+
+            Assert.NotSame(entry.GraphDef, copy.GraphDef);
+            Assert.Equal("doc", copy.ResourceId);
+            Assert.Same(colours, copy.GraphDef.DrillDownColorsForElements);
+            Assert.Equal(new[] { 4 }, copy.GraphDef.DrillDownColorsIndexForElements);
+
+            entry.GraphDef.KeepColorsOnDrillDown = false;
+            Assert.Null(HistoryHelper.CloneInstance(entry).GraphDef.DrillDownColorsForElements);
         }
     }
 }
