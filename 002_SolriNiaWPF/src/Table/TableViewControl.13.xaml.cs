@@ -438,9 +438,11 @@ namespace SolriNia.WPF.Table
             TableHasExpander = false;
             
 
-            // The data bar renderer is removed and a DataTemplate cell model is registered before
-            // sort support is set up, so cells of that type render through templates.
+            // The data bar renderer replaces any renderer under its cell type name, and a
+            // DataTemplate cell model is registered before sort support is set up, so cells of
+            // those types render through the data bar and the templates.
             CellGrid.CellRenderers.Remove(DataBarCellTypeName);
+            CellGrid.CellRenderers.Add(DataBarCellTypeName, new DataBarCellRenderer(this));
             CellGrid.Model.CellModels.Add("DataTemplate", new DataTemplateCellModel());
 
             InitGridControlSortHelper();
