@@ -1,40 +1,18 @@
-// Stand-in for Syncfusion.Windows.Shared.DelegateCommand: a command that runs an action with the command
-// parameter, optionally guarded by a can-execute predicate; WPF re-queries the guard through the
-// CommandManager.
+// Stand-in for Syncfusion.Windows.Shared.DelegateCommand: the same command as the BaseCommand stand-in (an action
+// run with the command parameter, optionally guarded by a can-execute predicate).
 using System;
-using System.Windows.Input;
+using Syncfusion.UI.Xaml.Utility;
 
 namespace Syncfusion.Windows.Shared
 {
-    public class DelegateCommand : ICommand
+    public class DelegateCommand : BaseCommand
     {
-        private readonly Action<object> execute;
-        private readonly Predicate<object> canExecute;
-
-        public DelegateCommand(Action<object> execute) : this(execute, null)
+        public DelegateCommand(Action<object> execute) : base(execute)
         {
         }
 
-        public DelegateCommand(Action<object> execute, Predicate<object> canExecute)
+        public DelegateCommand(Action<object> execute, Predicate<object> canExecute) : base(execute, canExecute)
         {
-            this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            this.canExecute = canExecute;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return canExecute == null || canExecute(parameter);
-        }
-
-        public void Execute(object parameter)
-        {
-            execute(parameter);
         }
     }
 }
