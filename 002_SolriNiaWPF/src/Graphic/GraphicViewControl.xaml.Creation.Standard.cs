@@ -595,6 +595,9 @@ namespace SolriNia.WPF.Graphic
             rtResultViewControl = pmResultViewControl;
             ActualAllPowerResult = pmAllPowerResult;
             rtGraphDef = pmAllPowerResult.GraphDef;
+            // The label passes on layout read the graph definition, so they start once it is set.
+            rtChart.LayoutUpdated -= ChartOnLayoutUpdated;
+            rtChart.LayoutUpdated += ChartOnLayoutUpdated;
             rtStarHelper = pmStarHelper;
             rtQueryHelper = pmQueryHelper;
             // A ResourceId that is already set is kept, and is not overwritten by the result's
