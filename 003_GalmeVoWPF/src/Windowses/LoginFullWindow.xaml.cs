@@ -935,6 +935,11 @@ public partial class LoginFullWindow : Window, ILoginWindowView, IDisposable
 		}
 	}
 
+	private void TbUserPwd_PasswordChanged(object sender, RoutedEventArgs e)
+	{
+		ViewModel.Password = TbUserPwd.Password;
+	}
+
 	private void TbUserPwd_PreviewKeyDown(object sender, KeyEventArgs e)
 	{
 		var pwdBox = sender as PasswordBox;

@@ -413,6 +413,11 @@ namespace GalmeVo.WPF.Windowses
             e.Handled = true;
         }
 
+        private void TbUserPwd_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ViewModel.Password = TbUserPwd.Password;
+        }
+
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);

@@ -180,19 +180,6 @@ public class WpfContainerManager
         _container.RegisterType<IStarSettings, StarSettings>(new ContainerControlledLifetimeManager());
         _container.RegisterType<IXylonaHelper, XylonaHelper>(new ContainerControlledLifetimeManager());
         _container.RegisterType<IDocPanelCalculation, DocPanelCalculation>();
-        _container.RegisterType<VelnoNia.Factories.IStarObjFactory, GalmeVo.WPF.Presentation.Factories.StarObjFactory>();
-        _container.RegisterType<VelnoNia.Factories.ITableObjFactory, GalmeVo.WPF.Presentation.Factories.TableObjFactory>();
-        _container.RegisterType<VelnoNia.Factories.ITachoObjFactory, GalmeVo.WPF.Presentation.Factories.TachoObjFactory>();
-        _container.RegisterType<VelnoNia.Factories.IGraphObjFactory, GalmeVo.WPF.Presentation.Helpers.GraphObjFactory>();
-        _container.RegisterType<VelnoNia.Factories.IMapObjFactory, GalmeVo.WPF.Presentation.Helpers.MapObjFactory>();
-        _container.RegisterType<IWcfServerFunctions, GalmeVo.WPF.Presentation.Server.WcfServerFunctions>();
-        _container.RegisterType<IDataSetFromAllPower, GalmeVo.WPF.Presentation.Server.DataSetFromAllPower>();
-        _container.RegisterType<IControlsVisualPrinter, GalmeVo.WPF.Presentation.Print.ControlsVisualPrinter>();
-        _container.RegisterType<IMultiObj, GalmeVo.WPF.Presentation.Controls.MultiObj>();
-        _container.RegisterType<VelnoNia.Helpers.IStarNavigationUtilitiesWrapper, GalmeVo.WPF.Presentation.Helpers.StarNavigationUtilitiesWrapper>();
-        _container.RegisterType<IAskCredentials, GalmeVo.WPF.CommonControls.Controls.AskCredentials>();
-        _container.RegisterType<ICubeSelectDialog, GalmeVo.WPF.CommonControls.Controls.CubeSelectDialog>();
-        _container.RegisterType<IPrivatePasswordControl, GalmeVo.WPF.CommonControls.Controls.PrivatePassword>();
         // The first constructor argument is this container instance itself, captured when the
         // registration is made, and the other two are passed as null. The InjectionConstructor
         // selects the three-parameter constructor whose parameter types match these values; if
