@@ -47,7 +47,7 @@ namespace  GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             // resolve
             _dialogService = WcfStaticInstances.Container.Resolve<IDialogService>();
             _starSettings = WcfStaticInstances.Container.Resolve<IStarSettings>();
-            starMainPage = WcfStaticInstances.Container.Resolve<StarMainPage>();
+            starMainPage = (StarMainPage)WcfStaticInstances.Container.Resolve<VelnoNia.IStarMainPage>();
             UserLanguageIndex = starMainPage.WcfConnector.ExtendedUserInfos.UserInfos.UserLanguageIndex;
             CaptionTranslations = new List<string>();
 

@@ -112,7 +112,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         ObjectText = tbText.Text = _text;
       _dialogService = WcfStaticInstances.Container.Resolve<IDialogService>();
       _starSettings = WcfStaticInstances.Container.Resolve<IStarSettings>();
-      starMainPage = WcfStaticInstances.Container.Resolve<StarMainPage>();
+      starMainPage = (StarMainPage)WcfStaticInstances.Container.Resolve<VelnoNia.IStarMainPage>();
       // Index of the user's language within CaptionTranslations.
       UserLanguageIndex = starMainPage.WcfConnector.ExtendedUserInfos.UserInfos.UserLanguageIndex;
       CaptionTranslations = new List<string>();
