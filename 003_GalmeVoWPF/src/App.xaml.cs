@@ -531,6 +531,7 @@ namespace GalmeVo.WPF
             // example, "/DE" alone gives German separators.
             if (!numberFormatIsSet)
                 LanguageHelper.NumberFormatInfo = CultureInfo.CurrentCulture.NumberFormat;
+            LoadTransalationForSyntaxEditor();
 
             // Config files are refreshed before the help dialog and the login view, so both see
             // the rewritten files.
