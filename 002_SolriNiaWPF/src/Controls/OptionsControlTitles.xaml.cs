@@ -83,7 +83,7 @@ public sealed partial class OptionsControlTitles : IDisposable
         InitializeComponent();
         _dialogService = WcfStaticInstances.Container.Resolve<IDialogService>();
         _starSettings = WcfStaticInstances.Container.Resolve<IStarSettings>();
-        _starMainPage = WcfStaticInstances.Container.Resolve<StarMainPage>();
+        _starMainPage = (StarMainPage)WcfStaticInstances.Container.Resolve<VelnoNia.IStarMainPage>();
 
         // At this point no initializer has run, so the list is always created here. Index 0 must
         // exist before BtnEditLanguage_Click writes the current main title into it.
@@ -110,7 +110,7 @@ public sealed partial class OptionsControlTitles : IDisposable
             // the one active at construction.
             Localize();
 
-            _starMainPage = WcfStaticInstances.Container.Resolve<StarMainPage>();
+            _starMainPage = (StarMainPage)WcfStaticInstances.Container.Resolve<VelnoNia.IStarMainPage>();
             // The user's language index is passed to the caption dialog when translations are
             // edited.
             UserLanguageIndex = _starMainPage.WcfConnector.ExtendedUserInfos.UserInfos.UserLanguageIndex;

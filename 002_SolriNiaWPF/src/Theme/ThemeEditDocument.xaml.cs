@@ -53,7 +53,7 @@ public partial class ThemeEditDocument
         selectedTheme = lcLanravanTheme;
 
         _dialogService = WcfStaticInstances.Container.Resolve<IDialogService>();
-        _wcfConnector = pmWcfConnector ?? WcfStaticInstances.Container.Resolve<WcfConnector>();
+        _wcfConnector = pmWcfConnector ?? (WcfConnector)WcfStaticInstances.Container.Resolve<VelnoNia.IWcfConnector>();
         // When a connector is passed, its settings are used so languages match that connection;
         // otherwise both come from the container.
         _starSettings = pmWcfConnector?.StarSettings ?? WcfStaticInstances.Container.Resolve<IStarSettings>();

@@ -366,7 +366,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                 // The multi object gets the main page and the optional source object through
                 // constructor parameter overrides, matched by parameter type.
                 IMultiObj multiObj = WcfStaticInstances.Container.Resolve<IMultiObj>(
-                      new ParameterOverride(typeof(IStarLightLanravanObj), starMainPage),
+                      new ParameterOverride(typeof(IStarMainPage), starMainPage),
                       new ParameterOverride(typeof(IStarObj), starObjIn));
 
                 ((IStarLightLanravanObj)multiObj).ResourceID = resIdIn;
