@@ -661,6 +661,9 @@ namespace Syncfusion.UI.Xaml.Charts
         public string YBindingPath { get => (string)GetValue(YBindingPathProperty); set => SetValue(YBindingPathProperty, value); }
         public static readonly DependencyProperty InteriorProperty = DependencyProperty.Register(nameof(Interior), typeof(Brush), typeof(SparklineBase), new PropertyMetadata(null));
         public Brush Interior { get => (Brush)GetValue(InteriorProperty); set => SetValue(InteriorProperty, value); }
+
+        /// <summary>Raised while the mouse moves over the sparkline, with the point under it.</summary>
+        public event System.EventHandler<SparklineMouseMoveEventArgs> SparklineMouseMove;
     }
 
     public class SfLineSparkline : SparklineBase
