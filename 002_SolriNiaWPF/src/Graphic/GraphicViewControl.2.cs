@@ -686,6 +686,7 @@ namespace SolriNia.WPF.Graphic
             _disabledOpacityManager = new DisabledLanravanObjectVisualManager(this, 0.75);
 
             InitializeComponent();
+            TooltipDataTemplateFromXAML = Resources["TooltipTemplate"] as DataTemplate;
 
             #region assign constructor-parameters
 
