@@ -603,20 +603,6 @@ namespace SolriNia.WPF.Graphic
         }
 
         /// <summary>
-        /// After a drill on row (or column) pmIndex the cached menus belong to the level before
-        /// the drill: they are dropped, so the next right click builds them anew, and the menus act
-        /// on the drilled element.
-        /// </summary>
-        private void SetContextMenuElements(int pmIndex, bool pmIsRow = true)
-        {
-            rtContextMenuYAxis = null;
-            rtContextMenuGraphElement = null;
-            rtContextMenuChartBackground = null;
-            rtRowColumnIndex.RowIndex = pmIsRow ? pmIndex : -1;
-            rtRowColumnIndex.ColumnIndex = pmIsRow ? -1 : pmIndex;
-        }
-
-        /// <summary>
         /// Builds the menu of a legend entry: the entries that act on that row.
         /// </summary>
         private ContextMenu GetContextMenuOnLegend()

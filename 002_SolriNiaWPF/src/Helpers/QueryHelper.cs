@@ -37,21 +37,6 @@ namespace SolriNia.WPF.Helpers
         private readonly WcfConnector rtWcfConnector;
         private readonly IDocumentViewControl rtDocumentViewControl;
 
-        /// <summary>
-        /// The column subset a graph drill leaves for the next query of the graph.
-        /// </summary>
-        public StarDimSubset StarDimSubsetForCol { get; set; }
-
-        /// <summary>
-        /// The row subset a graph drill leaves for the next query of the graph.
-        /// </summary>
-        public StarDimSubset StarDimSubsetForRow { get; set; }
-
-        /// <summary>
-        /// The column and row subsets set for the graph, those that are set.
-        /// </summary>
-        public List<StarDimSubset> StarDimSubsetLstForGraph => new[] { StarDimSubsetForCol, StarDimSubsetForRow }.Where(s => s != null).ToList();
-
         public async Task<ServerData> WriteCommentAsync(string pmComment, int pmColIndex, int pmRowIndex, string pmObjectUid)
         {
             return await rtWcfConnector.WriteCommentAsync(pmComment, pmColIndex, pmRowIndex, pmObjectUid);

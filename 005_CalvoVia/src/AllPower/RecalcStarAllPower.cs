@@ -132,8 +132,6 @@ namespace CalvoVia.AllPower
             DrillDown = 115,
             DrillDownCols = 116,
             DrillDownForColumns = 117,
-            DrillDownRow1 = 118,
-            DrillRowSubset = 119,
             DrillUp = 120,
             DrillUpCols = 121,
             DrillUpForColumns = 122,

@@ -62,17 +62,6 @@ namespace CalvoVia.AllPower
         public List<StarDimSubset> ExtendedSlicers { get; set; }
         [ProtoBuf.ProtoMember(17)]
         public bool CalcColsFirst { get; set; }
-        /// <summary>
-        /// Run-time history state of a drilled chart: the position in its history and the number
-        /// of history entries.
-        /// </summary>
-        public int HistLen { get; set; }
-        public int HistMax { get; set; }
-        /// <summary>
-        /// Run-time: whether the next paint redraws the differences along the X or the Y axis.
-        /// </summary>
-        public bool RepaintDiffX { get; set; }
-        public bool RepaintDiffY { get; set; }
 
         private string guid;
         /// <summary>

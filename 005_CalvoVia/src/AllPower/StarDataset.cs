@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using CalvoVia.MetaInfos;
 using CalvoVia.Appearance;
 using Lanravan.StarLight.Controls;
@@ -114,14 +113,6 @@ namespace CalvoVia.AllPower
         /// </summary>
         [ProtoBuf.ProtoMember(51)]
         public System.DateTime LastCalculationTime { get; set; }
-        /// <summary>
-        /// The elements behind the columns, in column order; columns without an element are left out.
-        /// </summary>
-        public StarElement[] ColElements => Cols?.Where(c => c.Element != null).Select(c => c.Element).ToArray() ?? new StarElement[0];
-        /// <summary>
-        /// The elements behind the rows, in row order; rows without an element are left out.
-        /// </summary>
-        public StarElement[] RowElements => Rows?.Where(r => r.Element != null).Select(r => r.Element).ToArray() ?? new StarElement[0];
         [ProtoBuf.ProtoMember(52)]
         public StarDataRows DataRows { get; set; }
         [ProtoBuf.ProtoMember(53)]

@@ -81,13 +81,5 @@ namespace CalvoVia.MetaInfos
                 AllowedViewIds = AllowedViewIds == null ? null : new List<string>(AllowedViewIds)
             };
         }
-
-        /// <summary>
-        /// This id as the only entry of an array, for the col/row/slicer id arrays of a dataset.
-        /// </summary>
-        public DimId[] SingleItemAsArray()
-        {
-            return new DimId[] { this };
-        }
     }
 }

@@ -27,7 +27,6 @@ namespace CalvoVia.MetaInfos
         Multiple = 19,
         OrdinaryElement = 20,
         RemoveElements = 21,
-        Sel = 22,
         Standard = 23,
         StarSubsetElementAll = 24,
         StarSubsetElementChilds = 25,

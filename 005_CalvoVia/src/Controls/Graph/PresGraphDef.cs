@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using CalvoVia.AllPower;
-using CalvoVia.MetaInfos;
 using CalvoVia.Appearance;
 
 using ProtoBuf;
@@ -1244,34 +1243,6 @@ namespace CalvoVia.Controls.Graph
         #region HasGenSettingsElementColors
 
         public bool HasGenSettingsElementColors { get; set; }
-
-        #endregion
-        #region Drill state
-
-        /// <summary>
-        /// Run-time drill state of the chart: whether the last move went to the columns, the
-        /// dimensions moved in on the column and row axis, the axis a drill started from, and
-        /// whether the drill reached the lowest level.
-        /// </summary>
-        public bool ActualMoveCol { get; set; }
-
-        public DimId MoveColInOnIndex { get; set; }
-
-        public DimId MoveRowInOnIndex { get; set; }
-
-        public int DrilldownFromInterSectOut { get; set; }
-
-        public bool DrilledDownToUltimateColLevel { get; set; }
-
-        public bool DrilledDownToUltimateRowLevel { get; set; }
-
-        public bool OptionalDrillDownAllowed { get; set; }
-
-        public bool OnlyMoveVisibleElements { get; set; }
-
-        public EGraphElemMode GraphElemMode { get; set; }
-
-        public EGraphAxis YStackingAxis { get; set; }
 
         #endregion
 
