@@ -124,14 +124,18 @@ namespace CalvoVia.Functions
                 || type == ESerializerType.SerializerProtobuf;
         }
 
-        private static XmlObjectSerializer DataContractSerializerFor<T>(ESerializerType type)
+        /// <summary>
+        /// The serializer for the instance's own type when one is given (an object passed as its interface), else for T.
+        /// </summary>
+        private static XmlObjectSerializer DataContractSerializerFor<T>(ESerializerType type, Type instanceType = null)
         {
+            Type objectType = instanceType ?? typeof(T);
             if (type == ESerializerType.Json || type == ESerializerType.Json3 || type == ESerializerType.Json8
                 || type == ESerializerType.NewtonsoftCompression)
             {
-                return new DataContractJsonSerializer(typeof(T));
+                return new DataContractJsonSerializer(objectType);
             }
-            return new DataContractSerializer(typeof(T));
+            return new DataContractSerializer(objectType);
         }
 
         private static bool IsTextXmlKind(ESerializerType type)
@@ -330,7 +334,7 @@ namespace CalvoVia.Functions
               
             if (IsDataContractKind(type))
             {
-                XmlObjectSerializer serializer = DataContractSerializerFor<T>(type);
+                XmlObjectSerializer serializer = DataContractSerializerFor<T>(type, instance?.GetType());
                 using MemoryStream stream = new MemoryStream();
                 if (serializer is DataContractJsonSerializer || IsTextXmlKind(type))
                 {

@@ -1,3 +1,4 @@
+using CalvoVia.Controls.Table;
 using CalvoVia.AllPower;
 using CalvoVia.Appearance;
 using CalvoVia.Controls.Graph;
@@ -29,6 +30,17 @@ namespace Program.Tests.H011StaticHelpers
             var copied = StarNavigationUtilities.CloneInstance(history).GraphDef.DrillDownColorsForElements;
             Assert.NotSame(colours, copied);
             Assert.Single(copied);
+        }
+
+        [Fact]
+        public void TableHistoryClonesWithoutTheGridDefThatIsNeverStored()
+        {
+            var history = new StarHistory { TableDef = new PresTableDef { EmptyRowsThreshold = 3 } };
+
+            var clone = StarNavigationUtilities.CloneInstance(history);
+
+            Assert.Equal(3, clone.TableDef.EmptyRowsThreshold);
+            Assert.Null(clone.TableDef.GridDef);
         }
 
         [Fact]

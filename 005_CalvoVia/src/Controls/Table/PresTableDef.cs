@@ -656,8 +656,9 @@ namespace CalvoVia.Controls.Table
 
         /// <summary>
         /// GridDef has no ProtoMember tag, so it is not stored in the binary format and is null
-        /// after loading.
+        /// after loading; the data contract copies leave it out too.
         /// </summary>
+        [System.Runtime.Serialization.IgnoreDataMember]
         public GridDef GridDef { get; set; }
 
         /// <summary>
