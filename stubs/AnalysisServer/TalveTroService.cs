@@ -16,7 +16,7 @@ using CalvoVia.Server;
 
 namespace AnalysisServer
 {
-    public class TalveTroService
+    public partial class TalveTroService
     {
         private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private static readonly XNamespace Tempuri = "http://tempuri.org/";
@@ -94,111 +94,6 @@ namespace AnalysisServer
                 new DataContractSerializer(result.GetType(), operation + "Result", Tempuri.NamespaceName).WriteObject(w, result);
                 w.WriteEndElement();
             });
-        }
-
-        private ServerData OpenWcfSession2(string projectname, string username)
-        {
-            if (!users.Contains(username ?? ""))
-            {
-                return new ServerData
-                {
-                    ServerResult = EServerResult.ConnectionReject,
-                    StringResult = "Login refused for user '" + username + "'"
-                };
-            }
-            var id = Interlocked.Increment(ref lastSessionId);
-            sessions[id] = new Session { UserName = username, Project = projectname };
-            var infos = new WcfInfos
-            {
-                SessionID = id,
-                Id2 = Random.Shared.Next(1000000, 100000000),
-                DatabaseID = database,
-                ProjectName = projectname,
-                UserName = username,
-                ServerName = "AnalysisServer"
-            };
-            return new ServerData
-            {
-                ServerResult = EServerResult.Success,
-                ActualSessionID = id,
-                Data = CompressAndSerializer.Serialize(infos, CompressAndSerializer.ESerializerType.DataContract)
-            };
-        }
-
-        private string SyreVoLogin2(SessionInfos sessioninfos)
-        {
-            if (sessioninfos == null || !sessions.TryGetValue(sessioninfos.SessionID, out var session))
-            {
-                return "No session";
-            }
-            session.LoggedIn = true;
-            return "OK";
-        }
-
-        private ServerData GetExtendedUserInfos(SessionInfos sessioninfos, int lang)
-        {
-            var session = LoggedInSession(sessioninfos);
-            if (session == null)
-            {
-                return new ServerData { ServerResult = EServerResult.NoSession };
-            }
-            var infos = new ExtendedUserInfos
-            {
-                UserInfos = new UserInfos
-                {
-                    Server = "AnalysisServer",
-                    UserLanguageIndex = lang,
-                    UserGroups = new List<string> { "Users" }
-                }
-            };
-            return new ServerData
-            {
-                ServerResult = EServerResult.Success,
-                Data = CompressAndSerializer.Serialize(infos, CompressAndSerializer.ESerializerType.Json)
-            };
-        }
-
-        /// <summary>
-        /// Answers a query for a resource of the session's database; the resource id names the
-        /// cube. An unknown cube is reported the way the server reports it.
-        /// </summary>
-        private ServerData OpenAllPowerObject(SessionInfos sessioninfos, AllPowerInfos infos)
-        {
-            var session = LoggedInSession(sessioninfos);
-            if (session == null)
-            {
-                return new ServerData { ServerResult = EServerResult.NoSession };
-            }
-            if (infos == null || string.IsNullOrEmpty(infos.ResourceID) || !infos.ResourceID.StartsWith(database + ".", StringComparison.OrdinalIgnoreCase))
-            {
-                return new ServerData
-                {
-                    ServerResult = EServerResult.StarlightObjNotAvailable,
-                    ErrorList = new[] { "Cube not available: " + infos?.ResourceID + " [" + database + "]" }
-                };
-            }
-            var result = new AllPowerResult
-            {
-                ServerResult = EServerResult.Succeeded,
-                ServerResultMessage = infos.ResourceCaption,
-                CubeID = infos.ResourceID.Substring(database.Length + 1),
-                ActiveAllPowerControlID = infos.ResourceID
-            };
-            return new ServerData
-            {
-                ServerResult = EServerResult.Succeeded,
-                Data = CompressAndSerializer.Serialize(result, CompressAndSerializer.ESerializerType.Json3)
-            };
-        }
-
-        private ServerData ExecuteServerAction(SessionInfos sessioninfos)
-        {
-            return new ServerData { ServerResult = LoggedInSession(sessioninfos) == null ? EServerResult.NoSession : EServerResult.Ok };
-        }
-
-        private string SyreVoLogout(SessionInfos sessioninfos)
-        {
-            return sessioninfos != null && sessions.TryRemove(sessioninfos.SessionID, out _) ? "OK" : "No session";
         }
 
         /// <summary>
