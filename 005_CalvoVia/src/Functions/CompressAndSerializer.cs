@@ -73,10 +73,10 @@ namespace CalvoVia.Functions
         }
 
         /// <summary>
-        /// Used by the overloads that take no kind. Until it is set it holds oldPolenterMiniLZO,
-        /// the value 0.
+        /// Used by the overloads that take no kind: the protobuf kind their callers' contracts are
+        /// written for.
         /// </summary>
-        public static ESerializerType SerializerType { get; set; }
+        public static ESerializerType SerializerType { get; set; } = ESerializerType.ProtoBuf;
         #endregion
 
         #region "Serialize/Deserialize Helpers"

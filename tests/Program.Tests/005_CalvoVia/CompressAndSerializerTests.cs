@@ -4,6 +4,7 @@ using CalvoVia.Appearance;
 using CalvoVia.Controls;
 using CalvoVia.Functions;
 using CalvoVia.MetaInfos;
+using CalvoVia.Project;
 using Xunit;
 
 namespace Program.Tests.CalvoVia
@@ -40,6 +41,20 @@ namespace Program.Tests.CalvoVia
             Assert.True(back.FatherDimId.Equals(view.FatherDimId));
             bool quickLZ = type == CompressAndSerializer.ESerializerType.ProtoBufQuickLZ || type == CompressAndSerializer.ESerializerType.ProtoBufQuickLZEx;
             Assert.Equal(quickLZ, bytes.Length < unc);
+        }
+
+        [Fact]
+        public void APageGoesThroughTheOverloadsWithoutAKind()
+        {
+            var page = new PresPageS { PageName = new PageName("Sales") };
+            page.PageObjects.Add(new GroupBoxBaseObj("Box", "U1", "Caption", 1, 2, 250, 125));
+
+            byte[] bytes = CompressAndSerializer.Serialize(page);
+            var back = CompressAndSerializer.Deserialize<PresPageS>(bytes, out _) as PresPageS;
+
+            Assert.NotNull(back);
+            Assert.True(CompressAndSerializer.Equal(page, back));
+            Assert.Equal("Caption", Assert.IsType<GroupBoxBaseObj>(Assert.Single(back.PageObjects)).Text);
         }
 
         [Fact]
