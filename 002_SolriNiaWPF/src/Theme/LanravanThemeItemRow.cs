@@ -37,7 +37,7 @@ namespace SolriNia.WPF.Theme
             Theme = pmLanravanTheme.Caption;
             Document = pmLanravanThemeItem.Caption;
             ResourceId = pmLanravanThemeItem.ResourceID;
-            Type = pmLanravanThemeItem.Type.ToString();
+            Type = CalvoVia.Functions.EnumUtils.FirstName(pmLanravanThemeItem.Type);
             themeGroup = pmLanravanTheme.GroupId;
             Description = pmLanravanThemeItem.Description;
 

@@ -933,7 +933,7 @@ namespace SolriNia.WPF.Theme
 
         private async void SetVisibility()
         {
-            var helper = ResourceExtensions.GetLocalized($"{nameof(ELanravanThemeItemType)}.{selectedType}");
+            var helper = ResourceExtensions.GetLocalized($"{nameof(ELanravanThemeItemType)}.{CalvoVia.Functions.EnumUtils.FirstName(selectedType)}");
             tbTitleType.Text = "'" + helper + "'";
 
             // CSV and SQL view documents are looked up as Table items, because they share the

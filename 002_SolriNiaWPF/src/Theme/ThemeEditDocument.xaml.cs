@@ -43,7 +43,7 @@ public partial class ThemeEditDocument
         selectedThemeItemType = lanravanThemeItem.Type;
         InitializeComponent();
 
-        var strType = $"{nameof(ELanravanThemeItemType)}.{selectedThemeItemType}";
+        var strType = $"{nameof(ELanravanThemeItemType)}.{CalvoVia.Functions.EnumUtils.FirstName(selectedThemeItemType)}";
         strType = strType.GetLocalized();
         tbTitleType.Text = $"'{strType}'";
         // All edits go to a clone, so the caller's item stays untouched until it takes GetData's

@@ -45,7 +45,7 @@ namespace SolriNia.WPF.Theme
             InitializeComponent();
 
             selectedThemeItemType = pmLanravanThemeItem.Type;
-            var langELanravanThemeItemType = ($"ELanravanThemeItemType.{selectedThemeItemType}").GetLocalized();
+            var langELanravanThemeItemType = ($"ELanravanThemeItemType.{CalvoVia.Functions.EnumUtils.FirstName(selectedThemeItemType)}").GetLocalized();
             // The item is cloned so changes made in this dialog, such as rights, do not reach the
             // caller's instance until it is applied.
             _LanravanThemeItem = ProtobufHelper.DeepClone(pmLanravanThemeItem);

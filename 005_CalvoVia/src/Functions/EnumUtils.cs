@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 
 namespace CalvoVia.Functions
 {
@@ -30,6 +31,23 @@ namespace CalvoVia.Functions
                 result = default(T); 
                 return false; 
             }
+        }
+
+        /// <summary>
+        /// The first declared name of a value. Where later names share a value with an earlier one,
+        /// ToString may give any of them; text the code reads back (resource keys, list entries)
+        /// takes this one.
+        /// </summary>
+        public static string FirstName<T>(T value) where T : struct, Enum
+        {
+            foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (field.GetValue(null).Equals(value))
+                {
+                    return field.Name;
+                }
+            }
+            return value.ToString();
         }
     }
 }

@@ -653,7 +653,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 // none matches and the list is not empty, the first trigger is chosen.
                 foreach (string item in cmbTrigger.Items)
                 {
-                    if (item.ToUpper() == serverAction.ActionEvent.ToString().ToUpper())
+                    if (item.ToUpper() == CalvoVia.Functions.EnumUtils.FirstName(serverAction.ActionEvent).ToUpper())
                     {
                         cmbTrigger.SelectedValue = item;
                         useDefault = true;
@@ -1230,7 +1230,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         /// </summary>
         private void SetSelectedAction()
         {
-            string action = this.ServerAction.ActionType.ToString();
+            string action = CalvoVia.Functions.EnumUtils.FirstName(this.ServerAction.ActionType);
             bool found = false;
             foreach (SfAccordionItem item in accordion.Items)
             {
