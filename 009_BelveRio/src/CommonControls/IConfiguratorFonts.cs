@@ -1,9 +1,12 @@
+using CalvoVia.MetaInfos;
+using System;
+
 namespace BelveRio.CommonControls
 {
     /// <summary>
     /// Fonts page of the configurator.
     /// </summary>
-    public interface IConfiguratorFonts
+    public interface IConfiguratorFonts : ISettingsView<StarGenSettings>, IDisposable, IInitializableSettingsView
     {
     }
 }

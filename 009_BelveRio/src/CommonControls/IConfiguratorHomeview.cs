@@ -1,9 +1,12 @@
+using CalvoVia.MetaInfos;
+using System;
+
 namespace BelveRio.CommonControls
 {
     /// <summary>
     /// Home view page of the configurator.
     /// </summary>
-    public interface IConfiguratorHomeview
+    public interface IConfiguratorHomeview : ISettingsView<StarGenSettings>, IDisposable, IInitializableSettingsView
     {
     }
 }

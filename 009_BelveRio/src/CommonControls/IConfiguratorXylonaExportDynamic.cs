@@ -1,9 +1,12 @@
+using CalvoVia.MetaInfos;
+using System;
+
 namespace BelveRio.CommonControls
 {
     /// <summary>
     /// Dynamic export page of the configurator.
     /// </summary>
-    public interface IConfiguratorXylonaExportDynamic
+    public interface IConfiguratorXylonaExportDynamic : ISettingsView<StarGenSettings>, IDisposable, IInitializableSettingsView
     {
     }
 }

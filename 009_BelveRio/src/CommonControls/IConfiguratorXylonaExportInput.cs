@@ -1,9 +1,12 @@
+using CalvoVia.MetaInfos;
+using System;
+
 namespace BelveRio.CommonControls
 {
     /// <summary>
     /// Export input page of the configurator.
     /// </summary>
-    public interface IConfiguratorXylonaExportInput
+    public interface IConfiguratorXylonaExportInput : ISettingsView<StarGenSettings>, IDisposable, IInitializableSettingsView
     {
     }
 }

@@ -1,9 +1,12 @@
+using CalvoVia.MetaInfos;
+using System;
+
 namespace BelveRio.CommonControls
 {
     /// <summary>
     /// Export styles page of the configurator.
     /// </summary>
-    public interface IConfiguratorXylonaStyles
+    public interface IConfiguratorXylonaStyles : ISettingsView<StarGenSettings>, IDisposable, IInitializableSettingsView
     {
     }
 }
