@@ -174,6 +174,7 @@ namespace SolriNia.WPF.Document {
             DialogService = StaticInstances.Container.Resolve<IDialogService>();
             _dispatcher = StaticInstances.Container.Resolve<IDispatcherHelper>();
             InitializeComponent();
+            SlicerButtonsViewControls = new List<SlicerButtonsViewControl>();
             _objBuilder = new AdhocObjectsBuilder(null);
             this.SizeChanged += DocumentViewControl_SizeChanged;
             rtAdHocConfigService = StaticInstances.Container.Resolve<IAdhocConfigService>();
@@ -193,8 +194,6 @@ namespace SolriNia.WPF.Document {
             }
 
             slicerWidth = (int)e.NewSize.Width;
-            // The parameterless constructor never creates this list, so this line throws if the
-            // size changes before the list is assigned.
             if (SlicerButtonsViewControls.Count > 0) {
                 SlicerButtonsViewControls[0]?.SetWidth(slicerWidth);
                 // Items are widened only for slicers that are both vertical and stretched; other

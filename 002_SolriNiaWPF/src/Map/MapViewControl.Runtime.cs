@@ -10,16 +10,15 @@ namespace SolriNia.WPF.Map
     public partial class MapViewControl
     {
         /// <summary>
-        /// Runtime setup: the map is built without a document tool box in the given size; the
-        /// document view comes from the query helper afterwards.
+        /// Runtime setup: the map is built without a document tool box in the given size, in the
+        /// document view that the query helper holds.
         /// </summary>
         public async Task<string> InitForRuntime(AllPowerResult pmAllPowerResult, IStarHelper pmStarHelper, IQueryHelper queryHelper, string tobjResourceID, int height, int width, VelnoNia.PresInterfaces.IStarObj starObj)
         {
             _isRuntimeModeOn = true;
             rtAllPowerResult = pmAllPowerResult;
             SetWidthAndHeight(width, height);
-            string lcStatus = await Init(null, null, pmAllPowerResult, pmStarHelper, queryHelper as QueryHelper, null);
-            rtDocumentViewControl = queryHelper.GetDocumentView() as DocumentViewControl;
+            string lcStatus = await Init(queryHelper.GetDocumentView() as DocumentViewControl, null, pmAllPowerResult, pmStarHelper, queryHelper as QueryHelper, null);
             return lcStatus;
         }
 

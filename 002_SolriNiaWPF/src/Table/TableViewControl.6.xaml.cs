@@ -267,6 +267,28 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
           pmContextMenu.Items.Add(menuItem15);
           break;
         }
+      case EMenuItemType.DrillUpCol:
+        {
+          MenuItem menuItem31 = new MenuItem
+          {
+            Header = "DrillUp".GetLocalized(),
+            Icon = GeneralHelper.TextBlockSegoe("\ue742")
+          };
+          menuItem31.Click += DrillUpCol;
+          pmContextMenu.Items.Add(menuItem31);
+          break;
+        }
+      case EMenuItemType.DrillDownCol:
+        {
+          MenuItem menuItem32 = new MenuItem
+          {
+            Header = "DrillDown".GetLocalized(),
+            Icon = GeneralHelper.TextBlockSegoe("\ue741")
+          };
+          menuItem32.Click += DrillDownCol;
+          pmContextMenu.Items.Add(menuItem32);
+          break;
+        }
       case EMenuItemType.DrillUpRow:
         {
           MenuItem menuItem14 = new MenuItem
