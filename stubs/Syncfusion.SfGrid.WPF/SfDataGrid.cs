@@ -14,11 +14,11 @@ namespace Syncfusion.UI.Xaml.Grid
     /// <summary>A data grid stand-in: holds its columns, items, selection and view.</summary>
     public class SfDataGrid : Control, IDisposable
     {
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfDataGrid), new PropertyMetadata(null));
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfDataGrid), new PropertyMetadata(null, (d, e) => ((SfDataGrid)d).OnItemsSourceChanged(e.OldValue, e.NewValue)));
         public object ItemsSource { get => (object)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfDataGrid), new PropertyMetadata(null));
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfDataGrid), new PropertyMetadata(null, (d, e) => ((SfDataGrid)d).Selection?.ItemChanged(e.NewValue)));
         public object SelectedItem { get => (object)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(SfDataGrid), new PropertyMetadata(-1));
+        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(SfDataGrid), new PropertyMetadata(-1, (d, e) => ((SfDataGrid)d).Selection?.IndexChanged((int)e.NewValue)));
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
         public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register(nameof(CurrentItem), typeof(object), typeof(SfDataGrid), new PropertyMetadata(null));
         public object CurrentItem { get => (object)GetValue(CurrentItemProperty); set => SetValue(CurrentItemProperty, value); }
@@ -64,15 +64,40 @@ namespace Syncfusion.UI.Xaml.Grid
         public double HeaderRowHeight { get => (double)GetValue(HeaderRowHeightProperty); set => SetValue(HeaderRowHeightProperty, value); }
 
         private ICollectionViewAdv rtView;
+        private Columns rtColumns;
 
         public SfDataGrid()
         {
             SelectionController = new GridSelectionController(this);
+            Selection = new GridSelection(this, SelectedItemProperty, SelectedIndexProperty, new ObservableCollection<object>(),
+                () => View?.Records.Select(r => r.Data).ToList() ?? new List<object>(), () => SelectionController?.Update());
+            Columns = new Columns();
         }
 
-        public Columns Columns { get; set; } = new Columns();
+        /// <summary>The columns; a change of a column's filter predicates filters the view anew.</summary>
+        public Columns Columns
+        {
+            get => rtColumns;
+            set
+            {
+                rtColumns = value;
+                foreach (var column in value)
+                {
+                    column.FilterPredicates.CollectionChanged += (s, e) => rtView?.RefreshFilter();
+                }
+                value.CollectionChanged += (s, e) =>
+                {
+                    foreach (GridColumn column in e.NewItems ?? Array.Empty<GridColumn>())
+                    {
+                        column.FilterPredicates.CollectionChanged += (s2, e2) => rtView?.RefreshFilter();
+                    }
+                };
+            }
+        }
 
-        public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
+        public ObservableCollection<object> SelectedItems => Selection.Items;
+
+        internal GridSelection Selection { get; }
 
         /// <summary>The renderers of the cells, by cell type.</summary>
         public GridCellRendererCollection CellRenderers { get; } = new GridCellRendererCollection();
@@ -95,7 +120,7 @@ namespace Syncfusion.UI.Xaml.Grid
             {
                 if (rtView == null || !ReferenceEquals(rtView.SourceCollection, ItemsSource))
                 {
-                    rtView = ItemsSource is IEnumerable source ? new CollectionViewAdv(source) : null;
+                    rtView = ItemsSource is IEnumerable source ? new GridCollectionView(source, this) : null;
                 }
                 return rtView;
             }
@@ -133,9 +158,35 @@ namespace Syncfusion.UI.Xaml.Grid
 
         public void ClearSelections(bool exceptCurrentRow)
         {
-            SelectedItems.Clear();
-            SelectedItem = null;
-            SelectedIndex = -1;
+            Selection.Select(Array.Empty<object>());
+        }
+
+        /// <summary>
+        /// A new source drops the selection; where the page sets no columns, one text column is generated per public
+        /// property of the item type (each offered to <see cref="AutoGeneratingColumn"/> first).
+        /// </summary>
+        private void OnItemsSourceChanged(object oldSource, object newSource)
+        {
+            Selection?.Select(Array.Empty<object>());
+            if (AutoGenerateColumns && Columns.Count == 0 && newSource is IEnumerable items)
+            {
+                var itemType = newSource.GetType().GetInterfaces().Append(newSource.GetType())
+                    .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))?.GetGenericArguments()[0];
+                if (itemType == null || itemType == typeof(object))
+                {
+                    itemType = items.Cast<object>().FirstOrDefault(i => i != null)?.GetType();
+                }
+                foreach (var property in itemType?.GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0) ?? Enumerable.Empty<System.Reflection.PropertyInfo>())
+                {
+                    var args = new AutoGeneratingColumnArgs { Column = new GridTextColumn { MappingName = property.Name, HeaderText = property.Name } };
+                    AutoGeneratingColumn?.Invoke(this, args);
+                    if (!args.Cancel)
+                    {
+                        Columns.Add(args.Column);
+                    }
+                }
+            }
+            ItemsSourceChanged?.Invoke(this, new GridItemsSourceChangedEventArgs { OldItemsSource = oldSource, NewItemsSource = newSource });
         }
 
         public void ScrollInView(RowColumnIndex rowColumnIndex)
@@ -210,11 +261,24 @@ namespace Syncfusion.UI.Xaml.Grid
         {
         }
 
+        /// <summary>The grid's selected items as rows (row index counts the header row and a filter row).</summary>
         public GridSelectedRowsCollection SelectedRows { get; } = new GridSelectedRowsCollection();
+
+        internal void Update()
+        {
+            SelectedRows.Clear();
+            if (rtDataGrid == null)
+            {
+                return;
+            }
+            foreach (var item in rtDataGrid.SelectedItems)
+            {
+                SelectedRows.Add(new GridRowInfo(GridIndexResolver.ResolveToRowIndex(rtDataGrid, item), item, false));
+            }
+        }
 
         public void ClearSelections(bool exceptCurrentRow)
         {
-            SelectedRows.Clear();
             rtDataGrid?.ClearSelections(exceptCurrentRow);
         }
 
@@ -230,29 +294,19 @@ namespace Syncfusion.UI.Xaml.Grid
 
         public void SelectAll()
         {
-            SelectedRows.Clear();
-            if (rtDataGrid?.View != null)
-            {
-                int index = 1;
-                foreach (var record in rtDataGrid.View.Records)
-                {
-                    SelectedRows.Add(new GridRowInfo(index++, record.Data, false));
-                }
-            }
+            rtDataGrid?.Selection.Select(rtDataGrid.View?.Records.Select(r => r.Data) ?? Enumerable.Empty<object>());
         }
 
+        /// <summary>Adds the records of the rows from start to end to the selection.</summary>
         public void SelectRows(int startRowIndex, int endRowIndex)
         {
-            SelectedRows.Clear();
-            if (rtDataGrid?.View != null)
+            var records = rtDataGrid?.View?.Records;
+            if (records != null)
             {
-                for (int i = startRowIndex; i <= endRowIndex; i++)
-                {
-                    if (i - 1 >= 0 && i - 1 < rtDataGrid.View.Records.Count)
-                    {
-                        SelectedRows.Add(new GridRowInfo(i, rtDataGrid.View.Records[i - 1].Data, false));
-                    }
-                }
+                var added = Enumerable.Range(startRowIndex, Math.Max(0, endRowIndex - startRowIndex + 1))
+                    .Select(i => GridIndexResolver.ResolveToRecordIndex(rtDataGrid, i))
+                    .Where(i => i >= 0 && i < records.Count).Select(i => records[i].Data);
+                rtDataGrid.Selection.Select(rtDataGrid.SelectedItems.Concat(added.Where(d => !rtDataGrid.SelectedItems.Contains(d))));
             }
         }
     }

@@ -140,13 +140,13 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     /// <summary>A tree grid stand-in: holds its columns, items, nodes and selection.</summary>
     public class SfTreeGrid : Control, IDisposable
     {
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).View.Refresh()));
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Repopulate()));
         public object ItemsSource { get => (object)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null));
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Selection?.ItemChanged(e.NewValue)));
         public object SelectedItem { get => (object)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(SfTreeGrid), new PropertyMetadata(-1));
+        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(SfTreeGrid), new PropertyMetadata(-1, (d, e) => ((SfTreeGrid)d).Selection?.IndexChanged((int)e.NewValue)));
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
-        public static readonly DependencyProperty ChildPropertyNameProperty = DependencyProperty.Register(nameof(ChildPropertyName), typeof(string), typeof(SfTreeGrid), new PropertyMetadata(null));
+        public static readonly DependencyProperty ChildPropertyNameProperty = DependencyProperty.Register(nameof(ChildPropertyName), typeof(string), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Repopulate()));
         public string ChildPropertyName { get => (string)GetValue(ChildPropertyNameProperty); set => SetValue(ChildPropertyNameProperty, value); }
         public static readonly DependencyProperty AutoGenerateColumnsProperty = DependencyProperty.Register(nameof(AutoGenerateColumns), typeof(bool), typeof(SfTreeGrid), new PropertyMetadata(true));
         public bool AutoGenerateColumns { get => (bool)GetValue(AutoGenerateColumnsProperty); set => SetValue(AutoGenerateColumnsProperty, value); }
@@ -180,11 +180,16 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         public SfTreeGrid()
         {
             View = new TreeGridView(this);
+            Selection = new GridSelection(this, SelectedItemProperty, SelectedIndexProperty, new ObservableCollection<object>(),
+                () => View.Flatten(View.Nodes).Select(n => n.Item).ToList(), null);
         }
 
         public TreeGridColumns Columns { get; set; } = new TreeGridColumns();
 
-        public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
+        /// <summary>The selected items; SelectedItem is the first of them and SelectedIndex its row among the shown nodes.</summary>
+        public ObservableCollection<object> SelectedItems => Selection.Items;
+
+        internal GridSelection Selection { get; }
 
         public TreeGridView View { get; }
 
@@ -214,15 +219,27 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         public event EventHandler<TreeGridAutoGeneratingColumnEventArgs> AutoGeneratingColumn;
 
-        /// <summary>Makes a node and asks <see cref="RequestTreeItems"/> for its children.</summary>
+        /// <summary>
+        /// Makes a node with its children: the item's <see cref="ChildPropertyName"/> collection where one is named,
+        /// else what <see cref="RequestTreeItems"/> hands back.
+        /// </summary>
         internal TreeNode CreateNode(object item, int level, TreeNode parent)
         {
             var node = new TreeNode(item, level, parent);
-            var args = new TreeGridRequestTreeItemsEventArgs(item);
-            RequestTreeItems?.Invoke(this, args);
-            if (args.ChildItems != null)
+            IEnumerable children;
+            if (!string.IsNullOrEmpty(ChildPropertyName))
             {
-                foreach (var child in args.ChildItems)
+                children = item?.GetType().GetProperty(ChildPropertyName)?.GetValue(item) as IEnumerable;
+            }
+            else
+            {
+                var args = new TreeGridRequestTreeItemsEventArgs(item);
+                RequestTreeItems?.Invoke(this, args);
+                children = args.ChildItems;
+            }
+            if (children != null)
+            {
+                foreach (var child in children)
                 {
                     node.ChildNodes.Add(CreateNode(child, level + 1, node));
                 }
@@ -318,15 +335,20 @@ namespace Syncfusion.UI.Xaml.TreeGrid
             View.Refresh();
         }
 
+        /// <summary>A new source or child property builds the nodes anew and drops the selection.</summary>
+        private void Repopulate()
+        {
+            View.Refresh();
+            Selection?.Select(Array.Empty<object>());
+        }
+
         public void ScrollInView(RowColumnIndex rowColumnIndex)
         {
         }
 
         public void ClearSelections(bool exceptCurrentRow)
         {
-            SelectedItems.Clear();
-            SelectedItem = null;
-            SelectedIndex = -1;
+            Selection.Select(Array.Empty<object>());
         }
 
         public void Dispose()

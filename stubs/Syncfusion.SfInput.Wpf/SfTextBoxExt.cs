@@ -30,8 +30,8 @@ namespace Syncfusion.Windows.Controls.Input
         public static readonly DependencyProperty ShowClearButtonProperty = DependencyProperty.Register(nameof(ShowClearButton), typeof(bool), typeof(SfTextBoxExt), new PropertyMetadata(false));
         public bool ShowClearButton { get => (bool)GetValue(ShowClearButtonProperty); set => SetValue(ShowClearButtonProperty, value); }
 
-        /// <summary>The index of the highlighted suggestion.</summary>
-        public int SuggestionIndex { get; set; } = -1;
+        /// <summary>The index of the chosen suggestion among the suggestions; -1 when none is chosen.</summary>
+        public int SuggestionIndex => SelectedItem == null || AutoCompleteSource == null ? -1 : AutoCompleteSource.Cast<object>().ToList().IndexOf(SelectedItem);
 
         public event PropertyChangedCallback SelectedItemChanged;
 

@@ -6,7 +6,10 @@ using System.Windows.Controls.Primitives;
 
 namespace Syncfusion.Windows.Controls.Navigation
 {
-    /// <summary>A tree navigator stand-in: raises <see cref="SelectionChanged"/> when its selected item changes.</summary>
+    /// <summary>
+    /// A tree navigator stand-in: marks its selected item as selected and raises <see cref="SelectionChanged"/> when
+    /// it changes.
+    /// </summary>
     public class SfTreeNavigator : ItemsControl, IDisposable
     {
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTreeNavigator), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSelectedItemChanged));
@@ -25,6 +28,14 @@ namespace Syncfusion.Windows.Controls.Navigation
         private static void OnSelectedItemChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var navigator = (SfTreeNavigator)d;
+            if (e.OldValue is SfTreeNavigatorItem oldItem)
+            {
+                oldItem.IsSelected = false;
+            }
+            if (e.NewValue is SfTreeNavigatorItem newItem)
+            {
+                newItem.IsSelected = true;
+            }
             var removed = e.OldValue == null ? new List<object>() : new List<object> { e.OldValue };
             var added = e.NewValue == null ? new List<object>() : new List<object> { e.NewValue };
             navigator.SelectionChanged?.Invoke(navigator, new SelectionChangedEventArgs(Selector.SelectionChangedEvent, removed, added));

@@ -127,12 +127,15 @@ namespace Syncfusion.Data
             }
             foreach (var item in SourceCollection)
             {
-                if (rtFilter == null || rtFilter(item))
+                if (PassesFilter(item))
                 {
                     Records.Add(new RecordEntry(item));
                 }
             }
         }
+
+        /// <summary>Whether the view shows the item: it passes <see cref="Filter"/>.</summary>
+        protected virtual bool PassesFilter(object item) => rtFilter == null || rtFilter(item);
 
         public IEnumerator GetEnumerator() => Records.Select(r => r.Data).GetEnumerator();
     }
