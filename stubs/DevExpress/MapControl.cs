@@ -16,11 +16,6 @@ namespace DevExpress.Xpf.Map
 
     public class MapItemSelectionChangedEventArgs : EventArgs
     {
-        public MapItemSelectionChangedEventArgs(IList<object> selection)
-        {
-            Selection = selection;
-        }
-
         /// <summary>The items selected now.</summary>
         public IList<object> Selection { get; }
     }

@@ -97,10 +97,6 @@ namespace Syncfusion.UI.Xaml.Gauges
         public static readonly DependencyProperty ScaleBarSizeProperty = DependencyProperty.Register(nameof(ScaleBarSize), typeof(double), typeof(LinearScale), new PropertyMetadata(10d));
         public double ScaleBarSize { get => (double)GetValue(ScaleBarSizeProperty); set => SetValue(ScaleBarSizeProperty, value); }
 
-        public TickSetting MajorTickSettings { get; set; } = new TickSetting();
-
-        public MinorTickSetting MinorTickSettings { get; set; } = new MinorTickSetting();
-
         public ObservableCollection<LinearPointer> Pointers { get; set; } = new ObservableCollection<LinearPointer>();
 
         public LinearRangeCollection Ranges { get; set; } = new LinearRangeCollection();
@@ -162,16 +158,12 @@ namespace Syncfusion.UI.Xaml.Gauges
     {
         Default,
         Inside,
-        Outside,
         Custom
     }
 
     public enum PointerType
     {
-        NeedlePointer,
-        RangePointer,
-        SymbolPointer
-    }
+        NeedlePointer    }
 
     public enum LinearPointerType
     {
@@ -190,7 +182,6 @@ namespace Syncfusion.UI.Xaml.Gauges
 
     public enum LinearSymbolPointersPosition
     {
-        Above,
         Below,
         Cross,
         Center

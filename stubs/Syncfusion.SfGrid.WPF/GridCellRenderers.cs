@@ -12,10 +12,6 @@ namespace Syncfusion.UI.Xaml.Grid.Cells
         public SfDataGrid DataGrid { get; set; }
 
         public bool IsEditable { get; set; } = true;
-
-        public bool IsFocusable { get; set; } = true;
-
-        public bool SupportsRenderOptimization { get; set; }
     }
 
     /// <summary>A renderer that shows a display element and, while editing, an edit element.</summary>
@@ -28,21 +24,11 @@ namespace Syncfusion.UI.Xaml.Grid.Cells
             uiElement.DataContext = dataContext;
         }
 
-        public virtual void OnUpdateDisplayBinding(DataColumnBase dataColumn, D uiElement, object dataContext)
-        {
-            uiElement.DataContext = dataContext;
-        }
-
         public virtual void OnInitializeEditElement(DataColumnBase dataColumn, E uiElement, object dataContext)
         {
             uiElement.DataContext = dataContext;
             uiElement.Loaded += OnEditElementLoaded;
             uiElement.Unloaded += OnEditElementUnloaded;
-        }
-
-        public virtual void OnUpdateEditBinding(DataColumnBase dataColumn, E element, object dataContext)
-        {
-            element.DataContext = dataContext;
         }
 
         protected virtual void OnEditElementLoaded(object sender, RoutedEventArgs e)

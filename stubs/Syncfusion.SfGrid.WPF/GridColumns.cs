@@ -29,10 +29,7 @@ namespace Syncfusion.UI.Xaml.Grid
     {
         None,
         Auto,
-        AutoWithLastColumnFill,
-        AutoLastColumnFill,
         SizeToCells,
-        SizeToHeader,
         Star
     }
 
@@ -46,7 +43,6 @@ namespace Syncfusion.UI.Xaml.Grid
     {
         None,
         Top,
-        FixedTop,
         Bottom
     }
 
@@ -54,26 +50,16 @@ namespace Syncfusion.UI.Xaml.Grid
     {
         Equals,
         NotEquals,
-        BeginsWith,
         EndsWith,
         Contains,
         NotContains,
-        LessThan,
-        LessThanOrEqual,
-        GreaterThan,
-        GreaterThanOrEqual,
-        Null,
-        NotNull,
-        Empty,
-        NotEmpty
-    }
+        Null    }
 
     public enum DropPosition
     {
         None,
         DropAbove,
         DropBelow,
-        DropAsChild,
         Default
     }
 
@@ -236,14 +222,6 @@ namespace Syncfusion.UI.Xaml.Grid
     /// <summary>A column of a grid row as the renderers see it.</summary>
     public class DataColumnBase
     {
-        public GridColumn GridColumn { get; set; }
-
         public RowColumnIndex RowColumnIndex { get; set; }
-
-        public int RowIndex => RowColumnIndex.RowIndex;
-
-        public int ColumnIndex => RowColumnIndex.ColumnIndex;
-
-        public bool IsEditing { get; set; }
     }
 }

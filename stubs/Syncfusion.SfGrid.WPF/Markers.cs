@@ -5,12 +5,6 @@ namespace Syncfusion.UI.Xaml.Grid.IGCommands
     {
     }
 }
-namespace Syncfusion.UI.Xaml.Utility
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.SfGrid.WPF
 {
     internal static class NamespaceMarker

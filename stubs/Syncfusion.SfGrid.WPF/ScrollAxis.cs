@@ -14,19 +14,11 @@ namespace Syncfusion.UI.Xaml.ScrollAxis
 
         public int ColumnIndex { get; set; }
 
-        public static RowColumnIndex Empty => new RowColumnIndex(int.MinValue, int.MinValue);
-
-        public bool IsEmpty => RowIndex == int.MinValue && ColumnIndex == int.MinValue;
-
         public bool Equals(RowColumnIndex other) => RowIndex == other.RowIndex && ColumnIndex == other.ColumnIndex;
 
         public override bool Equals(object obj) => obj is RowColumnIndex other && Equals(other);
 
         public override int GetHashCode() => HashCode.Combine(RowIndex, ColumnIndex);
-
-        public static bool operator ==(RowColumnIndex a, RowColumnIndex b) => a.Equals(b);
-
-        public static bool operator !=(RowColumnIndex a, RowColumnIndex b) => !a.Equals(b);
 
         public override string ToString() => $"RowColumnIndex({RowIndex}, {ColumnIndex})";
     }

@@ -353,8 +353,6 @@ namespace Syncfusion.UI.Xaml.Grid
     /// <summary>The row drag and drop of a grid.</summary>
     public class GridRowDragDropController
     {
-        public bool CanAutoExpand { get; set; }
-
         public event EventHandler<GridRowDragStartEventArgs> DragStart;
 
         public event EventHandler<GridRowDragOverEventArgs> DragOver;
@@ -371,10 +369,6 @@ namespace Syncfusion.UI.Xaml.Grid
         {
         }
 
-        public void ResetAutoCalculation()
-        {
-        }
-
         public void ResetAutoCalculation(GridColumn column)
         {
         }
@@ -385,10 +379,6 @@ namespace Syncfusion.UI.Xaml.Grid
             autoHeight = double.NaN;
             return false;
         }
-
-        public virtual double CalculateCellWidth(GridColumn column, bool setWidth = true) => column.Width;
-
-        public virtual double CalculateHeaderWidth(GridColumn column, bool setWidth = true) => column.Width;
     }
 
     /// <summary>The print settings of a grid.</summary>
@@ -415,7 +405,6 @@ namespace Syncfusion.UI.Xaml.Grid
     /// <summary>A cell of a grid row.</summary>
     public class GridCell : ContentControl
     {
-        public DataColumnBase ColumnBase { get; set; }
     }
 
     public enum AutoFitMode
@@ -428,25 +417,16 @@ namespace Syncfusion.UI.Xaml.Grid
     public class GridRowSizingOptions
     {
         public AutoFitMode AutoFitMode { get; set; }
-
-        public List<string> ExcludeColumns { get; set; } = new List<string>();
     }
 
     public enum PrintOrientation
     {
-        Portrait,
-        Landscape
-    }
+        Portrait    }
 
     public class GridEventArgs : EventArgs
     {
         public GridEventArgs()
         {
-        }
-
-        public GridEventArgs(object originalSender)
-        {
-            OriginalSender = originalSender;
         }
 
         public object OriginalSender { get; set; }
@@ -464,8 +444,6 @@ namespace Syncfusion.UI.Xaml.Grid
         public GridColumn Column { get; set; }
 
         public object Record { get; set; }
-
-        public MouseButton ChangedButton { get; set; }
     }
 
     public class GridCellDoubleTappedEventArgs : GridCellTappedEventArgs
@@ -474,8 +452,6 @@ namespace Syncfusion.UI.Xaml.Grid
 
     public class GridCellToolTipOpeningEventArgs : GridEventArgs
     {
-        public RowColumnIndex RowColumnIndex { get; set; }
-
         public GridColumn Column { get; set; }
 
         public object Record { get; set; }
@@ -540,8 +516,6 @@ namespace Syncfusion.UI.Xaml.Grid
         public GridColumn Column { get; set; }
 
         public IList<FilterPredicate> FilterPredicates { get; set; } = new List<FilterPredicate>();
-
-        public bool Handled { get; set; }
     }
 
     public class GridItemsSourceChangedEventArgs : GridEventArgs

@@ -14,18 +14,13 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     {
         None,
         Auto,
-        AutoWithLastColumnFill,
-        AutoFillColumn,
-        FillColumn,
         SizeToCells,
-        SizeToHeader,
         Star
     }
 
     public enum AutoExpandMode
     {
         None,
-        RootNodesExpanded,
         AllNodesExpanded
     }
 
@@ -57,8 +52,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         public List<TreeNode> ChildNodes { get; } = new List<TreeNode>();
 
         public bool HasChildNodes => ChildNodes.Count > 0;
-
-        public bool HasVisibleChildNodes => ChildNodes.Count > 0;
     }
 
     /// <summary>The nodes of a tree grid.</summary>
@@ -195,8 +188,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         public TreeGridRowDragDropController RowDragDropController { get; set; } = new TreeGridRowDragDropController();
 
-        public TreeGridColumnSizer TreeGridColumnSizer { get; set; } = new TreeGridColumnSizer();
-
         public AutoScroller AutoScroller { get; } = new AutoScroller();
 
         public event EventHandler<TreeGridCellDoubleTappedEventArgs> CellDoubleTapped;
@@ -205,17 +196,11 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         public event EventHandler<GridSelectionChangedEventArgs> SelectionChanged;
 
-        public event EventHandler<GridSelectionChangingEventArgs> SelectionChanging;
-
         public event EventHandler<TreeGridRequestTreeItemsEventArgs> RequestTreeItems;
 
         public event EventHandler<NodeExpandedEventArgs> NodeExpanded;
 
         public event EventHandler<NodeCollapsedEventArgs> NodeCollapsed;
-
-        public event EventHandler<NodeExpandingEventArgs> NodeExpanding;
-
-        public event EventHandler<NodeCollapsingEventArgs> NodeCollapsing;
 
         public event EventHandler<TreeGridAutoGeneratingColumnEventArgs> AutoGeneratingColumn;
 
@@ -281,8 +266,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
             }
         }
 
-        public void ExpandAllNodes(TreeNode node) => SetExpanded(node, true);
-
         /// <summary>Expands every node down to the given level (root nodes are level 0).</summary>
         public void ExpandAllNodes(int level)
         {
@@ -307,11 +290,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         /// <summary>Expands the node shown in the given row.</summary>
         public void ExpandNode(int rowIndex) => ExpandNode(TreeGridIndexResolver.GetNodeAtRowIndex(this, rowIndex));
-
-        /// <summary>Collapses the node shown in the given row.</summary>
-        public void CollapseNode(int rowIndex) => CollapseNode(TreeGridIndexResolver.GetNodeAtRowIndex(this, rowIndex));
-
-        public void CollapseAllNodes(TreeNode node) => SetExpanded(node, false);
 
         private void SetExpanded(TreeNode node, bool expanded)
         {
@@ -344,11 +322,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         public void ScrollInView(RowColumnIndex rowColumnIndex)
         {
-        }
-
-        public void ClearSelections(bool exceptCurrentRow)
-        {
-            Selection.Select(Array.Empty<object>());
         }
 
         public void Dispose()
@@ -385,20 +358,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         public TextWrapping TextWrapping { get => (TextWrapping)GetValue(TextWrappingProperty); set => SetValue(TextWrappingProperty, value); }
     }
 
-    public class TreeGridTemplateColumn : TreeGridColumn
-    {
-    }
-
-    public class TreeGridCheckBoxColumn : TreeGridColumn
-    {
-    }
-
-    public class TreeGridNumericColumn : TreeGridColumn
-    {
-        public static readonly DependencyProperty NumberDecimalDigitsProperty = DependencyProperty.Register(nameof(NumberDecimalDigits), typeof(int), typeof(TreeGridNumericColumn), new PropertyMetadata(2));
-        public int NumberDecimalDigits { get => (int)GetValue(NumberDecimalDigitsProperty); set => SetValue(NumberDecimalDigitsProperty, value); }
-    }
-
     /// <summary>The column sizing of a tree grid.</summary>
     public class TreeGridColumnSizer
     {
@@ -412,14 +371,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         }
 
         public SfTreeGrid TreeGrid { get; }
-
-        public void Refresh()
-        {
-        }
-
-        public void ResetAutoCalculation()
-        {
-        }
 
         protected virtual double CalculateCellWidth(TreeGridColumn column) => column.Width;
 
@@ -451,25 +402,14 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         {
         }
 
-        public event EventHandler<TreeGridRowDragStartEventArgs> DragStart;
-
         public event EventHandler<TreeGridRowDragOverEventArgs> DragOver;
 
         public event EventHandler<TreeGridRowDropEventArgs> Drop;
-
-        public event EventHandler<TreeGridRowDroppedEventArgs> Dropped;
     }
 
     /// <summary>A selected row of a tree grid.</summary>
     public class TreeGridRowInfo
     {
-        public TreeGridRowInfo(int rowIndex, object rowData, TreeNode node)
-        {
-            RowIndex = rowIndex;
-            RowData = rowData;
-            Node = node;
-        }
-
         public int RowIndex { get; }
 
         public object RowData { get; }
@@ -493,8 +433,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
             }
             return -1;
         }
-
-        public static int ResolveToRowIndex(SfTreeGrid treeGrid, TreeNode node) => ResolveToRowIndex(treeGrid, node?.Item);
 
         public static TreeNode GetNodeAtRowIndex(SfTreeGrid treeGrid, int rowIndex) => treeGrid.View.GetNodeAt(rowIndex - 1);
 
@@ -555,19 +493,10 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
     public class TreeGridRowDragStartEventArgs : GridHandledEventArgs
     {
-        public ObservableCollection<TreeNode> DraggingNodes { get; set; } = new ObservableCollection<TreeNode>();
     }
 
     public class TreeGridRowDragOverEventArgs : GridHandledEventArgs
     {
-        public DropPosition DropPosition { get; set; }
-
-        public TreeNode TargetNode { get; set; }
-
-        public ObservableCollection<TreeNode> DraggingNodes { get; set; } = new ObservableCollection<TreeNode>();
-
-        public bool ShowDragUI { get; set; } = true;
-
         public DataObject Data { get; set; }
     }
 

@@ -8,11 +8,7 @@ namespace Syncfusion.Windows.Controls.Input
 {
     public enum AutoCompleteMode
     {
-        None,
-        Suggest,
-        Append,
-        SuggestAppend
-    }
+        None    }
 
     /// <summary>A text box stand-in with a watermark and suggestions.</summary>
     public class SfTextBoxExt : TextBox, IDisposable

@@ -1,17 +1,5 @@
 // Stand-in for Syncfusion namespaces that the program's code names in using directives but takes nothing from.
-namespace Syncfusion
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.ComponentModel
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Data.Extensions
 {
     internal static class NamespaceMarker
     {
@@ -41,12 +29,6 @@ namespace Syncfusion.GridExcelConverter.WPF
     {
     }
 }
-namespace Syncfusion.Linq
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
 namespace Syncfusion.Pdf.Graphics
 {
     internal static class NamespaceMarker
@@ -54,12 +36,6 @@ namespace Syncfusion.Pdf.Graphics
     }
 }
 namespace Syncfusion.PdfExport
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.SfSkinManager
 {
     internal static class NamespaceMarker
     {
@@ -102,12 +78,6 @@ namespace Syncfusion.UI.Xaml.TreeMap
     }
 }
 namespace Syncfusion.UI.Xaml.TreeNavigator
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-namespace Syncfusion.Windows.Controls
 {
     internal static class NamespaceMarker
     {

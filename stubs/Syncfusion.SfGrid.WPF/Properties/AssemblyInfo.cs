@@ -10,5 +10,4 @@ using System.Windows.Markup;
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.UI.Xaml.TreeGrid")]
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.UI.Xaml.TreeGrid.Cells")]
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.UI.Xaml.ScrollAxis")]
-[assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.UI.Xaml.Utility")]
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.SfGrid.WPF")]

@@ -493,8 +493,6 @@ namespace Syncfusion.UI.Xaml.Charts
         public FontStyle FontStyle { get; set; }
 
         public FontWeight FontWeight { get; set; }
-
-        public string LabelFormat { get; set; }
     }
 
     /// <summary>The data labels and markers of a series.</summary>
@@ -590,10 +588,6 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class ChartZoomPanBehavior : ChartBehavior
     {
-        public bool EnableMouseWheelZooming { get; set; } = true;
-
-        public bool EnablePanning { get; set; } = true;
-
         /// <summary>Zooms the chart's axes back out to their whole range.</summary>
         public void Reset()
         {
@@ -608,7 +602,6 @@ namespace Syncfusion.UI.Xaml.Charts
         public static void SetShowDuration(DependencyObject obj, int value) => obj.SetValue(ShowDurationProperty, value);
         public static readonly DependencyProperty InitialShowDelayProperty = DependencyProperty.RegisterAttached("InitialShowDelay", typeof(int), typeof(ChartTooltip), new PropertyMetadata(0));
         public static int GetInitialShowDelay(DependencyObject obj) => (int)obj.GetValue(InitialShowDelayProperty);
-        public static void SetInitialShowDelay(DependencyObject obj, int value) => obj.SetValue(InitialShowDelayProperty, value);
     }
 
     /// <summary>Custom brushes of a chart's palette.</summary>
@@ -616,11 +609,6 @@ namespace Syncfusion.UI.Xaml.Charts
     {
         public ChartColorModel()
         {
-        }
-
-        public ChartColorModel(ChartColorPalette palette)
-        {
-            Palette = palette;
         }
 
         public ChartColorPalette Palette { get; set; }
@@ -710,10 +698,6 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class ChartDataPoint : DependencyObject
     {
-        public double XData { get; set; }
-
-        public double YData { get; set; }
-
         public object Item { get; set; }
     }
 
@@ -724,16 +708,11 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class DataLabelSettings : DependencyObject
     {
-        public bool ShowLabel { get; set; }
     }
 
     public class ZoomChangedEventArgs : EventArgs
     {
-        public ChartAxisBase2D Axis { get; set; }
-
         public double CurrentFactor { get; set; }
-
-        public double OldFactor { get; set; }
     }
 
     public class ZoomChangingEventArgs : ZoomChangedEventArgs
@@ -756,7 +735,6 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class AxisLabelClickedEventArgs : EventArgs
     {
-        public ChartAxisLabel AxisLabel { get; set; }
     }
 
     public class LabelCreatedEventArgs : EventArgs
@@ -783,16 +761,12 @@ namespace Syncfusion.UI.Xaml.Charts
     public enum CircularSeriesLabelPosition
     {
         Inside,
-        Outside,
-        OutsideExtended
-    }
+        Outside    }
 
     public enum ConnectorMode
     {
         Line,
-        Bezier,
-        StraightLine
-    }
+        Bezier    }
 
     public enum ConnectorLinePosition
     {
@@ -818,7 +792,6 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public enum LegendPosition
     {
-        Inside,
         Outside
     }
 
@@ -827,22 +800,18 @@ namespace Syncfusion.UI.Xaml.Charts
         Left,
         Top,
         Right,
-        Bottom,
-        Floating
-    }
+        Bottom    }
 
     public enum ChartLegendIcon
     {
         None,
         Rectangle,
         Circle,
-        StraightLine,
         VerticalLine,
         Diamond,
         Pentagon,
         Hexagon,
         Triangle,
-        InvertedTriangle,
         Cross,
         Plus,
         SeriesType
@@ -868,11 +837,7 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public enum LabelContent
     {
-        XValue,
         YValue,
-        Percentage,
-        YofTot,
-        DateTime,
         LabelContentPath
     }
 
@@ -885,24 +850,16 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public enum LabelPlacement
     {
-        OnTicks,
-        BetweenTicks
-    }
+        OnTicks    }
 
     public enum LabelAlignment
     {
         Center,
-        Far,
-        Near,
-        Start,
-        End
-    }
+        Start    }
 
     public enum BorderType
     {
         Rectangle,
-        Brace,
-        WithoutTopAndBottomBorder,
         None
     }
 

@@ -7,10 +7,6 @@ namespace Syncfusion.Windows.Shared
 {
     public class DelegateCommand : BaseCommand
     {
-        public DelegateCommand(Action<object> execute) : base(execute)
-        {
-        }
-
         public DelegateCommand(Action<object> execute, Predicate<object> canExecute) : base(execute, canExecute)
         {
         }

@@ -97,10 +97,5 @@ namespace Syncfusion.Windows.Controls.Notification
     public enum BadgeFill
     {
         Default,
-        Accent,
-        Error,
-        Information,
-        Success,
-        Warning
-    }
+        Error    }
 }

@@ -3,9 +3,6 @@ namespace Syncfusion.UI.Xaml.TreeView
 {
     public enum ScrollToPosition
     {
-        MakeVisible,
         Start,
-        Center,
-        End
-    }
+        Center    }
 }

@@ -53,10 +53,7 @@ namespace Syncfusion.Windows.Tools.Controls
 
     public enum SizeMode
     {
-        Small,
-        Normal,
-        Large
-    }
+        Normal    }
 
     public enum DockSide
     {
@@ -115,7 +112,6 @@ namespace Syncfusion.Windows.Tools.Controls
         public static void SetDesiredWidthInDockedMode(DependencyObject obj, double value) => obj.SetValue(DesiredWidthInDockedModeProperty, value);
         public static readonly DependencyProperty DesiredHeightInDockedModeProperty = DependencyProperty.RegisterAttached("DesiredHeightInDockedMode", typeof(double), typeof(DockingManager), new PropertyMetadata(200d));
         public static double GetDesiredHeightInDockedMode(DependencyObject obj) => (double)obj.GetValue(DesiredHeightInDockedModeProperty);
-        public static void SetDesiredHeightInDockedMode(DependencyObject obj, double value) => obj.SetValue(DesiredHeightInDockedModeProperty, value);
         public static readonly DependencyProperty CanCloseProperty = DependencyProperty.RegisterAttached("CanClose", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
         public static bool GetCanClose(DependencyObject obj) => (bool)obj.GetValue(CanCloseProperty);
         public static void SetCanClose(DependencyObject obj, bool value) => obj.SetValue(CanCloseProperty, value);
@@ -148,8 +144,6 @@ namespace Syncfusion.Windows.Tools.Controls
         public ObservableCollection<UIElement> Children { get; } = new ObservableCollection<UIElement>();
 
         public event DockStateChangedEventHandler DockStateChanged;
-
-        public event EventHandler<CloseTabEventArgs> DocumentTabClosed;
 
         public static readonly DependencyProperty CollapseDefaultContextMenuItemsInDockProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInDock", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
         public static bool GetCollapseDefaultContextMenuItemsInDock(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInDockProperty);
@@ -204,8 +198,6 @@ namespace Syncfusion.Windows.Tools.Controls
     /// <summary>The arguments of a closed document tab.</summary>
     public class CloseTabEventArgs : EventArgs
     {
-        public FrameworkElement TargetTabItem { get; set; }
-
         public bool Cancel { get; set; }
     }
 
@@ -216,8 +208,6 @@ namespace Syncfusion.Windows.Tools.Controls
 
     public class DockStateEventArgs : EventArgs
     {
-        public DockState OldState { get; set; }
-
         public DockState NewState { get; set; }
     }
 
@@ -234,10 +224,6 @@ namespace Syncfusion.Windows.Tools.Controls
         public event RoutedEventHandler SelectedObjectChanged;
     }
 
-    public class GroupBarItem : HeaderedContentControl
-    {
-    }
-
     /// <summary>An expander stand-in.</summary>
     public class ExpanderExt : Expander
     {
@@ -249,7 +235,6 @@ namespace Syncfusion.Windows.Tools.Controls
     public enum CloseButtonType
     {
         Common,
-        Individual,
         IndividualOnMouseOver,
         Hide
     }
@@ -270,8 +255,6 @@ namespace Syncfusion.Windows.Tools.Controls
         public FrameworkElement TargetElement { get; set; }
 
         public DockState PresentState { get; set; }
-
-        public DockState NewState { get; set; }
 
         public bool Cancel { get; set; }
     }

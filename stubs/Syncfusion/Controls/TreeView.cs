@@ -13,7 +13,6 @@ namespace Syncfusion.UI.Xaml.TreeView
     {
         None,
         Single,
-        SingleDeselect,
         Multiple,
         Extended
     }
@@ -65,8 +64,6 @@ namespace Syncfusion.UI.Xaml.TreeView
 
         public event EventHandler<ItemSelectionChangedEventArgs> SelectionChanged;
 
-        public event EventHandler<ItemSelectionChangingEventArgs> SelectionChanging;
-
         public event EventHandler<NodeExpandedCollapsedEventArgs> NodeExpanded;
 
         public event EventHandler<NodeExpandedCollapsedEventArgs> NodeCollapsed;
@@ -84,19 +81,7 @@ namespace Syncfusion.UI.Xaml.TreeView
             return node;
         }
 
-        public void BringIntoView(object item)
-        {
-        }
-
         public void BringIntoView(TreeViewNode node, bool canExpand, bool canSelect, ScrollToPosition scrollToPosition)
-        {
-        }
-
-        public void ExpandAll()
-        {
-        }
-
-        public void CollapseAll()
         {
         }
 
@@ -108,10 +93,7 @@ namespace Syncfusion.UI.Xaml.TreeView
 
     public enum AutoExpandMode
     {
-        None,
-        RootNodes,
-        AllNodes
-    }
+        None    }
 
     public class ItemSelectionChangedEventArgs : EventArgs
     {
@@ -127,7 +109,6 @@ namespace Syncfusion.UI.Xaml.TreeView
 
     public class NodeExpandedCollapsedEventArgs : EventArgs
     {
-        public TreeViewNode Node { get; set; }
     }
 }
 

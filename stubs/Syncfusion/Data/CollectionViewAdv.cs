@@ -9,8 +9,6 @@ namespace Syncfusion.Data
     public class NodeEntry
     {
         public int Level { get; set; }
-
-        public bool IsRecords => this is RecordEntry;
     }
 
     /// <summary>One record of a view, holding its source item.</summary>
@@ -33,9 +31,7 @@ namespace Syncfusion.Data
     /// <summary>How a filter compares values.</summary>
     public enum FilterBehavior
     {
-        StronglyTyped,
-        StringTyped
-    }
+        StronglyTyped    }
 
     public enum FilterType
     {
@@ -55,7 +51,6 @@ namespace Syncfusion.Data
     {
         And,
         Or,
-        AndAlso,
         OrElse
     }
 

@@ -37,10 +37,6 @@ namespace Syncfusion.Windows.Controls.Cells
         public override bool Equals(object obj) => obj is RowColumnIndex other && Equals(other);
 
         public override int GetHashCode() => HashCode.Combine(RowIndex, ColumnIndex);
-
-        public static bool operator ==(RowColumnIndex a, RowColumnIndex b) => a.Equals(b);
-
-        public static bool operator !=(RowColumnIndex a, RowColumnIndex b) => !a.Equals(b);
     }
 
     /// <summary>The four border pens of a cell.</summary>
@@ -146,14 +142,6 @@ namespace Syncfusion.Windows.Controls.Cells
             }
             return hidden;
         }
-
-        public void SetRange(int from, int to, double size)
-        {
-            for (int i = from; i <= to; i++)
-            {
-                rtSizes[i] = size;
-            }
-        }
     }
 }
 
@@ -195,10 +183,6 @@ namespace Syncfusion.Windows.Controls.Scroll
 
         public double Maximum { get; set; }
 
-        public double LargeChange { get; set; }
-
-        public double SmallChange { get; set; } = 1d;
-
         public event EventHandler ValueChanged;
     }
 }
@@ -209,10 +193,6 @@ namespace Syncfusion.Windows.ComponentModel
     public class SyncfusionRoutedEventArgs : RoutedEventArgs
     {
         public SyncfusionRoutedEventArgs()
-        {
-        }
-
-        public SyncfusionRoutedEventArgs(RoutedEvent routedEvent, object source) : base(routedEvent, source)
         {
         }
     }
@@ -245,10 +225,7 @@ namespace Syncfusion.Windows.Controls.Grid
     public enum GridSelectionMode
     {
         None,
-        One,
-        MultiSimple,
-        MultiExtended
-    }
+        One    }
 
     [Flags]
     public enum GridSelectionFlags
@@ -262,7 +239,6 @@ namespace Syncfusion.Windows.Controls.Grid
         Shift = 32,
         Keyboard = 64,
         AlphaBlend = 128,
-        Any = 255,
         Default = Row | Column | Table | Cell | Multiple | Shift | Keyboard | AlphaBlend
     }
 
@@ -270,34 +246,22 @@ namespace Syncfusion.Windows.Controls.Grid
     public enum GridCellActivateAction
     {
         None = 0,
-        SetCurrent = 1,
         ClickOnCell = 2,
         DblClickOnCell = 4,
-        DoNotActivateOnFocus = 8,
-        PositionCaret = 16,
-        SelectAll = 32
-    }
+        DoNotActivateOnFocus = 8    }
 
     [Flags]
     public enum GridResizeToFitOptions
     {
         None = 0,
-        ExcludeHeader = 1,
-        IncludeHeader = 2,
-        NoShrinkSize = 4,
-        ResizeCoveredCells = 8
-    }
+        ExcludeHeader = 1    }
 
     public enum GridResizeCellsReason
     {
         MouseMove,
         MouseUp,
         DoubleClick,
-        Provider,
-        ResetHide,
-        HideColumns,
-        HideRows
-    }
+        Provider    }
 
     /// <summary>A range of cells, rows, columns or the whole table. Enumerating it gives its edges once
     /// (nothing when it is empty).</summary>
@@ -348,10 +312,6 @@ namespace Syncfusion.Windows.Controls.Grid
 
         public static GridRangeInfo Col(int column) => new GridRangeInfo(GridRangeInfoType.Cols, 0, column, int.MaxValue, column);
 
-        public static GridRangeInfo Cols(int left, int right) => new GridRangeInfo(GridRangeInfoType.Cols, 0, Math.Min(left, right), int.MaxValue, Math.Max(left, right));
-
-        public static GridRangeInfo Table() => new GridRangeInfo(GridRangeInfoType.Table, 0, 0, int.MaxValue, int.MaxValue);
-
         /// <summary>The range from this range's top-left corner to the given bottom and right edges, of the same kind.</summary>
         public GridRangeInfo ExpandRange(int top, int left, int bottom, int right) => new GridRangeInfo(RangeType == GridRangeInfoType.Empty ? GridRangeInfoType.Cells : RangeType, Math.Min(Top, top), Math.Min(Left, left), Math.Max(Bottom, bottom), Math.Max(Right, right));
 
@@ -371,7 +331,6 @@ namespace Syncfusion.Windows.Controls.Grid
     /// <summary>A list of ranges.</summary>
     public class GridRangeInfoList : List<GridRangeInfo>
     {
-        public bool AnyRangeContains(int row, int column) => this.Any(r => r.Contains(row, column));
     }
 
     /// <summary>The selection of a grid model.</summary>
@@ -507,7 +466,6 @@ namespace Syncfusion.Windows.Controls.Grid
     /// <summary>The style a renderer draws a cell with.</summary>
     public class GridRenderStyleInfo : GridStyleInfo
     {
-        public RowColumnIndex CellRowColumnIndex { get; set; }
     }
 
     /// <summary>The model of a grid: sizes, styles, selection and the cell value query.</summary>
@@ -535,8 +493,6 @@ namespace Syncfusion.Windows.Controls.Grid
             get => ColumnWidths.LineCount;
             set => ColumnWidths.LineCount = value;
         }
-
-        public int HeaderRows { get; set; } = 1;
 
         public int HeaderColumns { get; set; } = 1;
 
@@ -586,10 +542,6 @@ namespace Syncfusion.Windows.Controls.Grid
         {
         }
 
-        public void ResizeRowsToFit(GridRangeInfo range, GridResizeToFitOptions options)
-        {
-        }
-
         public void ResizeColumnsToFit(GridRangeInfo range, GridResizeToFitOptions options)
         {
         }
@@ -614,12 +566,6 @@ namespace Syncfusion.Windows.Controls.Grid
                 text.AppendLine(string.Join(";", cells));
             }
             File.WriteAllText(fileName, text.ToString());
-        }
-
-        /// <summary>Raises <see cref="ClipboardCopy"/>.</summary>
-        public void CopyToClipboard()
-        {
-            ClipboardCopy?.Invoke(this, new GridCutPasteEventArgs());
         }
     }
 
@@ -825,8 +771,6 @@ namespace Syncfusion.Windows.Controls.Grid
         public RowColumnIndex Cell { get; }
 
         public GridStyleInfo Style { get; }
-
-        public bool Handled { get; set; }
     }
 
     public class GridCellClickEventArgs : SyncfusionRoutedEventArgs
@@ -869,8 +813,6 @@ namespace Syncfusion.Windows.Controls.Grid
     public class GridCellKeyEventArgs : EventArgs
     {
         public Key Key { get; set; }
-
-        public bool Handled { get; set; }
     }
 
     public class GridResizingRowsEventArgs : EventArgs
@@ -912,7 +854,6 @@ namespace Syncfusion.Windows.Controls.Grid
     public class GridCellModel<TRenderer> : GridCellModelBase
         where TRenderer : new()
     {
-        public TRenderer CreateRenderer() => new TRenderer();
     }
 
     /// <summary>A renderer that shows each cell in an element of type <typeparamref name="T"/>.</summary>

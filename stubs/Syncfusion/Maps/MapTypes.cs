@@ -14,8 +14,6 @@ namespace Syncfusion.UI.Xaml.Maps
         public string Uri { get => (string)GetValue(UriProperty); set => SetValue(UriProperty, value); }
         public static readonly DependencyProperty ShapeSettingsProperty = DependencyProperty.Register(nameof(ShapeSettings), typeof(ShapeSetting), typeof(ShapeFileLayer), new PropertyMetadata(null));
         public ShapeSetting ShapeSettings { get => (ShapeSetting)GetValue(ShapeSettingsProperty); set => SetValue(ShapeSettingsProperty, value); }
-
-        public ObservableCollection<SubShapeFileLayer> SubShapeFileLayers { get; } = new ObservableCollection<SubShapeFileLayer>();
     }
 
     /// <summary>A layer of shapes given by points.</summary>
@@ -42,8 +40,5 @@ namespace Syncfusion.UI.Xaml.Maps
 
     public enum ShapeType
     {
-        Polygon,
-        Polyline,
-        Point
-    }
+        Polygon    }
 }

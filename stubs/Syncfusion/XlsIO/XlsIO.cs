@@ -9,13 +9,7 @@ namespace Syncfusion.XlsIO
 {
     public enum ExcelVersion
     {
-        Excel97to2003,
-        Excel2007,
-        Excel2010,
-        Excel2013,
-        Excel2016,
-        Xlsx
-    }
+        Excel2013    }
 
     public enum ExcelHAlign
     {

@@ -6,7 +6,7 @@ using ClosedXML.Excel;
 
 namespace Syncfusion.XlsIO.Implementation
 {
-    public class ApplicationImpl : IApplication
+    internal class ApplicationImpl : IApplication
     {
         public ApplicationImpl()
         {
@@ -18,7 +18,7 @@ namespace Syncfusion.XlsIO.Implementation
         public IWorkbooks Workbooks { get; }
     }
 
-    public class WorkbooksCollection : IWorkbooks
+    internal class WorkbooksCollection : IWorkbooks
     {
         private readonly ApplicationImpl rtApplication;
         private readonly List<WorkbookImpl> rtBooks = new List<WorkbookImpl>();
@@ -38,9 +38,6 @@ namespace Syncfusion.XlsIO.Implementation
             rtBooks.Add(book);
             return book;
         }
-
-        /// <summary>Adds a workbook that was filled elsewhere.</summary>
-        public void Add(WorkbookImpl book) => rtBooks.Add(book);
 
         public void Close()
         {
@@ -97,7 +94,7 @@ namespace Syncfusion.XlsIO.Implementation
         IEnumerator IEnumerable.GetEnumerator() => rtSheets.GetEnumerator();
     }
 
-    public class WorksheetImpl : IWorksheet
+    internal class WorksheetImpl : IWorksheet
     {
         public WorksheetImpl(IXLWorksheet sheet)
         {
@@ -117,7 +114,7 @@ namespace Syncfusion.XlsIO.Implementation
         public void InsertColumn(int columnIndex) => Sheet.Column(columnIndex).InsertColumnsBefore(1);
     }
 
-    public class RangeImpl : IRange
+    internal class RangeImpl : IRange
     {
         private readonly IXLCell rtCell;
 
@@ -384,7 +381,7 @@ namespace Syncfusion.XlsIO.Implementation
         internal static Color ToColor(XLColor color) => color != null && color.ColorType == XLColorType.Color ? color.Color : Color.Empty;
     }
 
-    public class BorderImpl : IBorder
+    internal class BorderImpl : IBorder
     {
         private readonly IXLBorder rtBorder;
         private readonly ExcelBordersIndex rtIndex;
