@@ -1,8 +1,6 @@
 // Stands in for the analysis server that hosts the TalveTro WCF service (ITalveTroWCFService).
 // A plain ASP.NET Core app bound to 127.0.0.1 that answers, as SOAP 1.1 (basicHttpBinding), the
-// operations the connector calls for its jobs: Ping, OpenWcfSession2, SyreVoLogin2,
-// GetExtendedUserInfos, OpenAllPowerObject, ExecuteServerAction, SyreVoLogout, WriteRepositoryFile,
-// GetFirstFileContentPathed and GetNextFileContent.
+// operations the connector calls for its jobs (see TalveTroService), from the data of StandInData.
 
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
@@ -39,9 +37,10 @@ namespace AnalysisServer
 
         /// <summary>
         /// Starts the stand-in on 127.0.0.1. "--port N" (or the setting Port) picks the port;
-        /// port 0 takes a free one. The user names that may log in come from the setting Users
-        /// (default: demo), the database name from Database (default: Demo), the folder of the
-        /// repository files from Repository (default: Repository beside the program).
+        /// port 0 takes a free one. Its data come from the file the setting Data names (default:
+        /// StandInData.json beside the program); the users of the setting Users may log in too, with
+        /// the file's default rights. The database name comes from Database (default: Demo), the
+        /// folder of the repository files from Repository (default: Repository beside the program).
         /// </summary>
         public static AnalysisServerHost Start(string[] args)
         {
@@ -50,12 +49,9 @@ namespace AnalysisServer
             builder.WebHost.UseUrls("http://127.0.0.1:" + port);
             builder.Logging.ClearProviders();
 
-            var users = builder.Configuration.GetSection("Users").GetChildren().Select(c => c.Value).ToList();
-            if (users.Count == 0)
-            {
-                users.Add("demo");
-            }
-            var service = new TalveTroService(users, builder.Configuration["Database"] ?? "Demo",
+            var users = builder.Configuration.GetSection("Users").GetChildren().Select(c => c.Value);
+            var data = StandInData.Load(builder.Configuration["Data"] ?? Path.Combine(AppContext.BaseDirectory, StandInData.DefaultFileName), users);
+            var service = new TalveTroService(data, builder.Configuration["Database"] ?? "Demo",
                 builder.Configuration["Repository"] ?? Path.Combine(AppContext.BaseDirectory, "Repository"));
             var app = builder.Build();
             app.MapPost(ServicePath, service.HandleAsync);

@@ -10,7 +10,7 @@ namespace AnalysisServer
     {
         private ServerData OpenWcfSession2(string projectname, string username)
         {
-            if (!users.Contains(username ?? ""))
+            if (data.User(username ?? "") == null)
             {
                 return new ServerData
                 {

@@ -1,6 +1,6 @@
 // Stands in for the TalveTro WCF service of the analysis server (ITalveTroWCFService). Answers the
 // SOAP 1.1 operations the connector calls for its jobs, with the project's own data classes and
-// serializer, and keeps the open sessions in memory. Repository files lie in a folder: Shared/ for
+// serializer, from the data of StandInData, and keeps the open sessions in memory. Repository files lie in a folder: Shared/ for
 // the shared repository, Users/<user name>/ for a user's, Groups/<group id>/ for a group's. Any other
 // operation gets a SOAP fault.
 
@@ -21,7 +21,7 @@ namespace AnalysisServer
         private static readonly XNamespace Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         private static readonly XNamespace Tempuri = "http://tempuri.org/";
 
-        private readonly HashSet<string> users;
+        private readonly StandInData data;
         private readonly string database;
         private readonly string repositoryFolder;
         private readonly ConcurrentDictionary<int, Session> sessions = new ConcurrentDictionary<int, Session>();
@@ -36,12 +36,12 @@ namespace AnalysisServer
             public int FileOffset;
         }
 
-        /// <param name="usersIn">the user names that may open a session; others are refused</param>
+        /// <param name="dataIn">the users (others are refused), cubes, themes and projects it answers from</param>
         /// <param name="databaseIn">the database the sessions work on</param>
         /// <param name="repositoryFolderIn">the folder that holds the repository files</param>
-        public TalveTroService(IEnumerable<string> usersIn, string databaseIn, string repositoryFolderIn)
+        public TalveTroService(StandInData dataIn, string databaseIn, string repositoryFolderIn)
         {
-            users = new HashSet<string>(usersIn, StringComparer.OrdinalIgnoreCase);
+            data = dataIn;
             database = databaseIn;
             repositoryFolder = repositoryFolderIn;
         }
