@@ -20,6 +20,11 @@ namespace AnalysisServer
         /// </summary>
         public UserInfos DefaultRights { get; set; } = new UserInfos();
 
+        /// <summary>
+        /// The languages a user may log in with (the server hands them over as Language1, Language2 ...).
+        /// </summary>
+        public List<string> Languages { get; set; } = new List<string>();
+
         public List<DataUser> Users { get; set; } = new List<DataUser>();
 
         public List<DataGroup> UserGroups { get; set; } = new List<DataGroup>();
@@ -97,6 +102,42 @@ namespace AnalysisServer
         {
             return Dimensions.FirstOrDefault(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
         }
+
+        /// <summary>
+        /// A dimension's id: its MasterId is its place in the file from 1 (as text), without views.
+        /// </summary>
+        public DimId DimIdOf(DataDimension dimension, string database)
+        {
+            var id = (Dimensions.IndexOf(dimension) + 1).ToString();
+            return new DimId { MasterId = id, DatabaseId = database, ViewId = "", DefaultViewId = "" };
+        }
+
+        /// <summary>
+        /// An element's id: "&lt;dimension id&gt;.&lt;place of the element in its dimension from 1&gt;".
+        /// </summary>
+        public string ElementIdOf(DataDimension dimension, string element)
+        {
+            return (Dimensions.IndexOf(dimension) + 1) + "." + (dimension.Elements.FindIndex(e => string.Equals(e.Name, element, StringComparison.OrdinalIgnoreCase)) + 1);
+        }
+
+        /// <summary>
+        /// The dimension of a dimension id (MasterId), null if there is none.
+        /// </summary>
+        public DataDimension DimensionById(string masterId)
+        {
+            return int.TryParse(masterId, out var place) && place > 0 && place <= Dimensions.Count ? Dimensions[place - 1] : null;
+        }
+
+        /// <summary>
+        /// The element of an element id, null if there is none.
+        /// </summary>
+        public DataElement ElementById(string id, out DataDimension dimension)
+        {
+            var parts = (id ?? "").Split('.');
+            dimension = DimensionById(parts[0]);
+            return dimension != null && parts.Length == 2 && int.TryParse(parts[1], out var place) && place > 0 && place <= dimension.Elements.Count
+                ? dimension.Elements[place - 1] : null;
+        }
     }
 
     public class DataUser
@@ -114,6 +155,17 @@ namespace AnalysisServer
         /// The rights (the HasSyreVo* flags and the other switches of UserInfos).
         /// </summary>
         public UserInfos Rights { get; set; } = new UserInfos();
+
+        /// <summary>
+        /// The index of the user's language (SetLanguage changes it).
+        /// </summary>
+        public int Language { get; set; }
+
+        /// <summary>
+        /// The private password as the program sent it (SetP), null until one was set.
+        /// </summary>
+        [JsonIgnore]
+        public string PrivatePassword { get; set; }
     }
 
     public class DataGroup
@@ -126,6 +178,13 @@ namespace AnalysisServer
     public class DataDimension
     {
         public string Name { get; set; }
+
+        public EStarDimType Type { get; set; }
+
+        /// <summary>
+        /// The element that stands for now in a dimension of a time type (UWPGetActualMem).
+        /// </summary>
+        public string Actual { get; set; }
 
         public List<DataElement> Elements { get; set; } = new List<DataElement>();
 
@@ -189,6 +248,11 @@ namespace AnalysisServer
         public string Name { get; set; }
 
         public string Dimension { get; set; }
+
+        /// <summary>
+        /// The id of the user group it belongs to; SyreVoGlobal (the default) for all.
+        /// </summary>
+        public string Group { get; set; } = "SyreVoGlobal";
 
         public List<string> Elements { get; set; } = new List<string>();
     }
@@ -260,13 +324,20 @@ namespace AnalysisServer
 
     public class DataMessage
     {
-        public string From { get; set; }
+        public string Header { get; set; }
+
+        public string Text { get; set; }
+
+        /// <summary>
+        /// The attached theme items, each as the program serialised it.
+        /// </summary>
+        public List<byte[]> Attachments { get; set; } = new List<byte[]>();
 
         /// <summary>
         /// The user names it is for; each is removed once handed over.
         /// </summary>
         public List<string> To { get; set; } = new List<string>();
 
-        public byte[] Content { get; set; }
+        public DateTime Expires { get; set; }
     }
 }
