@@ -42,9 +42,9 @@ namespace AnalysisServer
             };
         }
 
-        private ServerData ExecuteServerAction(SessionInfos sessioninfos)
+        private ServerData ExecuteServerAction(SessionInfos sessioninfos, byte[] actionbytes)
         {
-            return new ServerData { ServerResult = LoggedInSession(sessioninfos) == null ? EServerResult.NoSession : EServerResult.Ok };
+            return ExecuteMessageAction(sessioninfos, actionbytes) ?? new ServerData { ServerResult = LoggedInSession(sessioninfos) == null ? EServerResult.NoSession : EServerResult.Ok };
         }
     }
 }

@@ -1,6 +1,10 @@
-// Stands in for the analysis server's TalveTro WCF service: sessions, login, users and their infos.
+// Stands in for the analysis server's TalveTro WCF service: sessions, login, users and their infos
+// (rights, languages and the metadata of the database), the user's language and private password,
+// and the login connection list.
 
+using System.Text.Json;
 using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
 
@@ -8,8 +12,15 @@ namespace AnalysisServer
 {
     public partial class TalveTroService
     {
+        private const string GetConnectionServerList = "#GetConnectionServerList#";
+        private const string SetConnectionServerList = "#SetConnectionServerList#";
+
         private ServerData OpenWcfSession2(string projectname, string username)
         {
+            if (username == GetConnectionServerList || username == SetConnectionServerList)
+            {
+                return ConnectionServerList(projectname, username);
+            }
             if (data.User(username ?? "") == null)
             {
                 return new ServerData
@@ -47,6 +58,34 @@ namespace AnalysisServer
             return "OK";
         }
 
+        /// <summary>
+        /// The login connection list, sent and fetched without a session: with
+        /// #SetConnectionServerList# the program sends the list in place of the project name, with
+        /// #GetConnectionServerList# it gets the list stored last in StringResult3.
+        /// </summary>
+        private ServerData ConnectionServerList(string projectname, string username)
+        {
+            lock (data.Sync)
+            {
+                if (username == SetConnectionServerList)
+                {
+                    data.ConnectionServerList = projectname;
+                }
+                var infos = new WcfInfos { DatabaseID = database, UserName = username, ServerName = "AnalysisServer" };
+                return new ServerData
+                {
+                    ServerResult = EServerResult.NoUserLogin17,
+                    StringResult3 = data.ConnectionServerList,
+                    Data = CompressAndSerializer.Serialize(infos, CompressAndSerializer.ESerializerType.DataContract)
+                };
+            }
+        }
+
+        /// <summary>
+        /// The user's rights, groups, data and languages (Language1, Language2 ... in UserData) from
+        /// the data file, the language asked for or else the user's own, and the metadata of the
+        /// database.
+        /// </summary>
         private ServerData GetExtendedUserInfos(SessionInfos sessioninfos, int lang)
         {
             var session = LoggedInSession(sessioninfos);
@@ -54,20 +93,129 @@ namespace AnalysisServer
             {
                 return new ServerData { ServerResult = EServerResult.NoSession };
             }
-            var infos = new ExtendedUserInfos
+            ExtendedUserInfos infos;
+            lock (data.Sync)
             {
-                UserInfos = new UserInfos
+                var user = data.User(session.UserName);
+                var userInfos = JsonSerializer.Deserialize<UserInfos>(JsonSerializer.Serialize(user.Rights));
+                userInfos.Server = "AnalysisServer";
+                userInfos.EmailAdress = user.Email;
+                userInfos.UserGroups = user.Groups.ToList();
+                userInfos.UserLanguageIndex = lang >= 0 ? lang : user.Language;
+                userInfos.UserData ??= new Dictionary<string, string>();
+                for (var i = 0; i < data.Languages.Count; i++)
                 {
-                    Server = "AnalysisServer",
-                    UserLanguageIndex = lang,
-                    UserGroups = new List<string> { "Users" }
+                    userInfos.UserData["Language" + (i + 1)] = data.Languages[i];
                 }
-            };
+                infos = new ExtendedUserInfos { UserInfos = userInfos, MetaData = MetaDataOfDatabase() };
+            }
             return new ServerData
             {
                 ServerResult = EServerResult.Success,
                 Data = CompressAndSerializer.Serialize(infos, CompressAndSerializer.ESerializerType.Json)
             };
+        }
+
+        /// <summary>
+        /// The database, its cubes and dimensions (elements come on request), the named subsets,
+        /// the users (logged in: with a session now) and the groups.
+        /// </summary>
+        private MetaData MetaDataOfDatabase()
+        {
+            var cubes = new StarCubes();
+            cubes.AddRange(data.Cubes.Select(c => new StarCube
+            {
+                Caption = c.Name,
+                CubeId = new CubeId { ID = c.Name, DatabaseCaption = database },
+                DimIds = c.Dimensions.Select(d => data.DimIdOf(data.Dimension(d), database)).ToList()
+            }));
+            var databases = new StarDatabases { new StarDatabase { Caption = database, Active = true, CubeIds = data.Cubes.Select(c => c.Name).ToList() } };
+            var subsets = new StarSubsets();
+            foreach (var subset in data.Subsets)
+            {
+                var dimension = data.Dimension(subset.Dimension);
+                subsets.Add(new StarSubset
+                {
+                    SubsetID = subset.Id,
+                    SubsetCaption = subset.Name,
+                    Caption = subset.Name,
+                    GroupID = subset.Group,
+                    DimId = data.DimIdOf(dimension, database),
+                    Type = dimension.Type,
+                    Elements = subset.Elements.Select(e => new StarElement { ID = data.ElementIdOf(dimension, e), Caption = e }).ToList()
+                });
+            }
+            var groups = data.UserGroups.Select(g => new UserGroup { ID = g.Id, Caption = g.Name }).ToList();
+            return new MetaData
+            {
+                Databases = databases,
+                Cubes = cubes,
+                Dims = StarDimsOfDatabase(),
+                DimsNoViews = StarDimsOfDatabase(),
+                Subsets = subsets,
+                Users = data.Users.Select(u => new User
+                {
+                    ID = u.Name,
+                    Caption = u.Name,
+                    Email = u.Email,
+                    loggedIn = sessions.Values.Any(s => s.LoggedIn && string.Equals(s.UserName, u.Name, StringComparison.OrdinalIgnoreCase))
+                }).ToList(),
+                UserGroups = groups,
+                DesignerUserGroups = groups.Select(g => g.Caption).ToList(),
+                DesignerUserGroupsWithId = groups
+            };
+        }
+
+        private StarDims StarDimsOfDatabase()
+        {
+            var dims = new StarDims();
+            dims.AddRange(data.Dimensions.Select(d => new StarDim
+            {
+                Caption = d.Name,
+                DimId = data.DimIdOf(d, database),
+                Type = d.Type,
+                AllAllowedViews = new List<StarView> { new StarView { Caption = d.Name, ViewId = "" } }
+            }));
+            return dims;
+        }
+
+        private EServerResult SetLanguage(SessionInfos sessioninfos, int languageindex)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return EServerResult.NoSession;
+            }
+            lock (data.Sync)
+            {
+                data.User(session.UserName).Language = languageindex;
+            }
+            return EServerResult.Ok;
+        }
+
+        /// <summary>
+        /// Sets the user's private password: the LoginInfos carry the old one in Name and the new
+        /// one in Password, both as the program encrypted them. Once one is set, the old one sent
+        /// must be it. "" is success, else the reason.
+        /// </summary>
+        private string SetP(SessionInfos sessioninfos, byte[] infos)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return "No session";
+            }
+            var login = (LoginInfos)CompressAndSerializer.Deserialize<LoginInfos>(infos, out _, CompressAndSerializer.ESerializerType.DataContract);
+            lock (data.Sync)
+            {
+                var user = data.User(session.UserName);
+                if (user.PrivatePassword != null && user.PrivatePassword != login.Name)
+                {
+                    return "The old private password is wrong";
+                }
+                user.PrivatePassword = login.Password;
+            }
+            return "";
         }
 
         private string SyreVoLogout(SessionInfos sessioninfos)

@@ -11,8 +11,10 @@ using System.Xml;
 using System.Xml.Linq;
 using CalvoVia.AllPower;
 using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
+using CalvoVia.Themes;
 
 namespace AnalysisServer
 {
@@ -67,8 +69,15 @@ namespace AnalysisServer
                     "OpenWcfSession2" => OpenWcfSession2(Param<string>(call, "projectname"), Param<string>(call, "username")),
                     "SyreVoLogin2" => SyreVoLogin2(Param<SessionInfos>(call, "sessioninfos")),
                     "GetExtendedUserInfos" => GetExtendedUserInfos(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "lang")),
+                    "SetLanguage" => SetLanguage(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "languageindex")),
+                    "SetP" => SetP(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "infos")),
+                    "GetGenSettings" => GetGenSettings(Param<SessionInfos>(call, "sessioninfos")),
+                    "SetGenSettings" => SetGenSettings(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "infos")),
+                    "GetSerializedThemesSomeTypes" => GetSerializedThemesSomeTypes(Param<SessionInfos>(call, "sessioninfos"), Param<bool>(call, "allIn"), Param<List<ELanravanThemeItemType>>(call, "showThemeItemTypeIn")),
+                    "GetAllProjects" => GetAllProjects(Param<SessionInfos>(call, "sessioninfos")),
+                    "UWPGetActualMem" => UWPGetActualMem(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "cubeID"), Param<EStarDimType>(call, "dimTypeIn")),
                     "OpenAllPowerObject" => OpenAllPowerObject(Param<SessionInfos>(call, "sessioninfos"), Param<AllPowerInfos>(call, "infos")),
-                    "ExecuteServerAction" => ExecuteServerAction(Param<SessionInfos>(call, "sessioninfos")),
+                    "ExecuteServerAction" => ExecuteServerAction(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "actionbytes")),
                     "SyreVoLogout" => SyreVoLogout(Param<SessionInfos>(call, "sessioninfos")),
                     "WriteRepositoryFile" => WriteRepositoryFile(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "documentName"), Param<string>(call, "groupId"), Param<string>(call, "userId"), Param<byte[]>(call, "compressedDocumentBuffer")),
                     "GetFirstFileContentPathed" => GetFirstFileContentPathed(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "sourceFullPath"), Param<int>(call, "maxSize"), Param<bool>(call, "shared")),
@@ -156,6 +165,19 @@ namespace AnalysisServer
         private Session LoggedInSession(SessionInfos sessioninfos)
         {
             return sessioninfos != null && sessions.TryGetValue(sessioninfos.SessionID, out var session) && session.LoggedIn ? session : null;
+        }
+
+        /// <summary>
+        /// Reads bytes in the kind the connector sent them, told by the first byte: JSON, text XML,
+        /// binary XML (the other data contract kinds) or else protobuf.
+        /// </summary>
+        private static T ReadAs<T>(byte[] bytes)
+        {
+            var kind = bytes[0] == '{' ? CompressAndSerializer.ESerializerType.Json
+                : bytes[0] == '<' ? CompressAndSerializer.ESerializerType.DataContract
+                : bytes[0] >= 0x40 && bytes[0] <= 0x77 ? CompressAndSerializer.ESerializerType.BinFormatter
+                : CompressAndSerializer.ESerializerType.ProtoBuf;
+            return (T)CompressAndSerializer.Deserialize<T>(bytes, out _, kind);
         }
 
         private static T Param<T>(XElement call, string name)

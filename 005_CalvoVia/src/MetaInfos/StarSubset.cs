@@ -30,11 +30,12 @@ namespace CalvoVia.MetaInfos
         public string GroupID { get; set; }
 
         /// <summary>
-        /// This Elements property carries its own ProtoMember and takes the place of any inherited
-        /// member of the same name when accessed through StarSubset.
+        /// This Elements property carries its own ProtoMember; it holds the inherited list, which
+        /// the data contract kinds (JSON refuses a member twice in one hierarchy) write in its place.
         /// </summary>
         [ProtoMember(5)]
-        public List<StarElement> Elements { get; set; }
+        [System.Runtime.Serialization.IgnoreDataMember]
+        public new List<StarElement> Elements { get => base.Elements; set => base.Elements = value; }
 
         [ProtoMember(6)]
         public StarAttributes SyreVoAttributes { get; set; }

@@ -19,7 +19,7 @@ namespace Program.Tests.PrinoVia
 
             var infos = await connector.GetExtendedUserInfosAsync(2);
             Assert.Equal(2, infos.UserInfos.UserLanguageIndex);
-            Assert.Equal(new[] { "Users" }, infos.UserInfos.UserGroups);
+            Assert.Equal(new[] { "Users", "Admins" }, infos.UserInfos.UserGroups);
 
             Assert.True(await connector.CloseSessionAsync());
             Assert.False(connector.IsValidSession());

@@ -1,0 +1,207 @@
+// Stands in for the analysis server's TalveTro WCF service: the general settings, the theme tree,
+// the presentation projects, the actual member of a time dimension and the messages users send
+// each other.
+
+using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
+using CalvoVia.Project;
+using CalvoVia.Server;
+using CalvoVia.Themes;
+
+namespace AnalysisServer
+{
+    public partial class TalveTroService
+    {
+        /// <summary>
+        /// A new StarGenSettings until the program set them, then what it set.
+        /// </summary>
+        private ServerData GetGenSettings(SessionInfos sessioninfos)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            lock (data.Sync)
+            {
+                return new ServerData
+                {
+                    ServerResult = EServerResult.Ok,
+                    Data = CompressAndSerializer.Serialize(data.GenSettings ?? new StarGenSettings(), CompressAndSerializer.ESerializerType.BinFormatter)
+                };
+            }
+        }
+
+        private string SetGenSettings(SessionInfos sessioninfos, byte[] infos)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return "No session";
+            }
+            var settings = (StarGenSettings)CompressAndSerializer.Deserialize<StarGenSettings>(infos, out _, CompressAndSerializer.ESerializerType.BinFormatter);
+            lock (data.Sync)
+            {
+                data.GenSettings = settings;
+            }
+            return "";
+        }
+
+        /// <summary>
+        /// The theme folders of the data file with their documents (those the program added or
+        /// saved since among them); all of them, or only the items of the types asked for.
+        /// </summary>
+        private ServerData GetSerializedThemesSomeTypes(SessionInfos sessioninfos, bool allIn, List<ELanravanThemeItemType> showThemeItemTypeIn)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            var themes = new LanravanThemes();
+            lock (data.Sync)
+            {
+                foreach (var theme in data.Themes)
+                {
+                    themes.Themes.Add(new LanravanTheme
+                    {
+                        Caption = theme.Name,
+                        Uid = theme.Id,
+                        ResourceId = theme.Id,
+                        IsPublic = true,
+                        ThemeItems = theme.Documents.Where(d => allIn || showThemeItemTypeIn?.Contains(d.Type) == true).Select(d => new LanravanThemeItem
+                        {
+                            Caption = d.Name,
+                            Uid = d.Id,
+                            ResourceID = d.Id,
+                            Type = d.Type,
+                            Description = d.Cube,
+                            ThemeIsPublic = true,
+                            ThemeTreeLevel = 1
+                        }).ToList()
+                    });
+                }
+            }
+            return new ServerData
+            {
+                ServerResult = EServerResult.Ok,
+                Data = CompressAndSerializer.Serialize(themes, CompressAndSerializer.ESerializerType.DataContractSerializer)
+            };
+        }
+
+        /// <summary>
+        /// The presentation projects with their pages (headers only).
+        /// </summary>
+        private ServerData GetAllProjects(SessionInfos sessioninfos)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            List<PresProject> projects;
+            lock (data.Sync)
+            {
+                projects = data.Projects.Select(p => new PresProject
+                {
+                    ProjectName = p.Name,
+                    ProjectUid = p.Id,
+                    PageContents = p.Pages.Select(page => new PageContent { Id = page.Id, PageName = page.Name }).ToList()
+                }).ToList();
+            }
+            return new ServerData
+            {
+                ServerResult = EServerResult.Ok,
+                Data = CompressAndSerializer.Serialize(projects, CompressAndSerializer.ESerializerType.DataContractSerializer)
+            };
+        }
+
+        /// <summary>
+        /// The element that stands for now in the cube's first dimension of the type asked for
+        /// (its Actual in the data file); no data if there is none.
+        /// </summary>
+        private ServerData UWPGetActualMem(SessionInfos sessioninfos, string cubeID, EStarDimType dimTypeIn)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            var dimension = data.Cube(cubeID)?.Dimensions.Select(data.Dimension).FirstOrDefault(d => d.Type == dimTypeIn && d.Actual != null);
+            if (dimension == null)
+            {
+                return new ServerData { ServerResult = EServerResult.Ok };
+            }
+            var id = new ElementId { ID = data.ElementIdOf(dimension, dimension.Actual), DimId = data.DimIdOf(dimension, database) };
+            return new ServerData
+            {
+                ServerResult = EServerResult.Ok,
+                Data = CompressAndSerializer.Serialize(id, CompressAndSerializer.ESerializerType.BinaryFormatter)
+            };
+        }
+
+        /// <summary>
+        /// The message actions of ExecuteServerAction: SendLanravanMessage keeps the message for its
+        /// users and the members of its groups (one that is not kept only for those logged in now),
+        /// GetMissedSyreVoMessages hands the session's user what waits for them. Null for any
+        /// other action.
+        /// </summary>
+        private ServerData ExecuteMessageAction(SessionInfos sessioninfos, byte[] actionbytes)
+        {
+            var action = actionbytes?.Length > 0 ? ReadAs<ServerAction>(actionbytes) : null;
+            if (action == null || action.ActionType != EActionType.SendLanravanMessage && action.ActionType != EActionType.GetMissedSyreVoMessages)
+            {
+                return null;
+            }
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            return action.ActionType == EActionType.SendLanravanMessage ? SendLanravanMessage(action) : GetMissedSyreVoMessages(session);
+        }
+
+        private ServerData SendLanravanMessage(ServerAction action)
+        {
+            var message = ReadAs<TalveTroMessage>(action.ByteList[0]);
+            lock (data.Sync)
+            {
+                var to = data.Users.Where(u => message.Users?.Contains(u.Name, StringComparer.OrdinalIgnoreCase) == true || u.Groups.Any(g => message.Groups?.Contains(g) == true))
+                    .Select(u => u.Name)
+                    .Where(n => message.Persistance || sessions.Values.Any(s => s.LoggedIn && string.Equals(s.UserName, n, StringComparison.OrdinalIgnoreCase)))
+                    .ToList();
+                data.Messages.Add(new DataMessage
+                {
+                    Header = message.Header,
+                    Text = message.Content,
+                    Attachments = message.LanravanThemeItems?.Select(i => CompressAndSerializer.Serialize(i)).ToList() ?? new List<byte[]>(),
+                    To = to,
+                    Expires = message.Persistance ? message.ExperationDate : DateTime.MaxValue
+                });
+            }
+            return new ServerData { ServerResult = EServerResult.Ok };
+        }
+
+        /// <summary>
+        /// Headers in StringResults, texts in Data, the attached theme items of all of them in
+        /// Data2; no data when nothing waits.
+        /// </summary>
+        private ServerData GetMissedSyreVoMessages(Session session)
+        {
+            List<DataMessage> waiting;
+            lock (data.Sync)
+            {
+                data.Messages.RemoveAll(m => m.Expires < DateTime.Now);
+                waiting = data.Messages.Where(m => m.To.Contains(session.UserName, StringComparer.OrdinalIgnoreCase)).ToList();
+                waiting.ForEach(m => m.To.RemoveAll(n => string.Equals(n, session.UserName, StringComparison.OrdinalIgnoreCase)));
+                data.Messages.RemoveAll(m => m.To.Count == 0);
+            }
+            if (waiting.Count == 0)
+            {
+                return new ServerData { ServerResult = EServerResult.Ok };
+            }
+            return new ServerData
+            {
+                ServerResult = EServerResult.Ok,
+                StringResults = waiting.Select(m => m.Header).ToArray(),
+                Data = CompressAndSerializer.Serialize(waiting.Select(m => m.Text).ToArray(), CompressAndSerializer.ESerializerType.BinFormatter),
+                Data2 = CompressAndSerializer.Serialize(waiting.SelectMany(m => m.Attachments).ToList(), CompressAndSerializer.ESerializerType.BinFormatter)
+            };
+        }
+    }
+}
