@@ -52,7 +52,7 @@ namespace Program.Tests.PrinoVia
             var anna = await LoggedIn("anna");
 
             var message = new TalveTroMessage("Hello", "Numbers are in") { Users = new List<string> { "anna" } };
-            var action = new ServerAction { ActionType = EActionType.SendLanravanMessage, ByteList = new List<byte[]> { CompressAndSerializer.Serialize(message, CompressAndSerializer.ESerializerType.ProtoBuf) } };
+            var action = new ServerAction { ActionType = EActionType.SendLanravanMessage, ByteList = new List<byte[]> { CompressAndSerializer.Serialize(message) } };
             Assert.Equal(EServerResult.OK, (await demo.CallExecuteServerActionAsync(action)).ServerResult);
 
             anna.StartSyreVoMessagesPolling();
