@@ -1,17 +1,65 @@
-// Stands in for the analysis server's TalveTro WCF service: documents and queries.
+// Stands in for the analysis server's TalveTro WCF service: documents and queries. A document of the
+// data file opens as an AllPowerResult whose cells are the sums of the cube's stored leaf values under
+// their row, column and slicer elements (no OLAP engine); drills, slicer and subset changes, written
+// values, comments, saved subsets and documents change what the next result shows. Element ids are
+// "<dimension>.<index of the element in the dimension>", as the connector builds them from ElementNumID.
 
+using System.Collections.Concurrent;
+using ClosedXML.Excel;
 using CalvoVia.AllPower;
+using CalvoVia.Controls.Graph;
+using CalvoVia.Controls.Map;
+using CalvoVia.Controls.Table;
+using CalvoVia.Controls.Tacho;
 using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
+using CalvoVia.Themes;
 
 namespace AnalysisServer
 {
     public partial class TalveTroService
     {
         /// <summary>
-        /// Answers a query for a resource of the session's database; the resource id names the
-        /// cube. An unknown cube is reported the way the server reports it.
+        /// The kind the results travel in (ServerData.SerializerTypeResult tells the readers).
+        /// </summary>
+        private const CompressAndSerializer.ESerializerType ResultKind = CompressAndSerializer.ESerializerType.Json3;
+
+        private readonly ConcurrentDictionary<string, OpenDocument> openDocuments = new ConcurrentDictionary<string, OpenDocument>();
+
+        /// <summary>
+        /// Comments by document, row element and column element.
+        /// </summary>
+        private readonly ConcurrentDictionary<string, string> comments = new ConcurrentDictionary<string, string>();
+
+        private int lastObjectId;
+
+        /// <summary>
+        /// A document opened in a session: its axes as they are now (drills and slicer changes move them),
+        /// the data source the program sent last and the presentation definitions.
+        /// </summary>
+        private class OpenDocument
+        {
+            public string Uid;
+            public DataDocument Saved;
+            public DataDocument Now;
+            public DataCube Cube;
+            public StarDataSource DataSource;
+            public PresTableDef TableDef;
+            public PresGraphDef GraphDef;
+            public PresMapDef MapDef;
+            public PresTachoDef TachoDef;
+        }
+
+        /// <summary>
+        /// Implemented by the presentation part: takes a page or project item of SaveStarLight.
+        /// </summary>
+        partial void SavePresentationItem(Session session, SaveStarLight item, ref bool taken);
+
+        /// <summary>
+        /// Answers a query for a document (by its id, else by its caption) or a cube of the session's
+        /// database. An unknown cube is reported the way the server reports it.
         /// </summary>
         private ServerData OpenAllPowerObject(SessionInfos sessioninfos, AllPowerInfos infos)
         {
@@ -20,31 +68,821 @@ namespace AnalysisServer
             {
                 return new ServerData { ServerResult = EServerResult.NoSession };
             }
-            if (infos == null || string.IsNullOrEmpty(infos.ResourceID) || !infos.ResourceID.StartsWith(database + ".", StringComparison.OrdinalIgnoreCase))
+            lock (data.Sync)
             {
-                return new ServerData
+                var document = FindDocument(infos?.ResourceID, infos?.ResourceCaption);
+                var cube = document != null ? CubeOf(document.Cube) : null;
+                if (document == null && infos?.ResourceID != null && infos.ResourceID.StartsWith(database + ".", StringComparison.OrdinalIgnoreCase))
                 {
-                    ServerResult = EServerResult.StarlightObjNotAvailable,
-                    ErrorList = new[] { "Cube not available: " + infos?.ResourceID + " [" + database + "]" }
-                };
+                    cube = data.Cube(infos.ResourceID.Substring(database.Length + 1));
+                    document = cube == null ? null : DefaultDocument(cube, infos.ResourceCaption, ELanravanThemeItemType.Table);
+                }
+                if (cube == null)
+                {
+                    return new ServerData
+                    {
+                        ServerResult = EServerResult.StarlightObjNotAvailable,
+                        ErrorList = new[] { "Cube not available: " + infos?.ResourceID + " [" + database + "]" }
+                    };
+                }
+                return ResultData(Build(Open(document, cube)));
             }
-            var result = new AllPowerResult
+        }
+
+        /// <summary>
+        /// Recalculates the documents an action names (drill, slicer, subset, options, new document, values
+        /// to send, saving, export); the other actions are answered Ok.
+        /// </summary>
+        private ServerData ExecuteServerAction(SessionInfos sessioninfos, byte[] actionbytes)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
             {
-                ServerResult = EServerResult.Succeeded,
-                ServerResultMessage = infos.ResourceCaption,
-                CubeID = infos.ResourceID.Substring(database.Length + 1),
-                ActiveAllPowerControlID = infos.ResourceID
-            };
-            return new ServerData
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            var action = ReadAction<ServerAction>(actionbytes);
+            if (action.ActionType == EActionType.EExecuteXlsExport)
             {
-                ServerResult = EServerResult.Succeeded,
-                Data = CompressAndSerializer.Serialize(result, CompressAndSerializer.ESerializerType.Json3)
+                return XlsExport(action);
+            }
+            lock (data.Sync)
+            {
+                return ResultData(Execute(action));
+            }
+        }
+
+        private ServerData ExecuteServerActions(SessionInfos sessioninfos, byte[] actionsbytes)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            lock (data.Sync)
+            {
+                return ResultData(ReadAction<List<ServerAction>>(actionsbytes).SelectMany(Execute).ToList());
+            }
+        }
+
+        /// <summary>
+        /// The bytes of an action come as JSON (Json8, NewtonsoftCompression), as binary XML or as protobuf.
+        /// </summary>
+        private static T ReadAction<T>(byte[] bytes)
+        {
+            var kind = bytes[0] == '{' || bytes[0] == '[' ? CompressAndSerializer.ESerializerType.Json8
+                : bytes[0] >= 0x40 && bytes[0] <= 0x77 ? CompressAndSerializer.ESerializerType.Binary
+                : CompressAndSerializer.ESerializerType.ProtoBuf;
+            return (T)CompressAndSerializer.Deserialize<T>(bytes, out _, kind);
+        }
+
+        private List<AllPowerResult> Execute(ServerAction action)
+        {
+            var results = new List<AllPowerResult>();
+            if (action.ActionType == EActionType.NewStarAllPower)
+            {
+                var source = action.SaveList?.FirstOrDefault()?.DataSource;
+                var cube = CubeOf(source?.CubeId);
+                if (cube != null)
+                {
+                    var document = DefaultDocument(cube, action.StringParam1, action.ResType);
+                    document.Id = "D" + Interlocked.Increment(ref lastObjectId);
+                    AddToTheme(action.StringParam2, document);
+                    var opened = Open(document, cube);
+                    Apply(opened, source, RecalcStarAllPower.ERecalcStarAllPower.Recalc, false);
+                    opened.Saved.Rows = Copy(opened.Now.Rows);
+                    opened.Saved.Columns = Copy(opened.Now.Columns);
+                    results.Add(Build(opened));
+                }
+                return results;
+            }
+            foreach (var recalc in action.SaveList ?? new List<RecalcStarAllPower>())
+            {
+                if (openDocuments.TryGetValue(recalc.ActualObjectUidinMulti ?? recalc.ObjectUid ?? action.ObjectUid ?? "", out var opened))
+                {
+                    opened.TableDef = recalc.TableDef ?? opened.TableDef;
+                    opened.GraphDef = recalc.GraphDef ?? opened.GraphDef;
+                    opened.MapDef = recalc.MapDef ?? opened.MapDef;
+                    opened.TachoDef = recalc.TachoDef ?? opened.TachoDef;
+                    foreach (var value in recalc.PlannerSendData?.Values ?? new List<SendValue>())
+                    {
+                        WriteCell(opened, value.Row, value.Col, value.Val);
+                    }
+                    Apply(opened, recalc.DataSource, recalc.RecalcType, recalc.IsCols);
+                    results.Add(Build(opened));
+                }
+            }
+            if (results.Count == 0 && openDocuments.TryGetValue(action.ObjectUid ?? "", out var target))
+            {
+                foreach (var value in action.SendData?.Values ?? new List<SendValue>())
+                {
+                    WriteCell(target, value.Row, value.Col, value.Val);
+                }
+                Apply(target, action.ChangedStarDataSource, RecalcStarAllPower.ERecalcStarAllPower.Recalc, false);
+                if (action.Element != null)
+                {
+                    SetSlicer(target, action.Element);
+                }
+                if (action.ActionType == EActionType.SaveDoc || action.ActionType == EActionType.SaveDocAs)
+                {
+                    SaveDocument(target, action);
+                }
+                results.Add(Build(target));
+            }
+            return results;
+        }
+
+        /// <summary>
+        /// One result in Data, several also in DataList (each reader takes the entry of its object).
+        /// </summary>
+        private static ServerData ResultData(List<AllPowerResult> results)
+        {
+            var answer = new ServerData { ServerResult = EServerResult.Ok, SerializerTypeResult = ResultKind, ErrorList = new string[0] };
+            if (results.Count > 0)
+            {
+                answer.Data = CompressAndSerializer.Serialize(results[0], ResultKind);
+            }
+            if (results.Count > 1)
+            {
+                answer.DataList = results.Select(r => CompressAndSerializer.Serialize(r, ResultKind)).ToList();
+            }
+            return answer;
+        }
+
+        private static ServerData ResultData(AllPowerResult result)
+        {
+            return ResultData(new List<AllPowerResult> { result });
+        }
+
+        private DataDocument FindDocument(string id, string caption)
+        {
+            var documents = data.Themes.SelectMany(t => t.Documents).ToList();
+            return documents.FirstOrDefault(d => string.Equals(d.Id, id, StringComparison.OrdinalIgnoreCase))
+                ?? documents.FirstOrDefault(d => string.Equals(d.Cube, id, StringComparison.OrdinalIgnoreCase) && string.Equals(d.Name, caption, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The cube of "&lt;Database&gt;.&lt;Cube&gt;" or of a plain cube name.
+        /// </summary>
+        private DataCube CubeOf(string name)
+        {
+            if (name != null && name.StartsWith(database + ".", StringComparison.OrdinalIgnoreCase))
+            {
+                name = name.Substring(database.Length + 1);
+            }
+            return name == null ? null : data.Cube(name);
+        }
+
+        /// <summary>
+        /// A document of the cube with its first dimension's top elements in the rows, its second's in
+        /// the columns and the top element of the others as slicers.
+        /// </summary>
+        private DataDocument DefaultDocument(DataCube cube, string name, ELanravanThemeItemType type)
+        {
+            DataAxis Top(string dimension) => new DataAxis { Dimension = dimension, Elements = data.Dimension(dimension).Children(null).Select(e => e.Name).ToList() };
+            return new DataDocument
+            {
+                Name = name ?? cube.Name,
+                Type = type,
+                Cube = database + "." + cube.Name,
+                Rows = cube.Dimensions.Take(1).Select(Top).ToList(),
+                Columns = cube.Dimensions.Skip(1).Take(1).Select(Top).ToList(),
+                Slicers = cube.Dimensions.Skip(2).Select(Top).ToList()
             };
         }
 
-        private ServerData ExecuteServerAction(SessionInfos sessioninfos)
+        private void AddToTheme(string themeId, DataDocument document)
         {
-            return new ServerData { ServerResult = LoggedInSession(sessioninfos) == null ? EServerResult.NoSession : EServerResult.Ok };
+            var theme = data.Themes.FirstOrDefault(t => string.Equals(t.Id, themeId, StringComparison.OrdinalIgnoreCase) || string.Equals(t.Name, themeId, StringComparison.OrdinalIgnoreCase))
+                ?? data.Themes.FirstOrDefault();
+            theme?.Documents.Add(document);
+        }
+
+        private static List<DataAxis> Copy(List<DataAxis> axes)
+        {
+            return axes.Select(a => new DataAxis { Dimension = a.Dimension, Elements = a.Elements.ToList() }).ToList();
+        }
+
+        private OpenDocument Open(DataDocument document, DataCube cube)
+        {
+            var opened = new OpenDocument
+            {
+                Uid = "AP" + Interlocked.Increment(ref lastObjectId),
+                Saved = document,
+                Now = new DataDocument { Id = document.Id, Name = document.Name, Type = document.Type, Cube = document.Cube, Rows = Copy(document.Rows), Columns = Copy(document.Columns), Slicers = Copy(document.Slicers) },
+                Cube = cube,
+                DataSource = new StarDataSource()
+            };
+            if (document.Type == ELanravanThemeItemType.Graphic)
+            {
+                opened.GraphDef = new PresGraphDef();
+            }
+            else if (document.Type == ELanravanThemeItemType.Map)
+            {
+                opened.MapDef = new PresMapDef();
+            }
+            else if (document.Type == ELanravanThemeItemType.Tacho)
+            {
+                opened.TachoDef = new PresTachoDef();
+            }
+            else
+            {
+                opened.TableDef = new PresTableDef();
+            }
+            openDocuments[opened.Uid] = opened;
+            return opened;
+        }
+
+        /// <summary>
+        /// Takes the rows, columns and slicers of the data source the program sent; a drill of a row or
+        /// column element shows its children (with it first for a drill "with father"), a drill up the
+        /// level of its parent.
+        /// </summary>
+        private void Apply(OpenDocument opened, StarDataSource source, RecalcStarAllPower.ERecalcStarAllPower recalcType, bool isCols)
+        {
+            if (source == null)
+            {
+                return;
+            }
+            opened.DataSource = source;
+            var type = recalcType.ToString();
+            var drill = type.Contains("Drill", StringComparison.OrdinalIgnoreCase);
+            var drillCols = isCols || type.Contains("Col", StringComparison.OrdinalIgnoreCase);
+            SetAxis(opened.Now.Rows, source.RowSubsets, drill && !drillCols, type);
+            SetAxis(opened.Now.Columns, source.ColSubsets, drill && drillCols, type);
+            foreach (var slicer in source.Slicers ?? new StarElement[0])
+            {
+                SetSlicer(opened, slicer);
+            }
+        }
+
+        private void SetAxis(List<DataAxis> axes, StarDimSubsets subsets, bool drill, string recalcType)
+        {
+            var subset = subsets?.Subsets?.FirstOrDefault();
+            var axis = axes.FirstOrDefault();
+            if (subset == null || axis == null)
+            {
+                return;
+            }
+            var dimension = data.Dimension(subset.DimId?.MasterId ?? "") ?? data.Dimension(axis.Dimension);
+            var elements = new List<string>();
+            foreach (var item in subset.SubsetElements)
+            {
+                var name = ElementName(dimension, item.ElementId ?? item.Element?.ID) ?? ElementName(dimension, item.Element?.Caption);
+                if (name != null)
+                {
+                    elements.AddRange(Expand(dimension, name, item.SubsetElementSpec));
+                }
+            }
+            if (drill && elements.Count == 1)
+            {
+                var element = dimension.Elements.First(e => string.Equals(e.Name, elements[0], StringComparison.OrdinalIgnoreCase));
+                var children = dimension.Children(element.Name).Select(e => e.Name).ToList();
+                if (recalcType.Contains("DeDrill", StringComparison.OrdinalIgnoreCase) || recalcType.Contains("DrillUp", StringComparison.OrdinalIgnoreCase))
+                {
+                    var parent = dimension.Elements.FirstOrDefault(e => string.Equals(e.Name, element.Parent, StringComparison.OrdinalIgnoreCase));
+                    elements = parent == null ? elements : dimension.Children(parent.Parent).Select(e => e.Name).ToList();
+                }
+                else if (children.Count > 0)
+                {
+                    elements = recalcType.Contains("WithFather", StringComparison.OrdinalIgnoreCase) ? elements.Concat(children).ToList() : children;
+                }
+            }
+            if (elements.Count > 0)
+            {
+                axis.Dimension = dimension.Name;
+                axis.Elements = elements;
+            }
+        }
+
+        private static IEnumerable<string> Expand(DataDimension dimension, string name, EStarSubsetElementSpec spec)
+        {
+            IEnumerable<string> Descendants(string parent) => dimension.Children(parent).SelectMany(c => new[] { c.Name }.Concat(Descendants(c.Name)));
+            switch (spec)
+            {
+                case EStarSubsetElementSpec.Children:
+                    return dimension.Children(name).Select(e => e.Name);
+                case EStarSubsetElementSpec.SelfAndChildren:
+                    return new[] { name }.Concat(dimension.Children(name).Select(e => e.Name));
+                case EStarSubsetElementSpec.Descendants:
+                    return Descendants(name);
+                case EStarSubsetElementSpec.SelfAndDescendants:
+                    return new[] { name }.Concat(Descendants(name));
+                case EStarSubsetElementSpec.DimAllMems:
+                    return dimension.Elements.Select(e => e.Name);
+                default:
+                    return new[] { name };
+            }
+        }
+
+        private void SetSlicer(OpenDocument opened, StarElement element)
+        {
+            foreach (var axis in opened.Now.Slicers)
+            {
+                var name = ElementName(data.Dimension(axis.Dimension), element.ID) ?? ElementName(data.Dimension(axis.Dimension), element.Caption);
+                if (name != null && (element.ID == null || element.ID.StartsWith(axis.Dimension + ".", StringComparison.OrdinalIgnoreCase)))
+                {
+                    axis.Elements = new List<string> { name };
+                }
+            }
+        }
+
+        private void SaveDocument(OpenDocument opened, ServerAction action)
+        {
+            var target = opened.Saved;
+            if (action.ActionType == EActionType.SaveDocAs)
+            {
+                target = new DataDocument { Id = "D" + Interlocked.Increment(ref lastObjectId), Name = action.StringParam1, Type = action.ResType, Cube = opened.Now.Cube };
+                AddToTheme(action.StringParam2, target);
+                opened.Saved = target;
+            }
+            target.Rows = Copy(opened.Now.Rows);
+            target.Columns = Copy(opened.Now.Columns);
+            target.Slicers = Copy(opened.Now.Slicers);
+        }
+
+        /// <summary>
+        /// The element's name for its id ("&lt;dimension&gt;.&lt;index&gt;") or its name; null if the
+        /// dimension has no such element.
+        /// </summary>
+        private static string ElementName(DataDimension dimension, string idOrName)
+        {
+            if (dimension == null || idOrName == null)
+            {
+                return null;
+            }
+            if (idOrName.StartsWith(dimension.Name + ".", StringComparison.OrdinalIgnoreCase)
+                && int.TryParse(idOrName.Substring(dimension.Name.Length + 1), out var index) && index >= 0 && index < dimension.Elements.Count)
+            {
+                return dimension.Elements[index].Name;
+            }
+            return dimension.Elements.FirstOrDefault(e => string.Equals(e.Name, idOrName, StringComparison.OrdinalIgnoreCase))?.Name;
+        }
+
+        private static int ElementIndex(DataDimension dimension, string name)
+        {
+            return dimension.Elements.FindIndex(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private DimId DimIdOf(string dimension)
+        {
+            return new DimId { MasterId = dimension, DatabaseId = database };
+        }
+
+        private static StarElement ToStarElement(DataDimension dimension, string name)
+        {
+            var element = dimension.Elements[ElementIndex(dimension, name)];
+            short level = 0;
+            for (var parent = element.Parent; parent != null; parent = dimension.Elements.FirstOrDefault(e => string.Equals(e.Name, parent, StringComparison.OrdinalIgnoreCase))?.Parent)
+            {
+                level++;
+            }
+            return new StarElement
+            {
+                ID = dimension.Name + "." + ElementIndex(dimension, name),
+                Caption = element.Name,
+                ParentID = element.Parent == null ? null : dimension.Name + "." + ElementIndex(dimension, element.Parent),
+                Lvl = level,
+                NrChilds = dimension.Children(element.Name).Count()
+            };
+        }
+
+        /// <summary>
+        /// The sum of the cube's stored leaf values under the given elements (by dimension); a dimension
+        /// the cell does not name counts whole.
+        /// </summary>
+        private double CellValue(DataCube cube, Dictionary<string, string> at)
+        {
+            var leaves = at.Where(a => cube.Dimensions.Contains(a.Key, StringComparer.OrdinalIgnoreCase))
+                .ToDictionary(a => a.Key, a => new HashSet<string>(data.Dimension(a.Key).Leaves(a.Value), StringComparer.OrdinalIgnoreCase));
+            return cube.Values.Where(v => leaves.All(l => v.At.TryGetValue(l.Key, out var e) && l.Value.Contains(e))).Sum(v => v.Value);
+        }
+
+        /// <summary>
+        /// Makes the cell show the value: the difference goes to the first leaf cell under it.
+        /// </summary>
+        private void WriteValue(DataCube cube, Dictionary<string, string> at, double value)
+        {
+            var difference = value - CellValue(cube, at);
+            var leaf = cube.Dimensions.ToDictionary(d => d, d => data.Dimension(d).Leaves(
+                at.TryGetValue(d, out var e) ? e : data.Dimension(d).Children(null).First().Name).First(), StringComparer.OrdinalIgnoreCase);
+            var cell = cube.Values.FirstOrDefault(v => leaf.All(l => v.At.TryGetValue(l.Key, out var e) && string.Equals(e, l.Value, StringComparison.OrdinalIgnoreCase)));
+            if (cell == null)
+            {
+                cube.Values.Add(new DataCell { At = new Dictionary<string, string>(leaf, StringComparer.OrdinalIgnoreCase), Value = difference });
+            }
+            else
+            {
+                cell.Value += difference;
+            }
+        }
+
+        /// <summary>
+        /// The elements of a result cell: its row and column element and the slicers.
+        /// </summary>
+        private static Dictionary<string, string> CellAt(OpenDocument opened, int row, int col)
+        {
+            var at = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var slicer in opened.Now.Slicers.Where(s => s.Elements.Count > 0))
+            {
+                at[slicer.Dimension] = slicer.Elements[0];
+            }
+            var rows = opened.Now.Rows.FirstOrDefault();
+            var cols = opened.Now.Columns.FirstOrDefault();
+            if (rows != null && row >= 0 && row < rows.Elements.Count)
+            {
+                at[rows.Dimension] = rows.Elements[row];
+            }
+            if (cols != null && col >= 0 && col < cols.Elements.Count)
+            {
+                at[cols.Dimension] = cols.Elements[col];
+            }
+            return at;
+        }
+
+        private void WriteCell(OpenDocument opened, int row, int col, double value)
+        {
+            WriteValue(opened.Cube, CellAt(opened, row, col), value);
+        }
+
+        private string CommentKey(OpenDocument opened, int row, int col)
+        {
+            var at = CellAt(opened, row, col);
+            return opened.Now.Cube + "|" + string.Join("|", at.OrderBy(a => a.Key).Select(a => a.Key + "=" + a.Value));
+        }
+
+        /// <summary>
+        /// The result of an open document: its rows and columns with their cells, the slicers, the
+        /// comments, the data source and the definition of its kind.
+        /// </summary>
+        private AllPowerResult Build(OpenDocument opened)
+        {
+            var rows = opened.Now.Rows.FirstOrDefault() ?? new DataAxis();
+            var cols = opened.Now.Columns.FirstOrDefault() ?? new DataAxis();
+            var rowDimension = data.Dimension(rows.Dimension ?? "") ?? new DataDimension();
+            var colDimension = data.Dimension(cols.Dimension ?? "") ?? new DataDimension();
+            var slicers = opened.Now.Slicers.Where(s => s.Elements.Count > 0).ToList();
+            ColRowDefinition Header(DataDimension dimension, string name)
+            {
+                var element = ToStarElement(dimension, name);
+                return new ColRowDefinition
+                {
+                    ColRowType = ColRowDefinition.EColRowType.Data,
+                    Key = element.ID,
+                    ElementNumID = ElementIndex(dimension, name),
+                    ElementID = element.ID,
+                    Caption = name,
+                    Level = element.Lvl,
+                    HasChildren = element.NrChilds > 0,
+                    MemIdTupel = new List<string> { element.ID }
+                };
+            }
+            StarDimSubsets Subsets(DataDimension dimension, List<string> elements) => new StarDimSubsets
+            {
+                Subsets = { new StarDimSubset
+                {
+                    DimId = DimIdOf(dimension.Name),
+                    SubsetElements = elements.Select(e => new StarSubsetElement { ElementId = ToStarElement(dimension, e).ID, DimId = DimIdOf(dimension.Name), Element = ToStarElement(dimension, e), SubsetElementSpec = EStarSubsetElementSpec.Self }).ToList()
+                } }
+            };
+
+            var dataset = new StarDataset
+            {
+                Title = opened.Now.Name,
+                DocumentName = opened.Now.Name,
+                DatabaseName = database,
+                CubeID = opened.Cube.Name,
+                CubeName = opened.Cube.Name,
+                NumberRows = rows.Elements.Count,
+                NumberCols = cols.Elements.Count,
+                NumberComparisons = 1,
+                NumberSlicers = slicers.Count,
+                ScaleFactor = 1,
+                LastCalculationTime = DateTime.Now,
+                RowDimIDs = new[] { DimIdOf(rowDimension.Name) },
+                ColDimIDs = new[] { DimIdOf(colDimension.Name) },
+                SlicerDimIds = slicers.Select(s => DimIdOf(s.Dimension)).ToArray(),
+                Slicers = slicers.Select(s => ToStarElement(data.Dimension(s.Dimension), s.Elements[0])).ToArray(),
+                Rows = rows.Elements.Select(e => Header(rowDimension, e)).ToArray(),
+                Cols = cols.Elements.Select(e => Header(colDimension, e)).ToArray(),
+                DataRows = new StarDataRows(),
+                CommentText = new List<LanravanDataText>()
+            };
+            dataset.SlicerElementsIds = dataset.Slicers.Select(s => s.ID).ToArray();
+            for (var r = 0; r < rows.Elements.Count; r++)
+            {
+                var dataRow = new StarDataRow(r);
+                for (var c = 0; c < cols.Elements.Count; c++)
+                {
+                    dataRow.StarDataCols.Add(new StarDataCol { Col = c, Val = CellValue(opened.Cube, CellAt(opened, r, c)) });
+                    if (comments.TryGetValue(CommentKey(opened, r, c), out var text))
+                    {
+                        dataset.CommentText.Add(new LanravanDataText { Row = r, Col = c, Text = text });
+                    }
+                }
+                dataset.DataRows.Add(dataRow);
+            }
+
+            var source = opened.DataSource;
+            source.CubeId = opened.Cube.Name;
+            source.DataBaseId = database;
+            source.RowSubsets = Subsets(rowDimension, rows.Elements);
+            source.ColSubsets = Subsets(colDimension, cols.Elements);
+            source.Slicers = dataset.Slicers;
+            return new AllPowerResult
+            {
+                ServerResult = EServerResult.Succeeded,
+                ServerResultMessage = opened.Now.Name,
+                CubeID = opened.Cube.Name,
+                ActiveAllPowerControlID = opened.Uid,
+                StarDataset = dataset,
+                TempDataSource = source,
+                TableDef = opened.TableDef,
+                GraphDef = opened.GraphDef,
+                MapDef = opened.MapDef,
+                TachoDef = opened.TachoDef,
+                ErrorList = new string[0]
+            };
+        }
+
+        /// <summary>
+        /// A workbook of the result's cells: the column captions in the first row, each row's caption in
+        /// the first column.
+        /// </summary>
+        private ServerData XlsExport(ServerAction action)
+        {
+            AllPowerResult result;
+            lock (data.Sync)
+            {
+                if (!openDocuments.TryGetValue(action.ObjectUid ?? "", out var opened))
+                {
+                    return new ServerData { ServerResult = EServerResult.StarlightObjNotAvailable, ErrorList = new[] { "Document not open: " + action.ObjectUid } };
+                }
+                result = Build(opened);
+            }
+            using var book = new XLWorkbook();
+            var sheet = book.Worksheets.Add(result.CubeID);
+            var dataset = result.StarDataset;
+            for (var c = 0; c < dataset.Cols.Length; c++)
+            {
+                sheet.Cell(1, c + 2).Value = dataset.Cols[c].Caption;
+            }
+            foreach (var row in dataset.DataRows)
+            {
+                sheet.Cell(row.RowNumber + 2, 1).Value = dataset.Rows[row.RowNumber].Caption;
+                foreach (var col in row.StarDataCols)
+                {
+                    sheet.Cell(row.RowNumber + 2, col.Col + 2).Value = col.Val;
+                }
+            }
+            using var stream = new MemoryStream();
+            book.SaveAs(stream);
+            return new ServerData { ServerResult = EServerResult.Ok, Data = stream.ToArray(), StringResult = "", StringResult2 = "AnalysisServer", StringResult3 = dataset.Title };
+        }
+
+        /// <summary>
+        /// The elements of the asked dimension (or of the named subset): a StorageDim as binary XML, or
+        /// for the PDF subsets of serial printing a StarSubset as XML.
+        /// </summary>
+        private ServerData GetSerializedItems(SessionInfos sessioninfos, PresItemInfos2 iteminfos)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            lock (data.Sync)
+            {
+                var subset = data.Subsets.FirstOrDefault(s => iteminfos.SubsetID != null && (s.Id == iteminfos.SubsetID || s.Name == iteminfos.SubsetID));
+                var dimension = data.Dimension(subset?.Dimension ?? iteminfos.DimId?.MasterId ?? "");
+                if (dimension == null)
+                {
+                    return new ServerData { ServerResult = EServerResult.Failed, ErrorList = new[] { "Dimension not available: " + iteminfos.DimId?.MasterId } };
+                }
+                var elements = (subset?.Elements ?? dimension.Elements.Select(e => e.Name)).Select(e => ToStarElement(dimension, e)).ToList();
+                if (iteminfos.ItemSource == PresItemInfos.EItemSource.Serial || iteminfos.ItemSource == PresItemInfos.EItemSource.InternalListField)
+                {
+                    var starSubset = new StarSubset
+                    {
+                        SubsetID = subset?.Id ?? iteminfos.SubsetID,
+                        SubsetCaption = subset?.Name ?? dimension.Name,
+                        Caption = subset?.Name ?? dimension.Name,
+                        DimId = DimIdOf(dimension.Name),
+                        SubsetElements = elements.Select(e => new StarSubsetElement { ElementId = e.ID, DimId = DimIdOf(dimension.Name), Element = e }).ToList()
+                    };
+                    return new ServerData { ServerResult = EServerResult.Ok, Data = CompressAndSerializer.Serialize(starSubset, CompressAndSerializer.ESerializerType.DataContractSerializer) };
+                }
+                var storage = new StorageDim { DimID = dimension.Name, Elements = elements, Stamp = dimension.Elements.Count.ToString() };
+                return new ServerData { ServerResult = EServerResult.Ok, Data = CompressAndSerializer.Serialize(storage, CompressAndSerializer.ESerializerType.BinFormatter) };
+            }
+        }
+
+        /// <summary>
+        /// Writes a value to a cell of an open document; answers Ok.
+        /// </summary>
+        private ServerData WriteData(SessionInfos sessioninfos, int colindex, int rowindex, string objectuid, double val)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            lock (data.Sync)
+            {
+                if (!openDocuments.TryGetValue(objectuid ?? "", out var opened))
+                {
+                    return new ServerData { ServerResult = EServerResult.WriteFailed, ErrorList = new[] { "Document not open: " + objectuid } };
+                }
+                WriteCell(opened, rowindex, colindex, val);
+                return new ServerData { ServerResult = EServerResult.Ok };
+            }
+        }
+
+        /// <summary>
+        /// Writes a value and answers the recalculated result with the planner's infos for its end dialog.
+        /// </summary>
+        private ServerData WriteDataWithPlannerInfos(SessionInfos sessioninfos, int colindex, int rowindex, string objectuid, double val)
+        {
+            var answer = WriteData(sessioninfos, colindex, rowindex, objectuid, val);
+            if (answer.ServerResult != EServerResult.Ok)
+            {
+                return answer;
+            }
+            lock (data.Sync)
+            {
+                var result = Build(openDocuments[objectuid]);
+                result.PlannerResultInfos = new PlannerResult { NumberUsedValues = 1, Protocol = "" };
+                answer = ResultData(result);
+                answer.UpdateNecessary = true;
+                return answer;
+            }
+        }
+
+        /// <summary>
+        /// Writes a value to the cell of the cube named by its elements (ids or names).
+        /// </summary>
+        private ServerData WriteDataOldStyle(SessionInfos sessioninfos, string cube, List<string> els, double val)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            lock (data.Sync)
+            {
+                var dataCube = CubeOf(cube);
+                var at = dataCube == null ? null : CellOfElements(dataCube, els);
+                if (at == null)
+                {
+                    return new ServerData { ServerResult = EServerResult.WriteFailed, ErrorList = new[] { "Cube not available: " + cube + " [" + database + "]" } };
+                }
+                WriteValue(dataCube, at, val);
+                return new ServerData { ServerResult = EServerResult.Ok };
+            }
+        }
+
+        /// <summary>
+        /// The cell of the given elements: an id, a name, or a caption followed by "\u0001#&lt;dimension&gt;.&lt;view&gt;".
+        /// </summary>
+        private Dictionary<string, string> CellOfElements(DataCube cube, IEnumerable<string> elements)
+        {
+            var at = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var item in elements ?? new List<string>())
+            {
+                var parts = item.Split("\u0001#");
+                var dimension = cube.Dimensions.Select(d => data.Dimension(d))
+                    .FirstOrDefault(d => (parts.Length < 2 || parts[1].StartsWith(d.Name + ".", StringComparison.OrdinalIgnoreCase) || parts[1] == d.Name) && ElementName(d, parts[0]) != null);
+                if (dimension == null)
+                {
+                    return null;
+                }
+                at[dimension.Name] = ElementName(dimension, parts[0]);
+            }
+            return at;
+        }
+
+        private ServerData SendData(SessionInfos sessioninfos, string objectuid, byte[] senddata)
+        {
+            var values = (SendData)CompressAndSerializer.Deserialize<SendData>(senddata, out _, CompressAndSerializer.ESerializerType.Json);
+            var answer = new ServerData { ServerResult = EServerResult.Ok };
+            foreach (var value in values?.Values ?? new List<SendValue>())
+            {
+                answer = WriteData(sessioninfos, value.Col, value.Row, objectuid, value.Val);
+            }
+            return answer;
+        }
+
+        /// <summary>
+        /// Keeps the comment of a cell (an empty one removes it); the next result carries it.
+        /// </summary>
+        private ServerData WriteComment(SessionInfos sessioninfos, int colindex, int rowindex, string objectuid, string valtext)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            lock (data.Sync)
+            {
+                if (!openDocuments.TryGetValue(objectuid ?? "", out var opened))
+                {
+                    return new ServerData { ServerResult = EServerResult.WriteFailed, ErrorList = new[] { "Document not open: " + objectuid } };
+                }
+                var key = CommentKey(opened, rowindex, colindex);
+                if (string.IsNullOrEmpty(valtext))
+                {
+                    comments.TryRemove(key, out _);
+                }
+                else
+                {
+                    comments[key] = valtext;
+                }
+                return new ServerData { ServerResult = EServerResult.Ok };
+            }
+        }
+
+        /// <summary>
+        /// One cell's value, as XML double (the reader of the data fields, WcfConnector.GetLanravanDataAsync).
+        /// </summary>
+        private ServerData LanravanData(SessionInfos sessioninfos, string cubenameIn, List<string> elementsIn)
+        {
+            if (LoggedInSession(sessioninfos) == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            lock (data.Sync)
+            {
+                var cube = CubeOf(cubenameIn);
+                var at = cube == null ? null : CellOfElements(cube, elementsIn);
+                if (at == null)
+                {
+                    return new ServerData { ServerResult = EServerResult.StarlightObjNotAvailable, ErrorList = new[] { "Cube not available: " + cubenameIn + " [" + database + "]" } };
+                }
+                return new ServerData { ServerResult = EServerResult.Ok, Data = CompressAndSerializer.Serialize(CellValue(cube, at), CompressAndSerializer.ESerializerType.DataContract) };
+            }
+        }
+
+        /// <summary>
+        /// Keeps saved subsets (a new one answers its id in StringResult) and removes deleted ones; pages
+        /// and projects go to SavePresentationItem.
+        /// </summary>
+        private ServerData SaveStarLight(SessionInfos sessioninfos, byte[] savebytes)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            var answer = new ServerData { ServerResult = EServerResult.Ok };
+            var items = (List<CalvoVia.Project.SaveStarLight>)CompressAndSerializer.Deserialize<List<CalvoVia.Project.SaveStarLight>>(savebytes, out _, CompressAndSerializer.ESerializerType.Binary);
+            lock (data.Sync)
+            {
+                foreach (var item in items)
+                {
+                    var taken = false;
+                    SavePresentationItem(session, item, ref taken);
+                    if (taken || item.Subset == null)
+                    {
+                        continue;
+                    }
+                    var existing = data.Subsets.FirstOrDefault(s => (item.Subset.SubsetID != null && s.Id == item.Subset.SubsetID) || s.Name == (item.Name ?? item.Subset.Caption));
+                    if (item.SaveType == CalvoVia.Project.SaveStarLight.ESaveType.DeleteSubset || item.SaveType == CalvoVia.Project.SaveStarLight.ESaveType.SaveRearrangeSubset)
+                    {
+                        data.Subsets.Remove(existing);
+                        continue;
+                    }
+                    var dimension = data.Dimension(item.Subset.DimId?.MasterId ?? "");
+                    if (existing == null)
+                    {
+                        existing = new DataSubset { Id = (data.Subsets.Select(s => int.TryParse(s.Id, out var n) ? n : 0).DefaultIfEmpty().Max() + 1).ToString() };
+                        data.Subsets.Add(existing);
+                    }
+                    existing.Name = item.Name ?? item.Subset.Caption;
+                    existing.Dimension = dimension?.Name ?? item.Subset.DimId?.MasterId;
+                    existing.Elements = item.Subset.SubsetElements.Select(e => ElementName(dimension, e.ElementId ?? e.Element?.ID) ?? ElementName(dimension, e.Element?.Caption)).Where(e => e != null).ToList();
+                    answer.StringResult = existing.Id;
+                }
+            }
+            return answer;
+        }
+
+        /// <summary>
+        /// The stored bytes of the named document (by id or name), else of the repository file of that name.
+        /// </summary>
+        private ServerData GetDocument(SessionInfos sessioninfos, string idorname)
+        {
+            var session = LoggedInSession(sessioninfos);
+            if (session == null)
+            {
+                return new ServerData { ServerResult = EServerResult.NoSession };
+            }
+            lock (data.Sync)
+            {
+                var document = data.Themes.SelectMany(t => t.Documents).FirstOrDefault(d => d.Content != null
+                    && (string.Equals(d.Id, idorname, StringComparison.OrdinalIgnoreCase) || string.Equals(d.Name, idorname, StringComparison.OrdinalIgnoreCase)));
+                if (document != null)
+                {
+                    return new ServerData { ServerResult = EServerResult.Ok, Data = document.Content };
+                }
+            }
+            var path = new[] { Path.Combine("Users", session.UserName), "Shared" }.Select(f => Path.Combine(repositoryFolder, f, idorname ?? "")).FirstOrDefault(File.Exists);
+            return path == null
+                ? new ServerData { ServerResult = EServerResult.FileMissing, ErrorList = new[] { "Document not found: " + idorname } }
+                : new ServerData { ServerResult = EServerResult.Ok, Data = File.ReadAllBytes(path) };
         }
     }
 }
