@@ -156,7 +156,7 @@ namespace AnalysisServer
             }
             foreach (var recalc in action.SaveList ?? new List<RecalcStarAllPower>())
             {
-                if (openDocuments.TryGetValue(recalc.ActualObjectUidinMulti ?? recalc.ObjectUid ?? action.ObjectUid ?? "", out var opened))
+                if (openDocuments.TryGetValue(new[] { recalc.ActualObjectUidinMulti, recalc.ObjectUid, action.ObjectUid }.FirstOrDefault(u => !string.IsNullOrEmpty(u)) ?? "", out var opened))
                 {
                     opened.TableDef = recalc.TableDef ?? opened.TableDef;
                     opened.GraphDef = recalc.GraphDef ?? opened.GraphDef;
@@ -331,6 +331,10 @@ namespace AnalysisServer
                 {
                     elements.AddRange(Expand(dimension, name, item.SubsetElementSpec));
                 }
+            }
+            if (subset.SubsetElements.Count == 0)
+            {
+                elements = dimension.Children(null).Select(e => e.Name).ToList();
             }
             if (drill && elements.Count == 1)
             {

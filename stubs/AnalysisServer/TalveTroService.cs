@@ -55,7 +55,8 @@ namespace AnalysisServer
         {
             var action = context.Request.Headers["SOAPAction"].ToString().Trim('"');
             var operation = action.Substring(action.LastIndexOf('/') + 1);
-            var envelope = await XDocument.LoadAsync(context.Request.Body, LoadOptions.None, context.RequestAborted);
+            // Element captions carry control characters (as character references), which a checking reader refuses.
+            var envelope = await XDocument.LoadAsync(XmlReader.Create(context.Request.Body, new XmlReaderSettings { Async = true, CheckCharacters = false }), LoadOptions.None, context.RequestAborted);
             var call = envelope.Root?.Element(Soap + "Body")?.Elements().FirstOrDefault();
 
             object result;

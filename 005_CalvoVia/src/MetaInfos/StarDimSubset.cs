@@ -43,8 +43,10 @@ namespace CalvoVia.MetaInfos
         [ProtoMember(6)]
         public StarQuerys Queries { get; set; }
 
+        [System.Runtime.Serialization.IgnoreDataMember]
         public List<StarElement> MemsList { get; set; }
 
+        [System.Runtime.Serialization.IgnoreDataMember]
         public StarDim Dim { get; set; }
     }
     [ProtoContract]

@@ -133,13 +133,18 @@ namespace CalvoVia.MetaInfos
         [ProtoMember(22)]
         public int DisplayLevel { get; set; }
 
+        [System.Runtime.Serialization.IgnoreDataMember]
         public StarDim Dim { get; set; }
 
+		[System.Runtime.Serialization.IgnoreDataMember]
 		public StarElement Reference { get; set; }
+		[System.Runtime.Serialization.IgnoreDataMember]
 		public StarElement Parent { get; set; }
 
         public string UpperCaption { get; set; }
+        [System.Runtime.Serialization.IgnoreDataMember]
         public List<StarElement> Children { get; set; }
+		[System.Runtime.Serialization.IgnoreDataMember]
 		public List<StarElement> ChildChilds { get; set; }
 
 		public int ElementTempIndex { get; set; }

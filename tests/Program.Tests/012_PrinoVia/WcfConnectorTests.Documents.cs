@@ -64,12 +64,16 @@ namespace Program.Tests.PrinoVia
         {
             var connector = await LoggedIn();
             var result = await OpenSalesByRegion(connector);
-            var north = result.StarDataset.Rows[0].MemIdTupel[0];
+            // The element as the dimension's metadata links it (its dimension holds it), as the table's row drill sends it.
+            var region = new StarDim { DimId = result.StarDataset.RowDimIDs[0], Elements = new List<StarElement>() };
+            var north = new StarElement { ID = result.StarDataset.Rows[0].MemIdTupel[0], Caption = "North", Dim = region };
+            region.Elements.Add(north);
             result.TempDataSource.RowSubsets = new StarDimSubsets();
             result.TempDataSource.RowSubsets.Subsets.Add(new StarDimSubset
             {
-                DimId = result.StarDataset.RowDimIDs[0],
-                SubsetElements = { new StarSubsetElement { ElementId = north, SubsetElementSpec = EStarSubsetElementSpec.MemberIdOnly } }
+                DimId = region.DimId,
+                Dim = region,
+                SubsetElements = { new StarSubsetElement { ElementId = north.ID, Element = north, SubsetElementSpec = EStarSubsetElementSpec.MemberIdOnly } }
             });
 
             var drilled = await connector.GetAllPowerResultByServerActionAsync(Recalc(result, RecalcStarAllPower.ERecalcStarAllPower.DrillDown, EActionType.DrillDownTable));
