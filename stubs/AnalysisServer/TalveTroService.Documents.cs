@@ -1,8 +1,8 @@
 // Stands in for the analysis server's TalveTro WCF service: documents and queries. A document of the
 // data file opens as an AllPowerResult whose cells are the sums of the cube's stored leaf values under
 // their row, column and slicer elements (no OLAP engine); drills, slicer and subset changes, written
-// values, comments, saved subsets and documents change what the next result shows. Element ids are
-// "<dimension>.<index of the element in the dimension>", as the connector builds them from ElementNumID.
+// values, comments, saved subsets and documents change what the next result shows. Dimension and element
+// ids are those of StandInData (the connector builds an element's id from ElementNumID, its place).
 
 using System.Collections.Concurrent;
 using ClosedXML.Excel;
@@ -322,7 +322,7 @@ namespace AnalysisServer
             {
                 return;
             }
-            var dimension = data.Dimension(subset.DimId?.MasterId ?? "") ?? data.Dimension(axis.Dimension);
+            var dimension = DimensionOf(subset.DimId) ?? data.Dimension(axis.Dimension);
             var elements = new List<string>();
             foreach (var item in subset.SubsetElements)
             {
@@ -381,8 +381,10 @@ namespace AnalysisServer
         {
             foreach (var axis in opened.Now.Slicers)
             {
-                var name = ElementName(data.Dimension(axis.Dimension), element.ID) ?? ElementName(data.Dimension(axis.Dimension), element.Caption);
-                if (name != null && (element.ID == null || element.ID.StartsWith(axis.Dimension + ".", StringComparison.OrdinalIgnoreCase)))
+                var dimension = data.Dimension(axis.Dimension);
+                var name = element.ID != null ? (data.ElementById(element.ID, out var of) != null && of == dimension ? ElementName(dimension, element.ID) : null)
+                    : ElementName(dimension, element.Caption);
+                if (name != null)
                 {
                     axis.Elements = new List<string> { name };
                 }
@@ -404,36 +406,38 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The element's name for its id ("&lt;dimension&gt;.&lt;index&gt;") or its name; null if the
-        /// dimension has no such element.
+        /// The element's name for its id or its name; null if the dimension has no such element.
         /// </summary>
-        private static string ElementName(DataDimension dimension, string idOrName)
+        private string ElementName(DataDimension dimension, string idOrName)
         {
             if (dimension == null || idOrName == null)
             {
                 return null;
             }
-            if (idOrName.StartsWith(dimension.Name + ".", StringComparison.OrdinalIgnoreCase)
-                && int.TryParse(idOrName.Substring(dimension.Name.Length + 1), out var index) && index >= 0 && index < dimension.Elements.Count)
+            var element = data.ElementById(idOrName, out var of);
+            if (element != null && of == dimension)
             {
-                return dimension.Elements[index].Name;
+                return element.Name;
             }
             return dimension.Elements.FirstOrDefault(e => string.Equals(e.Name, idOrName, StringComparison.OrdinalIgnoreCase))?.Name;
         }
 
-        private static int ElementIndex(DataDimension dimension, string name)
+        /// <summary>
+        /// The dimension of a dimension id (or of its name).
+        /// </summary>
+        private DataDimension DimensionOf(DimId dimId)
         {
-            return dimension.Elements.FindIndex(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
+            return data.DimensionById(dimId?.MasterId) ?? data.Dimension(dimId?.MasterId ?? "");
         }
 
         private DimId DimIdOf(string dimension)
         {
-            return new DimId { MasterId = dimension, DatabaseId = database };
+            return data.DimIdOf(data.Dimension(dimension ?? ""), database);
         }
 
-        private static StarElement ToStarElement(DataDimension dimension, string name)
+        private StarElement ToStarElement(DataDimension dimension, string name)
         {
-            var element = dimension.Elements[ElementIndex(dimension, name)];
+            var element = dimension.Elements.First(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
             short level = 0;
             for (var parent = element.Parent; parent != null; parent = dimension.Elements.FirstOrDefault(e => string.Equals(e.Name, parent, StringComparison.OrdinalIgnoreCase))?.Parent)
             {
@@ -441,9 +445,9 @@ namespace AnalysisServer
             }
             return new StarElement
             {
-                ID = dimension.Name + "." + ElementIndex(dimension, name),
+                ID = data.ElementIdOf(dimension, element.Name),
                 Caption = element.Name,
-                ParentID = element.Parent == null ? null : dimension.Name + "." + ElementIndex(dimension, element.Parent),
+                ParentID = element.Parent == null ? null : data.ElementIdOf(dimension, element.Parent),
                 Lvl = level,
                 NrChilds = dimension.Children(element.Name).Count()
             };
@@ -531,7 +535,7 @@ namespace AnalysisServer
                 {
                     ColRowType = ColRowDefinition.EColRowType.Data,
                     Key = element.ID,
-                    ElementNumID = ElementIndex(dimension, name),
+                    ElementNumID = int.Parse(element.ID.Split('.')[1]),
                     ElementID = element.ID,
                     Caption = name,
                     Level = element.Lvl,
@@ -655,7 +659,7 @@ namespace AnalysisServer
             lock (data.Sync)
             {
                 var subset = data.Subsets.FirstOrDefault(s => iteminfos.SubsetID != null && (s.Id == iteminfos.SubsetID || s.Name == iteminfos.SubsetID));
-                var dimension = data.Dimension(subset?.Dimension ?? iteminfos.DimId?.MasterId ?? "");
+                var dimension = subset != null ? data.Dimension(subset.Dimension) : DimensionOf(iteminfos.DimId);
                 if (dimension == null)
                 {
                     return new ServerData { ServerResult = EServerResult.Failed, ErrorList = new[] { "Dimension not available: " + iteminfos.DimId?.MasterId } };
@@ -673,7 +677,7 @@ namespace AnalysisServer
                     };
                     return new ServerData { ServerResult = EServerResult.Ok, Data = CompressAndSerializer.Serialize(starSubset, CompressAndSerializer.ESerializerType.DataContractSerializer) };
                 }
-                var storage = new StorageDim { DimID = dimension.Name, Elements = elements, Stamp = dimension.Elements.Count.ToString() };
+                var storage = new StorageDim { DimID = DimIdOf(dimension.Name).MasterId, Elements = elements, Stamp = dimension.Elements.Count.ToString() };
                 return new ServerData { ServerResult = EServerResult.Ok, Data = CompressAndSerializer.Serialize(storage, CompressAndSerializer.ESerializerType.BinFormatter) };
             }
         }
@@ -741,7 +745,7 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The cell of the given elements: an id, a name, or a caption followed by "\u0001#&lt;dimension&gt;.&lt;view&gt;".
+        /// The cell of the given elements: an id, a name, or a caption followed by "\u0001#&lt;dimension id&gt;.&lt;view&gt;".
         /// </summary>
         private Dictionary<string, string> CellOfElements(DataCube cube, IEnumerable<string> elements)
         {
@@ -750,7 +754,7 @@ namespace AnalysisServer
             {
                 var parts = item.Split("\u0001#");
                 var dimension = cube.Dimensions.Select(d => data.Dimension(d))
-                    .FirstOrDefault(d => (parts.Length < 2 || parts[1].StartsWith(d.Name + ".", StringComparison.OrdinalIgnoreCase) || parts[1] == d.Name) && ElementName(d, parts[0]) != null);
+                    .FirstOrDefault(d => (parts.Length < 2 || parts[1].Split('.')[0] == DimIdOf(d.Name).MasterId) && ElementName(d, parts[0]) != null);
                 if (dimension == null)
                 {
                     return null;
@@ -849,14 +853,15 @@ namespace AnalysisServer
                         data.Subsets.Remove(existing);
                         continue;
                     }
-                    var dimension = data.Dimension(item.Subset.DimId?.MasterId ?? "");
+                    var dimension = DimensionOf(item.Subset.DimId);
                     if (existing == null)
                     {
                         existing = new DataSubset { Id = (data.Subsets.Select(s => int.TryParse(s.Id, out var n) ? n : 0).DefaultIfEmpty().Max() + 1).ToString() };
                         data.Subsets.Add(existing);
                     }
                     existing.Name = item.Name ?? item.Subset.Caption;
-                    existing.Dimension = dimension?.Name ?? item.Subset.DimId?.MasterId;
+                    existing.Dimension = dimension?.Name;
+                    existing.Group = string.IsNullOrEmpty(item.Subset.GroupID) ? existing.Group : item.Subset.GroupID;
                     existing.Elements = item.Subset.SubsetElements.Select(e => ElementName(dimension, e.ElementId ?? e.Element?.ID) ?? ElementName(dimension, e.Element?.Caption)).Where(e => e != null).ToList();
                     answer.StringResult = existing.Id;
                 }

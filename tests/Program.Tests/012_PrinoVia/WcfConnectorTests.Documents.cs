@@ -101,13 +101,19 @@ namespace Program.Tests.PrinoVia
         public async Task SavedSubsetIsInTheNextMetaData()
         {
             var connector = await LoggedIn();
+            var result = await OpenSalesByRegion(connector);
             var save = new List<SaveStarLight>
             {
                 new SaveStarLight
                 {
                     SaveType = SaveStarLight.ESaveType.NewSubset,
-                    Name = "Southern cities",
-                    Subset = new StarSubset { Caption = "Southern cities", DimId = new DimId { MasterId = "Region" }, SubsetElements = { new StarSubsetElement { ElementId = "Munich" }, new StarSubsetElement { ElementId = "Stuttgart" } } }
+                    Name = "Both halves",
+                    Subset = new StarSubset
+                    {
+                        Caption = "Both halves",
+                        DimId = result.StarDataset.RowDimIDs[0],
+                        SubsetElements = result.StarDataset.Rows.Select(r => new StarSubsetElement { ElementId = r.MemIdTupel[0] }).ToList()
+                    }
                 }
             };
 
@@ -115,7 +121,7 @@ namespace Program.Tests.PrinoVia
             var infos = await connector.GetExtendedUserInfosAsync(0);
 
             Assert.Equal(EServerResult.Ok, saved.ServerResult);
-            Assert.Contains(infos.MetaData.Subsets, s => s.SubsetID == saved.StringResult && s.Caption == "Southern cities");
+            Assert.Contains(infos.MetaData.Subsets, s => s.SubsetID == saved.StringResult && s.Caption == "Both halves");
         }
 
         [Fact(Timeout = 60000)]
