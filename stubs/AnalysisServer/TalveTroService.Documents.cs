@@ -100,7 +100,12 @@ namespace AnalysisServer
             {
                 return new ServerData { ServerResult = EServerResult.NoSession };
             }
-            var action = ReadAction<ServerAction>(actionbytes);
+            var message = ExecuteMessageAction(sessioninfos, actionbytes);
+            if (message != null)
+            {
+                return message;
+            }
+            var action = ReadAs<ServerAction>(actionbytes);
             if (action.ActionType == EActionType.EExecuteXlsExport)
             {
                 return XlsExport(action);
@@ -119,19 +124,8 @@ namespace AnalysisServer
             }
             lock (data.Sync)
             {
-                return ResultData(ReadAction<List<ServerAction>>(actionsbytes).SelectMany(Execute).ToList());
+                return ResultData(ReadAs<List<ServerAction>>(actionsbytes).SelectMany(Execute).ToList());
             }
-        }
-
-        /// <summary>
-        /// The bytes of an action come as JSON (Json8, NewtonsoftCompression), as binary XML or as protobuf.
-        /// </summary>
-        private static T ReadAction<T>(byte[] bytes)
-        {
-            var kind = bytes[0] == '{' || bytes[0] == '[' ? CompressAndSerializer.ESerializerType.Json8
-                : bytes[0] >= 0x40 && bytes[0] <= 0x77 ? CompressAndSerializer.ESerializerType.Binary
-                : CompressAndSerializer.ESerializerType.ProtoBuf;
-            return (T)CompressAndSerializer.Deserialize<T>(bytes, out _, kind);
         }
 
         private List<AllPowerResult> Execute(ServerAction action)
