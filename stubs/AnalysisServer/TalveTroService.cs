@@ -57,7 +57,8 @@ namespace AnalysisServer
         {
             var action = context.Request.Headers["SOAPAction"].ToString().Trim('"');
             var operation = action.Substring(action.LastIndexOf('/') + 1);
-            var envelope = await XDocument.LoadAsync(context.Request.Body, LoadOptions.None, context.RequestAborted);
+            // Element captions carry control characters (as character references), which a checking reader refuses.
+            var envelope = await XDocument.LoadAsync(XmlReader.Create(context.Request.Body, new XmlReaderSettings { Async = true, CheckCharacters = false }), LoadOptions.None, context.RequestAborted);
             var call = envelope.Root?.Element(Soap + "Body")?.Elements().FirstOrDefault();
 
             object result;
@@ -78,6 +79,16 @@ namespace AnalysisServer
                     "UWPGetActualMem" => UWPGetActualMem(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "cubeID"), Param<EStarDimType>(call, "dimTypeIn")),
                     "OpenAllPowerObject" => OpenAllPowerObject(Param<SessionInfos>(call, "sessioninfos"), Param<AllPowerInfos>(call, "infos")),
                     "ExecuteServerAction" => ExecuteServerAction(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "actionbytes")),
+                    "ExecuteServerActions" => ExecuteServerActions(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "actionsbytes")),
+                    "GetSerializedItems" => GetSerializedItems(Param<SessionInfos>(call, "sessioninfos"), Param<PresItemInfos2>(call, "iteminfos")),
+                    "WriteData" => WriteData(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "colindex"), Param<int>(call, "rowindex"), Param<string>(call, "objectuid"), Param<double>(call, "val")),
+                    "WriteDataWithPlannerInfos" => WriteDataWithPlannerInfos(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "colindex"), Param<int>(call, "rowindex"), Param<string>(call, "objectuid"), Param<double>(call, "val")),
+                    "WriteDataOldStyle" => WriteDataOldStyle(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "cube"), Param<List<string>>(call, "els"), Param<double>(call, "val")),
+                    "SendData" => SendData(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "objectuid"), Param<byte[]>(call, "senddata")),
+                    "WriteComment" => WriteComment(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "colindex"), Param<int>(call, "rowindex"), Param<string>(call, "objectuid"), Param<string>(call, "valtext")),
+                    "LanravanData" => LanravanData(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "cubenameIn"), Param<List<string>>(call, "elementsIn")),
+                    "SaveStarLight" => SaveStarLight(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "savebytes")),
+                    "GetDocument" => GetDocument(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "idorname")),
                     "SyreVoLogout" => SyreVoLogout(Param<SessionInfos>(call, "sessioninfos")),
                     "WriteRepositoryFile" => WriteRepositoryFile(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "documentName"), Param<string>(call, "groupId"), Param<string>(call, "userId"), Param<byte[]>(call, "compressedDocumentBuffer")),
                     "GetFirstFileContentPathed" => GetFirstFileContentPathed(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "sourceFullPath"), Param<int>(call, "maxSize"), Param<bool>(call, "shared")),
