@@ -868,11 +868,10 @@ namespace PrinoVia
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Exceptions are rethrown before ar.Set, so a failure here leaves a thread waiting
-                // in CallGetPdfSubsetElements blocked.
-                throw;
+                // Logged, not rethrown, so that the waiting CallGetPdfSubsetElements goes on.
+                LogAndSetErrorString("CallGetSerializedPdfSubsetItemsAsync", ex);
             }
 
             ar.Set();

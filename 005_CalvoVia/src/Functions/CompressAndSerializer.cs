@@ -135,7 +135,39 @@ namespace CalvoVia.Functions
             {
                 return new DataContractJsonSerializer(objectType);
             }
-            return new DataContractSerializer(objectType);
+            return new DataContractSerializer(objectType, new DataContractSerializerSettings { DataContractResolver = new CalvoViaTypeResolver() });
+        }
+
+        /// <summary>
+        /// Lets the XML kinds write and read an object held under a base type as its own CalvoVia
+        /// type (a page's objects held as PresBaseObj), as protobuf does through ProtoInclude: such
+        /// a type goes by its full name.
+        /// </summary>
+        private sealed class CalvoViaTypeResolver : DataContractResolver
+        {
+            private const string TypeNamespace = "CalvoVia";
+
+            public override bool TryResolveType(Type type, Type declaredType, DataContractResolver knownTypeResolver, out XmlDictionaryString typeName, out XmlDictionaryString typeNamespace)
+            {
+                if (knownTypeResolver.TryResolveType(type, declaredType, null, out typeName, out typeNamespace))
+                {
+                    return true;
+                }
+                if (type.Assembly != typeof(CompressAndSerializer).Assembly)
+                {
+                    return false;
+                }
+                XmlDictionary dictionary = new XmlDictionary();
+                typeName = dictionary.Add(type.FullName);
+                typeNamespace = dictionary.Add(TypeNamespace);
+                return true;
+            }
+
+            public override Type ResolveName(string typeName, string typeNamespace, Type declaredType, DataContractResolver knownTypeResolver)
+            {
+                return typeNamespace == TypeNamespace ? typeof(CompressAndSerializer).Assembly.GetType(typeName)
+                    : knownTypeResolver.ResolveName(typeName, typeNamespace, declaredType, null);
+            }
         }
 
         private static bool IsTextXmlKind(ESerializerType type)
