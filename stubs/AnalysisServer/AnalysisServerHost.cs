@@ -40,7 +40,8 @@ namespace AnalysisServer
         /// port 0 takes a free one. Its data come from the file the setting Data names (default:
         /// StandInData.json beside the program); the users of the setting Users may log in too, with
         /// the file's default rights. The database name comes from Database (default: Demo), the
-        /// folder of the repository files from Repository (default: Repository beside the program).
+        /// folder of the repository files from Repository (default: Repository beside the program),
+        /// the folder the server file browser lists from Files (default: the repository folder).
         /// </summary>
         public static AnalysisServerHost Start(string[] args)
         {
@@ -53,6 +54,7 @@ namespace AnalysisServer
             var data = StandInData.Load(builder.Configuration["Data"] ?? Path.Combine(AppContext.BaseDirectory, StandInData.DefaultFileName), users);
             var service = new TalveTroService(data, builder.Configuration["Database"] ?? "Demo",
                 builder.Configuration["Repository"] ?? Path.Combine(AppContext.BaseDirectory, "Repository"));
+            service.FilesFolder = builder.Configuration["Files"];
             var app = builder.Build();
             app.MapPost(ServicePath, service.HandleAsync);
             app.Start();

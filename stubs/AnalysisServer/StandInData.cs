@@ -11,7 +11,7 @@ using CalvoVia.Themes;
 
 namespace AnalysisServer
 {
-    public class StandInData
+    public partial class StandInData
     {
         public const string DefaultFileName = "StandInData.json";
 
@@ -237,7 +237,7 @@ namespace AnalysisServer
         public List<string> Elements { get; set; } = new List<string>();
     }
 
-    public class DataProject
+    public partial class DataProject
     {
         public string Id { get; set; }
 
@@ -246,7 +246,7 @@ namespace AnalysisServer
         public List<DataPage> Pages { get; set; } = new List<DataPage>();
     }
 
-    public class DataPage
+    public partial class DataPage
     {
         public string Id { get; set; }
 

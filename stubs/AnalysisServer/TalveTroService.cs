@@ -73,6 +73,15 @@ namespace AnalysisServer
                     "WriteRepositoryFile" => WriteRepositoryFile(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "documentName"), Param<string>(call, "groupId"), Param<string>(call, "userId"), Param<byte[]>(call, "compressedDocumentBuffer")),
                     "GetFirstFileContentPathed" => GetFirstFileContentPathed(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "sourceFullPath"), Param<int>(call, "maxSize"), Param<bool>(call, "shared")),
                     "GetNextFileContent" => GetNextFileContent(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "maxSize")),
+                    "GetSerializedPresProject2" => GetSerializedPresProject2(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "projectname")),
+                    "GetSerializedPresPage2" => GetSerializedPresPage2(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "name"), Param<string>(call, "projectname")),
+                    "Wcfservercommand" => Wcfservercommand(Param<SessionInfos>(call, "sessioninfos"), Param<WcfServerommands.EServerComand>(call, "command"), Param<byte[]>(call, "infos")),
+                    "CompileAssembly" or "CompileAssemblyWithProjectName" => CompileAssembly(Param<SessionInfos>(call, "sessioninfos")),
+                    "GetPdfSerialDefinitions" => GetPdfSerialDefinitions(Param<SessionInfos>(call, "sessioninfos")),
+                    "SetPdfSerialDefinitions" => SetPdfSerialDefinitions(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "infos")),
+                    "GetImportDefs" => GetImportDefs(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "cubeId")),
+                    "DoImport" => DoImport(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "importName"), Param<bool>(call, "withDataFile"), Param<byte[]>(call, "dataFileBuffer")),
+                    "StarlightFunction" => StarlightFunction(Param<SessionInfos>(call, "sessioninfos"), call?.Element(Tempuri + "starlightFunction")?.Value, Param<byte[]>(call, "serializedParameter")),
                     _ => throw new NotSupportedException("The stand-in does not answer " + operation)
                 };
             }
