@@ -15,6 +15,7 @@ using CalvoVia.Project;
 using CalvoVia.SerialPdf;
 using CalvoVia.Server;
 using Kind = CalvoVia.Functions.CompressAndSerializer.ESerializerType;
+using SaveItem = CalvoVia.Project.SaveStarLight;
 
 namespace AnalysisServer
 {
@@ -134,7 +135,7 @@ namespace AnalysisServer
                     var lanravanObj = item.Type == PresBaseObj.EObjectType.TheGraphic ? (LanravanObjBaseObj)new GraphBaseObj() : new TableBaseObj();
                     var theme = data.Themes.FirstOrDefault(t => t.Documents.Any(d => SameName(d.Id, item.Document)));
                     var document = theme?.Documents.First(d => SameName(d.Id, item.Document));
-                    lanravanObj.ResourceID = document?.Cube;
+                    lanravanObj.ResourceID = document?.Id;
                     lanravanObj.ResourceCaption = document?.Name;
                     lanravanObj.GroupID = theme?.Id;
                     presObj = lanravanObj;
@@ -161,18 +162,15 @@ namespace AnalysisServer
             return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         }
 
-        // Declared by the documents file, which owns SaveStarLight; here until that is merged.
-        partial void SavePresentationItem(Session session, SaveStarLight item, ref bool taken);
-
         /// <summary>
         /// Keeps a page or project the designer saves, in the project the session opened; a page
         /// saved with CheckIn is released.
         /// </summary>
-        partial void SavePresentationItem(Session session, SaveStarLight item, ref bool taken)
+        partial void SavePresentationItem(Session session, SaveItem item, ref bool taken)
         {
             lock (data.Sync)
             {
-                if (item.SaveType == SaveStarLight.ESaveType.Project && item.Project != null)
+                if (item.SaveType == SaveItem.ESaveType.Project && item.Project != null)
                 {
                     var project = PresentationProject(item.Project.ProjectName);
                     if (project == null)
@@ -193,7 +191,7 @@ namespace AnalysisServer
                     }
                     taken = true;
                 }
-                else if (item.SaveType == SaveStarLight.ESaveType.Page && item.Page?.PageName != null
+                else if (item.SaveType == SaveItem.ESaveType.Page && item.Page?.PageName != null
                     && openProjects.TryGetValue(session, out var projectName))
                 {
                     var project = PresentationProject(projectName);
@@ -368,7 +366,8 @@ namespace AnalysisServer
             }
             lock (data.Sync)
             {
-                var names = data.ImportDefs.Where(d => SameName(d.Cube, cubeId)).Select(d => d.Name).ToArray();
+                var cube = CubeOf(cubeId);
+                var names = data.ImportDefs.Where(d => SameName(d.Cube, cube?.Name)).Select(d => d.Name).ToArray();
                 return new ServerData { ServerResult = EServerResult.Ok, Data = CompressAndSerializer.Serialize(names, Kind.CompressedBinary) };
             }
         }
@@ -418,24 +417,14 @@ namespace AnalysisServer
                 foreach (var line in lines.Select(l => l.Trim()).Where(l => l.Length > 0))
                 {
                     var fields = line.Split(';');
-                    if (fields.Length != cube.Dimensions.Count + 1
-                        || !double.TryParse(fields[^1], NumberStyles.Float, CultureInfo.InvariantCulture, out var value)
-                        || cube.Dimensions.Where((d, i) => data.Dimension(d)?.Elements.Any(e => SameName(e.Name, fields[i])) != true).Any())
+                    var at = fields.Length == cube.Dimensions.Count + 1 ? CellOfElements(cube, fields.Take(cube.Dimensions.Count)) : null;
+                    if (at == null || at.Count != cube.Dimensions.Count
+                        || !double.TryParse(fields[^1], NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
                     {
                         errors.AppendLine("Line not imported: " + line);
                         continue;
                     }
-                    var cell = cube.Values.FirstOrDefault(c => cube.Dimensions.Select((d, i) => c.At.TryGetValue(d, out var e) && SameName(e, fields[i])).All(b => b));
-                    if (cell == null)
-                    {
-                        cell = new DataCell();
-                        for (var i = 0; i < cube.Dimensions.Count; i++)
-                        {
-                            cell.At[cube.Dimensions[i]] = fields[i];
-                        }
-                        cube.Values.Add(cell);
-                    }
-                    cell.Value = value;
+                    WriteValue(cube, at, value);
                     count++;
                 }
                 protocol = definition.Name + ": " + count + " values imported into " + cube.Name + Environment.NewLine + errors;

@@ -99,6 +99,21 @@ namespace Program.Tests.PrinoVia
         }
 
         [Fact(Timeout = 60000)]
+        public async Task ImportOfADataFileShowsInTheNextQuery()
+        {
+            var connector = await LoggedIn();
+            // As StarMainPage.GetImportDefs and CodePresentation's import dialog call them.
+            var definitions = await connector.GetImportDefs("Demo", 1, "Sales");
+            var name = Assert.Single((string[])CompressAndSerializer.Deserialize<string[]>(definitions.Data, out _, Kind.CompressedBinary));
+            var buffer = CompressAndSerializer.Serialize(Encoding.UTF8.GetBytes("Berlin;Bikes;2025;60\n"), Kind.Binary);
+
+            var imported = await connector.CallDoImport(name, "Demo", 1, "Sales", true, buffer);
+
+            Assert.Equal(EServerResult.Ok, imported.ServerResult);
+            Assert.Equal(140 + 250 + 60, Cell(await OpenSalesByRegion(connector), 0, 1));
+        }
+
+        [Fact(Timeout = 60000)]
         public async Task GetFilesListsTheFilesOfTheFolder()
         {
             var folder = Directory.CreateTempSubdirectory().FullName;
