@@ -229,8 +229,15 @@ namespace AnalysisServer
             {
                 return new ServerData { ServerResult = EServerResult.NoSession };
             }
-            var commandInfos = infos == null || infos.Length == 0 ? new CommandInfos()
-                : (CommandInfos)CompressAndSerializer.Deserialize<CommandInfos>(infos, out _, Kind.Binary);
+            var commandInfos = new CommandInfos();
+            try
+            {
+                commandInfos = (CommandInfos)CompressAndSerializer.Deserialize<CommandInfos>(infos, out _, Kind.Binary) ?? commandInfos;
+            }
+            catch (Exception)
+            {
+                // The page commands send CommandInfos; the restart commands login infos or nothing.
+            }
             var project = openProjects.TryGetValue(session, out var projectName) ? projectName : session.Project ?? "";
             var pageKey = project + "/" + commandInfos.PageName;
             var user = session.UserName;
