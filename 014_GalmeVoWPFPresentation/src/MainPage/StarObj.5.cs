@@ -854,6 +854,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							break;
 						}
 					case EActionType.RecalcSource:
+					case EActionType.FunctionRecalcStarDataset:
 						{
 							if (actionIn.TargetName is null)
 							{
