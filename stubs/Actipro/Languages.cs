@@ -1,6 +1,6 @@
 // Stand-in for Actipro's .NET language add-on as the script editor uses it: a project assembly
-// that collects the assemblies whose types code completion knows, and the VB syntax language that
-// such project assemblies are registered with.
+// that collects the assemblies whose types code completion would know, and the VB syntax language
+// that such project assemblies are registered with (the stand-in has no code completion).
 using System.Collections.Generic;
 using System.Reflection;
 using ActiproSoftware.Text.Languages.DotNet.Reflection;
@@ -19,24 +19,18 @@ namespace ActiproSoftware.Text.Languages.VB.Implementation
     {
         public VBProjectAssembly(string assemblyName)
         {
-            AssemblyName = assemblyName;
         }
-
-        public string AssemblyName { get; }
 
         public ICollection<Assembly> AssemblyReferences { get; } = new List<Assembly>();
     }
 
     public class VBSyntaxLanguage : ISyntaxLanguage
     {
-        private readonly List<IProjectAssembly> projectAssemblies = new List<IProjectAssembly>();
-
+        /// <summary>
+        /// The stand-in has no code completion, so nothing reads the registered assemblies.
+        /// </summary>
         public void RegisterProjectAssembly(IProjectAssembly projectAssembly)
         {
-            if (projectAssembly != null && !projectAssemblies.Contains(projectAssembly))
-            {
-                projectAssemblies.Add(projectAssembly);
-            }
         }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for the ActiproSoftware.Text types the script editor uses: a caret position (line and
-// character, both zero-based), the syntax language a document is set to, and the editor document
-// with its modified flag.
+// Stand-in for the ActiproSoftware.Text types the script editor uses: a caret position (a zero-based
+// line; the character the callers pass is always 0 and nothing reads it) and the syntax language a
+// document is set to.
 namespace ActiproSoftware.Text
 {
     public struct TextPosition
@@ -8,26 +8,13 @@ namespace ActiproSoftware.Text
         public TextPosition(int line, int character)
         {
             Line = line;
-            Character = character;
         }
 
         public int Line { get; }
-
-        public int Character { get; }
     }
 
     public interface ISyntaxLanguage
     {
-    }
-
-    public interface ITextDocument
-    {
-        bool IsModified { get; set; }
-    }
-
-    public interface ICodeDocument : ITextDocument
-    {
-        ISyntaxLanguage Language { get; set; }
     }
 }
 
