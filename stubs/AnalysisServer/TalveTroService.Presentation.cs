@@ -109,8 +109,9 @@ namespace AnalysisServer
             {
                 ProjectName = project.Name,
                 ProjectUid = project.Id,
-                StartPage = project.Pages.FirstOrDefault()?.Name ?? "",
-                LayoutPage = "",
+                // The first page is the layout page (the home tile leaves it out of the page count).
+                StartPage = project.Pages.ElementAtOrDefault(1)?.Name ?? "",
+                LayoutPage = project.Pages.FirstOrDefault()?.Name ?? "",
                 PageContents = project.Pages.Select(p => new PageContent { Id = p.Id, PageName = p.Name }).ToList()
             };
         }

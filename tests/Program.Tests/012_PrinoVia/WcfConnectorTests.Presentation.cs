@@ -39,7 +39,7 @@ namespace Program.Tests.PrinoVia
         public async Task ProjectsPagesComeBackWithTablesChartsAndAButtonToTheOtherPage()
         {
             var connector = await OpenProjectAsync("demo");
-            Assert.Equal(new[] { "Overview", "Regions" }, connector.ActualProject.PageNames);
+            Assert.Equal(new[] { "Layout", "Overview", "Regions" }, connector.ActualProject.PageNames);
 
             var page = await PageAsync(connector, connector.ActualProject.StartPage);
 
