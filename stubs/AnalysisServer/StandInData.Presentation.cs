@@ -31,6 +31,11 @@ namespace AnalysisServer
     public partial class DataProject
     {
         /// <summary>
+        /// The id of the user group whose members see the project (admins see every project).
+        /// </summary>
+        public string Group { get; set; }
+
+        /// <summary>
         /// The project as the designer saved it (null until it saves it).
         /// </summary>
         [JsonIgnore]

@@ -109,6 +109,7 @@ namespace AnalysisServer
             {
                 ProjectName = project.Name,
                 ProjectUid = project.Id,
+                GroupID = project.Group,
                 // The first page is the layout page (the home tile leaves it out of the page count).
                 StartPage = project.Pages.ElementAtOrDefault(1)?.Name ?? "",
                 LayoutPage = project.Pages.FirstOrDefault()?.Name ?? "",

@@ -102,6 +102,7 @@ namespace AnalysisServer
                 {
                     ProjectName = p.Name,
                     ProjectUid = p.Id,
+                    GroupID = p.Group,
                     PageContents = p.Pages.Select(page => new PageContent { Id = page.Id, PageName = page.Name }).ToList()
                 }).ToList();
             }

@@ -51,6 +51,17 @@ namespace Program.Tests.PrinoVia
         }
 
         [Fact(Timeout = 60000)]
+        public async Task AProjectIsListedWithAGroupOfItsNonAdminUser()
+        {
+            var connector = await LoggedIn("anna");
+
+            // HomeViewModel.InitializeProjects shows a non-admin only the projects of a group in
+            // the user's metadata.
+            var project = Assert.Single(await connector.GetAllProjects());
+            Assert.Contains(connector.ExtendedUserInfos.MetaData.UserGroups, g => g.ID == project.GroupID);
+        }
+
+        [Fact(Timeout = 60000)]
         public async Task PageSavedByTheDesignerIsTheNextPageAnswered()
         {
             var connector = await OpenProjectAsync("demo");
