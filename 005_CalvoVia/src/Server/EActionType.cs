@@ -392,7 +392,7 @@ namespace CalvoVia.Server
       SaveDocAs = 363,
       SaveProject = 364,
       ScreenshotToPdf = ScreenshotToPDF,
-      Script = 365,
+      Script = Execute,
       SearchForEpsLabelNumeric = 366,
       SearchForLabelNumeric = 367,
       SearchForLabelString = 368,

@@ -498,6 +498,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 						}
 
 					case EActionType.InternalScript:
+					case EActionType.Execute:
 						{
 							await LanravanActions.ExecuteVisualBasicScripts(actionIn, this);
 							break;
@@ -1028,11 +1029,13 @@ namespace GalmeVo.WPF.Presentation.MainPage
 						}
 
 					case EActionType.MoveChildrenToNewFather:
+					case EActionType.SetRowChildrenForAllLanravanObjects:
 						{
 							LanravanActions.SetChildrenForAllLanravanObjects(sender, io, element!, elemen, dothread, resetbusy, false, this);
 							break;
 						}
 					case EActionType.MoveChildrenToOldFather:
+					case EActionType.SetColChildrenForAllLanravanObjects:
 						{
 							LanravanActions.SetChildrenForAllLanravanObjects(sender, io, element!, elemen, dothread, resetbusy, true, this);
 							break;
