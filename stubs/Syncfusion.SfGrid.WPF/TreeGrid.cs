@@ -14,18 +14,13 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     {
         None,
         Auto,
-        AutoWithLastColumnFill,
-        AutoFillColumn,
-        FillColumn,
         SizeToCells,
-        SizeToHeader,
         Star
     }
 
     public enum AutoExpandMode
     {
         None,
-        RootNodesExpanded,
         AllNodesExpanded
     }
 
@@ -57,8 +52,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         public List<TreeNode> ChildNodes { get; } = new List<TreeNode>();
 
         public bool HasChildNodes => ChildNodes.Count > 0;
-
-        public bool HasVisibleChildNodes => ChildNodes.Count > 0;
     }
 
     /// <summary>The nodes of a tree grid.</summary>
@@ -140,13 +133,13 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     /// <summary>A tree grid stand-in: holds its columns, items, nodes and selection.</summary>
     public class SfTreeGrid : Control, IDisposable
     {
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).View.Refresh()));
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Repopulate()));
         public object ItemsSource { get => (object)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null));
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Selection?.ItemChanged(e.NewValue)));
         public object SelectedItem { get => (object)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(SfTreeGrid), new PropertyMetadata(-1));
+        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(SfTreeGrid), new PropertyMetadata(-1, (d, e) => ((SfTreeGrid)d).Selection?.IndexChanged((int)e.NewValue)));
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
-        public static readonly DependencyProperty ChildPropertyNameProperty = DependencyProperty.Register(nameof(ChildPropertyName), typeof(string), typeof(SfTreeGrid), new PropertyMetadata(null));
+        public static readonly DependencyProperty ChildPropertyNameProperty = DependencyProperty.Register(nameof(ChildPropertyName), typeof(string), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Repopulate()));
         public string ChildPropertyName { get => (string)GetValue(ChildPropertyNameProperty); set => SetValue(ChildPropertyNameProperty, value); }
         public static readonly DependencyProperty AutoGenerateColumnsProperty = DependencyProperty.Register(nameof(AutoGenerateColumns), typeof(bool), typeof(SfTreeGrid), new PropertyMetadata(true));
         public bool AutoGenerateColumns { get => (bool)GetValue(AutoGenerateColumnsProperty); set => SetValue(AutoGenerateColumnsProperty, value); }
@@ -180,17 +173,20 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         public SfTreeGrid()
         {
             View = new TreeGridView(this);
+            Selection = new GridSelection(this, SelectedItemProperty, SelectedIndexProperty, new ObservableCollection<object>(),
+                () => View.Flatten(View.Nodes).Select(n => n.Item).ToList(), null);
         }
 
         public TreeGridColumns Columns { get; set; } = new TreeGridColumns();
 
-        public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
+        /// <summary>The selected items; SelectedItem is the first of them and SelectedIndex its row among the shown nodes.</summary>
+        public ObservableCollection<object> SelectedItems => Selection.Items;
+
+        internal GridSelection Selection { get; }
 
         public TreeGridView View { get; }
 
         public TreeGridRowDragDropController RowDragDropController { get; set; } = new TreeGridRowDragDropController();
-
-        public TreeGridColumnSizer TreeGridColumnSizer { get; set; } = new TreeGridColumnSizer();
 
         public AutoScroller AutoScroller { get; } = new AutoScroller();
 
@@ -200,29 +196,35 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
         public event EventHandler<GridSelectionChangedEventArgs> SelectionChanged;
 
-        public event EventHandler<GridSelectionChangingEventArgs> SelectionChanging;
-
         public event EventHandler<TreeGridRequestTreeItemsEventArgs> RequestTreeItems;
 
         public event EventHandler<NodeExpandedEventArgs> NodeExpanded;
 
         public event EventHandler<NodeCollapsedEventArgs> NodeCollapsed;
 
-        public event EventHandler<NodeExpandingEventArgs> NodeExpanding;
-
-        public event EventHandler<NodeCollapsingEventArgs> NodeCollapsing;
-
         public event EventHandler<TreeGridAutoGeneratingColumnEventArgs> AutoGeneratingColumn;
 
-        /// <summary>Makes a node and asks <see cref="RequestTreeItems"/> for its children.</summary>
+        /// <summary>
+        /// Makes a node with its children: the item's <see cref="ChildPropertyName"/> collection where one is named,
+        /// else what <see cref="RequestTreeItems"/> hands back.
+        /// </summary>
         internal TreeNode CreateNode(object item, int level, TreeNode parent)
         {
             var node = new TreeNode(item, level, parent);
-            var args = new TreeGridRequestTreeItemsEventArgs(item);
-            RequestTreeItems?.Invoke(this, args);
-            if (args.ChildItems != null)
+            IEnumerable children;
+            if (!string.IsNullOrEmpty(ChildPropertyName))
             {
-                foreach (var child in args.ChildItems)
+                children = item?.GetType().GetProperty(ChildPropertyName)?.GetValue(item) as IEnumerable;
+            }
+            else
+            {
+                var args = new TreeGridRequestTreeItemsEventArgs(item);
+                RequestTreeItems?.Invoke(this, args);
+                children = args.ChildItems;
+            }
+            if (children != null)
+            {
+                foreach (var child in children)
                 {
                     node.ChildNodes.Add(CreateNode(child, level + 1, node));
                 }
@@ -264,8 +266,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
             }
         }
 
-        public void ExpandAllNodes(TreeNode node) => SetExpanded(node, true);
-
         /// <summary>Expands every node down to the given level (root nodes are level 0).</summary>
         public void ExpandAllNodes(int level)
         {
@@ -291,11 +291,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         /// <summary>Expands the node shown in the given row.</summary>
         public void ExpandNode(int rowIndex) => ExpandNode(TreeGridIndexResolver.GetNodeAtRowIndex(this, rowIndex));
 
-        /// <summary>Collapses the node shown in the given row.</summary>
-        public void CollapseNode(int rowIndex) => CollapseNode(TreeGridIndexResolver.GetNodeAtRowIndex(this, rowIndex));
-
-        public void CollapseAllNodes(TreeNode node) => SetExpanded(node, false);
-
         private void SetExpanded(TreeNode node, bool expanded)
         {
             if (expanded)
@@ -318,15 +313,15 @@ namespace Syncfusion.UI.Xaml.TreeGrid
             View.Refresh();
         }
 
-        public void ScrollInView(RowColumnIndex rowColumnIndex)
+        /// <summary>A new source or child property builds the nodes anew and drops the selection.</summary>
+        private void Repopulate()
         {
+            View.Refresh();
+            Selection?.Select(Array.Empty<object>());
         }
 
-        public void ClearSelections(bool exceptCurrentRow)
+        public void ScrollInView(RowColumnIndex rowColumnIndex)
         {
-            SelectedItems.Clear();
-            SelectedItem = null;
-            SelectedIndex = -1;
         }
 
         public void Dispose()
@@ -363,20 +358,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         public TextWrapping TextWrapping { get => (TextWrapping)GetValue(TextWrappingProperty); set => SetValue(TextWrappingProperty, value); }
     }
 
-    public class TreeGridTemplateColumn : TreeGridColumn
-    {
-    }
-
-    public class TreeGridCheckBoxColumn : TreeGridColumn
-    {
-    }
-
-    public class TreeGridNumericColumn : TreeGridColumn
-    {
-        public static readonly DependencyProperty NumberDecimalDigitsProperty = DependencyProperty.Register(nameof(NumberDecimalDigits), typeof(int), typeof(TreeGridNumericColumn), new PropertyMetadata(2));
-        public int NumberDecimalDigits { get => (int)GetValue(NumberDecimalDigitsProperty); set => SetValue(NumberDecimalDigitsProperty, value); }
-    }
-
     /// <summary>The column sizing of a tree grid.</summary>
     public class TreeGridColumnSizer
     {
@@ -390,14 +371,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         }
 
         public SfTreeGrid TreeGrid { get; }
-
-        public void Refresh()
-        {
-        }
-
-        public void ResetAutoCalculation()
-        {
-        }
 
         protected virtual double CalculateCellWidth(TreeGridColumn column) => column.Width;
 
@@ -429,25 +402,14 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         {
         }
 
-        public event EventHandler<TreeGridRowDragStartEventArgs> DragStart;
-
         public event EventHandler<TreeGridRowDragOverEventArgs> DragOver;
 
         public event EventHandler<TreeGridRowDropEventArgs> Drop;
-
-        public event EventHandler<TreeGridRowDroppedEventArgs> Dropped;
     }
 
     /// <summary>A selected row of a tree grid.</summary>
     public class TreeGridRowInfo
     {
-        public TreeGridRowInfo(int rowIndex, object rowData, TreeNode node)
-        {
-            RowIndex = rowIndex;
-            RowData = rowData;
-            Node = node;
-        }
-
         public int RowIndex { get; }
 
         public object RowData { get; }
@@ -471,8 +433,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
             }
             return -1;
         }
-
-        public static int ResolveToRowIndex(SfTreeGrid treeGrid, TreeNode node) => ResolveToRowIndex(treeGrid, node?.Item);
 
         public static TreeNode GetNodeAtRowIndex(SfTreeGrid treeGrid, int rowIndex) => treeGrid.View.GetNodeAt(rowIndex - 1);
 
@@ -533,19 +493,10 @@ namespace Syncfusion.UI.Xaml.TreeGrid
 
     public class TreeGridRowDragStartEventArgs : GridHandledEventArgs
     {
-        public ObservableCollection<TreeNode> DraggingNodes { get; set; } = new ObservableCollection<TreeNode>();
     }
 
     public class TreeGridRowDragOverEventArgs : GridHandledEventArgs
     {
-        public DropPosition DropPosition { get; set; }
-
-        public TreeNode TargetNode { get; set; }
-
-        public ObservableCollection<TreeNode> DraggingNodes { get; set; } = new ObservableCollection<TreeNode>();
-
-        public bool ShowDragUI { get; set; } = true;
-
         public DataObject Data { get; set; }
     }
 
