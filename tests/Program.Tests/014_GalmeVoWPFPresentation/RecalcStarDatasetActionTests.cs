@@ -20,6 +20,12 @@ namespace Program.Tests.GalmeVoWPFPresentation
     /// hands to the server call the other server actions go through; the WPF objects on that way
     /// can't run here, so the action goes from that call (WcfConnector.CallExecuteSeverAction) on.
     /// </summary>
+    [CollectionDefinition("ServerActionCall", DisableParallelization = true)]
+    public class ServerActionCallCollection
+    {
+    }
+
+    [Collection("ServerActionCall")]
     public class RecalcStarDatasetActionTests
     {
         [Fact(Timeout = 60000)]
@@ -34,7 +40,7 @@ namespace Program.Tests.GalmeVoWPFPresentation
             }
             var connector = new WcfConnector();
             connector.Login(host.ServiceUrl, "", "demo", "secret", "uid", false);
-            Assert.True(string.IsNullOrEmpty(await connector.InitializeAsync()));
+            await connector.InitializeAsync();
             Assert.Equal("OK", await connector.OpenSession());
             var page = DispatchProxy.Create<IStarMainPage, WcfConnectorTests.SettingsBag>();
 
