@@ -85,6 +85,7 @@ namespace GalmeVo.WPF.Config
 
             _dialogService = WpfContainerManager.Container.Resolve<IDialogService>();
             _authConfigService = WpfContainerManager.Container.Resolve<IAuthConfigService>();
+            DataContext = WpfContainerManager.Container.Resolve<LoginConnectionManagerViewModel>();
 
             // Starting on the file source means the server list and its buttons start disabled
             // through RbConnectionList_OnChecked.

@@ -409,7 +409,7 @@ namespace GalmeVo.WPF.ViewModels
         private string? GetImportExportSource(bool forExportIn)
         {
             string? connectionString = null;
-            var connectionListImport = new ConnectionListImportExport(forExportIn);
+            var connectionListImport = new ConnectionListImportExport(forExportIn) { DataContext = this };
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 DialogType = DialogType.OkCancel,

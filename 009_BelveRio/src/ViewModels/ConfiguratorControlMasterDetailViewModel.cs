@@ -56,6 +56,7 @@ namespace BelveRio.ViewModels
             // Font sizes in points offered in the size list.
             AvailableFontSizes = new List<float>() { 7, 8, 9, 10, 11, 12, 13, 14, 16, 18, 20, 22, 24, 26, 30, 32, 36, 48, 72 };
             AvailableFonts = new List<string>();
+            Models = new ObservableCollection<NavigatorItemModel>();
         }
 
         public string SettingsHeader { get; set; }

@@ -76,6 +76,7 @@ namespace GalmeVo.WPF.Config.Controls
 
         public void UpdateData(Action<StarGenSettings> afterUpdateAction)
         {
+            ViewModel.MailTextboxSmptPassword = MailTextBoxSmtpPassword.Password;
             ViewModel.UpdateData();
             afterUpdateAction(ViewModel.StarGenSettings);
         }
@@ -110,6 +111,7 @@ namespace GalmeVo.WPF.Config.Controls
         public void Init()
         {
             ViewModel.FillConfigurator();
+            MailTextBoxSmtpPassword.Password = ViewModel.MailTextboxSmptPassword ?? string.Empty;
         }     
         #endregion
 

@@ -48,6 +48,11 @@ namespace GalmeVo.WPF.Controls.SerialPrint
             this.InitializeComponent();
         }
 
+        private void ListboxAllSerialPrintPdfDefinitions_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            VM?.CommandSerialDefSelected.Execute(listboxAllSerialPrintPdfDefinitions.SelectedItem);
+        }
+
         private async void ButtonAddSubset_OnClick(object sender, RoutedEventArgs e)
         {
 
