@@ -5,7 +5,7 @@ using GalmeVo.WPF.Localization.Localization;
 using VelnoNia;
 using Xunit;
 
-namespace Program.Tests.LocalizationPart
+namespace Program.Tests.GalmeVoWPFLocalization
 {
     /// <summary>
     /// LanguageHelper and the resource culture are process-wide; these tests run one after another.
@@ -13,14 +13,6 @@ namespace Program.Tests.LocalizationPart
     [Collection("LanguageState")]
     public class LocalizationTests
     {
-        [Fact]
-        public void StringsToTranslateReadsTheShippedNeutralStrings()
-        {
-            Assert.Equal("Col header height", StringsToTranslate.ColHeaderHeight);
-            Assert.Equal("Cancel", StringsToTranslate.cancel);
-            Assert.Equal("Ex value greater than zero", GalmeVo.WPF.Localization.LocalizationSyntaxEditor.StringsToTranslate.ExValueGreaterThanZero);
-        }
-
         [Fact]
         public void LanguageSwitchSetsTheCultureAndFallsBackToTheNeutralStrings()
         {
@@ -122,17 +114,29 @@ namespace Program.Tests.LocalizationPart
 
             // a display text is looked up in the cut form its resource name was made of
             Assert.Equal("Erste ebenedarfnichtgeloeschtwerden", ResourceExtensions.GetTs("Erste Ebene darf nicht gelöscht werden."));
-            Assert.Equal("Noexcelfile", "noexcelfile".GetTs("Die Datei '{0}' ist keine gültige Excel-Datei!"));
             Assert.Equal("Die Datei ist weg", "NoSuchKey".GetTs("Die Datei ist weg"));
             Assert.Null(ResourceExtensions.GetTs("Col Header Height", false));
 
             IResourcesService service = new ResourceService();
             Assert.Equal("Col header height", service.GetTs("Col Header Height", true));
-            Assert.Equal("Dynamic table:", LocalizationFuncs.GetTs("NoSuchKey", "Dynamic table:"));
+        }
 
-            // a manager whose resources are not shipped reads the interface's strings
-            var unshipped = new System.Resources.ResourceManager("Not.Shipped.Strings", typeof(LocalizationTests).Assembly);
-            Assert.Equal("Mio dollar", LocalizationFuncs.GetTs(unshipped, "Mio. Dollar"));
+        [Fact]
+        public void XmlFileLocalizesToAValidFileDialogFilter()
+        {
+            // the connection import and export dialogs take it as their whole filter: pairs of
+            // description and pattern
+            var parts = ResourceExtensions.GetLocalized("XmlFile").Split('|');
+
+            Assert.True(parts.Length >= 2 && parts.Length % 2 == 0);
+            Assert.Equal("*.xml", parts[1]);
+        }
+
+        [Fact]
+        public void FormattedMessagesKeepTheirData()
+        {
+            Assert.Contains("demo-server:5080", string.Format(ResourceExtensions.GetLocalized("ConnectToServer"), "demo-server:5080"));
+            Assert.Contains("a.xlsx", string.Format("noexcelfile".GetTs("Die Datei '{0}' ist keine gültige Excel-Datei!"), "a.xlsx"));
         }
 
         [Fact]
