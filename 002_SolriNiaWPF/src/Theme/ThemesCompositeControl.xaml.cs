@@ -1,4 +1,5 @@
 using GalmeVo.WPF.CommonControls.Helpers;
+using GalmeVo.WPF.Localization;
 using SolriNia.WPF.Document;
 using SolriNia.WPF.Helpers;
 using BelveRio.Infrastructure;
@@ -41,9 +42,17 @@ namespace SolriNia.WPF.Theme
 
         private bool rtDisposed;
 
+        private LanravanThemeItem rtCopiedThemeItem;
+
+        private LanravanTheme rtCopiedThemeItemTheme;
+
         public ThemesCompositeControl()
         {
             InitializeComponent();
+            CtlThemeItemsTree.DeleteEventHandler = DeleteThemeItem;
+            CtlThemeItemsTree.ShowPropsEventHandler = ShowThemeItemProperties;
+            CtlThemeItemsTree.CopyEventHandler = CopyThemeItem;
+            CtlThemeItemsTree.PasteEventHandler = PasteThemeItem;
         }
 
         public ThemesPanel ThemesPanel { get; private set; }
@@ -291,6 +300,94 @@ namespace SolriNia.WPF.Theme
 
             LanravanThemeItemExpanded lcExpanded = lcThemesConfig.ThemesConfig.LanravanThemesExpanded.GetLanravanThemeItemExpanded(pmLanravanTheme.Caption);
             CtlThemeItemsTree.Init(this, pmLanravanTheme, rtSelectedThemeItemResourceId, lcExpanded);
+        }
+
+        private bool AllowChangingSelectedTheme()
+        {
+            return rtSelectedTheme != null && UserInfosAcessHelper.AllowChangingDocProps(rtSelectedTheme, rtWcfConnector.ExtendedUserInfos.UserInfos);
+        }
+
+        /// <summary>
+        /// Deletes the selected theme item on the server after the user confirms, then reloads the themes.
+        /// </summary>
+        private async void DeleteThemeItem(object pmSender, EventArgs pmE)
+        {
+            if (CtlThemeItemsTree.TreeGrid.SelectedItem is not LanravanThemeItem lcItem || !AllowChangingSelectedTheme())
+            {
+                return;
+            }
+
+            IDialogService lcDialogService = StaticInstances.Container.Resolve<IDialogService>();
+            if (await lcDialogService.ShowContentDialogWithResultAsync(lcItem.Caption, "Delete".GetLocalized(), "Delete".GetLocalized(),
+                    "cancel".GetLocalized(), 400, 200).ConfigureAwait(true) != DialogResult.Ok)
+            {
+                return;
+            }
+
+            await GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateDeleteDocServerAction(lcItem, rtSelectedTheme)).ConfigureAwait(true);
+            await RefreshAfterSave(true, string.Empty).ConfigureAwait(true);
+        }
+
+        /// <summary>
+        /// Shows the properties of the selected theme item; where the user may change them, the changes are
+        /// sent to the server and the themes reloaded.
+        /// </summary>
+        private async void ShowThemeItemProperties(object pmSender, EventArgs pmE)
+        {
+            if (CtlThemeItemsTree.TreeGrid.SelectedItem is not LanravanThemeItem lcItem || rtSelectedTheme == null)
+            {
+                return;
+            }
+
+            bool lcReadOnly = !AllowChangingSelectedTheme();
+            var lcEditDocument = new ThemeEditDocument(lcItem, rtSelectedTheme, !string.IsNullOrEmpty(lcItem.FileName), null, rtWcfConnector);
+            await lcEditDocument.SetDataAsync(rtWcfConnector, lcReadOnly).ConfigureAwait(true);
+
+            DialogResult lcResult = await StaticInstances.Container.Resolve<IDialogService>().ShowDialogWithResultAsync(new DialogPar
+            {
+                Content = lcEditDocument,
+                DialogType = lcReadOnly ? DialogType.Ok : DialogType.OkCancel,
+                CanDownSize = false,
+                CanMaximize = false,
+                Width = 600,
+                Height = 300,
+                CanExecuteOkFunc = lcReadOnly ? null : lcEditDocument.canExecute
+            }).ConfigureAwait(true);
+
+            if (lcResult == DialogResult.Ok && !lcReadOnly)
+            {
+                await GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateChangeThemeItemPropertiesServerAction(lcEditDocument.GetData(), rtSelectedTheme)).ConfigureAwait(true);
+                await RefreshAfterSave(true, lcItem.ResourceID).ConfigureAwait(true);
+            }
+        }
+
+        /// <summary>
+        /// Remembers the selected theme item and its theme for a later paste.
+        /// </summary>
+        private void CopyThemeItem(object pmSender, EventArgs pmE)
+        {
+            if (CtlThemeItemsTree.TreeGrid.SelectedItem is LanravanThemeItem lcItem && rtSelectedTheme != null)
+            {
+                rtCopiedThemeItem = lcItem;
+                rtCopiedThemeItemTheme = rtSelectedTheme;
+            }
+        }
+
+        /// <summary>
+        /// Copies the remembered theme item on the server behind the selected item of the shown theme, then
+        /// reloads the themes.
+        /// </summary>
+        private async void PasteThemeItem(object pmSender, EventArgs pmE)
+        {
+            if (rtCopiedThemeItem == null || !AllowChangingSelectedTheme())
+            {
+                return;
+            }
+
+            var lcDestItem = CtlThemeItemsTree.TreeGrid.SelectedItem as LanravanThemeItem;
+            await GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateCopyOrMoveThemeItemServerAction(rtCopiedThemeItem, rtSelectedTheme,
+                rtCopiedThemeItemTheme, lcDestItem, false, false)).ConfigureAwait(true);
+            await RefreshAfterSave(true, string.Empty).ConfigureAwait(true);
         }
 
         private void CtlThemesListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
