@@ -9,8 +9,6 @@ namespace Syncfusion.Data
     public class NodeEntry
     {
         public int Level { get; set; }
-
-        public bool IsRecords => this is RecordEntry;
     }
 
     /// <summary>One record of a view, holding its source item.</summary>
@@ -33,9 +31,7 @@ namespace Syncfusion.Data
     /// <summary>How a filter compares values.</summary>
     public enum FilterBehavior
     {
-        StronglyTyped,
-        StringTyped
-    }
+        StronglyTyped    }
 
     public enum FilterType
     {
@@ -55,7 +51,6 @@ namespace Syncfusion.Data
     {
         And,
         Or,
-        AndAlso,
         OrElse
     }
 
@@ -127,12 +122,15 @@ namespace Syncfusion.Data
             }
             foreach (var item in SourceCollection)
             {
-                if (rtFilter == null || rtFilter(item))
+                if (PassesFilter(item))
                 {
                     Records.Add(new RecordEntry(item));
                 }
             }
         }
+
+        /// <summary>Whether the view shows the item: it passes <see cref="Filter"/>.</summary>
+        protected virtual bool PassesFilter(object item) => rtFilter == null || rtFilter(item);
 
         public IEnumerator GetEnumerator() => Records.Select(r => r.Data).GetEnumerator();
     }
