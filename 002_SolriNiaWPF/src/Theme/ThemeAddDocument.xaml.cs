@@ -6,6 +6,7 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.StaticHelpers;
+using BelveRio.Exceptions;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using VelnoNia.PresInterfaces;
@@ -30,6 +31,7 @@ using Unity;
 
 using System.Diagnostics.CodeAnalysis;
 using CalvoVia.Controls;
+using GalmeVo.WPF.StaticHelpers.WorkingResources;
 
 namespace SolriNia.WPF.Theme
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using PrinoVia;
 
 namespace SolriNia.WPF.Theme
 {
@@ -21,40 +20,6 @@ namespace SolriNia.WPF.Theme
         /// Sub folder of <see cref="Consts_Themes.USERINFO_GRIDMODEL_DIR"/> that holds the chart documents.
         /// </summary>
         public const string DEFAULT_CHARTTHEME_SUBDIR = "charts";
-    }
-
-    /// <summary>
-    /// Tells where the themes are read from and written to.
-    /// </summary>
-    public static class WorkingResources
-    {
-        public enum EDataSource
-        {
-            Server,
-            Local
-        }
-
-        /// <summary>
-        /// Themes come from the server while the connector holds a valid session, else they are kept locally.
-        /// </summary>
-        public static EDataSource IsThemesWorkingOffline(WcfConnector pmWcfConnector)
-        {
-            return pmWcfConnector != null && pmWcfConnector.IsValidSession() ? EDataSource.Server : EDataSource.Local;
-        }
-    }
-
-    /// <summary>
-    /// An error of the program, with its number and the source file that raised it.
-    /// </summary>
-    public class TLanravanException : Exception
-    {
-        public int Number { get; }
-
-        public TLanravanException(string pmMessage, int pmNumber, string pmSource) : base(pmMessage)
-        {
-            Number = pmNumber;
-            Source = pmSource;
-        }
     }
 
     /// <summary>

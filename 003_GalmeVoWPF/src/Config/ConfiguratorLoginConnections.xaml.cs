@@ -740,7 +740,7 @@ namespace GalmeVo.WPF.Config
                 }).ConfigureAwait(true);
                 // Blocking on the dialog task here runs on the UI thread; ConfigureAwait(true)
                 // keeps the continuation there.
-                if (isOk.GetAwaiter().GetResult() == DialogResult.Ok)
+                if (isOk.GetAwaiter().GetResult() == DialogResult.Yes)
                 {
                     // ImportConnections is async void, so this call returns before the import
                     // finishes and any status is set later.
@@ -763,7 +763,7 @@ namespace GalmeVo.WPF.Config
                     DialogIcon = DialogIcon.Question,
                     Width = 500
                 }).ConfigureAwait(true);
-                if (isOk.GetAwaiter().GetResult() == DialogResult.Ok)
+                if (isOk.GetAwaiter().GetResult() == DialogResult.Yes)
                 {
                     ExportConnections();
 

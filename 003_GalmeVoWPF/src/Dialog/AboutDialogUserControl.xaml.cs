@@ -471,7 +471,7 @@ namespace GalmeVo.WPF.Dialog
                     // off.
                     if (idx == 0 || item == null)
                     {
-                        if (await DialogService.ShowContentDialogWithResultAsync(ResourceExtensions.GetLocalized("SetToDeactivated"), "", ResourceExtensions.GetLocalized("Continue"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Ok)
+                        if (await DialogService.ShowContentDialogWithResultAsync(ResourceExtensions.GetLocalized("SetToDeactivated"), "", ResourceExtensions.GetLocalized("Continue"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Yes)
                         {
                             ModifyAndCreateLog4NetFile("OFF");
                         }
@@ -488,7 +488,7 @@ namespace GalmeVo.WPF.Dialog
                     else if (idx > 0 && !object.Equals(item.Tag, hierarchy.Root.Level.Name))
                     {
                         string msgChange = (GetCurrentLogLevel() == 0) ? ResourceExtensions.GetLocalized("ActivateLogLevel") : ResourceExtensions.GetLocalized("ChangeLogLevel");
-                        if (await DialogService.ShowContentDialogWithResultAsync(msgChange, "LANRAVAN.starlight+", ResourceExtensions.GetLocalized("Continue"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Ok)
+                        if (await DialogService.ShowContentDialogWithResultAsync(msgChange, "LANRAVAN.starlight+", ResourceExtensions.GetLocalized("Continue"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Yes)
                         {
                             ModifyAndCreateLog4NetFile(item.Tag as string);
                         }
@@ -618,7 +618,7 @@ namespace GalmeVo.WPF.Dialog
         {
             if (!string.IsNullOrEmpty(this.tbCache.Text) && Directory.Exists(tbCache.Text))
             {
-                if (await DialogService.ShowContentDialogWithResultAsync(ResourceExtensions.GetLocalized("DeleteCacheMsg"), "", ResourceExtensions.GetLocalized("Remove"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Ok)
+                if (await DialogService.ShowContentDialogWithResultAsync(ResourceExtensions.GetLocalized("DeleteCacheMsg"), "", ResourceExtensions.GetLocalized("Remove"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Yes)
                 {
                     // Deletes the whole cache folder recursively. The Open link is then
                     // re-evaluated below.
@@ -652,7 +652,7 @@ namespace GalmeVo.WPF.Dialog
             if (!string.IsNullOrEmpty(this.tbSettings.Text) && File.Exists(tbSettings.Text))
             {
                 var msg = string.Format(ResourceExtensions.GetLocalized("DeleteAuth"));
-                if (await DialogService.ShowContentDialogWithResultAsync(msg, "", ResourceExtensions.GetLocalized("Remove"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Ok)
+                if (await DialogService.ShowContentDialogWithResultAsync(msg, "", ResourceExtensions.GetLocalized("Remove"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Yes)
                 {
                     System.IO.File.Delete(Path.Combine(tbSettings.Text));
 
@@ -674,7 +674,7 @@ namespace GalmeVo.WPF.Dialog
         {
             if (File.Exists(this.fileLanravanSupportHelper))
             {
-                if (await DialogService.ShowContentDialogWithResultAsync("OpenLanravanSupportHelper", "", ResourceExtensions.GetLocalized("Open"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Ok)
+                if (await DialogService.ShowContentDialogWithResultAsync("OpenLanravanSupportHelper", "", ResourceExtensions.GetLocalized("Open"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Yes)
                 {
                     ProcessStartInfo startInfo = new ProcessStartInfo { FileName = fileLanravanSupportHelper };
                     Process.Start(startInfo);
@@ -684,7 +684,7 @@ namespace GalmeVo.WPF.Dialog
 
         private async void enableComAddin_Click(object sender, RoutedEventArgs e)
         {
-            if (await DialogService.ShowContentDialogWithResultAsync("Activate disabled LANRAVAN.xylona COM-Addin in the Windows registry?", "", ResourceExtensions.GetLocalized("Activate"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Ok)
+            if (await DialogService.ShowContentDialogWithResultAsync("Activate disabled LANRAVAN.xylona COM-Addin in the Windows registry?", "", ResourceExtensions.GetLocalized("Activate"), ResourceExtensions.GetLocalized("cancel"), 500, 300) == DialogResult.Yes)
             {
                 EnableComAddInStatus();
 

@@ -145,7 +145,7 @@ namespace GalmeVo.WPF.Helpers
                 Height = 200
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (ask == BelveRio.Infrastructure.DialogResult.Ok)
+            if (ask == BelveRio.Infrastructure.DialogResult.Yes)
             {
                 fnSaveProjectIn?.Invoke();
                 return true;
@@ -168,7 +168,7 @@ namespace GalmeVo.WPF.Helpers
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
             // In this overload only an explicit Yes allows the destructive edit to go ahead.
-            return ask == BelveRio.Infrastructure.DialogResult.Ok;
+            return ask == BelveRio.Infrastructure.DialogResult.Yes;
         }
 
         /// <summary>

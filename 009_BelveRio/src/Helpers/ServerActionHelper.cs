@@ -407,29 +407,6 @@ namespace BelveRio.Helpers
         }
 
         /// <summary>
-        /// The server creates the theme from caption, group, user, description and rights; ObjectUid
-        /// stays empty because the theme does not exist yet.
-        /// </summary>
-        public static ServerAction CreateNewThemeServerAction(LanravanTheme pmLanravanTheme)
-        {
-            var lpAction = new ServerAction
-            {
-                ActionType = EActionType.NewTheme,
-                ObjectUid = "",
-                ResType = ELanravanThemeItemType.NONE,
-                StringParam1 = pmLanravanTheme.Caption,
-                BoolParam1 = true,                  // Acknowledge always true on the Server (bNoCancel)
-                StringParam2 = pmLanravanTheme.ResourceId,
-                StringParam3 = pmLanravanTheme.GroupId,
-                StringParam4 = pmLanravanTheme.UserId,
-                StringParam6 = pmLanravanTheme.Description,
-                UserRights = pmLanravanTheme.UserRights,
-            };
-
-            return lpAction;
-        }
-
-        /// <summary>
         /// Each BoolParam records whether the GroupId next to it is non-empty, so a move between
         /// groups is sent as both a new group and a former group.
         /// </summary>

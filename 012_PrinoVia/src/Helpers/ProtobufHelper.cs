@@ -333,16 +333,6 @@ namespace PrinoVia.Helpers
             }
             return null;
         }
-
-
-        public static FormelReplaceCondition Clone(FormelReplaceCondition pmFormelReplaceCondition)
-        {
-            if (pmFormelReplaceCondition != null)
-            {
-                return CompressAndSerializer.Deserialize<FormelReplaceCondition>(CompressAndSerializer.Serialize(pmFormelReplaceCondition, CompressAndSerializer.ESerializerType.Protobuf), out var _, CompressAndSerializer.ESerializerType.Protobuf) as FormelReplaceCondition;
-            }
-            return null;
-        }
     
 
         /// <summary>

@@ -131,7 +131,7 @@ namespace GalmeVo.WPF.Config.Controls
                 // The picker opens on the button's current fill. This cast assumes every colour
                 // button's Background is a SolidColorBrush, which holds once UpdateSettingControls
                 // or Reset_OnClick has run.
-                vlColorPickerDialog.Init(StyleHelper.GetArgbColorFromBrush((SolidColorBrush)vlButton.Background));
+                vlColorPickerDialog.Init(((SolidColorBrush)vlButton.Background).GetArgbColorFromBrush());
                 // Blocks the UI thread until the dialog closes by waiting on the async result.
                 // ConfigureAwait(true) keeps the continuation on the dispatcher context, so the
                 // button can be updated afterwards on the same thread.
@@ -151,7 +151,7 @@ namespace GalmeVo.WPF.Config.Controls
                 // cancelling discards the picked colour.
                 if (vlResult == DialogResult.Ok)
                 {
-                    vlButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(vlColorPickerDialog.GetData());
+                    vlButton.Background = vlColorPickerDialog.GetData().GetSolidColorBrushFromArgbColor();
                     // The tooltip shows the colour name, so it has to be refreshed after every
                     // change to a button's Background.
                     this.SetToolTipsColors();
@@ -253,11 +253,11 @@ namespace GalmeVo.WPF.Config.Controls
         /// </summary>
         private void SetToolTipsColors()
         {
-            ToolTipService.SetToolTip(this.BtnProjectTextColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnProjectTextColor.Background));
-            ToolTipService.SetToolTip(this.BtnProjectBackgroundColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnProjectBackgroundColor.Background));
-            ToolTipService.SetToolTip(this.BtnAdhocTextColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnAdhocTextColor.Background));
-            ToolTipService.SetToolTip(this.BtnAdhocBackgroundColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnAdhocBackgroundColor.Background));
-            ToolTipService.SetToolTip(this.BtnHomepageBackgroundColor, StyleHelper.GetColorName((SolidColorBrush)this.BtnHomepageBackgroundColor.Background));
+            ToolTipService.SetToolTip(this.BtnProjectTextColor, ((SolidColorBrush)this.BtnProjectTextColor.Background).GetColorName());
+            ToolTipService.SetToolTip(this.BtnProjectBackgroundColor, ((SolidColorBrush)this.BtnProjectBackgroundColor.Background).GetColorName());
+            ToolTipService.SetToolTip(this.BtnAdhocTextColor, ((SolidColorBrush)this.BtnAdhocTextColor.Background).GetColorName());
+            ToolTipService.SetToolTip(this.BtnAdhocBackgroundColor, ((SolidColorBrush)this.BtnAdhocBackgroundColor.Background).GetColorName());
+            ToolTipService.SetToolTip(this.BtnHomepageBackgroundColor, ((SolidColorBrush)this.BtnHomepageBackgroundColor.Background).GetColorName());
         }
 
         private void UpdateConfigurator()
@@ -276,12 +276,12 @@ namespace GalmeVo.WPF.Config.Controls
                 this.rtStarGenSettings.AdhocTileFontFamily = vlFontData.Name;
                 this.rtStarGenSettings.AdhocTileFontItalic = vlFontData.Italic;
                 this.rtStarGenSettings.AdhocTileFontUnderline = vlFontData.Underline;
-                ArgbColor vlColor = StyleHelper.GetArgbColorFromBrush(this.BtnAdhocBackgroundColor.Background);
+                ArgbColor vlColor = this.BtnAdhocBackgroundColor.Background.GetArgbColorFromBrush();
                 // Each channel is passed as an int from 0 to 255 and turned into a hex string, the
                 // same format as the defaults such as "#FF7BB6F8".
                 this.rtStarGenSettings.AdhocTileBackgroundColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColor.A), Convert.ToInt32(vlColor.R), Convert.ToInt32(vlColor.G),
                                                                                            Convert.ToInt32(vlColor.B));
-                ArgbColor vlColorText = StyleHelper.GetArgbColorFromBrush(this.BtnAdhocTextColor.Background);
+                ArgbColor vlColorText = this.BtnAdhocTextColor.Background.GetArgbColorFromBrush();
                 this.rtStarGenSettings.AdhocTileTextColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColorText.A),
                                                                                      Convert.ToInt32(vlColorText.R),
                                                                                      Convert.ToInt32(vlColorText.G),
@@ -292,17 +292,17 @@ namespace GalmeVo.WPF.Config.Controls
                 this.rtStarGenSettings.ProjectTileFontFamily = vlFontData.Name;
                 this.rtStarGenSettings.ProjectTileFontItalic = vlFontData.Italic;
                 this.rtStarGenSettings.ProjectTileFontUnderline = vlFontData.Underline;
-                vlColor = StyleHelper.GetArgbColorFromBrush(this.BtnProjectBackgroundColor.Background);
+                vlColor = this.BtnProjectBackgroundColor.Background.GetArgbColorFromBrush();
                 this.rtStarGenSettings.ProjectTileBackgroundColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColor.A), Convert.ToInt32(vlColor.R), Convert.ToInt32(vlColor.G),
                                                                                              Convert.ToInt32(vlColor.B));
-                vlColorText = StyleHelper.GetArgbColorFromBrush(this.BtnProjectTextColor.Background);
+                vlColorText = this.BtnProjectTextColor.Background.GetArgbColorFromBrush();
                 this.rtStarGenSettings.ProjectTileTextColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColorText.A),
                                                                                        Convert.ToInt32(vlColorText.R),
                                                                                        Convert.ToInt32(vlColorText.G),
                                                                                        Convert.ToInt32(vlColorText.B));
                 // An indeterminate check box is saved as false.
                 this.rtStarGenSettings.HidePageNumbers = this.CbHidePageNumbers.IsChecked ?? false;
-                vlColor = StyleHelper.GetArgbColorFromBrush(this.BtnHomepageBackgroundColor.Background);
+                vlColor = this.BtnHomepageBackgroundColor.Background.GetArgbColorFromBrush();
                 this.rtStarGenSettings.HomepageBackgroundColor = StyleHelper.GetHexValueFromArgb(Convert.ToInt32(vlColor.A),
                                                                                           Convert.ToInt32(vlColor.R),
                                                                                           Convert.ToInt32(vlColor.G),

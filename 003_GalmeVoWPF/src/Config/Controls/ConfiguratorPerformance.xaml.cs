@@ -163,7 +163,7 @@ namespace GalmeVo.WPF.Config.Controls
                     DialogIcon = DialogIcon.Question,
                     Width = 650
                 });
-                if (dialogResult == DialogResult.Ok)
+                if (dialogResult == DialogResult.Yes)
                 {
                     try
                     {
@@ -211,7 +211,7 @@ namespace GalmeVo.WPF.Config.Controls
                     DialogIcon = DialogIcon.Question,
                     Width = 650
                 });
-                if (dialogResult == DialogResult.Ok)
+                if (dialogResult == DialogResult.Yes)
                 {
                     try
                     {

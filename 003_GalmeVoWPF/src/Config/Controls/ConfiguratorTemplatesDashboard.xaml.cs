@@ -488,7 +488,7 @@ namespace GalmeVo.WPF.Config.Controls
 
             // The border uses the same integer width on all four sides.
             tbPreviewDbd.BorderThickness = new(viewModel.SelectedObject.PresAppearance.BorderThickness);
-            tbPreviewDbd.BorderBrush = StyleHelper.GetSolidColorBrushFromArgbColor(viewModel.SelectedObject.PresAppearance.BorderColor);
+            tbPreviewDbd.BorderBrush = viewModel.SelectedObject.PresAppearance.BorderColor.GetSolidColorBrushFromArgbColor();
         }
 
         private void toggle_Click(object sender, RoutedEventArgs e)
@@ -519,7 +519,7 @@ namespace GalmeVo.WPF.Config.Controls
                     var rtColorPickerDialog = new ColorPickerDialog();
                     // The picker opens with the button's current background colour, so each colour
                     // button's Background doubles as the stored colour shown to the user.
-                    ArgbColor currentColor = StyleHelper.GetArgbColorFromBrush(rtControl.Background);
+                    ArgbColor currentColor = rtControl.Background.GetArgbColorFromBrush();
 
                     rtColorPickerDialog.Init(currentColor);
 
@@ -531,7 +531,7 @@ namespace GalmeVo.WPF.Config.Controls
                     if (rtResult == DialogResult.Ok)
                     {
                         currentColor = rtColorPickerDialog.GetData();
-                        rtControl.Background = StyleHelper.GetSolidColorBrushFromArgbColor(currentColor);
+                        rtControl.Background = currentColor.GetSolidColorBrushFromArgbColor();
                         // The names compared here must match x:Name values in the XAML; the font
                         // row only has bTextColorValue and bBackgroundColorValue, so the
                         // bTextColor and bBackgroundColor branches are reached only by controls
@@ -539,31 +539,31 @@ namespace GalmeVo.WPF.Config.Controls
                         if (rtControl.Name.Equals("bTextColor"))
                         {
                             this.viewModel.SelectedTemplate.ForeColor = currentColor;
-                            ToolTipService.SetToolTip(rtControl, "TextColor".GetLocalized() + "\n" + StyleHelper.GetColorName((SolidColorBrush)rtControl.Background));
+                            ToolTipService.SetToolTip(rtControl, "TextColor".GetLocalized() + "\n" + ((SolidColorBrush)rtControl.Background).GetColorName());
                             this.FillPreviewText();
                         }
                         else if (rtControl.Name.Equals("bBackgroundColor"))
                         {
                             this.viewModel.SelectedTemplate.BackColor = currentColor;
-                            ToolTipService.SetToolTip(rtControl, "BackgroundColor".GetLocalized() + "\n" + StyleHelper.GetColorName((SolidColorBrush)rtControl.Background));
+                            ToolTipService.SetToolTip(rtControl, "BackgroundColor".GetLocalized() + "\n" + ((SolidColorBrush)rtControl.Background).GetColorName());
                             this.FillPreviewText();
                         }
                         else if (rtControl.Name.Equals("btnBorderColor"))
                         {
                             this.viewModel.SelectedObject.PresAppearance.BorderColor = currentColor;
-                            ToolTipService.SetToolTip(rtControl, "BorderColor".GetLocalized() + "\n" + StyleHelper.GetColorName((SolidColorBrush)rtControl.Background));
+                            ToolTipService.SetToolTip(rtControl, "BorderColor".GetLocalized() + "\n" + ((SolidColorBrush)rtControl.Background).GetColorName());
                             this.FillPreviewTextDbd();
                         }
                         else if (rtControl.Name.Equals("bTextColorValue"))
                         {
                             this.viewModel.SelectedObject.PresAppearance.ForeColor = currentColor;
-                            ToolTipService.SetToolTip(rtControl, "TextColor".GetLocalized() + "\n" + StyleHelper.GetColorName((SolidColorBrush)rtControl.Background));
+                            ToolTipService.SetToolTip(rtControl, "TextColor".GetLocalized() + "\n" + ((SolidColorBrush)rtControl.Background).GetColorName());
                             this.FillPreviewTextDbd();
                         }
                         else if (rtControl.Name.Equals("bBackgroundColorValue"))
                         {
                             this.viewModel.SelectedObject.PresAppearance.BackColor = currentColor;
-                            ToolTipService.SetToolTip(rtControl, "BackgroundColor".GetLocalized() + "\n" + StyleHelper.GetColorName((SolidColorBrush)rtControl.Background));
+                            ToolTipService.SetToolTip(rtControl, "BackgroundColor".GetLocalized() + "\n" + ((SolidColorBrush)rtControl.Background).GetColorName());
                             this.FillPreviewTextDbd();
                         }
                     }
@@ -883,9 +883,9 @@ namespace GalmeVo.WPF.Config.Controls
                 // back into SelectedObject and refreshes the preview, so SelectedObject must
                 // already be assigned here.
                 nupdBorder.Value = this.viewModel.SelectedObject.PresAppearance.BorderThickness;
-                btnBorderColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.viewModel.SelectedObject.PresAppearance.BorderColor);
-                bTextColorValue.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.viewModel.SelectedObject.PresAppearance.ForeColor);
-                bBackgroundColorValue.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.viewModel.SelectedObject.PresAppearance.BackColor);
+                btnBorderColor.Background = this.viewModel.SelectedObject.PresAppearance.BorderColor.GetSolidColorBrushFromArgbColor();
+                bTextColorValue.Background = this.viewModel.SelectedObject.PresAppearance.ForeColor.GetSolidColorBrushFromArgbColor();
+                bBackgroundColorValue.Background = this.viewModel.SelectedObject.PresAppearance.BackColor.GetSolidColorBrushFromArgbColor();
                 tbPrefix.Text = viewModel.SelectedObject.Prefix;
                 btnDelValue.IsEnabled = spPrefix.IsEnabled = spFont1.IsEnabled = spFont2.IsEnabled = spValues.IsEnabled = spBorder.IsEnabled = true;
 

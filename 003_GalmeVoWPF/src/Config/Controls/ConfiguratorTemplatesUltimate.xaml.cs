@@ -503,8 +503,8 @@ namespace GalmeVo.WPF.Config.Controls
 
                     // The colour buttons show the template colours, and the preview reads them
                     // from there.
-                    this.bTextColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.viewModel.SelectedTemplate.ForeColor);
-                    this.bBackgroundColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.viewModel.SelectedTemplate.BackColor);
+                    this.bTextColor.Background = this.viewModel.SelectedTemplate.ForeColor.GetSolidColorBrushFromArgbColor();
+                    this.bBackgroundColor.Background = this.viewModel.SelectedTemplate.BackColor.GetSolidColorBrushFromArgbColor();
 
                     ToolTipService.SetToolTip(this.bTextColor, "TextColor".GetLocalized() + "\n" + StyleHelper.GetColorName(this.bTextColor.Background as SolidColorBrush));
                     ToolTipService.SetToolTip(this.bBackgroundColor, "BackgroundColor".GetLocalized() + "\n" + StyleHelper.GetColorName(this.bBackgroundColor.Background as SolidColorBrush));
@@ -656,7 +656,7 @@ namespace GalmeVo.WPF.Config.Controls
 
                     // The picker starts from the button's current background, which
                     // CmbTemplate_SelectionChanged sets from the template.
-                    ArgbColor currColor = StyleHelper.GetArgbColorFromBrush(button.Background);
+                    ArgbColor currColor = button.Background.GetArgbColorFromBrush();
                     colDialog.Init(currColor);
 
                     // The colour dialog result is waited for synchronously, so the colour is
@@ -672,7 +672,7 @@ namespace GalmeVo.WPF.Config.Controls
                     }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
                     {
                         currColor = colDialog.GetData();
-                        button.Background = StyleHelper.GetSolidColorBrushFromArgbColor(currColor);
+                        button.Background = currColor.GetSolidColorBrushFromArgbColor();
 
                         // The two colour buttons share this handler and are told apart by their
                         // x:Name, so renaming either button in XAML breaks this check.

@@ -121,7 +121,7 @@ namespace GalmeVo.WPF.Config.Controls
             var lclColorPicker     = new ColorPickerDialog();
             // This cast requires a SolidColorBrush background, which FillColorAppearance and Reset
             // always set. Any other brush type throws InvalidCastException.
-            var lclColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)lclColorButton.Background);
+            var lclColor = ((SolidColorBrush)lclColorButton.Background).GetArgbColorFromBrush();
             lclColorPicker.Init(lclColor);
 
             var lclDialogPar = new DialogPar
@@ -141,7 +141,7 @@ namespace GalmeVo.WPF.Config.Controls
             if (lclResult == DialogResult.Ok)
             {
                lclColor                                        = lclColorPicker.GetData();
-               lclColorButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(lclColor);
+               lclColorButton.Background = lclColor.GetSolidColorBrushFromArgbColor();
                // The tooltip shows the colour's name, so it must be refreshed after every colour
                // change.
                SetToolTipsColors();
@@ -156,7 +156,7 @@ namespace GalmeVo.WPF.Config.Controls
             var lclColorPicker     = new ColorPickerDialog();
             // This cast requires a SolidColorBrush background, as in ColorButton_Click. A
             // different brush throws InvalidCastException.
-            var lclColor = StyleHelper.GetArgbColorFromBrush((SolidColorBrush)lclColorButton.Background);
+            var lclColor = ((SolidColorBrush)lclColorButton.Background).GetArgbColorFromBrush();
             lclColorPicker.Init(lclColor);
 
             var lclDialogPar = new DialogPar
@@ -174,7 +174,7 @@ namespace GalmeVo.WPF.Config.Controls
             if (lclResult == DialogResult.Ok)
             {
                lclColor                                        = lclColorPicker.GetData();
-               lclColorButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(lclColor);
+               lclColorButton.Background = lclColor.GetSolidColorBrushFromArgbColor();
                SetToolTipsColors();
             }
 
@@ -312,16 +312,16 @@ namespace GalmeVo.WPF.Config.Controls
             // GetFontData is read from the panel each time, so the settings hold the panel's state
             // at the moment UpdateData runs.
             rtXylonaExportSettings.CaptionAppearance.FontData  = CaptionFontData.GetFontData();
-            rtXylonaExportSettings.CaptionAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnSlicerElementsBackgroundColor.Background);
-            rtXylonaExportSettings.CaptionAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnSlicerElementsColor.Background);
+            rtXylonaExportSettings.CaptionAppearance.BackColor = BtnSlicerElementsBackgroundColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.CaptionAppearance.ForeColor = BtnSlicerElementsColor.Background.GetArgbColorFromBrush();
          }
          else
          {
             rtXylonaExportSettings.CaptionAppearance = new PresAppearance()
                                                        {
                                                           FontData  = CaptionFontData.GetFontData(),
-                                                          BackColor = StyleHelper.GetArgbColorFromBrush(BtnSlicerElementsBackgroundColor.Background),
-                                                          ForeColor = StyleHelper.GetArgbColorFromBrush(BtnSlicerElementsColor.Background),
+                                                          BackColor = BtnSlicerElementsBackgroundColor.Background.GetArgbColorFromBrush(),
+                                                          ForeColor = BtnSlicerElementsColor.Background.GetArgbColorFromBrush(),
                                                        };
          }
          // Separate clones stop the input and static tables from sharing one appearance instance
@@ -332,16 +332,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.HeaderAppearance != null)
          {
             rtXylonaExportSettings.HeaderAppearance.FontData  = HeaderFontData.GetFontData();
-            rtXylonaExportSettings.HeaderAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnColumnElementsBackgroundColor.Background);
-            rtXylonaExportSettings.HeaderAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnColumnElementsColor.Background);
+            rtXylonaExportSettings.HeaderAppearance.BackColor = BtnColumnElementsBackgroundColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.HeaderAppearance.ForeColor = BtnColumnElementsColor.Background.GetArgbColorFromBrush();
          }
          else
          {
             rtXylonaExportSettings.HeaderAppearance = new PresAppearance()
                                                       {
                                                          FontData  = HeaderFontData.GetFontData(),
-                                                         BackColor = StyleHelper.GetArgbColorFromBrush(BtnColumnElementsBackgroundColor.Background),
-                                                         ForeColor = StyleHelper.GetArgbColorFromBrush(BtnColumnElementsColor.Background),
+                                                         BackColor = BtnColumnElementsBackgroundColor.Background.GetArgbColorFromBrush(),
+                                                         ForeColor = BtnColumnElementsColor.Background.GetArgbColorFromBrush(),
                                                       };
          }
          rtXylonaExportSettingsExt.InputTable.HeaderAppearance = rtXylonaExportSettings.HeaderAppearance.Clone();
@@ -350,16 +350,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.RowAppearance != null)
          {
             rtXylonaExportSettings.RowAppearance.FontData  = RowFontData.GetFontData();
-            rtXylonaExportSettings.RowAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnRowElementsBackgroundColor.Background);
-            rtXylonaExportSettings.RowAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnRowElementsColor.Background);
+            rtXylonaExportSettings.RowAppearance.BackColor = BtnRowElementsBackgroundColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.RowAppearance.ForeColor = BtnRowElementsColor.Background.GetArgbColorFromBrush();
          }
          else
          {
             rtXylonaExportSettings.RowAppearance = new PresAppearance()
                                                    {
                                                       FontData  = RowFontData.GetFontData(),
-                                                      BackColor = StyleHelper.GetArgbColorFromBrush(BtnRowElementsBackgroundColor.Background),
-                                                      ForeColor = StyleHelper.GetArgbColorFromBrush(BtnRowElementsColor.Background),
+                                                      BackColor = BtnRowElementsBackgroundColor.Background.GetArgbColorFromBrush(),
+                                                      ForeColor = BtnRowElementsColor.Background.GetArgbColorFromBrush(),
                                                    };
          }
          rtXylonaExportSettingsExt.InputTable.RowAppearance = rtXylonaExportSettings.RowAppearance.Clone();
@@ -368,16 +368,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.RowAlternateAppearance != null)
          {
             rtXylonaExportSettings.RowAlternateAppearance.FontData  = RowAlternateFontData.GetFontData();
-            rtXylonaExportSettings.RowAlternateAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnAlternateRowElementsBackgroundColor.Background);
-            rtXylonaExportSettings.RowAlternateAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnAlternateRowElementsColor.Background);
+            rtXylonaExportSettings.RowAlternateAppearance.BackColor = BtnAlternateRowElementsBackgroundColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.RowAlternateAppearance.ForeColor = BtnAlternateRowElementsColor.Background.GetArgbColorFromBrush();
          }
          else
          {
             rtXylonaExportSettings.RowAlternateAppearance = new PresAppearance()
                                                             {
                                                                FontData  = RowAlternateFontData.GetFontData(),
-                                                               BackColor = StyleHelper.GetArgbColorFromBrush(BtnAlternateRowElementsBackgroundColor.Background),
-                                                               ForeColor = StyleHelper.GetArgbColorFromBrush(BtnAlternateRowElementsColor.Background),
+                                                               BackColor = BtnAlternateRowElementsBackgroundColor.Background.GetArgbColorFromBrush(),
+                                                               ForeColor = BtnAlternateRowElementsColor.Background.GetArgbColorFromBrush(),
                                                             };
          }
          rtXylonaExportSettingsExt.InputTable.RowAlternateAppearance = rtXylonaExportSettings.RowAlternateAppearance.Clone();
@@ -386,16 +386,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.AggregatedRowAppearance != null)
          {
             rtXylonaExportSettings.AggregatedRowAppearance.FontData  = AggregatedRowFontData.GetFontData();
-            rtXylonaExportSettings.AggregatedRowAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnAggregatedRowElementsBackgroundColor.Background);
-            rtXylonaExportSettings.AggregatedRowAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnAggregatedRowElementsColor.Background);
+            rtXylonaExportSettings.AggregatedRowAppearance.BackColor = BtnAggregatedRowElementsBackgroundColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.AggregatedRowAppearance.ForeColor = BtnAggregatedRowElementsColor.Background.GetArgbColorFromBrush();
          }
          else
          {
             rtXylonaExportSettings.AggregatedRowAppearance = new PresAppearance()
                                                              {
                                                                 FontData  = AggregatedRowFontData.GetFontData(),
-                                                                BackColor = StyleHelper.GetArgbColorFromBrush(BtnAggregatedRowElementsBackgroundColor.Background),
-                                                                ForeColor = StyleHelper.GetArgbColorFromBrush(BtnAggregatedRowElementsColor.Background),
+                                                                BackColor = BtnAggregatedRowElementsBackgroundColor.Background.GetArgbColorFromBrush(),
+                                                                ForeColor = BtnAggregatedRowElementsColor.Background.GetArgbColorFromBrush(),
                                                              };
          }
          rtXylonaExportSettingsExt.InputTable.AggregatedRowAppearance = rtXylonaExportSettings.AggregatedRowAppearance.Clone();
@@ -404,16 +404,16 @@ namespace GalmeVo.WPF.Config.Controls
          if (rtXylonaExportSettings.BasisRowAppearance != null)
          {
             rtXylonaExportSettings.BasisRowAppearance.FontData  = BasisRowFontData.GetFontData();
-            rtXylonaExportSettings.BasisRowAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(BtnBasisRowElementsBackgroundColor.Background);
-            rtXylonaExportSettings.BasisRowAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(BtnBasisRowElementsColor.Background);
+            rtXylonaExportSettings.BasisRowAppearance.BackColor = BtnBasisRowElementsBackgroundColor.Background.GetArgbColorFromBrush();
+            rtXylonaExportSettings.BasisRowAppearance.ForeColor = BtnBasisRowElementsColor.Background.GetArgbColorFromBrush();
          }
          else
          {
             rtXylonaExportSettings.BasisRowAppearance = new PresAppearance()
                                                         {
                                                            FontData  = BasisRowFontData.GetFontData(),
-                                                           BackColor = StyleHelper.GetArgbColorFromBrush(BtnBasisRowElementsBackgroundColor.Background),
-                                                           ForeColor = StyleHelper.GetArgbColorFromBrush(BtnBasisRowElementsColor.Background),
+                                                           BackColor = BtnBasisRowElementsBackgroundColor.Background.GetArgbColorFromBrush(),
+                                                           ForeColor = BtnBasisRowElementsColor.Background.GetArgbColorFromBrush(),
                                                         };
          }
          rtXylonaExportSettingsExt.InputTable.BasisRowAppearance = rtXylonaExportSettings.BasisRowAppearance.Clone();
@@ -455,11 +455,11 @@ namespace GalmeVo.WPF.Config.Controls
          {
             if (pmFillBackgroundIn)
             {
-               pmButtonIn.Background = StyleHelper.GetSolidColorBrushFromArgbColor(pmColorIn);
+               pmButtonIn.Background = pmColorIn.GetSolidColorBrushFromArgbColor();
             }
             else
             {
-               pmButtonIn.Background = StyleHelper.GetSolidColorBrushFromArgbColor(pmColorIn);
+               pmButtonIn.Background = pmColorIn.GetSolidColorBrushFromArgbColor();
             }
          }
 

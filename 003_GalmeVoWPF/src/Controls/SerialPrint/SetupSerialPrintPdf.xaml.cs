@@ -102,7 +102,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                 DialogResult result = await VM.DialogService.ShowDialogWithResultAsync(dimSelectDialog, "", primaryButtonText, secondaryButtonText, 400, 500);
 
                 {
-                    if (result == DialogResult.Ok)
+                    if (result == DialogResult.Yes)
                     {
 
                        var cubeDimData = VM.StarMainPage.WcfConnector.StarHelper.AllStarCubes;
@@ -146,7 +146,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                        
                         // Either the dialog's own result or the service result counts as
                         // confirmation; IsDataOk still has to pass before anything is stored.
-                        if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Ok)
+                        if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Yes)
                         {
       
                     
@@ -200,7 +200,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                 DialogResult result = await VM.DialogService.ShowDialogWithResultAsync(dimSelectDialog, "", primaryButtonText, secondaryButtonText, 400, 500);
 
                 {
-                    if (result == DialogResult.Ok)
+                    if (result == DialogResult.Yes)
                     {
 
                         var cubeDimData = VM.StarMainPage.WcfConnector.StarHelper.AllStarCubes;
@@ -236,7 +236,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                         DialogResult r = await VM.DialogService.ShowDialogWithResultAsync(dialog, "", primaryButtonText, secondaryButtonText, 900, 905);
 
                        
-                        if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Ok)
+                        if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Yes)
                         {
                     
                             if (await dialog.IsDataOk())
@@ -295,7 +295,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                 await dialog.Initialization;
 
                 DialogResult r = await VM.DialogService.ShowDialogWithResultAsync(dialog, "", primaryButtonText, secondaryButtonText, 900, 905);
-                if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Ok)
+                if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Yes)
                 {
                     if (await dialog.IsDataOk())
                     {

@@ -863,7 +863,7 @@ public partial class ColRowDefToolbarUltimate
 	{
 		try
 		{
-			var value = StarNavigationUtilities.ConvertToBool(this.cbHidden.IsChecked);
+			var value = this.cbHidden.IsChecked.ConvertToBool();
 			this.ultimateDesignerMain!.SetFormatHidden(value, this.IsCol);
 		}
 		catch (Exception ex)
@@ -881,7 +881,7 @@ public partial class ColRowDefToolbarUltimate
 	{
 		try
 		{
-			var value = StarNavigationUtilities.ConvertToBool(this.cbReadOnly.IsChecked);
+			var value = this.cbReadOnly.IsChecked.ConvertToBool();
 
 			this.ultimateDesignerMain!.SetFormatReadOnly(value, this.IsCol);
 		}

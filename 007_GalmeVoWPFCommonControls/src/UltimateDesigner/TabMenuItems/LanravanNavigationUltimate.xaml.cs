@@ -364,7 +364,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
         {
             if (object.Equals(sender, this.checkboxUltimateCols))
             {
-                if (StarNavigationUtilities.ConvertToBool(this.checkboxUltimateCols.IsChecked))
+                if (this.checkboxUltimateCols.IsChecked.ConvertToBool())
                 {
                     // Work is done only on the switch from off to on; re-checking an already
                     // active layout does nothing in this block.
@@ -433,7 +433,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
             }
             else if (object.Equals(sender, this.checkboxUltimateRows))
             {
-                if (StarNavigationUtilities.ConvertToBool(this.checkboxUltimateRows.IsChecked))
+                if (this.checkboxUltimateRows.IsChecked.ConvertToBool())
                 {
                     if (!UltimateDesignerView.DataSource.UseUltimateRows)
                     {
@@ -488,7 +488,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
             }
             // Recomputed after every layout change, because preview is only possible while at
             // least one side uses the layout.
-            ShowPreviewCheckbox(StarNavigationUtilities.ConvertToBool(this.CheckboxShowPreview.IsChecked));
+            ShowPreviewCheckbox(this.CheckboxShowPreview.IsChecked.ConvertToBool());
         }
 
         /// <summary>
@@ -728,16 +728,16 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
         {
             // The argument comes from the column checkbox, but ShowPreviewCheckbox ignores it and
             // reads all checkboxes itself.
-            ShowPreviewCheckbox(StarNavigationUtilities.ConvertToBool(this.checkboxUltimateCols.IsChecked));
+            ShowPreviewCheckbox(this.checkboxUltimateCols.IsChecked.ConvertToBool());
         }
 
         private void ShowPreviewCheckbox(bool showPreviewIn)
         {
-            var colOrRowUsed = StarNavigationUtilities.ConvertToBool(this.checkboxUltimateCols.IsChecked)
-                               || StarNavigationUtilities.ConvertToBool(this.checkboxUltimateRows.IsChecked);
+            var colOrRowUsed = this.checkboxUltimateCols.IsChecked.ConvertToBool()
+                               || this.checkboxUltimateRows.IsChecked.ConvertToBool();
             // Preview is forced off while neither side uses the layout, even if the box was
             // checked.
-            this.showPreview = colOrRowUsed && StarNavigationUtilities.ConvertToBool(this.CheckboxShowPreview.IsChecked);
+            this.showPreview = colOrRowUsed && this.CheckboxShowPreview.IsChecked.ConvertToBool();
             if (this.CheckboxShowPreview.IsChecked != this.showPreview)
             {
                 this.CheckboxShowPreview.IsChecked = this.showPreview;

@@ -26,7 +26,7 @@ using CalvoVia.MetaInfos;
 using SolriNia.WPF.Theme;
 using SolriNia.WPF.Helpers;
 using PrinoVia;
-using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
+using ServerActionHelper = SolriNia.WPF.Helpers.ServerActionHelper;
 
 namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
 {

@@ -1,10 +1,10 @@
-namespace GalmeVo.WPF.StaticHelpers
+namespace PrinoVia.Helpers
 {
     using System;
     using System.Threading;
     using System.Threading.Tasks;
 
-    internal static class AsyncHelper
+    public static class AsyncHelpers
     {
         private static readonly TaskFactory _myTaskFactory = new
           TaskFactory(CancellationToken.None, TaskCreationOptions.None,
