@@ -5,7 +5,7 @@ using ClosedXML.Excel;
 using GalmeVo.WPF.ExcelUtility;
 using Xunit;
 
-namespace Program.Tests.BelveRio
+namespace Program.Tests.GalmeVoWPFExcelUtility
 {
     public class ExcelCreatorTests
     {

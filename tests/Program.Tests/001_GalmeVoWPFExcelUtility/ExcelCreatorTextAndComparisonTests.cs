@@ -4,10 +4,10 @@ using ClosedXML.Excel;
 using GalmeVo.WPF.ExcelUtility;
 using Xunit;
 
-namespace Program.Tests.H001ExcelUtility
+namespace Program.Tests.GalmeVoWPFExcelUtility
 {
     /// <summary>
-    /// ExcelCreator's save hook is static and shared with 009's export test, so this runs apart.
+    /// ExcelCreator's save hook is static and shared with ExcelCreatorTests, so this runs apart.
     /// </summary>
     [CollectionDefinition("ExcelCreatorSaveHook", DisableParallelization = true)]
     public class ExcelCreatorSaveHookCollection

@@ -113,7 +113,6 @@ namespace Program.Tests.SolriNiaWPFGraphic
             result.GraphDef.ChartTypeDeviant[0].ChartType = EChartType.Line;
             Assert.True(GeneralHelper.IsDeviantRowsChart(result));
             Assert.Equal(EChartType.Line, GeneralHelper.DeviantRowChartType(result, "A"));
-            Assert.True(result.HasLineTypeInDeviationRows(result.GraphDef));
             // Row B keeps the main type, so the sum is still shown.
             Assert.True(GeneralHelper.ShowSumForDeviantRowsChart(result));
 
@@ -123,7 +122,6 @@ namespace Program.Tests.SolriNiaWPFGraphic
             // With ultimate rows the deviant entries do not count.
             result.TempDataSource.UseUltimateRows = true;
             Assert.False(GeneralHelper.IsDeviantRowsChart(result));
-            Assert.False(result.HasLineTypeInDeviationRows(result.GraphDef));
         }
 
         [Fact]

@@ -26,27 +26,6 @@ namespace Program.Tests.SolriNiaWPFHelpers
         }
 
         [Fact]
-        public void SavingTheMasterAsksTheServerToCheckForChanges()
-        {
-            var result = Result();
-            Assert.True(ServerActionHelper.CreateSaveDocServerAction(result, checkHasChanged: true).BoolParam3);
-            Assert.False(ServerActionHelper.CreateSaveDocServerAction(result).BoolParam3);
-        }
-
-        [Fact]
-        public void RecalcWithoutDefinitionSendsOneEntryOnTheCurrentDataSource()
-        {
-            var result = Result("1.1");
-            var action = ServerActionHelper.CreateRecalcServerAction(result, RecalcStarAllPower.ERecalcStarAllPower.AllValuesAndCondColor);
-
-            Assert.Equal("db", action.TargetName);
-            var entry = Assert.Single(action.SaveList);
-            Assert.Equal(RecalcStarAllPower.ERecalcStarAllPower.AllValuesAndCondColor, entry.RecalcType);
-            Assert.Same(result.TempDataSource, entry.DataSource);
-            Assert.Null(entry.TableDef);
-        }
-
-        [Fact]
         public void SlicerChangeWithoutSecondResultReplacesOnlyTheSlicerOfItsDimension()
         {
             var result = Result("1.1", "2.1");

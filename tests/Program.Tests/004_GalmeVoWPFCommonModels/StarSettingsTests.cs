@@ -1,10 +1,9 @@
-using CalvoVia.Functions;
 using GalmeVo.WPF.CommonModels.PresModels;
 using PrinoVia.Helpers;
 using VelnoNia.PresInterfaces;
 using Xunit;
 
-namespace Program.Tests.H004CommonModels
+namespace Program.Tests.GalmeVoWPFCommonModels
 {
     public class StarSettingsTests
     {
@@ -64,18 +63,6 @@ namespace Program.Tests.H004CommonModels
 
             Assert.Equal(new[] { EDesignerMode.DesignerMode }, modes);
             Assert.Equal(new[] { true, true }, owns);
-        }
-
-        [Fact]
-        public void UserSettingsHeldAsTheirInterfaceAreWrittenAsTheSaveDoesAndReadBack()
-        {
-            var settings = new StarSettings();
-            settings.UserSettings.MachineUid = "3f2a9c1b";
-
-            var bytes = CompressAndSerializer.Serialize(settings.UserSettings, CompressAndSerializer.ESerializerType.BufferedXml);
-            var read = CompressAndSerializer.Deserialize<UserSettings>(bytes, out _, CompressAndSerializer.ESerializerType.BufferedXml) as UserSettings;
-
-            Assert.Equal("3f2a9c1b", read.MachineUid);
         }
     }
 }

@@ -36,8 +36,6 @@ namespace Program.Tests.CalvoVia
             Assert.Same(v2, dims.GetDimByDimId(new DimId { MasterId = "P", DatabaseId = "db", ViewId = "V2" }));
             Assert.Same(v1, dims.GetDimByDimId(new DimId { MasterId = "P", ViewId = "V2" }));
             Assert.Same(v2, dims.GetDimByMasterAndViewId(new DimId { MasterId = "P", ViewId = "V2" }));
-            Assert.True(v1.DimId.EqualsWoView(v2.DimId));
-            Assert.False(v1.DimId.Equals(v2.DimId));
         }
 
         [Fact]

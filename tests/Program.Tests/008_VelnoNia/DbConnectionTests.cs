@@ -1,7 +1,7 @@
 using VelnoNia;
 using Xunit;
 
-namespace Program.Tests.H008VelnoNia
+namespace Program.Tests.VelnoNia
 {
     public class DbConnectionTests
     {

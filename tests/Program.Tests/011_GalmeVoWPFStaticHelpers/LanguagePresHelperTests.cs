@@ -3,7 +3,7 @@ using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using Xunit;
 
-namespace Program.Tests.H011StaticHelpers
+namespace Program.Tests.GalmeVoWPFStaticHelpers
 {
     [Collection("LanguageState")]
     public class LanguagePresHelperTests

@@ -1,7 +1,7 @@
 using GalmeVo.WPF.StaticHelpers;
 using Xunit;
 
-namespace Program.Tests.H011StaticHelpers
+namespace Program.Tests.GalmeVoWPFStaticHelpers
 {
     public class NetworkHelpersTests
     {

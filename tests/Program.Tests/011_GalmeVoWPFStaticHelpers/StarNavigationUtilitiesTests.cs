@@ -6,7 +6,7 @@ using CalvoVia.MetaInfos;
 using GalmeVo.WPF.StaticHelpers;
 using Xunit;
 
-namespace Program.Tests.H011StaticHelpers
+namespace Program.Tests.GalmeVoWPFStaticHelpers
 {
     public class StarNavigationUtilitiesTests
     {

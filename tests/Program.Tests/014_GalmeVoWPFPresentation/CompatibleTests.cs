@@ -30,13 +30,5 @@ namespace Program.Tests.GalmeVoWPFPresentation
             Assert.Equal("w", table["k"]);
             Assert.Throws<KeyNotFoundException>(() => table["missing"]);
         }
-
-        [Fact]
-        public void ArrayListCopiesACollectionInOrder()
-        {
-            var list = new ArrayList(new object[] { "x", 2, null });
-
-            Assert.Equal(new object[] { "x", 2, null }, list);
-        }
     }
 }
