@@ -406,7 +406,6 @@ namespace CalvoVia.Server
       SetDataOption = SetDataOptions,
       SetElement = 377,
       SetElementsByDim = 378,
-      SetElementsFromCheckBoxes = 379,
       SetEntireDataOption = 380,
       SetFavorite = 381,
       SetLanravanPeriodOption = 382,
