@@ -85,6 +85,7 @@ namespace GalmeVo.WPF.Config
 
             _dialogService = WpfContainerManager.Container.Resolve<IDialogService>();
             _authConfigService = WpfContainerManager.Container.Resolve<IAuthConfigService>();
+            DataContext = WpfContainerManager.Container.Resolve<LoginConnectionManagerViewModel>();
 
             // Starting on the file source means the server list and its buttons start disabled
             // through RbConnectionList_OnChecked.
@@ -740,7 +741,7 @@ namespace GalmeVo.WPF.Config
                 }).ConfigureAwait(true);
                 // Blocking on the dialog task here runs on the UI thread; ConfigureAwait(true)
                 // keeps the continuation there.
-                if (isOk.GetAwaiter().GetResult() == DialogResult.Ok)
+                if (isOk.GetAwaiter().GetResult() == DialogResult.Yes)
                 {
                     // ImportConnections is async void, so this call returns before the import
                     // finishes and any status is set later.
@@ -763,7 +764,7 @@ namespace GalmeVo.WPF.Config
                     DialogIcon = DialogIcon.Question,
                     Width = 500
                 }).ConfigureAwait(true);
-                if (isOk.GetAwaiter().GetResult() == DialogResult.Ok)
+                if (isOk.GetAwaiter().GetResult() == DialogResult.Yes)
                 {
                     ExportConnections();
 

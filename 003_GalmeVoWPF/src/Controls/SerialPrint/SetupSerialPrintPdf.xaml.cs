@@ -48,6 +48,11 @@ namespace GalmeVo.WPF.Controls.SerialPrint
             this.InitializeComponent();
         }
 
+        private void ListboxAllSerialPrintPdfDefinitions_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            VM?.CommandSerialDefSelected.Execute(listboxAllSerialPrintPdfDefinitions.SelectedItem);
+        }
+
         private async void ButtonAddSubset_OnClick(object sender, RoutedEventArgs e)
         {
 
@@ -102,7 +107,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                 DialogResult result = await VM.DialogService.ShowDialogWithResultAsync(dimSelectDialog, "", primaryButtonText, secondaryButtonText, 400, 500);
 
                 {
-                    if (result == DialogResult.Ok)
+                    if (result == DialogResult.Yes)
                     {
 
                        var cubeDimData = VM.StarMainPage.WcfConnector.StarHelper.AllStarCubes;
@@ -146,7 +151,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                        
                         // Either the dialog's own result or the service result counts as
                         // confirmation; IsDataOk still has to pass before anything is stored.
-                        if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Ok)
+                        if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Yes)
                         {
       
                     
@@ -200,7 +205,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                 DialogResult result = await VM.DialogService.ShowDialogWithResultAsync(dimSelectDialog, "", primaryButtonText, secondaryButtonText, 400, 500);
 
                 {
-                    if (result == DialogResult.Ok)
+                    if (result == DialogResult.Yes)
                     {
 
                         var cubeDimData = VM.StarMainPage.WcfConnector.StarHelper.AllStarCubes;
@@ -236,7 +241,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                         DialogResult r = await VM.DialogService.ShowDialogWithResultAsync(dialog, "", primaryButtonText, secondaryButtonText, 900, 905);
 
                        
-                        if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Ok)
+                        if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Yes)
                         {
                     
                             if (await dialog.IsDataOk())
@@ -295,7 +300,7 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                 await dialog.Initialization;
 
                 DialogResult r = await VM.DialogService.ShowDialogWithResultAsync(dialog, "", primaryButtonText, secondaryButtonText, 900, 905);
-                if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Ok)
+                if (dialog.DialogResult == MessageBoxResult.OK || r == DialogResult.Yes)
                 {
                     if (await dialog.IsDataOk())
                     {
