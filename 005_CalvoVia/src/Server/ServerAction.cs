@@ -309,6 +309,11 @@ namespace CalvoVia.Server
         /// Used only in the local process, for waiting on this action; it cannot cross the wire.
         /// </summary>
         public ManagedAutoResetEvent ManagedAutoResetEvent { get; set; }
+
+        /// <summary>
+        /// The live control of TargetName; the data contract kinds (page saves, JSON actions) leave it out too.
+        /// </summary>
+        [System.Runtime.Serialization.IgnoreDataMember]
         public object Target { get; set; }
     }
 }

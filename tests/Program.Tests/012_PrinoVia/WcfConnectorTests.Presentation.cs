@@ -5,6 +5,7 @@ using CalvoVia.Controls.Table;
 using CalvoVia.Functions;
 using CalvoVia.Project;
 using CalvoVia.SerialPdf;
+using CalvoVia.Server;
 using PrinoVia;
 using Xunit;
 using Kind = CalvoVia.Functions.CompressAndSerializer.ESerializerType;
@@ -74,6 +75,18 @@ namespace Program.Tests.PrinoVia
 
             Assert.Equal(EServerResult.Ok, saved.ServerResult);
             Assert.Equal("Saved", (await PageAsync(connector, "Regions")).PageObjects.OfType<LabelBaseObj>().Single().Text);
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task AnActionHoldingItsLiveTargetStillReachesTheServer()
+        {
+            var connector = await LoggedIn();
+            var table = await OpenSalesByRegion(connector);
+            // As StarObj.SetChildrenFromFatherAxes sends it: Target holds the target's live
+            // control (here any object of the process), resolved from TargetName at run time.
+            var action = new ServerAction { ActionType = EActionType.SetElementsByDim, ObjectUid = table.ActiveAllPowerControlID, TargetName = "SalesTable", Target = this };
+
+            Assert.NotNull(await connector.GetAllPowerResultByServerActionAsync(action));
         }
 
         [Fact(Timeout = 60000)]
