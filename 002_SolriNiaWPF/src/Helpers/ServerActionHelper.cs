@@ -13,6 +13,7 @@ using CalvoVia.Controls.Map;
 using System.Globalization;
 using CalvoVia;
 using System.Windows;
+using TalveTroLanguage;
 
 namespace SolriNia.WPF.Helpers
 {
@@ -444,6 +445,38 @@ namespace SolriNia.WPF.Helpers
             }
 
             return servAction;
+        }
+
+        /// <summary>
+        /// create a ServerAction for a new document of the cube in a theme, named in the login languages
+        /// </summary>
+        /// <param name="pmThemeResourceId">resource id of the theme the document goes to</param>
+        /// <param name="pmType">type of the new document</param>
+        /// <param name="pmLanguage">language code whose caption names the document</param>
+        /// <param name="pmCube">cube of the document</param>
+        /// <param name="pmNames">the document's caption in each language</param>
+        /// <returns>a server action</returns>
+        public static ServerAction CreateNewItemServerAction(string pmThemeResourceId, ELanravanThemeItemType pmType, string pmLanguage, StarCube pmCube, IEnumerable<LanguageCaptionsModel> pmNames)
+        {
+            List<LanguageCaptionsModel> lcNames = pmNames.ToList();
+            // The caption is the name in the given language; where that is empty, the first name
+            // given in another language, and without any name the cube's caption.
+            string lcCaption = lcNames.FirstOrDefault(n => n.LanguageCode == pmLanguage && !string.IsNullOrEmpty(n.TranslationText))?.TranslationText
+                ?? lcNames.FirstOrDefault(n => !string.IsNullOrEmpty(n.TranslationText))?.TranslationText
+                ?? pmCube.Caption;
+
+            return new ServerAction()
+            {
+                ActionType = EActionType.NewStarAllPower,
+                ObjectUid = "",
+                ResType = pmType,
+                StringParam1 = lcCaption,
+                BoolParam1 = true,
+                StringParam2 = pmThemeResourceId,
+                StringParam5 = "",
+                IntParam = (int)PresTableDef.ERelDatasourceType.Olap,
+                Favorites = lcNames.Select(n => n.TranslationText ?? string.Empty).ToList()
+            };
         }
 
         public static void SetNewDocDataSource(AllPowerResult pmLastAllPowerResult, ServerAction pmServerAction)

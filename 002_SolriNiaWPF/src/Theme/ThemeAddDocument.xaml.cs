@@ -459,7 +459,7 @@ namespace SolriNia.WPF.Theme
         private async Task<bool> FillComboThemeAsync()
         {
             var allThemes = await _wcfConnector.GetAllThemesAsync(true).ConfigureAwait(true);
-            foreach (var theme in allThemes.Themes)
+            foreach (var theme in LanravanThemes ?? allThemes.Themes)
             {
                 if (!string.IsNullOrEmpty(theme.Caption) && theme.Caption != "WebSpread" && theme.Caption != "pseudo-dummy-notreferenced")
                 {

@@ -96,6 +96,11 @@ namespace SolriNia.WPF.Theme
 
         public ThemesPanel ThemesPanel { get; set; }
 
+        /// <summary>
+        /// The theme box beside this tool bar: the themes list, whose selected item is the theme shown.
+        /// </summary>
+        public System.Windows.Controls.Primitives.Selector CbTheme => ThemesCompositeControl.CtlThemesListView;
+
         public void ExitSearch()
         {
         }

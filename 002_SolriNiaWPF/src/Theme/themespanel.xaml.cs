@@ -14,6 +14,7 @@ using CalvoVia.Appearance;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
 using CalvoVia.Themes;
+using TalveTroLanguage;
 using Syncfusion.Windows.Controls.Input;
 using System;
 using System.Collections.Generic;
@@ -791,20 +792,22 @@ namespace SolriNia.WPF.Theme
         }
         public async Task<bool> NewAddDocument()
         {
-            ThemeAddDocument lcThemeAdd = new ThemeAddDocument(this.rtWcfConnector);
-            await lcThemeAdd.SetDataAsync(this._container.Resolve<GalmeVo.WPF.Presentation.MainPage.StarMainPage>()).ConfigureAwait(true);
+            ThemeAddDocument lcThemeAdd = new ThemeAddDocument(
+                new LanravanTheme { IsPublic = false, Caption = string.Empty, CaptionList = LanguagesHelper.CreateEmptyStrings(0), Description = string.Empty, UserRights = EStarUserRights.Public }, this.rtWcfConnector, this._dialogService);
+            lcThemeAdd.LanravanThemes = rtLanravanThemesList;
 
-            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcThemeAdd, DialogType = DialogType.OkCancel, CanDownSize = false, CanMaximize = false, Width = 420, Height = 250, CanExecuteOkFunc = lcThemeAdd.canExecute, Validate4OK = lcThemeAdd.validate4OK }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcThemeAdd, DialogType = DialogType.OkClose, CanDownSize = false, CanMaximize = false, Width = 420, Height = 250, CanExecuteOkFunc = lcThemeAdd.canExecute, Validate4OK = lcThemeAdd.validate4Ok }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
-                // The target theme, cube and dimensions are the ones chosen in the dialog. If any
-                // of the four selections is missing, nothing is created and the method still
-                // returns true.
-                var selectedTheme = lcThemeAdd.SelectedTheme;
-                var selectedCube = lcThemeAdd.SelCube;
-                var selectedRow = lcThemeAdd.SelRowDim;
-                var selectedCol = lcThemeAdd.SelColDim;
+                // The target theme is taken from the left toolbar's theme box, not from the
+                // dialog. If any of the five selections is missing, nothing is created and the
+                // method still returns true.
+                var selectedTheme = CtlToolBarLeft.CbTheme.SelectedItem as LanravanTheme;
+                var selectedLanguage = lcThemeAdd.CbLanguage.SelectedValue as string;
+                var selectedCube = lcThemeAdd.CbServerItem.SelectedValue as StarCube;
+                var selectedRow = lcThemeAdd.CbRow.SelectedValue as StarDim;
+                var selectedCol = lcThemeAdd.CbColumn.SelectedValue as StarDim;
 
-                if (selectedTheme != null && selectedCube != null && selectedRow != null && selectedCol != null)
+                if (selectedTheme != null && selectedLanguage != null && selectedCube != null && selectedRow != null && selectedCol != null)
                 {
                     var lcCube = selectedCube;
                     LanravanTheme lcLanravanTheme = GetTheme(selectedTheme.Caption);
@@ -817,11 +820,27 @@ namespace SolriNia.WPF.Theme
                         lcCube.Dims.Add(selectedRow);
                     }
 
+                    if (lcThemeAdd.HasAdditionalDims)
+                    {
+                        List<StarDim> metaDims = lcThemeAdd.CubeMetaData.Result.Dims;
+                        foreach (var lcDim in metaDims)
+                        {
+                            lcCube.Dims.Add(lcDim);
+                        }
+                    }
+
+                    ObservableCollection<LanguageCaptionsModel> lcNames = new ObservableCollection<LanguageCaptionsModel>();
+                    foreach (LanguageCaptionsModel lcLanguageModel in lcThemeAdd.CtlNames.LanguageCaptions)
+                    {
+                        LanguageCaptionsModel lcLanguageValue = new LanguageCaptionsModel(lcLanguageModel.LanguageCode, lcLanguageModel.LanguageCaption, string.Empty);
+                        lcLanguageValue.TranslationText = lcLanguageModel.TranslationText;
+                        lcNames.Add(lcLanguageValue);
+                    }
+
                     string lcServerActionResult = string.Empty;
                     if (this.rtWcfConnector != null)
                     {
-                        LanravanThemeItem lcNewItem = new LanravanThemeItem { Caption = lcThemeAdd.DocumentName, Type = lcThemeAdd.SelectedType, Description = lcThemeAdd.Description, UserRights = lcThemeAdd.SelectedUserRight, CaptionList = lcThemeAdd.CaptionTranslations.ToArray() };
-                        ServerAction newItemServerAction = ServerActionHelper.CreateNewDocServerAction(lcNewItem, lcLanravanTheme, null, CalvoVia.Controls.Table.PresTableDef.ERelDatasourceType.Olap, null);
+                        ServerAction newItemServerAction = ServerActionHelper.CreateNewItemServerAction(lcLanravanTheme.ResourceId, ELanravanThemeItemType.ThemeItemTypeAdhocDoc, selectedLanguage, lcCube, lcNames);
                         SetDocparamsForNewDocument(lcCube, selectedCol, selectedRow, newItemServerAction);
                         AllPowerResult lcAllPowerResult = await this.rtWcfConnector.GetAllPowerResultByServerActionAsync(newItemServerAction, default(CancellationToken), string.Empty);
                         // "<NO RESOURCE ID>" matches no item, so the reload selects the theme

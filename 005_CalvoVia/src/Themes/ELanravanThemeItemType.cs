@@ -218,7 +218,7 @@ namespace CalvoVia.Themes
         Text = 1137,
         TextDocument = 1138,
         ThemeGroup = 1139,
-        ThemeItemTypeAdhocDoc = 1140,
+        ThemeItemTypeAdhocDoc = Table,
         ThemeItemTypeGraphic = Graphic,
         ThemeItemTypeLanravanMap = Map,
         ThemeItemTypePresChart = 1143,

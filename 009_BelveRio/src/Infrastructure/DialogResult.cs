@@ -10,6 +10,7 @@ namespace BelveRio.Infrastructure
         Cancel,
         // the dialog's OK button answers Yes too: DialogService maps MessageBoxResult.Yes to Ok
         Yes = Ok,
-        No = 4
+        No = 4,
+        OK = Ok
     }
 }

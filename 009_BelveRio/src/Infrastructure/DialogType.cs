@@ -14,6 +14,8 @@ namespace BelveRio.Infrastructure
         SelectCancel,
         RenameCancel,
         DialogClose,
-        OkCancel
+        OkCancel,
+        // the OK and close buttons are the OK and cancel buttons
+        OkClose = OkCancel
     }
 }
