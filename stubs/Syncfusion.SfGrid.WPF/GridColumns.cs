@@ -94,8 +94,6 @@ namespace Syncfusion.UI.Xaml.Grid
         public bool AllowFiltering { get => (bool)GetValue(AllowFilteringProperty); set => SetValue(AllowFilteringProperty, value); }
         public static readonly DependencyProperty AllowSortingProperty = DependencyProperty.Register(nameof(AllowSorting), typeof(bool), typeof(GridColumnBase), new PropertyMetadata(true));
         public bool AllowSorting { get => (bool)GetValue(AllowSortingProperty); set => SetValue(AllowSortingProperty, value); }
-        public static readonly DependencyProperty AllowResizingProperty = DependencyProperty.Register(nameof(AllowResizing), typeof(bool), typeof(GridColumnBase), new PropertyMetadata(false));
-        public bool AllowResizing { get => (bool)GetValue(AllowResizingProperty); set => SetValue(AllowResizingProperty, value); }
         public static readonly DependencyProperty IsHiddenProperty = DependencyProperty.Register(nameof(IsHidden), typeof(bool), typeof(GridColumnBase), new PropertyMetadata(false));
         public bool IsHidden { get => (bool)GetValue(IsHiddenProperty); set => SetValue(IsHiddenProperty, value); }
         public static readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(nameof(IsReadOnly), typeof(bool), typeof(GridColumnBase), new PropertyMetadata(false));
@@ -106,18 +104,8 @@ namespace Syncfusion.UI.Xaml.Grid
         public GridLengthUnitType ColumnSizer { get => (GridLengthUnitType)GetValue(ColumnSizerProperty); set => SetValue(ColumnSizerProperty, value); }
         public static readonly DependencyProperty TextAlignmentProperty = DependencyProperty.Register(nameof(TextAlignment), typeof(TextAlignment), typeof(GridColumnBase), new PropertyMetadata(TextAlignment.Left));
         public TextAlignment TextAlignment { get => (TextAlignment)GetValue(TextAlignmentProperty); set => SetValue(TextAlignmentProperty, value); }
-        public static readonly DependencyProperty HorizontalHeaderContentAlignmentProperty = DependencyProperty.Register(nameof(HorizontalHeaderContentAlignment), typeof(HorizontalAlignment), typeof(GridColumnBase), new PropertyMetadata(HorizontalAlignment.Left));
-        public HorizontalAlignment HorizontalHeaderContentAlignment { get => (HorizontalAlignment)GetValue(HorizontalHeaderContentAlignmentProperty); set => SetValue(HorizontalHeaderContentAlignmentProperty, value); }
         public static readonly DependencyProperty CellTemplateProperty = DependencyProperty.Register(nameof(CellTemplate), typeof(DataTemplate), typeof(GridColumnBase), new PropertyMetadata(null));
         public DataTemplate CellTemplate { get => (DataTemplate)GetValue(CellTemplateProperty); set => SetValue(CellTemplateProperty, value); }
-        public static readonly DependencyProperty HeaderTemplateProperty = DependencyProperty.Register(nameof(HeaderTemplate), typeof(DataTemplate), typeof(GridColumnBase), new PropertyMetadata(null));
-        public DataTemplate HeaderTemplate { get => (DataTemplate)GetValue(HeaderTemplateProperty); set => SetValue(HeaderTemplateProperty, value); }
-        public static readonly DependencyProperty EditTemplateProperty = DependencyProperty.Register(nameof(EditTemplate), typeof(DataTemplate), typeof(GridColumnBase), new PropertyMetadata(null));
-        public DataTemplate EditTemplate { get => (DataTemplate)GetValue(EditTemplateProperty); set => SetValue(EditTemplateProperty, value); }
-        public static readonly DependencyProperty CellStyleProperty = DependencyProperty.Register(nameof(CellStyle), typeof(Style), typeof(GridColumnBase), new PropertyMetadata(null));
-        public Style CellStyle { get => (Style)GetValue(CellStyleProperty); set => SetValue(CellStyleProperty, value); }
-        public static readonly DependencyProperty HeaderStyleProperty = DependencyProperty.Register(nameof(HeaderStyle), typeof(Style), typeof(GridColumnBase), new PropertyMetadata(null));
-        public Style HeaderStyle { get => (Style)GetValue(HeaderStyleProperty); set => SetValue(HeaderStyleProperty, value); }
         public static readonly DependencyProperty FilterRowConditionProperty = DependencyProperty.Register(nameof(FilterRowCondition), typeof(FilterRowCondition), typeof(GridColumnBase), new PropertyMetadata(FilterRowCondition.Equals));
         public FilterRowCondition FilterRowCondition { get => (FilterRowCondition)GetValue(FilterRowConditionProperty); set => SetValue(FilterRowConditionProperty, value); }
         public static readonly DependencyProperty ImmediateUpdateColumnFilterProperty = DependencyProperty.Register(nameof(ImmediateUpdateColumnFilter), typeof(bool), typeof(GridColumnBase), new PropertyMetadata(false));
@@ -185,8 +173,6 @@ namespace Syncfusion.UI.Xaml.Grid
     {
         public static readonly DependencyProperty NumberDecimalDigitsProperty = DependencyProperty.Register(nameof(NumberDecimalDigits), typeof(int), typeof(GridNumericColumn), new PropertyMetadata(2));
         public int NumberDecimalDigits { get => (int)GetValue(NumberDecimalDigitsProperty); set => SetValue(NumberDecimalDigitsProperty, value); }
-        public static readonly DependencyProperty AllowNullValueProperty = DependencyProperty.Register(nameof(AllowNullValue), typeof(bool), typeof(GridNumericColumn), new PropertyMetadata(false));
-        public bool AllowNullValue { get => (bool)GetValue(AllowNullValueProperty); set => SetValue(AllowNullValueProperty, value); }
 
         public GridNumericColumn()
         {
@@ -208,8 +194,6 @@ namespace Syncfusion.UI.Xaml.Grid
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public static readonly DependencyProperty DisplayMemberPathProperty = DependencyProperty.Register(nameof(DisplayMemberPath), typeof(string), typeof(GridComboBoxColumn), new PropertyMetadata(null));
         public string DisplayMemberPath { get => (string)GetValue(DisplayMemberPathProperty); set => SetValue(DisplayMemberPathProperty, value); }
-        public static readonly DependencyProperty SelectedValuePathProperty = DependencyProperty.Register(nameof(SelectedValuePath), typeof(string), typeof(GridComboBoxColumn), new PropertyMetadata(null));
-        public string SelectedValuePath { get => (string)GetValue(SelectedValuePathProperty); set => SetValue(SelectedValuePathProperty, value); }
         public static readonly DependencyProperty IsEditableProperty = DependencyProperty.Register(nameof(IsEditable), typeof(bool), typeof(GridComboBoxColumn), new PropertyMetadata(false));
         public bool IsEditable { get => (bool)GetValue(IsEditableProperty); set => SetValue(IsEditableProperty, value); }
 
@@ -222,6 +206,5 @@ namespace Syncfusion.UI.Xaml.Grid
     /// <summary>A column of a grid row as the renderers see it.</summary>
     public class DataColumnBase
     {
-        public RowColumnIndex RowColumnIndex { get; set; }
     }
 }

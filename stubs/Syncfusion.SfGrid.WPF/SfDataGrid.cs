@@ -30,14 +30,8 @@ namespace Syncfusion.UI.Xaml.Grid
         public bool AllowFiltering { get => (bool)GetValue(AllowFilteringProperty); set => SetValue(AllowFilteringProperty, value); }
         public static readonly DependencyProperty AllowSortingProperty = DependencyProperty.Register(nameof(AllowSorting), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(true));
         public bool AllowSorting { get => (bool)GetValue(AllowSortingProperty); set => SetValue(AllowSortingProperty, value); }
-        public static readonly DependencyProperty AllowResizingColumnsProperty = DependencyProperty.Register(nameof(AllowResizingColumns), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
-        public bool AllowResizingColumns { get => (bool)GetValue(AllowResizingColumnsProperty); set => SetValue(AllowResizingColumnsProperty, value); }
         public static readonly DependencyProperty AllowDraggingRowsProperty = DependencyProperty.Register(nameof(AllowDraggingRows), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
         public bool AllowDraggingRows { get => (bool)GetValue(AllowDraggingRowsProperty); set => SetValue(AllowDraggingRowsProperty, value); }
-        public static readonly DependencyProperty AllowDraggingColumnsProperty = DependencyProperty.Register(nameof(AllowDraggingColumns), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
-        public bool AllowDraggingColumns { get => (bool)GetValue(AllowDraggingColumnsProperty); set => SetValue(AllowDraggingColumnsProperty, value); }
-        public static readonly DependencyProperty AllowGroupingProperty = DependencyProperty.Register(nameof(AllowGrouping), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
-        public bool AllowGrouping { get => (bool)GetValue(AllowGroupingProperty); set => SetValue(AllowGroupingProperty, value); }
         public static readonly DependencyProperty AutoGenerateColumnsProperty = DependencyProperty.Register(nameof(AutoGenerateColumns), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(true));
         public bool AutoGenerateColumns { get => (bool)GetValue(AutoGenerateColumnsProperty); set => SetValue(AutoGenerateColumnsProperty, value); }
         public static readonly DependencyProperty AutoExpandGroupsProperty = DependencyProperty.Register(nameof(AutoExpandGroups), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
@@ -46,8 +40,6 @@ namespace Syncfusion.UI.Xaml.Grid
         public bool ShowToolTip { get => (bool)GetValue(ShowToolTipProperty); set => SetValue(ShowToolTipProperty, value); }
         public static readonly DependencyProperty ShowRowHeaderProperty = DependencyProperty.Register(nameof(ShowRowHeader), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
         public bool ShowRowHeader { get => (bool)GetValue(ShowRowHeaderProperty); set => SetValue(ShowRowHeaderProperty, value); }
-        public static readonly DependencyProperty ShowGroupDropAreaProperty = DependencyProperty.Register(nameof(ShowGroupDropArea), typeof(bool), typeof(SfDataGrid), new PropertyMetadata(false));
-        public bool ShowGroupDropArea { get => (bool)GetValue(ShowGroupDropAreaProperty); set => SetValue(ShowGroupDropAreaProperty, value); }
         public static readonly DependencyProperty ColumnSizerProperty = DependencyProperty.Register(nameof(ColumnSizer), typeof(GridLengthUnitType), typeof(SfDataGrid), new PropertyMetadata(GridLengthUnitType.None));
         public GridLengthUnitType ColumnSizer { get => (GridLengthUnitType)GetValue(ColumnSizerProperty); set => SetValue(ColumnSizerProperty, value); }
         public static readonly DependencyProperty SelectionModeProperty = DependencyProperty.Register(nameof(SelectionMode), typeof(GridSelectionMode), typeof(SfDataGrid), new PropertyMetadata(GridSelectionMode.Single));

@@ -167,8 +167,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         public double HeaderRowHeight { get => (double)GetValue(HeaderRowHeightProperty); set => SetValue(HeaderRowHeightProperty, value); }
         public static readonly DependencyProperty RowHeightProperty = DependencyProperty.Register(nameof(RowHeight), typeof(double), typeof(SfTreeGrid), new PropertyMetadata(24d));
         public double RowHeight { get => (double)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }
-        public static readonly DependencyProperty ExpanderColumnProperty = DependencyProperty.Register(nameof(ExpanderColumn), typeof(string), typeof(SfTreeGrid), new PropertyMetadata(null));
-        public string ExpanderColumn { get => (string)GetValue(ExpanderColumnProperty); set => SetValue(ExpanderColumnProperty, value); }
 
         public SfTreeGrid()
         {
@@ -348,8 +346,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     {
         public static readonly new DependencyProperty ColumnSizerProperty = DependencyProperty.Register(nameof(ColumnSizer), typeof(TreeColumnSizer), typeof(TreeGridColumn), new PropertyMetadata(TreeColumnSizer.None));
         public new TreeColumnSizer ColumnSizer { get => (TreeColumnSizer)GetValue(ColumnSizerProperty); set => SetValue(ColumnSizerProperty, value); }
-        public static readonly DependencyProperty CellTemplateSelectorProperty = DependencyProperty.Register(nameof(CellTemplateSelector), typeof(DataTemplateSelector), typeof(TreeGridColumn), new PropertyMetadata(null));
-        public DataTemplateSelector CellTemplateSelector { get => (DataTemplateSelector)GetValue(CellTemplateSelectorProperty); set => SetValue(CellTemplateSelectorProperty, value); }
     }
 
     public class TreeGridTextColumn : TreeGridColumn
@@ -413,8 +409,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
         public int RowIndex { get; }
 
         public object RowData { get; }
-
-        public TreeNode Node { get; }
     }
 
     /// <summary>Maps between rows, nodes and items of a tree grid (row 0 is the header row).</summary>
@@ -475,24 +469,11 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     {
     }
 
-    public class NodeExpandingEventArgs : NodeExpandedEventArgs
-    {
-        public bool Cancel { get; set; }
-    }
-
-    public class NodeCollapsingEventArgs : NodeExpandingEventArgs
-    {
-    }
-
     public class TreeGridAutoGeneratingColumnEventArgs : EventArgs
     {
         public TreeGridColumn Column { get; set; }
 
         public bool Cancel { get; set; }
-    }
-
-    public class TreeGridRowDragStartEventArgs : GridHandledEventArgs
-    {
     }
 
     public class TreeGridRowDragOverEventArgs : GridHandledEventArgs
@@ -501,10 +482,6 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     }
 
     public class TreeGridRowDropEventArgs : TreeGridRowDragOverEventArgs
-    {
-    }
-
-    public class TreeGridRowDroppedEventArgs : TreeGridRowDragOverEventArgs
     {
     }
 }
