@@ -6,10 +6,6 @@ using System.Windows.Controls;
 
 namespace Syncfusion.Windows.Controls.Input
 {
-    public enum AutoCompleteMode
-    {
-        None    }
-
     /// <summary>A text box stand-in with a watermark and suggestions.</summary>
     public class SfTextBoxExt : TextBox, IDisposable
     {
@@ -19,12 +15,6 @@ namespace Syncfusion.Windows.Controls.Input
         public object Watermark { get => (object)GetValue(WatermarkProperty); set => SetValue(WatermarkProperty, value); }
         public static readonly DependencyProperty AutoCompleteSourceProperty = DependencyProperty.Register(nameof(AutoCompleteSource), typeof(IEnumerable), typeof(SfTextBoxExt), new PropertyMetadata(null));
         public IEnumerable AutoCompleteSource { get => (IEnumerable)GetValue(AutoCompleteSourceProperty); set => SetValue(AutoCompleteSourceProperty, value); }
-        public static readonly DependencyProperty AutoCompleteModeProperty = DependencyProperty.Register(nameof(AutoCompleteMode), typeof(AutoCompleteMode), typeof(SfTextBoxExt), new PropertyMetadata(AutoCompleteMode.None));
-        public AutoCompleteMode AutoCompleteMode { get => (AutoCompleteMode)GetValue(AutoCompleteModeProperty); set => SetValue(AutoCompleteModeProperty, value); }
-        public static readonly DependencyProperty SearchItemPathProperty = DependencyProperty.Register(nameof(SearchItemPath), typeof(string), typeof(SfTextBoxExt), new PropertyMetadata(null));
-        public string SearchItemPath { get => (string)GetValue(SearchItemPathProperty); set => SetValue(SearchItemPathProperty, value); }
-        public static readonly DependencyProperty ShowClearButtonProperty = DependencyProperty.Register(nameof(ShowClearButton), typeof(bool), typeof(SfTextBoxExt), new PropertyMetadata(false));
-        public bool ShowClearButton { get => (bool)GetValue(ShowClearButtonProperty); set => SetValue(ShowClearButtonProperty, value); }
 
         /// <summary>The index of the chosen suggestion among the suggestions; -1 when none is chosen.</summary>
         public int SuggestionIndex => SelectedItem == null || AutoCompleteSource == null ? -1 : AutoCompleteSource.Cast<object>().ToList().IndexOf(SelectedItem);
