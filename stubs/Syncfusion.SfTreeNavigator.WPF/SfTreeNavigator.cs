@@ -16,12 +16,8 @@ namespace Syncfusion.Windows.Controls.Navigation
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(nameof(Header), typeof(object), typeof(SfTreeNavigator), new PropertyMetadata(null));
         public object Header { get => (object)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
-        public static readonly DependencyProperty HeaderTemplateProperty = DependencyProperty.Register(nameof(HeaderTemplate), typeof(DataTemplate), typeof(SfTreeNavigator), new PropertyMetadata(null));
-        public DataTemplate HeaderTemplate { get => (DataTemplate)GetValue(HeaderTemplateProperty); set => SetValue(HeaderTemplateProperty, value); }
         public static readonly DependencyProperty NavigationModeProperty = DependencyProperty.Register(nameof(NavigationMode), typeof(NavigationMode), typeof(SfTreeNavigator), new PropertyMetadata(NavigationMode.Default));
         public NavigationMode NavigationMode { get => (NavigationMode)GetValue(NavigationModeProperty); set => SetValue(NavigationModeProperty, value); }
-        public static readonly DependencyProperty ItemsSourcePathProperty = DependencyProperty.Register(nameof(ItemsSourcePath), typeof(string), typeof(SfTreeNavigator), new PropertyMetadata(null));
-        public string ItemsSourcePath { get => (string)GetValue(ItemsSourcePathProperty); set => SetValue(ItemsSourcePathProperty, value); }
 
         public event SelectionChangedEventHandler SelectionChanged;
 
