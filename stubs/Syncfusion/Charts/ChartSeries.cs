@@ -47,9 +47,6 @@ namespace Syncfusion.UI.Xaml.Charts
 
         /// <summary>Makes a segment of the series' kind.</summary>
         protected virtual ChartSegment CreateSegment() => new ChartSegment { Series = this };
-
-        public static readonly DependencyProperty IsSeriesVisibleProperty = DependencyProperty.Register(nameof(IsSeriesVisible), typeof(bool), typeof(ChartSeriesBase), new PropertyMetadata(true));
-        public bool IsSeriesVisible { get => (bool)GetValue(IsSeriesVisibleProperty); set => SetValue(IsSeriesVisibleProperty, value); }
         public static readonly DependencyProperty ShowEmptyPointsProperty = DependencyProperty.Register(nameof(ShowEmptyPoints), typeof(bool), typeof(ChartSeriesBase), new PropertyMetadata(false));
         public bool ShowEmptyPoints { get => (bool)GetValue(ShowEmptyPointsProperty); set => SetValue(ShowEmptyPointsProperty, value); }
 

@@ -73,12 +73,8 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class CartesianSeries : AdornmentSeries
     {
-        public static readonly DependencyProperty XAxisProperty = DependencyProperty.Register(nameof(XAxis), typeof(ChartAxisBase2D), typeof(CartesianSeries), new PropertyMetadata(null));
-        public ChartAxisBase2D XAxis { get => (ChartAxisBase2D)GetValue(XAxisProperty); set => SetValue(XAxisProperty, value); }
         public static readonly DependencyProperty YAxisProperty = DependencyProperty.Register(nameof(YAxis), typeof(RangeAxisBase), typeof(CartesianSeries), new PropertyMetadata(null));
         public RangeAxisBase YAxis { get => (RangeAxisBase)GetValue(YAxisProperty); set => SetValue(YAxisProperty, value); }
-        public static readonly DependencyProperty IsTransposedProperty = DependencyProperty.Register(nameof(IsTransposed), typeof(bool), typeof(CartesianSeries), new PropertyMetadata(false));
-        public bool IsTransposed { get => (bool)GetValue(IsTransposedProperty); set => SetValue(IsTransposedProperty, value); }
     }
 
     public class XyDataSeries : CartesianSeries
@@ -95,8 +91,6 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class BarSeries : XyDataSeries
     {
-        public static readonly DependencyProperty SegmentSpacingProperty = DependencyProperty.Register(nameof(SegmentSpacing), typeof(double), typeof(BarSeries), new PropertyMetadata(0d));
-        public double SegmentSpacing { get => (double)GetValue(SegmentSpacingProperty); set => SetValue(SegmentSpacingProperty, value); }
     }
 
     public class LineSeries : XyDataSeries
@@ -152,8 +146,6 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class StackingSeriesBase : XyDataSeries
     {
-        public static readonly DependencyProperty GroupingLabelProperty = DependencyProperty.Register(nameof(GroupingLabel), typeof(string), typeof(StackingSeriesBase), new PropertyMetadata(null));
-        public string GroupingLabel { get => (string)GetValue(GroupingLabelProperty); set => SetValue(GroupingLabelProperty, value); }
     }
 
     public class StackingColumnSeries : StackingSeriesBase
@@ -418,8 +410,6 @@ namespace Syncfusion.UI.Xaml.Charts
         public bool EnableTouchMode { get => (bool)GetValue(EnableTouchModeProperty); set => SetValue(EnableTouchModeProperty, value); }
         public static readonly DependencyProperty ZoomFactorProperty = DependencyProperty.Register(nameof(ZoomFactor), typeof(double), typeof(ChartAxisBase2D), new PropertyMetadata(1d));
         public double ZoomFactor { get => (double)GetValue(ZoomFactorProperty); set => SetValue(ZoomFactorProperty, value); }
-        public static readonly DependencyProperty ZoomPositionProperty = DependencyProperty.Register(nameof(ZoomPosition), typeof(double), typeof(ChartAxisBase2D), new PropertyMetadata(0d));
-        public double ZoomPosition { get => (double)GetValue(ZoomPositionProperty); set => SetValue(ZoomPositionProperty, value); }
         public static readonly DependencyProperty MultiLevelLabelsBorderTypeProperty = DependencyProperty.Register(nameof(MultiLevelLabelsBorderType), typeof(BorderType), typeof(ChartAxisBase2D), new PropertyMetadata(BorderType.Rectangle));
         public BorderType MultiLevelLabelsBorderType { get => (BorderType)GetValue(MultiLevelLabelsBorderTypeProperty); set => SetValue(MultiLevelLabelsBorderTypeProperty, value); }
 
@@ -441,22 +431,16 @@ namespace Syncfusion.UI.Xaml.Charts
         public double? Minimum { get => (double?)GetValue(MinimumProperty); set => SetValue(MinimumProperty, value); }
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register(nameof(Maximum), typeof(double?), typeof(NumericalAxis), new PropertyMetadata(null));
         public double? Maximum { get => (double?)GetValue(MaximumProperty); set => SetValue(MaximumProperty, value); }
-        public static readonly DependencyProperty IntervalProperty = DependencyProperty.Register(nameof(Interval), typeof(double?), typeof(NumericalAxis), new PropertyMetadata(null));
-        public double? Interval { get => (double?)GetValue(IntervalProperty); set => SetValue(IntervalProperty, value); }
     }
 
     public class CategoryAxis : ChartAxisBase2D
     {
         public static readonly DependencyProperty IntervalProperty = DependencyProperty.Register(nameof(Interval), typeof(double?), typeof(CategoryAxis), new PropertyMetadata(null));
         public double? Interval { get => (double?)GetValue(IntervalProperty); set => SetValue(IntervalProperty, value); }
-        public static readonly DependencyProperty LabelPlacementProperty = DependencyProperty.Register(nameof(LabelPlacement), typeof(LabelPlacement), typeof(CategoryAxis), new PropertyMetadata(LabelPlacement.OnTicks));
-        public LabelPlacement LabelPlacement { get => (LabelPlacement)GetValue(LabelPlacementProperty); set => SetValue(LabelPlacementProperty, value); }
     }
 
     public class DateTimeCategoryAxis : ChartAxisBase2D
     {
-        public static readonly DependencyProperty IntervalProperty = DependencyProperty.Register(nameof(Interval), typeof(double?), typeof(DateTimeCategoryAxis), new PropertyMetadata(null));
-        public double? Interval { get => (double?)GetValue(IntervalProperty); set => SetValue(IntervalProperty, value); }
     }
 
     /// <summary>One label of an axis.</summary>
@@ -598,10 +582,7 @@ namespace Syncfusion.UI.Xaml.Charts
     public class ChartTooltip : DependencyObject
     {
         public static readonly DependencyProperty ShowDurationProperty = DependencyProperty.RegisterAttached("ShowDuration", typeof(int), typeof(ChartTooltip), new PropertyMetadata(5000));
-        public static int GetShowDuration(DependencyObject obj) => (int)obj.GetValue(ShowDurationProperty);
         public static void SetShowDuration(DependencyObject obj, int value) => obj.SetValue(ShowDurationProperty, value);
-        public static readonly DependencyProperty InitialShowDelayProperty = DependencyProperty.RegisterAttached("InitialShowDelay", typeof(int), typeof(ChartTooltip), new PropertyMetadata(0));
-        public static int GetInitialShowDelay(DependencyObject obj) => (int)obj.GetValue(InitialShowDelayProperty);
     }
 
     /// <summary>Custom brushes of a chart's palette.</summary>
@@ -647,8 +628,6 @@ namespace Syncfusion.UI.Xaml.Charts
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public static readonly DependencyProperty YBindingPathProperty = DependencyProperty.Register(nameof(YBindingPath), typeof(string), typeof(SparklineBase), new PropertyMetadata(null));
         public string YBindingPath { get => (string)GetValue(YBindingPathProperty); set => SetValue(YBindingPathProperty, value); }
-        public static readonly DependencyProperty InteriorProperty = DependencyProperty.Register(nameof(Interior), typeof(Brush), typeof(SparklineBase), new PropertyMetadata(null));
-        public Brush Interior { get => (Brush)GetValue(InteriorProperty); set => SetValue(InteriorProperty, value); }
 
         /// <summary>Raised while the mouse moves over the sparkline, with the point under it.</summary>
         public event System.EventHandler<SparklineMouseMoveEventArgs> SparklineMouseMove;
@@ -847,10 +826,6 @@ namespace Syncfusion.UI.Xaml.Charts
         Far,
         Center
     }
-
-    public enum LabelPlacement
-    {
-        OnTicks    }
 
     public enum LabelAlignment
     {

@@ -11,12 +11,6 @@ namespace Syncfusion.Windows.Shared
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(nameof(Value), typeof(double?), typeof(UpDown), new PropertyMetadata(null, OnValueChanged));
         public double? Value { get => (double?)GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
-        public static readonly DependencyProperty MinValueProperty = DependencyProperty.Register(nameof(MinValue), typeof(double), typeof(UpDown), new PropertyMetadata(double.MinValue));
-        public double MinValue { get => (double)GetValue(MinValueProperty); set => SetValue(MinValueProperty, value); }
-        public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register(nameof(MaxValue), typeof(double), typeof(UpDown), new PropertyMetadata(double.MaxValue));
-        public double MaxValue { get => (double)GetValue(MaxValueProperty); set => SetValue(MaxValueProperty, value); }
-        public static readonly DependencyProperty StepProperty = DependencyProperty.Register(nameof(Step), typeof(double), typeof(UpDown), new PropertyMetadata(1d));
-        public double Step { get => (double)GetValue(StepProperty); set => SetValue(StepProperty, value); }
         public static readonly DependencyProperty NumberDecimalDigitsProperty = DependencyProperty.Register(nameof(NumberDecimalDigits), typeof(int), typeof(UpDown), new PropertyMetadata(2));
         public int NumberDecimalDigits { get => (int)GetValue(NumberDecimalDigitsProperty); set => SetValue(NumberDecimalDigitsProperty, value); }
 
@@ -31,16 +25,6 @@ namespace Syncfusion.Windows.Shared
     /// <summary>A menu item stand-in.</summary>
     public class MenuItemAdv : MenuItem
     {
-        public static readonly DependencyProperty CheckIconTypeProperty = DependencyProperty.Register(nameof(CheckIconType), typeof(CheckIconType), typeof(MenuItemAdv), new PropertyMetadata(CheckIconType.CheckBox));
-        public CheckIconType CheckIconType { get => (CheckIconType)GetValue(CheckIconTypeProperty); set => SetValue(CheckIconTypeProperty, value); }
-        public static readonly DependencyProperty ExtendButtonIconProperty = DependencyProperty.Register(nameof(ExtendButtonIcon), typeof(object), typeof(MenuItemAdv), new PropertyMetadata(null));
-        public object ExtendButtonIcon { get => (object)GetValue(ExtendButtonIconProperty); set => SetValue(ExtendButtonIconProperty, value); }
-    }
-
-    public enum CheckIconType
-    {
-        CheckBox,
-        RadioButton
     }
 
     /// <summary>A menu stand-in.</summary>

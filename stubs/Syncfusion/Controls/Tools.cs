@@ -15,14 +15,6 @@ namespace Syncfusion.Windows.Tools.Controls
     {
         public static readonly DependencyProperty DefaultTextProperty = DependencyProperty.Register(nameof(DefaultText), typeof(string), typeof(ComboBoxAdv), new PropertyMetadata(null));
         public string DefaultText { get => (string)GetValue(DefaultTextProperty); set => SetValue(DefaultTextProperty, value); }
-        public static readonly DependencyProperty AllowMultiSelectProperty = DependencyProperty.Register(nameof(AllowMultiSelect), typeof(bool), typeof(ComboBoxAdv), new PropertyMetadata(false));
-        public bool AllowMultiSelect { get => (bool)GetValue(AllowMultiSelectProperty); set => SetValue(AllowMultiSelectProperty, value); }
-        public static readonly DependencyProperty AllowSelectAllProperty = DependencyProperty.Register(nameof(AllowSelectAll), typeof(bool), typeof(ComboBoxAdv), new PropertyMetadata(false));
-        public bool AllowSelectAll { get => (bool)GetValue(AllowSelectAllProperty); set => SetValue(AllowSelectAllProperty, value); }
-        public static readonly DependencyProperty EnableOKCancelProperty = DependencyProperty.Register(nameof(EnableOKCancel), typeof(bool), typeof(ComboBoxAdv), new PropertyMetadata(false));
-        public bool EnableOKCancel { get => (bool)GetValue(EnableOKCancelProperty); set => SetValue(EnableOKCancelProperty, value); }
-        public static readonly DependencyProperty SelectedItemsProperty = DependencyProperty.Register(nameof(SelectedItems), typeof(IEnumerable), typeof(ComboBoxAdv), new PropertyMetadata(null));
-        public IEnumerable SelectedItems { get => (IEnumerable)GetValue(SelectedItemsProperty); set => SetValue(SelectedItemsProperty, value); }
     }
 
     /// <summary>An item of a <see cref="ComboBoxAdv"/>.</summary>
@@ -35,25 +27,11 @@ namespace Syncfusion.Windows.Tools.Controls
     {
         public static readonly DependencyProperty LabelProperty = DependencyProperty.Register(nameof(Label), typeof(string), typeof(ButtonAdv), new PropertyMetadata(null));
         public string Label { get => (string)GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
-        public static readonly DependencyProperty SmallIconProperty = DependencyProperty.Register(nameof(SmallIcon), typeof(ImageSource), typeof(ButtonAdv), new PropertyMetadata(null));
-        public ImageSource SmallIcon { get => (ImageSource)GetValue(SmallIconProperty); set => SetValue(SmallIconProperty, value); }
-        public static readonly DependencyProperty LargeIconProperty = DependencyProperty.Register(nameof(LargeIcon), typeof(ImageSource), typeof(ButtonAdv), new PropertyMetadata(null));
-        public ImageSource LargeIcon { get => (ImageSource)GetValue(LargeIconProperty); set => SetValue(LargeIconProperty, value); }
-        public static readonly DependencyProperty SizeModeProperty = DependencyProperty.Register(nameof(SizeMode), typeof(SizeMode), typeof(ButtonAdv), new PropertyMetadata(SizeMode.Normal));
-        public SizeMode SizeMode { get => (SizeMode)GetValue(SizeModeProperty); set => SetValue(SizeModeProperty, value); }
-        public static readonly DependencyProperty IconWidthProperty = DependencyProperty.Register(nameof(IconWidth), typeof(double), typeof(ButtonAdv), new PropertyMetadata(16d));
-        public double IconWidth { get => (double)GetValue(IconWidthProperty); set => SetValue(IconWidthProperty, value); }
-        public static readonly DependencyProperty IconHeightProperty = DependencyProperty.Register(nameof(IconHeight), typeof(double), typeof(ButtonAdv), new PropertyMetadata(16d));
-        public double IconHeight { get => (double)GetValue(IconHeightProperty); set => SetValue(IconHeightProperty, value); }
         public static readonly DependencyProperty IsCheckableProperty = DependencyProperty.Register(nameof(IsCheckable), typeof(bool), typeof(ButtonAdv), new PropertyMetadata(false));
         public bool IsCheckable { get => (bool)GetValue(IsCheckableProperty); set => SetValue(IsCheckableProperty, value); }
         public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register(nameof(IsChecked), typeof(bool), typeof(ButtonAdv), new PropertyMetadata(false));
         public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
     }
-
-    public enum SizeMode
-    {
-        Normal    }
 
     public enum DockSide
     {
@@ -110,35 +88,24 @@ namespace Syncfusion.Windows.Tools.Controls
         public static readonly DependencyProperty DesiredWidthInDockedModeProperty = DependencyProperty.RegisterAttached("DesiredWidthInDockedMode", typeof(double), typeof(DockingManager), new PropertyMetadata(200d));
         public static double GetDesiredWidthInDockedMode(DependencyObject obj) => (double)obj.GetValue(DesiredWidthInDockedModeProperty);
         public static void SetDesiredWidthInDockedMode(DependencyObject obj, double value) => obj.SetValue(DesiredWidthInDockedModeProperty, value);
-        public static readonly DependencyProperty DesiredHeightInDockedModeProperty = DependencyProperty.RegisterAttached("DesiredHeightInDockedMode", typeof(double), typeof(DockingManager), new PropertyMetadata(200d));
-        public static double GetDesiredHeightInDockedMode(DependencyObject obj) => (double)obj.GetValue(DesiredHeightInDockedModeProperty);
         public static readonly DependencyProperty CanCloseProperty = DependencyProperty.RegisterAttached("CanClose", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
-        public static bool GetCanClose(DependencyObject obj) => (bool)obj.GetValue(CanCloseProperty);
         public static void SetCanClose(DependencyObject obj, bool value) => obj.SetValue(CanCloseProperty, value);
         public static readonly DependencyProperty CanFloatProperty = DependencyProperty.RegisterAttached("CanFloat", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
-        public static bool GetCanFloat(DependencyObject obj) => (bool)obj.GetValue(CanFloatProperty);
         public static void SetCanFloat(DependencyObject obj, bool value) => obj.SetValue(CanFloatProperty, value);
 
         public static readonly DependencyProperty CanAutoHideProperty = DependencyProperty.RegisterAttached("CanAutoHide", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
-        public static bool GetCanAutoHide(DependencyObject obj) => (bool)obj.GetValue(CanAutoHideProperty);
         public static void SetCanAutoHide(DependencyObject obj, bool value) => obj.SetValue(CanAutoHideProperty, value);
         public static readonly DependencyProperty CanDockProperty = DependencyProperty.RegisterAttached("CanDock", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
-        public static bool GetCanDock(DependencyObject obj) => (bool)obj.GetValue(CanDockProperty);
         public static void SetCanDock(DependencyObject obj, bool value) => obj.SetValue(CanDockProperty, value);
         public static readonly DependencyProperty CollapseDefaultContextMenuItemsInDocumentTabProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInDocumentTab", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
-        public static bool GetCollapseDefaultContextMenuItemsInDocumentTab(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInDocumentTabProperty);
         public static void SetCollapseDefaultContextMenuItemsInDocumentTab(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInDocumentTabProperty, value);
         public static readonly DependencyProperty DesiredMaxWidthInDockedModeProperty = DependencyProperty.RegisterAttached("DesiredMaxWidthInDockedMode", typeof(double), typeof(DockingManager), new PropertyMetadata(double.PositiveInfinity));
-        public static double GetDesiredMaxWidthInDockedMode(DependencyObject obj) => (double)obj.GetValue(DesiredMaxWidthInDockedModeProperty);
         public static void SetDesiredMaxWidthInDockedMode(DependencyObject obj, double value) => obj.SetValue(DesiredMaxWidthInDockedModeProperty, value);
         public static readonly DependencyProperty ShowCloseMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
-        public static bool GetShowCloseMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseMenuItemProperty);
         public static void SetShowCloseMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseMenuItemProperty, value);
         public static readonly DependencyProperty ShowCloseAllMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseAllMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
-        public static bool GetShowCloseAllMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseAllMenuItemProperty);
         public static void SetShowCloseAllMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseAllMenuItemProperty, value);
         public static readonly DependencyProperty ShowCloseAllButThisMenuItemProperty = DependencyProperty.RegisterAttached("ShowCloseAllButThisMenuItem", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
-        public static bool GetShowCloseAllButThisMenuItem(DependencyObject obj) => (bool)obj.GetValue(ShowCloseAllButThisMenuItemProperty);
         public static void SetShowCloseAllButThisMenuItem(DependencyObject obj, bool value) => obj.SetValue(ShowCloseAllButThisMenuItemProperty, value);
 
         public ObservableCollection<UIElement> Children { get; } = new ObservableCollection<UIElement>();
@@ -146,13 +113,10 @@ namespace Syncfusion.Windows.Tools.Controls
         public event DockStateChangedEventHandler DockStateChanged;
 
         public static readonly DependencyProperty CollapseDefaultContextMenuItemsInDockProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInDock", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
-        public static bool GetCollapseDefaultContextMenuItemsInDock(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInDockProperty);
         public static void SetCollapseDefaultContextMenuItemsInDock(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInDockProperty, value);
         public static readonly DependencyProperty CollapseDefaultContextMenuItemsInFloatProperty = DependencyProperty.RegisterAttached("CollapseDefaultContextMenuItemsInFloat", typeof(bool), typeof(DockingManager), new PropertyMetadata(false));
-        public static bool GetCollapseDefaultContextMenuItemsInFloat(DependencyObject obj) => (bool)obj.GetValue(CollapseDefaultContextMenuItemsInFloatProperty);
         public static void SetCollapseDefaultContextMenuItemsInFloat(DependencyObject obj, bool value) => obj.SetValue(CollapseDefaultContextMenuItemsInFloatProperty, value);
         public static readonly DependencyProperty IsContextMenuVisibleProperty = DependencyProperty.RegisterAttached("IsContextMenuVisible", typeof(bool), typeof(DockingManager), new PropertyMetadata(true));
-        public static bool GetIsContextMenuVisible(DependencyObject obj) => (bool)obj.GetValue(IsContextMenuVisibleProperty);
         public static void SetIsContextMenuVisible(DependencyObject obj, bool value) => obj.SetValue(IsContextMenuVisibleProperty, value);
 
         public static readonly DependencyProperty ActiveWindowProperty = DependencyProperty.Register(nameof(ActiveWindow), typeof(FrameworkElement), typeof(DockingManager), new PropertyMetadata(null, OnActiveWindowChanged));
@@ -267,7 +231,5 @@ namespace Syncfusion.Windows.Tools.Controls
     /// <summary>A text box stand-in with a watermark.</summary>
     public class WatermarkTextBox : TextBox
     {
-        public static readonly DependencyProperty WatermarkTextProperty = DependencyProperty.Register(nameof(WatermarkText), typeof(string), typeof(WatermarkTextBox), new PropertyMetadata(null));
-        public string WatermarkText { get => (string)GetValue(WatermarkTextProperty); set => SetValue(WatermarkTextProperty, value); }
     }
 }

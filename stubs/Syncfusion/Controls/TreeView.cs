@@ -28,12 +28,6 @@ namespace Syncfusion.UI.Xaml.TreeView
         public string ChildPropertyName { get => (string)GetValue(ChildPropertyNameProperty); set => SetValue(ChildPropertyNameProperty, value); }
         public static readonly DependencyProperty SelectionForegroundColorProperty = DependencyProperty.Register(nameof(SelectionForegroundColor), typeof(Brush), typeof(SfTreeView), new PropertyMetadata(null));
         public Brush SelectionForegroundColor { get => (Brush)GetValue(SelectionForegroundColorProperty); set => SetValue(SelectionForegroundColorProperty, value); }
-        public static readonly DependencyProperty AutoExpandModeProperty = DependencyProperty.Register(nameof(AutoExpandMode), typeof(AutoExpandMode), typeof(SfTreeView), new PropertyMetadata(AutoExpandMode.None));
-        public AutoExpandMode AutoExpandMode { get => (AutoExpandMode)GetValue(AutoExpandModeProperty); set => SetValue(AutoExpandModeProperty, value); }
-        public static readonly DependencyProperty ExpanderWidthProperty = DependencyProperty.Register(nameof(ExpanderWidth), typeof(double), typeof(SfTreeView), new PropertyMetadata(16d));
-        public double ExpanderWidth { get => (double)GetValue(ExpanderWidthProperty); set => SetValue(ExpanderWidthProperty, value); }
-        public static readonly DependencyProperty IndentationProperty = DependencyProperty.Register(nameof(Indentation), typeof(double), typeof(SfTreeView), new PropertyMetadata(16d));
-        public double Indentation { get => (double)GetValue(IndentationProperty); set => SetValue(IndentationProperty, value); }
 
         public ObservableCollection<object> SelectedItems { get; } = new ObservableCollection<object>();
 
@@ -91,20 +85,11 @@ namespace Syncfusion.UI.Xaml.TreeView
         }
     }
 
-    public enum AutoExpandMode
-    {
-        None    }
-
     public class ItemSelectionChangedEventArgs : EventArgs
     {
         public IList<object> AddedItems { get; set; } = new List<object>();
 
         public IList<object> RemovedItems { get; set; } = new List<object>();
-    }
-
-    public class ItemSelectionChangingEventArgs : ItemSelectionChangedEventArgs
-    {
-        public bool Cancel { get; set; }
     }
 
     public class NodeExpandedCollapsedEventArgs : EventArgs

@@ -315,8 +315,6 @@ namespace Syncfusion.Windows.Controls.Grid
         /// <summary>The range from this range's top-left corner to the given bottom and right edges, of the same kind.</summary>
         public GridRangeInfo ExpandRange(int top, int left, int bottom, int right) => new GridRangeInfo(RangeType == GridRangeInfoType.Empty ? GridRangeInfoType.Cells : RangeType, Math.Min(Top, top), Math.Min(Left, left), Math.Max(Bottom, bottom), Math.Max(Right, right));
 
-        public bool Contains(int row, int column) => !IsEmpty && row >= Top && row <= Bottom && column >= Left && column <= Right;
-
         public IEnumerator<GridRangeEdges> GetEnumerator()
         {
             if (!IsEmpty)
@@ -841,7 +839,6 @@ namespace Syncfusion.Windows.Controls.Grid
     public class GridTooltipService
     {
         public static readonly DependencyProperty ShowTooltipsProperty = DependencyProperty.RegisterAttached("ShowTooltips", typeof(bool), typeof(GridTooltipService), new PropertyMetadata(false));
-        public static bool GetShowTooltips(DependencyObject obj) => (bool)obj.GetValue(ShowTooltipsProperty);
         public static void SetShowTooltips(DependencyObject obj, bool value) => obj.SetValue(ShowTooltipsProperty, value);
     }
 

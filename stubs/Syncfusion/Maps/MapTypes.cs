@@ -12,8 +12,6 @@ namespace Syncfusion.UI.Xaml.Maps
     {
         public static readonly DependencyProperty UriProperty = DependencyProperty.Register(nameof(Uri), typeof(string), typeof(ShapeFileLayer), new PropertyMetadata(null));
         public string Uri { get => (string)GetValue(UriProperty); set => SetValue(UriProperty, value); }
-        public static readonly DependencyProperty ShapeSettingsProperty = DependencyProperty.Register(nameof(ShapeSettings), typeof(ShapeSetting), typeof(ShapeFileLayer), new PropertyMetadata(null));
-        public ShapeSetting ShapeSettings { get => (ShapeSetting)GetValue(ShapeSettingsProperty); set => SetValue(ShapeSettingsProperty, value); }
     }
 
     /// <summary>A layer of shapes given by points.</summary>
@@ -32,10 +30,6 @@ namespace Syncfusion.UI.Xaml.Maps
     {
         public static readonly DependencyProperty ShapeFillProperty = DependencyProperty.Register(nameof(ShapeFill), typeof(Brush), typeof(ShapeSetting), new PropertyMetadata(null));
         public Brush ShapeFill { get => (Brush)GetValue(ShapeFillProperty); set => SetValue(ShapeFillProperty, value); }
-        public static readonly DependencyProperty ShapeStrokeProperty = DependencyProperty.Register(nameof(ShapeStroke), typeof(Brush), typeof(ShapeSetting), new PropertyMetadata(null));
-        public Brush ShapeStroke { get => (Brush)GetValue(ShapeStrokeProperty); set => SetValue(ShapeStrokeProperty, value); }
-        public static readonly DependencyProperty ShapeStrokeThicknessProperty = DependencyProperty.Register(nameof(ShapeStrokeThickness), typeof(double), typeof(ShapeSetting), new PropertyMetadata(1d));
-        public double ShapeStrokeThickness { get => (double)GetValue(ShapeStrokeThicknessProperty); set => SetValue(ShapeStrokeThicknessProperty, value); }
     }
 
     public enum ShapeType
