@@ -754,9 +754,9 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
     }
 
     /// <summary>
-    /// OK saves the project and Cancel discards the marked changes; any other result leaves them as
+    /// Yes saves the project and No discards the marked changes; Cancel or closing leaves them as
     /// they are. The page check-out is cleared in every case, and the method returns false only
-    /// when the dialog was closed.
+    /// for Cancel or closing.
     /// </summary>
     public async Task<bool> ShowDiscardAllOpenChanges(string pmAction)
     {
@@ -781,7 +781,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
                 await DashboardDesignerHelper.Save(false, true);
                 break;
 
-            case DialogResult.Cancel:
+            case DialogResult.No:
                 DashboardDesignerHelper.Changed = false;
                 starMainPage.ResetObjectChanged();
                 break;
@@ -789,7 +789,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
 
         await DashboardDesignerHelper.ClearCheckOutPage(starMainPage.ActPage.PresPage.PageName.Text);
 
-        return result != DialogResult.None;
+        return result == DialogResult.Ok || result == DialogResult.No;
     }
 
     /// <summary>
