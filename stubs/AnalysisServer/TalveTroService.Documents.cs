@@ -600,8 +600,7 @@ namespace AnalysisServer
                 TableDef = opened.TableDef,
                 GraphDef = opened.GraphDef,
                 MapDef = opened.MapDef,
-                TachoDef = opened.TachoDef,
-                ErrorList = new string[0]
+                TachoDef = opened.TachoDef
             };
         }
 

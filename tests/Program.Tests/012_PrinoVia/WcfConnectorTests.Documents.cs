@@ -57,6 +57,8 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(510, Cell(result, 0, 0));
             Assert.Equal(470, Cell(result, 1, 1));
             Assert.NotNull(result.TableDef);
+            // The table factory drops a result that carries an error list.
+            Assert.Null(result.ErrorList);
         }
 
         [Fact(Timeout = 60000)]
