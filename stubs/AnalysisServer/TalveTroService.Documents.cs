@@ -259,7 +259,7 @@ namespace AnalysisServer
         {
             var opened = new OpenDocument
             {
-                Uid = "AP" + Interlocked.Increment(ref lastObjectId),
+                Uid = (document.Id ?? document.Cube) + ".AP" + Interlocked.Increment(ref lastObjectId),
                 Saved = document,
                 Now = new DataDocument { Id = document.Id, Name = document.Name, Type = document.Type, Cube = document.Cube, Rows = Copy(document.Rows), Columns = Copy(document.Columns), Slicers = Copy(document.Slicers) },
                 Cube = cube,

@@ -57,8 +57,9 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(510, Cell(result, 0, 0));
             Assert.Equal(470, Cell(result, 1, 1));
             Assert.NotNull(result.TableDef);
-            // The table factory drops a result that carries an error list.
+            // The table factory drops a result that carries an error list; the document view finds its object by the id's start.
             Assert.Null(result.ErrorList);
+            Assert.StartsWith("D1", result.ActiveAllPowerControlID);
         }
 
         [Fact(Timeout = 60000)]
