@@ -138,7 +138,7 @@ namespace AnalysisServer
                 if (cube != null)
                 {
                     var document = DefaultDocument(cube, action.StringParam1, action.ResType);
-                    document.Id = "D" + Interlocked.Increment(ref lastObjectId);
+                    document.Id = NewDocumentId();
                     AddToTheme(action.StringParam2, document);
                     var opened = Open(document, cube);
                     Apply(opened, source, RecalcStarAllPower.ERecalcStarAllPower.Recalc, false);
@@ -241,6 +241,20 @@ namespace AnalysisServer
                 Columns = cube.Dimensions.Skip(1).Take(1).Select(Top).ToList(),
                 Slicers = cube.Dimensions.Skip(2).Select(Top).ToList()
             };
+        }
+
+        /// <summary>
+        /// An id that no document has yet (the data file's ids are D1, D2 ...).
+        /// </summary>
+        private string NewDocumentId()
+        {
+            string id;
+            do
+            {
+                id = "D" + Interlocked.Increment(ref lastObjectId);
+            }
+            while (FindDocument(id, null) != null);
+            return id;
         }
 
         private void AddToTheme(string themeId, DataDocument document)
@@ -390,7 +404,7 @@ namespace AnalysisServer
             var target = opened.Saved;
             if (action.ActionType == EActionType.SaveDocAs)
             {
-                target = new DataDocument { Id = "D" + Interlocked.Increment(ref lastObjectId), Name = action.StringParam1, Type = action.ResType, Cube = opened.Now.Cube };
+                target = new DataDocument { Id = NewDocumentId(), Name = action.StringParam1, Type = action.ResType, Cube = opened.Now.Cube };
                 AddToTheme(action.StringParam2, target);
                 opened.Saved = target;
             }

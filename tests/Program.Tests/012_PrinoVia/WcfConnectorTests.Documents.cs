@@ -127,6 +127,36 @@ namespace Program.Tests.PrinoVia
             Assert.Contains(infos.MetaData.Subsets, s => s.SubsetID == saved.StringResult && s.Caption == "Both halves");
         }
 
+        /// <summary>
+        /// A new document as the themes panel asks for it (NewStarAllPower with the cube and the row and column
+        /// dimensions chosen), after another document was opened, is the one its theme item opens.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task NewDocumentIsTheOneItsThemeItemOpens()
+        {
+            var connector = await LoggedIn("demo");
+            await OpenSalesByRegion(connector);
+            var sales = connector.AllStarCubes[0];
+            var source = new StarDataSource { CubeId = sales.CubeId.ID, DataBaseId = sales.CubeId.DatabaseCaption, RowSubsets = new StarDimSubsets(), ColSubsets = new StarDimSubsets() };
+            source.RowSubsets.Subsets.Add(new StarDimSubset { DimId = sales.Dims[1].DimId });
+            source.ColSubsets.Subsets.Add(new StarDimSubset { DimId = sales.Dims[2].DimId });
+            var theme = (await connector.GetAllThemesAsync(false)).Themes.Single(t => t.Caption == "Sales");
+            await connector.GetAllPowerResultByServerActionAsync(new ServerAction
+            {
+                ActionType = EActionType.NewStarAllPower,
+                ResType = ELanravanThemeItemType.Table,
+                StringParam1 = "Products by year",
+                StringParam2 = theme.ResourceId,
+                SaveList = new List<RecalcStarAllPower> { new RecalcStarAllPower { RecalcType = RecalcStarAllPower.ERecalcStarAllPower.AllPowerCalcObject, DataSource = source } }
+            });
+
+            var item = (await connector.GetAllThemesAsync(false)).Themes.Single(t => t.Caption == "Sales").ThemeItems.Single(i => i.Caption == "Products by year");
+            var opened = await connector.GetAllPowerAsync(item);
+
+            Assert.Equal("Products by year", opened.StarDataset.Title);
+            Assert.Equal(new[] { "All products" }, opened.StarDataset.Rows.Select(r => r.Caption));
+        }
+
         [Fact(Timeout = 60000)]
         public async Task ExcelExportIsAWorkbookOfTheCells()
         {
