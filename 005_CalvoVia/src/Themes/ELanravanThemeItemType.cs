@@ -86,7 +86,7 @@ namespace CalvoVia.Themes
         BULLETBRAPH = BulletGraph,
         CHARTSUNBURST = 1015,
         CHARTXYLONA = 1016,
-        CUBE = 1017,
+        CUBE = Tacho,
         Chapter = 1018,
         Chart = 1019,
         ChartControl = 1020,
