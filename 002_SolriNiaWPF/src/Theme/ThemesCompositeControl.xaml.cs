@@ -185,7 +185,7 @@ namespace SolriNia.WPF.Theme
         /// pmOpenDoc, opens the item. Without a theme caption the theme is found by the item's
         /// resource id.
         /// </summary>
-        public async Task ShowThemeAndThemeTreeItem(string pmThemeCaption, string pmThemeItemResourceId, bool pmOpenDoc = false,
+        public async Task ShowThemeAndThemeTreeItem(string pmThemeCaption, string pmThemeItemResourceId, bool pmOpenDoc = true,
             AllPowerResult pmAllPowerResult = null, string pmLanguageText = null)
         {
             if (string.IsNullOrEmpty(pmThemeCaption) && !string.IsNullOrEmpty(pmThemeItemResourceId))
@@ -268,7 +268,7 @@ namespace SolriNia.WPF.Theme
             }
             else
             {
-                await ShowThemeAndThemeTreeItem(lcThemeCaption, pmThemeItemResourceId).ConfigureAwait(true);
+                await ShowThemeAndThemeTreeItem(lcThemeCaption, pmThemeItemResourceId, false).ConfigureAwait(true);
             }
         }
 
