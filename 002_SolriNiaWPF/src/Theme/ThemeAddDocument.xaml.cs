@@ -6,6 +6,7 @@ using GalmeVo.WPF.CommonControls.Helpers;
 using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.Presentation.MainPage;
 using GalmeVo.WPF.StaticHelpers;
+using BelveRio.Exceptions;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
 using VelnoNia.PresInterfaces;
@@ -30,6 +31,7 @@ using Unity;
 
 using System.Diagnostics.CodeAnalysis;
 using CalvoVia.Controls;
+using GalmeVo.WPF.StaticHelpers.WorkingResources;
 
 namespace SolriNia.WPF.Theme
 {
@@ -457,7 +459,7 @@ namespace SolriNia.WPF.Theme
         private async Task<bool> FillComboThemeAsync()
         {
             var allThemes = await _wcfConnector.GetAllThemesAsync(true).ConfigureAwait(true);
-            foreach (var theme in allThemes.Themes)
+            foreach (var theme in LanravanThemes ?? allThemes.Themes)
             {
                 if (!string.IsNullOrEmpty(theme.Caption) && theme.Caption != "WebSpread" && theme.Caption != "pseudo-dummy-notreferenced")
                 {
