@@ -53,6 +53,8 @@ namespace SolriNia.WPF.Theme
             CtlThemeItemsTree.ShowPropsEventHandler = ShowThemeItemProperties;
             CtlThemeItemsTree.CopyEventHandler = CopyThemeItem;
             CtlThemeItemsTree.PasteEventHandler = PasteThemeItem;
+            // A double-click opens a document as Enter does; the tree itself only toggles chapters on it.
+            CtlThemeItemsTree.TreeGrid.CellDoubleTapped += (pmSender, pmE) => _ = ShowThemeItem(pmE.Record as LanravanThemeItem, rtSelectedTheme, rtSelectedTheme?.ThemeItems.IndexOf(pmE.Record as LanravanThemeItem) ?? -1);
         }
 
         public ThemesPanel ThemesPanel { get; private set; }
