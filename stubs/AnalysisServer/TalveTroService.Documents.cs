@@ -138,7 +138,7 @@ namespace AnalysisServer
                 if (cube != null)
                 {
                     var document = DefaultDocument(cube, action.StringParam1, action.ResType);
-                    document.Id = "D" + Interlocked.Increment(ref lastObjectId);
+                    document.Id = NewDocumentId();
                     AddToTheme(action.StringParam2, document);
                     var opened = Open(document, cube);
                     Apply(opened, source, RecalcStarAllPower.ERecalcStarAllPower.Recalc, false);
@@ -243,6 +243,20 @@ namespace AnalysisServer
             };
         }
 
+        /// <summary>
+        /// An id that no document has yet (the data file's ids are D1, D2 ...).
+        /// </summary>
+        private string NewDocumentId()
+        {
+            string id;
+            do
+            {
+                id = "D" + Interlocked.Increment(ref lastObjectId);
+            }
+            while (FindDocument(id, null) != null);
+            return id;
+        }
+
         private void AddToTheme(string themeId, DataDocument document)
         {
             var theme = data.Themes.FirstOrDefault(t => string.Equals(t.Id, themeId, StringComparison.OrdinalIgnoreCase) || string.Equals(t.Name, themeId, StringComparison.OrdinalIgnoreCase))
@@ -259,7 +273,7 @@ namespace AnalysisServer
         {
             var opened = new OpenDocument
             {
-                Uid = "AP" + Interlocked.Increment(ref lastObjectId),
+                Uid = (document.Id ?? document.Cube) + ".AP" + Interlocked.Increment(ref lastObjectId),
                 Saved = document,
                 Now = new DataDocument { Id = document.Id, Name = document.Name, Type = document.Type, Cube = document.Cube, Rows = Copy(document.Rows), Columns = Copy(document.Columns), Slicers = Copy(document.Slicers) },
                 Cube = cube,
@@ -390,7 +404,7 @@ namespace AnalysisServer
             var target = opened.Saved;
             if (action.ActionType == EActionType.SaveDocAs)
             {
-                target = new DataDocument { Id = "D" + Interlocked.Increment(ref lastObjectId), Name = action.StringParam1, Type = action.ResType, Cube = opened.Now.Cube };
+                target = new DataDocument { Id = NewDocumentId(), Name = action.StringParam1, Type = action.ResType, Cube = opened.Now.Cube };
                 AddToTheme(action.StringParam2, target);
                 opened.Saved = target;
             }

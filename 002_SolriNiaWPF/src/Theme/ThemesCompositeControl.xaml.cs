@@ -53,6 +53,8 @@ namespace SolriNia.WPF.Theme
             CtlThemeItemsTree.ShowPropsEventHandler = ShowThemeItemProperties;
             CtlThemeItemsTree.CopyEventHandler = CopyThemeItem;
             CtlThemeItemsTree.PasteEventHandler = PasteThemeItem;
+            // A double-click opens a document as Enter does; the tree itself only toggles chapters on it.
+            CtlThemeItemsTree.TreeGrid.CellDoubleTapped += (pmSender, pmE) => _ = ShowThemeItem(pmE.Record as LanravanThemeItem, rtSelectedTheme, rtSelectedTheme?.ThemeItems.IndexOf(pmE.Record as LanravanThemeItem) ?? -1);
         }
 
         public ThemesPanel ThemesPanel { get; private set; }
@@ -194,7 +196,7 @@ namespace SolriNia.WPF.Theme
         /// pmOpenDoc, opens the item. Without a theme caption the theme is found by the item's
         /// resource id.
         /// </summary>
-        public async Task ShowThemeAndThemeTreeItem(string pmThemeCaption, string pmThemeItemResourceId, bool pmOpenDoc = false,
+        public async Task ShowThemeAndThemeTreeItem(string pmThemeCaption, string pmThemeItemResourceId, bool pmOpenDoc = true,
             AllPowerResult pmAllPowerResult = null, string pmLanguageText = null)
         {
             if (string.IsNullOrEmpty(pmThemeCaption) && !string.IsNullOrEmpty(pmThemeItemResourceId))
@@ -277,7 +279,7 @@ namespace SolriNia.WPF.Theme
             }
             else
             {
-                await ShowThemeAndThemeTreeItem(lcThemeCaption, pmThemeItemResourceId).ConfigureAwait(true);
+                await ShowThemeAndThemeTreeItem(lcThemeCaption, pmThemeItemResourceId, false).ConfigureAwait(true);
             }
         }
 
