@@ -29,9 +29,9 @@ namespace CalvoVia.Controls.Graph
             Estacked,
             Estacked100,
             Esidebyside,
-            STANDARD = 4,
-            Stacked = 5,
-            ePercentageBased = 6
+            STANDARD = Estandard,
+            Stacked = Estacked,
+            ePercentageBased = Estacked100
         }
 
         /// <summary>
