@@ -166,6 +166,12 @@ namespace AnalysisServer
         /// </summary>
         [JsonIgnore]
         public string PrivatePassword { get; set; }
+
+        /// <summary>
+        /// The favorite pages the program wrote (SetFavorite), null until it wrote some.
+        /// </summary>
+        [JsonIgnore]
+        public List<string> Favorites { get; set; }
     }
 
     public class DataGroup

@@ -91,7 +91,8 @@ namespace AnalysisServer
 
         /// <summary>
         /// Recalculates the documents an action names (drill, slicer, subset, options, new document, values
-        /// to send, saving, export); the other actions are answered Ok.
+        /// to send, saving, export), keeps the user's favorite pages (SetFavorite) and answers them in
+        /// StringResults (GetFavorite); the other actions are answered Ok.
         /// </summary>
         private ServerData ExecuteServerAction(SessionInfos sessioninfos, byte[] actionbytes)
         {
@@ -109,6 +110,15 @@ namespace AnalysisServer
             if (action.ActionType == EActionType.EExecuteXlsExport)
             {
                 return XlsExport(action);
+            }
+            if (action.ActionType == EActionType.SetFavorite || action.ActionType == EActionType.GetFavorite)
+            {
+                lock (data.Sync)
+                {
+                    var user = data.User(session.UserName);
+                    user.Favorites = action.ActionType == EActionType.SetFavorite ? action.Favorites ?? new List<string>() : user.Favorites;
+                    return new ServerData { ServerResult = EServerResult.Ok, StringResults = user.Favorites?.ToArray() };
+                }
             }
             lock (data.Sync)
             {

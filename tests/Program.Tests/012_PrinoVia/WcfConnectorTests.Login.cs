@@ -45,6 +45,23 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(ELanravanThemeItemType.Map, themes.Themes.Single(t => t.Caption == "Costs").ThemeItems[0].Type);
         }
 
+        /// <summary>
+        /// As WcfServerFunctions.WriteUserFavorites and ReadUserFavorites send them: the favorite pages
+        /// written in one session are the StringResults the next session reads.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task FavoritePagesWrittenAreReadInTheNextSession()
+        {
+            var demo = await LoggedIn("demo");
+            var write = new ServerAction { ActionType = EActionType.SetFavorite, Favorites = new List<string> { "SALES:OVERVIEW" } };
+            Assert.Equal(EServerResult.OK, (await demo.CallExecuteServerActionAsync(write)).ServerResult);
+
+            var next = await LoggedIn("demo");
+            var read = await next.CallExecuteServerActionAsync(new ServerAction { ActionType = EActionType.GetFavorite });
+
+            Assert.Equal(new[] { "SALES:OVERVIEW" }, read.StringResults);
+        }
+
         [Fact(Timeout = 60000)]
         public async Task MessageSentByOneUserReachesTheOther()
         {
