@@ -55,10 +55,10 @@ namespace CalvoVia.Controls.Graph
             Top,
             Right,
             Bottom,
-            eBottom = 4,
-            eLeft = 5,
-            eRight = 6,
-            eTop = 7
+            eBottom = Bottom,
+            eLeft = Left,
+            eRight = Right,
+            eTop = Top
         }
 
         [ProtoMember(2)]
