@@ -11,7 +11,7 @@ namespace CalvoVia.Appearance
     {
 
         public enum EStarXylonaParamsType { Default, Name, Key, Alias };
-        public enum EStarThreeStateBool { Default, True, False, Auto = 3, No = 4, Off = 5, Yes = 6, vtsFalse = 7, vtsTrue = 8, vtsUndefined = 9 };
+        public enum EStarThreeStateBool { Default, True, False, Auto = Default, No = False, Off = Default, Yes = True, vtsFalse = False, vtsTrue = True, vtsUndefined = Default };
 
         public PresXylonaExport()
         {
