@@ -29,9 +29,9 @@ namespace CalvoVia.Project
             ColWithFatherAllElementsOnlyAggregation,
             All = 12,
             Both = 13,
-            Cols = 14,
-            Columns = 15,
-            Rows = 16
+            Cols = Column,
+            Columns = Column,
+            Rows = Row
         }
         private readonly Axes axis;
 
