@@ -20,7 +20,6 @@ namespace VelnoNia
         FromRefresh,
         FavoritesPage,
         LayoutPage,
-        Adhoc,
         Viewer,
         ShowFixed,
         ShowAdHoc,
@@ -37,5 +36,7 @@ namespace VelnoNia
         PdfSerialDialog = PdfQeue,
         pagesTabCreateNew = NewDesignerPage,
         Designer = DesignerSetpage,
+        // the start page shown on the way back from ad hoc, as BuildPage names it
+        Adhoc = ShowAdHoc,
     }
 }
