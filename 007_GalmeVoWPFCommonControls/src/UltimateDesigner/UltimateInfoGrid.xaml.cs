@@ -139,9 +139,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ElementCol));
 
                 if (!UltimateDesignerView.TableHasTextCube)
-                    typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Formula));
+                    typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Formula));
 
-                typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Layout));
+                typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Layout));
                 typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Type));
 
                 if (!UltimateDesignerView.TableHasTextCube)
@@ -155,14 +155,14 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 typTableRowCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ElementCol));
 
                 if (!UltimateDesignerView.TableHasTextCube)
-                    typTableRowCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Formula));
+                    typTableRowCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Formula));
 
                 typTableRowCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Type));
             }
 
             typGraphCollection.Clear();
             typGraphCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ElementCol));
-            typGraphCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Formula));
+            typGraphCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Formula));
             typGraphCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Type));
 
             typMapCollection.Clear();
@@ -455,7 +455,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                     var ciIn = new ColRowData()
                     {
                         StarUltimateColRow = starUltimateColRow,
-                        ResolvedTyp = Enum.GetName(typeof(ColRowDefinition.EColRowType), starUltimateColRow.ColRowType),
+                        ResolvedTyp = CalvoVia.Functions.EnumUtils.FirstName(starUltimateColRow.ColRowType),
                         TextForButton = SetButtonString(starUltimateColRow),
                         Caption = caption,
                         Key = starUltimateColRow.GridKey,
