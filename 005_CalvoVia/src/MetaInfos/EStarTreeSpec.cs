@@ -5,6 +5,6 @@ namespace CalvoVia.MetaInfos
     /// </summary>
     public enum EStarTreeSpec
     {
-        None, Predecessor, Successor, Ancestor, PredecessorSibling, SuccessorSibling, All = 6, EStarTreeSpec_Default = 7, EStarTreeSpec_Predecessor = 8, EStarTreeSpec_Successor = 9, NONE = None, PREDECESSORS = 11, PREDECESSORSIBLING = PredecessorSibling, SUCCESSORS = 13, SUCCESSORSIBLING = SuccessorSibling, none = None, predecessor_siblings = 15, predecessors = PREDECESSORS, successor_siblings = 16, successors = SUCCESSORS
+        None, Predecessor, Successor, Ancestor, PredecessorSibling, SuccessorSibling, All = 6, EStarTreeSpec_Default = None, EStarTreeSpec_Predecessor = Predecessor, EStarTreeSpec_Successor = Successor, NONE = None, PREDECESSORS = Predecessor, PREDECESSORSIBLING = PredecessorSibling, SUCCESSORS = Successor, SUCCESSORSIBLING = SuccessorSibling, none = None, predecessor_siblings = PredecessorSibling, predecessors = PREDECESSORS, successor_siblings = SuccessorSibling, successors = SUCCESSORS
     }
 }
