@@ -559,13 +559,12 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 if (result != null)
                 {
                     CalvoVia.Controls.LanravanObjects.LanravanObjBaseObj lanravanObjBaseObj = null;
-                    // Both the plain type and the area type map to the same base object, filled
-                    // with the matching definition from the result. Any other type leaves the base
-                    // object null.
+                    // The area types are the plain types under another name; each maps to its base
+                    // object, filled with the matching definition from the result. Any other type
+                    // leaves the base object null.
                     switch (eObjectType)
                     {
                         case EObjectType.Graph:
-                        case EObjectType.GraphArea:
                             lanravanObjBaseObj = new CalvoVia.Controls.Graph.GraphBaseObj()
                             {
                                 Name = nextName, Text = nextName,
@@ -575,7 +574,6 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                             };
                             break;
                         case EObjectType.Table:
-                        case EObjectType.TableArea:
                             lanravanObjBaseObj = new CalvoVia.Controls.Table.TableBaseObj()
                             {
                                 Name = nextName, Text = nextName,
@@ -586,7 +584,6 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
 
                             break;
                         case EObjectType.Map:
-                        case EObjectType.MapArea:
                             lanravanObjBaseObj = new CalvoVia.Controls.Map.MapBaseObj()
                             {
                                 Name = nextName, Text = nextName,
@@ -596,7 +593,6 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                             };
                             break;
                         case EObjectType.Tacho:
-                        case EObjectType.TachoArea:
                             lanravanObjBaseObj = new CalvoVia.Controls.Tacho.TachoBaseObj()
                             {
                                 Name = nextName, Text = nextName,
