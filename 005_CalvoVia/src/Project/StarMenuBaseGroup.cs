@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using CalvoVia.Appearance;
 using CalvoVia.Server;
 using ProtoBuf;
@@ -30,6 +31,7 @@ namespace CalvoVia.Project
         /// <summary>
         /// Tag is local only and is not serialized.
         /// </summary>
+        [IgnoreDataMember]
         public object Tag { get; set; }
         [ProtoMember(5)]
         public PresItemInfos ItemInfos { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using CalvoVia.MetaInfos;
 using CalvoVia.Server;
 using ProtoBuf;
@@ -29,6 +30,7 @@ namespace CalvoVia.Project
         /// <summary>
         /// Tag has no ProtoMember, so it is never sent and comes back null.
         /// </summary>
+        [IgnoreDataMember]
         public object Tag { get; set; }
         [ProtoMember(4)]
         public string DimCaption { get; set; }
