@@ -484,7 +484,7 @@ namespace GalmeVo.WPF.CommonModels
             // The dialog result is awaited synchronously on the calling thread.
             // ConfigureAwait(true) keeps the continuation on the captured context. Only OK opens
             // the community page; Cancel or closing the dialog opens nothing.
-            if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 //Community page
                 UpdateUrl = $"https://community.vendor.example/my-solutions/product/software?page=1";
@@ -688,7 +688,7 @@ namespace GalmeVo.WPF.CommonModels
                 null,
                 null,
                 null, null, false);
-            if (lResult == DialogResult.Ok)
+            if (lResult == DialogResult.OK)
             {
                 // The wait cursor is reset only when every await above completes. If one of them
                 // throws, the cursor stays set.

@@ -387,7 +387,7 @@ namespace GalmeVo.WPF.Presentation
             {
                 var dialogResult = await this.starmainpage.DialogService.ShowContentDialogWithResultAsync("Do you want to close the application? Project changes won't be saved.", "Closing applicaion", "Yes", "No");
                 // Only an OK result closes the client; any other result leaves the client open.
-                if (dialogResult == DialogResult.Ok)
+                if (dialogResult == DialogResult.OK)
                 {
                     ok = true;
                 }

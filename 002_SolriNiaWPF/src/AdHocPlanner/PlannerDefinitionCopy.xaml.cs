@@ -467,7 +467,7 @@ namespace SolriNia.WPF.AdHocPlanner
             };
             dialogPar.CanDownSize = false;
             dialogPar.CanMaximize = false;
-            if (DialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            if (DialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 // The selection is read back only on OK. On cancel, the existing
                 // SplashReferenceCell stays unchanged.

@@ -1068,7 +1068,7 @@ namespace SolriNia.WPF.Controls
                 .ShowDialogWithResultAsync(dialogPar)
                 .ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (dialogResult == DialogResult.Ok)
+            if (dialogResult == DialogResult.OK)
             {
                 return dlg.GetData();
             }

@@ -480,7 +480,7 @@ public sealed partial class OptionsControlTitles : IDisposable
 
             // Text and translations change only when the dialog returns OK. Any other result
             // leaves them as they were.
-            if (dGResult == DialogResult.Ok)
+            if (dGResult == DialogResult.OK)
             {
                 var (isSuccess, captionTranslations) = captionsDialog.GetData();
                 if (button == BtnEditLanguage)
@@ -557,7 +557,7 @@ public sealed partial class OptionsControlTitles : IDisposable
                                                                     }
                                                                    ).ConfigureAwait(true).GetAwaiter().GetResult();
             // On Cancel, the appearance, the button background and the tooltip all stay unchanged.
-            if (dgResult == DialogResult.Ok)
+            if (dgResult == DialogResult.OK)
             {
                 var pickedColor = pckClrDialog.GetData();
                 var colorBrush = StyleHelper.GetSolidColorBrushFromArgbColor(pickedColor);

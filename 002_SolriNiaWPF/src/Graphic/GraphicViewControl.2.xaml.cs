@@ -104,7 +104,7 @@ namespace SolriNia.WPF.Graphic
 
             // Formatted comments are stored as XAML of the whole FlowDocument. Unformatted
             // comments are stored as plain text.
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 // Save
                 var lcText = System.Windows.Markup.XamlWriter.Save(rtCellCommentControl.CtlTextBox.Document);
@@ -180,7 +180,7 @@ namespace SolriNia.WPF.Graphic
                 {
                     Content = "Comment".GetLocalized() + " " + "Delete".GetLocalized(), DialogType = DialogType.OkCancel, DialogIcon = DialogIcon.Error, CanDownSize = false, CanMaximize = false, CanResize = false
                 }).ConfigureAwait(true);
-                if (lcDialogResult == DialogResult.Ok)
+                if (lcDialogResult == DialogResult.OK)
                 {
                     if(IsAbcChart(this.rtAllPowerResult))
                     {

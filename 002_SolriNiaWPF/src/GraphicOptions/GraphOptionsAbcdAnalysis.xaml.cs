@@ -156,7 +156,7 @@ namespace SolriNia.WPF.GraphicOptions
                 }).ConfigureAwait(true);
                 // Blocks the UI thread until the dialog returns; ConfigureAwait(true) keeps the
                 // continuation on the dispatcher context.
-                if (task.GetAwaiter().GetResult() == DialogResult.Ok)
+                if (task.GetAwaiter().GetResult() == DialogResult.OK)
                 {
                     // Only an OK result changes the button, so cancelling keeps the previous
                     // colour.

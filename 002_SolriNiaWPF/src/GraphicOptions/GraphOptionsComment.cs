@@ -295,7 +295,7 @@ namespace SolriNia.WPF.GraphicOptions
 
             // Blocks on the async dialog so the caller receives the picked colour synchronously.
             // Any result other than OK returns null.
-            if (this._dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            if (this._dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 return colorPicker.GetData();
             }

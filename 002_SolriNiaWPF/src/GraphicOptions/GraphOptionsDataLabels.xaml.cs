@@ -468,7 +468,7 @@ namespace SolriNia.WPF.GraphicOptions
 				})
 					.ConfigureAwait(true)
 					.GetAwaiter();
-				if (awaiter.GetResult() == DialogResult.Ok)
+				if (awaiter.GetResult() == DialogResult.OK)
 				{
 					// Only the button brush changes here. The chart definition picks up the colour
 					// in UpdateGraphDef, which reads the brush back.

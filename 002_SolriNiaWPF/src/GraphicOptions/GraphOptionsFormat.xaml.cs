@@ -564,7 +564,7 @@ namespace SolriNia.WPF.GraphicOptions
                 CanResize = false,
                 CanMaximize = false
             }).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (res == DialogResult.Ok)
+            if (res == DialogResult.OK)
             {
                 rt = lcCp.GetData();
             }

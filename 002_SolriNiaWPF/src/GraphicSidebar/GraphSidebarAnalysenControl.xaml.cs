@@ -821,7 +821,7 @@ namespace SolriNia.WPF.GraphicSidebar
             string lcCancelButton = "cancel".GetLocalized();
             DialogResult lcResult = await rtDialogService.ShowDialogWithResultAsync(lcAttributeControl, lcAcceptButton, lcCancelButton, 800, 600);
 
-            if (lcResult == DialogResult.Ok)
+            if (lcResult == DialogResult.OK)
             {
                 rtAllPowerResult.TempDataSource.StarAttributes = lcAttributeControl.GetAttributes();
                 await rtParentViewControl.AttributesFromAnalysisChanged(rtAllPowerResult);  // notification also to PresGraphDef, StarAttributes and Graph are prepared!

@@ -410,7 +410,7 @@ namespace SolriNia.WPF.GraphicSidebar
 
                     var lcDrv = await StaticInstances.Container.Resolve<IDialogService>().ShowDialogWithResultAsync(lcComparisonControl, "AcceptChanges".GetLocalized(), "cancel".GetLocalized(), 900, 500);
 
-                    if (lcDrv == DialogResult.Ok)
+                    if (lcDrv == DialogResult.OK)
                     {
                         // The dialog result replaces the list. Elements that arrive without a
                         // resolved StarElement are looked up by id, view and database so the chart

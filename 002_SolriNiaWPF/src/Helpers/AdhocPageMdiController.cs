@@ -209,7 +209,7 @@ namespace SolriNia.WPF.Helpers
                             // without awaiting, so the tab can close before the save finishes.
                             var lcResult = ShowDiscardAllOpenChanges(UnsavedDocuments, "ExitApplication");
 
-                            if (lcResult == DialogResult.Ok) // Save
+                            if (lcResult == DialogResult.OK) // Save
                             {
                                 _ = lcDocumentViewControl.ToolBar.RunBtnSave();
                             }

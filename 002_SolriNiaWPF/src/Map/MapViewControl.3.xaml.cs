@@ -586,7 +586,7 @@ namespace SolriNia.WPF.Map
 
                     if (await _dialogService.ShowDialogWithResultAsync(lcTreeOptionsControl,
                             "AcceptChanges".GetLocalized(), "cancel".GetLocalized(), 950, 660, null, 500,
-                            950) == DialogResult.Ok)
+                            950) == DialogResult.OK)
                     {
                         lcTreeOptionsControl.UpdateOptions();
 

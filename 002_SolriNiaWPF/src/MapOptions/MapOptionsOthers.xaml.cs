@@ -194,7 +194,7 @@ namespace SolriNia.WPF.MapOptions
             DialogResult lclResult = lclTask.ConfigureAwait(continueOnCapturedContext: true).GetAwaiter().GetResult();
 
             // Cancelling returns null, so the caller keeps the current colour.
-            return lclResult == DialogResult.Ok ? lclDialogContent.GetData() : null;
+            return lclResult == DialogResult.OK ? lclDialogContent.GetData() : null;
         }
 
         private void NupdRowKeyNumberOnValueChanged(object sender, RoutedPropertyChangedEventArgs<double?> e)

@@ -199,7 +199,7 @@ namespace SolriNia.WPF.Table
                                                                         lcSecondaryText,
                                                                         1000,
                                                                         720,
-                                                                        lcPlannerDefinitionControl.CanExecuteOkFunc) == DialogResult.Ok)
+                                                                        lcPlannerDefinitionControl.CanExecuteOkFunc) == DialogResult.OK)
                 {
                     // UpdateOptions is called before PlannerDefs is read, so the definitions taken
                     // back include the edits made in the dialog. On Cancel nothing is written back
@@ -240,7 +240,7 @@ namespace SolriNia.WPF.Table
                                                                         lcSecondaryText,
                                                                         600,
                                                                         650,
-                                                                        lcPlannerActionsControl.CanExecuteOkFunc) == DialogResult.Ok)
+                                                                        lcPlannerActionsControl.CanExecuteOkFunc) == DialogResult.OK)
                 {
                     // Both lists are replaced before SetTableDefChanged runs, so the recalc sees
                     // the edited actions. On Cancel the table definition stays untouched.
@@ -296,7 +296,7 @@ namespace SolriNia.WPF.Table
                                                                                     lcSecondaryText,
                                                                                     1000,
                                                                                     600,
-                                                                                    lcSubsetLevelControl.CanExecuteOkFunc) == DialogResult.Ok)
+                                                                                    lcSubsetLevelControl.CanExecuteOkFunc) == DialogResult.OK)
                             {
                                 // Cleared before the server action on OK only.
                                 this.rtBlockedFatherMessage = false;
@@ -508,7 +508,7 @@ namespace SolriNia.WPF.Table
                                             Content = lcSingleDataFieldControl,
                                             Width = 950,
                                             Height = 570,
-                                            DialogType = DialogType.OkCancel,  
+                                            DialogType = DialogType.OkClose,  
                                             PrimaryButtonText = "AcceptChanges",
                                             CancelButtonText = "cancel",
                                             IsLocalized = false,
@@ -518,7 +518,7 @@ namespace SolriNia.WPF.Table
                                     // Both OK and Cancel (Remove) take the control's result and
                                     // table definition before doing anything else. Any other
                                     // result, such as a plain close, leaves the table unchanged.
-                                    if (result == DialogResult.Ok || result == DialogResult.Cancel)
+                                    if (result == DialogResult.OK || result == DialogResult.Cancel)
                                 {
                                     lcSingleDataFieldControl.UpdateOptions();
                                     this.rtAllPowerResult = lcSingleDataFieldControl.AllPowerResult;

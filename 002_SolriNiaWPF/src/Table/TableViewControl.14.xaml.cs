@@ -735,7 +735,7 @@ namespace SolriNia.WPF.Table
                 lcTreeOptionsControl.SetTitle(title);
 
                 if (await _dialogService.ShowDialogWithResultAsync(lcTreeOptionsControl, "AcceptChanges".GetLocalized(), "cancel".GetLocalized(), 950, 650, 
-                    null, 575, 950) == DialogResult.Ok)
+                    null, 575, 950) == DialogResult.OK)
                   
                 {
                     // The old relational source type and clones of the table definition and

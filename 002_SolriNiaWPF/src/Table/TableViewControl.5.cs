@@ -388,7 +388,7 @@ namespace SolriNia.WPF.Table
                                 // the planner.
                                 if (await _dialogService.ShowDialogWithResultAsync(plannerStartDialog,
                                     Localization.ResourceExtensions.GetLocalized("Run"), Localization.ResourceExtensions.GetLocalized("cancel"), 600, 550) ==
-                                    DialogResult.Ok)
+                                    DialogResult.OK)
                                 {
                                     rtDocumentViewControl.IsBusy = true;
                                     int colindexItem = plannerStartDialog.PlannerStartInfosIn.ColIndex;

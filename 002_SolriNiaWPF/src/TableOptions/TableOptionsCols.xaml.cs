@@ -393,7 +393,7 @@ namespace SolriNia.WPF.TableOptions
                 CanResize = false, CanMaximize = false
             }).GetAwaiter().GetResult();
 
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 // Only OK changes anything. On Cancel the button and the definition keep their
                 // previous colour.

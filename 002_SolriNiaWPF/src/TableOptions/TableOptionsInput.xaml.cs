@@ -290,7 +290,7 @@ namespace SolriNia.WPF.TableOptions
             // ConfigureAwait(true) keeps the continuation on that thread. Only an OK result yields
             // a colour; any other result returns null and the button is left as it was.
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar() { DialogType = DialogType.OkCancel, Content = colorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
-                    .ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                    .ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 return colorPickerDialog.GetData();
             }

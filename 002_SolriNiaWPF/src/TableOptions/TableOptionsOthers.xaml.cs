@@ -198,7 +198,7 @@ public partial class TableOptionsOthers : UserControl, ISettingsView<PresTableDe
             CanMaximize = false
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-        if (res == DialogResult.Ok)
+        if (res == DialogResult.OK)
             return colorPicker.GetData();
         // Null means the dialog was cancelled, and callers keep the current colour.
         return null;

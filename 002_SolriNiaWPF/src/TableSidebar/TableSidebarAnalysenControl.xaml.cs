@@ -222,7 +222,7 @@ namespace SolriNia.WPF.TableSidebar
 			string lcAcceptstringstring = "AcceptChanges".GetLocalized();
 			string lcCancelstring = "cancel".GetLocalized();
 			DialogResult lcDsRes = await this._dialogService.ShowDialogWithResultAsync(lcAttributeControl, lcAcceptstringstring, lcCancelstring, 800, 600);
-			if (lcDsRes == DialogResult.Ok)
+			if (lcDsRes == DialogResult.OK)
 			{
 				this.rtAllPowerResult.TempDataSource.StarAttributes = lcAttributeControl.GetAttributes();
 				await this.rtParentViewControl.AttributesFromAnalysysChanged(this.rtAllPowerResult);

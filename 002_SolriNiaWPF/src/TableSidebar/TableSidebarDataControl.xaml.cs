@@ -354,7 +354,7 @@ namespace SolriNia.WPF.TableSidebar
             string lcCanceltext = "cancel".GetLocalized();
             var lcResult = await _dialogService.ShowDialogWithResultAsync(lcAttributeControl,
                 lcAcceptText, lcCanceltext, 800, 600);
-            if (lcResult == BelveRio.Infrastructure.DialogResult.Ok)
+            if (lcResult == BelveRio.Infrastructure.DialogResult.OK)
             {
                 rtAllPowerResult.TempDataSource.StarAttributes = lcAttributeControl.GetAttributes();
             }
@@ -600,7 +600,7 @@ namespace SolriNia.WPF.TableSidebar
                 lcCubesSelectDialogVM.CanExecuteOkFunc,
                 false);
 
-            if (result == BelveRio.Infrastructure.DialogResult.Ok)
+            if (result == BelveRio.Infrastructure.DialogResult.OK)
             {
                 CubeTreeElementRow lcCubeRow = lcCubesSelectDialogVM.GetSelectedCubeTreeElementRow();
 

@@ -110,7 +110,7 @@ namespace SolriNia.WPF.TachoOptions
                 CanMaximize = false,
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (lcResult == DialogResult.Ok)
+            if (lcResult == DialogResult.OK)
             {
                 return lcSfColorPicker.GetData();
             }

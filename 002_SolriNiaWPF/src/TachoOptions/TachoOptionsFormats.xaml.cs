@@ -155,7 +155,7 @@ namespace SolriNia.WPF.TachoOptions
                 Height = 540,
                 CanResize = false,
                 CanMaximize = false
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok ? fColorDialogForm.GetData() : null;
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK ? fColorDialogForm.GetData() : null;
         }
 
         private void ColorButton_Click(object pmSender, RoutedEventArgs pmEventArgs)

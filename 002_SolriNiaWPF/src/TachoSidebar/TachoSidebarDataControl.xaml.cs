@@ -278,7 +278,7 @@ namespace SolriNia.WPF.TachoSidebar
 
             var lcCtlCubeSelectDialog = StaticInstances.Container.Resolve<GalmeVo.WPF.CommonControls.Models.CubeSelectDialogViewModel>();
             lcCtlCubeSelectDialog.Init(lcAllStarCubes, lcCubeId, lcDatabase, lcCubeName);
-            if (await _dialogService.ShowContentDialogWithResultAsync<ICubeSelectDialog>(lcCtlCubeSelectDialog, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 400, 500, null, null, null, lcCtlCubeSelectDialog.CanExecuteOkFunc, false, false) == DialogResult.Ok)
+            if (await _dialogService.ShowContentDialogWithResultAsync<ICubeSelectDialog>(lcCtlCubeSelectDialog, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 400, 500, null, null, null, lcCtlCubeSelectDialog.CanExecuteOkFunc, false, false) == DialogResult.OK)
             {
                 var lcCubeElementRow = lcCtlCubeSelectDialog.GetSelectedCubeTreeElementRow();
 

@@ -290,7 +290,7 @@ public partial class ThemeEditDocument
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
         //Settings were saved
-        if(result == DialogResult.Ok)
+        if(result == DialogResult.OK)
         {
             // The specs are replaced only on OK, so cancelling leaves the table definition as it
             // was.
@@ -322,7 +322,7 @@ public partial class ThemeEditDocument
 
         var result = _dialogService.ShowDialogWithResultAsync(dialogParams).ConfigureAwait(true).GetAwaiter().GetResult();
 
-        if (result == DialogResult.Ok)
+        if (result == DialogResult.OK)
         {
             // Options are applied to TableDef before its path slot is read into the text box.
             await optionsControlRelDatasourceDialog.GetOptionsAsync();
@@ -404,7 +404,7 @@ public partial class ThemeEditDocument
             CanResize = false,
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-        if (result == DialogResult.Ok)
+        if (result == DialogResult.OK)
         {
             var (caption, captionList) = editCaptionDialog.GetData();
             _LanravanThemeItem.CaptionList = captionList.ToArray();

@@ -261,7 +261,7 @@ namespace SolriNia.WPF.Theme
             if (this.CtlDataGrid.SelectedItem is LanravanThemeItemRow row)
             {
 
-                InvokeCloseControl?.Invoke(this, DialogResult.Ok);
+                InvokeCloseControl?.Invoke(this, DialogResult.OK);
             }
 
         }

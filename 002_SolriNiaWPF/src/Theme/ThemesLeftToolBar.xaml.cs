@@ -181,7 +181,7 @@ namespace SolriNia.WPF.Theme
             }).ConfigureAwait(true);
             // Only an OK result opens the selected theme and tree item; any other result leaves
             // the tree unchanged.
-            if (res2.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (res2.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 grd.GetSelectedThemeAndItem(out var themeName, out var itemid);
                 ThemesCompositeControl.ShowThemeAndThemeTreeItem(themeName, itemid);
@@ -574,7 +574,7 @@ namespace SolriNia.WPF.Theme
                 Width = 1200,
                 CanExecuteOkFunc = grd.canExecute
             }).ConfigureAwait(true);
-            if (res2.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (res2.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 grd.GetSelectedThemeAndItem(out var themeName, out var itemid);
                 ThemesCompositeControl.ShowThemeAndThemeTreeItem(themeName, itemid);

@@ -777,8 +777,8 @@ namespace SolriNia.WPF.Theme
 
             // The dialog result is awaited synchronously on the UI thread; the theme is created on
             // the server only after OK, and the tree then reloads with the new theme selected.
-            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcContent, DialogType = DialogType.OkCancel, CanDownSize = false, CanMaximize = false, Width = 450, Height = 320 ,CanExecuteOkFunc = lcContent.canExecute, Validate4OK = lcContent.validate4Ok}).ConfigureAwait(true).GetAwaiter().GetResult() ==
-                DialogResult.Ok)
+            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcContent, DialogType = DialogType.OkClose, CanDownSize = false, CanMaximize = false, Width = 450, Height = 320 ,CanExecuteOkFunc = lcContent.canExecute, Validate4OK = lcContent.validate4Ok}).ConfigureAwait(true).GetAwaiter().GetResult() ==
+                DialogResult.OK)
             {
                 LanravanTheme newTheme = lcContent.GetData();
                 // neues theme erzeugen

@@ -773,7 +773,7 @@ namespace GalmeVo.WPF.Helpers
                         CanMaximize = false,
                         Width = 500,
                         Height = 200
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok;
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK;
                     if (kill)
                     {
                         commandInfos.KillOtherCheckout = true;
@@ -815,7 +815,7 @@ namespace GalmeVo.WPF.Helpers
                     CanMaximize = false,
                     Width = 500,
                     Height = 200
-                }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                 {
                     type = CalvoVia.Project.WcfServerommands.EServerComand.StartCheckOutDevServerGenSettings;
                     var serializedStructure = CalvoVia.Functions.CompressAndSerializer.Serialize(new Project.CommandInfos(), CalvoVia.Functions.CompressAndSerializer.ESerializerType.Binary);
@@ -882,7 +882,7 @@ namespace GalmeVo.WPF.Helpers
                             CanMaximize = false,
                             Width = 500,
                             Height = 200
-                        }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok;
+                        }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK;
                         // If the user does not take over the page, the other pages are tried in
                         // order, skipping the current page and any name starting with "(Layout".
                         // The loop stops at the first page the server grants, which is kept in

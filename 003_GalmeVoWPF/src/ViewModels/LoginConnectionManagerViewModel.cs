@@ -123,10 +123,10 @@ namespace GalmeVo.WPF.ViewModels
             }
             else
             {
-                res = DialogResult.Ok;
+                res = DialogResult.OK;
             }
 
-            if (res == DialogResult.Ok || fromClosingDialog)
+            if (res == DialogResult.OK || fromClosingDialog)
             {
                 SaveConnection(_selectedLoginConnection);
                 IsDirty = false;
@@ -145,7 +145,7 @@ namespace GalmeVo.WPF.ViewModels
                 ResourceExtensions.GetLocalized("Save"),
                 ResourceExtensions.GetLocalized("cancel"), 500, 300, false).Result;
 
-            if (res == DialogResult.Ok)
+            if (res == DialogResult.OK)
             {
                 SaveConnection(_selectedLoginConnection);
                 IsDirty = false;
@@ -815,7 +815,7 @@ namespace GalmeVo.WPF.ViewModels
                 CanMaximize = false,
                 CanExecuteOkFunc = simpleAddOrRename.CanExecuteOkFunc
             }).ConfigureAwait(true);
-            if (res.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (res.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 newName = simpleAddOrRename.GetData();
 
@@ -1449,7 +1449,7 @@ namespace GalmeVo.WPF.ViewModels
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
-                if (dlgResult.GetAwaiter().GetResult() == DialogResult.Ok)
+                if (dlgResult.GetAwaiter().GetResult() == DialogResult.OK)
                 {
                     // Holds the removed entry's index. The new selection is the entry before it
                     // when the index is above 1, otherwise the first one.

@@ -81,7 +81,7 @@ namespace GalmeVo.WPF.ViewModels
             Dialog = null;
 
             //Show confirmation dialog and proceed closing of the window
-            return (res == DialogResult.Ok);
+            return (res == DialogResult.OK);
         }
 
         private void _dispatcherHelper_ShuttingDown(object? sender, EventArgs e)

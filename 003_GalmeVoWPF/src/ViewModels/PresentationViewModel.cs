@@ -777,7 +777,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
         switch (result)
         {
             // Save
-            case DialogResult.Ok:
+            case DialogResult.OK:
                 await DashboardDesignerHelper.Save(false, true);
                 break;
 
@@ -824,7 +824,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
                     Width = 500,
                     Height = 200
                 }).ConfigureAwait(true).GetAwaiter().GetResult() !=
-                DialogResult.Ok)
+                DialogResult.OK)
             {
                 return;
             }
@@ -904,7 +904,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
 
         DialogResult result = await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 1070, height);
 
-        if (result == DialogResult.Ok)
+        if (result == DialogResult.OK)
         {
             //Remove all empty Traffic Lights that do not have a Traffic Light Definition
             configuratorViewModel?.StarGenSettings?.TrafficLightsList.RemoveAll(item => item.TrafficLightDefs.Count == 0);

@@ -286,7 +286,7 @@ namespace GalmeVo.WPF.ViewModels
 
         private void CloseDialogOk()
         {
-            CloseDialog(DialogResult.Ok);
+            CloseDialog(DialogResult.OK);
         }
 
         private void CloseDialogCancel()

@@ -450,7 +450,7 @@ namespace GalmeVo.WPF.Views
 
                     // The dialog task is awaited synchronously on the UI thread.
                     // ConfigureAwait(true) keeps the continuation on that thread.
-                    if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                    if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                     {
                         model = view.GetAdhocConfigModel();
                         adhocService.Write(model);
@@ -632,7 +632,7 @@ namespace GalmeVo.WPF.Views
                     if (!Equals(item.Tag, levelName))
                     {
                         string msg = "ChangeLogLevel".GetLocalized();
-                        if (await _dialogService.ShowContentDialogWithResultAsync(msg, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized(), 500, 300) == DialogResult.Ok)
+                        if (await _dialogService.ShowContentDialogWithResultAsync(msg, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized(), 500, 300) == DialogResult.OK)
                         {
                             ModifyAndCreateLog4NetFile(item.Tag as string);
                             ShowErrorText(string.Format("\'{0}\' log is enabled and can decrease runtime performance.", item.Tag));

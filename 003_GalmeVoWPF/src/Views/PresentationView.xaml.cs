@@ -735,7 +735,7 @@ namespace GalmeVo.WPF.Views
                 MessageBoxIsOpen = false;
                 // OK opens the message list by raising the button's own Click event, so
                 // BtnMessages_Click handles it.
-                if (lcResult.GetAwaiter().GetResult() == DialogResult.Ok)
+                if (lcResult.GetAwaiter().GetResult() == DialogResult.OK)
                 {
                     BtnMessages.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnMessages));
                 }
@@ -1426,7 +1426,7 @@ namespace GalmeVo.WPF.Views
                     CanDownSize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (lcResult == DialogResult.Ok)
+                if (lcResult == DialogResult.OK)
                 {
                     lcConfig = lcUserInfo.GetAdhocConfigModel();
                     lcConfigService.Write(lcConfig, false);
@@ -1577,7 +1577,7 @@ namespace GalmeVo.WPF.Views
                     if (!object.Equals(lcItem.Tag, lcHierarchy.Root.Level.Name))
                     {
                         string lcDialogText = "ChangeLogLevel".GetLocalized();
-                        if (await _dialogService.ShowContentDialogWithResultAsync(lcDialogText, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized()) == DialogResult.Ok)
+                        if (await _dialogService.ShowContentDialogWithResultAsync(lcDialogText, "LANRAVAN.starlight+", "Continue".GetLocalized(), "cancel".GetLocalized()) == DialogResult.OK)
                         {
                             ModifyAndCreateLog4NetFile(lcItem.Tag as string);
                             ShowErrorText(string.Format(

@@ -540,7 +540,7 @@ namespace GalmeVo.WPF.CommonControls.Controls
             };
 
             var lcResult = _dialogService.ShowDialogWithResultAsync(lcDialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (lcResult == DialogResult.Ok)
+            if (lcResult == DialogResult.Yes)
             {
                 var lcSelectedBrush = StyleHelper.GetSolidColorBrushFromArgbColor(lcColorPickerDialog.GetData());
                 BtnIconColor.Background = rtActualBrush = lcSelectedBrush;

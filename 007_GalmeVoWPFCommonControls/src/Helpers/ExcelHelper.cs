@@ -591,7 +591,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                         CanDownSize = false
                     }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-                if (dlgResult == DialogResult.Ok)
+                if (dlgResult == DialogResult.OK)
                 {
                     OpenFileDialog dlgOpenFile = new OpenFileDialog
                     {

@@ -1263,7 +1263,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 // The result of the async dialog is awaited by blocking on the UI thread.
                 // ConfigureAwait(true) keeps the continuation on the dispatcher.
                 var res = this.ShowDialog(d1, 600, 300).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (res == DialogResult.Ok)
+                if (res == DialogResult.OK)
                 {
                     rec.Condition = d1.GetData();
                     rec.Description = $"{rec.Condition.Condition} ({rec.Condition.ConditionValue} - {rec.Condition.ReplaceText})";
@@ -1364,7 +1364,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
         {
             string mess = "DeleteFormular".GetLocalized();
             var result = this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = mess, IsLocalized = false, DialogType = DialogType.YesNo, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 this.tbFormular.Text = string.Empty;
             }
@@ -1375,7 +1375,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             var v = new FormelReplaceCondition() { ConditionFormel = string.Empty, Condition = EStarFormulaCondition.Equal };
             var addDialog = new FormulaCondDialog(v);
             var result = this.ShowDialog(addDialog, 600, 300).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 v = addDialog.GetData();
                 var test = new SimpleCondition() { Condition = v, Description = $"{v.Condition} ({v.ConditionValue} -  {v.ReplaceText})" };
@@ -1390,7 +1390,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             {
                 var d1 = new FormulaCondDialog(selRow.Condition);
                 var result = this.ShowDialog(d1, 600, 300).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (result == DialogResult.Ok)
+                if (result == DialogResult.OK)
                 {
                     selRow.Condition = d1.GetData();
                     selRow.Description = $"{selRow.Condition.Condition} ({selRow.Condition.ConditionValue} - {selRow.Condition.ReplaceText})";
@@ -1407,7 +1407,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             {
                 string mess = "DeleteFormularCondition".GetLocalized();
                 var result = this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = mess, IsLocalized = false, DialogType = DialogType.YesNo, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult();
-                if (result == DialogResult.Ok)
+                if (result == DialogResult.OK)
                 {
                     // This removes by index, which relies on the grid order matching
                     // listeConditions. No sorting or filtering is set up.

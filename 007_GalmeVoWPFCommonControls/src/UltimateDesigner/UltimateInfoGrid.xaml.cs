@@ -930,7 +930,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 Height = 465,
                 Width = 500,
                 CanExecuteOkFunc = dialog.CanExecute
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 var data = dialog.Appearance;
                 var dataHeader = dialog.HeaderAppearance;
@@ -1118,7 +1118,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
             // A declined confirmation sets e.Handled. BtnDeleteAll_Click reads this flag to
             // restore the earlier selection instead of switching the ultimate definition off.
-            if (result != DialogResult.Ok)
+            if (result != DialogResult.OK)
             {
                 e.Handled = true;
                 return;
@@ -1599,7 +1599,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
                             control.Init(data.StarUltimateColRow, starUltimateColRows, isCol);
 
-                            if (ShowDialogAsync(control, 800, 630).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                            if (ShowDialogAsync(control, 800, 630).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                             {
                                 control.GetData(data);
                                 data.TextForButton = SetButtonString(data.StarUltimateColRow);
@@ -1617,7 +1617,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                         {
                             var control = new TypeDialog(data.StarUltimateColRow);
 
-                            if (ShowDialogAsync(control, 430, 430).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                            if (ShowDialogAsync(control, 430, 430).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                             {
                                 control.GetData(data.StarUltimateColRow);
                                 data.TextForButton = SetButtonString(data.StarUltimateColRow);
@@ -1636,7 +1636,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                         {
                             var control = new ElementColTypeDialog(data.StarUltimateColRow);
 
-                            if (ShowDialogAsync(control, 430, 280).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                            if (ShowDialogAsync(control, 430, 280).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                             {
                                 control.GetData(data.StarUltimateColRow);
                                 data.TextForButton = SetButtonString(data.StarUltimateColRow);
@@ -1654,7 +1654,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                     case ColRowDefinition.EColRowType.Layout:
                         {
                             var control = new LayoutColDialog(data.StarUltimateColRow);
-                            if (ShowDialogAsync(control, 350, 320).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                            if (ShowDialogAsync(control, 350, 320).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                             {
                                 control.GetData(data.StarUltimateColRow);
                                 data.TextForButton = SetButtonString(data.StarUltimateColRow);
@@ -1708,7 +1708,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                                 return;
                             }
 
-                            if (ShowDialogAsync(control, 600, 620).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                            if (ShowDialogAsync(control, 600, 620).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                             {
                                 ElementTreeGridRow treeNode = null;
                                 control.GetData(ref treeNode, data.StarUltimateColRow);

@@ -1515,7 +1515,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							{
 								string message = ResourceExtensions.GetLocalized("ClearAllFavorites");
 								// All favourites are cleared only after the user confirms with OK.
-								if (await DialogService.ShowContentDialogWithResultAsync(message) == DialogResult.Ok)
+								if (await DialogService.ShowContentDialogWithResultAsync(message) == DialogResult.OK)
 								{
 									StarMainPage.StarSettings.UserSettings.FavoritePages.Clear();
 									StarMainPage.UpdateFavorites();

@@ -567,7 +567,7 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
                     {
                         string message = "RemoveAllFavorites".GetLocalized();
 
-                        if (await _starMainPage.DialogService.ShowContentDialogWithResultAsync(message, "", "Ok", "cancel", width: 500) == DialogResult.Ok)
+                        if (await _starMainPage.DialogService.ShowContentDialogWithResultAsync(message, "", "Ok", "cancel", width: 500) == DialogResult.OK)
                         {
                             _starMainPage.StarSettings.UserSettings.FavoritePages.Clear();
                             UpdateAllFavorites();

@@ -291,7 +291,7 @@ namespace GalmeVo.WPF.Config.Controls
         async void Reset_OnClick(object pmSender, RoutedEventArgs pmE)
         {
             if (await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("ResetStylesQuestion"), DialogType = DialogType.YesNoCancel,
-                                                                       DialogIcon = DialogIcon.Question, Width = 500 }).ConfigureAwait(true) == DialogResult.Ok)
+                                                                       DialogIcon = DialogIcon.Question, Width = 500 }).ConfigureAwait(true) == DialogResult.OK)
             {
                 // Writes the checkbox states back first because SetData below reloads every
                 // checkbox from the settings, so without this the user's unsaved ticks would be

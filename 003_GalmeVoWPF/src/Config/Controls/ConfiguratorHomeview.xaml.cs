@@ -149,7 +149,7 @@ namespace GalmeVo.WPF.Config.Controls
                                                                                    .GetResult();
                 // Any result other than OK leaves the button and its tooltip as they were, so
                 // cancelling discards the picked colour.
-                if (vlResult == DialogResult.Ok)
+                if (vlResult == DialogResult.OK)
                 {
                     vlButton.Background = vlColorPickerDialog.GetData().GetSolidColorBrushFromArgbColor();
                     // The tooltip shows the colour name, so it has to be refreshed after every

@@ -96,7 +96,7 @@ public partial class ConfiguratorPdf : IConfiguratorPdf, ISettingsView<StarGenSe
                 }).ConfigureAwait(true).GetAwaiter().GetResult();
 
             // if result = OK fills background of the clicked button with colorpicker result
-            if (dialogResult == DialogResult.Ok)
+            if (dialogResult == DialogResult.OK)
             {
                 // A result other than OK leaves the previous colour untouched.
                 clickedButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(clrPicker.GetData());

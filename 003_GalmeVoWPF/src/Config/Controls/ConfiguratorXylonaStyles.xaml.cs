@@ -138,7 +138,7 @@ namespace GalmeVo.WPF.Config.Controls
             // result.
             var lclResult   = _dialogService.ShowDialogWithResultAsync(lclDialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
             // Cancel or any non-OK result leaves the button colour unchanged.
-            if (lclResult == DialogResult.Ok)
+            if (lclResult == DialogResult.OK)
             {
                lclColor                                        = lclColorPicker.GetData();
                lclColorButton.Background = lclColor.GetSolidColorBrushFromArgbColor();
@@ -171,7 +171,7 @@ namespace GalmeVo.WPF.Config.Controls
             _ = pmEventArgs;
             var lclResult   = _dialogService.ShowDialogWithResultAsync(lclDialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
             // Only OK applies the picked colour. Any other result keeps the old background.
-            if (lclResult == DialogResult.Ok)
+            if (lclResult == DialogResult.OK)
             {
                lclColor                                        = lclColorPicker.GetData();
                lclColorButton.Background = lclColor.GetSolidColorBrushFromArgbColor();

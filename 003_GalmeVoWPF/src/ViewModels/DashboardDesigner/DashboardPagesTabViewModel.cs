@@ -1477,7 +1477,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             }
             dlg.SetEditLanguageInvisible();
             var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dlg, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, IsOkButtonDefault = false, Height = 250, CanExecuteOkFunc = dlg.CanExecute }).ConfigureAwait(true);
-            if (dialogResponse.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (dialogResponse.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 var newName = dlg.ObjectName;
                 var newAlias = dlg.ObjectText;
@@ -1591,7 +1591,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 
             var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dlg, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, IsOkButtonDefault = true, Height = 250, CanExecuteOkFunc = dlg.CanExecute }).ConfigureAwait(true);
 
-            if (dialogResponse.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (dialogResponse.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 var newPageName = dlg.ObjectName;
                 if (!string.IsNullOrEmpty(newPageName))

@@ -437,7 +437,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
             // The asynchronous dialog is waited on synchronously on the UI thread.
             // ConfigureAwait(true) keeps the continuation on the captured context, so the dialog
             // service must complete without needing this blocked thread, or the call hangs.
-            return _dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() != BelveRio.Infrastructure.DialogResult.Ok ? null : colorPickerDialog.GetData().GetSolidColorBrushFromArgbColor();
+            return _dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() != BelveRio.Infrastructure.DialogResult.OK ? null : colorPickerDialog.GetData().GetSolidColorBrushFromArgbColor();
         }
     }
 }

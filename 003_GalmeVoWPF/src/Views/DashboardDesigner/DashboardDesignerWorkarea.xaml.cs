@@ -400,7 +400,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
                 DialogIcon = DialogIcon.Question
             }).ContinueWith(dialogResult =>
             {
-                if (dialogResult.Result != DialogResult.Ok)
+                if (dialogResult.Result != DialogResult.OK)
                     return;
                 this._dispatcher.Run((Action)(() =>
                 {

@@ -361,7 +361,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         Height = 540,
         CanResize = false,
         CanMaximize = false
-      }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.Ok)
+      }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.OK)
         return;
       // The new colour is stored only as the button background. ResolvedAppearance reads it back
       // from there.

@@ -276,7 +276,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
             {
                 if (StarDimSelected != null && StarElementSelected != null)
                 {
-                    InvokeCloseControl(this, DialogResult.Ok);
+                    InvokeCloseControl(this, DialogResult.OK);
                 }
             }
         }

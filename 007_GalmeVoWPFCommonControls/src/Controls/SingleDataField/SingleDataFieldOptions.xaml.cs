@@ -511,7 +511,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
 
          // Returns null when the dialog is cancelled, and the caller then keeps the current button
          // colour.
-         return result == DialogResult.Ok ? colorPickerDialog.GetData() : null;
+         return result == DialogResult.OK ? colorPickerDialog.GetData() : null;
       }
 
       void ISettingsView<PresTableDef>.SetData(PresTableDef data)

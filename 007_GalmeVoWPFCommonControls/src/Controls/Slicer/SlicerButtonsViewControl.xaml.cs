@@ -1822,7 +1822,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                     await lcSubsetLevelControl.Initialization;
                     var lcDialogResult = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcSubsetLevelControl, Width = 1000, Height = 600, DialogType = DialogType.OkCancel }).ConfigureAwait(true);
 
-                    if (lcDialogResult == DialogResult.Ok && await lcSubsetLevelControl.IsDataOk())
+                    if (lcDialogResult == DialogResult.OK && await lcSubsetLevelControl.IsDataOk())
                     {
                         if (lcExtendedSlicer == null)
                         {
@@ -1882,7 +1882,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                     await lcairSubsetLevelControl.Initialization;
                     var lcairDialogResult = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcairSubsetLevelControl, Width = 1000, Height = 600, DialogType = DialogType.OkCancel }).ConfigureAwait(true);
                     {
-                        if (lcairDialogResult == DialogResult.Ok)
+                        if (lcairDialogResult == DialogResult.OK)
                         {
                             if (await lcairSubsetLevelControl.IsDataOk())
                             {

@@ -534,7 +534,7 @@ public partial class ColorPickerDialog : IDisposable, IClosableControl
         /// </summary>
         private void MyGridOnCellDoubleTapped(object pmSender, GridCellDoubleTappedEventArgs pmE)
         {
-            this.InvokeCloseControl?.Invoke(this, DialogResult.Ok);
+            this.InvokeCloseControl?.Invoke(this, DialogResult.OK);
         }
 
         /// <summary>

@@ -246,7 +246,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 						// selection unchanged.
 						DialogResult result = _dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult();
 
-						if (result == DialogResult.Ok)
+						if (result == DialogResult.OK)
 						{
 							// After a successful delete the metadata is reloaded inside
 							// DeleteSubsetAsync. The selection is cleared before the refill so
@@ -313,7 +313,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 					String msg = retVal.ToString();
 					DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.Ok };
 
-					if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+					if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
 					{ }
 				}
 			}

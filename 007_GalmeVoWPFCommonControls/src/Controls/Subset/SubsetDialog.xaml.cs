@@ -1286,7 +1286,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 acceptLC, cancelLC,
                 800, 600, loadSubset.CanExecute).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (dialogLC == DialogResult.Ok)
+            if (dialogLC == DialogResult.OK)
             {
                 StarSubset selectedSubset = loadSubset.SelectedSubset;
                 if (selectedSubset != null)
@@ -1367,7 +1367,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 CanExecuteOkFunc = saveSubset.CanExecute
             }).ConfigureAwait(true);
 
-            if (dialogLC.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (dialogLC.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 bool save = true;
 

@@ -274,7 +274,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 // CanExecuteOkFunc allows it.
                 var dialogResult = await _DialogService.ShowDialogWithResultAsync(dimSelectDialog, string.Empty, message, noButtonText, 400, 500, dimSelectDialog.CanExecuteOkFunc);
 
-                if (dialogResult == DialogResult.Ok)
+                if (dialogResult == DialogResult.OK)
                 {
                     // The selection is applied only when GetData succeeds. Otherwise an OK result
                     // changes nothing.

@@ -479,7 +479,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 // Cancelling, or confirming with data that is not valid, lets the parent dialog
                 // undo its dimension switch. Only a valid selection changes the dimension.
                 if (await this._DialogService.ShowDialogWithResultAsync(dimSelectDialog, "", okButton, cancelButton, 400, 500,
-                        dimSelectDialog.CanExecuteOkFunc) == DialogResult.Ok)
+                        dimSelectDialog.CanExecuteOkFunc) == DialogResult.OK)
                 {
                     if (dimSelectDialog.GetData())
                     {

@@ -303,7 +303,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             if (r != null && r.Dim.Elements != null && r.Dim.Elements.Count > 0)
             {
                 _selectedDim = r.Dim;
-                InvokeCloseControl?.Invoke(this, DialogResult.Ok);
+                InvokeCloseControl?.Invoke(this, DialogResult.OK);
             }
         }
 

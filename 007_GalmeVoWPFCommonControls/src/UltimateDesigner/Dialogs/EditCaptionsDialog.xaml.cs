@@ -509,7 +509,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs
             // This blocks until the placeholder dialog closes. Only then is the selection read
             // from the dialog, so it reflects what the user chose.
             var result = _dialogService.ShowDialogWithResultAsync(ldp).ConfigureAwait(true).GetAwaiter().GetResult();
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 // The placeholder is read only after OK. Cancel leaves every text box unchanged.
                 string Placeholder = dialog.GetData();

@@ -115,7 +115,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs
         {
             // A double click anywhere on the grid closes with OK and keeps whatever is selected at
             // that moment.
-            InvokeCloseControl?.Invoke(this, DialogResult.Ok);
+            InvokeCloseControl?.Invoke(this, DialogResult.OK);
         }
     }
 

@@ -92,7 +92,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs
         {
             // This raises the event without a null check, so a double click throws if nobody has
             // subscribed to InvokeCloseControl.
-            this.InvokeCloseControl(this, DialogResult.Ok);
+            this.InvokeCloseControl(this, DialogResult.OK);
         }
     }
 

@@ -1021,7 +1021,7 @@ public partial class AppearanceToolbarUltimate
 
         string msg = ResourceExtensions.GetLocalized("ResetAppearance");
         // Confirmation is waited on synchronously on the UI thread before anything is cleared.
-        if (ultimateDesignerMain.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg,DialogType = DialogType.YesNo,Width = 500,CanMaximize = false,CanDownSize = false}).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+        if (ultimateDesignerMain.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg,DialogType = DialogType.YesNo,Width = 500,CanMaximize = false,CanDownSize = false}).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
         {
 
             cbHorizontalAlignment.SelectedItem = null;

@@ -250,7 +250,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 Task<DialogResult> result = _dialogService.ShowDialogWithResultAsync(currentDialogPar);
                 // This blocks the UI thread until the dialog finishes. CheckBoxClick relies on
                 // that to read the chosen colour right after raising Click.
-                if (result.ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                if (result.ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                 {
                     backgroundColor = colorPicker.GetData();
                     // The button is identified by its x:Name, which must match the XAML. Any other

@@ -315,7 +315,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                         IsLocalized = false,
                         DialogType = DialogType.YesNo,
                         DialogIcon = DialogIcon.Question,
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
                         hasErrors = false;
                     }
@@ -400,7 +400,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                                 CanMaximize = false,
                                 CanDownSize = false,
                             }).ConfigureAwait(true).GetAwaiter();
-                            if (result.GetResult() == DialogResult.Ok)
+                            if (result.GetResult() == DialogResult.Yes)
                             {
                                 UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, true, true, false);
                             }
@@ -461,7 +461,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                                 CanMaximize = false,
                                 CanDownSize = false,
                             }).ConfigureAwait(true).GetAwaiter();
-                            if (result.GetResult() == DialogResult.Ok)
+                            if (result.GetResult() == DialogResult.Yes)
                             {
                                 UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, false, true, false);
                             }
@@ -585,7 +585,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                         IsLocalized = false,
                         DialogType = DialogType.YesNo,
                         DialogIcon = DialogIcon.Warning,
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
                         hasErrors = false;
                     }
@@ -849,7 +849,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 CanExecuteOkFunc = dimSelectHelper.CanExecuteOkFunc,
             }).ConfigureAwait(true);
             // Blocks the UI thread until the dialog closes, even though this handler is async.
-            if (result.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (result.GetAwaiter().GetResult() == DialogResult.Yes)
             {
                 Mouse.OverrideCursor = Cursors.Wait;
                 if (dimSelectHelper.GetData())

@@ -194,7 +194,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 Width = 450,
                 Height = 450
 
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 return dialogContent.GetData();
             }
@@ -272,7 +272,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 Height = 700,
                 Validate4OK = fillActionForm.Validate4ok,
 
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 var serverAction = fillActionForm.GetData();
                 // The uniqueness check uses OnVBACode, not the type chosen in the form. An enabled
@@ -316,7 +316,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 Height = nHeight,
                 CanExecuteOkFunc = actionOrderForm.CanExecute
 
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 // The history entry is recorded before the action list is replaced, so undo
                 // captures the old order.
@@ -411,7 +411,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
 
                     // The dialog is Yes_No, but the check compares with OK. The method continues
                     // only when the dialog result equals OK.
-                    if (result != DialogResult.Ok)
+                    if (result != DialogResult.OK)
                         return;
 
                     serverAction = new ServerAction
@@ -447,7 +447,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
 
             }).ConfigureAwait(true);
 
-            if (result1.GetAwaiter().GetResult() != DialogResult.Ok)
+            if (result1.GetAwaiter().GetResult() != DialogResult.OK)
                 return;
 
             // History is recorded only after the user confirms, and before the object's actions
@@ -515,7 +515,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
 
                 }).ConfigureAwait(true);
 
-                if (result1.GetAwaiter().GetResult() != DialogResult.Ok)
+                if (result1.GetAwaiter().GetResult() != DialogResult.OK)
                     return;
 
                 serverAction = new ServerAction

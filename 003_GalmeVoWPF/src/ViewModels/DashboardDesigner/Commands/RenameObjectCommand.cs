@@ -161,7 +161,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     Height = useHeight,
                     Width = 500,
                     CanMaximize = false,
-                }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.Ok)
+                }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.OK)
                 {
                     return;
                 }
@@ -177,7 +177,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 CanResize = false,
                 CanMaximize = false,
             }).ConfigureAwait(true);
-            if (result.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (result.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 // The history entry is created before any change so that the reference updates
                 // below can add their undo details to it.

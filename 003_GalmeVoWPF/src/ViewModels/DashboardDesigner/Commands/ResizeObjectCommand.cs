@@ -78,7 +78,7 @@ public class ResizeObjectCommand : ADesignerModeCommand
                 Width = 1050,
                 Height = 710,
             }).ConfigureAwait(true);
-            if (result.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (result.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 // The history entry is written before the grid is rebuilt so the old definitions
                 // can be restored by undo.
@@ -133,7 +133,7 @@ public class ResizeObjectCommand : ADesignerModeCommand
                 Height = 540,
             }).ConfigureAwait(true);
             // No history entry is written when the dialog was confirmed without changes.
-            if (result.GetAwaiter().GetResult() == DialogResult.Ok && resizeDialog.IsModified())
+            if (result.GetAwaiter().GetResult() == DialogResult.OK && resizeDialog.IsModified())
             {
                 _dashboardDesignerMenuViewModel?.InsertHistory(DashboardHistoryWork.ChangeObject, _selectionManager.SelectedItems);
 

@@ -246,7 +246,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 };
                 // Blocks on the async dialog. ConfigureAwait(true) keeps the continuation on the
                 // UI thread.
-                if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                if (_dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                 {
                     // The index is read after the dialog closes and relies on the selection being
                     // unchanged. The edited object replaces the clone in place.
@@ -274,7 +274,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 DialogIcon = DialogIcon.Question,
                 CanMaximize = false,
                 CanResize = false
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 int TargetPos = CtlDataGrid.SelectedIndex;
                 // Remove databinding to accelerate the task.

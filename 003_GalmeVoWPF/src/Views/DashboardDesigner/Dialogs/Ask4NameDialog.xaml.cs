@@ -635,7 +635,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
       };
       // Blocks until the translation dialog closes. ConfigureAwait(true) keeps the continuation on
       // the UI context.
-      if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+      if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
       {
         var result = box.GetData();
         string s = result.Item1; //to match the language of the list 

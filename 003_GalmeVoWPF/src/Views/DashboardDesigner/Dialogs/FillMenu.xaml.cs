@@ -329,7 +329,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         CanMaximize = false,
                         Width = 500,
                         Height = 400,
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.Ok)
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.OK)
                 {
                     return;
                 }
@@ -797,7 +797,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         CanMaximize = false,
                         Width = 500,
                         Height = 400,
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.Ok)
+                    }).ConfigureAwait(true).GetAwaiter().GetResult() != DialogResult.OK)
             {
                 return;
             }
@@ -868,7 +868,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         Width = 500,
                         Height = 400,
                     }).ConfigureAwait(true);
-            if (ret.GetAwaiter().GetResult() == DialogResult.Ok)
+            if (ret.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 // Same as for pages: the focus lets the later LostFocus store the picked function
                 // name into the model.

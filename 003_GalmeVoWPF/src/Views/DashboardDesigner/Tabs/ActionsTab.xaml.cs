@@ -62,7 +62,7 @@ public partial class ActionsTab : UserControl
                 Height = 200
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 StarObj? starObject = dashboardActionsTabViewModel.StarObj;
 
@@ -123,7 +123,7 @@ public partial class ActionsTab : UserControl
                 Validate4OK = fillAction.Validate4ok,
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 // History is recorded before the replacement so the entry holds the action as it
                 // was.

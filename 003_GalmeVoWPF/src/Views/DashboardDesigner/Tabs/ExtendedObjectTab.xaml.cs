@@ -113,7 +113,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
                 Height = 500,
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 // Only the first value is used by both callers; the second is ignored.
                 return commentEditor.GetData();

@@ -99,7 +99,7 @@ public partial class ExtendedProjectTab : UserControl
             {
                 // ConfigureAwait(false) means code after the await may run off the UI thread.
                 var result = await DialogService!.ShowContentDialogWithResultAsync("ChangeGroupIdMessage".GetLocalized()).ConfigureAwait(false);
-                if (result != DialogResult.Ok)
+                if (result != DialogResult.OK)
                 {
                     // On refusal only a message naming the original group is shown; the combo box
                     // selection is not reset here.

@@ -54,7 +54,7 @@ public partial class ObjectPropertiesTab
             IsOkButtonDefault = true
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-        if (result == DialogResult.Ok)
+        if (result == DialogResult.OK)
         {
             var model = gridValues.GetData();
 
