@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using GalmeVo.WPF.Localization;
 using GalmeVo.WPF.StaticHelpers;
 using SolriNia.WPF.Map;
 using SolriNia.WPF.Result;
@@ -592,16 +591,14 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
         string actualAllPowerId = "", IResultViewControl resultViewControlIn = null, bool indicateChange = true)
     {
         MandatoryHelper.CheckForNull(pmStarElement, nameof(pmStarElement));
-        // The element belongs to the cube of the result it is changed in.
-        var elementCube = rtWcfConnector.StarHelper.GetStarCube((resultViewControlIn ?? GetResultView(actualAllPowerId))?.ActualAllPowerResult);
         // Returns at once when no stored element preset matches a dimension of this cube.
         // HasPreSettings also reloads the preset list used below.
-        if (!HasPreSettings(elementCube))
+        if (!HasPreSettings(pmStarElement.Cube))
         {
             await Task.CompletedTask;
             return;
         }
-        foreach (var dim in elementCube.Dims)
+        foreach (var dim in pmStarElement.Cube.Dims)
         {
             var viewnodeId = GetPreSettingViewnodeId(dim.DimId);
             if (!string.IsNullOrEmpty(viewnodeId))
@@ -610,13 +607,13 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                 // itself, same database and master; any other dimension uses its first AllPower
                 // id, so AllPowerIds must not be empty.
                 var allPowerId = !string.IsNullOrEmpty(actualAllPowerId) &&
-                                 dim.DimId.DatabaseId == elementCube.CubeId.DatabaseCaption &&
-                                 dim.DimId.MasterId == elementCube.CubeId.ID
+                                 dim.DimId.DatabaseId == pmStarElement.Cube.DatabaseId &&
+                                 dim.DimId.MasterId == pmStarElement.Cube.CubeMasterId
                     ? actualAllPowerId
                     : dim.AllPowerIds[0];
                 // The current slicer member is saved before the preset is applied and restored
                 // after the loop body ("set the original slicer preset again").
-                var currentViewnodeId = GetDisplayMemberX(pmStarElement, allPowerId);
+                var currentViewnodeId = PresAppearance.GetDisplayMemberX(pmStarElement, allPowerId);
                 var j = await DataService.GetDataForMetaTaskAsync(null, viewnodeId, "", allPowerId, 0, 0, null,
                     pmStarElement);
                 if (j != null)
@@ -626,21 +623,21 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                     // No members for the preset means this dimension is skipped, which also skips
                     // the restore step below.
                     if (memberArray.Length <= 0) continue;
-                    switch (pmStarElement.Dim)
+                    switch (pmStarElement)
                     {
                         case StarDim starDim:
                         {
                             var value = (object[]) StaticHelpers.PropertyHelper.GetPropValue(memberArray[0], "Value");
                             dynamic dynValue = value[0];
                             dynamic starDimOld =
-                                elementCube.Dims.FirstOrDefault(t => t.DimId.Equals(starDim.DimId));
+                                pmStarElement.Cube.Dims.FirstOrDefault(t => t.DimId.Equals(starDim.DimId));
                             if (starDimOld != null)
                             {
                                 // A preset view node of "0" clears the slicer member instead of
                                 // naming one.
                                 if (viewnodeId.Equals("0"))
                                 {
-                                    starDimOld.ActualElementID = null;
+                                    starDimOld.DisplayMemberXOfSlicer = null;
                                 }
                                 else
                                 {
@@ -648,11 +645,11 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                                     // clear the slicer rather than being stored as a member.
                                     if (string.IsNullOrEmpty(dynValue.Name) || dynValue.Name == "timeline" || dynValue.Name == "senseless")
                                     {
-                                        starDimOld.ActualElementID = null;
+                                        starDimOld.DisplayMemberXOfSlicer = null;
                                     }
                                     else
                                     {
-                                        starDimOld.ActualElementID = dynValue.Name;
+                                        starDimOld.DisplayMemberXOfSlicer = dynValue.Name;
                                     }
                                 }
 
@@ -660,7 +657,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                             }
                             else
                             {
-                                await CtlToolBar.DialogService.ShowInfoDialogAsync("ElementPreSettingMissing".GetLocalized(), "OK", "Notify".GetLocalized());
+                                this.CtlResult.PortalInformation("Notify", "ElementPreSettingMissing");
                             }
                             break;
                         }
@@ -669,29 +666,29 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                             var value = (object[]) StaticHelpers.PropertyHelper.GetPropValue(memberArray[0], "Value");
                             dynamic dynValue = value[0];
                             // Looked up by the element's own DimId among the cube's dimensions.
-                            dynamic starTimeline = elementCube.Dims.FirstOrDefault(t => t.DimId.Equals(pmStarElement.Dim.DimId));
+                            dynamic starTimeline = pmStarElement.Cube.Dims.FirstOrDefault(t => t.DimId.Equals(pmStarElement.DimId));
                             if (starTimeline != null)
                             {
                                 if (viewnodeId.Equals("0"))
                                 {
-                                    starTimeline.ActualElementID = null;
+                                    starTimeline.DisplayMemberXOfSlicer = null;
                                 }
                                 else
                                 {
                                     if (string.IsNullOrEmpty(dynValue.Name) || dynValue.Name == "timeline" || dynValue.Name == "senseless")
                                     {
-                                        starTimeline.ActualElementID = null;
+                                        starTimeline.DisplayMemberXOfSlicer = null;
                                     }
                                     else
                                     {
-                                        starTimeline.ActualElementID = dynValue.Name;
+                                        starTimeline.DisplayMemberXOfSlicer = dynValue.Name;
                                     }
                                 }
                                 changeStarElement = starTimeline;
                             }
                             else
                             {
-                                await CtlToolBar.DialogService.ShowInfoDialogAsync("ElementPreSettingMissing".GetLocalized(), "OK", "Notify".GetLocalized());
+                                this.CtlResult.PortalInformation("Notify", "ElementPreSettingMissing");
                             }
                             break;
                         }
@@ -702,22 +699,22 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                         //in allen synchronisierten ResultViewControlns den gleichen Slicer anzeigen
                         foreach (var cube in pmStarElement.AllPower.Cubes)
                         {
-                            foreach (var resultVC in ResultViewControls)
+                            foreach (var resultVC in Context.ResultViewControls)
                             {
-                                var starElement = rtWcfConnector.StarHelper.GetStarCube(resultVC.ActualAllPowerResult)?.Dims.FirstOrDefault(t => t.DimId.Equals(changeStarElement.DimId));
+                                var starElement = resultVC.StarDataset.Cube.Dims.FirstOrDefault(t => t.DimId.Equals(changeStarElement.DimId));
                                 if (starElement == null) continue;
                                 // In sync-only mode the triggering control itself is skipped; only
                                 // the synchronized ones change.
-                                if (changeOnlySyncSlicerIn && resultVC.Guid == resultViewControlIn?.Guid) continue;
+                                if (changeOnlySyncSlicerIn && resultVC.MingiNo == resultViewControlIn?.MingiNo) continue;
                                 // A control is updated when its cube shares a non-empty SyncJobId
                                 // with the trigger's cube, or when no trigger control is given and
                                 // the cube syncs with the current dataset's AllPower, or when it
                                 // is the trigger control itself.
-                                if (!string.IsNullOrEmpty(cube.SyncJobId) && cube.SyncJobId == resultViewControlIn?.ActualAllPowerResult.StarDataset.Cube.SyncJobId || StarDatasetHelper.SyncWithOtherAllPowers(cube, StarDatasetHelper.ActualStarDataset.AllPower) && resultViewControlIn == null || resultVC.Guid == resultViewControlIn?.Guid)
+                                if (!string.IsNullOrEmpty(cube.SyncJobId) && cube.SyncJobId == resultViewControlIn?.StarDataset.Cube.SyncJobId || StarDatasetHelper.SyncWithOtherAllPowers(cube, StarDatasetHelper.ActualStarDataset.AllPower) && resultViewControlIn == null || resultVC.MingiNo == resultViewControlIn?.MingiNo)
                                 {
                                     // Controls on the same cube as the element get the caller's
                                     // AllPower id; others keep their own.
-                                    var allPowerIdNew = resultVC.ActualAllPowerResult.StarDataset.CubeID.Equals(elementCube.CubeId.ID) && resultVC.ActualAllPowerResult.StarDataset.DatabaseName.Equals(elementCube.CubeId.DatabaseCaption) ? actualAllPowerId : resultVC.ActualAllPowerResult.ActiveAllPowerControlID;
+                                    var allPowerIdNew = resultVC.StarDataset.Cube.CubeMasterId.Equals(pmStarElement.Cube.CubeMasterId) && resultVC.StarDataset.Cube.DatabaseId.Equals(pmStarElement.Cube.DatabaseId) ? actualAllPowerId : resultVC.StarDataset.AllPower.AllPowerId;
                                     switch (starElement)
                                     {
                                         case StarDim starDim:
@@ -728,13 +725,13 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                                                     // changeToScreen returning false leaves the
                                                     // control's slicer member unchanged.
                                                     if (!changeToScreen(resultVC, starDim, null, allPowerIdNew, indicateChange)) break;
-                                                    starDim.ActualElementID = null;
+                                                    starDim.DisplayMemberXOfSlicer = null;
                                                     break;
                                                 }
                                                 case StarTimeline starTimeline:
                                                 {
                                                     if (!changeToScreen(resultVC, starDim, starTimeline, allPowerIdNew, indicateChange)) break;
-                                                    starDim.ActualElementID = starTimeline.ActualElementID;
+                                                    starDim.DisplayMemberXOfSlicer = starTimeline.DisplayMemberXOfSlicer;
                                                     break;
                                                 }
                                             }
@@ -746,13 +743,13 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                                                 case StarDim oDim:
                                                 {
                                                     if (!changeToScreen(resultVC, oDim, starTimeline, allPowerIdNew, indicateChange)) break;
-                                                    starTimeline.ActualElementID = null;
+                                                    starTimeline.DisplayMemberXOfSlicer = null;
                                                     break;
                                                 }
                                                 case StarTimeline _:
                                                 {
                                                     if (!changeToScreen(resultVC, null, starTimeline, allPowerIdNew, indicateChange)) break;
-                                                    starTimeline.ActualElementID = null;
+                                                    starTimeline.DisplayMemberXOfSlicer = null;
                                                     break;
                                                 }
                                             }
@@ -766,7 +763,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                 }
 
                 //wieder die ursprüngliche Slicervorgabe setzen
-                var dimOld = elementCube.Dims.FirstOrDefault(t => t.DimId.Equals(dim.DimId));
+                var dimOld = pmStarElement.Cube.Dims.FirstOrDefault(t => t.DimId.Equals(dim.DimId));
                 if (dimOld != null)
                 {
                     // Timeline dimensions restore through the cube's TimelineDim, not the matched
@@ -776,17 +773,17 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                         case DimType.NormalDim:
                         case DimType.Entity:
                         case DimType.Predict:
-                            dimOld.ActualElementID = currentViewnodeId;
+                            dimOld.DisplayMemberXOfSlicer = currentViewnodeId;
                             break;
                         case DimType.Timeline:
-                            elementCube.TimelineDim.ActualElementID = currentViewnodeId;
+                            pmStarElement.Cube.TimelineDim.DisplayMemberXOfSlicer = currentViewnodeId;
                             break;
                     }
                 }
             }
             else
             {
-                var currentViewnodeId = GetDisplayMemberX(pmStarElement, actualAllPowerId);
+                var currentViewnodeId = PresAppearance.GetDisplayMemberX(pmStarElement, actualAllPowerId);
                 if (string.IsNullOrEmpty(currentViewnodeId))
                 {
                     // With no current member, the notice appears only when the first timeline
@@ -796,7 +793,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                             t.DimType == DimType.Timeline))
                         .RelatedViewNodeIdKeyFigure.Equals("0"))
                     {
-                        await CtlToolBar.DialogService.ShowInfoDialogAsync("ElementsHavePresetting".GetLocalized(), "OK", "Notify".GetLocalized());
+                        MessageBoxHelper.AtlasInformation("Notify", "ElementsHavePresetting");
                     }
                 }
             }

@@ -190,8 +190,8 @@ namespace SolriNia.WPF.Graphic
           lcWhatShouldMove.Element = lcSourceElement;
         }
 
-        var lcSlicerDimId = pmSlicerElement.Dim.DimId;
-        var lcDestStarDimId = pmDestElement.Dim.DimId;
+        var lcSlicerDimId = pmSlicerElement.TempSmallDimID;
+        var lcDestStarDimId = pmDestElement.TempSmallDimID;
 
         StarSourcePosSpec.QuickInitStarSourcePosSpecStatus TempInitStarSourcePosSpecStatus = (pmIsCol) ? StarSourcePosSpec.QuickInitStarSourcePosSpecStatus.SlicerElementOnCol : StarSourcePosSpec.QuickInitStarSourcePosSpecStatus.SlicerElementOnRow;
 
@@ -592,7 +592,7 @@ namespace SolriNia.WPF.Graphic
       // ColumnIndex must lie within Cols; callers only reach this with ColumnIndex >= 0.
       StarElement lcDestElement = rtAllPowerResult.StarDataset.Cols[lcColIndex].Element;
 
-      var lcDestStarDimId = lcDestElement.Dim.DimId;
+      var lcDestStarDimId = lcDestElement.TempSmallDimID;
       var lcSourceElement = rtAllPowerResult.TempDataSource.Element;
 
       StarSourcePosSpec.QuickInitStarSourcePosSpecStatus TempInitStarSourcePosSpecStatus = StarSourcePosSpec.QuickInitStarSourcePosSpecStatus.Clicked;
@@ -620,21 +620,24 @@ namespace SolriNia.WPF.Graphic
       // entry or this throws.
       rtAllPowerResult.StarDataset.RowDimIDs[0] = lcDestStarDimId;
 
-      GraphicObj.GraphBaseObj.GraphDef = rtGraphDef;
+      GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
 
       //'---------------------> die History-Datei für Rückwärtsnavigation <-----------------------------------------
       if (AllowDrillDown)
       {
         // History is appended only when AllowDrillDown is true, but because that getter clears
         // BlockedAllowDrilldown, this read also consumes a pending block.
-        StarNavigationUtilities.AddHistory(GraphicObj.StarObj, pmDrillType);
+        GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Add(GraphicObj.LanravanObj.GraphBaseObj.DataSource);
+        // HistoryDataSources and HistoryAllPowerResults are appended together so that the same
+        // index refers to the same navigation step in both lists.
+        GraphicObj.LanravanObj.GraphBaseObj.HistoryAllPowerResults.Add(GraphicObj.LanravanObj.GraphBaseObj.AllPowerData);
       }
 
-      // ActualHistoryIndex is set to the history count whether or not an entry was added, so after three
+      // CurHistoryPos is set to the list count whether or not an entry was added, so after three
       // recorded steps it is 3, pointing one past the last entry.
-      GraphicObj.StarObj.Histories.ActualHistoryIndex = GraphicObj.StarObj.Histories.Count;
+      GraphicObj.LanravanObj.GraphBaseObj.CurHistoryPos = GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Count;
 
-      var lcHistPos = GraphicObj.StarObj.Histories.ActualHistoryIndex;
+      var lcHistPos = GraphicObj.LanravanObj.GraphBaseObj.CurHistoryPos;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
@@ -642,7 +645,7 @@ namespace SolriNia.WPF.Graphic
         // down once the query subsets are set, so with 3 entries the result carries HistLen 2 and
         // HistMax 3.
         rtAllPowerResult.TempDataSource.HistLen = lcHistPos;
-        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.StarObj.Histories.Count;
+        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Count;
 
       }
       else
@@ -662,7 +665,7 @@ namespace SolriNia.WPF.Graphic
 
       // The graph object stores a clone, so later edits to rtAllPowerResult in this method
       // (HistLen, query subsets) do not reach the stored copy.
-      GraphicObj.AllPowerData = rtAllPowerResult.Clone();
+      GraphicObj.LanravanObj.GraphBaseObj.AllPowerData = rtAllPowerResult.Clone();
       SetContextMenuElements(lcColIndex, false);
 
       if (pmRowColumnIndex.ColumnIndex >= 0)
@@ -677,11 +680,11 @@ namespace SolriNia.WPF.Graphic
         {
           rtStarDimSubsetForDrillDownCol = new StarDimSubset { DimId = rtGraphDef.MoveColInOnIndex };
 
-          rtStarDimSubsetForDrillDownCol.SubsetElements = new List<StarSubsetElement>();
+          rtStarDimSubsetForDrillDownCol.Elements = new List<string>();
           foreach (var lcCol in rtAllPowerResult.StarDataset.ColElements)
           {
             {
-              rtStarDimSubsetForDrillDownCol.SubsetElements.Add(new StarSubsetElement { DimId = rtStarDimSubsetForDrillDownCol.DimId, Element = lcCol, ElementId = lcCol.ID, SubsetElementSpec = EStarSubsetElementSpec.Itself });
+              rtStarDimSubsetForDrillDownCol.Elements.Add(lcCol.ID);
             }
           }
         }
@@ -700,14 +703,14 @@ namespace SolriNia.WPF.Graphic
         {
           rtStarDimSubsetForDrillDownRow = new StarDimSubset { DimId = rtGraphDef.MoveRowInOnIndex };
 
-          rtStarDimSubsetForDrillDownRow.SubsetElements = new List<StarSubsetElement>();
+          rtStarDimSubsetForDrillDownRow.Elements = new List<string>();
           foreach (var lcRow in rtAllPowerResult.StarDataset.RowElements)
           {
             // Rows with an empty caption are left out of the row subset; column elements below are
             // all added without such a filter.
             if (lcRow.Caption != "")
             {
-              rtStarDimSubsetForDrillDownRow.SubsetElements.Add(new StarSubsetElement { DimId = rtStarDimSubsetForDrillDownRow.DimId, Element = lcRow, ElementId = lcRow.ID, SubsetElementSpec = EStarSubsetElementSpec.Itself });
+              rtStarDimSubsetForDrillDownRow.Elements.Add(lcRow.ID);
             }
           }
         }
@@ -738,7 +741,7 @@ namespace SolriNia.WPF.Graphic
         }
       }
 
-      GraphicObj.GraphBaseObj.GraphDef = rtGraphDef;
+      GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
@@ -836,7 +839,7 @@ namespace SolriNia.WPF.Graphic
       // that guard with RowIndex >= 0, except MoveSlicerElementToAxis, which forces 0.
       StarElement lcDestElement = rtAllPowerResult.StarDataset.Rows[lcRowIndex].Element;
 
-      var lcDestStarDimId = lcDestElement.Dim.DimId;
+      var lcDestStarDimId = lcDestElement.TempSmallDimID;
       var lcSourceElement = rtAllPowerResult.TempDataSource.Element;
 
       StarSourcePosSpec.QuickInitStarSourcePosSpecStatus TempInitStarSourcePosSpecStatus = StarSourcePosSpec.QuickInitStarSourcePosSpecStatus.Clicked;
@@ -863,23 +866,24 @@ namespace SolriNia.WPF.Graphic
       // RowDimIDs must be non-empty in the new result; its first entry is forced to the clicked
       // row element's dimension.
       rtAllPowerResult.StarDataset.RowDimIDs[0] = lcDestStarDimId;
-      GraphicObj.GraphBaseObj.GraphDef = rtGraphDef;
+      GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
 
       // die History-Datei für Rückwärtsnavigation
 
       if (AllowDrillDown)
       {
-        StarNavigationUtilities.AddHistory(GraphicObj.StarObj, pmDrillType);
-              }
+        GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Add(GraphicObj.LanravanObj.GraphBaseObj.DataSource);
+        GraphicObj.LanravanObj.GraphBaseObj.HistoryAllPowerResults.Add(GraphicObj.LanravanObj.GraphBaseObj.AllPowerData);
+      }
 
-      GraphicObj.StarObj.Histories.ActualHistoryIndex = GraphicObj.StarObj.Histories.Count;
+      GraphicObj.LanravanObj.GraphBaseObj.CurHistoryPos = GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Count;
 
-      var lcHistPos = GraphicObj.StarObj.Histories.ActualHistoryIndex;
+      var lcHistPos = GraphicObj.LanravanObj.GraphBaseObj.CurHistoryPos;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
         rtAllPowerResult.TempDataSource.HistLen = lcHistPos;
-        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.StarObj.Histories.Count;
+        rtAllPowerResult.TempDataSource.HistMax = GraphicObj.LanravanObj.GraphBaseObj.HistoryDataSources.Count;
 
       }
       else
@@ -903,7 +907,7 @@ namespace SolriNia.WPF.Graphic
 
       // Cloned before the row/column subset and HistLen adjustments below, so those adjustments
       // affect only the live result.
-      GraphicObj.AllPowerData = rtAllPowerResult.Clone();
+      GraphicObj.LanravanObj.GraphBaseObj.AllPowerData = rtAllPowerResult.Clone();
       SetContextMenuElements(lcRowIndex);
 
 
@@ -919,12 +923,12 @@ namespace SolriNia.WPF.Graphic
         {
           rtStarDimSubsetForDrillDownRow = new StarDimSubset { DimId = rtGraphDef.MoveRowInOnIndex };
 
-          rtStarDimSubsetForDrillDownRow.SubsetElements = new List<StarSubsetElement>();
+          rtStarDimSubsetForDrillDownRow.Elements = new List<string>();
           foreach (var lcRow in rtAllPowerResult.StarDataset.RowElements)
           {
             if (lcRow.Caption != "")
             {
-              rtStarDimSubsetForDrillDownRow.SubsetElements.Add(new StarSubsetElement { DimId = rtStarDimSubsetForDrillDownRow.DimId, Element = lcRow, ElementId = lcRow.ID, SubsetElementSpec = EStarSubsetElementSpec.Itself });
+              rtStarDimSubsetForDrillDownRow.Elements.Add(lcRow.ID);
             }
           }
         }
@@ -945,11 +949,11 @@ namespace SolriNia.WPF.Graphic
         {
           rtStarDimSubsetForDrillDownCol = new StarDimSubset { DimId = rtGraphDef.MoveColInOnIndex };
 
-          rtStarDimSubsetForDrillDownCol.SubsetElements = new List<StarSubsetElement>();
+          rtStarDimSubsetForDrillDownCol.Elements = new List<string>();
           foreach (var lcCol in rtAllPowerResult.StarDataset.ColElements)
           {
             {
-              rtStarDimSubsetForDrillDownCol.SubsetElements.Add(new StarSubsetElement { DimId = rtStarDimSubsetForDrillDownCol.DimId, Element = lcCol, ElementId = lcCol.ID, SubsetElementSpec = EStarSubsetElementSpec.Itself });
+              rtStarDimSubsetForDrillDownCol.Elements.Add(lcCol.ID);
             }
           }
         }
@@ -980,7 +984,7 @@ namespace SolriNia.WPF.Graphic
         }
       }
 
-      GraphicObj.GraphBaseObj.GraphDef = rtGraphDef;
+      GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
 
       if (rtAllPowerResult.TempDataSource != null)
       {
@@ -1039,7 +1043,7 @@ namespace SolriNia.WPF.Graphic
               &&
               (ChartType == EChartType.eScatter || ChartType == EChartType.eScatterJoin || ChartType == EChartType.eScatterJoinStraight))
           {
-            rtStarDimSubsetForDrillDownCol.SubsetElements = rtQueryHelper.StarDimSubsetForCol.SubsetElements;
+            rtStarDimSubsetForDrillDownCol.Elements = rtQueryHelper.StarDimSubsetForCol.Elements;
           }
         }
 

@@ -205,7 +205,7 @@ namespace SolriNia.WPF.Table
                 string message = EnumHelper.GetLocalizedText("MsgNoTableDefDataReadError");
                 string caption = EnumHelper.GetLocalizedText("ErrorTitle");
 
-                await rtDialogService.ShowMessageAsync(message, caption, DialogIcon.Warning);
+                await rtDialogService.ShowMessageAsync(message, caption, DialogIcon.warning);
                 initResult = message + Environment.NewLine + caption;
             }
 
