@@ -659,7 +659,8 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public async Task CallAdhocAnalysis(Object actionInTarget, string resourcecaption, bool onlyobjectIn, bool recalc, int showPublicThemesIn = 1, bool showSaveButton = true)
         {
             var navService = PresentationInstances.Container.Resolve<INavigationService>();
-            bool showPublicThemes = showPublicThemesIn == (int)GraphicalDashboardContainer.EAdhocColorPalettePanel.Global;
+            // The showPublicThemesIn argument is ignored; public themes are always shown.
+            bool showPublicThemes = true;
             HistoryPresNavigator.BackupForNavToAdhocAndBack = new List<HistoryElement>(HistoryPresNavigator.HistoryElements);
             // With a target view, the adhoc page is also marked as started from the dashboard
             // designer and may switch to designer mode; without one, only the runtime flag is set.
