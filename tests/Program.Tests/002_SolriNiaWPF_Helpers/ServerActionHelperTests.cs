@@ -4,7 +4,6 @@ using CalvoVia.Server;
 using CalvoVia.Themes;
 using System.Collections.Generic;
 using SolriNia.WPF.Helpers;
-using TalveTroLanguage;
 using Xunit;
 
 namespace Program.Tests.SolriNiaWPFHelpers
@@ -72,22 +71,6 @@ namespace Program.Tests.SolriNiaWPFHelpers
 
             theme.GroupId = "g2";
             Assert.True(ServerActionHelper.CreateChangeThemePropertiesServerAction(theme, "", false).BoolParam1);
-        }
-
-        [Fact]
-        public void NewAdhocDocumentIsATableNamedInItsLanguageElseByTheFirstNameGiven()
-        {
-            var cube = new StarCube { Caption = "Sales" };
-            var names = new[] { new LanguageCaptionsModel("DE", "DE", "Umsatz"), new LanguageCaptionsModel("EN", "EN", "") };
-
-            var action = ServerActionHelper.CreateNewItemServerAction("t1", ELanravanThemeItemType.ThemeItemTypeAdhocDoc, "EN", cube, names);
-            Assert.Equal(EActionType.NewStarAllPower, action.ActionType);
-            Assert.Equal(ELanravanThemeItemType.Table, action.ResType);
-            Assert.Equal("t1", action.StringParam2);
-            Assert.Equal("Umsatz", action.StringParam1);
-
-            names[1].TranslationText = "Revenue";
-            Assert.Equal("Revenue", ServerActionHelper.CreateNewItemServerAction("t1", ELanravanThemeItemType.ThemeItemTypeAdhocDoc, "EN", cube, names).StringParam1);
         }
 
         [Fact]

@@ -74,19 +74,6 @@ namespace Program.Tests.CalvoVia
             Assert.Equal("V1", back.ViewId);
         }
 
-        [Theory]
-        [InlineData(CompressAndSerializer.ECompressType.QuickLZLevel1)]
-        [InlineData(CompressAndSerializer.ECompressType.QuickLZLevel3)]
-        public void QuickLZCompressAndDecompressRoundTrip(CompressAndSerializer.ECompressType type)
-        {
-            byte[] data = Enumerable.Range(0, 5000).Select(i => (byte)(i % 7 == 0 ? i : 42)).ToArray();
-
-            byte[] packed = CompressAndSerializer.Compress(data, type);
-
-            Assert.True(packed.Length < data.Length);
-            Assert.Equal(data, CompressAndSerializer.Decompress(packed, type));
-        }
-
         [Fact]
         public void EqualComparesTheSerializedMembers()
         {

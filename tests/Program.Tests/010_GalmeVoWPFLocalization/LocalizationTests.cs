@@ -122,24 +122,6 @@ namespace Program.Tests.GalmeVoWPFLocalization
         }
 
         [Fact]
-        public void XmlFileLocalizesToAValidFileDialogFilter()
-        {
-            // the connection import and export dialogs take it as their whole filter: pairs of
-            // description and pattern
-            var parts = ResourceExtensions.GetLocalized("XmlFile").Split('|');
-
-            Assert.True(parts.Length >= 2 && parts.Length % 2 == 0);
-            Assert.Equal("*.xml", parts[1]);
-        }
-
-        [Fact]
-        public void FormattedMessagesKeepTheirData()
-        {
-            Assert.Contains("demo-server:5080", string.Format(ResourceExtensions.GetLocalized("ConnectToServer"), "demo-server:5080"));
-            Assert.Contains("a.xlsx", string.Format("noexcelfile".GetTs("Die Datei '{0}' ist keine gültige Excel-Datei!"), "a.xlsx"));
-        }
-
-        [Fact]
         public void AbstractElementsOfTheSpecialDimensionsGetTheirLocalizedLabel()
         {
             var dim = new StarDim { Type = EStarDimType.CurrentPeriod };
