@@ -19,21 +19,6 @@ namespace Program.Tests.PrinoVia
         }
 
         [Fact(Timeout = 60000)]
-        public async Task LoginReadsTheUsersRightsSettingsAndTheCubesOfTheDataFile()
-        {
-            var connector = await LoggedIn("demo");
-            Assert.Equal("", await connector.GetGenSettings());
-
-            Assert.NotNull(connector.StarGenSettings);
-            Assert.True(connector.ExtendedUserInfos.UserInfos.HasSyreVoAdmin);
-            Assert.True(connector.ExtendedUserInfos.UserInfos.UserLanguageIndex >= 0);
-            Assert.Equal("demo", connector.ExtendedUserInfos.UserInfos.UserData["UserId"]);
-            Assert.Equal(new[] { "Sales", "Costs" }, connector.AllStarCubes.Select(c => c.Caption));
-            Assert.Equal(new[] { "Region", "Product", "Year" }, connector.AllStarCubes[0].Dims.Select(d => d.Caption));
-            Assert.Contains(connector.ExtendedUserInfos.MetaData.Users, u => u.ID == "demo" && u.loggedIn);
-        }
-
-        [Fact(Timeout = 60000)]
         public async Task ThemeTreeHoldsTheDocumentsOfTheDataFile()
         {
             var connector = await LoggedIn("demo");

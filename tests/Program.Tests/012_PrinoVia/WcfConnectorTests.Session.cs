@@ -17,9 +17,17 @@ namespace Program.Tests.PrinoVia
             Assert.Equal("Demo", connector.DatabaseName);
             Assert.Equal("demo", connector.User);
 
-            var infos = await connector.GetExtendedUserInfosAsync(2);
+            Assert.Equal("", await connector.GetExtendedUserInfos(null, 2));
+            Assert.Equal("", await connector.GetGenSettings());
+            var infos = connector.ExtendedUserInfos;
             Assert.Equal(2, infos.UserInfos.UserLanguageIndex);
             Assert.Equal(new[] { "Users", "Admins" }, infos.UserInfos.UserGroups);
+            Assert.True(infos.UserInfos.HasSyreVoAdmin);
+            Assert.Equal("demo", infos.UserInfos.UserData["UserId"]);
+            Assert.Contains(infos.MetaData.Users, u => u.ID == "demo" && u.loggedIn);
+            Assert.NotNull(connector.StarGenSettings);
+            Assert.Equal(new[] { "Sales", "Costs" }, connector.AllStarCubes.Select(c => c.Caption));
+            Assert.Equal(new[] { "Region", "Product", "Year" }, connector.AllStarCubes[0].Dims.Select(d => d.Caption));
 
             Assert.True(await connector.CloseSessionAsync());
             Assert.False(connector.IsValidSession());
