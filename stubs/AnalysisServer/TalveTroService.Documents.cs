@@ -574,6 +574,7 @@ namespace AnalysisServer
             {
                 Title = opened.Now.Name,
                 DocumentName = opened.Now.Name,
+                ActualResourceCaption = (opened.Now.Id ?? opened.Now.Cube) + "|" + opened.Now.Name,
                 DatabaseName = database,
                 CubeID = opened.Cube.Name,
                 CubeName = opened.Cube.Name,

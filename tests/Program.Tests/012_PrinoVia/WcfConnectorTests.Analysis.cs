@@ -1,0 +1,24 @@
+using CalvoVia.AllPower;
+using Xunit;
+using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
+
+namespace Program.Tests.PrinoVia
+{
+    /// <summary>
+    /// Analysing a document of the stand-in through the program's own server actions: recalculation,
+    /// swapped axes, named subsets, comment cubes and the data options.
+    /// </summary>
+    public partial class WcfConnectorTests
+    {
+        [Fact(Timeout = 60000)]
+        public async Task RecalculatedResultNamesItsResourceForTheTableToRedraw()
+        {
+            var connector = await LoggedIn();
+            var result = await OpenSalesByRegion(connector);
+
+            var next = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateRecalcServerAction(result, RecalcStarAllPower.ERecalcStarAllPower.Recalc));
+
+            Assert.Equal("D1|Sales by region", next.StarDataset.ActualResourceCaption);
+        }
+    }
+}
