@@ -312,7 +312,7 @@ namespace AnalysisServer
         /// <summary>
         /// Takes the rows, columns and slicers of the data source the program sent; a drill of a row or
         /// column element shows its children (with it first for a drill "with father"), a drill up the
-        /// level of its parent.
+        /// level of its parent; swapping the axes (ePivotRecalc, ChangeSlicerListPivotViews) swaps rows and columns.
         /// </summary>
         private void Apply(OpenDocument opened, StarDataSource source, RecalcStarAllPower.ERecalcStarAllPower recalcType, bool isCols)
         {
@@ -329,6 +329,10 @@ namespace AnalysisServer
             foreach (var slicer in source.Slicers ?? new StarElement[0])
             {
                 SetSlicer(opened, slicer);
+            }
+            if (recalcType == RecalcStarAllPower.ERecalcStarAllPower.ePivotRecalc || recalcType == RecalcStarAllPower.ERecalcStarAllPower.ChangeSlicerListPivotViews)
+            {
+                (opened.Now.Rows, opened.Now.Columns) = (opened.Now.Columns, opened.Now.Rows);
             }
         }
 

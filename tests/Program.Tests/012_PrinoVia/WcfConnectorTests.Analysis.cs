@@ -20,5 +20,18 @@ namespace Program.Tests.PrinoVia
 
             Assert.Equal("D1|Sales by region", next.StarDataset.ActualResourceCaption);
         }
+
+        [Fact(Timeout = 60000)]
+        public async Task SwappingAxesSwapsRowsAndColumns()
+        {
+            var connector = await LoggedIn();
+            var result = await OpenSalesByRegion(connector);
+
+            var swapped = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreatePivotRecalcServerAction(result));
+
+            Assert.Equal(new[] { "2024", "2025" }, swapped.StarDataset.Rows.Select(r => r.Caption));
+            Assert.Equal(new[] { "North", "South" }, swapped.StarDataset.Cols.Select(c => c.Caption));
+            Assert.Equal(390, Cell(swapped, 1, 0));
+        }
     }
 }
