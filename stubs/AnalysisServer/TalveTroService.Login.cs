@@ -117,8 +117,8 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The database, its cubes and dimensions (elements come on request), the named subsets,
-        /// the users (logged in: with a session now) and the groups.
+        /// The database, its cubes and dimensions (elements come on request), the named subsets
+        /// (their elements in Elements and SubsetElements), the users (logged in: with a session now) and the groups.
         /// </summary>
         private MetaData MetaDataOfDatabase()
         {
@@ -134,6 +134,7 @@ namespace AnalysisServer
             foreach (var subset in data.Subsets)
             {
                 var dimension = data.Dimension(subset.Dimension);
+                var elements = subset.Elements.Select(e => new StarElement { ID = data.ElementIdOf(dimension, e), Caption = e }).ToList();
                 subsets.Add(new StarSubset
                 {
                     SubsetID = subset.Id,
@@ -142,7 +143,8 @@ namespace AnalysisServer
                     GroupID = subset.Group,
                     DimId = data.DimIdOf(dimension, database),
                     Type = dimension.Type,
-                    Elements = subset.Elements.Select(e => new StarElement { ID = data.ElementIdOf(dimension, e), Caption = e }).ToList()
+                    Elements = elements,
+                    SubsetElements = elements.Select(e => new StarSubsetElement { ElementId = e.ID, DimId = data.DimIdOf(dimension, database), Element = e, SubsetElementSpec = EStarSubsetElementSpec.Self }).ToList()
                 });
             }
             var groups = data.UserGroups.Select(g => new UserGroup { ID = g.Id, Caption = g.Name }).ToList();

@@ -33,5 +33,23 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(new[] { "North", "South" }, swapped.StarDataset.Cols.Select(c => c.Caption));
             Assert.Equal(390, Cell(swapped, 1, 0));
         }
+
+        /// <summary>
+        /// As the chart's saved subset dialog does: the named subset's elements replace the row subset's.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task ChosenNamedSubsetIsTheRowAxis()
+        {
+            var connector = await LoggedIn("demo");
+            var result = await OpenSalesByRegion(connector);
+            var named = connector.ExtendedUserInfos.MetaData.Subsets.Single(s => s.Caption == "Northern cities");
+            var rows = result.TempDataSource.RowSubsets;
+            rows.Subsets[0].SubsetElements.Clear();
+            rows.Subsets[0].SubsetElements.AddRange(named.SubsetElements);
+
+            var chosen = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null, rows, result));
+
+            Assert.Equal(new[] { "Hamburg", "Berlin" }, chosen.StarDataset.Rows.Select(r => r.Caption));
+        }
     }
 }
