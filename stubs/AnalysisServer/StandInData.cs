@@ -227,6 +227,11 @@ namespace AnalysisServer
         public string Name { get; set; }
 
         /// <summary>
+        /// The cube's type (Data by default); the comment options offer UserWriteableCube cubes (a chart's: Snapshot).
+        /// </summary>
+        public EStarCubeType Type { get; set; }
+
+        /// <summary>
         /// The names of the cube's dimensions, in order.
         /// </summary>
         public List<string> Dimensions { get; set; } = new List<string>();

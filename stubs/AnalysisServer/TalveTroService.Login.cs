@@ -117,7 +117,7 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The database, its cubes and dimensions (elements come on request), the named subsets
+        /// The database, its cubes with their types and dimensions (elements come on request), the named subsets
         /// (their elements in Elements and SubsetElements), the users (logged in: with a session now) and the groups.
         /// </summary>
         private MetaData MetaDataOfDatabase()
@@ -126,6 +126,7 @@ namespace AnalysisServer
             cubes.AddRange(data.Cubes.Select(c => new StarCube
             {
                 Caption = c.Name,
+                Type = c.Type,
                 CubeId = new CubeId { ID = c.Name, DatabaseCaption = database },
                 DimIds = c.Dimensions.Select(d => data.DimIdOf(data.Dimension(d), database)).ToList()
             }));

@@ -1,4 +1,5 @@
 using CalvoVia.AllPower;
+using CalvoVia.MetaInfos;
 using Xunit;
 using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
 
@@ -50,6 +51,17 @@ namespace Program.Tests.PrinoVia
             var chosen = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null, rows, result));
 
             Assert.Equal(new[] { "Hamburg", "Berlin" }, chosen.StarDataset.Rows.Select(r => r.Caption));
+        }
+
+        /// <summary>
+        /// The table's comment options offer the cubes of type UserWriteableCube.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task CommentCubesAreTheUserWriteableCubes()
+        {
+            var connector = await LoggedIn("demo");
+
+            Assert.Equal(new[] { "Costs" }, connector.AllStarCubes.Where(c => c.Type == EStarCubeType.UserWriteableCube).Select(c => c.Caption));
         }
     }
 }
