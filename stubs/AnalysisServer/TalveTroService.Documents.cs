@@ -50,6 +50,13 @@ namespace AnalysisServer
             public PresGraphDef GraphDef;
             public PresMapDef MapDef;
             public PresTachoDef TachoDef;
+
+            /// <summary>
+            /// The row and column elements the last result showed, in its order (the data options hide and
+            /// sort them); the program's row and column indexes count in these.
+            /// </summary>
+            public List<string> ShownRows;
+            public List<string> ShownCols;
         }
 
         /// <summary>
@@ -506,7 +513,7 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The elements of a result cell: its row and column element and the slicers.
+        /// The elements of a result cell: its row and column element (as the last result showed them) and the slicers.
         /// </summary>
         private static Dictionary<string, string> CellAt(OpenDocument opened, int row, int col)
         {
@@ -517,20 +524,22 @@ namespace AnalysisServer
             }
             var rows = opened.Now.Rows.FirstOrDefault();
             var cols = opened.Now.Columns.FirstOrDefault();
-            if (rows != null && row >= 0 && row < rows.Elements.Count)
+            var rowElements = opened.ShownRows ?? rows?.Elements;
+            var colElements = opened.ShownCols ?? cols?.Elements;
+            if (rows != null && row >= 0 && row < rowElements.Count)
             {
-                at[rows.Dimension] = rows.Elements[row];
+                at[rows.Dimension] = rowElements[row];
             }
-            if (cols != null && col >= 0 && col < cols.Elements.Count)
+            if (cols != null && col >= 0 && col < colElements.Count)
             {
-                at[cols.Dimension] = cols.Elements[col];
+                at[cols.Dimension] = colElements[col];
             }
             return at;
         }
 
         private void WriteCell(OpenDocument opened, int row, int col, double value)
         {
-            WriteValue(opened.Cube, CellAt(opened, row, col), value);
+            WriteValue(opened.Cube, CellAt(opened, row, col), value / ShownFactor(opened));
         }
 
         private string CommentKey(OpenDocument opened, int row, int col)
@@ -540,8 +549,8 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The result of an open document: its rows and columns with their cells, the slicers, the
-        /// comments, the data source and the definition of its kind.
+        /// The result of an open document: its rows and columns with their cells (as the data options
+        /// show them), the slicers, the comments, the data source and the definition of its kind.
         /// </summary>
         private AllPowerResult Build(OpenDocument opened)
         {
@@ -550,6 +559,7 @@ namespace AnalysisServer
             var rowDimension = data.Dimension(rows.Dimension ?? "") ?? new DataDimension();
             var colDimension = data.Dimension(cols.Dimension ?? "") ?? new DataDimension();
             var slicers = opened.Now.Slicers.Where(s => s.Elements.Count > 0).ToList();
+            ShowByDataOptions(opened);
             ColRowDefinition Header(DataDimension dimension, string name)
             {
                 var element = ToStarElement(dimension, name);
@@ -582,28 +592,28 @@ namespace AnalysisServer
                 DatabaseName = database,
                 CubeID = opened.Cube.Name,
                 CubeName = opened.Cube.Name,
-                NumberRows = rows.Elements.Count,
-                NumberCols = cols.Elements.Count,
+                NumberRows = opened.ShownRows.Count,
+                NumberCols = opened.ShownCols.Count,
                 NumberComparisons = 1,
                 NumberSlicers = slicers.Count,
-                ScaleFactor = 1,
+                ScaleFactor = ScaleFactor(opened),
                 LastCalculationTime = DateTime.Now,
                 RowDimIDs = new[] { DimIdOf(rowDimension.Name) },
                 ColDimIDs = new[] { DimIdOf(colDimension.Name) },
                 SlicerDimIds = slicers.Select(s => DimIdOf(s.Dimension)).ToArray(),
                 Slicers = slicers.Select(s => ToStarElement(data.Dimension(s.Dimension), s.Elements[0])).ToArray(),
-                Rows = rows.Elements.Select(e => Header(rowDimension, e)).ToArray(),
-                Cols = cols.Elements.Select(e => Header(colDimension, e)).ToArray(),
+                Rows = opened.ShownRows.Select(e => Header(rowDimension, e)).ToArray(),
+                Cols = opened.ShownCols.Select(e => Header(colDimension, e)).ToArray(),
                 DataRows = new StarDataRows(),
                 CommentText = new List<LanravanDataText>()
             };
             dataset.SlicerElementsIds = dataset.Slicers.Select(s => s.ID).ToArray();
-            for (var r = 0; r < rows.Elements.Count; r++)
+            for (var r = 0; r < opened.ShownRows.Count; r++)
             {
                 var dataRow = new StarDataRow(r);
-                for (var c = 0; c < cols.Elements.Count; c++)
+                for (var c = 0; c < opened.ShownCols.Count; c++)
                 {
-                    dataRow.StarDataCols.Add(new StarDataCol { Col = c, Val = CellValue(opened.Cube, CellAt(opened, r, c)) });
+                    dataRow.StarDataCols.Add(new StarDataCol { Col = c, Val = CellValue(opened.Cube, CellAt(opened, r, c)) * ShownFactor(opened) });
                     if (comments.TryGetValue(CommentKey(opened, r, c), out var text))
                     {
                         dataset.CommentText.Add(new LanravanDataText { Row = r, Col = c, Text = text });

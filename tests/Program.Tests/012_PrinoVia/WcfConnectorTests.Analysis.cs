@@ -63,5 +63,31 @@ namespace Program.Tests.PrinoVia
 
             Assert.Equal(new[] { "Costs" }, connector.AllStarCubes.Where(c => c.Type == EStarCubeType.UserWriteableCube).Select(c => c.Caption));
         }
+
+        /// <summary>
+        /// The 2025 column emptied; the options as the table's sidebar and options page set them (reverse
+        /// sign, hide empty columns, scale in thousands) and the chart's sidebar (rows sorted "Ascending"). A value written to a shown cell is taken as shown.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task DataOptionsShapeTheCellsAndWrittenValues()
+        {
+            var connector = await LoggedIn();
+            var result = await OpenSalesByRegion(connector);
+            await connector.WriteOlapDataAsync(1, 0, result.ActiveAllPowerControlID, 0, 390, "", null);
+            await connector.WriteOlapDataAsync(1, 1, result.ActiveAllPowerControlID, 0, 470, "", null);
+            var options = result.TempDataSource.AnalysisOptions;
+            options.DataOptions.AddRange(new[] { StarAnalysisOptions.EPLanravanDataOption.ReverseSign, StarAnalysisOptions.EPLanravanDataOption.HideEmptyColumns, StarAnalysisOptions.EPLanravanDataOption.AscendingRowsName });
+            options.ScaleType = StarAnalysisOptions.EScaleType.Thousand;
+
+            var shown = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateRecalcServerAction(result, RecalcStarAllPower.ERecalcStarAllPower.DATA_ANALYSIS_CHANGED));
+            await connector.WriteOlapDataAsync(0, 0, shown.ActiveAllPowerControlID, -1, Cell(shown, 0, 0), "", null);
+            var written = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateRecalcServerAction(shown, RecalcStarAllPower.ERecalcStarAllPower.Recalc));
+
+            Assert.Equal(new[] { "South", "North" }, shown.StarDataset.Rows.Select(r => r.Caption));
+            Assert.Equal(new[] { "2024" }, shown.StarDataset.Cols.Select(c => c.Caption));
+            Assert.Equal(-0.79, Cell(shown, 0, 0), 9);
+            Assert.Equal(1000, shown.StarDataset.ScaleFactor);
+            Assert.Equal(-1, Cell(written, 0, 0), 9);
+        }
     }
 }
