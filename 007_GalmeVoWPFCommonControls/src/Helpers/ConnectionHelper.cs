@@ -25,7 +25,9 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         {
             CopyMissing,
             CopyAlways,
-            ForceGlobalDir
+            // The auth config reader's name for CopyAlways: the /CFGFILE or global copy is read
+            // even when the user's own file is valid.
+            ForceGlobalDir = CopyAlways
         }
 
         public enum LoginTypes

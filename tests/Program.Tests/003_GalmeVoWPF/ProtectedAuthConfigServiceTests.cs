@@ -76,6 +76,36 @@ namespace Program.Tests.GalmeVoWPF
         }
 
         [Fact]
+        public async Task CopyAlwaysReadsTheCfgFileOverAValidUserFile()
+        {
+            var fileName = "Auth-" + Guid.NewGuid().ToString("N") + ".cfg";
+            var cfgFile = Path.Combine(Path.GetTempPath(), "Auth-" + Guid.NewGuid().ToString("N") + ".cfg");
+            var service = new ProtectedAuthConfigService(fileName);
+            var oldDefaultConfigFile = ConnectionHelper.DefaultConfigFile;
+            try
+            {
+                await service.WriteAsync(new AuthConfigModelEx { Project = "FromUserFile", Urls = new List<string> { "http://localhost:5000" }, LoginConnections = new List<LoginConnection>() });
+                using (var stream = new FileStream(cfgFile, FileMode.Create))
+                {
+                    new XmlSerializer(typeof(AuthConfigModelEx)).Serialize(stream, new AuthConfigModelEx { Project = "FromCfgFile" });
+                }
+                ConnectionHelper.DefaultConfigFile = cfgFile;
+                Assert.Equal("FromUserFile", (await service.ReadAsync())!.Project);
+
+                // /FH:CopyAlways
+                Enum.TryParse<ConnectionHelper.FileHandlings>("CopyAlways", true, out ConnectionHelper.FileHandling);
+                Assert.Equal("FromCfgFile", (await service.ReadAsync())!.Project);
+            }
+            finally
+            {
+                ConnectionHelper.FileHandling = ConnectionHelper.FileHandlings.CopyMissing;
+                ConnectionHelper.DefaultConfigFile = oldDefaultConfigFile;
+                File.Delete(Path.Combine(ProtectedAuthConfigService.AppDataLanravanFolderPath, fileName));
+                File.Delete(cfgFile);
+            }
+        }
+
+        [Fact]
         public async Task ShortUserFileIsSkippedAndAnUnreadableCfgFileGivesNull()
         {
             var fileName = "Auth-" + Guid.NewGuid().ToString("N") + ".cfg";
