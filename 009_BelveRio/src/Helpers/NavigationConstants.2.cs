@@ -15,7 +15,9 @@ namespace BelveRio.Helpers
             Statistics,
             UltimateDesigner,
             Error,
-            Empty
+            // What the home window sees when going back past its first page: the navigation
+            // service then stands on the login page (and logs out), so the home window closes.
+            Empty = LoginPage
         }
     }
 }
