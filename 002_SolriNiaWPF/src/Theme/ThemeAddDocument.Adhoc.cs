@@ -22,8 +22,6 @@ namespace SolriNia.WPF.Theme
     /// </summary>
     public partial class ThemeAddDocument
     {
-        private ComboBox cbLanguage;
-
         /// <summary>
         /// The new item starts with the captions and description of lanravanTheme; the dialog fills its
         /// choices from the main page's metadata when it is shown.
@@ -36,6 +34,8 @@ namespace SolriNia.WPF.Theme
             description = lanravanTheme.Description;
             cmbCube.SelectedValuePath = nameof(StarCubeWrapper.StarCube);
             cmbColDimension.SelectedValuePath = cmbRowDimension.SelectedValuePath = nameof(StarCubeColRowViewWrapper.StarDim);
+            cbLanguage.ItemsSource = _starSettings.LoginLanguages;
+            cbLanguage.SelectedIndex = Math.Min(_wcfConnector.ExtendedUserInfos.UserInfos.UserLanguageIndex, _starSettings.LoginLanguages.Count - 1);
             Loaded += ThemeAddDocument_Loaded;
         }
 
@@ -61,11 +61,7 @@ namespace SolriNia.WPF.Theme
         /// <summary>
         /// The login languages, the user's own chosen: the language the new item's caption is given in.
         /// </summary>
-        public ComboBox CbLanguage => cbLanguage ??= new ComboBox
-        {
-            ItemsSource = _starSettings.LoginLanguages,
-            SelectedIndex = Math.Min(_wcfConnector.ExtendedUserInfos.UserInfos.UserLanguageIndex, _starSettings.LoginLanguages.Count - 1)
-        };
+        public ComboBox CbLanguage => cbLanguage;
 
         /// <summary>
         /// The names are the name box and its language captions (BtnEditLanguage).

@@ -718,7 +718,7 @@ namespace SolriNia.WPF.Theme
             {
                 lcError = ResourceExtensions.GetLocalized("ThemeMissing");
             }
-            else if (GridCube.Visibility == Visibility.Visible && (selCube == null || selColDim == null || selRowDim == null))
+            else if (GridCube.Visibility == Visibility.Visible && (cmbCube.SelectedItem == null || cmbColDimension.SelectedItem == null || cmbRowDimension.SelectedItem == null))
             {
                 lcError = ResourceExtensions.GetLocalized("CubeMissing");
             }
