@@ -86,7 +86,8 @@ namespace CalvoVia.AllPower
             MaskHead = 47,
             MeasureSpecial = 48,
             NameColRow = 49,
-            Normal = 50,
+            // The table's name for a plain data column or row (its cells take input, IsBasis).
+            Normal = Data,
             Parameter = 51,
             ParameterSelection = 52,
             PartitionAggregate = 53,
