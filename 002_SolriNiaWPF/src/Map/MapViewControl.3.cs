@@ -730,13 +730,13 @@ namespace SolriNia.WPF.Map
             ServerAction lcServerAction;
             if (pmAxisType == CalvoVia.AllPower.AxisType.Row)
             {
-                // For the row axis the subsets go in the fourth argument of the helper, and for
-                // every other axis in the fifth.
-                lcServerAction = BelveRio.Helpers.ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, lcStarDimSubsets, null, ActualAllPowerResult);
+                // For the row axis the subsets go in the fifth argument of the helper (the row
+                // subsets), and for every other axis in the fourth (the column subsets).
+                lcServerAction = BelveRio.Helpers.ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null, lcStarDimSubsets, ActualAllPowerResult);
             }
             else
             {
-                lcServerAction = BelveRio.Helpers.ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null, lcStarDimSubsets, ActualAllPowerResult);
+                lcServerAction = BelveRio.Helpers.ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, lcStarDimSubsets, null, ActualAllPowerResult);
             }
 
             // This block reloads the result, updates the document and writes history. It runs on

@@ -354,10 +354,10 @@ namespace SolriNia.WPF.Table
                 switch (pmAxisType)
                 {
                 case AxisType.RowAxis:
-                    lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction(string.Empty, string.Empty, null, lcStarDimSubsets, null, this.ActualAllPowerResult);
+                    lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction(string.Empty, string.Empty, null, null, lcStarDimSubsets, this.ActualAllPowerResult);
                     break;
                 default:
-                    lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction(string.Empty, string.Empty, null, null, lcStarDimSubsets, this.ActualAllPowerResult);
+                    lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction(string.Empty, string.Empty, null, lcStarDimSubsets, null, this.ActualAllPowerResult);
                     break;
                 }
 

@@ -1116,8 +1116,8 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
     {
         ServerAction lcServerAction;
         // Only one axis's subsets are passed. The other stays null, so it is left unchanged.
-        if (pmAxisType == AxisType.RowAxis) { lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, lcStarDimSubsets, null, ActualAllPowerResult); }
-        else { lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null, lcStarDimSubsets, ActualAllPowerResult); }
+        if (pmAxisType == AxisType.RowAxis) { lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null, lcStarDimSubsets, ActualAllPowerResult); }
+        else { lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, lcStarDimSubsets, null, ActualAllPowerResult); }
 
         await _dispatcher.RunAsync(async () =>
                                    {
