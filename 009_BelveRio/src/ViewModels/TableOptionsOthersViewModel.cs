@@ -351,24 +351,23 @@ public class TableOptionsOthersViewModel : ViewModelBase
 
         PrintMultiplePagesIsChecked = new bool?(rtTableDef.PrintMultiPages);
 
-        // A stored threshold of 0 is shown as 1000. The field is assigned directly, so no change
-        // notification is raised here.
+        // A stored threshold of 0 is shown as 1000.
         if (rtTableDef.EmptyColsThreshold == 0)
         {
-            nupdThresholdColumnsValue = new double?((double)((decimal)1000));
+            NupdThresholdColumnsValue = new double?((double)((decimal)1000));
         }
         else
         {
-            nupdThresholdColumnsValue = new double?(rtTableDef.EmptyColsThreshold);
+            NupdThresholdColumnsValue = new double?(rtTableDef.EmptyColsThreshold);
         }
 
         if (rtTableDef.EmptyRowsThreshold == 0)
         {
-            nupdThresholdRowsValue = new double?((double)((decimal)1000));
+            NupdThresholdRowsValue = new double?((double)((decimal)1000));
         }
         else
         {
-            nupdThresholdRowsValue = new double?(rtTableDef.EmptyRowsThreshold);
+            NupdThresholdRowsValue = new double?(rtTableDef.EmptyRowsThreshold);
         }
 
         ThresholdActivateIsChecked = new bool?(rtTableDef.ActivateServerZeroLinesZeroCols);
