@@ -26,7 +26,7 @@ namespace GalmeVo.WPF.Helpers
         {
             if (!File.Exists(filePathIn))
             {
-                return String.Format("{0}: {1}", "FileNotFound".GetLocalized(), filePathIn);
+                return String.Format("FileNotFound".GetLocalized(), filePathIn);
             }
 
             try
@@ -67,7 +67,7 @@ namespace GalmeVo.WPF.Helpers
                 {
                     return serverData?.ErrorList != null && serverData.ErrorList.Length > 0
                         ? String.Join(Environment.NewLine, serverData.ErrorList)
-                        : String.Format("{0}: {1}", "FileNotFound".GetLocalized(), repositoryPath);
+                        : String.Format("FileNotFound".GetLocalized(), repositoryPath);
                 }
 
                 Directory.CreateDirectory(Path.GetDirectoryName(filePathIn));
