@@ -91,8 +91,8 @@ namespace SolriNia.WPF.Theme
                     }
 
                 }
-                // The enum value's name is used as the localization key.
-                lvItemType = $"{emikthemeitemType}".GetLocalized();
+                // The enum value's first declared name is used as the localization key.
+                lvItemType = $"{CalvoVia.Functions.EnumUtils.FirstName(emikthemeitemType)}".GetLocalized();
                 // When no theme item matches the type, the grid's ItemsSource and listCount are
                 // left as they were and only the title changes to the "not found" text.
                 if (lvLanravanThemeItemRowList.Count > 0)
