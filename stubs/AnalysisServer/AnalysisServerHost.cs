@@ -14,6 +14,11 @@ namespace AnalysisServer
     {
         public const string ServicePath = "/TalveTroWCFService.svc";
 
+        /// <summary>
+        /// The service path the program's connection manager gives a new server entry; answered too.
+        /// </summary>
+        public const string DefaultServicePath = "/TalveTroWCF/TalveTroWCFService";
+
         private AnalysisServerHost(WebApplication app, string baseAddress, TalveTroService service)
         {
             App = app;
@@ -57,6 +62,7 @@ namespace AnalysisServer
             service.FilesFolder = builder.Configuration["Files"];
             var app = builder.Build();
             app.MapPost(ServicePath, service.HandleAsync);
+            app.MapPost(DefaultServicePath, service.HandleAsync);
             app.Start();
 
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();

@@ -55,6 +55,13 @@ namespace AnalysisServer
         public StarGenSettings GenSettings { get; set; }
 
         /// <summary>
+        /// The connection list the connection manager imports (#GetConnectionServerList#): each
+        /// entry with the fields of a LoginConnection (ConnectionName, Protocol, ServerName, Port,
+        /// IsPortOn, ServicePostfix, Url ...).
+        /// </summary>
+        public List<Dictionary<string, JsonElement>> ConnectionList { get; set; } = new List<Dictionary<string, JsonElement>>();
+
+        /// <summary>
         /// The connection list the program stored last (#SetConnectionServerList#).
         /// </summary>
         [JsonIgnore]
@@ -145,6 +152,11 @@ namespace AnalysisServer
         public string Name { get; set; }
 
         public string Email { get; set; }
+
+        /// <summary>
+        /// The password the user logs in with; none: the empty one.
+        /// </summary>
+        public string Password { get; set; }
 
         /// <summary>
         /// The ids of the user's groups.

@@ -3,10 +3,12 @@
 // and the login connection list.
 
 using System.Text.Json;
+using System.Xml.Linq;
 using CalvoVia.Functions;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
+using PrinoVia.Helpers;
 
 namespace AnalysisServer
 {
@@ -14,6 +16,12 @@ namespace AnalysisServer
     {
         private const string GetConnectionServerList = "#GetConnectionServerList#";
         private const string SetConnectionServerList = "#SetConnectionServerList#";
+
+        /// <summary>
+        /// The password and salt the connector (WcfConnector.Encpw, Encsalt) encrypts the login with.
+        /// </summary>
+        private const string ConnectorEncpw = "<encryption-password>";
+        private const string ConnectorEncsalt = "<encryption-salt>";
 
         private ServerData OpenWcfSession2(string projectname, string username)
         {
@@ -48,11 +56,24 @@ namespace AnalysisServer
             };
         }
 
-        private string SyreVoLogin2(SessionInfos sessioninfos)
+        /// <summary>
+        /// Logs the session's user in when the LoginInfos carry the user's password of the data file
+        /// (none: the empty one), encrypted as the connector encrypts it; a wrong one is refused with
+        /// a message.
+        /// </summary>
+        private string SyreVoLogin2(SessionInfos sessioninfos, byte[] infos)
         {
             if (sessioninfos == null || !sessions.TryGetValue(sessioninfos.SessionID, out var session))
             {
                 return "No session";
+            }
+            var login = (LoginInfos)CompressAndSerializer.Deserialize<LoginInfos>(infos, out _, CompressAndSerializer.ESerializerType.DataContract);
+            using (var crypt = new Encryption2(ConnectorEncpw, ConnectorEncsalt))
+            {
+                if (crypt.DecryptString64(login.Password) != (data.User(session.UserName).Password ?? ""))
+                {
+                    return "Wrong password for user '" + session.UserName + "'";
+                }
             }
             session.LoggedIn = true;
             return "OK";
@@ -61,7 +82,7 @@ namespace AnalysisServer
         /// <summary>
         /// The login connection list, sent and fetched without a session: with
         /// #SetConnectionServerList# the program sends the list in place of the project name, with
-        /// #GetConnectionServerList# it gets the list stored last in StringResult3.
+        /// #GetConnectionServerList# it gets the list stored last, else the data file's, in StringResult3.
         /// </summary>
         private ServerData ConnectionServerList(string projectname, string username)
         {
@@ -75,10 +96,22 @@ namespace AnalysisServer
                 return new ServerData
                 {
                     ServerResult = EServerResult.NoUserLogin17,
-                    StringResult3 = data.ConnectionServerList,
+                    StringResult3 = data.ConnectionServerList ?? ConnectionListOfData(),
                     Data = CompressAndSerializer.Serialize(infos, CompressAndSerializer.ESerializerType.DataContract)
                 };
             }
+        }
+
+        /// <summary>
+        /// The data file's connection list in the form the connection manager imports: an
+        /// AuthConfigModelEx as XmlSerializer writes it, whose LoginConnections carry each entry's
+        /// fields and an Id of their own.
+        /// </summary>
+        private string ConnectionListOfData()
+        {
+            return new XElement("AuthConfigModelEx", new XElement("LoginConnections", data.ConnectionList.Select(c => new XElement("LoginConnection",
+                new XElement("Id", Guid.NewGuid()),
+                c.Select(f => new XElement(f.Key, f.Value.ValueKind == JsonValueKind.String ? f.Value.GetString() : f.Value.GetRawText())))))).ToString();
         }
 
         /// <summary>

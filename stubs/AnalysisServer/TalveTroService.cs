@@ -68,7 +68,7 @@ namespace AnalysisServer
                 {
                     "Ping" => "OK",
                     "OpenWcfSession2" => OpenWcfSession2(Param<string>(call, "projectname"), Param<string>(call, "username")),
-                    "SyreVoLogin2" => SyreVoLogin2(Param<SessionInfos>(call, "sessioninfos")),
+                    "SyreVoLogin2" => SyreVoLogin2(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "infos")),
                     "GetExtendedUserInfos" => GetExtendedUserInfos(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "lang")),
                     "SetLanguage" => SetLanguage(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "languageindex")),
                     "SetP" => SetP(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "infos")),

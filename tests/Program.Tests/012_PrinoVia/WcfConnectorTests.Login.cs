@@ -1,7 +1,10 @@
+using System.Xml.Serialization;
+using BelveRio.Models;
 using CalvoVia.Functions;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Themes;
+using GalmeVo.WPF.ViewModels;
 using PrinoVia;
 using Xunit;
 
@@ -31,6 +34,32 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(new[] { "Sales", "Costs" }, connector.AllStarCubes.Select(c => c.Caption));
             Assert.Equal(new[] { "Region", "Product", "Year" }, connector.AllStarCubes[0].Dims.Select(d => d.Caption));
             Assert.Contains(connector.ExtendedUserInfos.MetaData.Users, u => u.ID == "demo" && u.loggedIn);
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task WrongPasswordIsRefusedWithTheServersMessage()
+        {
+            var connector = new WcfConnector();
+            connector.Login(host.ServiceUrl, "", "demo", "wrong", "uid", false);
+            await connector.InitializeAsync();
+
+            Assert.Equal("Wrong password for user 'demo'", await connector.OpenSession());
+        }
+
+        /// <summary>
+        /// As the connection manager imports a server's list: from a server entry with its default path.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task ConnectionListIsImportedFromTheDefaultServicePath()
+        {
+            var entry = new ConnectionServerListEntry("HTTP", "127.0.0.1", new Uri(host.BaseAddress).Port, "TalveTroWCF/TalveTroWCFService");
+            var connector = new WcfConnector();
+            connector.Login(entry.Uri, "", "#GetConnectionServerList#", "", "", false);
+            await connector.InitializeAsync();
+
+            var imported = (AuthConfigModelEx)new XmlSerializer(typeof(AuthConfigModelEx)).Deserialize(new StringReader(connector.HiddenLoginData));
+            Assert.Equal(new[] { "HTTP://127.0.0.1:5080/TalveTroWCFService.svc", "HTTP://127.0.0.1:5080/TalveTroWCF/TalveTroWCFService" }, imported.LoginConnections.Select(c => c.Url));
+            Assert.Equal(2, imported.LoginConnections.Select(c => c.Id).Distinct().Count());
         }
 
         [Fact(Timeout = 60000)]
