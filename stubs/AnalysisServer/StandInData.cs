@@ -307,6 +307,18 @@ namespace AnalysisServer
         public List<DataAxis> Slicers { get; set; } = new List<DataAxis>();
 
         /// <summary>
+        /// The caption in each login language, as the properties dialog set it (null: the name in each).
+        /// </summary>
+        public List<string> Captions { get; set; }
+
+        /// <summary>
+        /// The comment, as the properties dialog set it (null: the cube).
+        /// </summary>
+        public string Description { get; set; }
+
+        public EStarUserRights Rights { get; set; }
+
+        /// <summary>
         /// The document as the program saved it (null for the file's own).
         /// </summary>
         public byte[] Content { get; set; }

@@ -91,8 +91,8 @@ namespace AnalysisServer
 
         /// <summary>
         /// Recalculates the documents an action names (drill, slicer, subset, options, new document, values
-        /// to send, saving, export), keeps the user's favorite pages (SetFavorite) and answers them in
-        /// StringResults (GetFavorite); the other actions are answered Ok.
+        /// to send, saving, export), carries out the theme tree's actions, keeps the user's favorite pages
+        /// (SetFavorite) and answers them in StringResults (GetFavorite); the other actions are answered Ok.
         /// </summary>
         private ServerData ExecuteServerAction(SessionInfos sessioninfos, byte[] actionbytes)
         {
@@ -107,6 +107,11 @@ namespace AnalysisServer
                 return message;
             }
             var action = ReadAs<ServerAction>(actionbytes);
+            var themeAnswer = ExecuteThemeAction(action);
+            if (themeAnswer != null)
+            {
+                return themeAnswer;
+            }
             if (action.ActionType == EActionType.EExecuteXlsExport)
             {
                 return XlsExport(action);

@@ -1,7 +1,8 @@
-// Stands in for the analysis server's TalveTro WCF service: the general settings, the theme tree,
+// Stands in for the analysis server's TalveTro WCF service: the general settings, the theme tree and its changes,
 // the presentation projects, the actual member of a time dimension and the messages users send
 // each other.
 
+using System.Text.Json;
 using CalvoVia.Functions;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
@@ -72,9 +73,11 @@ namespace AnalysisServer
                             Uid = d.Id,
                             ResourceID = d.Id,
                             Type = d.Type,
-                            Description = d.Cube,
+                            Description = d.Description ?? d.Cube,
+                            UserRights = d.Rights,
+                            CaptionList = d.Captions?.ToArray() ?? data.Languages.Select(_ => d.Name).ToArray(),
                             ThemeIsPublic = true,
-                            ThemeTreeLevel = 1
+                            ThemeTreeLevel = 0
                         }).ToList()
                     });
                 }
@@ -84,6 +87,90 @@ namespace AnalysisServer
                 ServerResult = EServerResult.Ok,
                 Data = CompressAndSerializer.Serialize(themes, CompressAndSerializer.ESerializerType.DataContractSerializer)
             };
+        }
+
+        /// <summary>
+        /// The theme tree's actions, carried out on the themes of the data: DeleteDocOrMultidoc removes
+        /// the document StringParam1; ChangeThemeItemProperties gives the document StringParam5 the
+        /// caption StringParam1, the captions by language (Favorites), the comment StringParam6 and
+        /// the rights; CopyThemeItem puts a copy of the document StringParam2 (MoveThemeItem the
+        /// document itself) into the destination theme behind its item Parameter, else at its end;
+        /// NewTheme adds the theme StringParam1; AddTheme adds a document of the type, named
+        /// StringParam1, of the cube and row and column dimensions of its save list to the theme
+        /// StringParam2 and answers its id in StringResult2. Null for any other action.
+        /// </summary>
+        private ServerData ExecuteThemeAction(ServerAction action)
+        {
+            lock (data.Sync)
+            {
+                switch (action.ActionType)
+                {
+                    case EActionType.DeleteDocOrMultidoc:
+                        return data.Themes.Sum(t => t.Documents.RemoveAll(d => SameName(d.Id, action.StringParam1))) > 0
+                            ? new ServerData { ServerResult = EServerResult.Ok } : DocumentNotAvailable(action.StringParam1);
+                    case EActionType.ChangeThemeItemProperties:
+                        var changed = FindDocument(action.StringParam5, null);
+                        if (changed == null)
+                        {
+                            return DocumentNotAvailable(action.StringParam5);
+                        }
+                        changed.Name = action.StringParam1;
+                        changed.Captions = action.Favorites;
+                        changed.Description = action.StringParam6;
+                        changed.Rights = action.UserRights;
+                        return new ServerData { ServerResult = EServerResult.Ok };
+                    case EActionType.CopyThemeItem:
+                    case EActionType.CopyThemeItemV2:
+                    case EActionType.MoveThemeItem:
+                    case EActionType.MoveThemeItemV2:
+                        var source = FindDocument(action.StringParam2, null);
+                        var destination = data.Themes.FirstOrDefault(t => SameName(t.Id, action.DestinationTheme?.ResourceId));
+                        if (source == null || destination == null)
+                        {
+                            return DocumentNotAvailable(source == null ? action.StringParam2 : action.DestinationTheme?.ResourceId);
+                        }
+                        var item = source;
+                        if (action.ActionType == EActionType.MoveThemeItem || action.ActionType == EActionType.MoveThemeItemV2)
+                        {
+                            data.Themes.ForEach(t => t.Documents.Remove(source));
+                        }
+                        else
+                        {
+                            item = JsonSerializer.Deserialize<DataDocument>(JsonSerializer.Serialize(source));
+                            item.Id = NewDocumentId();
+                        }
+                        var behind = destination.Documents.FindIndex(d => SameName(d.Id, action.Parameter));
+                        destination.Documents.Insert(behind < 0 ? destination.Documents.Count : behind + 1, item);
+                        return new ServerData { ServerResult = EServerResult.Ok };
+                    case EActionType.NewTheme:
+                        var number = data.Themes.Count + 1;
+                        while (data.Themes.Any(t => SameName(t.Id, "T" + number)))
+                        {
+                            number++;
+                        }
+                        data.Themes.Add(new DataTheme { Id = "T" + number, Name = action.StringParam1 });
+                        return new ServerData { ServerResult = EServerResult.Ok };
+                    case EActionType.AddTheme:
+                        var dataSource = action.SaveList?.FirstOrDefault()?.DataSource;
+                        var cube = CubeOf(dataSource?.CubeId);
+                        if (cube == null)
+                        {
+                            return new ServerData { ServerResult = EServerResult.StarlightObjNotAvailable, ErrorList = new[] { "Cube not available: " + dataSource?.CubeId + " [" + database + "]" } };
+                        }
+                        var axes = new[] { dataSource.RowSubsets, dataSource.ColSubsets }.Select(a => DimensionOf(a?.Subsets.FirstOrDefault()?.DimId)?.Name).Where(d => d != null).ToList();
+                        var ordered = new DataCube { Name = cube.Name, Dimensions = axes.Concat(cube.Dimensions.Except(axes, StringComparer.OrdinalIgnoreCase)).ToList() };
+                        var document = DefaultDocument(ordered, action.StringParam1, action.ResType);
+                        document.Id = NewDocumentId();
+                        AddToTheme(action.StringParam2, document);
+                        return new ServerData { ServerResult = EServerResult.Ok, StringResult2 = document.Id };
+                }
+            }
+            return null;
+        }
+
+        private static ServerData DocumentNotAvailable(string id)
+        {
+            return new ServerData { ServerResult = EServerResult.StarlightObjNotAvailable, ErrorList = new[] { "Not available: " + id } };
         }
 
         /// <summary>
