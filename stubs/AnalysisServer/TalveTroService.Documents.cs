@@ -725,20 +725,30 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// Writes a value and answers the recalculated result with the planner's infos for its end dialog.
+        /// Writes a value and answers the recalculated result with the planner's infos for its end dialog:
+        /// the stored values the write changed, the time it took and the cell with its old and new value.
         /// </summary>
         private ServerData WriteDataWithPlannerInfos(SessionInfos sessioninfos, int colindex, int rowindex, string objectuid, double val)
         {
-            var answer = WriteData(sessioninfos, colindex, rowindex, objectuid, val);
-            if (answer.ServerResult != EServerResult.Ok)
-            {
-                return answer;
-            }
+            var watch = System.Diagnostics.Stopwatch.StartNew();
             lock (data.Sync)
             {
-                var result = Build(openDocuments[objectuid]);
-                result.PlannerResultInfos = new PlannerResult { NumberUsedValues = 1, Protocol = "" };
-                answer = ResultData(result);
+                if (LoggedInSession(sessioninfos) == null || !openDocuments.TryGetValue(objectuid ?? "", out var opened))
+                {
+                    return WriteData(sessioninfos, colindex, rowindex, objectuid, val);
+                }
+                var stored = opened.Cube.Values.ToDictionary(v => v, v => v.Value);
+                var at = CellAt(opened, rowindex, colindex);
+                var before = CellValue(opened.Cube, at);
+                WriteData(sessioninfos, colindex, rowindex, objectuid, val);
+                var result = Build(opened);
+                result.PlannerResultInfos = new PlannerResult
+                {
+                    NumberUsedValues = opened.Cube.Values.Count(v => !stored.TryGetValue(v, out var old) || old != v.Value),
+                    CalcTimeInSec = watch.Elapsed.TotalSeconds,
+                    Protocol = string.Join("; ", opened.Cube.Dimensions.Where(at.ContainsKey).Select(d => at[d])) + ": " + before + " -> " + CellValue(opened.Cube, at)
+                };
+                var answer = ResultData(result);
                 answer.UpdateNecessary = true;
                 return answer;
             }

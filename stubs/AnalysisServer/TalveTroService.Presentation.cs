@@ -222,7 +222,8 @@ namespace AnalysisServer
         /// Page and project check-out per user in the project the session opened: a page or project
         /// another user holds is refused with AskKill, the holder in StringResult3 and BooleanResult
         /// set, unless KillOtherCheckout takes it over (the holder then learns it by CheckIfKilled);
-        /// a granted one has BooleanResult2 set.
+        /// a granted one has BooleanResult2 set. Any other command (restart, cache reload, file
+        /// conversion) is not carried out and answered NotImplemented.
         /// </summary>
         private ServerData Wcfservercommand(SessionInfos sessioninfos, WcfServerommands.EServerComand command, byte[] infos)
         {
@@ -267,6 +268,8 @@ namespace AnalysisServer
                         break;
                     case WcfServerommands.EServerComand.CheckIfKilled:
                         return new ServerData { ServerResult = EServerResult.CommandResult, BooleanResult = killedCheckOuts.Remove(project + "|" + user) };
+                    default:
+                        return new ServerData { ServerResult = EServerResult.NotImplemented, StringResult = "The stand-in does not carry out " + command };
                 }
             }
             return new ServerData { ServerResult = EServerResult.CommandResult };
