@@ -769,6 +769,9 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     usesThemeSheets = true;
                     needsattributes = true;
                     break;
+                case EActionType.ExecutePrintMergeWithName:
+                    needsparameter = true;
+                    break;
                 case EActionType.SetAttribute:
                 case EActionType.SetAttributesFromCheckedListBox:
                 case EActionType.SetElementValue:
