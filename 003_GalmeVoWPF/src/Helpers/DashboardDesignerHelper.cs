@@ -247,6 +247,7 @@ namespace GalmeVo.WPF.Helpers
                         Printable = true,
                     };
                     break;
+                case PresBaseObj.EObjectType.ImageBox:
                 case PresBaseObj.EObjectType.Image:
                     if (newObj == null)
                         obj = new Controls.ImageBaseObj(name, uid, name, left, top, 200, 200);
