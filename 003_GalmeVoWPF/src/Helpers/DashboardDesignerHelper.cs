@@ -313,8 +313,11 @@ namespace GalmeVo.WPF.Helpers
                     }
                 }
                 // An object passed in by the caller keeps its own Uid. The freshly generated one
-                // is used only when none is set.
+                // is used only when none is set. A name and caption the caller asked for replace the
+                // generated ones.
                 if (String.IsNullOrEmpty(obj.Uid)) obj.Uid = uid;
+                if (!String.IsNullOrEmpty(_name)) obj.Name = _name;
+                if (!String.IsNullOrEmpty(_text)) obj.Text = _text;
                 // The ObjectType is forced to the requested type. This matters for ListComboBox,
                 // which is built as a ComboBaseObj.
                 obj.ObjectType = type;

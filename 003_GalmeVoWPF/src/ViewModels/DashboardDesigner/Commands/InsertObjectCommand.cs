@@ -361,14 +361,12 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 return;
             }
 
-            IStarObj starObj = DashboardDesignerHelper.NewObject(objectType, null, ask4NameDialog.ObjectName, ask4NameDialog.ObjectText);
+            // A shape is built from its outline, so it is handed over with the chosen form.
+            ShapeBaseObj shape = objectType == EObjectType.Shape ? new ShapeBaseObj(ask4NameDialog.ObjectName, null, ask4NameDialog.ObjectText, 0, 0, 600, 500) { PathData = ask4NameDialog.PathData } : null;
+            IStarObj starObj = DashboardDesignerHelper.NewObject(objectType, shape, ask4NameDialog.ObjectName, ask4NameDialog.ObjectText);
             if (starObj == null)
             {
                 return;
-            }
-            if (starObj.PresObj is ShapeBaseObj shape)
-            {
-                shape.PathData = ask4NameDialog.PathData;
             }
             SetTemplate(starObj, ask4NameDialog.SelectedTemplate, defaultValue);
             RefreshPage(starObj);
