@@ -508,6 +508,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
 
         private List<string> pageList = new List<string>();
         private List<LanravanThemeItem> listeXylonaSheet = new List<LanravanThemeItem>();
+        private string[] etlJobNames;
 
         /// <summary>
         /// An ordinal-insensitive comparer is not used here: string.Compare follows the current
@@ -543,6 +544,8 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     this.methods = this.starMainPage.ActPage.PageApplicationVBType.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             }
             await FillThemeAsync();
+            // The server's ETL job names, the same list the runtime looks a CallEtlJob's Item up in.
+            etlJobNames = await this.starMainPage.AsyncGetEtlJobNames();
             // Assigning through the property stores a clone, so everything below edits the copy.
             this.ServerAction = _serverAction;
             // When adding, graphs and tables start on a sensible default action; JavaScript
@@ -767,6 +770,11 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 case EActionType.CallXylonaRepositorySheet:
                 case EActionType.CallXylonaSheet:
                     usesThemeSheets = true;
+                    needsattributes = true;
+                    break;
+                case EActionType.CallEtlJob:
+                    attributes = etlJobNames;
+                    selectedAttribute = ServerAction.Item;
                     needsattributes = true;
                     break;
                 case EActionType.ExecutePrintMergeWithName:
