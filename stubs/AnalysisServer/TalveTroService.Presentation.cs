@@ -1,7 +1,6 @@
 // Stands in for the analysis server's TalveTro WCF service: presentation projects and pages, the
-// designer's page check-out and saves, script compiling (it is no compiler: no errors, no
-// assembly), serial print definitions, import, and the server's file, relational table, database
-// server and ETL job browsers. Answers come from the data file and what the program wrote.
+// designer's page check-out and saves, serial print definitions, import, and the server's file,
+// relational table, database server and ETL job browsers. Answers come from the data file and what the program wrote.
 
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -292,23 +291,6 @@ namespace AnalysisServer
             {
                 checkOuts.Remove(key);
             }
-        }
-
-        /// <summary>
-        /// The stand-in is no script compiler: Ok, no compile errors, no assembly.
-        /// </summary>
-        private ServerData CompileAssembly(SessionInfos sessioninfos)
-        {
-            if (LoggedInSession(sessioninfos) == null)
-            {
-                return new ServerData { ServerResult = EServerResult.NoSession, ErrorList = new string[0] };
-            }
-            return new ServerData
-            {
-                ServerResult = EServerResult.Ok,
-                ErrorList = new string[0],
-                Data2 = CompressAndSerializer.Serialize(new List<StarCompileError>(), Kind.CompressedBinary)
-            };
         }
 
         private ServerData GetPdfSerialDefinitions(SessionInfos sessioninfos)
