@@ -82,7 +82,9 @@ namespace CalvoVia.MetaInfos
         /// <summary>
         /// The old ".Mems" for backwards compatibility.
         /// Do not use .Mems anymore for new code, use ".Elements" instead.
+        /// The data contract kinds leave it out: read back, it would add Elements' items to Elements again.
         /// </summary>
+        [System.Runtime.Serialization.IgnoreDataMember]
         public List<StarElement> Mems
         {
             get
