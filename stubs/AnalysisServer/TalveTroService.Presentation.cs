@@ -10,6 +10,7 @@ using CalvoVia.Controls.Graph;
 using CalvoVia.Controls.LanravanObjects;
 using CalvoVia.Controls.Table;
 using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.SerialPdf;
 using CalvoVia.Server;
@@ -293,6 +294,10 @@ namespace AnalysisServer
             }
         }
 
+        /// <summary>
+        /// The definitions set for the session's project, each subset's Elements resolved from its
+        /// SubsetElements (each element as its spec names it: itself, its children, descendants ...).
+        /// </summary>
         private ServerData GetPdfSerialDefinitions(SessionInfos sessioninfos)
         {
             var session = LoggedInSession(sessioninfos);
@@ -301,8 +306,17 @@ namespace AnalysisServer
                 return new ServerData { ServerResult = EServerResult.NoSession };
             }
             lock (pdfSerialDefinitions)
+            lock (data.Sync)
             {
                 pdfSerialDefinitions.TryGetValue(openProjects.GetValueOrDefault(session, ""), out var list);
+                foreach (var subset in (list ?? new List<StarPresentationPagePrintDefs>()).SelectMany(d => d.PrintDefs).SelectMany(p => p.Subsets ?? new List<StarSubset>()))
+                {
+                    var dimension = DimensionOf(subset.DimId) ?? DimensionOf(subset.SubsetElements?.FirstOrDefault()?.DimId);
+                    IEnumerable<string> Names(StarSubsetElement e) => (ElementName(dimension, e.ElementId ?? e.Element?.ID) ?? ElementName(dimension, e.Element?.Caption)) is string name
+                        ? Expand(dimension, name, e.SubsetElementSpec) : new string[0];
+                    subset.Elements = dimension == null || subset.SubsetElements == null ? subset.Elements
+                        : subset.SubsetElements.SelectMany(Names).Distinct(StringComparer.OrdinalIgnoreCase).Select(n => ToStarElement(dimension, n)).ToList();
+                }
                 return new ServerData
                 {
                     ServerResult = EServerResult.Ok,
