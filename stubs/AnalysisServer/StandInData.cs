@@ -85,6 +85,10 @@ namespace AnalysisServer
             {
                 data.Users.Add(new DataUser { Name = name, Rights = data.DefaultRights });
             }
+            foreach (var document in data.Themes.SelectMany(t => t.Documents).Where(d => d.Kmz != null))
+            {
+                document.KmzContent = File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), document.Kmz));
+            }
             return data;
         }
 
@@ -293,6 +297,17 @@ namespace AnalysisServer
         public List<DataAxis> Columns { get; set; } = new List<DataAxis>();
 
         public List<DataAxis> Slicers { get; set; } = new List<DataAxis>();
+
+        /// <summary>
+        /// A map's KMZ file (beside the data file), whose placemarks are the regions it draws.
+        /// </summary>
+        public string Kmz { get; set; }
+
+        /// <summary>
+        /// The bytes of the Kmz file, read with the data file.
+        /// </summary>
+        [JsonIgnore]
+        public byte[] KmzContent { get; set; }
 
         /// <summary>
         /// The document as the program saved it (null for the file's own).

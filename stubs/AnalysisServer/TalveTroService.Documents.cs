@@ -295,7 +295,7 @@ namespace AnalysisServer
             }
             else if (document.Type == ELanravanThemeItemType.Map)
             {
-                opened.MapDef = new PresMapDef();
+                opened.MapDef = new PresMapDef { KmzFile = document.KmzContent, KmlFile = document.Kmz ?? "" };
             }
             else if (document.Type == ELanravanThemeItemType.Tacho)
             {
