@@ -310,6 +310,13 @@ namespace AnalysisServer
         public byte[] KmzContent { get; set; }
 
         /// <summary>
+        /// The data source of the document's last save (with the ultimate designer's columns and
+        /// rows); a document opens with it.
+        /// </summary>
+        [JsonIgnore]
+        public CalvoVia.AllPower.StarDataSource DataSource { get; set; }
+
+        /// <summary>
         /// The document as the program saved it (null for the file's own).
         /// </summary>
         public byte[] Content { get; set; }

@@ -171,6 +171,10 @@ namespace AnalysisServer
                         WriteCell(opened, value.Row, value.Col, value.Val);
                     }
                     Apply(opened, recalc.DataSource, recalc.RecalcType, recalc.IsCols);
+                    if (recalc.DoSave)
+                    {
+                        SaveDocument(opened, action);
+                    }
                     results.Add(Build(opened));
                 }
             }
@@ -287,7 +291,7 @@ namespace AnalysisServer
                 Saved = document,
                 Now = new DataDocument { Id = document.Id, Name = document.Name, Type = document.Type, Cube = document.Cube, Rows = Copy(document.Rows), Columns = Copy(document.Columns), Slicers = Copy(document.Slicers) },
                 Cube = cube,
-                DataSource = new StarDataSource()
+                DataSource = document.DataSource == null ? new StarDataSource() : CopySource(document.DataSource)
             };
             if (document.Type == ELanravanThemeItemType.Graphic)
             {
@@ -421,6 +425,15 @@ namespace AnalysisServer
             target.Rows = Copy(opened.Now.Rows);
             target.Columns = Copy(opened.Now.Columns);
             target.Slicers = Copy(opened.Now.Slicers);
+            target.DataSource = CopySource(opened.DataSource);
+        }
+
+        /// <summary>
+        /// A copy of a data source (with the designer's columns and rows), as the results carry it.
+        /// </summary>
+        private static StarDataSource CopySource(StarDataSource source)
+        {
+            return (StarDataSource)CompressAndSerializer.Deserialize<StarDataSource>(CompressAndSerializer.Serialize(source, ResultKind), out _, ResultKind);
         }
 
         /// <summary>
@@ -606,6 +619,7 @@ namespace AnalysisServer
                 }
                 dataset.DataRows.Add(dataRow);
             }
+            ApplyUltimate(opened, dataset);
 
             var source = opened.DataSource;
             source.CubeId = opened.Cube.Name;

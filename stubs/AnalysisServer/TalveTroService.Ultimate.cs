@@ -1,0 +1,235 @@
+// Stands in for the analysis server's TalveTro WCF service: the ultimate designer's columns and rows.
+// Where the data source holds UltimateCols or UltimateRows items, the result's axis is built from
+// them: a data item (ElementCol) is the sum under its element, a formula is evaluated over the other
+// items' values ([key] of an item, [row;col] of a cell, numbers, + - * /, parentheses, comparisons,
+// ABS, POWER, SUM, IF), any other item (layout, type) is a header without values.
+
+using System.Globalization;
+using System.Text.RegularExpressions;
+using CalvoVia.AllPower;
+using CalvoVia.Functions;
+
+namespace AnalysisServer
+{
+    public partial class TalveTroService
+    {
+        /// <summary>
+        /// One place of an axis: its header, the elements it stands for, and the designer's item (null for a plain element).
+        /// </summary>
+        private sealed record AxisPlace(ColRowDefinition Header, Dictionary<string, string> At, StarUltimateColRow Item);
+
+        /// <summary>
+        /// Rebuilds the dataset's rows or columns and its cells from the ultimate items of the data
+        /// source, and marks the source as using them.
+        /// </summary>
+        private void ApplyUltimate(OpenDocument opened, StarDataset dataset)
+        {
+            var source = opened.DataSource;
+            var cols = UltimatePlaces(opened, source?.UltimateCols);
+            var rows = UltimatePlaces(opened, source?.UltimateRows);
+            if (cols == null && rows == null)
+            {
+                return;
+            }
+            source.UseUltimateCols = cols != null;
+            source.UseUltimateRows = rows != null;
+            List<AxisPlace> Plain(ColRowDefinition[] headers, DataAxis axis) => headers.Select((h, i) => new AxisPlace(h,
+                new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { [axis.Dimension ?? ""] = axis.Elements[i] }, null)).ToList();
+            cols ??= Plain(dataset.Cols, opened.Now.Columns.FirstOrDefault());
+            rows ??= Plain(dataset.Rows, opened.Now.Rows.FirstOrDefault());
+            dataset.Cols = cols.Select(c => c.Header).ToArray();
+            dataset.Rows = rows.Select(r => r.Header).ToArray();
+            dataset.NumberCols = cols.Count;
+            dataset.NumberRows = rows.Count;
+            dataset.DataRows = new StarDataRows();
+            var slicers = opened.Now.Slicers.Where(s => s.Elements.Count > 0).ToDictionary(s => s.Dimension, s => s.Elements[0], StringComparer.OrdinalIgnoreCase);
+            var values = new Dictionary<(int, int), double?>();
+            double? Value(int r, int c)
+            {
+                if (r < 0 || c < 0 || r >= rows.Count || c >= cols.Count)
+                {
+                    return null;
+                }
+                if (values.TryGetValue((r, c), out var known))
+                {
+                    return known;
+                }
+                values[(r, c)] = null;
+                var row = rows[r];
+                var col = cols[c];
+                double? value = null;
+                if (IsFormula(row.Item))
+                {
+                    value = Evaluate(row.Item.Formula, key => Value(KeyIndex(rows, key), c), (x, y) => Value(KeyIndex(rows, x), KeyIndex(cols, y)));
+                }
+                else if (IsFormula(col.Item))
+                {
+                    value = Evaluate(col.Item.Formula, key => Value(r, KeyIndex(cols, key)), (x, y) => Value(KeyIndex(rows, y), KeyIndex(cols, x)));
+                }
+                else if (row.At != null && col.At != null)
+                {
+                    var at = new Dictionary<string, string>(slicers, StringComparer.OrdinalIgnoreCase);
+                    foreach (var pair in row.At.Concat(col.At))
+                    {
+                        at[pair.Key] = pair.Value;
+                    }
+                    value = CellValue(opened.Cube, at);
+                }
+                return values[(r, c)] = value;
+            }
+            for (var r = 0; r < rows.Count; r++)
+            {
+                var dataRow = new StarDataRow(r);
+                for (var c = 0; c < cols.Count; c++)
+                {
+                    if (Value(r, c) is double value)
+                    {
+                        dataRow.StarDataCols.Add(new StarDataCol { Col = c, Val = value });
+                    }
+                }
+                dataset.DataRows.Add(dataRow);
+            }
+        }
+
+        private static bool IsFormula(StarUltimateColRow item)
+        {
+            return item != null && item.ColRowType == ColRowDefinition.EColRowType.Formula && !string.IsNullOrWhiteSpace(item.Formula);
+        }
+
+        /// <summary>
+        /// The place of the item with the key (its FixedKey, else its Key); -1 if none has it.
+        /// </summary>
+        private static int KeyIndex(List<AxisPlace> places, string key)
+        {
+            return places.FindIndex(p => p.Item != null && string.Equals(string.IsNullOrEmpty(p.Item.FixedKey) ? p.Item.Key : p.Item.FixedKey, key.Trim(), StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The places of the designer's items, null when there are none (or only the "st" item that clears them).
+        /// </summary>
+        private List<AxisPlace> UltimatePlaces(OpenDocument opened, StarUltimateColRows ultimate)
+        {
+            var items = ultimate?.Items?.Where(i => i.ColRowType != ColRowDefinition.EColRowType.st).ToList();
+            if (items == null || items.Count == 0)
+            {
+                return null;
+            }
+            return items.Select(item =>
+            {
+                var header = new ColRowDefinition { ColRowType = item.ColRowType, Key = item.Key, Caption = item.Caption, MemIdTupel = new List<string>() };
+                if (item.ColRowType != ColRowDefinition.EColRowType.ElementCol && item.ColRowType != ColRowDefinition.EColRowType.Data)
+                {
+                    return new AxisPlace(header, null, item);
+                }
+                var element = data.ElementById(item.ElementId ?? item.Element?.ID ?? "", out var dimension);
+                dimension ??= opened.Cube.Dimensions.Select(d => data.Dimension(d)).FirstOrDefault(d => ElementName(d, item.Element?.Caption) != null);
+                var name = element?.Name ?? ElementName(dimension, item.Element?.Caption);
+                if (name == null)
+                {
+                    return new AxisPlace(header, null, item);
+                }
+                var starElement = ToStarElement(dimension, name);
+                header.ColRowType = ColRowDefinition.EColRowType.Data;
+                header.ElementID = starElement.ID;
+                header.ElementNumID = int.Parse(starElement.ID.Split('.')[1]);
+                header.Caption = string.IsNullOrEmpty(item.Caption) ? name : item.Caption;
+                header.Level = starElement.Lvl;
+                header.MemIdTupel.Add(starElement.ID);
+                return new AxisPlace(header, new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { [dimension.Name] = name }, item);
+            }).ToList();
+        }
+
+        /// <summary>
+        /// The value of a formula; null when it names an item without a value or cannot be read.
+        /// </summary>
+        private static double? Evaluate(string formula, Func<string, double?> item, Func<string, string, double?> cell)
+        {
+            var tokens = Regex.Matches(formula.TrimStart('='), @"\[[^\]]*\]|\d+(\.\d+)?|[A-Za-z]+|>=|<=|==|[-+*/()<>=;]").Select(m => m.Value).ToList();
+            var at = 0;
+            string Peek() => at < tokens.Count ? tokens[at] : "";
+            double Number(double? value) => value ?? throw new InvalidOperationException();
+            double Compare()
+            {
+                var left = Sum();
+                var op = Peek();
+                if (op != ">=" && op != "<=" && op != "==" && op != "=" && op != ">" && op != "<")
+                {
+                    return left;
+                }
+                at++;
+                var right = Sum();
+                var holds = op == ">=" ? left >= right : op == "<=" ? left <= right : op == ">" ? left > right : op == "<" ? left < right : left == right;
+                return holds ? 1 : 0;
+            }
+            double Sum()
+            {
+                var value = Product();
+                while (Peek() == "+" || Peek() == "-")
+                {
+                    value = tokens[at++] == "+" ? value + Product() : value - Product();
+                }
+                return value;
+            }
+            double Product()
+            {
+                var value = Factor();
+                while (Peek() == "*" || Peek() == "/")
+                {
+                    value = tokens[at++] == "*" ? value * Factor() : value / Factor();
+                }
+                return value;
+            }
+            double Factor()
+            {
+                var token = tokens[at++];
+                if (token == "-")
+                {
+                    return -Factor();
+                }
+                if (token == "(")
+                {
+                    var inner = Compare();
+                    at++;
+                    return inner;
+                }
+                if (token.StartsWith('['))
+                {
+                    var key = token.Trim('[', ']').Split(';');
+                    return Number(key.Length == 2 ? cell(key[0], key[1]) : item(key[0]));
+                }
+                if (char.IsDigit(token[0]))
+                {
+                    return double.Parse(token, CultureInfo.InvariantCulture);
+                }
+                var args = new List<double>();
+                at++;
+                while (Peek() != ")")
+                {
+                    args.Add(Compare());
+                    if (Peek() == ";")
+                    {
+                        at++;
+                    }
+                }
+                at++;
+                return token.ToUpperInvariant() switch
+                {
+                    "ABS" => Math.Abs(args[0]),
+                    "POWER" => Math.Pow(args[0], args[1]),
+                    "SUM" => args.Sum(),
+                    "IF" => args[0] != 0 ? args[1] : args[2],
+                    _ => throw new InvalidOperationException()
+                };
+            }
+            try
+            {
+                var result = Compare();
+                return at == tokens.Count ? result : null;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+}
