@@ -22,9 +22,11 @@ namespace AnalysisServer
         private static readonly Lazy<List<MetadataReference>> ScriptReferences = new Lazy<List<MetadataReference>>(PresentationReferences);
 
         /// <summary>
-        /// Compiles the sent script with the project's other scripts (the project's when pagename is
-        /// "global" or a project is named, else the page's; save keeps it for the next compiles):
-        /// the diagnostics as StarCompileError in Data2, the assembly in Data when none is an error.
+        /// Compiles the sent script (the project's when pagename is "global" or a project is named,
+        /// else the page's) with the project's other scripts (as compiled with save, else as the
+        /// designer saved them): the diagnostics as StarCompileError in Data2, the assembly in Data
+        /// when none is an error. With save the script is kept and the assembly goes into the
+        /// project, which loads it when opened (BuildPage.LoadVisualBasicAssemblies).
         /// </summary>
         private ServerData CompileAssembly(SessionInfos sessioninfos, bool save, string code, string pagename, string projectname)
         {
@@ -36,13 +38,27 @@ namespace AnalysisServer
             var project = projectname ?? openProjects.GetValueOrDefault(session, session.Project ?? "");
             var page = projectname != null || SameName(pagename, "global") ? "" : pagename ?? "";
             var stored = scripts.GetOrAdd(project, _ => new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase));
-            var sources = new Dictionary<string, string>(stored, StringComparer.OrdinalIgnoreCase) { [page] = code ?? "" };
+            var sources = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            DataProject dataProject;
+            lock (data.Sync)
+            {
+                dataProject = PresentationProject(project);
+                sources[""] = dataProject?.Saved?.GlobalScriptPlus;
+                foreach (var saved in dataProject?.Pages.Where(p => p.Content != null) ?? new List<DataPage>())
+                {
+                    sources[saved.Name] = (CompressAndSerializer.Deserialize<PresPageS>(saved.Content, out _) as PresPageS)?.PageScriptPlus?.Script;
+                }
+            }
+            foreach (var pair in stored.Concat(new[] { KeyValuePair.Create(page, code ?? "") }))
+            {
+                sources[pair.Key] = pair.Value;
+            }
             if (save)
             {
                 stored[page] = code ?? "";
             }
             var compilation = VisualBasicCompilation.Create("Scripts" + Guid.NewGuid().ToString("N"),
-                sources.Select(s => VisualBasicSyntaxTree.ParseText(s.Value, path: s.Key == "" ? "global" : s.Key)),
+                sources.Where(s => !string.IsNullOrEmpty(s.Value)).Select(s => VisualBasicSyntaxTree.ParseText(s.Value, path: s.Key == "" ? "global" : s.Key)),
                 ScriptReferences.Value, new VisualBasicCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
             using var assembly = new MemoryStream();
             var emitted = compilation.Emit(assembly);
@@ -54,6 +70,15 @@ namespace AnalysisServer
                 Message = d.Id + ": " + d.GetMessage(),
                 FileName = d.Location.GetLineSpan().Path
             }).ToList();
+            if (save && emitted.Success && dataProject != null)
+            {
+                lock (data.Sync)
+                {
+                    dataProject.Saved ??= PresProjectOf(dataProject);
+                    dataProject.Saved.VBAssemblyDll = assembly.ToArray();
+                    dataProject.Saved.VBAssemblyStamp = DateTime.Now.ToString("O");
+                }
+            }
             return new ServerData
             {
                 ServerResult = EServerResult.Ok,
