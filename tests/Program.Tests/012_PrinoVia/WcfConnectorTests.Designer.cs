@@ -1,8 +1,15 @@
 using System.Reflection;
+using System.Text;
 using CalvoVia;
+using CalvoVia.AllPower;
 using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
 using CalvoVia.Project;
+using CalvoVia.SerialPdf;
 using CalvoVia.Server;
+using CalvoVia.Themes;
+using SharpKml.Dom;
+using SharpKml.Engine;
 using Xunit;
 using Kind = CalvoVia.Functions.CompressAndSerializer.ESerializerType;
 
@@ -28,6 +35,61 @@ namespace Program.Tests.PrinoVia
             Assert.NotNull(Assembly.Load(compiled.Data).GetType("CodePresentation2"));
             Assert.Null(faulty.Data);
             Assert.Contains(Errors(faulty), e => e.isError && e.Line == script.Split("\r\n").ToList().FindIndex(l => l == "End Sub") + 1);
+            // Saved, it is the assembly the project loads when opened (BuildPage.LoadVisualBasicAssemblies).
+            Assert.Equal(compiled.Data, (await OpenProjectAsync("demo")).ActualProject.VBAssemblyDll);
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task UltimateColumnsBuildTheAxisAndASavedDocumentReopensWithThem()
+        {
+            var connector = await LoggedIn();
+            var table = await OpenSalesByRegion(connector);
+            // As the ultimate designer's preview sends them (DocPanelCalculation.ChangeStarColsAndRowsNeu): 2024, 2025, their difference, a layout column.
+            table.TempDataSource.UltimateCols.Items.AddRange(new[]
+            {
+                new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.ElementCol, Key = "A", ElementId = "3.2" },
+                new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.ElementCol, Key = "B", ElementId = "3.3", Caption = "This year" },
+                new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.FormulaCol, Key = "C", Formula = "=[B]-[A]", Caption = "Change" },
+                new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.LayoutCol, Key = "D", Caption = "Note" }
+            });
+            var recalc = Recalc(table, RecalcStarAllPower.ERecalcStarAllPower.ColsInfos);
+            recalc.SaveList[0].DoSave = true;
+
+            var result = await connector.GetAllPowerResultByServerActionAsync(recalc);
+            var reopened = await OpenSalesByRegion(await LoggedIn());
+
+            Assert.Equal(new[] { "2024", "This year", "Change", "Note" }, result.StarDataset.Cols.Select(c => c.Caption));
+            Assert.Equal(new double[] { 510, 390, -120 }, result.StarDataset.DataRows[0].StarDataCols.Select(c => c.Val));
+            Assert.True(reopened.TempDataSource.UseUltimateCols);
+            Assert.Equal(-120, Cell(reopened, 0, 2));
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task MapDocumentsDefinitionHoldsAKmzWithARegionForEachRow()
+        {
+            var map = await (await LoggedIn()).GetAllPowerAsync(new LanravanThemeItem { ResourceID = "D4", Caption = "Costs by city", Type = ELanravanThemeItemType.Map });
+
+            // As MapViewControl reads its regions: the KML of the definition's KMZ, a placemark a region.
+            var kml = KmlFile.Load(new MemoryStream(Encoding.UTF8.GetBytes(KmzFile.Open(new MemoryStream(map.MapDef.KmzFile)).ReadKml())));
+            var regions = kml.Root.Flatten().OfType<Placemark>().Select(p => p.Name).ToList();
+            Assert.All(map.StarDataset.Rows, r => Assert.Contains(r.Caption, regions));
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task SerialPrintSubsetsComeBackWithTheElementsTheirSubsetElementsName()
+        {
+            var connector = await OpenProjectAsync("demo");
+            var region = new DimId { MasterId = "1" };
+            // As SetupSerialPrintPdf._AddNewSubset makes one: SubsetElements only (North's children, Munich).
+            var subset = new StarSubset { DimId = region, SubsetElements = { new StarSubsetElement { ElementId = "1.2", DimId = region, SubsetElementSpec = EStarSubsetElementSpec.Children }, new StarSubsetElement { ElementId = "1.6", DimId = region } } };
+            await connector.SetPdfSerialDefinitionsAsync(new List<StarPresentationPagePrintDefs>
+            {
+                new StarPresentationPagePrintDefs { Caption = "PdfPrintDefNew.Cities", PrintDefs = { new StarPresentationPagePrintDef { PresPageName = "Overview", Subsets = new List<StarSubset> { subset } } } }
+            });
+
+            // LanravanActions queues a PDF for each of a subset's Elements.
+            var got = Assert.Single(Assert.Single(Assert.Single(await connector.GetPdfSerialDefinitionsAsync()).PrintDefs).Subsets);
+            Assert.Equal(new[] { "Hamburg", "Berlin", "Munich" }, got.Elements.Select(e => e.Caption));
         }
 
         private static List<StarCompileError> Errors(ServerData answer)
