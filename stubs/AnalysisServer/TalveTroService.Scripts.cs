@@ -90,11 +90,15 @@ namespace AnalysisServer
 
         /// <summary>
         /// The presentation assembly beside the stand-in and the assemblies it references, each found
-        /// beside it or in the runtime (those of neither, as the Windows desktop ones off Windows, are left out).
+        /// beside it, in the runtime or in the Windows desktop runtime (those of none, as the WPF ones
+        /// off Windows, are left out: a script that uses them gets the compiler's error).
         /// </summary>
         private static List<MetadataReference> PresentationReferences()
         {
-            var known = ((string)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES") ?? "").Split(Path.PathSeparator, StringSplitOptions.RemoveEmptyEntries)
+            // The program's WPF assemblies: the Windows desktop runtime beside the stand-in's runtime, where there is one.
+            var desktop = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "..", "..", "Microsoft.WindowsDesktop.App"));
+            var desktopFiles = (desktop.Exists ? desktop.GetDirectories().OrderBy(d => d.Name).LastOrDefault() : null)?.GetFiles("*.dll").Select(f => f.FullName) ?? new string[0];
+            var known = ((string)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES") ?? "").Split(Path.PathSeparator, StringSplitOptions.RemoveEmptyEntries).Concat(desktopFiles)
                 .GroupBy(Path.GetFileNameWithoutExtension, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
             var found = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             var open = new Queue<string>(new[] { "GalmeVo.WPF.Presentation", "Microsoft.VisualBasic.Core" });
