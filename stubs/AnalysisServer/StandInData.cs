@@ -92,6 +92,10 @@ namespace AnalysisServer
             {
                 data.Users.Add(new DataUser { Name = name, Rights = data.DefaultRights });
             }
+            foreach (var document in data.Themes.SelectMany(t => t.Documents).Where(d => d.Kmz != null))
+            {
+                document.KmzContent = File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), document.Kmz));
+            }
             return data;
         }
 
@@ -322,6 +326,24 @@ namespace AnalysisServer
         public string Description { get; set; }
 
         public EStarUserRights Rights { get; set; }
+
+        /// <summary>
+        /// A map's KMZ file (beside the data file), whose placemarks are the regions it draws.
+        /// </summary>
+        public string Kmz { get; set; }
+
+        /// <summary>
+        /// The bytes of the Kmz file, read with the data file.
+        /// </summary>
+        [JsonIgnore]
+        public byte[] KmzContent { get; set; }
+
+        /// <summary>
+        /// The data source of the document's last save (with the ultimate designer's columns and
+        /// rows); a document opens with it.
+        /// </summary>
+        [JsonIgnore]
+        public CalvoVia.AllPower.StarDataSource DataSource { get; set; }
 
         /// <summary>
         /// The document as the program saved it (null for the file's own).

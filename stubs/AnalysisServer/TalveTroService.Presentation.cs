@@ -1,7 +1,6 @@
 // Stands in for the analysis server's TalveTro WCF service: presentation projects and pages, the
-// designer's page check-out and saves, script compiling (it is no compiler: no errors, no
-// assembly), serial print definitions, import, and the server's file, relational table, database
-// server and ETL job browsers. Answers come from the data file and what the program wrote.
+// designer's page check-out and saves, serial print definitions, import, and the server's file,
+// relational table, database server and ETL job browsers. Answers come from the data file and what the program wrote.
 
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -11,6 +10,7 @@ using CalvoVia.Controls.Graph;
 using CalvoVia.Controls.LanravanObjects;
 using CalvoVia.Controls.Table;
 using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.SerialPdf;
 using CalvoVia.Server;
@@ -298,22 +298,9 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The stand-in is no script compiler: Ok, no compile errors, no assembly.
+        /// The definitions set for the session's project, each subset's Elements resolved from its
+        /// SubsetElements (each element as its spec names it: itself, its children, descendants ...).
         /// </summary>
-        private ServerData CompileAssembly(SessionInfos sessioninfos)
-        {
-            if (LoggedInSession(sessioninfos) == null)
-            {
-                return new ServerData { ServerResult = EServerResult.NoSession, ErrorList = new string[0] };
-            }
-            return new ServerData
-            {
-                ServerResult = EServerResult.Ok,
-                ErrorList = new string[0],
-                Data2 = CompressAndSerializer.Serialize(new List<StarCompileError>(), Kind.CompressedBinary)
-            };
-        }
-
         private ServerData GetPdfSerialDefinitions(SessionInfos sessioninfos)
         {
             var session = LoggedInSession(sessioninfos);
@@ -322,8 +309,17 @@ namespace AnalysisServer
                 return new ServerData { ServerResult = EServerResult.NoSession };
             }
             lock (pdfSerialDefinitions)
+            lock (data.Sync)
             {
                 pdfSerialDefinitions.TryGetValue(openProjects.GetValueOrDefault(session, ""), out var list);
+                foreach (var subset in (list ?? new List<StarPresentationPagePrintDefs>()).SelectMany(d => d.PrintDefs).SelectMany(p => p.Subsets ?? new List<StarSubset>()))
+                {
+                    var dimension = DimensionOf(subset.DimId) ?? DimensionOf(subset.SubsetElements?.FirstOrDefault()?.DimId);
+                    IEnumerable<string> Names(StarSubsetElement e) => (ElementName(dimension, e.ElementId ?? e.Element?.ID) ?? ElementName(dimension, e.Element?.Caption)) is string name
+                        ? Expand(dimension, name, e.SubsetElementSpec) : new string[0];
+                    subset.Elements = dimension == null || subset.SubsetElements == null ? subset.Elements
+                        : subset.SubsetElements.SelectMany(Names).Distinct(StringComparer.OrdinalIgnoreCase).Select(n => ToStarElement(dimension, n)).ToList();
+                }
                 return new ServerData
                 {
                     ServerResult = EServerResult.Ok,

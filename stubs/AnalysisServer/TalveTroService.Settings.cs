@@ -138,6 +138,8 @@ namespace AnalysisServer
                         {
                             item = JsonSerializer.Deserialize<DataDocument>(JsonSerializer.Serialize(source));
                             item.Id = NewDocumentId();
+                            item.KmzContent = source.KmzContent;
+                            item.DataSource = source.DataSource;
                         }
                         var behind = destination.Documents.FindIndex(d => SameName(d.Id, action.Parameter));
                         destination.Documents.Insert(behind < 0 ? destination.Documents.Count : behind + 1, item);
