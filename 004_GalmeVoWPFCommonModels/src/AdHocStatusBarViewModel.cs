@@ -467,7 +467,7 @@ namespace GalmeVo.WPF.CommonModels
             var dialogPar = new DialogPar()
             {
                 Content = releaseNotesWebView2,
-                DialogType = BelveRio.Infrastructure.DialogType.AcceptCancel,
+                DialogType = BelveRio.Infrastructure.DialogType.InfoAndLink,
                 PrimaryButtonText = "Openurl".GetLocalized(),
                 CancelButtonText = "Cancel".GetLocalized(),
                 CanDownSize = false,

@@ -484,7 +484,7 @@ namespace GalmeVo.WPF.Presentation
                             {
                                 Title = ResourceExtensions.GetLocalized("OlapImport") + ":" + ResourceExtensions.GetLocalized("Protocol"),
                                 Content = new TextBox { Text = serverResult[1], HorizontalScrollBarVisibility = ScrollBarVisibility.Auto, VerticalScrollBarVisibility = ScrollBarVisibility.Auto },
-                                DialogType = DialogType.Ok,
+                                DialogType = DialogType.Okay,
                                 Width = 600,
                                 Height = 800
                             };

@@ -457,7 +457,7 @@ namespace SolriNia.WPF.AdHocDesigner
             // continuation on that thread.
             var dlg = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                Content = ccse, DialogType = DialogType.OkCancel, IsOkButtonDefault = true, Height = 200, Width = 500,
+                Content = ccse, DialogType = DialogType.SaveCancel, IsOkButtonDefault = true, Height = 200, Width = 500,
                 CanMaximize =            false, CanResize = false, CanExecuteOkFunc = ccse.CanExecuteOkFunc
             }).ConfigureAwait(true);
 
@@ -585,7 +585,7 @@ namespace SolriNia.WPF.AdHocDesigner
 
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                Content = pao, DialogType = DialogType.OkCancel, IsOkButtonDefault = true, IsLocalized = false,
+                Content = pao, DialogType = DialogType.Custom, IsOkButtonDefault = true, IsLocalized = false,
                 Width   = 400, Height     = 450, CanDownSize = false, CanMaximize = false,
                 CanExecuteOkFunc = pao.CanExecuteOkFunc
             }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
@@ -613,7 +613,7 @@ namespace SolriNia.WPF.AdHocDesigner
             ccse.SetData(myList); // Set the raw data
             var dlg = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                Content = ccse, DialogType = DialogType.OkCancel, IsOkButtonDefault = true,
+                Content = ccse, DialogType = DialogType.SaveCancel, IsOkButtonDefault = true,
                 Width   = 500, CanResize = false, CanMaximize = false, CanExecuteOkFunc = ccse.CanExecuteOkFunc
             }).ConfigureAwait(true);
 
@@ -717,7 +717,7 @@ namespace SolriNia.WPF.AdHocDesigner
             ccse.SetData(myList); // Set the raw data
             var dlg = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                Content = ccse, DialogType = DialogType.OkCancel, IsOkButtonDefault = true, Width = 500,
+                Content = ccse, DialogType = DialogType.SaveCancel, IsOkButtonDefault = true, Width = 500,
                 CanResize =            false, CanMaximize = false, CanExecuteOkFunc = ccse.CanExecuteOkFunc
             }).ConfigureAwait(true);
 

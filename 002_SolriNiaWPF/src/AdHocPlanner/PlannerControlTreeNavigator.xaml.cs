@@ -350,8 +350,8 @@ public partial class PlannerControlTreeNavigator : UserControl {
                 new DialogPar {
                     Content =
                         string.Format("WrongPlannerType".GetLocalized(), copySplashTypeIn),
-                    DialogType = DialogType.Ok,
-                    DialogIcon = DialogIcon.Warning,
+                    DialogType = DialogType.Warning,
+                    DialogIcon = DialogIcon.ExclamationMark,
                     Height = 250,
                     Width = 450
                 }
@@ -710,7 +710,7 @@ public partial class PlannerControlTreeNavigator : UserControl {
             Content = lcSimpleDialog,
             Width = 530,
             Height = 250,
-            DialogType = DialogType.AddCancel,
+            DialogType = DialogType.OkCancelAdd,
             CanExecuteOkFunc = lcSimpleDialog.CanExecuteOkFunc
         }).ConfigureAwait(true);
         var dialogResult = lcAddDialogWorkflowTask.GetAwaiter().GetResult();
@@ -802,7 +802,7 @@ public partial class PlannerControlTreeNavigator : UserControl {
             Content = lcSimpleDialog,
             Width = 500,
             IsLocalized = false,
-            DialogType = DialogType.RenameCancel,
+            DialogType = DialogType.OkCancelRename,
             CanExecuteOkFunc=lcSimpleDialog.CanExecuteOkFunc
         }).ConfigureAwait(true);
         var dialogResult = lcRenameDialogWorkflowTask.GetAwaiter().GetResult();

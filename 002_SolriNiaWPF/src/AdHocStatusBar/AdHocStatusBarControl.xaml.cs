@@ -306,7 +306,7 @@ namespace SolriNia.WPF.AdHocStatusBar
                     {
                         Content = "ThemeItemNotFound",
                         DialogIcon = DialogIcon.Info,
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.OkOnly,
                     };
                     _dialogService.ShowDialogWithResultAsync(dp2).ConfigureAwait(true);
                 }

@@ -849,7 +849,7 @@ namespace SolriNia.WPF.CellInfo
 			DialogPar par = new DialogPar
 			{
 				Content = infoDetail,
-				DialogType = DialogType.DialogClose,
+				DialogType = DialogType.CloseOnly,
 				CanDownSize = false,
 				CanMaximize = false,
 				Width = infoDetail.CalculateWidth(),
@@ -870,7 +870,7 @@ namespace SolriNia.WPF.CellInfo
 			DialogPar par = new DialogPar
 			{
 				Content = infoDetail,
-				DialogType = DialogType.DialogClose,
+				DialogType = DialogType.CloseOnly,
 				CanDownSize = false,
 				CanMaximize = false,
 				Width = 700,

@@ -1054,7 +1054,7 @@ namespace SolriNia.WPF.Controls
 
             var dialogPar = new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.CenterOwner,
                 Content = dlg,
                 Width = 680,
                 Height = 540,

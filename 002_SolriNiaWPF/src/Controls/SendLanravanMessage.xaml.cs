@@ -233,8 +233,8 @@ namespace SolriNia.WPF.Controls
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = $"{result.ServerResult}",
-                        DialogIcon = DialogIcon.Error,
-                        DialogType = DialogType.Ok
+                        DialogIcon = DialogIcon.Critical,
+                        DialogType = DialogType.OK
                     }).ConfigureAwait(true);
                 else
                 {

@@ -660,7 +660,7 @@ namespace SolriNia.WPF.Graphic
                         // first.
                         var lcResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
-                            DialogType = DialogType.OkCancel,
+                            DialogType = DialogType.Advanced,
                             Content = lcTreeOptionsControl,
                             Width = 1070,
                             Height = 650,

@@ -79,7 +79,7 @@ namespace SolriNia.WPF.Graphic
                 if (lcWcfConnector.ExtendedUserInfos.UserInfos.BlockInput && !lcWcfConnector.ExtendedUserInfos.UserInfos.HasSyreVoAdmin)
                     result = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                     {
-                        Content = rtCellCommentControl, DialogType = DialogType.Ok, IsLocalized = false, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
+                        Content = rtCellCommentControl, DialogType = DialogType.Information, IsLocalized = false, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
                         CanExecuteOkFunc = rtCellCommentControl.canExecute
                     }).ConfigureAwait(true);
                 else
@@ -88,7 +88,7 @@ namespace SolriNia.WPF.Graphic
                     // delete branch further down relies on that mapping.
                     result = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                     {
-                        Content = rtCellCommentControl, DialogType = DialogType.OkCancel, PrimaryButtonText = "AcceptChanges", SecondaryButtonText = "Delete", IsLocalized = false, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
+                        Content = rtCellCommentControl, DialogType = DialogType.OkCancelDelete, PrimaryButtonText = "AcceptChanges", SecondaryButtonText = "Delete", IsLocalized = false, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
                         CanExecuteOkFunc = rtCellCommentControl.canExecute
                     }).ConfigureAwait(true);
                 }
@@ -97,7 +97,7 @@ namespace SolriNia.WPF.Graphic
             {
                 result = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    Content = rtCellCommentControl, DialogType = DialogType.OkCancel, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
+                    Content = rtCellCommentControl, DialogType = DialogType.OkCancelEdit, CanDownSize = false, CanMaximize = true, CanResize = true, Width = 540, Height = 550,
                     CanExecuteOkFunc = rtCellCommentControl.canExecute
                 }).ConfigureAwait(true);
             }
@@ -178,7 +178,7 @@ namespace SolriNia.WPF.Graphic
                 // Delete
                 var lcDialogResult = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    Content = "Comment".GetLocalized() + " " + "Delete".GetLocalized(), DialogType = DialogType.OkCancel, DialogIcon = DialogIcon.Error, CanDownSize = false, CanMaximize = false, CanResize = false
+                    Content = "Comment".GetLocalized() + " " + "Delete".GetLocalized(), DialogType = DialogType.OkCancel, DialogIcon = DialogIcon.Hand, CanDownSize = false, CanMaximize = false, CanResize = false
                 }).ConfigureAwait(true);
                 if (lcDialogResult == DialogResult.OK)
                 {

@@ -147,7 +147,7 @@ namespace SolriNia.WPF.GraphicOptions
 
                 System.Runtime.CompilerServices.ConfiguredTaskAwaitable<DialogResult> task = _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.CustomDialog,
                     Content = colorPickerDlg,
                     Width = 680,
                     Height = 540,

@@ -463,8 +463,8 @@ namespace SolriNia.WPF.GraphicOptions
 
                 // The result is awaited synchronously, so the click handler reads the picked
                 // colour only after the dialog has closed.
-                var result = _dialogService.ShowDialogWithResultAsync(new DialogPar() { DialogType = DialogType.OkCancel, Content = ctrl, Width = 680, Height = 540, CanResize = false, CanMaximize = false }).ConfigureAwait(true);
-                if (result.GetAwaiter().GetResult() == DialogResult.Yes)
+                var result = _dialogService.ShowDialogWithResultAsync(new DialogPar() { DialogType = DialogType.CUSTOM, Content = ctrl, Width = 680, Height = 540, CanResize = false, CanMaximize = false }).ConfigureAwait(true);
+                if (result.GetAwaiter().GetResult() == DialogResult.YES)
                 {
 
                     // Only a YES result applies the new colour. Any other result leaves the button
@@ -532,9 +532,9 @@ namespace SolriNia.WPF.GraphicOptions
                 // caller can refuse the update.
                 _ = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.OK,
                     Content = "AnnotationTypeNotUnique".GetLocalized(),
-                    DialogIcon = DialogIcon.Question,
+                    DialogIcon = DialogIcon.QUESTION,
                     CanDownSize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true);

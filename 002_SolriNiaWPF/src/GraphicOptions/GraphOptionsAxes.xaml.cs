@@ -375,7 +375,7 @@ public partial class GraphOptionsAxes : ISettingsView<PresGraphDef>, IDisposable
             // This blocks the UI thread on the async dialog. ConfigureAwait(true) keeps the
             // continuation on the dispatcher context.
             DialogResult lcDialogResult = _dialogService
-                .ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.OkCancel, Content = lcColorPicker, Width = 680, Height = 540, CanResize = false, CanMaximize = false }).ConfigureAwait(true).GetAwaiter().GetResult();
+                .ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.Custom, Content = lcColorPicker, Width = 680, Height = 540, CanResize = false, CanMaximize = false }).ConfigureAwait(true).GetAwaiter().GetResult();
             if (lcDialogResult == DialogResult.Ok)
             {
                 var lcSolidColorBrush = lcColorPicker.GetData().GetSolidColorBrushFromArgbColor();

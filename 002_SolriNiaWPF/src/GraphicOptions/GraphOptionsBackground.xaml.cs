@@ -118,7 +118,7 @@ namespace SolriNia.WPF.GraphicOptions
                 // button and its tooltip as they were.
                 if (_dialogService
                         .ShowDialogWithResultAsync(new DialogPar
-                            { DialogType = DialogType.OkCancel, Content = tmColorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
+                            { DialogType = DialogType.WpfUserControl, Content = tmColorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
                         .ConfigureAwait(true).GetAwaiter().GetResult()
                     == DialogResult.Ok)
                 {

@@ -285,7 +285,7 @@ namespace SolriNia.WPF.GraphicOptions
             colorPicker.Init(fixedColor);
             var par = new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.Standard,
                 Content = colorPicker,
                 Width = 680,
                 Height = 540,

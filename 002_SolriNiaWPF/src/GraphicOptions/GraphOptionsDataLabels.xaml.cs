@@ -459,7 +459,7 @@ namespace SolriNia.WPF.GraphicOptions
 				// a message loop that this call is blocking.
 				var awaiter = _dialogService.ShowDialogWithResultAsync(new DialogPar()
 				{
-					DialogType = DialogType.OkCancel,
+					DialogType = DialogType.Custom,
 					Content = dlg,
 					Width = 680,
 					Height = 540,

@@ -557,7 +557,7 @@ namespace SolriNia.WPF.GraphicOptions
 
             var res = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.Default,
                 Content = lcCp,
                 Width = 680,
                 Height = 540,

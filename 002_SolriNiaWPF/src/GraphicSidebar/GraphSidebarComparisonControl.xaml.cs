@@ -606,7 +606,7 @@ namespace SolriNia.WPF.GraphicSidebar
                         IsLocalized = false,
                         Width = 600,
                         Height = 200,
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.MsgOk,
                         CanResize = false
                     }).ConfigureAwait(true);
                 }

@@ -616,7 +616,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl
         {
             Content = lcContent,
             Title = "LANRAVAN.starlight+",
-            DialogType = DialogType.Ok,
+            DialogType = DialogType.MsgBox_1Button,
             DialogIcon = DialogIcon.Warning,
             CanMaximize = false,
             CanResize = false

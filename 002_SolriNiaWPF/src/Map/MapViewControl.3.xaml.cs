@@ -220,8 +220,8 @@ namespace SolriNia.WPF.Map
                                 {
                                     Content = lcSorry,
                                     Title = "LANRAVAN.starlight+",
-                                    DialogType = DialogType.Ok,
-                                    DialogIcon = DialogIcon.Info,
+                                    DialogType = DialogType.OK,
+                                    DialogIcon = DialogIcon.Information,
                                     CanMaximize = false,
                                     CanResize = false
                                 });

@@ -409,7 +409,7 @@ namespace SolriNia.WPF.MapOptions
             // context. A null return means the user cancelled.
             var lResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.DialogOkCancel,
                 Content = colorPicker,
                 Width = 680,
                 Height = 540,
@@ -682,7 +682,7 @@ namespace SolriNia.WPF.MapOptions
             var lTask = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = pmText,
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.DialogOk,
                 DialogIcon = DialogIcon.Warning,
                 CanResize = false
             });
@@ -772,7 +772,7 @@ namespace SolriNia.WPF.MapOptions
                 var lResult = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = "DeleteMapRanges".GetLocalized(),
-                    DialogType = DialogType.YesNo,
+                    DialogType = DialogType.DialogYesNo,
                     DialogIcon = DialogIcon.Warning,
                     CanResize = false
                 }).ConfigureAwait(true).GetAwaiter().GetResult();

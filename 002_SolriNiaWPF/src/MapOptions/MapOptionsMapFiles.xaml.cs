@@ -558,7 +558,7 @@ namespace SolriNia.WPF.MapOptions
                 {
                     Content = content,
                     DialogType = DialogType.OkCancel,
-                    DialogIcon = DialogIcon.Info,
+                    DialogIcon = DialogIcon.Information2,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 500
@@ -569,10 +569,10 @@ namespace SolriNia.WPF.MapOptions
                     _dialogService.ShowDialogWithResultAsync(new DialogPar()
                     {
                         Content = "KmzOutputFolder".GetLocalized(),
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.Information,
                         CanMaximize = false,
                         CanResize = false,
-                        DialogIcon = DialogIcon.Info
+                        DialogIcon = DialogIcon.Information
                     }).ConfigureAwait(true);
                     System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
                     if (folderBrowserDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -616,8 +616,8 @@ namespace SolriNia.WPF.MapOptions
                                     _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                     {
                                         Content = content,
-                                        DialogType = DialogType.Ok,
-                                        DialogIcon = DialogIcon.Info,
+                                        DialogType = DialogType.Information,
+                                        DialogIcon = DialogIcon.Information2,
                                         CanDownSize = false,
                                         CanMaximize = false,
                                         Width = 500,
@@ -646,8 +646,8 @@ namespace SolriNia.WPF.MapOptions
                                     _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                     {
                                         Content = content,
-                                        DialogType = DialogType.Ok,
-                                        DialogIcon = DialogIcon.Info,
+                                        DialogType = DialogType.Information,
+                                        DialogIcon = DialogIcon.Information2,
                                         CanDownSize = false,
                                         CanMaximize = false,
                                         Width = 500,
@@ -666,7 +666,7 @@ namespace SolriNia.WPF.MapOptions
                                     {
                                         Content = content,
                                         DialogType = DialogType.OkCancel,
-                                        DialogIcon = DialogIcon.Info,
+                                        DialogIcon = DialogIcon.Information2,
                                         CanDownSize = false,
                                         CanMaximize = false,
                                         Width = 500
@@ -705,8 +705,8 @@ namespace SolriNia.WPF.MapOptions
                                                 _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                                 {
                                                     Content = content,
-                                                    DialogType = DialogType.Ok,
-                                                    DialogIcon = DialogIcon.Info,
+                                                    DialogType = DialogType.Information,
+                                                    DialogIcon = DialogIcon.Information2,
                                                     CanDownSize = false,
                                                     CanMaximize = false,
                                                     Width = 600,
@@ -732,7 +732,7 @@ namespace SolriNia.WPF.MapOptions
                                             _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                             {
                                                 Content = "CreatePhysicalFilesError".GetLocalized(),
-                                                DialogType = DialogType.Ok,
+                                                DialogType = DialogType.Information,
                                                 CanMaximize = false,
                                                 CanResize = false,
                                                 DialogIcon = DialogIcon.Error
@@ -765,7 +765,7 @@ namespace SolriNia.WPF.MapOptions
                 {
                     Content = content,
                     DialogType = DialogType.OkCancel,
-                    DialogIcon = DialogIcon.Info,
+                    DialogIcon = DialogIcon.Information2,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 500
@@ -850,7 +850,7 @@ namespace SolriNia.WPF.MapOptions
                                             {
                                                 Content = string.Format(questionContent, rtMapDef.MapRanges.Ranges.Count),
                                                 DialogType = DialogType.OkCancel,
-                                                DialogIcon = DialogIcon.Info,
+                                                DialogIcon = DialogIcon.Information2,
                                                 CanDownSize = false,
                                                 CanMaximize = false,
                                                 Width = 500
@@ -866,7 +866,7 @@ namespace SolriNia.WPF.MapOptions
                                                     {
                                                         Content = string.Format(questionContent, rtMapDef.MapRanges.Ranges.Count),
                                                         DialogType = DialogType.OkCancel,
-                                                        DialogIcon = DialogIcon.Info,
+                                                        DialogIcon = DialogIcon.Information2,
                                                         CanDownSize = false,
                                                         CanMaximize = false,
                                                         Width = 500
@@ -893,7 +893,7 @@ namespace SolriNia.WPF.MapOptions
                                                     {
                                                         Content = string.Format(questionContent, rtMapDef.MapRanges.Ranges.Count),
                                                         DialogType = DialogType.OkCancel,
-                                                        DialogIcon = DialogIcon.Info,
+                                                        DialogIcon = DialogIcon.Information2,
                                                         CanDownSize = false,
                                                         CanMaximize = false,
                                                         Width = 500
@@ -1061,7 +1061,7 @@ namespace SolriNia.WPF.MapOptions
                                         Content =
                                             string.Format(content, rtMapDef.MapRanges.Ranges.Count),
                                         DialogType = DialogType.OkCancel,
-                                        DialogIcon = DialogIcon.Info,
+                                        DialogIcon = DialogIcon.Information2,
                                         CanDownSize = false,
                                         CanMaximize = false,
                                         Width = 500
@@ -1080,7 +1080,7 @@ namespace SolriNia.WPF.MapOptions
                                             Content = string.Format(content,
                                                 rtMapDef.MapRanges.Ranges.Count),
                                             DialogType = DialogType.OkCancel,
-                                            DialogIcon = DialogIcon.Info,
+                                            DialogIcon = DialogIcon.Information2,
                                             CanDownSize = false,
                                             CanMaximize = false,
                                             Width = 500
@@ -1109,7 +1109,7 @@ namespace SolriNia.WPF.MapOptions
                                             Content = string.Format(content,
                                                 rtMapDef.MapRanges.Ranges.Count),
                                             DialogType = DialogType.OkCancel,
-                                            DialogIcon = DialogIcon.Info,
+                                            DialogIcon = DialogIcon.Information2,
                                             CanDownSize = false,
                                             CanMaximize = false,
                                             Width = 500
@@ -1165,7 +1165,7 @@ namespace SolriNia.WPF.MapOptions
                 _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = "WrongDataType".GetLocalized(),
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.Information,
                     DialogIcon = DialogIcon.Error,
                     CanDownSize = false,
                     CanMaximize = false
@@ -1204,7 +1204,7 @@ namespace SolriNia.WPF.MapOptions
             {
                 Content = "DeleteAllEntries".GetLocalized(),
                 DialogType = DialogType.OkCancel,
-                DialogIcon = DialogIcon.Info,
+                DialogIcon = DialogIcon.Information2,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 500
@@ -1245,7 +1245,7 @@ namespace SolriNia.WPF.MapOptions
             var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = mod,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.SaveCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Height = 580,

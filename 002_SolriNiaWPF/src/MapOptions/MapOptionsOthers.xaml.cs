@@ -181,7 +181,7 @@ namespace SolriNia.WPF.MapOptions
             lclDialogContent.Init(fixedColor);
             DialogPar lclDialogPar = new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.CuteDialogControl,
                 Content = lclDialogContent,
                 Width = 680,
                 Height = 540,

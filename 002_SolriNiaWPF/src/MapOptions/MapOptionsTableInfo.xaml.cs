@@ -114,7 +114,7 @@ namespace SolriNia.WPF.MapOptions
                     Width = 600,
                     Height = 600,
                     IsOkButtonDefault = true,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.IconTextAutoHide,
                     CanExecuteOkFunc = () => lcSearchControl.SelectedThemeItem != null
                 }).ConfigureAwait(true);
 
@@ -212,7 +212,7 @@ namespace SolriNia.WPF.MapOptions
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar { 
                     Content = lcDialog,
                     CanExecuteOkFunc = lcDialog.CanExecuteOkFunc,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.IconTextAutoHide,
                     Width = 650,
                     Height = 650,
                     CanDownSize = false,

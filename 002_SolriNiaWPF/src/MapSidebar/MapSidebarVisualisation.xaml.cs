@@ -185,8 +185,8 @@ namespace SolriNia.WPF.MapSidebar
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = Text,
-                DialogType = DialogType.Ok,
-                DialogIcon = DialogIcon.Info,
+                DialogType = DialogType.OkDialog,
+                DialogIcon = DialogIcon.Information,
                 IsOkButtonDefault = true,
                 CanResize = false,
                 CanMaximize = false
@@ -256,7 +256,7 @@ namespace SolriNia.WPF.MapSidebar
                             _ = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = "PoiTrafficLightMissing".GetLocalized(),
-                                DialogType = DialogType.Ok,
+                                DialogType = DialogType.OkDialog,
                                 DialogIcon = DialogIcon.Warning,
                                 CanMaximize = false,
                                 CanResize = false,

@@ -762,7 +762,7 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
                     {
                         Content = extDefCheck,
                         DialogType = DialogType.Ok,
-                        DialogIcon = DialogIcon.Warning,
+                        DialogIcon = DialogIcon.Exclamation,
                         Height = 300,
                         Width = 500,
                         CanDownSize = false

@@ -191,7 +191,7 @@ public sealed partial class SimpleSubsetElementsDesignerControl : UserControl, I
                         IsLocalized = false,
                         Width = 600,
                         Height = 200,
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.Information,
                         CanResize = false
                     }).ConfigureAwait(true);
                 }

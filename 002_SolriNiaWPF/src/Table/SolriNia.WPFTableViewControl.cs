@@ -492,7 +492,7 @@ namespace SolriNia.WPF.Table
                                             Content = lcSingleDataFieldControl,
                                             Width = 950,
                                             Height = 570,
-                                            DialogType = DialogType.OkCancel,
+                                            DialogType = DialogType.OkCloseWithDelete,
                                             PrimaryButtonText = "AcceptChanges",
                                             SecondaryButtonText = "Remove",
                                             CancelButtonText = "cancel",

@@ -710,7 +710,7 @@ namespace SolriNia.WPF.Table
             DialogResult result = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = content,
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.OK,
                 PrimaryButtonText = ResourceExtensions.GetLocalized("SearchRow"),
                 CanDownSize = false,
                 CanMaximize = false,
@@ -719,7 +719,7 @@ namespace SolriNia.WPF.Table
                 Height = 270
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.ok)
             {
                 LastSearchPar = content.GetData();
                 RunSelectRow(LastSearchPar);
@@ -895,8 +895,8 @@ namespace SolriNia.WPF.Table
             _ = _dialogService.ShowDialogWithResultAsync(
                 new DialogPar
                 {
-                    DialogType = DialogType.Ok,
-                    DialogIcon = DialogIcon.Warning,
+                    DialogType = DialogType.OK,
+                    DialogIcon = DialogIcon.warning,
                     Content = showText,
                     Width = 500,
                     Height = defaultFirstColWidth,

@@ -567,7 +567,7 @@ namespace SolriNia.WPF.Table
                         result = await _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = rtCellCommentControl,
-                            DialogType = DialogType.DialogClose,
+                            DialogType = DialogType.Close,
                             IsLocalized = false,
                             CanDownSize = false,
                             CanMaximize = true,
@@ -582,7 +582,7 @@ namespace SolriNia.WPF.Table
                         result = await _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = rtCellCommentControl,
-                            DialogType = DialogType.OkCancel,
+                            DialogType = DialogType.OkCancelAndSecondaryButton,
                             PrimaryButtonText = "AcceptChanges",
                             SecondaryButtonText = "Delete",
                             IsLocalized = false,

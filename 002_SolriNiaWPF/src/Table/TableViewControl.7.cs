@@ -171,7 +171,7 @@ namespace SolriNia.WPF.Table
                 string filterColumnHeader = rtStarDatasetColIndex >= 0 ? rtAllPowerResult?.StarDataset?.Cols[rtStarDatasetColIndex].Caption : "ElementColumn".GetLocalized();
                 TableFilter tf = new TableFilter(this, filterDef, filterColumnHeader);
                 ConfiguredTaskAwaitable<DialogResult> dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = tf, 
-                    DialogType = DialogType.OkCancel, PrimaryButtonText = "Filter", CancelButtonText = "Cancel".GetLocalized(), 
+                    DialogType = DialogType.ContentWithOkCancel, PrimaryButtonText = "Filter", CancelButtonText = "Cancel".GetLocalized(), 
                     CanDownSize = false, CanMaximize = false, CanResize = false, Width = 440, Height = 590, CanExecuteOkFunc = tf.canExecute }).ConfigureAwait(true);
                 if (dialogResult.GetAwaiter().GetResult() == DialogResult.Ok)
                 {

@@ -253,7 +253,7 @@ namespace SolriNia.WPF.Table
             var resTask = this._dialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar
             {
                 Content = cntr,
-                DialogType = BelveRio.Infrastructure.DialogType.DialogClose,
+                DialogType = BelveRio.Infrastructure.DialogType.ReportWindow,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 900,

@@ -169,7 +169,7 @@ namespace SolriNia.WPF.TableOptions
             // The async dialog is waited on synchronously, and this call blocks until the dialog
             // closes. OK is the only result that returns a colour; every other result returns
             // null.
-            if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.OkCancel, Content = tmColorPicker, Width=680,Height=540,CanResize=false,CanMaximize=false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.Dialog, Content = tmColorPicker, Width=680,Height=540,CanResize=false,CanMaximize=false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 return tmColorPicker.GetData();
             }

@@ -280,7 +280,7 @@ namespace SolriNia.WPF.TableOptions
       var rtCpd = new ColorPickerDialog();
       rtCpd.Init(fixedColor);
       var rtResult = _dialogService.ShowDialogWithResultAsync(
-        new DialogPar { DialogType = DialogType.OkCancel, Content = rtCpd, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
+        new DialogPar { DialogType = DialogType.Custom, Content = rtCpd, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
         .ConfigureAwait(true).GetAwaiter().GetResult();
       if (rtResult == DialogResult.Yes)
       {
@@ -327,7 +327,7 @@ namespace SolriNia.WPF.TableOptions
       var rtCpd = new ColorPickerDialog();
       rtCpd.Init(fixedColor);
       var rtResult = _dialogService.ShowDialogWithResultAsync(
-        new DialogPar() { DialogType = DialogType.OkCancel, Content = rtCpd, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
+        new DialogPar() { DialogType = DialogType.Custom, Content = rtCpd, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
                      .ConfigureAwait(true).GetAwaiter().GetResult();
       if (rtResult == DialogResult.Yes)
       {

@@ -389,7 +389,7 @@ namespace SolriNia.WPF.TableOptions
             // background right after raising Click.
             DialogResult result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
-                DialogType = DialogType.OkCancel, Content = ctColorPickerDialog, Width = 680, Height = 540,
+                DialogType = DialogType.Content_OK_CANCEL, Content = ctColorPickerDialog, Width = 680, Height = 540,
                 CanResize = false, CanMaximize = false
             }).GetAwaiter().GetResult();
 

@@ -214,7 +214,7 @@ public partial class TableOptionsComment : ISettingsView<PresTableDef>, IDisposa
 
         var dialogPar = new DialogPar
         {
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.Okay_Abort,
             Content = colorDialog, 
             Width = 680,
             Height = 540,
@@ -225,7 +225,7 @@ public partial class TableOptionsComment : ISettingsView<PresTableDef>, IDisposa
         // Blocks the UI thread until the dialog closes; ConfigureAwait(true) keeps the
         // continuation on the UI context.
         DialogResult res = _dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
-        if (res == DialogResult.Ok)
+        if (res == DialogResult.Okay)
         {
             return colorDialog.GetData();
         }

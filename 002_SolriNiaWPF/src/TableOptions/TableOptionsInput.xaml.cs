@@ -289,7 +289,7 @@ namespace SolriNia.WPF.TableOptions
             // The asynchronous dialog is waited on synchronously on the UI thread;
             // ConfigureAwait(true) keeps the continuation on that thread. Only an OK result yields
             // a colour; any other result returns null and the button is left as it was.
-            if (_dialogService.ShowDialogWithResultAsync(new DialogPar() { DialogType = DialogType.OkCancel, Content = colorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
+            if (_dialogService.ShowDialogWithResultAsync(new DialogPar() { DialogType = DialogType.ScrollableCustomContent, Content = colorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false })
                     .ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 return colorPickerDialog.GetData();

@@ -190,7 +190,7 @@ public partial class TableOptionsOthers : UserControl, ISettingsView<PresTableDe
         // this thread.
         var res = _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.UserControl,
             Content = colorPicker,
             Width = 680,
             Height = 540,

@@ -206,7 +206,7 @@ namespace SolriNia.WPF.TableOptions
                             if (await WcfStaticInstances.Container.Resolve<IDialogService>().ShowDialogWithResultAsync(rtTextBlockContent,
                                     ResourceExtensions.GetLocalized("Reset"),
                                     ResourceExtensions.GetLocalized("cancel"), 400, 200) ==
-                                DialogResult.Ok)
+                                DialogResult.Result1)
                             {
                                 ResetSettings(GeneralAppearanceHorizontal, GeneralAppearanceVertical,
                                     LabelGeneralAppearancePanel, GeneralAppearanceColor, GeneralAppearanceBorderColor,
@@ -265,14 +265,14 @@ namespace SolriNia.WPF.TableOptions
 
                 if (_dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.SingleButtonsNoIcon,
                     Content = colorPickerDialog,
                     Width = 680,
                     Height = 540,
                     CanResize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true).GetAwaiter()
-                    .GetResult() == DialogResult.Ok)
+                    .GetResult() == DialogResult.Result1)
                 {
                     rtActiveColorButton.Background =
                         StyleHelper.GetSolidColorBrushFromArgbColor(colorPickerDialog.GetData());

@@ -268,7 +268,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 									IsLocalized = false,
 									Width = 600,
 									Height = 200,
-									DialogType = DialogType.Ok,
+									DialogType = DialogType.OkOnly,
 									CanResize = false
 								}).ConfigureAwait(true);
 								break;

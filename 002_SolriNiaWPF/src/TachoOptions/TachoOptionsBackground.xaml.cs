@@ -102,7 +102,7 @@ namespace SolriNia.WPF.TachoOptions
             // synchronous.
             var lcResult = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.LANRAVANControl,
                 Content = lcSfColorPicker,
                 Width = 680,
                 Height = 540,

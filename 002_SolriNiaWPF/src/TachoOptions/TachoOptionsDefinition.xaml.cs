@@ -521,7 +521,7 @@ namespace SolriNia.WPF.TachoOptions
 
             ColorPickerDialog xlColorPickerCtl = new ColorPickerDialog();
             xlColorPickerCtl.Init(pmFixedColor);
-            DialogPar xlDialogPars = new DialogPar { DialogType = DialogType.OkCancel, Content = xlColorPickerCtl, Width = 680, Height = 540, CanResize = false, CanMaximize = false };
+            DialogPar xlDialogPars = new DialogPar { DialogType = DialogType.OkCancelUserControl, Content = xlColorPickerCtl, Width = 680, Height = 540, CanResize = false, CanMaximize = false };
             // Blocks the UI thread until the dialog closes, so the tap handler can use the result
             // right away.
             DialogResult xlDialogResult = _dialogService.ShowDialogWithResultAsync(xlDialogPars).ConfigureAwait(true).GetAwaiter().GetResult();

@@ -361,7 +361,7 @@ namespace SolriNia.WPF.Theme
             _ = dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = readme,
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.MessageBoxTypeOKOnly,
                 DialogIcon = DialogIcon.Info,
                 Width = 400,
                 CanDownSize = false
@@ -488,7 +488,7 @@ namespace SolriNia.WPF.Theme
                 if (await dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = placeHolderDialog,
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.MessageBoxTypeOKCancel,
                     Height = 500,
                     Width = 300,
                     CanMaximize = false,
@@ -506,7 +506,7 @@ namespace SolriNia.WPF.Theme
                 _ = dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = "NoMailAdressesAvailable".GetLocalized(),
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxTypeOKOnly,
                     DialogIcon = DialogIcon.Warning,
                     Width = 400,
                     CanDownSize = false

@@ -316,7 +316,7 @@ public partial class ThemeAdd : UserControl
         var dialogResult = 
             _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
-                Content = dialog, DialogType = DialogType.OkCancel, Height = dialog.CalculateHeight(), Width = 500, CanMaximize = false, CanResize = false
+                Content = dialog, DialogType = DialogType.TwoButtons, Height = dialog.CalculateHeight(), Width = 500, CanMaximize = false, CanResize = false
             }).ConfigureAwait(true);
 
         // This blocks the UI thread until the dialog result arrives.

@@ -816,7 +816,7 @@ namespace SolriNia.WPF.Theme
                 if (await _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = mikboxLines,
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.Custom,
                     Height = 320,
                     Width = 650,
                     CanMaximize = false,
@@ -840,7 +840,7 @@ namespace SolriNia.WPF.Theme
                 if (await _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = mikboxLines,
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.Custom,
                     Height = 340,
                     Width = 400,
                     CanMaximize = false,

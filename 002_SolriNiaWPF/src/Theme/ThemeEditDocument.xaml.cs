@@ -281,7 +281,7 @@ public partial class ThemeEditDocument
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
             Content = dialog,
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.AdHocPlugin3,
             Height = 580,
             Width = 620,
             CanMaximize = false,
@@ -313,7 +313,7 @@ public partial class ThemeEditDocument
         var dialogParams = new DialogPar
         {
             Content = optionsControlRelDatasourceDialog,
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.AdHocPlugin3,
             Height = 580,
             Width = 620,
             CanMaximize = false,
@@ -397,7 +397,7 @@ public partial class ThemeEditDocument
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
             Content = editCaptionDialog,
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.UltimateDesigner2,
             Height = editCaptionDialog.CalculateHeight(),
             Width = 500,
             CanMaximize = false,

@@ -171,7 +171,7 @@ namespace SolriNia.WPF.Theme
             var res2 = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = grd,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.TopLeftMiddleButtonAndBlockMainWindow,
                 PrimaryButtonText = "ThemeDoOpen".GetLocalized(),
                 CanMaximize = true,
                 CanDownSize = false,
@@ -362,7 +362,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                                                          {
                                                              Content = "NoThemeAvailable".GetLocalized(),
-                                                             DialogType = DialogType.Ok,
+                                                             DialogType = DialogType.MessageBoxCancelCloseAbort,
                                                              CanMaximize = false,
                                                              CanResize = false
                                                          }).ConfigureAwait(true);
@@ -383,7 +383,7 @@ namespace SolriNia.WPF.Theme
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = res,
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.MessageBoxCancelCloseAbort,
                 CanMaximize = false,
                 CanResize = true,
                 CanDownSize = false,
@@ -418,7 +418,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msg,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -447,7 +447,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msg,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -485,7 +485,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -504,7 +504,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -523,7 +523,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -542,7 +542,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -566,7 +566,7 @@ namespace SolriNia.WPF.Theme
             var res2 = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = grd,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.TopLeftMiddleButtonAndBlockMainWindow,
                 PrimaryButtonText = "ThemeDoOpen".GetLocalized(),
                 CanMaximize = true,
                 CanDownSize = false,
@@ -589,7 +589,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -608,7 +608,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -627,7 +627,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);
@@ -653,7 +653,7 @@ namespace SolriNia.WPF.Theme
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = msgnoright,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.MessageBoxCancelCloseAbort,
                     CanMaximize = false,
                     CanResize = false
                 }).ConfigureAwait(true);

@@ -344,7 +344,7 @@ namespace GalmeVo.WPF.Config
             lcColorPicker.Init(fixedColor);
             var lcDialogPar = new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.MyUserControl,
                 Content = lcColorPicker,
                 Width = 680,
                 Height = 540,

@@ -573,7 +573,7 @@ namespace GalmeVo.WPF.Helpers
                     if (_starMainPage.ServerCommandResult != null && _starMainPage.ServerCommandResult.ServerResult == CalvoVia.Project.EServerResult.CommandResult && _starMainPage.ServerCommandResult.BooleanResult)
                     {
                         _dialogService ??= Container.Resolve<IDialogService>();
-                        _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser") + "\n" + GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser2"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, IsOkButtonDefault = false, CanResize = false, CanMaximize = false, Width = 600, Height = 200 }).ConfigureAwait(true);
+                        _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser") + "\n" + GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser2"), DialogType = DialogType.Message, DialogIcon = DialogIcon.Error, IsOkButtonDefault = false, CanResize = false, CanMaximize = false, Width = 600, Height = 200 }).ConfigureAwait(true);
                         // The process ends right after the dialog is started, so nothing after
                         // this line runs in that case.
                         System.Diagnostics.Process.GetCurrentProcess().Kill();
@@ -697,7 +697,7 @@ namespace GalmeVo.WPF.Helpers
                         if (_starMainPage.ServerCommandResult != null && _starMainPage.ServerCommandResult.ServerResult == CalvoVia.Project.EServerResult.CommandResult && _starMainPage.ServerCommandResult.BooleanResult)
                         {
                             _dialogService ??= Container.Resolve<IDialogService>();
-                            _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, IsOkButtonDefault = false, CanResize = false, CanMaximize = false, Width = 600, Height = 200 }).ConfigureAwait(true); ;
+                            _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ProjectOwnerByAnotherUser"), DialogType = DialogType.Message, DialogIcon = DialogIcon.Error, IsOkButtonDefault = false, CanResize = false, CanMaximize = false, Width = 600, Height = 200 }).ConfigureAwait(true); ;
                             System.Diagnostics.Process.GetCurrentProcess().Kill();
                         }
                     }
@@ -770,8 +770,8 @@ namespace GalmeVo.WPF.Helpers
                     var kill = _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = msg,
-                        DialogType = DialogType.OkCancel,
-                        DialogIcon = DialogIcon.Question,
+                        DialogType = DialogType.Checkout,
+                        DialogIcon = DialogIcon.CheckMark,
                         IsOkButtonDefault = false,
                         CanResize = false,
                         CanMaximize = false,
@@ -812,8 +812,8 @@ namespace GalmeVo.WPF.Helpers
                 if (_dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("DoYouChangeGlobalSettings"),
-                    DialogType = DialogType.OkCancel,
-                    DialogIcon = DialogIcon.Question,
+                    DialogType = DialogType.Checkout,
+                    DialogIcon = DialogIcon.CheckMark,
                     IsOkButtonDefault = false,
                     CanResize = false,
                     CanMaximize = false,
@@ -838,7 +838,7 @@ namespace GalmeVo.WPF.Helpers
                             _dialogService.ShowDialogWithResultAsync(new DialogPar
                             {
                                 Content = msg2,
-                                DialogType = DialogType.Ok,
+                                DialogType = DialogType.Message,
                                 DialogIcon = DialogIcon.Warning,
                                 IsOkButtonDefault = false,
                                 CanResize = false,
@@ -879,8 +879,8 @@ namespace GalmeVo.WPF.Helpers
                         var kill = _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = msg,
-                            DialogType = DialogType.OkCancel,
-                            DialogIcon = DialogIcon.Question,
+                            DialogType = DialogType.Checkout,
+                            DialogIcon = DialogIcon.CheckMark,
                             IsOkButtonDefault = false,
                             CanResize = false,
                             CanMaximize = false,
@@ -918,7 +918,7 @@ namespace GalmeVo.WPF.Helpers
                                             _dialogService.ShowDialogWithResultAsync(new DialogPar
                                             {
                                                 Content = msg,
-                                                DialogType = DialogType.Ok,
+                                                DialogType = DialogType.Message,
                                                 CanMaximize = false,
                                                 CanResize = false,
                                                 DialogIcon = DialogIcon.Warning,
@@ -970,7 +970,7 @@ namespace GalmeVo.WPF.Helpers
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = msg,
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.Message,
                         DialogIcon = DialogIcon.Warning,
                         IsOkButtonDefault = false,
                         CanResize = false,

@@ -274,7 +274,7 @@ namespace GalmeVo.WPF.Helpers
                     var message = string.Format(ResourceExtensions.GetLocalized("PageScriptEditObjectsNameCollision"), page.PageName.Text, consistentName);
                     // The dialog is started without waiting for it, so generation goes on past the
                     // collision.
-                    hideWindow.ShowDialogWithResultAsync(new DialogPar() { Content = message, Title = "LANRAVAN.starlight+", DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+                    hideWindow.ShowDialogWithResultAsync(new DialogPar() { Content = message, Title = "LANRAVAN.starlight+", DialogType = DialogType.Error, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
                 }
             }
 

@@ -118,7 +118,7 @@ namespace GalmeVo.WPF.Helpers
             _dialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar()
             {
                 Content = "Edit '" + missingObject + "' is not defined yet",
-                DialogType = BelveRio.Infrastructure.DialogType.Ok,
+                DialogType = BelveRio.Infrastructure.DialogType.Error,
                 DialogIcon = BelveRio.Infrastructure.DialogIcon.Error,
                 CanResize = false,
                 CanMaximize = false,
@@ -137,8 +137,8 @@ namespace GalmeVo.WPF.Helpers
             var ask = _dialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar()
             {
                 Content = ResourceExtensions.GetLocalized("EditWillDestroyObjectsWithSave"),
-                DialogType = fnSaveProjectIn != null ? BelveRio.Infrastructure.DialogType.YesNoCancel : BelveRio.Infrastructure.DialogType.YesNo,
-                DialogIcon = BelveRio.Infrastructure.DialogIcon.Question,
+                DialogType = fnSaveProjectIn != null ? BelveRio.Infrastructure.DialogType.StandardDialogSaveNSaveAsRemoveCancel : BelveRio.Infrastructure.DialogType.StandardDialogRemoveCancel,
+                DialogIcon = BelveRio.Infrastructure.DialogIcon.Yn,
                 CanResize = false,
                 CanMaximize = false,
                 Width = 450,
@@ -159,8 +159,8 @@ namespace GalmeVo.WPF.Helpers
             var ask = _dialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar()
             {
                 Content = ResourceExtensions.GetLocalized("EditWillDestroyObjects"),
-                DialogType = BelveRio.Infrastructure.DialogType.YesNo,
-                DialogIcon = BelveRio.Infrastructure.DialogIcon.Question,
+                DialogType = BelveRio.Infrastructure.DialogType.StandardDialogRemoveCancel,
+                DialogIcon = BelveRio.Infrastructure.DialogIcon.Yn,
                 CanResize = false,
                 CanMaximize = false,
                 Width = 400,

@@ -123,7 +123,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.None);
+                    completion.TrySetResult(DialogResult.eNone);
                 }
             });
 
@@ -166,7 +166,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.None);
+                    completion.TrySetResult(DialogResult.eNone);
                 }
             });
 
@@ -211,7 +211,7 @@ namespace GalmeVo.WPF.Services
                             // Only an OK close can be vetoed by the view. Cancel and other results
                             // always close, and the view still gets CloseNotificationAction with
                             // that result.
-                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -222,18 +222,18 @@ namespace GalmeVo.WPF.Services
 
                         // Only reached when the view did not veto the close above, so okPressed
                         // never fires for a close the view rejected.
-                        if (window.ViewModel.DialogResult == DialogResult.Ok)
+                        if (window.ViewModel.DialogResult == DialogResult.eOK)
                         {
                             okPressed?.Invoke();
                         }
-                        if (window.ViewModel.DialogResult == DialogResult.Cancel)
+                        if (window.ViewModel.DialogResult == DialogResult.eCancel)
                         {
                             cancelPressed?.Invoke();
                         }
 
                         // Runs after okPressed has already fired. If okPressedFunc returns true,
                         // the window stays open, so okPressed can fire again on the next OK press.
-                        if (window.ViewModel.DialogResult == DialogResult.Ok && okPressedFunc is not null && okPressedFunc())
+                        if (window.ViewModel.DialogResult == DialogResult.eOK && okPressedFunc is not null && okPressedFunc())
                         {
                             args.Cancel = true;
                         }
@@ -301,7 +301,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.None);
+                    completion.TrySetResult(DialogResult.eNone);
                 }
             });
 
@@ -342,7 +342,7 @@ namespace GalmeVo.WPF.Services
                     {
                         if (view is INotifyAboutClosing n)
                         {
-                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -526,7 +526,7 @@ namespace GalmeVo.WPF.Services
                     {
                         if (view is INotifyAboutClosing n)
                         {
-                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -580,7 +580,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.None);
+                    completion.TrySetResult(DialogResult.eNone);
                 }
             });
 
@@ -608,7 +608,7 @@ namespace GalmeVo.WPF.Services
                     {
                         if (view is INotifyAboutClosing n)
                         {
-                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -655,7 +655,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.None);
+                    completion.TrySetResult(DialogResult.eNone);
                 }
             });
 
@@ -688,7 +688,7 @@ namespace GalmeVo.WPF.Services
                     {
                         if (view is INotifyAboutClosing n)
                         {
-                            if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
+                            if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
                             {
                                 args.Cancel = true;
                                 return;
@@ -733,7 +733,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
-                    completion.TrySetResult(DialogResult.None);
+                    completion.TrySetResult(DialogResult.eNone);
                 }
             });
 
@@ -827,7 +827,7 @@ namespace GalmeVo.WPF.Services
                 {
                     if (par.Content is INotifyAboutClosing n)
                     {
-                        if (window.ViewModel.DialogResult == DialogResult.Ok && !n.CanCloseNotificationAction())
+                        if (window.ViewModel.DialogResult == DialogResult.eOK && !n.CanCloseNotificationAction())
                         {
                             args.Cancel = true;
                             return;
@@ -838,13 +838,13 @@ namespace GalmeVo.WPF.Services
 
                     // Cancel handling runs only if the view did not veto the close. A veto is
                     // possible only for OK, so a Cancel close always reaches this point.
-                    if (window.ViewModel.DialogResult == DialogResult.Cancel)
+                    if (window.ViewModel.DialogResult == DialogResult.eCancel)
                     {
                         par.CancelPressed?.Invoke();
                     }
 
                     // Returning true from OkPressedFunc keeps the window open after OK.
-                    if (window.ViewModel.DialogResult == DialogResult.Ok && par.OkPressedFunc is not null && par.OkPressedFunc())
+                    if (window.ViewModel.DialogResult == DialogResult.eOK && par.OkPressedFunc is not null && par.OkPressedFunc())
                     {
                         args.Cancel = true;
                     }
@@ -872,15 +872,15 @@ namespace GalmeVo.WPF.Services
                 }
 
                 // Only one icon is made visible. None, or any other value, shows no icon.
-                if (par.DialogIcon == DialogIcon.Error)
+                if (par.DialogIcon == DialogIcon.eError)
                 {
                     window.ViewModel.ErrorIconVisible = true;
                 }
-                else if (par.DialogIcon == DialogIcon.Info)
+                else if (par.DialogIcon == DialogIcon.eInfo)
                 {
                     window.ViewModel.InfoIconVisible = true;
                 }
-                else if (par.DialogIcon == DialogIcon.Question)
+                else if (par.DialogIcon == DialogIcon.eQuestion)
                 {
                     window.ViewModel.QuestionIconVisible = true;
                 }
@@ -888,7 +888,7 @@ namespace GalmeVo.WPF.Services
                 // To discover, if dialog has to change the vertical alignment
                 if (window.Content is TextBlock txtContent)
                 {
-                    if (par.DialogIcon != DialogIcon.None)
+                    if (par.DialogIcon != DialogIcon.eNone)
                     {
                         // Indents the text 80 units so it does not overlap the icon shown for any
                         // icon other than None.
@@ -931,7 +931,7 @@ namespace GalmeVo.WPF.Services
                 {
                     Debugger.Break();
                 }
-                completion.TrySetResult(DialogResult.None);
+                completion.TrySetResult(DialogResult.eNone);
             }
 
             completion.Task.ConfigureAwait(true);
@@ -1011,15 +1011,15 @@ namespace GalmeVo.WPF.Services
             switch (result)
             {
                 case MessageBoxResult.OK:
-                    return DialogResult.Ok;
+                    return DialogResult.eOK;
                 case MessageBoxResult.Cancel:
-                    return DialogResult.Cancel;
+                    return DialogResult.eCancel;
                 case MessageBoxResult.No:
-                    return DialogResult.No;
+                    return DialogResult.eYesNoCancel;
                 case MessageBoxResult.Yes:
-                    return DialogResult.Ok;
+                    return DialogResult.eOK;
                 case MessageBoxResult.None:
-                    return DialogResult.None;
+                    return DialogResult.eNone;
                 default:
                     throw new NotImplementedException("Other results not mapped");
             }

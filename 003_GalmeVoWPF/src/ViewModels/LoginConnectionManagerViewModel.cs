@@ -384,7 +384,7 @@ namespace GalmeVo.WPF.ViewModels
 
             dpar = new DialogPar
             {
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.DoWorkWindowFullModal,
                 Content = string.Format(ResourceExtensions.GetLocalized("ConnectToServer"), serverNameIn),
                 Width = 400,
                 Height = 200,
@@ -412,7 +412,7 @@ namespace GalmeVo.WPF.ViewModels
             var connectionListImport = new ConnectionListImportExport(forExportIn) { DataContext = this };
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.OkCancelWindowFullModal,
                 Content = connectionListImport,
                 Width = 500,
                 Height = 400,
@@ -808,7 +808,7 @@ namespace GalmeVo.WPF.ViewModels
             simpleAddOrRename.SetData(names, selectedIndex);
             var res = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.UserControlOkCancelWindowFullModal,
                 Content = simpleAddOrRename,
                 Width = 500,
                 CanResize = false,
@@ -1444,7 +1444,7 @@ namespace GalmeVo.WPF.ViewModels
                     Content = string.Format(
                         ResourceExtensions.GetLocalized("RemoveConnectionListServer"),
                         SelectedConnectionServerListEntry.Server!),
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.OkCancelWindowFullModal,
                     DialogIcon = DialogIcon.Question,
                     CanMaximize = false,
                     CanResize = false

@@ -308,7 +308,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
         await _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
             Content = grid,
-            DialogType = DialogType.Ok,
+            DialogType = DialogType.OkOnly,
             CanDownSize = false,
             CanMaximize = true,
             Width = 550,
@@ -765,7 +765,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
         {
             Content = "Do you want to save the changes of the project?",
             IsLocalized = false,
-            DialogType = DialogType.YesNoCancel,
+            DialogType = DialogType.Menu,
             DialogIcon = DialogIcon.Question,
             CanResize = false,
             CanMaximize = false,
@@ -847,7 +847,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
             _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = "PrivatePasswordSSOWarning".GetLocalized(),
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.OkOnly,
                 CanMaximize = false,
                 CanResize = false
             });

@@ -399,7 +399,7 @@ namespace GalmeVo.WPF.ViewModels
                             _dialogService.ShowDialogWithResultAsync(new DialogPar
                             {
                                 Content = string.Format(message, SelectedPageName),
-                                DialogType = DialogType.Ok,
+                                DialogType = DialogType.OK,
                                 DialogIcon = DialogIcon.Info,
                                 CanResize = false,
                                 CanMaximize = false,
@@ -413,7 +413,7 @@ namespace GalmeVo.WPF.ViewModels
                         _dialogService.ShowDialogWithResultAsync(new DialogPar
                         {
                             Content = "NotValidScript".GetLocalized(),
-                            DialogType = DialogType.Ok,
+                            DialogType = DialogType.OK,
                             DialogIcon = DialogIcon.Info,
                             CanResize = false,
                             CanMaximize = false,

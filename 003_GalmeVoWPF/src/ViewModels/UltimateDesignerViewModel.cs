@@ -221,7 +221,7 @@ namespace GalmeVo.WPF.ViewModels
         {
             string content = string.Format(ResourceExtensions.GetLocalized("P0PleaseSaveOrDiscard"), ResourceExtensions.GetLocalized("OpenChanges"));
             // Only the primary button counts as consent; any other result keeps the view open.
-            return await _dialogService.ShowContentDialogWithResultAsync(content, ResourceExtensions.GetLocalized("NavigateBackConfirmation"), ResourceExtensions.GetLocalized("DiscardAllChangesNowAndNavigateBack"), ResourceExtensions.GetLocalized("CheckChanges"), 700, 200, false) == DialogResult.Ok;
+            return await _dialogService.ShowContentDialogWithResultAsync(content, ResourceExtensions.GetLocalized("NavigateBackConfirmation"), ResourceExtensions.GetLocalized("DiscardAllChangesNowAndNavigateBack"), ResourceExtensions.GetLocalized("CheckChanges"), 700, 200, false) == DialogResult.Primary;
         }
 
         public override IEnumerable<object> NavigateBackParameters => null;
@@ -309,7 +309,7 @@ namespace GalmeVo.WPF.ViewModels
                 configuratorViewModel.SettingsHeader = ResourceExtensions.GetLocalized("ConfiguratorHeader4Admin");
             }
             if (await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(
-                configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 1070, height) == DialogResult.Ok)
+                configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 1070, height) == DialogResult.Primary)
             {
                 //remove empty TL-Groups
                 configuratorViewModel?.StarGenSettings?.TrafficLightsList.RemoveAll(item => { return item.TrafficLightDefs.Count == 0; });

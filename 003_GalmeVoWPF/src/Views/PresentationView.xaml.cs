@@ -746,7 +746,7 @@ namespace GalmeVo.WPF.Views
                 {
                     Content = "NewLanravanMessage".GetLocalized(),
                     DialogIcon = DialogIcon.Info,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.OK,
                     CanResize = false,
                     CanMaximize = false
                 }).ConfigureAwait(true);
@@ -1021,7 +1021,7 @@ namespace GalmeVo.WPF.Views
             _starMainPage.DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = lcMessageControl,
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.OK,
                 Width = 450,
                 CanMaximize = false,
                 CanDownSize = false,
@@ -1420,7 +1420,7 @@ namespace GalmeVo.WPF.Views
                 var lcResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = lcUserInfo,
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.OKCancel,
                     Width = 830,
                     Height = 730,
                     CanDownSize = false,

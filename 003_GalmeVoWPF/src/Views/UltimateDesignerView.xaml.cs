@@ -386,7 +386,7 @@ namespace GalmeVo.WPF.Views
       {
         Content = "UseExtendedMode", 
         DialogType = DialogType.YesNo, 
-        DialogIcon = DialogIcon.Info, 
+        DialogIcon = DialogIcon.Information, 
         IsLocalized = false, 
         CanMaximize = false, 
         CanResize = false
@@ -438,7 +438,7 @@ namespace GalmeVo.WPF.Views
           DialogType = DialogType.YesNo,
           Width = 500,
           IsLocalized = false,
-          DialogIcon = DialogIcon.Info,
+          DialogIcon = DialogIcon.Information,
           CanMaximize = false,
           CanResize = false
         }).ConfigureAwait(true).GetAwaiter().GetResult();
@@ -899,7 +899,7 @@ namespace GalmeVo.WPF.Views
             DialogType = DialogType.YesNo,
             Width = 500,
             IsLocalized = false,
-            DialogIcon = DialogIcon.Info,
+            DialogIcon = DialogIcon.Information,
             CanMaximize = false,
             CanResize = false
           }).ConfigureAwait(true).GetAwaiter().GetResult();
@@ -929,7 +929,7 @@ namespace GalmeVo.WPF.Views
             IsLocalized = false,
             DialogType = DialogType.YesNo,
             Width = 500,
-            DialogIcon = DialogIcon.Info,
+            DialogIcon = DialogIcon.Information,
             CanMaximize = false,
             CanResize = false
           }).ConfigureAwait(true).GetAwaiter().GetResult();
@@ -1039,7 +1039,7 @@ namespace GalmeVo.WPF.Views
       var result = DialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = plannerControlTreeNavigator,
-        DialogType = DialogType.OkCancel,
+        DialogType = DialogType.Text,
         Width = 1000,
         Height = 720,
         CanMaximize = false,
@@ -1109,7 +1109,7 @@ namespace GalmeVo.WPF.Views
       var result = DialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = plannerActionsControl,
-        DialogType = DialogType.OkCancel,
+        DialogType = DialogType.Text,
         Width = 600,
         Height = 650,
         CanMaximize = false,
@@ -1161,7 +1161,7 @@ namespace GalmeVo.WPF.Views
           CanMaximize = false,
           CanResize = false,
           IsLocalized = false,
-          DialogIcon = DialogIcon.Info
+          DialogIcon = DialogIcon.Information
         }).ConfigureAwait(true).GetAwaiter().GetResult();
 
         if (warningResult != DialogResult.Yes)
@@ -1221,7 +1221,7 @@ namespace GalmeVo.WPF.Views
       {
         Content = dlgTraffic,
         CanExecuteOkFunc = dlgTraffic.CanExecuteOkFunc,
-        DialogType = DialogType.OkCancel,
+        DialogType = DialogType.Text,
         Width = 650,
         Height = 760,
         CanDownSize = false,
@@ -1250,7 +1250,7 @@ namespace GalmeVo.WPF.Views
       var result = await DialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = placeHolderControl,
-        DialogType = DialogType.OkCancel,
+        DialogType = DialogType.Content,
         Height = 630,
         Width = 300,
         CanMaximize = false,
@@ -1271,7 +1271,7 @@ namespace GalmeVo.WPF.Views
       var result = await DialogService.ShowDialogWithResultAsync(new DialogPar
       {
         Content = editCaptionsDialog,
-        DialogType = DialogType.OkCancel,
+        DialogType = DialogType.Text,
         Height = editCaptionsDialog.CalculateHeight(),
         Width = 500,
         CanMaximize = false,
@@ -2290,7 +2290,7 @@ namespace GalmeVo.WPF.Views
         var dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
           Content = selectOneElement,
-          DialogType = DialogType.OkCancel,
+          DialogType = DialogType.Text,
           CanMaximize = false,
           CanResize = false,
           Width = 700,
@@ -2449,7 +2449,7 @@ namespace GalmeVo.WPF.Views
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
           Content = elementDialog,
-          DialogType = DialogType.OkCancel,
+          DialogType = DialogType.Text,
           Width = 600,
           Height = 620,
           CanMaximize = false,

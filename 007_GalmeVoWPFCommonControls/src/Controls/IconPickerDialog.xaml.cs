@@ -531,7 +531,7 @@ namespace GalmeVo.WPF.CommonControls.Controls
             lcColorPickerDialog.Init(StyleHelper.GetArgbColorFromBrush(lcIconBackgroundBrush));
             var lcDialogPar = new DialogPar()
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.CustomContent,
                 Content = lcColorPickerDialog,
                 Width = 680,
                 Height = 540,

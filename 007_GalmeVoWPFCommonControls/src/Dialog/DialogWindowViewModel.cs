@@ -355,7 +355,7 @@ namespace GalmeVo.WPF.CommonControls.Dialog
 
         private void SecondaryCommandExecute(object pmObj)
         {
-            DialogResult = DialogResult.No;
+            DialogResult = DialogResult.Secondary;
             _window.Close();
         }
         private bool CanMaximize()

@@ -585,7 +585,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                     {
                         Content = ResourceExtensions.GetLocalized("NoExcelFound") +
                                   "\n\n" + ResourceExtensions.GetLocalized("SearchExcelManual"),
-                        DialogType = DialogType.OkCancel,
+                        DialogType = DialogType.OKCancel,
                         DialogIcon = DialogIcon.Warning,
                         CanMaximize = false,
                         CanDownSize = false

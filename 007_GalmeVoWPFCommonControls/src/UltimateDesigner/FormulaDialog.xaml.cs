@@ -1301,7 +1301,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
             // RunOnlyPlause returns null only if localization gives null, so this dialog shows
             // both successes and errors.
-            var result = this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = val, IsLocalized = false, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false });
+            var result = this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = val, IsLocalized = false, DialogType = DialogType.OkAbbrechen, CanMaximize = false, CanResize = false });
         }
 
         /// <summary>
@@ -1418,7 +1418,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
         private async Task<DialogResult> ShowDialog(UserControl control, double width, double height)
         {
-            return await this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = control, IsLocalized = false, DialogType = DialogType.OkCancel, Width = (int)width, Height = (int)height, CanMaximize = false, CanResize = false });
+            return await this._dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = control, IsLocalized = false, DialogType = DialogType.OkAbbrechenMaximize, Width = (int)width, Height = (int)height, CanMaximize = false, CanResize = false });
         }
     }
 }

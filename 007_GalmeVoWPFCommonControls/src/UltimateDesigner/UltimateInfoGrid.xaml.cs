@@ -923,7 +923,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = dialog,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.OK_Cancel,
                 IsLocalized = true,
                 CanMaximize = false,
                 CanResize = false,
@@ -1181,11 +1181,11 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                                 {
                                     Content = s,
                                     IsLocalized = false,
-                                    DialogType = DialogType.Ok,
+                                    DialogType = DialogType.Message,
                                     Width = 500,
                                     CanMaximize = false,
                                     CanDownSize = false,
-                                    DialogIcon = DialogIcon.Info
+                                    DialogIcon = DialogIcon.Information
                                 }).ConfigureAwait(true);
                             }
                         }
@@ -1213,7 +1213,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 {
                     Content = "PleaseDisableUltimateUse",
                     IsLocalized = false,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.Message,
                     Width = 500,
                     CanMaximize = false,
                     CanDownSize = false,
@@ -1569,7 +1569,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = "ViewNoteNotFound2",
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.Message,
                 DialogIcon = DialogIcon.Warning,
 
                 IsLocalized = false,
@@ -1751,7 +1751,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 res = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ele,
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.OK_Cancel,
                     Width = (int)width,
                     Height = (int)height,
                     CanMaximize = false,
@@ -1764,7 +1764,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 res = await _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = control,
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.OK_Cancel,
                     Width = (int)width,
                     Height = (int)height,
                     CanMaximize = false,

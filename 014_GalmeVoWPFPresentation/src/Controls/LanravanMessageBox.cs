@@ -54,7 +54,7 @@ namespace GalmeVo.WPF.Presentation.Controls
             {
                 Content = message,
                 DialogType = DialogType.Ok,
-                DialogIcon = DialogIcon.Warning,
+                DialogIcon = DialogIcon.Exclamation,
                 CanMaximize = false,
                 CanResize = false,
 

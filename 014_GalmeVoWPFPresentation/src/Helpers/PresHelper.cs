@@ -203,7 +203,7 @@ public static class PresHelper
         {
             
             Content = msg,
-            DialogType = DialogType.Ok,
+            DialogType = DialogType.OK,
             DialogIcon = DialogIcon.Warning,
             CanDownSize = false,
             Width = 500,

@@ -160,7 +160,7 @@ public class LanravanActions
                 {
                     Content = msg,
                     Title = "LANRAVAN.starlight+",
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.OkButton,
                     DialogIcon = DialogIcon.Info,
                     CanMaximize = false,
                     CanResize = false
@@ -191,7 +191,7 @@ public class LanravanActions
             {
                 Content = msg,
                 Title = "LANRAVAN.starlight+",
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.OkButton,
                 DialogIcon = DialogIcon.Info,
                 CanMaximize = false,
                 CanResize = false
@@ -221,7 +221,7 @@ public class LanravanActions
                 break;
             case DialogResult.Cancel:
                 break;
-            case DialogResult.None:
+            case DialogResult.Not_A_Dialog:
                 break;
             default:
                 break;
@@ -549,7 +549,7 @@ public class LanravanActions
                     {
                         Content = "Object: " + pmSourceObj.Name + " - " + Localization.ResourceExtensions.GetLocalized("WrongSlicerActionItemInfosManual"),
                         Title = "LANRAVAN.starlight+",
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.OkButton,
                         CanMaximize = false,
                         CanResize = false
                     });
@@ -647,7 +647,7 @@ public class LanravanActions
                     {
                         Content = "Object: " + pmSourceObj.Name + " - " + Localization.ResourceExtensions.GetLocalized("WrongSlicerActionItemInfosManual"),
                         Title = "LANRAVAN.starlight+",
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.OkButton,
                         CanMaximize = false,
                         CanResize = false
                     });
@@ -996,7 +996,7 @@ public class LanravanActions
                 {
                     Content =
                         "Language '" + actionIn.Parameter + "' not available.", 
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.OkButton,
                         DialogIcon = DialogIcon.Info,
                         CanMaximize = false,
                         CanResize = false
@@ -1010,7 +1010,7 @@ public class LanravanActions
             _starMainPage.DialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = "There is no language version available.", 
-                DialogType = DialogType.Ok,
+                DialogType = DialogType.OkButton,
                 DialogIcon = DialogIcon.Info,
                 CanMaximize = false,
                 CanResize = false

@@ -1052,7 +1052,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 String msg = ResourceExtensions.GetLocalized("DoImportFailed");
                 msg = string.Format(msg, exc.Message);
-                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = msg, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false }).ConfigureAwait(true);
+                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = msg, DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false }).ConfigureAwait(true);
 
             }
 
@@ -1210,7 +1210,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// </summary>
         public async Task<Boolean> ShowConfirmDialog(string message, string title, Boolean localize, MessageBoxButtons buttons, MessageBoxIcon icon, params string[] args)
         {
-            if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = string.Format(localize ? ResourceExtensions.GetLocalized(message) : message, args), DialogType = DialogType.YesNo, DialogIcon = DialogIcon.Question, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
+            if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = string.Format(localize ? ResourceExtensions.GetLocalized(message) : message, args), DialogType = DialogType.YesNoOnly, DialogIcon = DialogIcon.Question, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
             {
                 return true;
             }
@@ -2067,7 +2067,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     var msg2 = string.Format(msgOrg, pageName);
                     string message = ResourceExtensions.GetLocalized("PageNotFound") + ". " + msg2;
 
-                    if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = message, DialogType = DialogType.YesNo, IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
+                    if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = message, DialogType = DialogType.YesNoOnly, IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
 
                         foreach (StarPage p in this)
@@ -4137,7 +4137,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     }
                 }
                 ShowWriteDataResult content = new ShowWriteDataResult(writeDataResults);
-                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = content, DialogType = DialogType.DialogClose, CanDownSize = false, CanMaximize = false, Width = 900, Height = 500 }).ConfigureAwait(true);
+                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = content, DialogType = DialogType.ContentOnly, CanDownSize = false, CanMaximize = false, Width = 900, Height = 500 }).ConfigureAwait(true);
             }
         }
 
@@ -5380,7 +5380,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 var res = ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ResourceExtensions.GetLocalized("EditWillDestroyObjectsWithSave"),
-                    DialogType = DialogType.YesNoCancel,
+                    DialogType = DialogType.Yes_No_Cancel,
                     DialogIcon = DialogIcon.Question,
                     CanResize = false,
                     CanMaximize = false,
@@ -5404,7 +5404,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 var res = ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ResourceExtensions.GetLocalized("EditWillDestroyObjects"),
-                    DialogType = DialogType.YesNo,
+                    DialogType = DialogType.YesNoOnly,
                     DialogIcon = DialogIcon.Question,
                     CanResize = false,
                     CanMaximize = false,

@@ -1572,7 +1572,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									Content = string.Format(ResourceExtensions.GetLocalized("ActionNotAllowedWithRelationalTable"), actionIn.ActionType),
 									CanResize = false,
 									CanMaximize = false,
-									DialogType = DialogType.Ok,
+									DialogType = DialogType.Normal,
 									DialogIcon = DialogIcon.Error
 								});
 
@@ -1596,7 +1596,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									Content = string.Format(ResourceExtensions.GetLocalized("ActionNotAllowedWithUltimate"), actionIn.ActionType),
 									CanResize = false,
 									CanMaximize = false,
-									DialogType = DialogType.Ok,
+									DialogType = DialogType.Normal,
 									DialogIcon = DialogIcon.Error
 								});
 							}
@@ -1630,7 +1630,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									Content = string.Format(ResourceExtensions.GetLocalized("ETLJobNotFound"), actionIn.Item),
 									CanResize = false,
 									CanMaximize = false,
-									DialogType = DialogType.Ok,
+									DialogType = DialogType.Normal,
 									DialogIcon = DialogIcon.Error
 								});
 
@@ -1697,7 +1697,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									Content = message,
 									CanResize = false,
 									CanMaximize = false,
-									DialogType = DialogType.Ok,
+									DialogType = DialogType.Normal,
 									DialogIcon = DialogIcon.Error
 								});
 							}
@@ -1713,7 +1713,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									CanMaximize = true,
 									Height = 300,
 									Width = 400,
-									DialogType = DialogType.Ok,
+									DialogType = DialogType.Normal,
 								});
 							}
                   
@@ -1726,7 +1726,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							Content = $"{actionIn.ActionType} is not yet implemented.",
 							CanResize = false,
 							CanMaximize = false,
-							DialogType = DialogType.Ok,
+							DialogType = DialogType.Normal,
 							DialogIcon = DialogIcon.Error
 						});
 						var errormessage = "RETURN StarObj.ExecuteInternalAction  TODO: switch (actionIn.ActionType) " + actionIn.ActionType.ToString();

@@ -1297,8 +1297,8 @@ namespace GalmeVo.WPF.Presentation.Print
                 // is still on screen.
                 DialogService.ShowDialogWithResultAsync(new DialogPar
                 {
-                    DialogType = DialogType.Ok,
-                    DialogIcon = DialogIcon.Info,
+                    DialogType = DialogType.Okay,
+                    DialogIcon = DialogIcon.Information,
                     Content = "NoTable",
                     Width = 500,
                     Height = 200,

@@ -235,7 +235,7 @@ namespace GalmeVo.WPF.Config.Controls
                 // The dialog task's result is read synchronously, so this handler does not return
                 // until the picker is closed. Cancel leaves both the stored colour and the button
                 // unchanged.
-                if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.OkCancel, Content = cpd, Width = 680, Height = 540, CanResize = false, CanMaximize = false}).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                if (_dialogService.ShowDialogWithResultAsync(new DialogPar { DialogType = DialogType.CustomWithOKCancel, Content = cpd, Width = 680, Height = 540, CanResize = false, CanMaximize = false}).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
                 {
                     color = cpd.GetData();
 

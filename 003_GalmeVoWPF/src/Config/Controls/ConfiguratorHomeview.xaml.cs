@@ -137,7 +137,7 @@ namespace GalmeVo.WPF.Config.Controls
                 // button can be updated afterwards on the same thread.
                 var vlResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
                                                                              {
-                                                                                 DialogType = DialogType.OkCancel,
+                                                                                 DialogType = DialogType.Custom,
                                                                                  Content = vlColorPickerDialog,
                                                                                  Width = 680,
                                                                                  Height = 540,

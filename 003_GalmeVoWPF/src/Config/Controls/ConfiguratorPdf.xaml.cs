@@ -87,7 +87,7 @@ public partial class ConfiguratorPdf : IConfiguratorPdf, ISettingsView<StarGenSe
             var dialogResult =
                 this._dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.ContentDialogSmallButtonsRight,
                     Content = clrPicker,
                     Width = 680,
                     Height = 540,

@@ -523,7 +523,7 @@ namespace GalmeVo.WPF.Config.Controls
 
                     rtColorPickerDialog.Init(currentColor);
 
-                    DialogPar rtPar = new DialogPar { DialogType = DialogType.OkCancel, Content = rtColorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false };
+                    DialogPar rtPar = new DialogPar { DialogType = DialogType.HandeledContentDialog, Content = rtColorPickerDialog, Width = 680, Height = 540, CanResize = false, CanMaximize = false };
                     // The dialog is awaited synchronously on the UI thread; ConfigureAwait(true)
                     // keeps the continuation on the dispatcher context.
                     DialogResult rtResult = this._dialogService.ShowDialogWithResultAsync(rtPar).ConfigureAwait(true).GetAwaiter().GetResult();

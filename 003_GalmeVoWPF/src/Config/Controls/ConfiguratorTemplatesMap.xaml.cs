@@ -473,7 +473,7 @@ private void AddTrafficLightDefinitionButtonClick(object pmSender, RoutedEventAr
             DialogType = DialogType.OkCancel,
             Content = "CreateDefaultMapColorRanges".GetLocalized(),
             IsLocalized = false,
-            DialogIcon = BelveRio.Infrastructure.DialogIcon.Info,
+            DialogIcon = BelveRio.Infrastructure.DialogIcon.Information,
             Width = 500
         }).ConfigureAwait(true).GetAwaiter();
 
@@ -512,7 +512,7 @@ private void AddTrafficLightDefinitionButtonClick(object pmSender, RoutedEventAr
     {
         DialogType = DialogType.AddCancel,
         Content = stvm,
-        DialogIcon = BelveRio.Infrastructure.DialogIcon.Info,
+        DialogIcon = BelveRio.Infrastructure.DialogIcon.Information,
         Width = 500,
         Height = 250,
         CanResize = false,

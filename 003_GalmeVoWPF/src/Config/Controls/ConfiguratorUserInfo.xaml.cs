@@ -437,7 +437,7 @@ namespace GalmeVo.WPF.Config.Controls
             _ = _dialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar
             {
                 Content = lcNew_dialogview,
-                DialogType = DialogType.DialogClose,
+                DialogType = DialogType.OpenDimensions,
                 CanMaximize = true,
                 CanDownSize = false,
                 Height = 800,

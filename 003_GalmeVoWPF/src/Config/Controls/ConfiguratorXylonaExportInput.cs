@@ -351,7 +351,7 @@ public partial class ConfiguratorXylonaExportInput : UserControl, IConfiguratorX
             rdColorPickerControl.Init(rdColor);
             DialogPar lmDialogParBasic = new DialogPar()
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.CancelDialog,
                 Content = rdColorPickerControl,
                 Width = 680,
                 Height = 540,

@@ -126,7 +126,7 @@ namespace GalmeVo.WPF.Config.Controls
 
             var lclDialogPar = new DialogPar
                                {
-                                  DialogType = DialogType.OkCancel,
+                                  DialogType = DialogType.WithOkCancelButtons,
                                   Content    = lclColorPicker,
                                   Width      = 680,
                                   Height     = 540,
@@ -161,7 +161,7 @@ namespace GalmeVo.WPF.Config.Controls
 
             var lclDialogPar = new DialogPar
                                {
-                                  DialogType = DialogType.OkCancel,
+                                  DialogType = DialogType.WithOkCancelButtons,
                                   Content    = lclColorPicker,
                                   Width      = 680,
                                   Height     = 540,

@@ -781,7 +781,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 Height = showInfoHistory.CalculateHeight(),
                 PrimaryButtonText = "Undo".GetLocalized(),
                 CanExecuteOkFunc = showInfoHistory.CanExecute
-            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+            }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Accept)
             {
                 int selectCount = showInfoHistory.GetData();
                 Mouse.OverrideCursor = Cursors.Wait;
@@ -1194,7 +1194,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 {
                     Content = "PleaseCompileScript".GetLocalized(),
                     DialogType = DialogType.Ok,
-                    DialogIcon = DialogIcon.Info,
+                    DialogIcon = DialogIcon.Information,
                     CanMaximize = false,
                     CanResize = false,
                     Height = 250

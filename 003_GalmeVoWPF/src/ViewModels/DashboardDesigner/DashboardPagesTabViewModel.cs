@@ -187,7 +187,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             {
                 var message = String.Format(ResourceExtensions.GetLocalized("PageNotFound"), value) + ". " + ResourceExtensions.GetLocalized("AskRemovePage");
                 var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.YesNo, 
-                    IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true);
+                    IsOkButtonDefault = false, DialogIcon = DialogIcon.WARN, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true);
                 // Yes means the missing page is dropped: it is removed from the open pages and
                 // both its page object and content entry are marked for delete.
                 if (dialogResponse.GetAwaiter().GetResult() == DialogResult.Yes)
@@ -288,7 +288,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                             var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar
                             {
                                 Content = "Do you want to save the changes of the project?",
-                                IsLocalized = false, DialogType = DialogType.YesNo, DialogIcon = DialogIcon.Warning, CanResize = false, CanMaximize = false,
+                                IsLocalized = false, DialogType = DialogType.YesNo, DialogIcon = DialogIcon.WARN, CanResize = false, CanMaximize = false,
                                 Width = 500
                             }).ConfigureAwait(true);
                             var result = dialogResponse.GetAwaiter().GetResult();
@@ -315,7 +315,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                             var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar
                             {
                                 Content = "Do you want to save the changes of the project?",
-                                IsLocalized = false, DialogType = DialogType.YesNoCancel, DialogIcon = DialogIcon.Warning, CanResize = false, CanMaximize = false,
+                                IsLocalized = false, DialogType = DialogType.YesNoCancel, DialogIcon = DialogIcon.WARN, CanResize = false, CanMaximize = false,
                                 Width = 500
                             }).ConfigureAwait(true);
                             var result = dialogResponse.GetAwaiter().GetResult();
@@ -393,7 +393,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             if (_starMainPage.ActPage.PresPage.Changed)
             {
                 var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = "Do you want to save the changes of the project?", IsLocalized = false,
-                    DialogType = DialogType.YesNoCancel, DialogIcon = DialogIcon.Warning, CanResize = false, CanMaximize = false, Width = 500
+                    DialogType = DialogType.YesNoCancel, DialogIcon = DialogIcon.WARN, CanResize = false, CanMaximize = false, Width = 500
                 }).ConfigureAwait(true);
                 var result = dialogResponse.GetAwaiter().GetResult();
                 if (result == DialogResult.Yes)
@@ -452,13 +452,13 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                     if (!BelveRio.Helpers.StarPageHelper.IsLayoutPage(newPageName))
                     {
                         var message = string.Format(ResourceExtensions.GetLocalized("InvalidTemplatePageName"), newPageName, starMainPage.ActPage.PageName.Text);
-                        var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Ok, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.Error });
+                        var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.OK, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.STOP });
                         return;
                     }
                 }
                 else if (!IsPageNameValid(newPageName))
                 {
-                    var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("InvalidPageName"), DialogType = DialogType.Ok, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.Error });
+                    var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("InvalidPageName"), DialogType = DialogType.OK, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.STOP });
                     return;
                 }
 
@@ -536,7 +536,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                             DialogType = DialogType.YesNo,
                             CanMaximize = false,
                             CanResize = false,
-                            DialogIcon = DialogIcon.Warning
+                            DialogIcon = DialogIcon.WARN
                         }).ContinueWith(dialogResult =>
                         {
                             if (dialogResult.Result == DialogResult.Yes)
@@ -571,7 +571,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 // run-from-start-page is disabled.
                 if (starMainPage.ActPage == starMainPage.LayoutPage)
                 {
-                    var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = "Layoutpage can not be defined as start page!", DialogType = DialogType.Ok, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.Error });
+                    var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = "Layoutpage can not be defined as start page!", DialogType = DialogType.OK, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.STOP });
                     return;
                 }
 
@@ -1457,7 +1457,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             ctrlProperties.SetData(starMainPage);
             // The dialog is not awaited, so HasModifiedPages is checked while it may still be
             // open.
-            _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ctrlProperties, DialogType = DialogType.Ok, CanMaximize = false, CanDownSize = false, Height = 550, Width = 900 }).ConfigureAwait(true);
+            _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ctrlProperties, DialogType = DialogType.OK, CanMaximize = false, CanDownSize = false, Height = 550, Width = 900 }).ConfigureAwait(true);
             //set change if the dialog was modified
             if (ctrlProperties.HasModifiedPages())
                 SetProjectChanged();
@@ -1476,7 +1476,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 }
             }
             dlg.SetEditLanguageInvisible();
-            var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dlg, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, IsOkButtonDefault = false, Height = 250, CanExecuteOkFunc = dlg.CanExecute }).ConfigureAwait(true);
+            var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dlg, DialogType = DialogType.OKCANCEL, CanMaximize = false, CanResize = false, IsOkButtonDefault = false, Height = 250, CanExecuteOkFunc = dlg.CanExecute }).ConfigureAwait(true);
             if (dialogResponse.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 var newName = dlg.ObjectName;
@@ -1589,7 +1589,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 
             dlg.SetEditLanguageInvisible();
 
-            var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dlg, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, IsOkButtonDefault = true, Height = 250, CanExecuteOkFunc = dlg.CanExecute }).ConfigureAwait(true);
+            var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dlg, DialogType = DialogType.OKCANCEL, CanMaximize = false, CanResize = false, IsOkButtonDefault = true, Height = 250, CanExecuteOkFunc = dlg.CanExecute }).ConfigureAwait(true);
 
             if (dialogResponse.GetAwaiter().GetResult() == DialogResult.OK)
             {
@@ -1604,7 +1604,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                     }
                     catch (Exception ex)
                     {
-                        var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ex.Message, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true);
+                        var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ex.Message, DialogType = DialogType.OK, DialogIcon = DialogIcon.STOP, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true);
                         return;
                     }
                     SetProjectChanged();
@@ -1719,16 +1719,16 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             if (page.PresPage.PageName.Text == starMainPage.PresProject.StartPage)
             {
                 var message = Localization.Localization.LocalizationFuncs.GetTs("RemoveError", "Startpage can not be removed! Please activate the startpage flag at another page.After that you are able to remove this page!");
-                _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanDownSize = false, CanMaximize = false, Width = 600, Height = 250 }).ConfigureAwait(true);
+                _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.OK, DialogIcon = DialogIcon.ERROR, CanDownSize = false, CanMaximize = false, Width = 600, Height = 250 }).ConfigureAwait(true);
                 return;
             }
             if (page == starMainPage.LayoutPage)
             {
-                _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("LayoutPageCanNotBeRemoved"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true);
+                _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("LayoutPageCanNotBeRemoved"), DialogType = DialogType.OK, DialogIcon = DialogIcon.ERROR, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true);
                 return;
             }
             var message1 = ResourceExtensions.GetLocalized("AskRemovePage") + " '" + page.PresPage.PageName.Text + "' ?";
-            var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message1, DialogType = DialogType.YesNo, IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true);
+            var dialogResponse = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message1, DialogType = DialogType.YesNo, IsOkButtonDefault = false, DialogIcon = DialogIcon.WARN, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true);
             if (dialogResponse.GetAwaiter().GetResult() == DialogResult.Yes)
             {
                 if (page != null)
@@ -1763,12 +1763,12 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                     }
                     else
                     {
-                        _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("PageCanNotBeRemoved"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanDownSize = false, CanMaximize = false, Width = 400, Height = 250 }).ConfigureAwait(true);
+                        _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("PageCanNotBeRemoved"), DialogType = DialogType.OK, DialogIcon = DialogIcon.ERROR, CanDownSize = false, CanMaximize = false, Width = 400, Height = 250 }).ConfigureAwait(true);
                     }
                 }
                 else
                 {
-                    _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("PageCanNotBeRemoved"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanDownSize = false, CanMaximize = false, Width = 400, Height = 250 }).ConfigureAwait(true);
+                    _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("PageCanNotBeRemoved"), DialogType = DialogType.OK, DialogIcon = DialogIcon.ERROR, CanDownSize = false, CanMaximize = false, Width = 400, Height = 250 }).ConfigureAwait(true);
                 }
                 SetProjectChanged();
                 PagesCount = starMainPage.Count;
@@ -1852,7 +1852,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 DialogType = DialogType.YesNo,
                 CanMaximize = false,
                 CanResize = false,
-                DialogIcon = DialogIcon.Warning
+                DialogIcon = DialogIcon.WARN
             }).ConfigureAwait(true).GetAwaiter().GetResult();
 
             if (result == DialogResult.Yes)

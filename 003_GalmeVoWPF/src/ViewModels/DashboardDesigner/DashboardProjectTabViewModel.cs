@@ -404,7 +404,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             var dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = elementsControl,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.OKCancel,
                 CanMaximize = false,
                 CanDownSize = false,
                 Height = 700,
@@ -469,7 +469,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             {
 
                 Content = editControl,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.OKCancel,
                 CanMaximize = false,
                 CanDownSize = false,
                 Height = 500,

@@ -426,7 +426,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
 
             var dialogPar = new DialogPar
             {
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.DialogBox,
                 Content = colorPickerDialog,
                 Width = 680,
                 Height = 540,

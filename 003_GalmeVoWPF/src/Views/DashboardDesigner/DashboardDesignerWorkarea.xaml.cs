@@ -394,7 +394,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
             this._dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = (object)string.Format(ResourceExtensions.GetLocalized("LayoutObjectPageSelected"), (object)objectName),
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.OKCancel,
                 CanMaximize = false,
                 CanResize = false,
                 DialogIcon = DialogIcon.Question

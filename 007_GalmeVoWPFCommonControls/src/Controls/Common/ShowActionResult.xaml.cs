@@ -46,7 +46,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                 Width = 500,
                 CanResize = true,
                 CanMaximize = true,
-                DialogType = DialogType.Ok
+                DialogType = DialogType.Information
             };
             // Not awaited; the dialog opens and this handler returns at once.
             this._dialogService.ShowDialogWithResultAsync(dialogPar);

@@ -703,34 +703,34 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
 
         public void SelectFirstTreeNodeLevel()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         public void SelectPreviousTreeNode()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         public void SelectPreviousTreeNodeParent()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         public void SelectTreeNodeByName(string name)
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
 
         }
 
         public void SelectNextTreeNode()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
 
         }
 
         public void SelectNextTreeNodeChild()
         {
-            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _ = DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NotYetImplemented".GetLocalized(), DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         /// <summary>

@@ -498,7 +498,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
          // only after the colour dialog is closed.
          var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
          {
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.Dialog,
             Content = colorPickerDialog,
             Width = 680,
             Height = 540,

@@ -271,7 +271,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         private void SwitchToNewSubsetAsync()
         {
             this.rbNewSubset.IsChecked = true;
-            _dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NoNamedSubset".GetLocalized(), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+            _dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "NoNamedSubset".GetLocalized(), DialogType = DialogType.Message, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
         }
 
         /// <summary>

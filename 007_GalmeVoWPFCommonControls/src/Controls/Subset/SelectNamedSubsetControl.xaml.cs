@@ -240,7 +240,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 					if (ss is not null)
 					{
 						String msg = String.Format("DeleteSubset".GetLocalized(), ss.Caption);
-						DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.OkCancel };
+						DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.OKAndCancel };
 						// Blocks the UI thread until the confirmation dialog closes; the delete
 						// runs only when the result is OK, and Cancel leaves the tree and the
 						// selection unchanged.
@@ -311,7 +311,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 						retVal = string.Format("DeletingSubsetFailed".GetLocalized(), sda.ServerResult);
 
 					String msg = retVal.ToString();
-					DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.Ok };
+					DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.OK };
 
 					if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
 					{ }

@@ -370,7 +370,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                             {
                                 Logger.Log(ex);
                                 string message = ResourceExtensions.GetTs("Fehler beim Auslesen der Subsets - 2");
-                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.OK, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
                             }
                         }
                     }
@@ -417,7 +417,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                             {
                                 Logger.Log(ex);
                                 string message = _resourcesService.GetLocalized("Fehler beim Auslesen der Subsets - 3");
-                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
+                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.OK, DialogIcon = DialogIcon.Warning, CanMaximize = false, CanResize = false });
                             }
                         }
                     }
@@ -651,7 +651,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             {
                 _dispatcher.Run(() =>
                 {
-                    _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("DefineSubsetWarning"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
+                    _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("DefineSubsetWarning"), DialogType = DialogType.OK, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
                 });
                 return false;
             }
@@ -779,7 +779,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 {
                     case 0:
                         string message = ResourceExtensions.GetTs("Erste Ebene darf nicht gelöscht werden.");
-                        _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
+                        _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.OK, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
                         break;
 
                     case 1:
@@ -863,7 +863,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                             {
                                 if (SlicerDimsToBeShown.Count == 0)
                                 {
-                                    _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("NoAvailableViews"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
+                                    _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("NoAvailableViews"), DialogType = DialogType.OK, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
                                 }
                                 else
                                 {
@@ -885,14 +885,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                             }
                             else if (SlicerDimsToBeShown.Count > 0)
                             {
-                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("FirstFillSubsetElements"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
+                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("FirstFillSubsetElements"), DialogType = DialogType.OK, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
                             }
                         }
                         else if (tiSubset3.Visibility == Visibility.Hidden)
                         {
                             if (SlicerDimsToBeShown.Count == 0)
                             {
-                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("NoAvailableViews"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
+                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("NoAvailableViews"), DialogType = DialogType.OK, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
                             }
                             else
                             {
@@ -914,7 +914,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                         {
                             if (SlicerDimsToBeShown.Count == 0)
                             {
-                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("NoAvailableViews"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
+                                _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("NoAvailableViews"), DialogType = DialogType.OK, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
                             }
                             else
                             {
@@ -932,7 +932,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                         }
                         else if (SlicerDimsToBeShown.Count > 0)
                         {
-                            _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("FirstFillSubsetElements"), DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
+                            _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("FirstFillSubsetElements"), DialogType = DialogType.OK, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
                         }
                         break;
                 }
@@ -946,7 +946,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         private void bDelete_Click(object pmSender, RoutedEventArgs pmE)
         {
             string title = ResourceExtensions.GetTs("Möchten Sie die aktuelle Subset-Ebene entfernen?");
-            var dialogLc = _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = title, DialogType = DialogType.YesNo, DialogIcon = DialogIcon.Question, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult();
+            var dialogLc = _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = title, DialogType = DialogType.Yes_No, DialogIcon = DialogIcon.Question, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult();
 
             if (dialogLc != DialogResult.Yes)
             {
@@ -960,7 +960,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 {
                     case 0:
                         string message = ResourceExtensions.GetTs("Erste Ebene darf nicht gelöscht werden.");
-                        _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
+                        _dialogHelper.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.OK, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false });
                         break;
 
                     case 1:
@@ -1386,7 +1386,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                     var resultLC = _dialogHelper.ShowDialogWithResultAsync(
                         new DialogPar
                         {
-                            DialogType = DialogType.YesNo,
+                            DialogType = DialogType.Yes_No,
                             Content = overrideQuestionLC,
                             Width = 500, Height = 250,
                             CanResize = false, CanMaximize = false

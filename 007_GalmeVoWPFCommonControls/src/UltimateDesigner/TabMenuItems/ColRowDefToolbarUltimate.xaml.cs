@@ -175,7 +175,7 @@ public partial class ColRowDefToolbarUltimate
 					if (this.cmbAction.SelectedIndex == -1)
 					{
 						var msg = string.Format(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ActionListNotExist"), this.starUltimateColRowToShow.ActionListName);
-						this.ultimateDesignerMain!.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg, DialogType = DialogType.Ok, Height = 200, Width = 500, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.Info }).ConfigureAwait(true);
+						this.ultimateDesignerMain!.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg, DialogType = DialogType.OK, Height = 200, Width = 500, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.Information }).ConfigureAwait(true);
 
 						// Empty Action in this dim, because it does not exist.
 						this.starUltimateColRowToShow.ActionListName = string.Empty;
@@ -367,7 +367,7 @@ public partial class ColRowDefToolbarUltimate
 							this.cmbAction.SelectedValue = null;
 							this.cmbAction.SelectedIndex = 0;
 
-							this.ultimateDesignerMain!.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg, DialogType = DialogType.Ok, Height = 200, Width = 500, CanMaximize = false, CanResize = false }).ConfigureAwait(true);
+							this.ultimateDesignerMain!.DialogService.ShowDialogWithResultAsync(new DialogPar { Content = msg, DialogType = DialogType.OK, Height = 200, Width = 500, CanMaximize = false, CanResize = false }).ConfigureAwait(true);
 						}
 					}
 

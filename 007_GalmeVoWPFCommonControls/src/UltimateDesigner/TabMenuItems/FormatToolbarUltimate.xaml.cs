@@ -239,7 +239,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 DialogPar currentDialogPar;
                 currentDialogPar = new DialogPar()
                 {
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.MediumWithCancel,
                     Content = colorPicker,
                     Width = 680,
                     Height = 540,

@@ -313,7 +313,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     {
                         Content="SaveDespiteError",
                         IsLocalized = false,
-                        DialogType = DialogType.YesNo,
+                        DialogType = DialogType.DialogWithTwoButtons,
                         DialogIcon = DialogIcon.Question,
                     }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
@@ -380,7 +380,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = "SubsetLevelsAreNotCompatibel".GetLocalized(),
-                                DialogType = DialogType.Ok,
+                                DialogType = DialogType.MessageBox,
                                 Width = 500,
                                 CanMaximize = false,
                                 CanDownSize = false,
@@ -395,7 +395,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             var result =  UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = message,
-                                DialogType = DialogType.YesNo,
+                                DialogType = DialogType.DialogWithTwoButtons,
                                 Width = 500,
                                 CanMaximize = false,
                                 CanDownSize = false,
@@ -443,7 +443,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = "SubsetLevelsAreNotCompatibel".GetLocalized(),
-                                DialogType = DialogType.Ok,
+                                DialogType = DialogType.MessageBox,
                                 Width = 500,
                                 CanMaximize = false,
                                 CanDownSize = false,
@@ -456,7 +456,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             var result = UltimateDesignerView.DialogService.ShowDialogWithResultAsync(new DialogPar()
                             {
                                 Content = message,
-                                DialogType = DialogType.YesNo,
+                                DialogType = DialogType.DialogWithTwoButtons,
                                 Width = 500,
                                 CanMaximize = false,
                                 CanDownSize = false,
@@ -583,7 +583,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     {
                         Content="HasErrors".GetLocalized(),
                         IsLocalized = false,
-                        DialogType = DialogType.YesNo,
+                        DialogType = DialogType.DialogWithTwoButtons,
                         DialogIcon = DialogIcon.Warning,
                     }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
@@ -622,7 +622,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     {
                         Content="NoErrorsOrHints".GetLocalized(),
                         IsLocalized = false,
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.MessageBox,
                         DialogIcon = DialogIcon.Warning,
                     }).ConfigureAwait(true);
             }

@@ -137,7 +137,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 // continuation on the dispatcher context.
                 var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
-                    DialogType = DialogType.OkCancel,
+                    DialogType = DialogType.Default,
                     Content = colorPicker,
                     Width = 680,
                     Height = 540,

@@ -629,7 +629,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
           DialogType = DialogType.Ok,
           CanMaximize = false,
           CanResize = false,
-          DialogIcon = DialogIcon.Warning
+          DialogIcon = DialogIcon.DialogWarning
         });
       }
     }
@@ -757,7 +757,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       }
       TrafficLights element = cb.DataContext as TrafficLights;
       if (await _dialogService.ShowDialogWithResultAsync(new DialogPar {
-        Content = string.Format("TrafficLightTakeOver".GetLocalized(), element.Name), Width = 500, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.Question
+        Content = string.Format("TrafficLightTakeOver".GetLocalized(), element.Name), Width = 500, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.DialogQuestion
       }) == DialogResult.Ok) {
         // A preset replaces every range but keeps entry 0, the current default colour. The
         // preset's own entries, including its index 0, are appended by reference.
@@ -796,7 +796,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
           DialogType = DialogType.Ok,
           CanMaximize = false,
           CanResize = false,
-          DialogIcon = DialogIcon.Warning
+          DialogIcon = DialogIcon.DialogWarning
         });
         // Unchecking here re-enters the unchecked handler, which enables the buttons and stores
         // false before this line's assignment runs.

@@ -170,7 +170,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 {
                     Content = ResourceExtensions.GetLocalized("NonPageForSetPageExists"),
                     IsLocalized = false,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.Error,
                     DialogIcon = DialogIcon.Error,
                     CanDownSize = false,
                     CanMaximize = false,
@@ -186,7 +186,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = dialogContent,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.Ok_Cancel,
                 IsOkButtonDefault = true,
 
                 CanDownSize = false,
@@ -216,7 +216,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = string.Format(strTemp, actionType),
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.Error,
                         DialogIcon = DialogIcon.Error,
                         CanResize = false,
                         CanMaximize = false
@@ -265,7 +265,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = fillActionForm,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.Ok_Cancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 810,
@@ -309,7 +309,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = actionOrderForm,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.Ok_Cancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 700,
@@ -403,7 +403,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = ResourceExtensions.GetLocalized("CreateFirstAction"),
-                        DialogType = DialogType.YesNo,
+                        DialogType = DialogType.Yes_No,
                         DialogIcon = DialogIcon.Warning,
                         CanResize = false,
 
@@ -438,7 +438,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             var result1 = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = fillAction,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.Ok_Cancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 860,
@@ -509,7 +509,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 var result1 = _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = ResourceExtensions.GetLocalized("CreateFirstExecuteAction"),
-                    DialogType = DialogType.YesNo,
+                    DialogType = DialogType.Yes_No,
                     DialogIcon = DialogIcon.Warning,
                     CanResize = false,
 

@@ -183,8 +183,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         _dialogService.ShowDialogWithResultAsync(new DialogPar()
                         {
                             Content = content,
-                            DialogType = DialogType.Ok,
-                            DialogIcon = DialogIcon.Error,
+                            DialogType = DialogType.ok,
+                            DialogIcon = DialogIcon.error,
                             CanResize = false,
                             CanMaximize = false,
                             Width = 400,

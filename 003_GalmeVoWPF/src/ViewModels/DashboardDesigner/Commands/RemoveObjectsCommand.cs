@@ -66,14 +66,14 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 Content = referencesMessage.ToString(),
-                DialogType = DialogType.YesNo,
-                DialogIcon = DialogIcon.Question,
+                DialogType = DialogType.yesno,
+                DialogIcon = DialogIcon.quest,
                 CanMaximize = false,
                 CanResize = true,
                 Height = 200 + referencesMessage.ToString().Split('\n').Length * 15
             }).ContinueWith((dialogResult) =>
             {
-                if (dialogResult.Result == DialogResult.Ok)
+                if (dialogResult.Result == DialogResult.ok)
                 {
                     // The continuation may run off the UI thread, so all page changes are sent to
                     // the dispatcher.

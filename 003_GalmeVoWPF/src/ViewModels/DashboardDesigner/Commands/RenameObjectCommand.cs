@@ -169,7 +169,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = ask4NameDialog,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.Dialog,
                 CanExecuteOkFunc = ask4NameDialog.CanExecute,
                 IsOkButtonDefault = true,
                 Height = objectType == EObjectType.Shape ? 280 : 250,

@@ -627,7 +627,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
       DialogPar dp = new DialogPar
       {
         Content = box,
-        DialogType = DialogType.OkCancel,
+        DialogType = DialogType.Custom,
         Height = box.CalculateHeight(),
         Width = 500,
         CanMaximize = false,

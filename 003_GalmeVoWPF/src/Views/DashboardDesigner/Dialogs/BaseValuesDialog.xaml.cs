@@ -147,7 +147,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             {
                 Content = s,
                 Width = 500,
-                DialogType = DialogType.YesNo,
+                DialogType = DialogType.Query,
                 DialogIcon = DialogIcon.Question,
                 CanResize = false
             };

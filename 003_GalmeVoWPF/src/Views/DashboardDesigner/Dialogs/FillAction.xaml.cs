@@ -1489,7 +1489,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 _ = this._dialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = exp.Message,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.Error,
                     CanDownSize = false,
                     CanMaximize = false,
                     Width = 400,

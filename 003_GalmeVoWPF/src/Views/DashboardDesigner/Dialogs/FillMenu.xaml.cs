@@ -279,7 +279,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 new DialogPar()
                 {
                     Content = text,
-                    DialogType = DialogType.Ok,
+                    DialogType = DialogType.Message,
                     DialogIcon = DialogIcon.Question,
                     CanResize = false,
                     CanMaximize = false,
@@ -824,7 +824,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     new DialogPar()
                     {
                         Content = "VBAssemblytooold".GetLocalized(),
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.Message,
                         CanDownSize = false,
                         CanMaximize = false,
                         Width = 400,
@@ -846,7 +846,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     new DialogPar()
                     {
                         Content = ex.Message,
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.Message,
                         CanDownSize = false,
                         CanMaximize = false,
                         Width = 400,

@@ -175,7 +175,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                                 Width = 400,
                                 CanResize = true,
                                 CanMaximize = true,
-                                DialogType = DialogType.DialogClose
+                                DialogType = DialogType.Open
                             });
                         }
                     }
@@ -197,7 +197,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     CanResize = true,
                     CanMaximize = true,
                     Width = 420,
-                    DialogType = DialogType.YesNoCancel,
+                    DialogType = DialogType.YesNoCancfel,
                     SecondaryButtonText = ResourceExtensions.GetLocalized("RemoveAll")
                 }))
                 {

@@ -382,8 +382,8 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         {
                             Content = "Do you want to save the changes of the project?",
                             IsLocalized = false,
-                            DialogType = DialogType.YesNo,
-                            DialogIcon = DialogIcon.Info,
+                            DialogType = DialogType.MessageBoxYesNo,
+                            DialogIcon = DialogIcon.Information,
                             CanResize = false,
                             CanMaximize = false,
                             Width = 500
@@ -418,7 +418,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     var messageBoxPar = new DialogPar
                     {
                         Content = ex.Message,
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.MessageBoxOK,
                         DialogIcon = DialogIcon.Error,
                         Height = 300,
                         Width = 500,
@@ -490,7 +490,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = ex.Message,
-                        DialogType = DialogType.Ok,
+                        DialogType = DialogType.MessageBoxOK,
                         DialogIcon = DialogIcon.Error,
                         CanMaximize = false,
                         CanResize = false
@@ -524,7 +524,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                                         {
                                             Content = delMessage,
                                             Title = $"{sobj.PresObj.ObjectType}: {sobj.PresObj.Name}",
-                                            DialogType = DialogType.YesNo,
+                                            DialogType = DialogType.MessageBoxYesNo,
                                             CanMaximize = false,
                                             CanResize = false,
                                             IsOkButtonDefault = true,

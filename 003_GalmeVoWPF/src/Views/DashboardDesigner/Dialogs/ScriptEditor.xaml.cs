@@ -164,8 +164,8 @@ public partial class ScriptEditor : UserControl, IScripEditorView
                     _ = dialogService.ShowDialogWithResultAsync(new DialogPar()
                     {
                         Content = $"Line: {obj.Line}\nColumn: {obj.Col}\n\n{obj.Message}",
-                        DialogType = DialogType.Ok,
-                        DialogIcon = DialogIcon.Info,
+                        DialogType = DialogType.ShowDialog,
+                        DialogIcon = DialogIcon.Information,
                         CanResize = false,
                         CanMaximize = false
                     }).ConfigureAwait(true);

@@ -55,7 +55,7 @@ public partial class ActionsTab : UserControl
             {
                 Content = str,
                 DialogType = DialogType.YesNo,
-                DialogIcon = DialogIcon.Question,
+                DialogIcon = DialogIcon.AskMark,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 500,
@@ -115,7 +115,7 @@ public partial class ActionsTab : UserControl
             var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = fillAction,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.OKCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 860,

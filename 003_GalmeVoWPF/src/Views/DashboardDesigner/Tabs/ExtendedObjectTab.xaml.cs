@@ -106,7 +106,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = commentEditor,
-                DialogType = DialogType.OkCancel,
+                DialogType = DialogType.OKCancel,
                 CanDownSize = false,
                 CanMaximize = false,
                 Width = 800,

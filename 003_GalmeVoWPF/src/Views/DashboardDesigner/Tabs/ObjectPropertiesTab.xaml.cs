@@ -46,7 +46,7 @@ public partial class ObjectPropertiesTab
         var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
         {
             Content = gridValues,
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.OKCancel,
             CanResize = false,
             CanMaximize = false,
             Width = 320,

@@ -113,7 +113,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             // dialog edits this list in place.
             var emptyStrings = LanguagesHelper.CreateEmptyStrings(0, new string[] { nextName }, 0);
             dlg.CaptionTranslations.AddRange(emptyStrings);
-            var dialogPar = new DialogPar { Content = dlg, DialogType = DialogType.OkCancel, IsOkButtonDefault = true, CanResize = false, CanMaximize = false, Width = 500, Height = 300, CanExecuteOkFunc = dlg.canExecute };
+            var dialogPar = new DialogPar { Content = dlg, DialogType = DialogType.OK_Cancel, IsOkButtonDefault = true, CanResize = false, CanMaximize = false, Width = 500, Height = 300, CanExecuteOkFunc = dlg.canExecute };
             var res = _dialogService.ShowDialogWithResultAsync(dialogPar).ConfigureAwait(true).GetAwaiter().GetResult();
             if (res == DialogResult.Yes)
             {
@@ -146,7 +146,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
                 var setting = dashboardObjectsTabViewModel.StarMainPage.WcfConnector.StarGenSettings.DefaultDashboardValuesList.FirstOrDefault((x) => x.ObjectType == PresBaseObj.EObjectType.WebBrowser);
                 if (setting != null && !string.IsNullOrEmpty(setting.Prefix)) nextName = setting.Prefix + counter;
             }
-            var par = new DialogPar { Content = dlg, DialogType = DialogType.OkCancel, CanDownSize = false, CanMaximize = false, Width = 550, Height = 250, IsOkButtonDefault = true, Validate4OK = dlg.CanExecute };
+            var par = new DialogPar { Content = dlg, DialogType = DialogType.OK_Cancel, CanDownSize = false, CanMaximize = false, Width = 550, Height = 250, IsOkButtonDefault = true, Validate4OK = dlg.CanExecute };
             var result = _dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult();
             if (result == DialogResult.Yes)
             {
@@ -181,7 +181,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             pic.ImageWidth = pic.ImageHeight = 16;
             pic.SizeMode = ImageBaseObj.ESizeMode.Zoom;
             dlg.Init(pic);
-            var dialogout = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dlg, DialogType = DialogType.OkCancel, CanResize = false, CanMaximize = false, Width = 615, Height = 550 }).ConfigureAwait(true);
+            var dialogout = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = dlg, DialogType = DialogType.OK_Cancel, CanResize = false, CanMaximize = false, Width = 615, Height = 550 }).ConfigureAwait(true);
             var result = dialogout.GetAwaiter().GetResult();
             if (result == DialogResult.Yes)
             {
@@ -476,7 +476,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
                         IsPublic = true, Caption = "Dashboard", CaptionList = LanguagesHelper.CreateEmptyStrings(0), Description = string.Empty, UserRights = EStarUserRights.Read
                     };
                     var themeAdd = new ThemeAdd(newTheme, (WcfConnector)dashboardObjectsTabViewModel.StarMainPage.WcfConnector, _dialogService, false) { LanravanThemes = new List<LanravanTheme> { newTheme } };
-                    var result = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = themeAdd, DialogType = DialogType.AcceptCancel, CanDownSize = false, CanMaximize = false, Width = 450, Height = 320, CanExecuteOkFunc = themeAdd.canExecute,Validate4OK = themeAdd.validate4Ok }).ConfigureAwait(true);
+                    var result = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = themeAdd, DialogType = DialogType.Save_Cancel, CanDownSize = false, CanMaximize = false, Width = 450, Height = 320, CanExecuteOkFunc = themeAdd.canExecute,Validate4OK = themeAdd.validate4Ok }).ConfigureAwait(true);
                     if (result == DialogResult.Yes)
                     {
                         var action = ServerActionHelper.CreateNewThemeServerAction(themeAdd.GetData());
@@ -492,7 +492,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Tabs
             if (await addDocument.PublicThemeExists(dashboardObjectsTabViewModel.StarMainPage, false))
             {
                 await addDocument.SetDataAsync(dashboardObjectsTabViewModel.StarMainPage);
-                var result = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = addDocument, DialogType = DialogType.AcceptCancel, CanExecuteOkFunc = addDocument.canExecute,Validate4OK = addDocument.validate4OK, IsOkButtonDefault = true, CanMaximize = false, CanDownSize = false, Height = 390 ,Width = 440}).ConfigureAwait(true);
+                var result = await _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = addDocument, DialogType = DialogType.Save_Cancel, CanExecuteOkFunc = addDocument.canExecute,Validate4OK = addDocument.validate4OK, IsOkButtonDefault = true, CanMaximize = false, CanDownSize = false, Height = 390 ,Width = 440}).ConfigureAwait(true);
                 return result == DialogResult.Yes ? addDocument : null;
             }
             else return null;

@@ -123,7 +123,7 @@ public partial class PagesTab : UserControl
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
             Content = ce,
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.Dialog,
             CanDownSize = false,
             CanMaximize = false,
             Width = 800,

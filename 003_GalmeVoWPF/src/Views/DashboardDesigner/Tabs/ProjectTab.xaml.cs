@@ -62,7 +62,7 @@ public partial class ProjectTab : UserControl
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
             Content = dialog,
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.Dialog,
             CanDownSize = false,
             CanMaximize = false,
             Width = 450,
@@ -171,7 +171,7 @@ public partial class ProjectTab : UserControl
         var result = _dialogService.ShowDialogWithResultAsync(new DialogPar()
         {
             Content = ce,
-            DialogType = DialogType.OkCancel,
+            DialogType = DialogType.Dialog,
             CanDownSize = false,
             CanMaximize = false,
             Width = 800,

@@ -65,7 +65,7 @@ public partial class TemplateFormatsTab : UserControl
         var dialog = new DialogPar
         {
             Content = simpleAddOrRename, 
-            DialogType = DialogType.OkCancel, 
+            DialogType = DialogType.CancelOk, 
             IsOkButtonDefault = true, 
             CanDownSize = false, 
             CanMaximize = false, 

@@ -124,7 +124,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 				{
 					// For other types rtCurrentView keeps its previous value, so the earlier
 					// sub-view stays displayed.
-					_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = "Not yet implemented, available in a later version!", DialogType = DialogType.Ok, CanMaximize = false, CanResize = false });
+					_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = "Not yet implemented, available in a later version!", DialogType = DialogType.Message, CanMaximize = false, CanResize = false });
 				}
 				// A null view clears the content area.
 				CtlOptionsRelDatasourceSelectionType.Content = rtCurrentView;
@@ -157,7 +157,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 					if (String.IsNullOrEmpty(rtTableDef.RelDatasourceSpecs[0]))
 					{
 						var message = "DataSourceEmpty".GetLocalized();
-						_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Info, CanMaximize = false, CanResize = false });
+						_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Message, DialogIcon = DialogIcon.Information, CanMaximize = false, CanResize = false });
 					}
 				}
 				else if ((string)cmbRelDatasourceType.SelectedValue == PresTableDef.ERelDatasourceType.MsSql.ToString().GetLocalized())

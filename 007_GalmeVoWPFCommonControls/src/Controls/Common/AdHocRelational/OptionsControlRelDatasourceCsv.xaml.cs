@@ -482,7 +482,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 				else
 				{
 					var message = "UncPathContainsNoSubDirs".GetLocalized();
-					_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Ok, DialogIcon = DialogIcon.Info, CanMaximize = false, CanResize = false });
+					_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Message, DialogIcon = DialogIcon.Information, CanMaximize = false, CanResize = false });
 				}
 			}
 		}

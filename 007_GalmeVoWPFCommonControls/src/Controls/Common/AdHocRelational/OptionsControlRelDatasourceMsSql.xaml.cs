@@ -351,7 +351,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
                 _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = "Parameters for the connection test not set correctly! Activate Single Sign-On or authenticate with username and password.",
-                    DialogType = DialogType.Ok
+                    DialogType = DialogType.Error
                     ,
                     DialogIcon = DialogIcon.Error
                     ,
@@ -393,7 +393,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
                 {
                     Content = lmErrorMessages,
                     Height = 400,
-                    DialogType = DialogType.Ok
+                    DialogType = DialogType.Error
                     ,
                     DialogIcon = DialogIcon.Error
                     ,
