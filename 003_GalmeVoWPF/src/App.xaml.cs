@@ -552,7 +552,7 @@ namespace GalmeVo.WPF
             // because the dialog call does not wait for the user.
             WpfContainerManager.Container
                 .Resolve<INavigationService>()
-                .NavigateToView(NavigationConstants.PageKeysEnum.LoginPage, new List<object>());
+                .NavigateToView(NavigationConstants.PageKeysEnum.LoginView, new List<object>());
         }
 
         /// <summary>

@@ -2089,7 +2089,7 @@ namespace GalmeVo.WPF.Presentation
                     string pathname = "";
 
                     Logger.Log("CallXylonaSheetFromFileSystem");
-                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.RepositorySheet, fileNameIn, s1, kennw, passw,
+                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.LanravanRepository, fileNameIn, s1, kennw, passw,
                             false, pathname);
                 }
                 catch (Exception ex)
@@ -2169,7 +2169,7 @@ namespace GalmeVo.WPF.Presentation
                     fs.Close();
                     string path = fs.Name;
                     Logger.Log("CallXylonaOrXlrRepositorySheet");
-                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.RepositorySheet, path, cryptpw, server, serverurl, isXlreportIn, utfCryptPw);
+                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.LanravanRepository, path, cryptpw, server, serverurl, isXlreportIn, utfCryptPw);
                 }
                 catch (Exception exception)
                 {

@@ -566,7 +566,7 @@ namespace SolriNia.WPF.Document
                 lcStarObj.LanravanObj.DataSource = ProtobufHelper.Clone(allPowerResult.TempDataSource);
                 lcStarObj.LanravanObj.DataSource.Slicers = allPowerResult.TempDataSource.Slicers;
 
-                StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.Pivot);
+                StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.SwapAxes);
 
                 CtlToolBar.SetHistoryButtonsVisibility();
             }

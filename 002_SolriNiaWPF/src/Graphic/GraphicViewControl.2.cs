@@ -191,7 +191,7 @@ namespace SolriNia.WPF.Graphic
         {
             List<double> allSumVals = new List<double>();
 
-            if (rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.Estandard)
+            if (rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.Elementary)
             {
                 foreach (ColumnDataModel dataEl in OcStandardDataWithComparisonNewSum)
                 {

@@ -769,7 +769,7 @@ namespace SolriNia.WPF.Graphic
         /// </summary>
         private bool isSideBySide(AllPowerResult pmAllPowerResult)
         {
-            if (pmAllPowerResult.GraphDef.StackedChartType == PresGraphDef.EStackedChartType.Esidebyside)
+            if (pmAllPowerResult.GraphDef.StackedChartType == PresGraphDef.EStackedChartType.SIDE_BY_SIDE)
             {
                 if (pmAllPowerResult.GraphDef.ChartType == EChartType.BAR || pmAllPowerResult.GraphDef.ChartType == EChartType.ABC_TORNADO) // only with "3D-Bar"
                 {

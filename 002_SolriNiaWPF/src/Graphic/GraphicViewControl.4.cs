@@ -81,11 +81,11 @@ namespace SolriNia.WPF.Graphic
                     double legendWidth = ((ChartLegend)rtChart.Legend).ActualWidth;
                     if (legendWidth > 0d)
                     {
-                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
+                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.dockareaRight)
                         {
                             tbChartHeader.Margin = new Thickness(-legendWidth, 0, 0, 0);
                         }
-                        else if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Left)
+                        else if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.dockareaLeft)
                         {
                             tbChartHeader.Margin = new Thickness(legendWidth, 0, 0, 0);
                         }

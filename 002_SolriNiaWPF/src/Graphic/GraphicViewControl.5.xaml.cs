@@ -580,8 +580,8 @@ namespace SolriNia.WPF.Graphic
                                                     if (labelWidth > 0)
                                                     {
                                                         double legendWidth = 0;
-                                                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Left ||
-                                                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
+                                                        if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.left ||
+                                                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
                                                         {
                                                             // The cast assumes the legend is a ChartLegend
                                                             // whenever the legend sits left or right.
@@ -775,7 +775,7 @@ namespace SolriNia.WPF.Graphic
                         // Only a right-docked legend takes width from the connector space.
                         // Example: a 600 px chart with a 100 px legend gives (600-100)/2-20 = 230.
                         if (!legend.ActualWidth.Equals(double.NaN) && rtGraphDef.ShowLegend &&
-                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
+                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
                         {
                             legendwidth = legend.ActualWidth;
                         }
@@ -792,7 +792,7 @@ namespace SolriNia.WPF.Graphic
                     if (legend != null)
                     {
                         if (!legend.ActualWidth.Equals(double.NaN) && rtGraphDef.ShowLegend &&
-                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.Right)
+                            rtGraphDef.LegendPos == PresGraphDef.EDockarea.right)
                         {
                             legendwidth = legend.ActualWidth;
                         }

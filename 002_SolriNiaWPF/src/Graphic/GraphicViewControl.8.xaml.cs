@@ -235,24 +235,24 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
 					// The legend position is mapped to a different dock side: Top docks Left,
 					// Right docks Top and Left docks Right. Only Bottom docks on its own side. Any
 					// other value leaves the legend at its defaults.
-					if (_graph.LegendPos == PresGraphDef.EDockarea.Top)
+					if (_graph.LegendPos == PresGraphDef.EDockarea.EdTop)
 					{
 						_legend.ItemsPanel = rtChart.Resources["chartLegendTemplateStacked"] as System.Windows.Controls.ItemsPanelTemplate;
 						_legend.DockPosition = Syncfusion.UI.Xaml.SunburstChart.ChartDock.Left;
 					}
-					else if (_graph.LegendPos == PresGraphDef.EDockarea.Right)
+					else if (_graph.LegendPos == PresGraphDef.EDockarea.EdRight)
 					{
 						_legend.ItemsPanel = rtChart.Resources["chartLegendTemplateWrap"] as System.Windows.Controls.ItemsPanelTemplate;
 						_legend.HorizontalContentAlignment = HorizontalAlignment.Center;
 						_legend.VerticalContentAlignment = VerticalAlignment.Center;
 						_legend.DockPosition = Syncfusion.UI.Xaml.SunburstChart.ChartDock.Top;
 					}
-					else if (_graph.LegendPos == PresGraphDef.EDockarea.Left)
+					else if (_graph.LegendPos == PresGraphDef.EDockarea.EdLeft)
 					{
 						_legend.ItemsPanel = rtChart.Resources["chartLegendTemplateStacked"] as System.Windows.Controls.ItemsPanelTemplate;
 						_legend.DockPosition = Syncfusion.UI.Xaml.SunburstChart.ChartDock.Right;
 					}
-					else if (_graph.LegendPos == PresGraphDef.EDockarea.Bottom)
+					else if (_graph.LegendPos == PresGraphDef.EDockarea.EdBottom)
 					{
 						_legend.ItemsPanel = rtChart.Resources["chartLegendTemplateWrap"] as System.Windows.Controls.ItemsPanelTemplate;
 						_legend.HorizontalContentAlignment = HorizontalAlignment.Center;
@@ -268,13 +268,13 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
 					var _actualWidth = _legend.ActualWidth;
 					if (_actualWidth > 0d)
 					{
-						if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Left)
+						if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.EdLeft)
 						{
 							// With the legend on the left the header is shifted left by the legend
 							// width; with it on top, shifted right by the same amount.
 							tbChartHeader.Margin = new System.Windows.Thickness(-_actualWidth, 0d, 0d, 0d);
 						}
-						else if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.Top)
+						else if (rtGraphDef.LegendPos == PresGraphDef.EDockarea.EdTop)
 						{
 							tbChartHeader.Margin = new System.Windows.Thickness(_actualWidth, 0d, 0d, 0d);
 						}

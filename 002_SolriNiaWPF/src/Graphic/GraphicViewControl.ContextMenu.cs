@@ -679,7 +679,7 @@ namespace SolriNia.WPF.Graphic
             // runtime.
             NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
             NavigationTemporaryHelper.WasAnalyseDocumentLaunchedFromRuntime = true;
-            lcNavigationService.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object> { lcNavigationParameters });
+            lcNavigationService.NavigateToView(NavigationConstants.PageKeysEnum.ADHOC, new List<object> { lcNavigationParameters });
         }
 
         /// <summary>

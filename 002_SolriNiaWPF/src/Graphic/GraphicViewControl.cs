@@ -137,7 +137,7 @@ public partial class GraphicViewControl : UserControl, IDisposable, IGraphicView
 
 						int dtMaxWeg = (int)(rtYMax / (pmActualRangeChangedEventArgs.ActualInterval * 0.5));
 						pmActualRangeChangedEventArgs.ActualMaximum = (dtMaxWeg + 1) * pmActualRangeChangedEventArgs.ActualInterval * 0.5;
-					} else if (rtGraphDef.StackedChartType == PresGraphDef.EStackedChartType.Estacked100) {
+					} else if (rtGraphDef.StackedChartType == PresGraphDef.EStackedChartType.Vollstacked_horizontal___2) {
 						// A fully stacked horizontal chart has values in percent, so the axis ends
 						// at 100.
 						pmActualRangeChangedEventArgs.ActualMaximum = 100;
@@ -204,7 +204,7 @@ public partial class GraphicViewControl : UserControl, IDisposable, IGraphicView
 					// half-interval steps.
 					if (Math.Abs(rtOldRangeChangeVal * rtYaxisPosIntervalOffset) > Math.Abs((double)pmActualRangeChangedEventArgs.ActualMinimum)) {
 						if (rtYMin < 0) {
-							if (rtGraphDef.StackedChartType == PresGraphDef.EStackedChartType.Estacked100) {
+							if (rtGraphDef.StackedChartType == PresGraphDef.EStackedChartType.Vollstacked_horizontal___2) {
 								pmActualRangeChangedEventArgs.ActualMinimum = -100;
 							} else if (!rtGraphDef.ShowDataPointLabelsSum) {
 								pmActualRangeChangedEventArgs.ActualMinimum = rtYMin * 1.05;
@@ -234,7 +234,7 @@ public partial class GraphicViewControl : UserControl, IDisposable, IGraphicView
 						}
 					} else {
 						if (rtYMin < 0) {
-							if (rtGraphDef.StackedChartType == PresGraphDef.EStackedChartType.Estacked100) {
+							if (rtGraphDef.StackedChartType == PresGraphDef.EStackedChartType.Vollstacked_horizontal___2) {
 								pmActualRangeChangedEventArgs.ActualMinimum = -100;
 							} else if (!rtGraphDef.ShowDataPointLabelsSum) {
 								// This 5 % value is overwritten two lines later by the

@@ -487,8 +487,8 @@ namespace SolriNia.WPF.Graphic
 
                 // add interval offset to y-axis for extra space for dataLabel in Column, Bar or Area chart type. ignore for special cases
                 if ((rtGraphDef.ChartType == EChartType.BAR || rtGraphDef.ChartType == EChartType.COLUMN || rtGraphDef.ChartType == EChartType.AREA || rtGraphDef.ChartType == EChartType.RANGEAREA) &&
-                    ((pmShowDataPointLabelsSum || rtGraphDef.ChartType == EChartType.AREA || rtGraphDef.ChartType == EChartType.RANGEAREA) && (rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.Estacked && rtGraphDef.YAxisScaleFactor == 0)) ||
-                    (rtGraphDef.ChartType == EChartType.BAR && rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.Estacked && rtGraphDef.YAxisScaleFactor == 0 && rtGraphDef.ChartTypeDeviant?.Count > 0))
+                    ((pmShowDataPointLabelsSum || rtGraphDef.ChartType == EChartType.AREA || rtGraphDef.ChartType == EChartType.RANGEAREA) && (rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.CUMULATED && rtGraphDef.YAxisScaleFactor == 0)) ||
+                    (rtGraphDef.ChartType == EChartType.BAR && rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.CUMULATED && rtGraphDef.YAxisScaleFactor == 0 && rtGraphDef.ChartTypeDeviant?.Count > 0))
                 {
                     // Fixed-scale bounds win. This branch overwrites any scale-factor or zero-line
                     // bound only when no fixed bound was defined.

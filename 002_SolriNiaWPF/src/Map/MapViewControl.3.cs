@@ -757,11 +757,11 @@ namespace SolriNia.WPF.Map
                     switch (pmAxisType)
                     {
                         case CalvoVia.AllPower.AxisType.Row:
-                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.eChangeColSubsets);
+                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.ChangeColSubset);
                             break;
 
                         case CalvoVia.AllPower.AxisType.Col:
-                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.eChangeRowSubsets);
+                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.ChangeRowSubset);
                             break;
                     }
 

@@ -243,11 +243,11 @@ namespace SolriNia.WPF.Table
                 // sorting by the marked cell.
                 if (rtSortRowsStarDatasetColNumber > 0)
                 {
-                    if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.SortRowsDown))
+                    if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.markedCellSort_desc))
                     {
                         rtSortRowsAscending = false;
                     }
-                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.SortRowsUp))
+                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.markedCellSort_asc))
                     {
                         rtSortRowsAscending = true;
                     }

@@ -281,7 +281,7 @@ namespace SolriNia.WPF.Table
                                     }
                                     if (retval)
                                     {
-                                        rtDocumentViewControl.StartInputDialog(null, pmc - rtHeaderColsCount, EColRowType.Unspecified, this as ITableViewControl);
+                                        rtDocumentViewControl.StartInputDialog(null, pmc - rtHeaderColsCount, EColRowType.NotSet, this as ITableViewControl);
                                     }
                                 };
                                 act2(pmE.ColumnIndex);

@@ -341,7 +341,7 @@ public partial class TableViewControl : ITableViewControl
         // NavigateToView.
         NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
         NavigationTemporaryHelper.WasAnalyseDocumentLaunchedFromRuntime = true;
-        lcNavigation.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object> { lcNParam });
+        lcNavigation.NavigateToView(NavigationConstants.PageKeysEnum.AdHocAnalysis, new List<object> { lcNParam });
     }
 
     #endregion private Methods

@@ -95,7 +95,7 @@ namespace SolriNia.WPF.Table
 
             string ret = Refresh(true);
 
-            if (rtAllPowerResult?.TableDef?.ShowLevelButtons == true && rtAllPowerResult?.TableDef?.Hierarchie == EHierarchie.Standard)
+            if (rtAllPowerResult?.TableDef?.ShowLevelButtons == true && rtAllPowerResult?.TableDef?.Hierarchie == EHierarchie.Yes)
             {
                 StpLevelButtons.Height = 26;
                 StpLevelButtons.Margin = new Thickness(0, 0, 0, 2);

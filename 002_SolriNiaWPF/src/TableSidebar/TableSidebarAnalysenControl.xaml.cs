@@ -284,7 +284,7 @@ namespace SolriNia.WPF.TableSidebar
 			// The period count is a whole number from 0 to 500.
 			NupdMovingPeriodCount.Minimum = 0;
 			NupdMovingPeriodCount.Maximum = 500;
-			NupdMovingPeriodCount.NumericInputMode = GalmeVo.WPF.CommonControls.Controls.Common.LanravanUpDown.NumericInput.Numbers;
+			NupdMovingPeriodCount.NumericInputMode = GalmeVo.WPF.CommonControls.Controls.Common.LanravanUpDown.NumericInput.Integer;
 			NupdMovingPeriodCount.ParsingNumberStyle = NumberStyles.Integer;
 			this.VisibilityMovingPeriodCount();
 

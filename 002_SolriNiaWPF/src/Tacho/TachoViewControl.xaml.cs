@@ -235,7 +235,7 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
             // The tacho object's latest result is used when it has one. Otherwise the stored
             // result is used.
             AllPowerResult pmAllPowerResult = ((IStarLightLanravanObj)TachoObj)?.LastAllPowerResult ?? rtAllPowerResult;
-            return await rtQueryHelper.StartRecalc(this, pmAllPowerResult, ERecalcStarAllPower.Recalc, pmAllPowerResult.TempDataSource).ConfigureAwait(true);
+            return await rtQueryHelper.StartRecalc(this, pmAllPowerResult, ERecalcStarAllPower.GetFont, pmAllPowerResult.TempDataSource).ConfigureAwait(true);
         }
         catch (Exception ex)
         {
@@ -326,7 +326,7 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
                                                    // A history entry is added after the document object
                                                    // is updated, so that the entry captures the new
                                                    // state.
-                                                   StarNavigationUtilities.AddHistory(starObjToUpdateWhenButtonsWereHidden, ERecalcStarAllPower.ChangeTachoDef);
+                                                   StarNavigationUtilities.AddHistory(starObjToUpdateWhenButtonsWereHidden, ERecalcStarAllPower.TachoDefChange);
                                                    ((DocumentViewControl)rtDocumentViewControl).CtlToolBar.SetHistoryButtonsVisibility();
                                                }
                                            }
@@ -342,8 +342,8 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
     {
         ActualAllPowerResult.TachoDef = pmTachoDef;
 
-        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.ChangeTachoDef, ActualAllPowerResult.TempDataSource);
-        StarNavigationUtilities.AddHistory(rtDocumentViewControl.GetStarObjectForDocument(), ERecalcStarAllPower.ChangeTachoDef);
+        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.TachoDefChange, ActualAllPowerResult.TempDataSource);
+        StarNavigationUtilities.AddHistory(rtDocumentViewControl.GetStarObjectForDocument(), ERecalcStarAllPower.TachoDefChange);
         ((DocumentViewControl)rtDocumentViewControl).CtlToolBar.SetHistoryButtonsVisibility();
     }
 
@@ -363,7 +363,7 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
         objToUpdateWhenButtonsWereHidden.LanravanObj.AllPowerData = pmAllPowerResult;
         objToUpdateWhenButtonsWereHidden.LanravanObj.AllPowerData = pmAllPowerResult;
         objToUpdateWhenButtonsWereHidden.LanravanObj.DataSource.CubeId = pmAllPowerResult.CubeID;
-        StarNavigationUtilities.AddHistory(objToUpdateWhenButtonsWereHidden, ERecalcStarAllPower.ChangeCube);
+        StarNavigationUtilities.AddHistory(objToUpdateWhenButtonsWereHidden, ERecalcStarAllPower.SelectOtherCube);
         ((DocumentViewControl)DocumentViewControl).CtlToolBar.SetHistoryButtonsVisibility();
     }
 
@@ -373,8 +373,8 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
         DocumentViewControl dc = (DocumentViewControl)DocumentViewControl;
         dc.SetCurrentStarObjAnalysisOptions(rtAllPowerResult.TempDataSource.AnalysisOptions);
 
-        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.AnalysisDataOptionsChanged, ActualAllPowerResult.TempDataSource).ConfigureAwait(true);
-        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisDataOptionsChanged);
+        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.AnalysisRow, ActualAllPowerResult.TempDataSource).ConfigureAwait(true);
+        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisRow);
         dc.CtlToolBar.SetHistoryButtonsVisibility();
     }
 
@@ -387,7 +387,7 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
 
         await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.AnalysisPeriod, ActualAllPowerResult.TempDataSource);
         // The period change is recorded in history with the AnalysisDataOptionsChanged kind, not AnalysisPeriod.
-        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisDataOptionsChanged);
+        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisRow);
        dc.CtlToolBar.SetHistoryButtonsVisibility();
     }
 
@@ -398,8 +398,8 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
         DocumentViewControl dc = (DocumentViewControl)DocumentViewControl;
         dc.SetCurrentStarObjAnalysisOptions(rtAllPowerResult.TempDataSource.AnalysisOptions);
 
-        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.SetScaleOption, ActualAllPowerResult.TempDataSource);
-        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.SetScaleOption);
+        await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.AnalysisCol, ActualAllPowerResult.TempDataSource);
+        StarNavigationUtilities.AddHistory(dc.GetStarObjectForDocument(), ERecalcStarAllPower.AnalysisCol);
         dc.CtlToolBar.SetHistoryButtonsVisibility();
     }
     #endregion Public Methods
@@ -510,7 +510,7 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
 
     private async void MenuItemColSubset_ClickAsync(object sender, RoutedEventArgs e) { await rtResultViewControl.ColumnSubset(); }
 
-    private async void MenuItemRecalculate_ClickAsync(object sender, RoutedEventArgs e) { await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.Recalc, rtAllPowerResult.TempDataSource); }
+    private async void MenuItemRecalculate_ClickAsync(object sender, RoutedEventArgs e) { await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, ERecalcStarAllPower.GetFont, rtAllPowerResult.TempDataSource); }
 
     private async void MenuItemOptions_ClickAsync(object sender, RoutedEventArgs e)
     {
@@ -574,7 +574,7 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
         // These flags tell the ad-hoc view that it was opened from runtime.
         NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
         NavigationTemporaryHelper.WasAnalyseDocumentLaunchedFromRuntime = true;
-        nv.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object> { navigationParameters });
+        nv.NavigateToView(NavigationConstants.PageKeysEnum.AdHocView, new List<object> { navigationParameters });
     }
 
     #endregion Protected Methods
@@ -1136,11 +1136,11 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
                                            switch (pmAxisType)
                                            {
                                                case AxisType.RowAxis:
-                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilterRowDimensionsRecalcData);
+                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilteredRows);
                                                    break;
 
                                                case AxisType.ColAxis:
-                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilterColumnDimensionsRecalcData);
+                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilteredCols);
                                                    break;
                                            }
 

@@ -209,23 +209,23 @@ namespace SolriNia.WPF.Theme
                     tbCustomSortCheck.Visibility = Visibility.Visible;
                     ToolTipService.SetToolTip(BtnSort, ThemesOrder.Custom.ToString().GetLocalized());
                     break;
-                case ThemesOrder.AlphabeticAscending:
+                case ThemesOrder.Ascending:
                     tbBtnReset.Text = "\uE74B";
-                    HideAllThemesOrderCheks(ThemesOrder.AlphabeticAscending);
+                    HideAllThemesOrderCheks(ThemesOrder.Ascending);
                     tbAscendingCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.AlphabeticAscending.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.Ascending.ToString().GetLocalized());
                     break;
-                case ThemesOrder.PrivatThemesFirst:
+                case ThemesOrder.PrivateFirst:
                     tbBtnReset.Text = "\uE77B";
-                    HideAllThemesOrderCheks(ThemesOrder.PrivatThemesFirst);
+                    HideAllThemesOrderCheks(ThemesOrder.PrivateFirst);
                     tbPrivateFirstCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.PrivatThemesFirst.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.PrivateFirst.ToString().GetLocalized());
                     break;
-                case ThemesOrder.AlphabeticDescending:
+                case ThemesOrder.Descending:
                     tbBtnReset.Text = "\uE74A";
-                    HideAllThemesOrderCheks(ThemesOrder.AlphabeticDescending);
+                    HideAllThemesOrderCheks(ThemesOrder.Descending);
                     tbDescendingCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.AlphabeticDescending.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.Descending.ToString().GetLocalized());
                     break;
             }
 
@@ -252,15 +252,15 @@ namespace SolriNia.WPF.Theme
             {
                 tbCustomSortCheck.Visibility = Visibility.Collapsed;
             }
-            if (themesOrder != ThemesOrder.AlphabeticAscending)
+            if (themesOrder != ThemesOrder.Ascending)
             {
                 tbAscendingCheck.Visibility = Visibility.Collapsed;
             }
-            if (themesOrder != ThemesOrder.AlphabeticDescending)
+            if (themesOrder != ThemesOrder.Descending)
             {
                 tbDescendingCheck.Visibility = Visibility.Collapsed;
             }
-            if (themesOrder != ThemesOrder.PrivatThemesFirst)
+            if (themesOrder != ThemesOrder.PrivateFirst)
             {
                 tbPrivateFirstCheck.Visibility = Visibility.Collapsed;
             }
@@ -323,14 +323,14 @@ namespace SolriNia.WPF.Theme
         {
             await ThemesPanel.ReorderAscendingThemesAsync();
             exportPopup.IsOpen = false;
-            await UpdateSortButtonIcon(ThemesOrder.AlphabeticAscending);
+            await UpdateSortButtonIcon(ThemesOrder.Ascending);
         }
 
         private async void BtnPrivateSort_Click(object sender, RoutedEventArgs e)
         {
             await ThemesPanel.ReorderPrivateFirstThemesAsync();
             exportPopup.IsOpen = false;
-            await UpdateSortButtonIcon(ThemesOrder.PrivatThemesFirst);
+            await UpdateSortButtonIcon(ThemesOrder.PrivateFirst);
         }
 
         private async void BtnPredefinedSort_Click(object sender, RoutedEventArgs e)
@@ -344,7 +344,7 @@ namespace SolriNia.WPF.Theme
         {
             await ThemesPanel.ReorderDescendingThemesAsync();
             exportPopup.IsOpen = false;
-            await UpdateSortButtonIcon(ThemesOrder.AlphabeticDescending);
+            await UpdateSortButtonIcon(ThemesOrder.Descending);
         }
 
         /// <summary>

@@ -64,7 +64,7 @@ namespace GalmeVo.WPF.Services
       if (NavigationTemporaryHelper.ForceLogoutDueToDefaultProject && !NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime)
       {
         NavigationTemporaryHelper.ForceLogoutDueToDefaultProject = false;
-        this.NavigateToView(NavigationConstants.PageKeysEnum.LoginPage, new List<object>() { "closeHomeScreen" });
+        this.NavigateToView(NavigationConstants.PageKeysEnum.Login, new List<object>() { "closeHomeScreen" });
       }
       else
       {
@@ -120,7 +120,7 @@ namespace GalmeVo.WPF.Services
           InvokeNavigatedIfPossible(LastPageKey, CurrentPageKey, true, parametersIn as List<object> ?? parameters);
           this.LastPageKey = helpPageKey.Value; // for single call of logout
           // Logging out happens after Navigated, so handlers still run with the session open.
-          if (this.CurrentPageKey == NavigationConstants.PageKeysEnum.LoginPage)
+          if (this.CurrentPageKey == NavigationConstants.PageKeysEnum.Login)
           {
             this.LogOut();
           }
@@ -128,8 +128,8 @@ namespace GalmeVo.WPF.Services
       }
       else
       {
-        this.rtHistory.Push(new NavigationHistoryItem(NavigationConstants.PageKeysEnum.LoginPage, null));
-        this.CurrentPageKey = NavigationConstants.PageKeysEnum.LoginPage;
+        this.rtHistory.Push(new NavigationHistoryItem(NavigationConstants.PageKeysEnum.Login, null));
+        this.CurrentPageKey = NavigationConstants.PageKeysEnum.Login;
       }
 
       if (NavigationTemporaryHelper.WasUltimateDesignerLaunchedFromAdhoc)
@@ -152,7 +152,7 @@ namespace GalmeVo.WPF.Services
       this.CurrentPageKey = pageKey;
       this.rtHistory.Push(new NavigationHistoryItem(pageKey, parameters));
 
-      if (pageKey == NavigationConstants.PageKeysEnum.LoginPage)
+      if (pageKey == NavigationConstants.PageKeysEnum.Login)
       {
         // Only an in-session return to Login logs out; the first Login entry at startup does not.
         if (rtHistory?.Count > 1)
@@ -169,8 +169,8 @@ namespace GalmeVo.WPF.Services
           this.LogOut();
           // After logout the history holds only Login, so CanGoBack is false.
           this.rtHistory.Clear();
-          this.rtHistory.Push(new NavigationHistoryItem(NavigationConstants.PageKeysEnum.LoginPage, null));
-          this.CurrentPageKey = NavigationConstants.PageKeysEnum.LoginPage;
+          this.rtHistory.Push(new NavigationHistoryItem(NavigationConstants.PageKeysEnum.Login, null));
+          this.CurrentPageKey = NavigationConstants.PageKeysEnum.Login;
         }
       }
 
@@ -196,7 +196,7 @@ namespace GalmeVo.WPF.Services
 
       // Every key except Login maps to the home window; the registered type is used only for
       // Login.
-      if (pageKey == NavigationConstants.PageKeysEnum.LoginPage && this.IsLoginPageVisible == false)
+      if (pageKey == NavigationConstants.PageKeysEnum.Login && this.IsLoginPageVisible == false)
       {
         this.DisplayWindow(page);
       }

@@ -350,7 +350,7 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
     NavigationConstants.PageKeysEnum currentPage = _navigationService.CurrentPageKey;
     switch (currentPage)
     {
-      case NavigationConstants.PageKeysEnum.Adhoc:
+      case NavigationConstants.PageKeysEnum.AdHoc:
       {
         AdhocViewModel? adhoc = AdhocContentViewModel as AdhocViewModel;
 
@@ -372,7 +372,7 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
         break;
       }
 
-      case NavigationConstants.PageKeysEnum.Presentation:
+      case NavigationConstants.PageKeysEnum.Dashboard:
       {
         ContentViewViewModel? contentViewModel = ContentViewModel;
         if (contentViewModel is PresentationViewModel)
@@ -443,7 +443,7 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
         }
       }
 
-      if (e.To == NavigationConstants.PageKeysEnum.Adhoc)
+      if (e.To == NavigationConstants.PageKeysEnum.AdHoc)
       {
         var wcfConnector = _container.Resolve<IWcfConnector>();
         // Viewer and form users never get the adhoc view; they see home instead.
@@ -481,14 +481,14 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
       }
       else
       {
-        if (e.To == NavigationConstants.PageKeysEnum.HomePage)
+        if (e.To == NavigationConstants.PageKeysEnum.Home)
         {
           ContentViewModel = _container.Resolve<HomeViewModel>();
           AdhocContentViewModel = _container.Resolve<EmptyViewModel>();
         }
         else
         {
-          if (e.To == NavigationConstants.PageKeysEnum.Presentation)
+          if (e.To == NavigationConstants.PageKeysEnum.Dashboard)
           {
             // The dashboard model is kept when it is already shown, so its state survives
             // navigation to the same page.
@@ -501,7 +501,7 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
           }
           else
           {
-            if (e.To == NavigationConstants.PageKeysEnum.Statistics)
+            if (e.To == NavigationConstants.PageKeysEnum.Overview)
             {
               ContentViewModel = _container.Resolve<StatisticsViewModel>();
             }
@@ -511,7 +511,7 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
               {
                 // Parks the adhoc model before the designer replaces the content so it can be
                 // restored on the way back.
-                if (e.From == NavigationConstants.PageKeysEnum.Adhoc)
+                if (e.From == NavigationConstants.PageKeysEnum.AdHoc)
                 {
                   _savedAdhocContentViewModel = AdhocContentViewModel;
                 }
@@ -522,7 +522,7 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
               {
                 if (e.To == NavigationConstants.PageKeysEnum.Empty)
                 {
-                  if (e.From == NavigationConstants.PageKeysEnum.Adhoc)
+                  if (e.From == NavigationConstants.PageKeysEnum.AdHoc)
                   {
                     AdhocContentViewModel = _container.Resolve<EmptyViewModel>();
                   }
@@ -635,7 +635,7 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
 
     switch (currentPage)
     {
-      case NavigationConstants.PageKeysEnum.Adhoc:
+      case NavigationConstants.PageKeysEnum.AdHoc:
       {
         // The main slot wins unless it is empty, in which case the adhoc slot is checked.
         var activeDocument = ContentViewModel != null && ContentViewModel is not EmptyViewModel ? ContentViewModel : AdhocContentViewModel;
@@ -649,7 +649,7 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
 
         break;
       }
-      case NavigationConstants.PageKeysEnum.Presentation:
+      case NavigationConstants.PageKeysEnum.Dashboard:
       {
         PresentationViewModel? dashboardViewModel = ContentViewModel as PresentationViewModel;
         if (dashboardViewModel != null)

@@ -649,12 +649,12 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
     {
         if (DashboardDesignerMode == EDesignerMode.DesignerActive &&
             param is NavigatedEventArgs args &&
-            ((args.From == NavigationConstants.PageKeysEnum.Presentation && args.To == NavigationConstants.PageKeysEnum.Adhoc) ||
-             (args.From == NavigationConstants.PageKeysEnum.Adhoc && args.To == NavigationConstants.PageKeysEnum.Presentation)))
+            ((args.From == NavigationConstants.PageKeysEnum.Presentation && args.To == NavigationConstants.PageKeysEnum.AdhocQuery) ||
+             (args.From == NavigationConstants.PageKeysEnum.AdhocQuery && args.To == NavigationConstants.PageKeysEnum.Presentation)))
         {
             // Special handling for moving between Presentation and Adhoc-Query in Designer mode
             if (args.From == NavigationConstants.PageKeysEnum.Presentation &&
-                args.To == NavigationConstants.PageKeysEnum.Adhoc &&
+                args.To == NavigationConstants.PageKeysEnum.AdhocQuery &&
                 NavigationTemporaryHelper.WasAdhocLaunchedFromDashboardDesigner)
             {
                 DashboardDesignerMode = EDesignerMode.DesignerInactive;

@@ -542,7 +542,7 @@ namespace GalmeVo.WPF.Views
 
             // File logging is switched off by rewriting the config from the template. It is
             // reloaded only when the config file exists.
-            Log4NetUtils.SetLogLevel("OFF", output, log4netFullFilename, templateFullname, Log4NetUtils.EAppenderTypes.FileAppender, "OFF", true);
+            Log4NetUtils.SetLogLevel("OFF", output, log4netFullFilename, templateFullname, Log4NetUtils.EAppenderTypes.File, "OFF", true);
 
             if (File.Exists(log4netFullFilename))
             {
@@ -565,7 +565,7 @@ namespace GalmeVo.WPF.Views
             var log4netFullFilename = Path.Combine(Log4NetUtils.AssemblyLoadDirectory, "BrataTia.log4net");
 
             // Update log4net config
-            Log4NetUtils.SetLogLevel(levelIn, output, log4netFullFilename, templateFullname, Log4NetUtils.EAppenderTypes.FileAppender, levelIn, true);
+            Log4NetUtils.SetLogLevel(levelIn, output, log4netFullFilename, templateFullname, Log4NetUtils.EAppenderTypes.File, levelIn, true);
 
             if (File.Exists(log4netFullFilename))
             {

@@ -540,7 +540,7 @@ namespace GalmeVo.WPF.Views
             _wcfConnector.OnNewMessage -= _wcfConnectorOnNewMessage;
             // The project is torn down only when the user goes from this view to Home; other
             // navigation targets keep _starMainPage.
-            if (_starMainPage != null && lcNavigationService.CurrentPageKey == NavigationConstants.PageKeysEnum.HomePage &&
+            if (_starMainPage != null && lcNavigationService.CurrentPageKey == NavigationConstants.PageKeysEnum.Home &&
                 lcNavigationService.LastPageKey == NavigationConstants.PageKeysEnum.Presentation)
             {
                 // go to home from presentation view
@@ -589,7 +589,7 @@ namespace GalmeVo.WPF.Views
                 {
                     lcIsFromAdhoc = true;
                 }
-                if (lcNavigatedEventArgs.From == NavigationConstants.PageKeysEnum.HomePage && 
+                if (lcNavigatedEventArgs.From == NavigationConstants.PageKeysEnum.Home && 
                     _wcfConnector.ActualProject != null)
                 {
                     ViewModel.CurrentPresentationPageName = _wcfConnector.ActualProject.StartPage;
@@ -604,7 +604,7 @@ namespace GalmeVo.WPF.Views
                     lcIsFromAdhoc = true;
                 }
 
-                if (lcArgs.From == NavigationConstants.PageKeysEnum.HomePage && _wcfConnector.ActualProject != null)
+                if (lcArgs.From == NavigationConstants.PageKeysEnum.Home && _wcfConnector.ActualProject != null)
                 {
                     ViewModel.CurrentPresentationPageName = _wcfConnector.ActualProject.StartPage;
                 }
@@ -1141,7 +1141,7 @@ namespace GalmeVo.WPF.Views
         {
             var lcHomeWindowViewModel = WpfContainerManager.Container.Resolve<HomeWindowViewModel>();
             var lcNavigationService = WpfContainerManager.Container.Resolve<INavigationService>();
-            lcNavigationService.NavigateToView(NavigationConstants.PageKeysEnum.LoginPage,
+            lcNavigationService.NavigateToView(NavigationConstants.PageKeysEnum.Login,
                 new List<object>
                     {
                         true

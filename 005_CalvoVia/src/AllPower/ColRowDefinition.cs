@@ -141,7 +141,9 @@ namespace CalvoVia.AllPower
             eHierVar = 101,
             eStaticVal = 102,
             eText = 103,
-            eVar = 104
+            eVar = 104,
+            // the input dialog's name for a row or column of no type
+            NotSet = Unspecified
         }
         public enum EElementColType
         {

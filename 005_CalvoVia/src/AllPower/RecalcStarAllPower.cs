@@ -261,7 +261,18 @@ namespace CalvoVia.AllPower
             /// </summary>
             Opening = 242,
             CHANGEDFORSLICERFILTERING = 243,
-            MULTISTARDOCCONFIRM = 244
+            MULTISTARDOCCONFIRM = 244,
+            // other names the document, map and tacho views use for these recalculations
+            SwapAxes = Pivot,
+            ChangeColSubset = eChangeColSubsets,
+            ChangeRowSubset = eChangeRowSubsets,
+            GetFont = Recalc,
+            TachoDefChange = ChangeTachoDef,
+            SelectOtherCube = ChangeCube,
+            AnalysisRow = AnalysisDataOptionsChanged,
+            AnalysisCol = SetScaleOption,
+            FilteredRows = FilterRowDimensionsRecalcData,
+            FilteredCols = FilterColumnDimensionsRecalcData
         }
 
         /// <summary>

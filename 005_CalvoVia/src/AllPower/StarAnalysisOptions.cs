@@ -234,7 +234,11 @@ namespace CalvoVia.AllPower
             COMPMEANPERCENTPOINTSCHANGE = 115,
             COMPMEANZ = 116,
             COMPPERCENTCHANGE = 117,
-            COMPTIMEFUNCTIONPLOT = 118
+            COMPTIMEFUNCTIONPLOT = 118,
+            // other names the table views use for these options
+            OneRandomLevel = Randomize,
+            markedCellSort_asc = SortRowsUp,
+            markedCellSort_desc = SortRowsDown
         }
 
         // SLAL_STAR_VARS.

@@ -124,7 +124,10 @@ namespace CalvoVia.Project
             ResetCacheAndLoadMetadata = 26,
             SearchForUncheckedOutPageForDeveloperInMuliCollab = 27,
             StartCheckOutDevServer = 28,
-            StartCheckOutDevServerGenSettings = 29
+            StartCheckOutDevServerGenSettings = 29,
+            // other names the views use for these commands
+            AddCheckOutPage = CheckOutPage,
+            ConvertFile2FileLocal = ConvertFileToFileLocal
         }
 
         #endregion

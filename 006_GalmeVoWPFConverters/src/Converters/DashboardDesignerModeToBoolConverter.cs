@@ -6,8 +6,8 @@ using System.Windows.Data;
 namespace GalmeVo.WPF.Converters.Converters
 {
   /// <summary>
-  /// Maps each designer mode to a configurable flag. By default DesignerMode and None give true and
-  /// UserMode gives false.
+  /// Maps each designer mode to a configurable flag. By default Designer and None give true and
+  /// Runtime gives false.
   /// </summary>
   public class DashboardDesignerModeToBoolConverter : IValueConverter
   {
@@ -32,8 +32,8 @@ namespace GalmeVo.WPF.Converters.Converters
       {
         return designerMode switch
                {
-                 EDesignerMode.UserMode => RuntimeBool,
-                 EDesignerMode.DesignerMode => DesignerBool,
+                 EDesignerMode.Runtime => RuntimeBool,
+                 EDesignerMode.Designer => DesignerBool,
                  EDesignerMode.None => NoneBool,
                  _ => throw new ArgumentException(
                         "Agrument 'value' isn't a correct value of EDesignerMode"

@@ -33,8 +33,8 @@ namespace GalmeVo.WPF.Converters.Converters
       {
         return designerMode switch
                {
-                 EDesignerMode.UserMode => RuntimeVisibility,
-                 EDesignerMode.DesignerMode => DesignerVisibility,
+                 EDesignerMode.Runtime => RuntimeVisibility,
+                 EDesignerMode.Designer => DesignerVisibility,
                  EDesignerMode.None => NoneVisibility,
                  _ => throw new ArgumentException(
                         "Agrument 'value' isn't a correct value of EDesignerMode"

@@ -19,6 +19,8 @@ namespace VelnoNia.PresInterfaces
         ExcelDockedInButtonPanel,
         ExcelInternalDocking,
         ExcelInternalDockingBottom,
-        ExcelWithoutButtonPanelDocked
+        ExcelWithoutButtonPanelDocked,
+        // the presentation's name for a sheet from the repository
+        LanravanRepository = RepositorySheet
     }
 }

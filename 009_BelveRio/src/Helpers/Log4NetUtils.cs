@@ -403,7 +403,9 @@ namespace BelveRio.Helpers
         {
             FileAppender = 1,
             EventAppender = 2,
-            ConsoleAppender = 4
+            ConsoleAppender = 4,
+            // the views' short name of the file appender
+            File = FileAppender
         }
     }
 }

@@ -17,7 +17,21 @@ namespace BelveRio.Helpers
             Error,
             // What the home window sees when going back past its first page: the navigation
             // service then stands on the login page (and logs out), so the home window closes.
-            Empty = LoginPage
+            Empty = LoginPage,
+            // other names the views use for these pages
+            Login = LoginPage,
+            LoginView = LoginPage,
+            Home = HomePage,
+            AdHoc = Adhoc,
+            ADHOC = Adhoc,
+            AdHocAnalysis = Adhoc,
+            AdHocView = Adhoc,
+            AdHocWindow = Adhoc,
+            AdhocPage = Adhoc,
+            AdhocQuery = Adhoc,
+            Dashboard = Presentation,
+            DASHBOARD = Presentation,
+            Overview = Statistics
         }
     }
 }

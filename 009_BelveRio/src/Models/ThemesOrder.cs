@@ -9,6 +9,10 @@ namespace BelveRio.Models
         AlphabeticAscending,
         AlphabeticDescending,
         PrivatThemesFirst,
-        Custom
+        Custom,
+        // the theme tool bar's names for these orders
+        Ascending = AlphabeticAscending,
+        Descending = AlphabeticDescending,
+        PrivateFirst = PrivatThemesFirst
     }
 }

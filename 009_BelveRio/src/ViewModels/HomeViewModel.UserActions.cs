@@ -1046,7 +1046,7 @@ namespace BelveRio.ViewModels
                 {
                     SetBusyMessage("Converting...");
                     // The command runs on the server; this client sends no file list.
-                    await _starMainPage.WcfServerFunctions.CallServerCommand("Client", "", EServerComand.ConvertFileToFileLocal, "", null);
+                    await _starMainPage.WcfServerFunctions.CallServerCommand("Client", "", EServerComand.ConvertFile2FileLocal, "", null);
 
                 }
                 finally

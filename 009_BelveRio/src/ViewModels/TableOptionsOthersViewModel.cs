@@ -347,7 +347,7 @@ public class TableOptionsOthersViewModel : ViewModelBase
 
         ReverseSignIsChecked = new bool?(rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.ReverseSign));
 
-        RandomizeIsChecked = new bool?(rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Randomize));
+        RandomizeIsChecked = new bool?(rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.OneRandomLevel));
 
         PrintMultiplePagesIsChecked = new bool?(rtTableDef.PrintMultiPages);
 
@@ -430,14 +430,14 @@ public class TableOptionsOthersViewModel : ViewModelBase
 
         if (RandomizeIsChecked.HasValue && RandomizeIsChecked.Value)
         {
-            if (!rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Randomize))
+            if (!rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.OneRandomLevel))
             {
-                rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(EPLanravanDataOption.Randomize);
+                rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(EPLanravanDataOption.OneRandomLevel);
             }
         }
-        else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Randomize))
+        else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.OneRandomLevel))
         {
-            rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Remove(EPLanravanDataOption.Randomize);
+            rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Remove(EPLanravanDataOption.OneRandomLevel);
         }
 
         if (PrintMultiplePagesIsChecked.HasValue)

@@ -801,6 +801,11 @@ namespace PrinoVia.TalveTroWcf {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         SetConnectionList = 17,
+        // other names the presentation uses for these functions; no EnumMember, so the service still gets the names above
+        ReadLanravanEtlJobs = GetLanravanEtlJobs,
+        StartLanravanEtlJob = CallLanravanEtlJob,
+        ReadOlapImportDefs = GetOlapImportDefs,
+        ReadOlapImport = CallOlapImport
     }
     
     /// <summary>

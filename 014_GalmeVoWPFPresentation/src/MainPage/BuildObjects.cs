@@ -657,15 +657,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 };
                 if (pmPresBaseObj.Visible)
                 {
-                    lcWebTextBox.SetVisibility(EUIVisibility.Enabled);
+                    lcWebTextBox.SetVisibility(EUIVisibility.Normal);
                     if (!(VisibleByUserGroups(pmPresBaseObj, lcStarObj.StarMainPage)))
                     {
-                        lcWebTextBox.SetVisibility(EUIVisibility.Invisible);
+                        lcWebTextBox.SetVisibility(EUIVisibility.Hidden);
                     }
 
                     if (!EnabledByUserGroups(pmPresBaseObj, lcStarObj.StarMainPage))
                     {
-                        lcWebTextBox.SetVisibility(EUIVisibility.Disabled);
+                        lcWebTextBox.SetVisibility(EUIVisibility.ReadOnly);
                     }
                 }
 
@@ -977,15 +977,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                checkBox.SetVisibility(EUIVisibility.Enabled);
+                checkBox.SetVisibility(EUIVisibility.Normal);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    checkBox.SetVisibility(EUIVisibility.Invisible);
+                    checkBox.SetVisibility(EUIVisibility.Hidden);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    checkBox.SetVisibility(EUIVisibility.Disabled);
+                    checkBox.SetVisibility(EUIVisibility.ReadOnly);
                 }
             }
 
@@ -1049,15 +1049,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                lcBasisCB.SetVisibility(EUIVisibility.Enabled);
+                lcBasisCB.SetVisibility(EUIVisibility.Normal);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    lcBasisCB.SetVisibility(EUIVisibility.Invisible);
+                    lcBasisCB.SetVisibility(EUIVisibility.Hidden);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    lcBasisCB.SetVisibility(EUIVisibility.Disabled);
+                    lcBasisCB.SetVisibility(EUIVisibility.ReadOnly);
                 }
             }
             pmStarObj.AllowSelectEvent = true;
@@ -1080,15 +1080,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 pmStarObj.ItemsObj = new ItemsObj(lcComboBaseObj, pmStarObj, basisComboTree);
                 if (pmPresBaseObj.Visible)
                 {
-                    comboTree.SetVisibility(EUIVisibility.Enabled);
+                    comboTree.SetVisibility(EUIVisibility.Normal);
                     if (!VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                     {
-                        comboTree.SetVisibility(EUIVisibility.Invisible);
+                        comboTree.SetVisibility(EUIVisibility.Hidden);
                     }
 
                     if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                     {
-                        comboTree.SetVisibility(EUIVisibility.Disabled);
+                        comboTree.SetVisibility(EUIVisibility.ReadOnly);
                     }
                 }
             }
@@ -1119,15 +1119,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 return fe;
             }
 
-            lcBasisCB.SetVisibility(EUIVisibility.Enabled);
+            lcBasisCB.SetVisibility(EUIVisibility.Normal);
             if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
             {
-                lcBasisCB.SetVisibility(EUIVisibility.Invisible);
+                lcBasisCB.SetVisibility(EUIVisibility.Hidden);
             }
 
             if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
             {
-                lcBasisCB.SetVisibility(EUIVisibility.Disabled);
+                lcBasisCB.SetVisibility(EUIVisibility.ReadOnly);
             }
 
             pmStarObj.AllowSelectEvent = true;
@@ -1147,15 +1147,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
             pmStarObj.ItemsObj = new ItemsObj(lcBaseObj, pmStarObj, fe);
             if (pmPresBaseObj.Visible)
             {
-                lcBasisCB.SetVisibility(EUIVisibility.Enabled);
+                lcBasisCB.SetVisibility(EUIVisibility.Normal);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    lcBasisCB.SetVisibility(EUIVisibility.Invisible);
+                    lcBasisCB.SetVisibility(EUIVisibility.Hidden);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    lcBasisCB.SetVisibility(EUIVisibility.Disabled);
+                    lcBasisCB.SetVisibility(EUIVisibility.ReadOnly);
                 }
             }
 
@@ -1174,15 +1174,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                lcTextBox.SetVisibility(EUIVisibility.Enabled);
+                lcTextBox.SetVisibility(EUIVisibility.Normal);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    lcTextBox.SetVisibility(EUIVisibility.Invisible);
+                    lcTextBox.SetVisibility(EUIVisibility.Hidden);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    lcTextBox.SetVisibility(EUIVisibility.Disabled);
+                    lcTextBox.SetVisibility(EUIVisibility.ReadOnly);
                 }
             }
 
@@ -1240,15 +1240,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
             }
             if (pmPresBaseObj.Visible)
             {
-                lcDataField.SetVisibility(EUIVisibility.Enabled);
+                lcDataField.SetVisibility(EUIVisibility.Normal);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    lcDataField.SetVisibility(EUIVisibility.Invisible);
+                    lcDataField.SetVisibility(EUIVisibility.Hidden);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    lcDataField.SetVisibility(EUIVisibility.Disabled);
+                    lcDataField.SetVisibility(EUIVisibility.ReadOnly);
                 }
             }
 
@@ -1285,15 +1285,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     pmPresBaseObj.Text = lcNumberFormat;
                     if (pmPresBaseObj.Visible)
                     {
-                        pmDataField.SetVisibility(EUIVisibility.Enabled);
+                        pmDataField.SetVisibility(EUIVisibility.Normal);
                         if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                         {
-                            pmDataField.SetVisibility(EUIVisibility.Invisible);
+                            pmDataField.SetVisibility(EUIVisibility.Hidden);
                         }
 
                         if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                         {
-                            pmDataField.SetVisibility(EUIVisibility.Disabled);
+                            pmDataField.SetVisibility(EUIVisibility.ReadOnly);
                         }
                     }
 
@@ -1382,17 +1382,17 @@ namespace GalmeVo.WPF.Presentation.MainPage
             pmFrameworkElement.Visibility = Visibility.Visible;
             switch (pmVisiStatus)
             {
-                case EUIVisibility.Disabled:
+                case EUIVisibility.ReadOnly:
                     pmFrameworkElement.IsHitTestVisible = false;
                     return;
 
-                case EUIVisibility.Invisible:
+                case EUIVisibility.Hidden:
                     pmFrameworkElement.IsHitTestVisible = false;
                     pmFrameworkElement.Visibility = Visibility.Collapsed;
 
                     break;
 
-                case EUIVisibility.Enabled:
+                case EUIVisibility.Normal:
                     // ok
                     break;
             }
@@ -1408,15 +1408,15 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (pmPresBaseObj.Visible)
             {
-                SetVisibility(lcRichTextBox, EUIVisibility.Enabled);
+                SetVisibility(lcRichTextBox, EUIVisibility.Normal);
                 if (!(VisibleByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage)))
                 {
-                    SetVisibility(lcRichTextBox, EUIVisibility.Invisible);
+                    SetVisibility(lcRichTextBox, EUIVisibility.Hidden);
                 }
 
                 if (!EnabledByUserGroups(pmPresBaseObj, pmStarObj.StarMainPage))
                 {
-                    SetVisibility(lcRichTextBox, EUIVisibility.Disabled);
+                    SetVisibility(lcRichTextBox, EUIVisibility.ReadOnly);
                 }
             }
 

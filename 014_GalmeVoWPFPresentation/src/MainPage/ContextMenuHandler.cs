@@ -454,7 +454,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             // on its own.
             NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
 
-            navigationService.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object> { navigationParameters });
+            navigationService.NavigateToView(NavigationConstants.PageKeysEnum.AdHocWindow, new List<object> { navigationParameters });
         }
 
 

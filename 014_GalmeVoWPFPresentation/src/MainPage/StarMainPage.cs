@@ -678,7 +678,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 };
                 NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
                 NavigationTemporaryHelper.WasAdhocLaunchedFromDashboardDesigner = true;
-                navService.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object>() { navigationParameters });
+                navService.NavigateToView(NavigationConstants.PageKeysEnum.AdhocPage, new List<object>() { navigationParameters });
             }
             else
             {
@@ -692,7 +692,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     ShowSaveButton = showSaveButton,
                 };
                 NavigationTemporaryHelper.WasAdhocLaunchedFromRuntime = true;
-                navService.NavigateToView(NavigationConstants.PageKeysEnum.Adhoc, new List<object>() { navigationParameters });
+                navService.NavigateToView(NavigationConstants.PageKeysEnum.AdhocPage, new List<object>() { navigationParameters });
             }
         }
 
@@ -3843,7 +3843,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public void GetLanravanEtlJobs(Boolean showMessageBox)
         {
             workShowLanravanEtlJobsMessageBox = showMessageBox;
-            (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.GetLanravanEtlJobs, new byte[0], GotLanravanEtlJobs);
+            (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.ReadLanravanEtlJobs, new byte[0], GotLanravanEtlJobs);
         }
 
         private bool workShowLanravanEtlJobsMessageBox;
@@ -4179,7 +4179,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
                 byte[] serializedParameters = CompressAndSerializer.Serialize(parameters, CompressAndSerializer.ESerializerType.CompressedBinary);
 
-                (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.CallLanravanEtlJob, serializedParameters, LanravanEtlJobFinished);
+                (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.StartLanravanEtlJob, serializedParameters, LanravanEtlJobFinished);
 
             }
             catch (Exception exc)
@@ -4475,7 +4475,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         {
             if (WcfServerFunctions != null)
             {
-                ServerData result = await (WcfServerFunctions as WcfServerFunctions)?.StarlightFunctionAsync(EStarlightFunction.GetLanravanEtlJobs, new byte[0]);
+                ServerData result = await (WcfServerFunctions as WcfServerFunctions)?.StarlightFunctionAsync(EStarlightFunction.ReadLanravanEtlJobs, new byte[0]);
 
                 if (result != null)
                 {
@@ -4614,7 +4614,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public async Task<String[]> GetOlapImportDefsAsync(String cubeNameIn, Boolean showMessageBox)
         {
             workShowOlapImportDefsMessageBox = showMessageBox;
-            await (WcfServerFunctions as WcfServerFunctions).StarlightFunctionAsync(EStarlightFunction.GetOlapImportDefs, new byte[0], GotOlapImportDefs);
+            await (WcfServerFunctions as WcfServerFunctions).StarlightFunctionAsync(EStarlightFunction.ReadOlapImportDefs, new byte[0], GotOlapImportDefs);
 
             GotOlapImportDefs();
             return OlapImportDefs;
@@ -4623,7 +4623,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public void GetOlapImportDefs(Boolean showMessageBox)
         {
             workShowOlapImportDefsMessageBox = showMessageBox;
-            (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.GetOlapImportDefs, new byte[0], GotOlapImportDefs);
+            (WcfServerFunctions as WcfServerFunctions)?.CallStarlightFunction(EStarlightFunction.ReadOlapImportDefs, new byte[0], GotOlapImportDefs);
         }
 
         private void GotOlapImportDefs()
@@ -4938,7 +4938,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 byte[] serializedParameters = CompressAndSerializer.Serialize(parameters, CompressAndSerializer.ESerializerType.CompressedBinary);
 
-                (WcfServerFunctions as WcfServerFunctions).CallStarlightFunction(EStarlightFunction.CallOlapImport, serializedParameters, OlapImportFinished);
+                (WcfServerFunctions as WcfServerFunctions).CallStarlightFunction(EStarlightFunction.ReadOlapImport, serializedParameters, OlapImportFinished);
             }
             catch (Exception exc)
             {

@@ -93,12 +93,12 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisibilityStatus)
             {
-                case EUIVisibility.Enabled:
+                case EUIVisibility.visibility:
                     break;
-                case EUIVisibility.Disabled:
+                case EUIVisibility.editableGray:
                     IsEnabled = false;
                     break;
-                case EUIVisibility.Invisible:
+                case EUIVisibility.noVisibilityt:
                     IsEnabled = false;
                     Visibility = Visibility.Collapsed;
                     break;

@@ -90,10 +90,10 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             this.Visibility = Visibility.Visible;
             switch (pmVisiStatus)
             {
-                case EUIVisibility.Disabled:
+                case EUIVisibility.editableGray:
                     this.IsEnabled = false;
                     break;
-                case EUIVisibility.Invisible:
+                case EUIVisibility.noVisibilityt:
                     this.IsEnabled = false;
                     this.Visibility = Visibility.Collapsed;
                     break;

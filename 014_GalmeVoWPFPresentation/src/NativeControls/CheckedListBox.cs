@@ -144,12 +144,12 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisiStatus)
             {
-                case EUIVisibility.Enabled:
+                case EUIVisibility.visibility:
                     break;
-                case EUIVisibility.Disabled:
+                case EUIVisibility.editableGray:
                     IsEnabled = false;
                     break;
-                case EUIVisibility.Invisible:
+                case EUIVisibility.noVisibilityt:
                     IsEnabled = false;
                     Visibility = Visibility.Collapsed;
 

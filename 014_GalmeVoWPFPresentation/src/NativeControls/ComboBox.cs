@@ -372,11 +372,11 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisiStatus)
             {
-                case EUIVisibility.Disabled:
+                case EUIVisibility.LetButtonBeVisibleButForbidPressing:
                     this.IsEnabled = false;
                     break;
 
-                case EUIVisibility.Invisible:
+                case EUIVisibility.LetButtonBeInvisible:
                     this.IsEnabled = false;
                     // Hidden keeps the control's layout space, unlike Collapsed.
                     this.Visibility = Visibility.Hidden;

@@ -301,12 +301,12 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             base.Visibility = Visibility.Visible;
             switch (pmVisiStatus)
             {
-                case EUIVisibility.Enabled:
+                case EUIVisibility.visible:
                     break;
-                case EUIVisibility.Disabled:
+                case EUIVisibility.readonly_:
                     base.IsEnabled = false;
                     break;
-                case EUIVisibility.Invisible:
+                case EUIVisibility.hide:
                     base.IsEnabled = false;
                     base.Visibility = Visibility.Collapsed;
                     break;

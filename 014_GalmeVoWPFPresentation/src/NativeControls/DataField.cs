@@ -71,7 +71,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisiStatus)
             {
-                case EUIVisibility.Disabled:
+                case EUIVisibility.VisibleButNotEnabled:
                     IsEnabled = false;
                     break;
                 case EUIVisibility.Invisible:

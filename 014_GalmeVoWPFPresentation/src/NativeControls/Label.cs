@@ -87,7 +87,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             switch (pmVisibilityStatus)
             {
-                case EUIVisibility.Disabled:
+                case EUIVisibility.VisibleButNotEnabled:
                     IsEnabled = false;
                     break;
                 case EUIVisibility.Invisible:
@@ -96,7 +96,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(pmVisibilityStatus), pmVisibilityStatus, null);
-                case EUIVisibility.Enabled:
+                case EUIVisibility.Visible:
                     return;
             }
         }

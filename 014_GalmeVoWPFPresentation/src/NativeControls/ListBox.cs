@@ -366,14 +366,14 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
 
         switch (pmVisiStatus)
         {
-            case BelveRio.Helpers.EUIVisibility.Disabled:
+            case BelveRio.Helpers.EUIVisibility.DISABLED:
                 this.IsEnabled = false;
                 break;
-            case BelveRio.Helpers.EUIVisibility.Invisible:
+            case BelveRio.Helpers.EUIVisibility.INVI:
                 this.IsEnabled = false;
                 this.Visibility = Visibility.Collapsed;
                 break;
-            case BelveRio.Helpers.EUIVisibility.Enabled:
+            case BelveRio.Helpers.EUIVisibility.SHOW:
             default:
                 break;
         }

@@ -61,12 +61,12 @@ public class RadioButton : System.Windows.Controls.RadioButton, IStandardLanrava
         Visibility = Visibility.Visible;
         switch (pmVisibilityStatus)
         {
-            case EUIVisibility.Enabled:
+            case EUIVisibility.Visible:
                 break;
             case EUIVisibility.Disabled:
                 IsEnabled = false;
                 break;
-            case EUIVisibility.Invisible:
+            case EUIVisibility.Hidden:
                 IsEnabled = false;
                 Visibility = Visibility.Hidden;
                 break;

@@ -91,7 +91,7 @@ public sealed class RichTextBox : System.Windows.Controls.RichTextBox, IStandard
                 case EUIVisibility.Disabled:
                     IsEnabled = false;
                     break;
-                case EUIVisibility.Invisible:
+                case EUIVisibility.Hidden:
                     IsEnabled = false;
                     Visibility = Visibility.Hidden;
                     break;

@@ -72,7 +72,7 @@ public sealed class TextBox : System.Windows.Controls.TextBox, IStandardLanravan
             case EUIVisibility.Disabled:
                 IsEnabled = false;
                 break;
-            case EUIVisibility.Invisible:
+            case EUIVisibility.Hidden:
                 IsEnabled = false;
                 Visibility = Visibility.Collapsed;
                 break;

@@ -31,7 +31,12 @@ namespace CalvoVia.Controls.Graph
             Esidebyside,
             STANDARD = Estandard,
             Stacked = Estacked,
-            ePercentageBased = Estacked100
+            ePercentageBased = Estacked100,
+            // other names the chart views use for the stacking
+            Elementary = Estandard,
+            CUMULATED = Estacked,
+            Vollstacked_horizontal___2 = Estacked100,
+            SIDE_BY_SIDE = Esidebyside
         }
 
         /// <summary>
@@ -58,7 +63,16 @@ namespace CalvoVia.Controls.Graph
             eBottom = Bottom,
             eLeft = Left,
             eRight = Right,
-            eTop = Top
+            eTop = Top,
+            // other names the chart views use for the legend's side
+            EdLeft = Left,
+            EdTop = Top,
+            EdRight = Right,
+            EdBottom = Bottom,
+            dockareaLeft = Left,
+            dockareaRight = Right,
+            left = Left,
+            right = Right
         }
 
         [ProtoMember(2)]

@@ -61,7 +61,9 @@ namespace CalvoVia.Controls.Table
             VARIABLE = 19,
             ehHierarchieEx = 20,
             hbSfHierachieRows = 21,
-            true_Element = 22
+            true_Element = 22,
+            // the table view's name for the standard hierarchy
+            Yes = Standard
         }
 
         /// <summary>

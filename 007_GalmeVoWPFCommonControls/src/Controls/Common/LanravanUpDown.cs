@@ -27,7 +27,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         {
             Numbers = 2,
             Decimal = 4,
-            All = 6
+            All = 6,
+            // the sidebar's name for whole numbers
+            Integer = Numbers
         }
         #endregion
 

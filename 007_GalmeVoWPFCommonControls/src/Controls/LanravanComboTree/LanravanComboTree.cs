@@ -413,7 +413,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.LanravanComboTree
           Visibility = Visibility.Collapsed;
           break;
 
-        case EUIVisibility.Enabled: return;
+        case EUIVisibility.Full: return;
       }
     }
     #endregion

@@ -53,7 +53,7 @@ public partial class ExtendedProjectTab : UserControl
 
     private void CheckBox_Checked(object sender, System.Windows.RoutedEventArgs e)
     {
-        EServerComand Command = EServerComand.CheckOutPage;
+        EServerComand Command = EServerComand.AddCheckOutPage;
         var _cmd = new CommandInfos();
 
         string SessionID = "SESSION_ID_PLACEHOLDER";
