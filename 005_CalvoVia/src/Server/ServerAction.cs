@@ -292,11 +292,11 @@ namespace CalvoVia.Server
         public bool DisableAction { get; set; }
 
         /// <summary>
-        /// Shows just the action type, which keeps log and debugger output short.
+        /// Shows just the action type (its first declared name), which keeps log and debugger output short.
         /// </summary>
         public override string ToString()
         {
-            return ActionType.ToString();
+            return CalvoVia.Functions.EnumUtils.FirstName(ActionType);
         }
 
         /// <summary>

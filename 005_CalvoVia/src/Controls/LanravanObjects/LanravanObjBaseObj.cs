@@ -98,7 +98,7 @@ namespace CalvoVia.Controls.LanravanObjects
 		public override string ToString()
 		{
 			// Falls back to the base text when Name is null or empty.
-			return String.IsNullOrEmpty(Name) ? base.ToString() : ObjectType + " " + Name;
+			return String.IsNullOrEmpty(Name) ? base.ToString() : CalvoVia.Functions.EnumUtils.FirstName(ObjectType) + " " + Name;
 		}
 
 		/// <summary>
