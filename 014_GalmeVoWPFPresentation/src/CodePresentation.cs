@@ -908,7 +908,7 @@ namespace GalmeVo.WPF.Presentation
                                     if (so.ItemsObj == null)
                                     {
                                         string meldung = String.Format(ResourceExtensions.GetLocalized("ErrorItemsObj"),
-                                                                       pbo.ObjectType.ToString());
+                                                                       CalvoVia.Functions.EnumUtils.FirstName(pbo.ObjectType));
                                         this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                                     }
                                     else

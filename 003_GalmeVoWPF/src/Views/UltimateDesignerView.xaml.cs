@@ -305,7 +305,7 @@ namespace GalmeVo.WPF.Views
         var test = ViewModel.IsColumnSelected ? $"Export: {colOrRowDef.Items.Count} columns" : $"Export: {colOrRowDef.Items.Count} rows";
         desc.AppendLine(test);
         desc.AppendLine($"User: {wcfConnector.User}");
-        desc.AppendLine($"{objectType}: {objectName}");
+        desc.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(objectType)}: {objectName}");
         if (!string.IsNullOrEmpty(dimView))
         {
           desc.AppendLine($"View: {dimView}");

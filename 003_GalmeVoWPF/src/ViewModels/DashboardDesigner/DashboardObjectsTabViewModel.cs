@@ -297,7 +297,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             {
                 // The leading " -> " is meant to be appended after other text in the view. An
                 // empty string means nothing is selected.
-                ObjectType = $" -> {_object4Combobox?.ObjectType}";
+                ObjectType = $" -> {CalvoVia.Functions.EnumUtils.FirstName(_object4Combobox.ObjectType)}";
             }
             OnPropertyChanged(nameof(ObjectType));
         }

@@ -296,7 +296,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         }
                         else
                         {
-                            message.AppendLine($"{starObj.PresObj.ObjectType}/{starObj.PresObj.Name} -> MenuChild '{starObj.PresObj.MenuChild}'");
+                            message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} -> MenuChild '{starObj.PresObj.MenuChild}'");
                         }
 
                     }
@@ -368,11 +368,11 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         {
                             if (MehodeExist(action.Parameter1))
                             {
-                                message.AppendLine($"{starObj.PresObj.ObjectType}/{starObj.PresObj.Name} [{action.ActionType}] -> Methode '{action.Parameter1}'");
+                                message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} [{CalvoVia.Functions.EnumUtils.FirstName(action.ActionType)}] -> Methode '{action.Parameter1}'");
                             }
                             else if (MehodeExist(ad))
                             {
-                                message.AppendLine($"{starObj.PresObj.ObjectType}/{starObj.PresObj.Name} [{action.ActionType}] -> Methode '{ad}'");
+                                message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} [{CalvoVia.Functions.EnumUtils.FirstName(action.ActionType)}] -> Methode '{ad}'");
                             }
                         }
                     }
@@ -393,7 +393,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         }
                         else
                         {
-                            message.AppendLine($"{starObj.PresObj.ObjectType}/{starObj.PresObj.Name} {action.ActionEvent} -> Target '{action.TargetName}'");
+                            message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} {action.ActionEvent} -> Target '{action.TargetName}'");
                         }
                     }
                     else if (action.Parameter != null && action.Parameter.Equals(oldName))
@@ -413,7 +413,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         }
                         else
                         {
-                            message.AppendLine($"{starObj.PresObj.ObjectType}/{starObj.PresObj.Name} {action.ActionEvent} -> Parameter '{action.Parameter}'");
+                            message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} {action.ActionEvent} -> Parameter '{action.Parameter}'");
                         }
                     }
                 }

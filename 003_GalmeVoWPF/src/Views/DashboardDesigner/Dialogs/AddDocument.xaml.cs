@@ -107,7 +107,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             InitializeComponent();
 
             selectedType = themeType;
-            tbTitleType.Text = $"'{eObjectType}'";
+            tbTitleType.Text = $"'{CalvoVia.Functions.EnumUtils.FirstName(eObjectType)}'";
             SetIcon();
 
             canExecute = new Func<bool>(() => CanExecute());

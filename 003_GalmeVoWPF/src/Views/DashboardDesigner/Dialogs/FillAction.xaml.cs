@@ -579,7 +579,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             pageList.Sort(new PageComparer());
 
             string mode = this.isEdit ? "Edit".GetLocalized() : "Add".GetLocalized();
-            tbTitle.Text = $"{mode} '{StarObj.PresObj.ObjectType}:{StarObj.PresObj.Name}'";
+            tbTitle.Text = $"{mode} '{CalvoVia.Functions.EnumUtils.FirstName(StarObj.PresObj.ObjectType)}:{StarObj.PresObj.Name}'";
             // The read-only action text shows the action as passed in, not the edited copy.
             tbAction.Text = _serverAction.ToString();
             FillValues();

@@ -523,7 +523,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                                         var messageBoxPar = new DialogPar
                                         {
                                             Content = delMessage,
-                                            Title = $"{sobj.PresObj.ObjectType}: {sobj.PresObj.Name}",
+                                            Title = $"{CalvoVia.Functions.EnumUtils.FirstName(sobj.PresObj.ObjectType)}: {sobj.PresObj.Name}",
                                             DialogType = DialogType.YesNo,
                                             CanMaximize = false,
                                             CanResize = false,

@@ -189,7 +189,7 @@ public partial class SearchObjectDialog : UserControl
         if (e.Record is PresBaseObj obj)
         {
             // The tooltip shows the object type and its visibility for any cell in the row.
-            e.ToolTip.Content = $"{obj.ObjectType}\nSichtbar: {obj.Visible}";
+            e.ToolTip.Content = $"{CalvoVia.Functions.EnumUtils.FirstName(obj.ObjectType)}\nSichtbar: {obj.Visible}";
         }
     }
 }

@@ -74,7 +74,7 @@ public partial class ShowInfoHistory : UserControl
                 if (dashboardHistory.StarObjs != null)
                     foreach (var starObj in dashboardHistory.StarObjs)
                     {
-                        stringText += $"\n{starObj.PresObj.ObjectType}: {starObj.PresObj.Name}";
+                        stringText += $"\n{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}: {starObj.PresObj.Name}";
                         if (dashboardHistory.RemovedActions != null)
                         {
                             // Counts removed actions whose ObjName matches this object's name, so

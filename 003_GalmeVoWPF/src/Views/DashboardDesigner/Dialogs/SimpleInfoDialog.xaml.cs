@@ -27,7 +27,7 @@ public partial class SimpleInfoDialog : UserControl
         InitializeComponent();
 
         var info = ResourceExtensions.GetLocalized("Info4Object");
-        tbTitle.Text = string.Format(info, starObj.PresObj.ObjectType, starObj.PresObj.Name);
+        tbTitle.Text = string.Format(info, CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType), starObj.PresObj.Name);
 
         InitInfo();
         AddLine("Name", starObj.PresObj.Name);

@@ -38,7 +38,7 @@ public partial class TemplatesInfo : UserControl
                         Page = pageText,
                         Template = starObj.PresObj.PresAppearance.AppKey,
                         Name = starObj.PresObj.Name,
-                        Object = starObj.PresObj.ObjectType.ToString()
+                        Object = CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)
                     });
                 }
             }

@@ -48,7 +48,7 @@ public partial class ActionsTab : UserControl
 
         if (ServerObj != null)
         {
-            var str = string.Format(delSelDataString, ServerObj.ActionType);
+            var str = string.Format(delSelDataString, CalvoVia.Functions.EnumUtils.FirstName(ServerObj.ActionType));
             // Blocks the UI thread until the user answers; nothing changes unless the answer is
             // OK.
             var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
