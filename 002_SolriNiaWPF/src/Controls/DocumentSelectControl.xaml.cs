@@ -187,7 +187,7 @@ namespace SolriNia.WPF.Controls
         public void SetData(ELanravanThemeItemType pmLanravanThemeItemType, List<LanravanThemeItem> pmThemesList)
         {
             string winHeader = ResourceExtensions.GetLocalized("Add");
-            tbTitle.Text = $"{winHeader} '{pmLanravanThemeItemType}'";
+            tbTitle.Text = $"{winHeader} '{CalvoVia.Functions.EnumUtils.FirstName(pmLanravanThemeItemType)}'";
 
             rtThemesList = pmThemesList;
 

@@ -48,7 +48,7 @@ namespace SolriNia.WPF.Controls
                                                                 x.Type == ELanravanThemeItemType.DataGrid ||
                                                                 x.Type == ELanravanThemeItemType.GIS ||
                                                                 x.Type == ELanravanThemeItemType.StatusViewer))
-                        ThemeItems.Add(new DataItem { IsChecked = false, Caption = ti.Caption, Type = ti.Type, ThemeItem = ti, ThemeCaption = mt.Caption });
+                        ThemeItems.Add(new DataItem { IsChecked = false, Caption = ti.Caption, Type = CalvoVia.Functions.EnumUtils.FirstName(ti.Type), ThemeItem = ti, ThemeCaption = mt.Caption });
             rbActivUser.Checked += Rb_Checked;
             rbSend.Checked += Rb_Checked;
             rbUseMail.Checked += Rb_Checked;
@@ -410,7 +410,7 @@ namespace SolriNia.WPF.Controls
             public string Caption { get; set; }
             public string Id { get; set; }
             public string ThemeCaption { get; set; }
-            public ELanravanThemeItemType Type { get; set; }
+            public string Type { get; set; }
             public LanravanThemeItem ThemeItem { get; set; }
         }
     }

@@ -67,7 +67,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
 
           // Example: caption "Sales" converted to Graphic gives "Sales_asGraphic". If that exists,
           // "Sales_asGraphic1", then "Sales_asGraphic2", and so on.
-          string orgCaption = cloneThemeItem.Caption + $"_as{pmLanravanThemeItemType}";
+          string orgCaption = cloneThemeItem.Caption + $"_as{CalvoVia.Functions.EnumUtils.FirstName(pmLanravanThemeItemType)}";
 
           string tryCaption = orgCaption;
           int i = 1;

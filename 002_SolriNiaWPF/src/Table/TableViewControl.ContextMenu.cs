@@ -96,16 +96,16 @@ namespace SolriNia.WPF.Table
 				isSummaryRow = TableDefHelper.IsSummaryRow(rtStarDatasetRowIndex, rtAllPowerResult.StarDataset.Rows.Length, rtAllPowerResult.TableDef);
 				if (isSummaryRow)
 				{
-					lcContextMenu.Items.Add(new MenuItem() { Header = $"{ResourceExtensions.GetLocalized("Cell")}  {colRowType} {ResourceExtensions.GetLocalized("Summary")}", IsCheckable = false, IsEnabled = false });
+					lcContextMenu.Items.Add(new MenuItem() { Header = $"{ResourceExtensions.GetLocalized("Cell")}  {CalvoVia.Functions.EnumUtils.FirstName(colRowType)} {ResourceExtensions.GetLocalized("Summary")}", IsCheckable = false, IsEnabled = false });
 				}
 				else
 				{
-					lcContextMenu.Items.Add(new MenuItem() { Header = ResourceExtensions.GetLocalized("Cell") + "  " + colRowType.ToString(), IsCheckable = false, IsEnabled = false });
+					lcContextMenu.Items.Add(new MenuItem() { Header = ResourceExtensions.GetLocalized("Cell") + "  " + CalvoVia.Functions.EnumUtils.FirstName(colRowType), IsCheckable = false, IsEnabled = false });
 				}
 			}
 			else
 			{
-				lcContextMenu.Items.Add(new MenuItem() { Header = ResourceExtensions.GetLocalized("Cell") + "  " + colRowType.ToString(), IsCheckable = false, IsEnabled = false });
+				lcContextMenu.Items.Add(new MenuItem() { Header = ResourceExtensions.GetLocalized("Cell") + "  " + CalvoVia.Functions.EnumUtils.FirstName(colRowType), IsCheckable = false, IsEnabled = false });
 			}
 
 			lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
@@ -281,7 +281,7 @@ namespace SolriNia.WPF.Table
 		private void GetSpecialCellMenu(ContextMenu lcContextMenu, EColRowType colRowType)
 		{
 			lcContextMenu.Items.Clear();
-			lcContextMenu.Items.Add(new MenuItem() { Header = ResourceExtensions.GetLocalized("Cell") + " " + colRowType.ToString(), IsCheckable = false, IsEnabled = false });
+			lcContextMenu.Items.Add(new MenuItem() { Header = ResourceExtensions.GetLocalized("Cell") + " " + CalvoVia.Functions.EnumUtils.FirstName(colRowType), IsCheckable = false, IsEnabled = false });
 			lcContextMenu.Items.Add(UiHelper.GetCustomContextMenuSeparator());
 
 			// Preview stops after the header and Recalculate; nothing else is added.

@@ -62,11 +62,11 @@ namespace SolriNia.WPF.Theme
                 {
                     // Names are rewritten for display with type and direct child count. Count
                     // shows only immediate children, while ItemsCount includes all descendants.
-                    item.Name = $" {item.Name} | {item.Type} | Count: {item.Children.Count}";
+                    item.Name = $" {item.Name} | {CalvoVia.Functions.EnumUtils.FirstName(item.Type)} | Count: {item.Children.Count}";
                 }
                 else
                 {
-                    item.Name = $" {item.Name} | {item.Type}";
+                    item.Name = $" {item.Name} | {CalvoVia.Functions.EnumUtils.FirstName(item.Type)}";
                 }
 
                 ItemsCount += CountWithChildren(item);
@@ -231,9 +231,9 @@ namespace SolriNia.WPF.Theme
             {
                 ThemeItem ti_child;
                 if (item.Children.Count > 0)
-                    ti_child = new ThemeItem(item) { Name = $" {item.Caption} | {item.Type} | Count: {item.Children.Count}", FullPath = actThemeItem.Caption, ParentID = actThemeItem.ResourceID };
+                    ti_child = new ThemeItem(item) { Name = $" {item.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(item.Type)} | Count: {item.Children.Count}", FullPath = actThemeItem.Caption, ParentID = actThemeItem.ResourceID };
                 else
-                    ti_child = new ThemeItem(item) { Name = $" {item.Caption} | {item.Type}", FullPath = actThemeItem.Caption, ParentID = actThemeItem.ResourceID };
+                    ti_child = new ThemeItem(item) { Name = $" {item.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(item.Type)}", FullPath = actThemeItem.Caption, ParentID = actThemeItem.ResourceID };
                 ti.Children.Add(ti_child);
                 ItemsCount++;
                 if (item.Children.Count > 0)
@@ -244,11 +244,11 @@ namespace SolriNia.WPF.Theme
 
             if (ti.Children.Count > 0)
             {
-                ti.Name = $" {ti.Name} | {ti.Type} | Count: {ti.Children.Count}";
+                ti.Name = $" {ti.Name} | {CalvoVia.Functions.EnumUtils.FirstName(ti.Type)} | Count: {ti.Children.Count}";
             }
             else
             {
-                ti.Name = $" {ti.Name} | {ti.Type}";
+                ti.Name = $" {ti.Name} | {CalvoVia.Functions.EnumUtils.FirstName(ti.Type)}";
             }
 
             tree.ItemsSource = ThemeItems;
@@ -312,9 +312,9 @@ namespace SolriNia.WPF.Theme
             {
                 ThemeItem ti_child;
                 if (item.Children.Count > 0)
-                    ti_child = new ThemeItem(item) { Name = $" {item.Caption} | {item.Type} | Files: {item.Children.Count}", FullPath = childs.FullPath + "/" + actThemeItem.Caption, ParentID = actThemeItem.ResourceID };
+                    ti_child = new ThemeItem(item) { Name = $" {item.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(item.Type)} | Files: {item.Children.Count}", FullPath = childs.FullPath + "/" + actThemeItem.Caption, ParentID = actThemeItem.ResourceID };
                 else
-                    ti_child = new ThemeItem(item) { Name = $" {item.Caption} | {item.Type}", FullPath = childs.FullPath + "/" + actThemeItem.Caption, ParentID = actThemeItem.ResourceID };
+                    ti_child = new ThemeItem(item) { Name = $" {item.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(item.Type)}", FullPath = childs.FullPath + "/" + actThemeItem.Caption, ParentID = actThemeItem.ResourceID };
                 childs.Children.Add(ti_child);
                 ItemsCount++;
                 if (item.Children.Count > 0)

@@ -48,7 +48,7 @@ namespace SolriNia.WPF.Theme
 
                 ThemeItem themeItem = new ThemeItem(actThemeItem)
                 {
-                    Name = $" {actThemeItem.Caption} | {actThemeItem.Type}",
+                    Name = $" {actThemeItem.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(actThemeItem.Type)}",
                     FullPath = actThemeItem.Caption,
                     ParentID = actThemeItem.ResourceID,
                     IsChecked = selectedThemeItem.ResourceID != null && selectedThemeItem.ResourceID.Equals(actThemeItem.ResourceID)

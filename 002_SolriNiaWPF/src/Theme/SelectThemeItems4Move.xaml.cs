@@ -154,7 +154,7 @@ namespace SolriNia.WPF.Theme
                 // up empty in that case.
                 ThemeItem themeItem = new ThemeItem(actThemeItem1)
                 {
-                    Name = $" {actThemeItem1.Caption} | {actThemeItem1.Type} | Count: {actThemeItem1.Children.Count}",
+                    Name = $" {actThemeItem1.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(actThemeItem1.Type)} | Count: {actThemeItem1.Children.Count}",
                     FullPath = actThemeItem1.Caption,
                     ParentID = actThemeItem1.ResourceID
                 };
@@ -162,7 +162,7 @@ namespace SolriNia.WPF.Theme
                 {
                     themeItem = new ThemeItem(actThemeItem1)
                     {
-                        Name = $" {actThemeItem1.Caption} | {actThemeItem1.Type}",
+                        Name = $" {actThemeItem1.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(actThemeItem1.Type)}",
                         FullPath = actThemeItem1.Caption,
                         ParentID = actThemeItem1.ResourceID,
                         IsEnabled = false,
@@ -193,7 +193,7 @@ namespace SolriNia.WPF.Theme
                 {
                     ThemeItem themeItem = new ThemeItem(actThemeItem1)
                     {
-                        Name = $" {actThemeItem1.Caption} | {actThemeItem1.Type}",
+                        Name = $" {actThemeItem1.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(actThemeItem1.Type)}",
                         FullPath = actThemeItem1.Caption,
                         ParentID = actThemeItem1.ResourceID,
                         IsChecked = selectedThemeItem.Caption.Equals(actThemeItem1.Caption) | checkItFirst == true ? true : false
@@ -325,7 +325,7 @@ namespace SolriNia.WPF.Theme
                 {
                     item = new ThemeItem(themeItem)
                     {
-                        Name = $" {themeItem.Caption} | {themeItem.Type} | Files: {themeItem.Children.Count}",
+                        Name = $" {themeItem.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(themeItem.Type)} | Files: {themeItem.Children.Count}",
                         FullPath = childs.FullPath + "/" + actThemeItem.Caption,
                         ParentID = actThemeItem.ResourceID
                     };
@@ -334,7 +334,7 @@ namespace SolriNia.WPF.Theme
                 {
                     item = new ThemeItem(themeItem)
                     {
-                        Name = $" {themeItem.Caption} | {themeItem.Type}",
+                        Name = $" {themeItem.Caption} | {CalvoVia.Functions.EnumUtils.FirstName(themeItem.Type)}",
                         FullPath = childs.FullPath + "/" + actThemeItem.Caption,
                         ParentID = actThemeItem.ResourceID
                     };

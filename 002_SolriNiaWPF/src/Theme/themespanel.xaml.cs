@@ -261,7 +261,7 @@ namespace SolriNia.WPF.Theme
                     // Entries use the form "item » theme » type"; OpenThemeAndThemeItem splits on
                     // '»' and expects exactly three parts, so the separator must not appear in
                     // captions.
-                    lcList.Add($"{lcItm.Caption} » {lcLanravanTheme.Caption} » {lcItm.Type}");
+                    lcList.Add($"{lcItm.Caption} » {lcLanravanTheme.Caption} » {CalvoVia.Functions.EnumUtils.FirstName(lcItm.Type)}");
                 }
             }
 
@@ -292,7 +292,7 @@ namespace SolriNia.WPF.Theme
                         {
                             // These search results use square brackets and have no '»', so
                             // OpenThemeAndThemeItem treats the whole text as a theme caption.
-                            lcList.Add($"{lcItm.Caption} [{lcLanravanTheme.Caption}] [{lcItm.Type}]");
+                            lcList.Add($"{lcItm.Caption} [{lcLanravanTheme.Caption}] [{CalvoVia.Functions.EnumUtils.FirstName(lcItm.Type)}]");
                         }
                     }
                 }
