@@ -115,7 +115,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 // No object could be resolved, so the action is not executed. The dialog is
                 // started without being awaited, and the event is still signalled below.
                 string szLocalized = "Target4ActionNotFound".GetLocalized();
-                rtStarMainPage.DialogService.ShowInfoDialogAsync(string.Format(szLocalized, serveraction.ActionType, serveraction.TargetName));
+                rtStarMainPage.DialogService.ShowInfoDialogAsync(string.Format(szLocalized, CalvoVia.Functions.EnumUtils.FirstName(serveraction.ActionType), serveraction.TargetName));
             }
 
             // The event is set only when resetbusy is true; callers that pass a null event must
@@ -159,7 +159,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             else
             {
                 string szLocalized = "Target4ActionNotFound".GetLocalized();
-                rtStarMainPage.DialogService.ShowInfoDialogAsync(string.Format(szLocalized, serveraction.ActionType, serveraction.TargetName));
+                rtStarMainPage.DialogService.ShowInfoDialogAsync(string.Format(szLocalized, CalvoVia.Functions.EnumUtils.FirstName(serveraction.ActionType), serveraction.TargetName));
             }
 
             if (resetbusy)
@@ -287,7 +287,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     string szAll = String.Empty;
                     foreach (IStarServerAction item in batchedServerActions)
                     {
-                        szAll += string.Format("{0}:{1} ", item.ServerAction.TargetName, item.ServerAction.ActionType);
+                        szAll += string.Format("{0}:{1} ", item.ServerAction.TargetName, CalvoVia.Functions.EnumUtils.FirstName(item.ServerAction.ActionType));
                     }
                     string sMsg = string.Format("FehlerExecuteActions01".GetLocalized(), "Fehler ExecuteActions ({0}). Exception: {1}".GetLocalized(), szAll, e.Message);
                     Logger.Log(sMsg);

@@ -1569,7 +1569,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							{
 								DialogService.ShowDialogWithResultAsync(new DialogPar
 								{
-									Content = string.Format(ResourceExtensions.GetLocalized("ActionNotAllowedWithRelationalTable"), actionIn.ActionType),
+									Content = string.Format(ResourceExtensions.GetLocalized("ActionNotAllowedWithRelationalTable"), CalvoVia.Functions.EnumUtils.FirstName(actionIn.ActionType)),
 									CanResize = false,
 									CanMaximize = false,
 									DialogType = DialogType.Ok,
@@ -1593,7 +1593,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							{
 								DialogService.ShowDialogWithResultAsync(new DialogPar
 								{
-									Content = string.Format(ResourceExtensions.GetLocalized("ActionNotAllowedWithUltimate"), actionIn.ActionType),
+									Content = string.Format(ResourceExtensions.GetLocalized("ActionNotAllowedWithUltimate"), CalvoVia.Functions.EnumUtils.FirstName(actionIn.ActionType)),
 									CanResize = false,
 									CanMaximize = false,
 									DialogType = DialogType.Ok,
@@ -1723,7 +1723,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 						// Unhandled action types show a dialog and are logged instead of failing.
 						DialogService.ShowDialogWithResultAsync(new DialogPar
 						{
-							Content = $"{actionIn.ActionType} is not yet implemented.",
+							Content = $"{CalvoVia.Functions.EnumUtils.FirstName(actionIn.ActionType)} is not yet implemented.",
 							CanResize = false,
 							CanMaximize = false,
 							DialogType = DialogType.Ok,

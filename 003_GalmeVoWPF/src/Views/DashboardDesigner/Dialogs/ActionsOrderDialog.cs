@@ -74,7 +74,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     if (hasSetPage > 1)
                     {
                         string tmpMessage = ResourceExtensions.GetLocalized("ActionAlreadyPresent");
-                        tbError.Text = string.Format(tmpMessage, EActionType.SetPage);
+                        tbError.Text = string.Format(tmpMessage, CalvoVia.Functions.EnumUtils.FirstName(EActionType.SetPage));
                         tbError.Visibility = Visibility.Visible;
                         retval = false;
                     }
