@@ -45,46 +45,40 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// Sets the row and column elements the result shows: the axes' elements without the rows (columns)
+        /// Sets the row and column places the result shows: the axes' places without the rows (columns)
         /// whose cells are all 0 when an option hides them, in the order the graph sidebar's sorts ask for,
         /// as it names them: rows "Descending" (AscendingRows), "Ascending" (AscendingRowsName),
         /// "Alphabetically" (DescendingRowsName), "Reverse" (ReverseRows); columns "Descending" (AscendingCols),
         /// "Ascending" (DescendingCols), "Alphabetically" (AscendingColsName), "Reverse" (ReverseCols). Rows sort
         /// by their cell in the reference column (MarkedColId), else by their sum; columns by the reference row
-        /// (MarkedRowId), else by their sum.
+        /// (MarkedRowId), else by their sum. Answers the value a cell shows (sign and scale applied).
         /// </summary>
-        private void ShowByDataOptions(OpenDocument opened)
+        private Func<AxisPlace, AxisPlace, double?> ShowByDataOptions(OpenDocument opened, List<AxisPlace> rows, List<AxisPlace> cols)
         {
-            var options = opened.DataSource?.AnalysisOptions?.DataOptions ?? new List<EPLanravanDataOption>();
-            var rowAxis = opened.Now.Rows.FirstOrDefault() ?? new DataAxis();
-            var colAxis = opened.Now.Columns.FirstOrDefault() ?? new DataAxis();
+            var analysis = opened.DataSource?.AnalysisOptions;
+            var options = analysis?.DataOptions ?? new List<EPLanravanDataOption>();
             var factor = ShownFactor(opened);
-            double Value(string row, string col)
-            {
-                var at = CellAt(opened, -1, -1);
-                at[rowAxis.Dimension] = row;
-                at[colAxis.Dimension] = col;
-                return CellValue(opened.Cube, at) * factor;
-            }
-            var rows = rowAxis.Elements.ToList();
-            var cols = colAxis.Elements.ToList();
+            var values = PlaceValues(opened, rows, cols);
+            double? Value(AxisPlace row, AxisPlace col) => values(row, col) * factor;
+            bool Empty(List<double?> cells) => cells.Contains(0) && cells.All(v => v == 0 || v == null);
             if (options.Any(HideEmptyRows.Contains))
             {
-                rows = rows.Where(r => cols.Any(c => Value(r, c) != 0)).ToList();
+                rows = rows.Where(r => !Empty(cols.Select(c => Value(r, c)).ToList())).ToList();
             }
             if (options.Any(HideEmptyCols.Contains))
             {
-                cols = cols.Where(c => rows.Any(r => Value(r, c) != 0)).ToList();
+                cols = cols.Where(c => !Empty(rows.Select(r => Value(r, c)).ToList())).ToList();
             }
-            var markedCol = ElementName(data.Dimension(colAxis.Dimension ?? ""), opened.DataSource?.AnalysisOptions?.MarkedColId);
-            var markedRow = ElementName(data.Dimension(rowAxis.Dimension ?? ""), opened.DataSource?.AnalysisOptions?.MarkedRowId);
-            double RowKey(string row) => cols.Contains(markedCol) ? Value(row, markedCol) : cols.Sum(c => Value(row, c));
-            double ColKey(string col) => rows.Contains(markedRow) ? Value(markedRow, col) : rows.Sum(r => Value(r, col));
+            var markedCol = cols.FirstOrDefault(c => c.Header.MemIdTupel.Contains(analysis?.MarkedColId));
+            var markedRow = rows.FirstOrDefault(r => r.Header.MemIdTupel.Contains(analysis?.MarkedRowId));
+            double RowKey(AxisPlace row) => (markedCol != null ? Value(row, markedCol) : cols.Sum(c => Value(row, c))) ?? 0;
+            double ColKey(AxisPlace col) => (markedRow != null ? Value(markedRow, col) : rows.Sum(r => Value(r, col))) ?? 0;
             opened.ShownRows = Sorted(rows, RowKey, options, EPLanravanDataOption.AscendingRows, EPLanravanDataOption.AscendingRowsName, EPLanravanDataOption.DescendingRowsName, EPLanravanDataOption.ReverseRows);
             opened.ShownCols = Sorted(cols, ColKey, options, EPLanravanDataOption.AscendingCols, EPLanravanDataOption.DescendingCols, EPLanravanDataOption.AscendingColsName, EPLanravanDataOption.ReverseCols);
+            return Value;
         }
 
-        private static List<string> Sorted(List<string> elements, Func<string, double> key, List<EPLanravanDataOption> options,
+        private static List<AxisPlace> Sorted(List<AxisPlace> elements, Func<AxisPlace, double> key, List<EPLanravanDataOption> options,
             EPLanravanDataOption descending, EPLanravanDataOption ascending, EPLanravanDataOption alphabetically, EPLanravanDataOption reverse)
         {
             if (options.Contains(descending))
@@ -97,7 +91,7 @@ namespace AnalysisServer
             }
             if (options.Contains(alphabetically))
             {
-                return elements.OrderBy(e => e, StringComparer.CurrentCultureIgnoreCase).ToList();
+                return elements.OrderBy(e => e.Header.Caption, StringComparer.CurrentCultureIgnoreCase).ToList();
             }
             return options.Contains(reverse) ? Enumerable.Reverse(elements).ToList() : elements;
         }

@@ -52,11 +52,11 @@ namespace AnalysisServer
             public PresTachoDef TachoDef;
 
             /// <summary>
-            /// The row and column elements the last result showed, in its order (the data options hide and
-            /// sort them); the program's row and column indexes count in these.
+            /// The row and column places the last result showed, in its order (the designer's items or the
+            /// axes' elements, which the data options hide and sort); the program's row and column indexes count in these.
             /// </summary>
-            public List<string> ShownRows;
-            public List<string> ShownCols;
+            public List<AxisPlace> ShownRows;
+            public List<AxisPlace> ShownCols;
         }
 
         /// <summary>
@@ -183,10 +183,6 @@ namespace AnalysisServer
                         WriteCell(opened, value.Row, value.Col, value.Val);
                     }
                     Apply(opened, recalc.DataSource, recalc.RecalcType, recalc.IsCols);
-                    if (recalc.DoSave)
-                    {
-                        SaveDocument(opened, action);
-                    }
                     results.Add(Build(opened));
                 }
             }
@@ -361,15 +357,7 @@ namespace AnalysisServer
                 return;
             }
             var dimension = DimensionOf(subset.DimId) ?? data.Dimension(axis.Dimension);
-            var elements = new List<string>();
-            foreach (var item in subset.SubsetElements)
-            {
-                var name = ElementName(dimension, item.ElementId ?? item.Element?.ID) ?? ElementName(dimension, item.Element?.Caption);
-                if (name != null)
-                {
-                    elements.AddRange(Expand(dimension, name, item.SubsetElementSpec));
-                }
-            }
+            var elements = subset.SubsetElements.SelectMany(item => SubsetNames(dimension, item)).ToList();
             if (subset.SubsetElements.Count == 0)
             {
                 elements = dimension.Children(null).Select(e => e.Name).ToList();
@@ -393,6 +381,16 @@ namespace AnalysisServer
                 axis.Dimension = dimension.Name;
                 axis.Elements = elements;
             }
+        }
+
+        /// <summary>
+        /// The elements a subset element names (by its id, else its caption) as its spec takes them: itself,
+        /// its children, descendants ...; none if the dimension has no such element.
+        /// </summary>
+        private IEnumerable<string> SubsetNames(DataDimension dimension, StarSubsetElement item)
+        {
+            var name = ElementName(dimension, item.ElementId ?? item.Element?.ID) ?? ElementName(dimension, item.Element?.Caption);
+            return name == null ? new string[0] : Expand(dimension, name, item.SubsetElementSpec);
         }
 
         private static IEnumerable<string> Expand(DataDimension dimension, string name, EStarSubsetElementSpec spec)
@@ -531,7 +529,7 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The elements of a result cell: its row and column element (as the last result showed them) and the slicers.
+        /// The elements of a result cell: those of its row and column place (as the last result showed them) and the slicers.
         /// </summary>
         private static Dictionary<string, string> CellAt(OpenDocument opened, int row, int col)
         {
@@ -540,30 +538,35 @@ namespace AnalysisServer
             {
                 at[slicer.Dimension] = slicer.Elements[0];
             }
-            var rows = opened.Now.Rows.FirstOrDefault();
-            var cols = opened.Now.Columns.FirstOrDefault();
-            var rowElements = opened.ShownRows ?? rows?.Elements;
-            var colElements = opened.ShownCols ?? cols?.Elements;
-            if (rows != null && row >= 0 && row < rowElements.Count)
+            foreach (var pair in (opened.ShownRows.ElementAtOrDefault(row)?.At ?? new()).Concat(opened.ShownCols.ElementAtOrDefault(col)?.At ?? new()))
             {
-                at[rows.Dimension] = rowElements[row];
-            }
-            if (cols != null && col >= 0 && col < colElements.Count)
-            {
-                at[cols.Dimension] = colElements[col];
+                at[pair.Key] = pair.Value;
             }
             return at;
         }
 
-        private void WriteCell(OpenDocument opened, int row, int col, double value)
+        /// <summary>
+        /// Writes the value shown in a cell whose row and column stand for elements; false for any other
+        /// (a formula's or layout item's, or none).
+        /// </summary>
+        private bool WriteCell(OpenDocument opened, int row, int col, double value)
         {
+            if (opened.ShownRows.ElementAtOrDefault(row)?.At == null || opened.ShownCols.ElementAtOrDefault(col)?.At == null)
+            {
+                return false;
+            }
             WriteValue(opened.Cube, CellAt(opened, row, col), value / ShownFactor(opened));
+            return true;
         }
 
+        /// <summary>
+        /// A cell's comment key: its elements, and the key of a designer's item without elements (formula, layout) on its row or column.
+        /// </summary>
         private string CommentKey(OpenDocument opened, int row, int col)
         {
             var at = CellAt(opened, row, col);
-            return opened.Now.Cube + "|" + string.Join("|", at.OrderBy(a => a.Key).Select(a => a.Key + "=" + a.Value));
+            var items = new[] { opened.ShownRows.ElementAtOrDefault(row), opened.ShownCols.ElementAtOrDefault(col) }.Where(p => p?.At == null).Select(p => p?.Item?.Key);
+            return opened.Now.Cube + "|" + string.Join("|", at.OrderBy(a => a.Key).Select(a => a.Key + "=" + a.Value).Concat(items));
         }
 
         /// <summary>
@@ -577,7 +580,6 @@ namespace AnalysisServer
             var rowDimension = data.Dimension(rows.Dimension ?? "") ?? new DataDimension();
             var colDimension = data.Dimension(cols.Dimension ?? "") ?? new DataDimension();
             var slicers = opened.Now.Slicers.Where(s => s.Elements.Count > 0).ToList();
-            ShowByDataOptions(opened);
             ColRowDefinition Header(DataDimension dimension, string name)
             {
                 var element = ToStarElement(dimension, name);
@@ -601,6 +603,11 @@ namespace AnalysisServer
                     SubsetElements = elements.Select(e => new StarSubsetElement { ElementId = ToStarElement(dimension, e).ID, DimId = DimIdOf(dimension.Name), Element = ToStarElement(dimension, e), SubsetElementSpec = EStarSubsetElementSpec.Self }).ToList()
                 } }
             };
+            List<AxisPlace> Plain(DataDimension dimension, DataAxis axis) => axis.Elements.Select(e => new AxisPlace(Header(dimension, e),
+                new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { [axis.Dimension] = e }, null)).ToList();
+            var ultimateRows = UltimatePlaces(opened, opened.DataSource.UltimateRows);
+            var ultimateCols = UltimatePlaces(opened, opened.DataSource.UltimateCols);
+            var value = ShowByDataOptions(opened, ultimateRows ?? Plain(rowDimension, rows), ultimateCols ?? Plain(colDimension, cols));
 
             var dataset = new StarDataset
             {
@@ -620,8 +627,8 @@ namespace AnalysisServer
                 ColDimIDs = new[] { DimIdOf(colDimension.Name) },
                 SlicerDimIds = slicers.Select(s => DimIdOf(s.Dimension)).ToArray(),
                 Slicers = slicers.Select(s => ToStarElement(data.Dimension(s.Dimension), s.Elements[0])).ToArray(),
-                Rows = opened.ShownRows.Select(e => Header(rowDimension, e)).ToArray(),
-                Cols = opened.ShownCols.Select(e => Header(colDimension, e)).ToArray(),
+                Rows = opened.ShownRows.Select(p => p.Header).ToArray(),
+                Cols = opened.ShownCols.Select(p => p.Header).ToArray(),
                 DataRows = new StarDataRows(),
                 CommentText = new List<LanravanDataText>()
             };
@@ -631,7 +638,10 @@ namespace AnalysisServer
                 var dataRow = new StarDataRow(r);
                 for (var c = 0; c < opened.ShownCols.Count; c++)
                 {
-                    dataRow.StarDataCols.Add(new StarDataCol { Col = c, Val = CellValue(opened.Cube, CellAt(opened, r, c)) * ShownFactor(opened) });
+                    if (value(opened.ShownRows[r], opened.ShownCols[c]) is double cell)
+                    {
+                        dataRow.StarDataCols.Add(new StarDataCol { Col = c, Val = cell });
+                    }
                     if (comments.TryGetValue(CommentKey(opened, r, c), out var text))
                     {
                         dataset.CommentText.Add(new LanravanDataText { Row = r, Col = c, Text = text });
@@ -639,9 +649,13 @@ namespace AnalysisServer
                 }
                 dataset.DataRows.Add(dataRow);
             }
-            ApplyUltimate(opened, dataset);
 
             var source = opened.DataSource;
+            if (ultimateRows != null || ultimateCols != null)
+            {
+                source.UseUltimateRows = ultimateRows != null;
+                source.UseUltimateCols = ultimateCols != null;
+            }
             source.CubeId = opened.Cube.Name;
             source.DataBaseId = database;
             source.RowSubsets = Subsets(rowDimension, rows.Elements);
@@ -748,8 +762,8 @@ namespace AnalysisServer
                 {
                     return new ServerData { ServerResult = EServerResult.WriteFailed, ErrorList = new[] { "Document not open: " + objectuid } };
                 }
-                WriteCell(opened, rowindex, colindex, val);
-                return new ServerData { ServerResult = EServerResult.Ok };
+                return WriteCell(opened, rowindex, colindex, val) ? new ServerData { ServerResult = EServerResult.Ok }
+                    : new ServerData { ServerResult = EServerResult.WriteFailed, ErrorList = new[] { "No element cell: " + rowindex + ", " + colindex } };
             }
         }
 
@@ -769,7 +783,11 @@ namespace AnalysisServer
                 var stored = opened.Cube.Values.ToDictionary(v => v, v => v.Value);
                 var at = CellAt(opened, rowindex, colindex);
                 var before = CellValue(opened.Cube, at);
-                WriteData(sessioninfos, colindex, rowindex, objectuid, val);
+                var written = WriteData(sessioninfos, colindex, rowindex, objectuid, val);
+                if (written.ServerResult != EServerResult.Ok)
+                {
+                    return written;
+                }
                 var result = Build(opened);
                 result.PlannerResultInfos = new PlannerResult
                 {

@@ -315,10 +315,8 @@ namespace AnalysisServer
                 foreach (var subset in (list ?? new List<StarPresentationPagePrintDefs>()).SelectMany(d => d.PrintDefs).SelectMany(p => p.Subsets ?? new List<StarSubset>()))
                 {
                     var dimension = DimensionOf(subset.DimId) ?? DimensionOf(subset.SubsetElements?.FirstOrDefault()?.DimId);
-                    IEnumerable<string> Names(StarSubsetElement e) => (ElementName(dimension, e.ElementId ?? e.Element?.ID) ?? ElementName(dimension, e.Element?.Caption)) is string name
-                        ? Expand(dimension, name, e.SubsetElementSpec) : new string[0];
                     subset.Elements = dimension == null || subset.SubsetElements == null ? subset.Elements
-                        : subset.SubsetElements.SelectMany(Names).Distinct(StringComparer.OrdinalIgnoreCase).Select(n => ToStarElement(dimension, n)).ToList();
+                        : subset.SubsetElements.SelectMany(e => SubsetNames(dimension, e)).Distinct(StringComparer.OrdinalIgnoreCase).Select(n => ToStarElement(dimension, n)).ToList();
                 }
                 return new ServerData
                 {

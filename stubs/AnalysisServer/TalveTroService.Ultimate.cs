@@ -7,7 +7,6 @@
 using System.Globalization;
 using System.Text.RegularExpressions;
 using CalvoVia.AllPower;
-using CalvoVia.Functions;
 
 namespace AnalysisServer
 {
@@ -19,52 +18,33 @@ namespace AnalysisServer
         private sealed record AxisPlace(ColRowDefinition Header, Dictionary<string, string> At, StarUltimateColRow Item);
 
         /// <summary>
-        /// Rebuilds the dataset's rows or columns and its cells from the ultimate items of the data
-        /// source, and marks the source as using them.
+        /// The stored value of a cell of the axes' places: a formula's over the other places of its axis,
+        /// else the sum under both places' elements and the slicers; null for a layout item or a formula
+        /// that names an item without a value.
         /// </summary>
-        private void ApplyUltimate(OpenDocument opened, StarDataset dataset)
+        private Func<AxisPlace, AxisPlace, double?> PlaceValues(OpenDocument opened, List<AxisPlace> rows, List<AxisPlace> cols)
         {
-            var source = opened.DataSource;
-            var cols = UltimatePlaces(opened, source?.UltimateCols);
-            var rows = UltimatePlaces(opened, source?.UltimateRows);
-            if (cols == null && rows == null)
-            {
-                return;
-            }
-            source.UseUltimateCols = cols != null;
-            source.UseUltimateRows = rows != null;
-            List<AxisPlace> Plain(ColRowDefinition[] headers, DataAxis axis) => headers.Select((h, i) => new AxisPlace(h,
-                new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { [axis.Dimension ?? ""] = axis.Elements[i] }, null)).ToList();
-            cols ??= Plain(dataset.Cols, opened.Now.Columns.FirstOrDefault());
-            rows ??= Plain(dataset.Rows, opened.Now.Rows.FirstOrDefault());
-            dataset.Cols = cols.Select(c => c.Header).ToArray();
-            dataset.Rows = rows.Select(r => r.Header).ToArray();
-            dataset.NumberCols = cols.Count;
-            dataset.NumberRows = rows.Count;
-            dataset.DataRows = new StarDataRows();
             var slicers = opened.Now.Slicers.Where(s => s.Elements.Count > 0).ToDictionary(s => s.Dimension, s => s.Elements[0], StringComparer.OrdinalIgnoreCase);
-            var values = new Dictionary<(int, int), double?>();
-            double? Value(int r, int c)
+            var values = new Dictionary<(AxisPlace, AxisPlace), double?>();
+            double? Value(AxisPlace row, AxisPlace col)
             {
-                if (r < 0 || c < 0 || r >= rows.Count || c >= cols.Count)
+                if (row == null || col == null)
                 {
                     return null;
                 }
-                if (values.TryGetValue((r, c), out var known))
+                if (values.TryGetValue((row, col), out var known))
                 {
                     return known;
                 }
-                values[(r, c)] = null;
-                var row = rows[r];
-                var col = cols[c];
+                values[(row, col)] = null;
                 double? value = null;
                 if (IsFormula(row.Item))
                 {
-                    value = Evaluate(row.Item.Formula, key => Value(KeyIndex(rows, key), c), (x, y) => Value(KeyIndex(rows, x), KeyIndex(cols, y)));
+                    value = Evaluate(row.Item.Formula, key => Value(Place(rows, key), col), (x, y) => Value(Place(rows, x), Place(cols, y)));
                 }
                 else if (IsFormula(col.Item))
                 {
-                    value = Evaluate(col.Item.Formula, key => Value(r, KeyIndex(cols, key)), (x, y) => Value(KeyIndex(rows, y), KeyIndex(cols, x)));
+                    value = Evaluate(col.Item.Formula, key => Value(row, Place(cols, key)), (x, y) => Value(Place(rows, y), Place(cols, x)));
                 }
                 else if (row.At != null && col.At != null)
                 {
@@ -75,20 +55,9 @@ namespace AnalysisServer
                     }
                     value = CellValue(opened.Cube, at);
                 }
-                return values[(r, c)] = value;
+                return values[(row, col)] = value;
             }
-            for (var r = 0; r < rows.Count; r++)
-            {
-                var dataRow = new StarDataRow(r);
-                for (var c = 0; c < cols.Count; c++)
-                {
-                    if (Value(r, c) is double value)
-                    {
-                        dataRow.StarDataCols.Add(new StarDataCol { Col = c, Val = value });
-                    }
-                }
-                dataset.DataRows.Add(dataRow);
-            }
+            return Value;
         }
 
         private static bool IsFormula(StarUltimateColRow item)
@@ -97,11 +66,11 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// The place of the item with the key (its FixedKey, else its Key); -1 if none has it.
+        /// The place of the item with the key (its FixedKey, else its Key); null if none has it.
         /// </summary>
-        private static int KeyIndex(List<AxisPlace> places, string key)
+        private static AxisPlace Place(List<AxisPlace> places, string key)
         {
-            return places.FindIndex(p => p.Item != null && string.Equals(string.IsNullOrEmpty(p.Item.FixedKey) ? p.Item.Key : p.Item.FixedKey, key.Trim(), StringComparison.OrdinalIgnoreCase));
+            return places.Find(p => p.Item != null && string.Equals(string.IsNullOrEmpty(p.Item.FixedKey) ? p.Item.Key : p.Item.FixedKey, key.Trim(), StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
