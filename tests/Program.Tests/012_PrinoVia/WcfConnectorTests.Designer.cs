@@ -12,6 +12,7 @@ using SharpKml.Dom;
 using SharpKml.Engine;
 using Xunit;
 using Kind = CalvoVia.Functions.CompressAndSerializer.ESerializerType;
+using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
 
 namespace Program.Tests.PrinoVia
 {
@@ -44,24 +45,26 @@ namespace Program.Tests.PrinoVia
         {
             var connector = await LoggedIn();
             var table = await OpenSalesByRegion(connector);
-            // As the ultimate designer's preview sends them (DocPanelCalculation.ChangeStarColsAndRowsNeu): 2024, 2025, their difference, a layout column.
+            // As the ultimate designer's preview sends them (DocPanelCalculation.ChangeStarColsAndRowsNeu): 2025, 2024, their difference, a layout column.
             table.TempDataSource.UltimateCols.Items.AddRange(new[]
             {
-                new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.ElementCol, Key = "A", ElementId = "3.2" },
                 new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.ElementCol, Key = "B", ElementId = "3.3", Caption = "This year" },
+                new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.ElementCol, Key = "A", ElementId = "3.2" },
                 new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.FormulaCol, Key = "C", Formula = "=[B]-[A]", Caption = "Change" },
                 new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.LayoutCol, Key = "D", Caption = "Note" }
             });
-            var recalc = Recalc(table, RecalcStarAllPower.ERecalcStarAllPower.ColsInfos);
-            recalc.SaveList[0].DoSave = true;
+            table.TempDataSource.AnalysisOptions.DataOptions.Add(StarAnalysisOptions.EPLanravanDataOption.ReverseSign);
 
-            var result = await connector.GetAllPowerResultByServerActionAsync(recalc);
+            var result = await connector.GetAllPowerResultByServerActionAsync(Recalc(table, RecalcStarAllPower.ERecalcStarAllPower.ColsInfos));
+            // A value typed into the shown "This year" cell, then the document's Save (DocumentViewControl.SaveDocAsync).
+            await connector.WriteOlapDataAsync(0, 0, result.ActiveAllPowerControlID, -400, -390, "", null);
+            await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateSaveDocServerAction(result));
             var reopened = await OpenSalesByRegion(await LoggedIn());
 
-            Assert.Equal(new[] { "2024", "This year", "Change", "Note" }, result.StarDataset.Cols.Select(c => c.Caption));
-            Assert.Equal(new double[] { 510, 390, -120 }, result.StarDataset.DataRows[0].StarDataCols.Select(c => c.Val));
+            Assert.Equal(new[] { "This year", "2024", "Change", "Note" }, result.StarDataset.Cols.Select(c => c.Caption));
+            Assert.Equal(new double[] { -390, -510, 120 }, result.StarDataset.DataRows[0].StarDataCols.Select(c => c.Val));
             Assert.True(reopened.TempDataSource.UseUltimateCols);
-            Assert.Equal(-120, Cell(reopened, 0, 2));
+            Assert.Equal(110, Cell(reopened, 0, 2));
         }
 
         [Fact(Timeout = 60000)]
