@@ -570,6 +570,25 @@ namespace AnalysisServer
         }
 
         /// <summary>
+        /// The header of an element's row or column.
+        /// </summary>
+        private ColRowDefinition Header(DataDimension dimension, string name)
+        {
+            var element = ToStarElement(dimension, name);
+            return new ColRowDefinition
+            {
+                ColRowType = ColRowDefinition.EColRowType.Data,
+                Key = element.ID,
+                ElementNumID = int.Parse(element.ID.Split('.')[1]),
+                ElementID = element.ID,
+                Caption = name,
+                Level = element.Lvl,
+                HasChildren = element.NrChilds > 0,
+                MemIdTupel = new List<string> { element.ID }
+            };
+        }
+
+        /// <summary>
         /// The result of an open document: its rows and columns with their cells (as the data options
         /// show them), the slicers, the comments, the data source and the definition of its kind.
         /// </summary>
@@ -580,21 +599,6 @@ namespace AnalysisServer
             var rowDimension = data.Dimension(rows.Dimension ?? "") ?? new DataDimension();
             var colDimension = data.Dimension(cols.Dimension ?? "") ?? new DataDimension();
             var slicers = opened.Now.Slicers.Where(s => s.Elements.Count > 0).ToList();
-            ColRowDefinition Header(DataDimension dimension, string name)
-            {
-                var element = ToStarElement(dimension, name);
-                return new ColRowDefinition
-                {
-                    ColRowType = ColRowDefinition.EColRowType.Data,
-                    Key = element.ID,
-                    ElementNumID = int.Parse(element.ID.Split('.')[1]),
-                    ElementID = element.ID,
-                    Caption = name,
-                    Level = element.Lvl,
-                    HasChildren = element.NrChilds > 0,
-                    MemIdTupel = new List<string> { element.ID }
-                };
-            }
             StarDimSubsets Subsets(DataDimension dimension, List<string> elements) => new StarDimSubsets
             {
                 Subsets = { new StarDimSubset

@@ -97,13 +97,9 @@ namespace AnalysisServer
                 {
                     return new AxisPlace(header, null, item);
                 }
-                var starElement = ToStarElement(dimension, name);
-                header.ColRowType = ColRowDefinition.EColRowType.Data;
-                header.ElementID = starElement.ID;
-                header.ElementNumID = int.Parse(starElement.ID.Split('.')[1]);
+                header = Header(dimension, name);
+                header.Key = item.Key;
                 header.Caption = string.IsNullOrEmpty(item.Caption) ? name : item.Caption;
-                header.Level = starElement.Lvl;
-                header.MemIdTupel.Add(starElement.ID);
                 return new AxisPlace(header, new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { [dimension.Name] = name }, item);
             }).ToList();
         }
