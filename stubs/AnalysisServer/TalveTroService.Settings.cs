@@ -95,6 +95,9 @@ namespace AnalysisServer
         /// caption StringParam1, the captions by language (Favorites), the comment StringParam6 and
         /// the rights; CopyThemeItem puts a copy of the document StringParam2 (MoveThemeItem the
         /// document itself) into the destination theme behind its item Parameter, else at its end;
+        /// DragAndDropThemeTreeItems moves the document StringParam1 behind the document StringParam4
+        /// (before it with BoolParam2; the themes' items have one level, so a drop as child, BoolParam1,
+        /// lands where a first child stands), or to the end of the DestinationTheme sent without one;
         /// NewTheme adds the theme StringParam1; AddTheme adds a document of the type, named
         /// StringParam1, of the cube and row and column dimensions of its save list to the theme
         /// StringParam2 and answers its id in StringResult2. Null for any other action.
@@ -123,14 +126,21 @@ namespace AnalysisServer
                     case EActionType.CopyThemeItemV2:
                     case EActionType.MoveThemeItem:
                     case EActionType.MoveThemeItemV2:
-                        var source = FindDocument(action.StringParam2, null);
-                        var destination = data.Themes.FirstOrDefault(t => SameName(t.Id, action.DestinationTheme?.ResourceId));
+                    case EActionType.DragAndDropThemeTreeItems:
+                        var dragged = action.ActionType == EActionType.DragAndDropThemeTreeItems;
+                        var sourceId = dragged ? action.StringParam1 : action.StringParam2;
+                        var targetId = dragged ? action.StringParam4 : action.Parameter;
+                        var byTarget = dragged && !string.IsNullOrEmpty(targetId);
+                        var source = FindDocument(sourceId, null);
+                        var destination = byTarget
+                            ? data.Themes.FirstOrDefault(t => t.Documents.Any(d => SameName(d.Id, targetId)))
+                            : data.Themes.FirstOrDefault(t => SameName(t.Id, action.DestinationTheme?.ResourceId));
                         if (source == null || destination == null)
                         {
-                            return DocumentNotAvailable(source == null ? action.StringParam2 : action.DestinationTheme?.ResourceId);
+                            return DocumentNotAvailable(source == null ? sourceId : byTarget ? targetId : action.DestinationTheme?.ResourceId);
                         }
                         var item = source;
-                        if (action.ActionType == EActionType.MoveThemeItem || action.ActionType == EActionType.MoveThemeItemV2)
+                        if (dragged || action.ActionType == EActionType.MoveThemeItem || action.ActionType == EActionType.MoveThemeItemV2)
                         {
                             data.Themes.ForEach(t => t.Documents.Remove(source));
                         }
@@ -141,8 +151,8 @@ namespace AnalysisServer
                             item.KmzContent = source.KmzContent;
                             item.DataSource = source.DataSource;
                         }
-                        var behind = destination.Documents.FindIndex(d => SameName(d.Id, action.Parameter));
-                        destination.Documents.Insert(behind < 0 ? destination.Documents.Count : behind + 1, item);
+                        var behind = destination.Documents.FindIndex(d => SameName(d.Id, targetId));
+                        destination.Documents.Insert(behind < 0 ? destination.Documents.Count : dragged && action.BoolParam2 ? behind : behind + 1, item);
                         return new ServerData { ServerResult = EServerResult.Ok };
                     case EActionType.NewTheme:
                         var number = data.Themes.Count + 1;

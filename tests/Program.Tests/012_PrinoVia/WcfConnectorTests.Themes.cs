@@ -76,6 +76,20 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(3, (await ThemeAsync(connector, "Sales")).ThemeItems.Count);
         }
 
+        /// <summary>
+        /// As ThemeItemsTree.ProcessDragAndDrop sends a drop below an item, then one above the first item (before it).
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task DroppedItemStandsBelowOrAboveItsTarget()
+        {
+            var connector = await LoggedIn("demo");
+            var items = (await ThemeAsync(connector, "Sales")).ThemeItems;
+            await connector.GetAllPowerResultByServerActionAsync(global::BelveRio.Helpers.ServerActionHelper.CreateDragAndDropThemeTreeItemsServerAction(items[2], items[0], false, false));
+            await connector.GetAllPowerResultByServerActionAsync(global::BelveRio.Helpers.ServerActionHelper.CreateDragAndDropThemeTreeItemsServerAction(items[1], items[0], false, true));
+
+            Assert.Equal(new[] { "Sales by product", "Sales by region", "Sales gauge" }, (await ThemeAsync(connector, "Sales")).ThemeItems.Select(i => i.Caption));
+        }
+
         [Fact(Timeout = 60000)]
         public async Task NewFolderIsListed()
         {
