@@ -7,9 +7,9 @@ namespace CalvoVia.MetaInfos
     {
         And,
         Or,
-        Oder = 2,
-        Und = 3,
-        cfOpAnd = 4,
+        Oder = Or,
+        Und = And,
+        cfOpAnd = And,
         AND = And,
         OR = Or
     }
