@@ -79,5 +79,26 @@ namespace Program.Tests.SolriNiaWPFTable
             Assert.Equal(new[] { "A", "B" }, list.Select(x => x.CellValue));
             Assert.All(list, x => Assert.False(x.Checked));
         }
+
+        [Fact]
+        public void FilterConditionsTheDialogStoresAreTheOnesTheTableFilterTests()
+        {
+            // The dialog stores the values it lists and And/Or, a new filter starts with fctNone and
+            // cfOpAnd; TableViewControl (WPF, not run here) decides rows on the names on the right.
+            var dialogToTable = new (EFilterCondition Dialog, EFilterCondition Table)[]
+            {
+                (EFilterCondition.None, EFilterCondition.fctNone), (EFilterCondition.None, EFilterCondition.Keine),
+                (EFilterCondition.Equal, EFilterCondition.Gleich), (EFilterCondition.NotEqual, EFilterCondition.Ungleich),
+                (EFilterCondition.Greater, EFilterCondition.GroesserAls), (EFilterCondition.Smaller, EFilterCondition.KleinerAls),
+                (EFilterCondition.GreaterEqual, EFilterCondition.GroesserGleich), (EFilterCondition.SmallerEqual, EFilterCondition.KleinerGleich),
+                (EFilterCondition.Contains, EFilterCondition.Enthält), (EFilterCondition.NotContains, EFilterCondition.EnthältNicht),
+                (EFilterCondition.BeginsWith, EFilterCondition.BeginntMit), (EFilterCondition.EndsWith, EFilterCondition.EndetMit)
+            };
+            Assert.All(dialogToTable, p => Assert.Equal(p.Dialog, p.Table));
+            Assert.All(Enum.GetValues<EFilterCondition>(), c => Assert.Contains(c, dialogToTable.Select(p => p.Table)));
+            Assert.Equal(EFilterConditionOperator.And, EFilterConditionOperator.cfOpAnd);
+            Assert.Equal(EFilterConditionOperator.And, EFilterConditionOperator.Und);
+            Assert.Equal(EFilterConditionOperator.Or, EFilterConditionOperator.Oder);
+        }
     }
 }
