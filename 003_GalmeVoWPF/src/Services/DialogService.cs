@@ -96,7 +96,7 @@ namespace GalmeVo.WPF.Services
                     window.Closed += (pmSender, pmArgs) =>
                     {
                         // TrySetResult rather than SetResult, because the catch block may already
-                        // have set None and a second SetResult would throw.
+                        // have set eNone and a second SetResult would throw.
                         completion.TrySetResult(window.ViewModel.DialogResult);
 
                         Window owner = window.Owner as Window;
@@ -114,7 +114,7 @@ namespace GalmeVo.WPF.Services
                 }
                 catch (Exception ex)
                 {
-                    // Every failure is logged and reported to the caller as None, so waiters on
+                    // Every failure is logged and reported to the caller as eNone, so waiters on
                     // the task are released instead of blocking forever. When a debugger is
                     // attached, execution breaks here first.
                     Logger.Log(ex);
@@ -127,7 +127,7 @@ namespace GalmeVo.WPF.Services
                 }
             });
 
-            // Blocks here until the window has closed or the catch block has set None. The task
+            // Blocks here until the window has closed or the catch block has set eNone. The task
             // returned on the next line is therefore always completed, and awaiting it hands back
             // the result straight away.
             completion.Task.Wait();
@@ -871,7 +871,7 @@ namespace GalmeVo.WPF.Services
                     }
                 }
 
-                // Only one icon is made visible. None, or any other value, shows no icon.
+                // Only one icon is made visible. eNone, or any other value, shows no icon.
                 if (par.DialogIcon == DialogIcon.eError)
                 {
                     window.ViewModel.ErrorIconVisible = true;
@@ -891,7 +891,7 @@ namespace GalmeVo.WPF.Services
                     if (par.DialogIcon != DialogIcon.eNone)
                     {
                         // Indents the text 80 units so it does not overlap the icon shown for any
-                        // icon other than None.
+                        // icon other than eNone.
                         txtContent.Margin = new Thickness(80, 0, 0, 0);
                     }
                 }
@@ -1003,7 +1003,7 @@ namespace GalmeVo.WPF.Services
         }
 
         /// <summary>
-        /// Yes maps to Ok, the same as OK. No maps to No. Any result not listed throws
+        /// Yes maps to eOK, the same as OK. No maps to eYesNoCancel. Any result not listed throws
         /// instead of mapping silently.
         /// </summary>
         private DialogResult MapToDialogResult(MessageBoxResult result)
