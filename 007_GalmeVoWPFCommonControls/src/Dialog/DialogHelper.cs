@@ -229,7 +229,9 @@ namespace GalmeVo.WPF.CommonControls.Dialog
                     CancelCommandText = par.CancelButtonText,
                     OkButtonIsDefault = par.IsOkButtonDefault,
                     IsCancelDefault = !par.IsOkButtonDefault,
-                    SecondaryCommandText = par.SecondaryButtonText
+                    SecondaryCommandText = par.SecondaryButtonText,
+                    SecondaryButtonResult = par.SecondaryButtonResult,
+                    CancelButtonResult = par.CancelButtonResult
                 };
             }
             else if (hasCancelButton)
@@ -240,7 +242,8 @@ namespace GalmeVo.WPF.CommonControls.Dialog
                     OkCommandText = par.PrimaryButtonText,
                     CancelCommandText = par.CancelButtonText,
                     OkButtonIsDefault = par.IsOkButtonDefault,
-                    IsCancelDefault = !par.IsOkButtonDefault
+                    IsCancelDefault = !par.IsOkButtonDefault,
+                    CancelButtonResult = par.CancelButtonResult
                 };
             }
             else

@@ -31,6 +31,7 @@ namespace GalmeVo.WPF.CommonControls.Dialog
         private string _cancelButtonText = "cancel";
         private Control _content;
         private DialogResult _dialogResult = DialogResult.Cancel;
+        private DialogResult _cancelButtonResult = DialogResult.Cancel;
         private bool _dialogButtonsVisible;
         private WindowDockPosition _dockPosition;
         private string _okButtonText = "ok";
@@ -216,6 +217,21 @@ namespace GalmeVo.WPF.CommonControls.Dialog
             private set { Set(ref _dialogResult, value); }
         }
 
+        /// <summary>
+        /// What the cancel button, and closing the window without a button, answer; DialogHelper
+        /// takes it from DialogPar.CancelButtonResult.
+        /// </summary>
+        public DialogResult CancelButtonResult
+        {
+            get { return _cancelButtonResult; }
+            set { _cancelButtonResult = value; DialogResult = value; }
+        }
+
+        /// <summary>
+        /// What the secondary button answers; DialogHelper takes it from DialogPar.SecondaryButtonResult.
+        /// </summary>
+        public DialogResult SecondaryButtonResult { get; set; } = DialogResult.Secondary;
+
         public int? Height { get; set; }
 
         public ICommand HelpCommand { get; private set; }
@@ -349,13 +365,13 @@ namespace GalmeVo.WPF.CommonControls.Dialog
         /// </summary>
         private void CancelCommandExecute(object pmObj)
         {
-            DialogResult = DialogResult.Cancel;
+            DialogResult = CancelButtonResult;
             _window.Close();
         }
 
         private void SecondaryCommandExecute(object pmObj)
         {
-            DialogResult = DialogResult.Secondary;
+            DialogResult = SecondaryButtonResult;
             _window.Close();
         }
         private bool CanMaximize()

@@ -196,7 +196,7 @@ namespace BelveRio.Infrastructure
                 {
                     primaryButtonText = "DialogClose".GetLocalized();
                 }
-                else if (dialogType == DialogType.OkCancel)
+                else if (dialogType == DialogType.OkCancel || dialogType == DialogType.OkClose)
                 {
                     primaryButtonText = "OK".GetLocalized();
                     cancelButtonText = "cancel".GetLocalized();
@@ -236,6 +236,25 @@ namespace BelveRio.Infrastructure
             }
         }
 
+
+        /// <summary>
+        /// What the secondary button answers: Cancel in an OkClose dialog, whose callers take it
+        /// as delete; Secondary otherwise.
+        /// </summary>
+        public DialogResult SecondaryButtonResult
+        {
+            get { return dialogType == DialogType.OkClose ? DialogResult.Cancel : DialogResult.Secondary; }
+        }
+
+        /// <summary>
+        /// What the cancel button, and closing the window without a button, answer: No in a YesNo
+        /// dialog, where it is the No button; None in an OkClose dialog, where it only closes;
+        /// Cancel otherwise.
+        /// </summary>
+        public DialogResult CancelButtonResult
+        {
+            get { return dialogType == DialogType.YesNo ? DialogResult.No : dialogType == DialogType.OkClose ? DialogResult.None : DialogResult.Cancel; }
+        }
 
         public DialogIcon DialogIcon
         {

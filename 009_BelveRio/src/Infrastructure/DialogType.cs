@@ -15,8 +15,8 @@ namespace BelveRio.Infrastructure
         RenameCancel,
         DialogClose,
         OkCancel,
-        // the OK and close buttons are the OK and cancel buttons
-        OkClose = OkCancel,
+        // OK, an optional delete (secondary) button and close: DialogPar says what each answers
+        OkClose,
         // names the callers use for the OK button alone
         DialogOk = Ok,
         DoWorkWindowFullModal = Ok,
@@ -80,12 +80,8 @@ namespace BelveRio.Infrastructure
         Okay_Abort = OkCancel,
         OKCANCEL = OkCancel,
         OKCancel = OkCancel,
-        OkCancelAndSecondaryButton = OkCancel,
-        OkCancelDelete = OkCancel,
-        OkCancelEdit = OkCancel,
         OkCancelUserControl = OkCancel,
         OkCancelWindowFullModal = OkCancel,
-        OkCloseWithDelete = OkCancel,
         SaveCancel = OkCancel,
         ScrollableCustomContent = OkCancel,
         SingleButtonsNoIcon = OkCancel,
@@ -115,6 +111,11 @@ namespace BelveRio.Infrastructure
         // names the callers use for the accept and cancel buttons
         InfoAndLink = AcceptCancel,
         Save_Cancel = AcceptCancel,
+        // names the callers use for the OK, delete and close buttons
+        OkCancelAndSecondaryButton = OkClose,
+        OkCancelDelete = OkClose,
+        OkCancelEdit = OkClose,
+        OkCloseWithDelete = OkClose,
         // names the callers use for the add and cancel buttons
         OkCancelAdd = AddCancel,
         // names the callers use for the rename and cancel buttons
