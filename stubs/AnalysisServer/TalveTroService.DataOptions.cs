@@ -46,8 +46,9 @@ namespace AnalysisServer
 
         /// <summary>
         /// Sets the row and column places the result shows: the axes' places without the rows (columns)
-        /// whose cells are all 0 when an option hides them, in the order the graph sidebar's sorts ask for,
-        /// as it names them: rows "Descending" (AscendingRows), "Ascending" (AscendingRowsName),
+        /// whose cells are all 0 when an option hides them, in the order the sidebars' sorts ask for (the table's
+        /// sidebar names the same options SDescending ... for rows, HDescending ... for columns), as the chart's
+        /// names them: rows "Descending" (AscendingRows), "Ascending" (AscendingRowsName),
         /// "Alphabetically" (DescendingRowsName), "Reverse" (ReverseRows); columns "Descending" (AscendingCols),
         /// "Ascending" (DescendingCols), "Alphabetically" (AscendingColsName), "Reverse" (ReverseCols). Rows sort
         /// by their cell in the reference column (MarkedColId), else by their sum; columns by the reference row

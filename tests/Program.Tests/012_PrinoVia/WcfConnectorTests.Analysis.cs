@@ -66,7 +66,7 @@ namespace Program.Tests.PrinoVia
 
         /// <summary>
         /// The 2025 column emptied; the options as the table's sidebar and options page set them (reverse
-        /// sign, hide empty columns, scale in thousands) and the chart's sidebar (rows sorted "Ascending"). A value written to a shown cell is taken as shown.
+        /// sign, hide empty columns, scale in thousands, rows sorted "Ascending"). A value written to a shown cell is taken as shown.
         /// </summary>
         [Fact(Timeout = 60000)]
         public async Task DataOptionsShapeTheCellsAndWrittenValues()
@@ -76,7 +76,7 @@ namespace Program.Tests.PrinoVia
             await connector.WriteOlapDataAsync(1, 0, result.ActiveAllPowerControlID, 0, 390, "", null);
             await connector.WriteOlapDataAsync(1, 1, result.ActiveAllPowerControlID, 0, 470, "", null);
             var options = result.TempDataSource.AnalysisOptions;
-            options.DataOptions.AddRange(new[] { StarAnalysisOptions.EPLanravanDataOption.ReverseSign, StarAnalysisOptions.EPLanravanDataOption.HideEmptyColumns, StarAnalysisOptions.EPLanravanDataOption.AscendingRowsName });
+            options.DataOptions.AddRange(new[] { StarAnalysisOptions.EPLanravanDataOption.ReverseSign, StarAnalysisOptions.EPLanravanDataOption.HideEmptyColumns, StarAnalysisOptions.EPLanravanDataOption.SAscending });
             options.ScaleType = StarAnalysisOptions.EScaleType.Thousand;
 
             var shown = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateRecalcServerAction(result, RecalcStarAllPower.ERecalcStarAllPower.DATA_ANALYSIS_CHANGED));
