@@ -1156,6 +1156,11 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 allpowerinfoIn.PresResourceType = EPresResourceType.Datamining;
                 doit = true;
             }
+            else if (mikobj.ObjectType == PresBaseObj.EObjectType.Map || mikobj.ObjectType == PresBaseObj.EObjectType.Tacho)
+            {
+                allpowerinfoIn.PresResourceType = mikobj.ObjectType == PresBaseObj.EObjectType.Map ? EPresResourceType.Map : EPresResourceType.Tacho;
+                doit = true;
+            }
             return allpowerinfoIn;
         }
 
