@@ -75,10 +75,12 @@ namespace AnalysisServer
 
         /// <summary>
         /// The places of the designer's items, null when there are none (or only the "st" item that clears them).
+        /// The columns' "@ROWDIMENSION" item (MeasureSpecial) stands for the row captions' column, which is no
+        /// column of the result: the program reads the result's column i as the item i + 1 (CellInfoDialog).
         /// </summary>
         private List<AxisPlace> UltimatePlaces(OpenDocument opened, StarUltimateColRows ultimate)
         {
-            var items = ultimate?.Items?.Where(i => i.ColRowType != ColRowDefinition.EColRowType.st).ToList();
+            var items = ultimate?.Items?.Where(i => i.ColRowType != ColRowDefinition.EColRowType.st && i.ColRowType != ColRowDefinition.EColRowType.MeasureSpecial).ToList();
             if (items == null || items.Count == 0)
             {
                 return null;

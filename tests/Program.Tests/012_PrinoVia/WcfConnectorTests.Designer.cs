@@ -8,6 +8,7 @@ using CalvoVia.Project;
 using CalvoVia.SerialPdf;
 using CalvoVia.Server;
 using CalvoVia.Themes;
+using GalmeVo.WPF.StaticHelpers;
 using SharpKml.Dom;
 using SharpKml.Engine;
 using Xunit;
@@ -45,24 +46,27 @@ namespace Program.Tests.PrinoVia
         {
             var connector = await LoggedIn();
             var table = await OpenSalesByRegion(connector);
-            // As the ultimate designer's preview sends them (DocPanelCalculation.ChangeStarColsAndRowsNeu): 2025, 2024, their difference, a layout column.
-            table.TempDataSource.UltimateCols.Items.AddRange(new[]
+            // As the ultimate designer converts the document's columns (UltimateDesignerView → StarNavigationUtilities.ConvertSubset:
+            // the row captions' "@ROWDIMENSION" item, 2024 as A, 2025 as B), renames 2025 and adds their difference and a layout
+            // column, and as its preview sends them (DocPanelCalculation.ChangeStarColsAndRowsNeu).
+            var cols = StarNavigationUtilities.ConvertSubset(connector.StarHelper, table.TempDataSource.ColSubsets.Subsets[0].SubsetElements, true);
+            cols.Items[2].Caption = "This year";
+            cols.Items.AddRange(new[]
             {
-                new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.ElementCol, Key = "B", ElementId = "3.3", Caption = "This year" },
-                new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.ElementCol, Key = "A", ElementId = "3.2" },
                 new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.FormulaCol, Key = "C", Formula = "=[B]-[A]", Caption = "Change" },
                 new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.LayoutCol, Key = "D", Caption = "Note" }
             });
+            table.TempDataSource.UltimateCols = cols;
             table.TempDataSource.AnalysisOptions.DataOptions.Add(StarAnalysisOptions.EPLanravanDataOption.ReverseSign);
 
             var result = await connector.GetAllPowerResultByServerActionAsync(Recalc(table, RecalcStarAllPower.ERecalcStarAllPower.ColsInfos));
-            // A value typed into the shown "This year" cell, then the document's Save (DocumentViewControl.SaveDocAsync).
-            await connector.WriteOlapDataAsync(0, 0, result.ActiveAllPowerControlID, -400, -390, "", null);
+            // A value typed into the shown 2024 cell, then the document's Save (DocumentViewControl.SaveDocAsync).
+            await connector.WriteOlapDataAsync(0, 0, result.ActiveAllPowerControlID, -500, -510, "", null);
             await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateSaveDocServerAction(result));
             var reopened = await OpenSalesByRegion(await LoggedIn());
 
-            Assert.Equal(new[] { "This year", "2024", "Change", "Note" }, result.StarDataset.Cols.Select(c => c.Caption));
-            Assert.Equal(new double[] { -390, -510, 120 }, result.StarDataset.DataRows[0].StarDataCols.Select(c => c.Val));
+            Assert.Equal(new[] { "2024", "This year", "Change", "Note" }, result.StarDataset.Cols.Select(c => c.Caption));
+            Assert.Equal(new double[] { -510, -390, 120 }, result.StarDataset.DataRows[0].StarDataCols.Select(c => c.Val));
             Assert.True(reopened.TempDataSource.UseUltimateCols);
             Assert.Equal(110, Cell(reopened, 0, 2));
         }
