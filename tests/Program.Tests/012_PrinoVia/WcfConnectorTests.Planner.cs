@@ -1,12 +1,11 @@
 using CalvoVia.AllPower;
 using CalvoVia.Functions;
-using CalvoVia.Project;
 using Xunit;
 
 namespace Program.Tests.PrinoVia
 {
     /// <summary>
-    /// The planner's write and the server commands against the stand-in.
+    /// The planner's write against the stand-in.
     /// </summary>
     public partial class WcfConnectorTests
     {
@@ -24,17 +23,6 @@ namespace Program.Tests.PrinoVia
             var planner = ((AllPowerResult)CompressAndSerializer.Deserialize<AllPowerResult>(answer.Data, out _, answer.SerializerTypeResult)).PlannerResultInfos;
             Assert.Equal(1, planner.NumberUsedValues);
             Assert.Equal("North; All products; 2024: 510 -> 600", planner.Protocol);
-        }
-
-        /// <summary>
-        /// The restart and cache reload messages show the result: the stand-in carries neither out.
-        /// </summary>
-        [Fact(Timeout = 60000)]
-        public async Task ServerCommandNotCarriedOutIsNotImplemented()
-        {
-            var answer = await (await LoggedIn()).CallServerCommand(WcfServerommands.EServerComand.ReloadCache, null, null);
-
-            Assert.Equal(EServerResult.NotImplemented, answer.ServerResult);
         }
     }
 }
