@@ -26,7 +26,7 @@ namespace Program.Tests.PrinoVia
             Assert.Equal("demo", infos.UserInfos.UserData["UserId"]);
             Assert.Contains(infos.MetaData.Users, u => u.ID == "demo" && u.loggedIn);
             Assert.NotNull(connector.StarGenSettings);
-            Assert.Equal(new[] { "Sales", "Costs" }, connector.AllStarCubes.Select(c => c.Caption));
+            Assert.Equal(new[] { "Sales", "Costs", "SalesSnapshot" }, connector.AllStarCubes.Select(c => c.Caption));
             Assert.Equal(new[] { "Region", "Product", "Year" }, connector.AllStarCubes[0].Dims.Select(d => d.Caption));
 
             Assert.True(await connector.CloseSessionAsync());
