@@ -346,6 +346,16 @@ namespace AnalysisServer
         public CalvoVia.AllPower.StarDataSource DataSource { get; set; }
 
         /// <summary>
+        /// The table's and the chart's definition at the document's last save (their options, comments
+        /// switched on with their cube ...); a document opens with them.
+        /// </summary>
+        [JsonIgnore]
+        public CalvoVia.Controls.Table.PresTableDef TableDef { get; set; }
+
+        [JsonIgnore]
+        public CalvoVia.Controls.Graph.PresGraphDef GraphDef { get; set; }
+
+        /// <summary>
         /// The document as the program saved it (null for the file's own).
         /// </summary>
         public byte[] Content { get; set; }

@@ -303,7 +303,7 @@ namespace AnalysisServer
             };
             if (document.Type == ELanravanThemeItemType.Graphic)
             {
-                opened.GraphDef = new PresGraphDef();
+                opened.GraphDef = document.GraphDef ?? new PresGraphDef();
             }
             else if (document.Type == ELanravanThemeItemType.Map)
             {
@@ -315,7 +315,7 @@ namespace AnalysisServer
             }
             else
             {
-                opened.TableDef = new PresTableDef();
+                opened.TableDef = document.TableDef ?? new PresTableDef();
             }
             openDocuments[opened.Uid] = opened;
             return opened;
@@ -440,6 +440,8 @@ namespace AnalysisServer
             target.Columns = Copy(opened.Now.Columns);
             target.Slicers = Copy(opened.Now.Slicers);
             target.DataSource = CopySource(opened.DataSource);
+            target.TableDef = opened.TableDef;
+            target.GraphDef = opened.GraphDef;
         }
 
         /// <summary>

@@ -150,6 +150,8 @@ namespace AnalysisServer
                             item.Id = NewDocumentId();
                             item.KmzContent = source.KmzContent;
                             item.DataSource = source.DataSource;
+                            item.TableDef = source.TableDef;
+                            item.GraphDef = source.GraphDef;
                         }
                         var behind = destination.Documents.FindIndex(d => SameName(d.Id, targetId));
                         destination.Documents.Insert(behind < 0 ? destination.Documents.Count : dragged && action.BoolParam2 ? behind : behind + 1, item);

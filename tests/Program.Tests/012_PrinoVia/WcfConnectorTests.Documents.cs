@@ -7,6 +7,7 @@ using CalvoVia.Themes;
 using ClosedXML.Excel;
 using PrinoVia;
 using Xunit;
+using ServerActionHelper = BelveRio.Helpers.ServerActionHelper;
 
 namespace Program.Tests.PrinoVia
 {
@@ -98,6 +99,28 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(1000, Cell(next, 0, 1));
             var comment = Assert.Single(next.StarDataset.CommentText);
             Assert.Equal((0, 1, "checked"), (comment.Row, comment.Col, comment.Text));
+        }
+
+        [Fact(Timeout = 60000)]
+        public async Task ChartsCommentOptionsAndCommentComeBackWithTheSavedChart()
+        {
+            var connector = await LoggedIn("demo");
+            var chart = await connector.GetAllPowerAsync(new LanravanThemeItem { ResourceID = "D2", Caption = "Sales by product", Type = ELanravanThemeItemType.Graphic });
+            // GraphOptionsComment offers the Snapshot cubes; the chart sends its definition (QueryHelper.SetGraphDefChanged: GRAPHSAVE),
+            // writes a comment on the Cars 2024 segment (EditCommentAsync: column, then row) and is saved (SaveDocAsync).
+            chart.GraphDef.AllowComments = true;
+            chart.GraphDef.CommentCubeId = connector.AllStarCubes.Single(c => c.Type == EStarCubeType.Snapshot).CubeId.ID;
+            var send = Recalc(chart, RecalcStarAllPower.ERecalcStarAllPower.GRAPHSAVE);
+            send.SaveList[0].GraphDef = chart.GraphDef;
+            await connector.GetAllPowerResultByServerActionAsync(send);
+            await connector.WriteCommentAsync("estimate", 0, 1, chart.ActiveAllPowerControlID);
+            await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateSaveDocServerAction(chart));
+
+            var reopened = await (await LoggedIn()).GetAllPowerAsync(new LanravanThemeItem { ResourceID = "D2", Caption = "Sales by product", Type = ELanravanThemeItemType.Graphic });
+            Assert.True(reopened.GraphDef.AllowComments);
+            Assert.Equal("SalesSnapshot", reopened.GraphDef.CommentCubeId);
+            var comment = Assert.Single(reopened.StarDataset.CommentText);
+            Assert.Equal((1, 0, "estimate"), (comment.Row, comment.Col, comment.Text));
         }
 
         [Fact(Timeout = 60000)]
