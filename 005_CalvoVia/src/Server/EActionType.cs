@@ -288,7 +288,7 @@ namespace CalvoVia.Server
       EnableTable = 260,
       EnsureCorrectDimAttributes = 261,
       ExclusionForTreeSpec = 262,
-      ExecuteEvent = 263,
+      ExecuteEvent = SetPage,
       ExitStarLight = ExitApplication,
       ExpandDimension = 265,
       ExpandNode = 266,
