@@ -2856,7 +2856,7 @@ namespace GalmeVo.WPF.Presentation.Server
                     {
                         if (match.Equals(page.PageName.ToUpper()))
                         {
-                            StarMainPage.StarSettings.UserSettings.FavoritePages.Add(page.PageName + " : " + page.PageAlias);
+                            StarMainPage.StarSettings.UserSettings.FavoritePages.Add(string.IsNullOrEmpty(page.PageAlias) ? page.PageName : page.PageName + " : " + page.PageAlias);
                             // Entries that match a page of this project are moved out of the
                             // all-projects list, so that list keeps only other projects'
                             // favourites.
