@@ -38,9 +38,14 @@ namespace CalvoVia.Functions
         /// ToString may give any of them; text the code reads back (resource keys, list entries)
         /// takes this one.
         /// </summary>
-        public static string FirstName<T>(T value) where T : struct, Enum
+        public static string FirstName<T>(T value) where T : struct, Enum => FirstName((Enum)value);
+
+        /// <summary>
+        /// The first declared name of a boxed enum value, for callers that hold it as Enum or object.
+        /// </summary>
+        public static string FirstName(Enum value)
         {
-            foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static))
+            foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
             {
                 if (field.GetValue(null).Equals(value))
                 {

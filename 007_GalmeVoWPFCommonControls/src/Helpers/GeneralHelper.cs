@@ -387,15 +387,15 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         public static void FillComboWithEnum<T>(this ComboBox comboBox, string enumName = null)
         {
             // Items are appended, not cleared, so a second call duplicates them. Order follows the
-            // enum's underlying values.
-            foreach (object type in Enum.GetValues(typeof(T)))
+            // enum's underlying values, each value once under its first declared name.
+            foreach (object type in Enum.GetValues(typeof(T)).Cast<object>().Distinct())
             {
                 AddOneElement<T>(comboBox, type, enumName);
             }
         }
         public static void FillComboWithEnum<T>(this ComboBoxAdv comboBox, string enumName = null)
         {
-            foreach (object type in Enum.GetValues(typeof(T)))
+            foreach (object type in Enum.GetValues(typeof(T)).Cast<object>().Distinct())
             {
                 AddOneElement<T>(comboBox, type, enumName);
             }
@@ -405,7 +405,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
             if (type == null)
                 return;
 
-            string typeString = Enum.GetName(typeof(T), type);
+            string typeString = CalvoVia.Functions.EnumUtils.FirstName((Enum)type);
 
             if (string.IsNullOrEmpty(enumName))
             {
@@ -428,7 +428,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                 return;
 
 
-            string typeString = Enum.GetName(typeof(T), type);
+            string typeString = CalvoVia.Functions.EnumUtils.FirstName((Enum)type);
 
             if (string.IsNullOrEmpty(enumName))
             {
