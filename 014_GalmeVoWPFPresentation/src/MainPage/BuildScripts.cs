@@ -218,7 +218,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 // Uses only the first three characters of UiD, so UiD must be at least three
                 // characters long or Substring throws. Example: "Btn1", "Click", "123456" gives
                 // "Btn1_Click_123".
-                result = presobj.Name + "_" + action.ActionEvent + "_" + action.UiD.Substring(0, 3);
+                result = presobj.Name + "_" + CalvoVia.Functions.EnumUtils.FirstName(action.ActionEvent) + "_" + action.UiD.Substring(0, 3);
             }
             else
             {

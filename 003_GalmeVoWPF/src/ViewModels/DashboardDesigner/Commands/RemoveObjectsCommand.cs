@@ -147,7 +147,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                                 }
                                 else
                                 {
-                                    message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(presObj.PresObj.ObjectType)}/{presObj.PresObj.Name} [{action.ActionEvent}] -> Target '{action.TargetName}'");
+                                    message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(presObj.PresObj.ObjectType)}/{presObj.PresObj.Name} [{CalvoVia.Functions.EnumUtils.FirstName(action.ActionEvent)}] -> Target '{action.TargetName}'");
                                 }
                             }
                         }

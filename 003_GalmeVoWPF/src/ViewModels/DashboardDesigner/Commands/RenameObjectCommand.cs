@@ -312,7 +312,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         string ad = action.TargetName + "_" + action.UiD;
                         if (doChanges)
                         {
-                            string nMethod = $"{newName}_{action.ActionEvent}_{action.UiD}";
+                            string nMethod = $"{newName}_{CalvoVia.Functions.EnumUtils.FirstName(action.ActionEvent)}_{action.UiD}";
                             if (MehodeExist(action.Parameter1))
                             {
                                 RenameExtend extend = new RenameExtend()
@@ -393,7 +393,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         }
                         else
                         {
-                            message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} {action.ActionEvent} -> Target '{action.TargetName}'");
+                            message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} {CalvoVia.Functions.EnumUtils.FirstName(action.ActionEvent)} -> Target '{action.TargetName}'");
                         }
                     }
                     else if (action.Parameter != null && action.Parameter.Equals(oldName))
@@ -413,7 +413,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         }
                         else
                         {
-                            message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} {action.ActionEvent} -> Parameter '{action.Parameter}'");
+                            message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} {CalvoVia.Functions.EnumUtils.FirstName(action.ActionEvent)} -> Parameter '{action.Parameter}'");
                         }
                     }
                 }
