@@ -108,7 +108,7 @@ namespace GalmeVo.WPF.Helpers
             // The default name is the type name plus the next count, for example "Chart3" when the
             // page already holds two charts. It can still clash after deletions, which is why the
             // checks below follow.
-            string name = type.ToString() + (count + 1).ToString();
+            string name = CalvoVia.Functions.EnumUtils.FirstName(type) + (count + 1).ToString();
             // On every case-insensitive clash, three more characters from a new GUID are appended.
             // The names already visited in the loop are not checked again against the extended
             // name.

@@ -42,7 +42,7 @@ namespace GalmeVo.WPF.Helpers
                     return "";
                 }
 
-                return String.Format("{0}: {1}", "ErrorWritingToRepository".GetLocalized(), serverResult);
+                return String.Format("{0}: {1}", "ErrorWritingToRepository".GetLocalized(), CalvoVia.Functions.EnumUtils.FirstName(serverResult));
             }
             catch (Exception ex)
             {

@@ -63,7 +63,7 @@ namespace GalmeVo.WPF.ViewModels
         private readonly string ConnectionDefault = ConnectionFormatProvider(TcpEndpointDefault);
 
         private readonly List<string> DefaultApplicationList = new List<string>
-            { NavigationConstants.PageKeysEnum.DASHBOARD.ToString(), NavigationConstants.PageKeysEnum.ADHOC.ToString() };
+            { CalvoVia.Functions.EnumUtils.FirstName(NavigationConstants.PageKeysEnum.DASHBOARD), CalvoVia.Functions.EnumUtils.FirstName(NavigationConstants.PageKeysEnum.ADHOC) };
 
         private readonly IResourcesService _resourcesService;
         private readonly IUnityContainer _unityContainer;
@@ -1039,7 +1039,7 @@ namespace GalmeVo.WPF.ViewModels
             // dashboard entry and index 0.
             if ((SelectedProjectIndex == -1) || string.IsNullOrEmpty(lcSelectedProject))
             {
-                lcSelectedProject = CbxApplicationList.FirstOrDefault(x => x.Equals(NavigationConstants.PageKeysEnum.DASHBOARD.ToString()));
+                lcSelectedProject = CbxApplicationList.FirstOrDefault(x => x.Equals(CalvoVia.Functions.EnumUtils.FirstName(NavigationConstants.PageKeysEnum.DASHBOARD)));
                 SelectedProjectIndex = 0;
             }
 

@@ -345,7 +345,7 @@ namespace GalmeVo.WPF.Config.Controls
 
         private void AddOneActionType(PresAppearance.VAlign type)
         {
-            string name = Enum.GetName(typeof(PresAppearance.VAlign), type);
+            string name = CalvoVia.Functions.EnumUtils.FirstName(type);
             name = name.GetLocalized();
             // Capitalises only the first character of the localised name; an empty localised name
             // would throw here.
@@ -357,7 +357,7 @@ namespace GalmeVo.WPF.Config.Controls
 
         private void AddOneActionType(PresAppearance.HAlign type)
         {
-            string name = Enum.GetName(typeof(PresAppearance.HAlign), type);
+            string name = CalvoVia.Functions.EnumUtils.FirstName(type);
             name = name.GetLocalized();
             name = char.ToUpper(name[0]) + name.Substring(1);
 

@@ -225,7 +225,7 @@ namespace GalmeVo.WPF.Config.Controls
         /// <param name="type">The type.</param>
         private void AddOneActionType(PresAppearance.VAlign type)
         {
-            var caption = Enum.GetName(typeof(PresAppearance.VAlign), type);
+            var caption = CalvoVia.Functions.EnumUtils.FirstName(type);
             caption = caption.GetLocalized();
 
             // The first letter is upper-cased after localisation. An empty caption would throw
@@ -236,7 +236,7 @@ namespace GalmeVo.WPF.Config.Controls
         }
         private void AddOneActionType(PresAppearance.HAlign type)
         {
-            var caption = Enum.GetName(typeof(PresAppearance.HAlign), type);
+            var caption = CalvoVia.Functions.EnumUtils.FirstName(type);
             caption = caption.GetLocalized();
 
             caption = char.ToUpper(caption[0]) + caption.Substring(1);

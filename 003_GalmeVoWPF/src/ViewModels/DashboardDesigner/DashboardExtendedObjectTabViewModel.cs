@@ -565,7 +565,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             }
         }
 
-        public IEnumerable<EImageType> ButtonImages => Enum.GetValues(typeof(EImageType)).Cast<EImageType>();
+        public IEnumerable<EImageType> ButtonImages => Enum.GetValues(typeof(EImageType)).Cast<EImageType>().Distinct();
 
         public EImageType SelectedButtonImage
         {

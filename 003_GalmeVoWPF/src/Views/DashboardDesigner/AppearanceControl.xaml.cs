@@ -350,14 +350,14 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
         }
 
         /// <summary>
-        /// Lists every member of the enum in declaration order for the alignment choices, so adding
-        /// an enum member adds an option here.
+        /// Lists every value of the enum once, in value order, for the alignment choices (shown by
+        /// their first declared names), so adding an enum value adds an option here.
         /// </summary>
         public IEnumerable<PresAppearance.HAlign> AvailableHorizontalAlignment =>
-            Enum.GetValues(typeof(PresAppearance.HAlign)).Cast<PresAppearance.HAlign>();
+            Enum.GetValues(typeof(PresAppearance.HAlign)).Cast<PresAppearance.HAlign>().Distinct();
 
         public IEnumerable<PresAppearance.VAlign> AvailableVerticalAlignment =>
-            Enum.GetValues(typeof(PresAppearance.VAlign)).Cast<PresAppearance.VAlign>();
+            Enum.GetValues(typeof(PresAppearance.VAlign)).Cast<PresAppearance.VAlign>().Distinct();
         
         private readonly IDialogService _dialogService;        
 

@@ -215,7 +215,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     string strTemp = ResourceExtensions.GetLocalized("ActionAlreadyPresent");
                     var result = _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
-                        Content = string.Format(strTemp, actionType),
+                        Content = string.Format(strTemp, CalvoVia.Functions.EnumUtils.FirstName(actionType)),
                         DialogType = DialogType.Error,
                         DialogIcon = DialogIcon.Error,
                         CanResize = false,

@@ -528,7 +528,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             DialogResult retVal = _dialogService.ShowDialogWithResultAsync(dlgPar).ConfigureAwait(true).GetAwaiter().GetResult();
             if (retVal == DialogResult.Ok)
             {
-                string nextName = GetNextName($"{objType}", objType);
+                string nextName = GetNextName($"{CalvoVia.Functions.EnumUtils.FirstName(objType)}", objType);
                 // The wait cursor covers the server round trip and the creation. It is reset only
                 // after CreateExistingLanravanObjectAsync returns.
                 Mouse.OverrideCursor = Cursors.Wait;

@@ -388,7 +388,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
 
                 allDimsToBeShown.Add(new StarCubeColRowViewWrapper
                 {
-                    Tooltip = starDim.Type.ToString().GetLocalized(),
+                    Tooltip = CalvoVia.Functions.EnumUtils.FirstName(starDim.Type).GetLocalized(),
                     Caption = starDim.Caption,
                     StarDim = starDim,
                     Image = image
@@ -512,7 +512,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             if (!(sender is ComboBox comboBox) || !(comboBox.SelectedItem is StarCubeColRowViewWrapper selectedItem))
                 return;
             selRowDim = selectedItem.StarDim;
-            tbRowDimInfo.Text = selRowDim.Type.ToString().GetLocalized() + " " + "View".GetLocalized();
+            tbRowDimInfo.Text = CalvoVia.Functions.EnumUtils.FirstName(selRowDim.Type).GetLocalized() + " " + "View".GetLocalized();
             Validate4Ok();
         }
 
@@ -521,7 +521,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             if (!(sender is ComboBox comboBox) || !(comboBox.SelectedItem is StarCubeColRowViewWrapper selectedItem))
                 return;
             selColDim = selectedItem.StarDim;
-            tbColDimInfo.Text = selColDim.Type.ToString().GetLocalized() + " " + "View".GetLocalized();
+            tbColDimInfo.Text = CalvoVia.Functions.EnumUtils.FirstName(selColDim.Type).GetLocalized() + " " + "View".GetLocalized();
             Validate4Ok();
         }
 

@@ -142,7 +142,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
     public Ask4NameDialog(string _name, EObjectType objectType, DefaultDashboardValues defaultDashboardValue = null) : this(_name, _name, objectType)
     {
       tbTitle.Text = "Add".GetLocalized();
-      tbTitle.Text += $" '{objectType}'";
+      tbTitle.Text += $" '{CalvoVia.Functions.EnumUtils.FirstName(objectType)}'";
       SelectedTemplate = string.Empty;
       // Hidden, unlike Collapsed, keeps the note's space so the layout does not shift.
       TbNote.Visibility = Visibility.Hidden;
@@ -167,8 +167,8 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         sInfo += $"BorderThickness : {defaultValue.PresAppearance.BorderThickness}\n";
         if (!defaultValue.PresAppearance.BorderColor.isEmpty)
           sInfo += "BorderColor     : " + StyleHelper.GetColorName(defaultValue.PresAppearance.BorderColor) + "\n";
-        sInfo += $"AlignmentV      : {defaultValue.PresAppearance.TextVAlign}\n";
-        sInfo += $"AlignmentH      : {defaultValue.PresAppearance.TextHAlign}\n";
+        sInfo += $"AlignmentV      : {CalvoVia.Functions.EnumUtils.FirstName(defaultValue.PresAppearance.TextVAlign)}\n";
+        sInfo += $"AlignmentH      : {CalvoVia.Functions.EnumUtils.FirstName(defaultValue.PresAppearance.TextHAlign)}\n";
         ToolTipService.SetToolTip(tbInfo, sInfo);
       }
     }
@@ -179,7 +179,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
     public Ask4NameDialog(string _name, string _text, string PresAppearanceKey, EObjectType objectType) : this(_name, _text, objectType)
     {
       tbTitle.Text = "Rename".GetLocalized();
-      tbTitle.Text += $" '{objectType}'";
+      tbTitle.Text += $" '{CalvoVia.Functions.EnumUtils.FirstName(objectType)}'";
       SelectedTemplate = PresAppearanceKey;
       TbNoteText.Text = "Renamingtheobjectrequiresrecompilingthepagescript".GetLocalized();
     }

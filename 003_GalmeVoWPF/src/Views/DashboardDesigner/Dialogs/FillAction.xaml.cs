@@ -757,7 +757,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     needstarget = true;
                     break;
                 case EActionType.SetChildrenFromFather:
-                    attributes = Enum.GetNames(typeof(ChildrenFromFatherAttribute.Axes));
+                    attributes = Enum.GetValues<ChildrenFromFatherAttribute.Axes>().Distinct().Select(a => CalvoVia.Functions.EnumUtils.FirstName(a));
                     needstarget = true;
                     break;
                 case EActionType.SetColChildrenForAllLanravanObjects:
@@ -1217,7 +1217,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         /// </summary>
         private void DeSelectAll(EActionType actionTypeIn, string itemName)
         {
-            string action = actionTypeIn.ToString();
+            string action = CalvoVia.Functions.EnumUtils.FirstName(actionTypeIn);
 
             foreach (SfAccordionItem item in accordion.Items)
             {

@@ -683,7 +683,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 {
                     tbTitle.Text = string.Format(
                         "FillObjectWithDimsOrSubs".GetLocalized(),
-                        _basisObj.ObjectType,
+                        CalvoVia.Functions.EnumUtils.FirstName(_basisObj.ObjectType),
                         "TreeItemDimension".GetLocalized()
                     );
                     // Only the pressed button stays highlighted. The other three are reset to
@@ -699,7 +699,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 {
                     tbTitle.Text = string.Format(
                         "FillObjectWithDimsOrSubs".GetLocalized(),
-                        _basisObj.ObjectType,
+                        CalvoVia.Functions.EnumUtils.FirstName(_basisObj.ObjectType),
                         "TreeItemSubset".GetLocalized());
                     BtnDims.Background = BtnCustom.Background = BtnFavotites.Background = Brushes.Transparent;
                     _presItemInfos.ItemSource = PresItemInfos.EItemSource.StarSubsetByID;
@@ -712,7 +712,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 {
                     tbTitle.Text = string.Format(
                         "FillObjectWithDimsOrSubs".GetLocalized(),
-                        _basisObj.ObjectType,
+                        CalvoVia.Functions.EnumUtils.FirstName(_basisObj.ObjectType),
                         "TreeItemCustom".GetLocalized());
                     BtnDims.Background = BtnSubs.Background = BtnFavotites.Background = Brushes.Transparent;
                     _presItemInfos.ItemSource = PresItemInfos.EItemSource.CustomList;
@@ -725,7 +725,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 {
                     tbTitle.Text = string.Format(
                         "FillObjectWithDimsOrSubs".GetLocalized(),
-                        _basisObj.ObjectType,
+                        CalvoVia.Functions.EnumUtils.FirstName(_basisObj.ObjectType),
                         "TreeItemFavorites".GetLocalized());
                     TbFilter.ToolTip = string.Empty;
                     BtnDims.Background = BtnSubs.Background = BtnCustom.Background = Brushes.Transparent;
@@ -1162,7 +1162,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         if (_starMainPage.LastServerResult != EServerResult.Ok)
                         {
                             var msg =
-                                $"Saving subset failed (ButtonNewSubsetClick). Reason: '{_starMainPage.LastServerResult}'";
+                                $"Saving subset failed (ButtonNewSubsetClick). Reason: '{CalvoVia.Functions.EnumUtils.FirstName(_starMainPage.LastServerResult)}'";
                             _dialogService.ShowDialogWithResultAsync(
                                 new DialogPar()
                                 {
@@ -1295,7 +1295,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     }
                     else
                     {
-                        msg = string.Format("DeletingSubsetFailed".GetLocalized(), _starMainPage.LastServerResult);
+                        msg = string.Format("DeletingSubsetFailed".GetLocalized(), CalvoVia.Functions.EnumUtils.FirstName(_starMainPage.LastServerResult));
                     }
 
                     _dialogService.ShowDialogWithResultAsync(

@@ -165,7 +165,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                             {
                                 actionRow.HasError = true;
                                 actionRow.ShortText = $"{MethodeText} [{action.Parameter1}] {NotFoundText}";
-                                actionRow.ErrorText = $"{PageText} [{pageName}] {ObjectText} [{sobj.PresObj.Name}] {ActionText} [{action.ActionType}] {actionRow.ShortText}";
+                                actionRow.ErrorText = $"{PageText} [{pageName}] {ObjectText} [{sobj.PresObj.Name}] {ActionText} [{CalvoVia.Functions.EnumUtils.FirstName(action.ActionType)}] {actionRow.ShortText}";
                                 errRows.Add(actionRow);
                             }
                             actionsGroup.Children.Add(actionRow);
@@ -234,14 +234,14 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                             {
                                 newChild.HasError = true;
                                 newChild.ShortText = $"{PageText} [{child.StringParameter}] {NotFoundText}";
-                                newChild.ErrorText = $"{PageText} [{pageName}] Menu [{modelItem.Caption}] {ActionText} [{child.MenuAction}] {newChild.ShortText}";
+                                newChild.ErrorText = $"{PageText} [{pageName}] Menu [{modelItem.Caption}] {ActionText} [{CalvoVia.Functions.EnumUtils.FirstName(child.MenuAction)}] {newChild.ShortText}";
                                 errRows.Add(newChild);
                             }
                         }
 
                         // The caption is set whether or not the target was found, so rows with
                         // errors still show their target.
-                        newChild.Caption = $"{modelItem.Caption} -> {child.MenuAction} -> [{PageText}] {child.StringParameter}";
+                        newChild.Caption = $"{modelItem.Caption} -> {CalvoVia.Functions.EnumUtils.FirstName(child.MenuAction)} -> [{PageText}] {child.StringParameter}";
                     }
                     else if (child.MenuAction == EMenuAction.CallVB)
                     {
@@ -255,15 +255,15 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         {
                             newChild.HasError = true;
                             newChild.ShortText = $"{MethodeText} [{methodName}] {NotFoundText}";
-                            newChild.ErrorText = $"{PageText} [{pageName}] Menu [{modelItem.Caption}] {ActionText} [{child.MenuAction}] {newChild.ShortText}";
+                            newChild.ErrorText = $"{PageText} [{pageName}] Menu [{modelItem.Caption}] {ActionText} [{CalvoVia.Functions.EnumUtils.FirstName(child.MenuAction)}] {newChild.ShortText}";
                             errRows.Add(newChild);
                         }
 
-                        newChild.Caption = $"{modelItem.Caption} -> {child.MenuAction} -> [VB] {methodName}";
+                        newChild.Caption = $"{modelItem.Caption} -> {CalvoVia.Functions.EnumUtils.FirstName(child.MenuAction)} -> [VB] {methodName}";
                     }
                     else
                     {
-                        newChild.Caption = $"{child.Caption} -> {child.MenuAction}";
+                        newChild.Caption = $"{child.Caption} -> {CalvoVia.Functions.EnumUtils.FirstName(child.MenuAction)}";
                     }
 
                     actionsGroup.Children.Add(newChild);
@@ -519,7 +519,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                                 {
                                     if (action.UiD.Equals(trRow.Uid))
                                     {
-                                        var delMessage = string.Format("DeleteAction".GetLocalized(), action.ActionType);
+                                        var delMessage = string.Format("DeleteAction".GetLocalized(), CalvoVia.Functions.EnumUtils.FirstName(action.ActionType));
                                         var messageBoxPar = new DialogPar
                                         {
                                             Content = delMessage,

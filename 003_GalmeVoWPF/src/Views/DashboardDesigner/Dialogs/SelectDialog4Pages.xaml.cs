@@ -51,7 +51,7 @@ public partial class SelectDialog4Pages : UserControl
         InitializeComponent();
         eAction = eActionType;
         // The title is the action name used as a localization key.
-        tbTitle.Text = eActionType.ToString().GetLocalized();
+        tbTitle.Text = CalvoVia.Functions.EnumUtils.FirstName(eActionType).GetLocalized();
     }
 
     internal void SetData(List<string> liste)

@@ -108,7 +108,7 @@ public partial class ShowInfoHistory : UserControl
                         else
                         {
                             s +=
-                                $"\n{objectText}: '{renameExtend.ObjectName}' {actionText}: {renameExtend.ActionType}";
+                                $"\n{objectText}: '{renameExtend.ObjectName}' {actionText}: {CalvoVia.Functions.EnumUtils.FirstName(renameExtend.ActionType)}";
                         }
                 else if (dashboardHistory.ObjectType == PresBaseObj.EObjectType.RadioButton)
                     s += "\nName: " + dashboardHistory.Name + " Group: " + dashboardHistory.RadioButtonGroupId;
@@ -130,7 +130,7 @@ public partial class ShowInfoHistory : UserControl
                 {
                     var historyINfo = ResourceExtensions.GetLocalized("LastModified");
                     foreach (var serverAction in dashboardHistory.ServerActions)
-                        historyINfo += $"\nAction: {serverAction.ActionType} {serverAction.Parameter} {serverAction.Parameter1}";
+                        historyINfo += $"\nAction: {CalvoVia.Functions.EnumUtils.FirstName(serverAction.ActionType)} {serverAction.Parameter} {serverAction.Parameter1}";
 
                     e.ToolTip.Content = historyINfo;
                 }
