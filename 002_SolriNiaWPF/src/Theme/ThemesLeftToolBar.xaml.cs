@@ -117,7 +117,7 @@ namespace SolriNia.WPF.Theme
             ToolTipService.SetToolTip(BtnAddDocument, "AddDocumentDotDotDot".GetLocalized());
             // The order's enum name is used as the localization key, matching the keys used in
             // UpdateSortButtonIcon.
-            ToolTipService.SetToolTip(BtnSort, _adHocConfigService.Read().ThemesOrder.ToString().GetLocalized());
+            ToolTipService.SetToolTip(BtnSort, CalvoVia.Functions.EnumUtils.FirstName(_adHocConfigService.Read().ThemesOrder ?? ThemesOrder.Predefined).GetLocalized());
             ToolTipService.SetToolTip(BtnSendMessage, "SendMessage".GetLocalized());
             ToolTipService.SetToolTip(BtnOpenByType, "OpenExplorer".GetLocalized());
             ToolTipService.SetToolTip(BtnTable, "Table".GetLocalized());
@@ -201,31 +201,31 @@ namespace SolriNia.WPF.Theme
                     tbBtnReset.Text = "\uE8CB"; 
                     HideAllThemesOrderCheks(ThemesOrder.Predefined);
                     tbPredefinedCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.Predefined.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, CalvoVia.Functions.EnumUtils.FirstName(ThemesOrder.Predefined).GetLocalized());
                     break;
                 case ThemesOrder.Custom:
                     tbBtnReset.Text = "\uE779";
                     HideAllThemesOrderCheks(ThemesOrder.Custom);
                     tbCustomSortCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.Custom.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, CalvoVia.Functions.EnumUtils.FirstName(ThemesOrder.Custom).GetLocalized());
                     break;
                 case ThemesOrder.Ascending:
                     tbBtnReset.Text = "\uE74B";
                     HideAllThemesOrderCheks(ThemesOrder.Ascending);
                     tbAscendingCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.Ascending.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, CalvoVia.Functions.EnumUtils.FirstName(ThemesOrder.Ascending).GetLocalized());
                     break;
                 case ThemesOrder.PrivateFirst:
                     tbBtnReset.Text = "\uE77B";
                     HideAllThemesOrderCheks(ThemesOrder.PrivateFirst);
                     tbPrivateFirstCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.PrivateFirst.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, CalvoVia.Functions.EnumUtils.FirstName(ThemesOrder.PrivateFirst).GetLocalized());
                     break;
                 case ThemesOrder.Descending:
                     tbBtnReset.Text = "\uE74A";
                     HideAllThemesOrderCheks(ThemesOrder.Descending);
                     tbDescendingCheck.Visibility = Visibility.Visible;
-                    ToolTipService.SetToolTip(BtnSort, ThemesOrder.Descending.ToString().GetLocalized());
+                    ToolTipService.SetToolTip(BtnSort, CalvoVia.Functions.EnumUtils.FirstName(ThemesOrder.Descending).GetLocalized());
                     break;
             }
 
