@@ -349,7 +349,7 @@ public partial class PlannerControlTreeNavigator : UserControl {
             _ = _dialogService.ShowDialogWithResultAsync(
                 new DialogPar {
                     Content =
-                        string.Format("WrongPlannerType".GetLocalized(), copySplashTypeIn),
+                        string.Format("WrongPlannerType".GetLocalized(), CalvoVia.Functions.EnumUtils.FirstName(copySplashTypeIn)),
                     DialogType = DialogType.Warning,
                     DialogIcon = DialogIcon.ExclamationMark,
                     Height = 250,

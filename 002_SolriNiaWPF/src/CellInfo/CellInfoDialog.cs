@@ -581,7 +581,7 @@ namespace SolriNia.WPF.CellInfo
 
 			if (pmUltimateCol.PeriodOption != EPLanravanPeriodOption._NONE)
 			{
-				cellExRow.PeriodOption = pmUltimateCol.PeriodOption.ToString().GetLocalized();
+				cellExRow.PeriodOption = CalvoVia.Functions.EnumUtils.FirstName(pmUltimateCol.PeriodOption).GetLocalized();
 				createRow = true;
 			}
 

@@ -48,7 +48,7 @@ namespace SolriNia.WPF.CellInfo
                 var dim = pmElement.Dim;
                 dimID = dim.DimId.MasterId;
                 Dimension = dim.Caption;
-                Type = dim.Type.ToString();
+                Type = CalvoVia.Functions.EnumUtils.FirstName(dim.Type);
                 Count = dim.Elements.Count;
                 Base = pmElement.NrChilds == 0;
             }

@@ -650,7 +650,7 @@ namespace SolriNia.WPF.Theme
                 }
                 allDimsToBeShown.Add(new StarCubeColRowViewWrapper
                 {
-                    Tooltip = ResourceExtensions.GetLocalized(stardim.Type.ToString()),
+                    Tooltip = ResourceExtensions.GetLocalized(CalvoVia.Functions.EnumUtils.FirstName(stardim.Type)),
                     Caption = stardim.Caption,
                     StarDim = stardim,
                     Image = helper

@@ -136,37 +136,37 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             if (UltimateDesignerView.ObjType.IsAnyOf(EObjectType.Table, EObjectType.LogWindow))
             {
                 typTableColCollection.Clear();
-                typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ElementCol));
+                typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.ElementCol));
 
                 if (!UltimateDesignerView.TableHasTextCube)
                     typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Formula));
 
                 typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Layout));
-                typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Type));
+                typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Type));
 
                 if (!UltimateDesignerView.TableHasTextCube)
                 {
-                    typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ColGroup));
-                    typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.IfThen));
-                    typTableColCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.RowGroup));
+                    typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.ColGroup));
+                    typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.IfThen));
+                    typTableColCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.RowGroup));
                 }
 
                 typTableRowCollection.Clear();
-                typTableRowCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ElementCol));
+                typTableRowCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.ElementCol));
 
                 if (!UltimateDesignerView.TableHasTextCube)
                     typTableRowCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Formula));
 
-                typTableRowCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Type));
+                typTableRowCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Type));
             }
 
             typGraphCollection.Clear();
-            typGraphCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ElementCol));
+            typGraphCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.ElementCol));
             typGraphCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Formula));
-            typGraphCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.Type));
+            typGraphCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.Type));
 
             typMapCollection.Clear();
-            typMapCollection.Add(Enum.GetName(typeof(ColRowDefinition.EColRowType), ColRowDefinition.EColRowType.ElementCol));
+            typMapCollection.Add(CalvoVia.Functions.EnumUtils.FirstName(ColRowDefinition.EColRowType.ElementCol));
         }
 
         #region Events

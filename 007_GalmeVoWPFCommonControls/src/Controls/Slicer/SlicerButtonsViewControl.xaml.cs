@@ -472,7 +472,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                     {
                         memcount--;
                     }
-                    ToolTipService.SetToolTip(lcButton.tbSlicerType, $"{pmStarDim.Type.ToString().GetLocalized()}: {memcount} {"ViewNodes".GetLocalized()}");
+                    ToolTipService.SetToolTip(lcButton.tbSlicerType, $"{CalvoVia.Functions.EnumUtils.FirstName(pmStarDim.Type).GetLocalized()}: {memcount} {"ViewNodes".GetLocalized()}");
                 }
             }
 

@@ -100,7 +100,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
 
         private void AddOneActionType(PresAppearance.VAlign type)
         {
-            var typename = Enum.GetName(typeof(PresAppearance.VAlign), type);
+            var typename = CalvoVia.Functions.EnumUtils.FirstName(type);
             typename = typename.GetLocalized();
             // Capitalises only the first character of the localized name, for example "center"
             // becomes "Center"; an empty localized string would make this throw.
@@ -113,7 +113,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
 
         private void AddOneActionType(PresAppearance.HAlign type)
         {
-            var typename = Enum.GetName(typeof(PresAppearance.HAlign), type);
+            var typename = CalvoVia.Functions.EnumUtils.FirstName(type);
             typename = typename.GetLocalized();
             typename = char.ToUpper(typename[0]) + typename.Substring(1);
             var item = new ComboBoxItemAdv();

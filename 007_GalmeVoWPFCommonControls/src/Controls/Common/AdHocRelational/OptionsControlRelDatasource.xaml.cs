@@ -114,7 +114,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 					// only swapped in after this completes.
 					await ((OptionsControlRelDatasourceCsv)rtCurrentView).FillOptionsAsync();
 				}
-				else if ((string)cmbRelDatasourceType.SelectedValue == PresTableDef.ERelDatasourceType.MsSql.ToString().GetLocalized())
+				else if ((string)cmbRelDatasourceType.SelectedValue == CalvoVia.Functions.EnumUtils.FirstName(PresTableDef.ERelDatasourceType.MsSql).GetLocalized())
 				{
 					rtCurrentView = CommonControlsStaticInstances.Container.Resolve<OptionsControlRelDatasourceMsSql>();
 					((OptionsControlRelDatasourceMsSql)rtCurrentView).StarHelper = rtStarHelper;
@@ -160,7 +160,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 						_dialogService.ShowDialogWithResultAsync(new DialogPar { Content = message, DialogType = DialogType.Message, DialogIcon = DialogIcon.Information, CanMaximize = false, CanResize = false });
 					}
 				}
-				else if ((string)cmbRelDatasourceType.SelectedValue == PresTableDef.ERelDatasourceType.MsSql.ToString().GetLocalized())
+				else if ((string)cmbRelDatasourceType.SelectedValue == CalvoVia.Functions.EnumUtils.FirstName(PresTableDef.ERelDatasourceType.MsSql).GetLocalized())
 				{
 					rtTableDef.RelDatasourceType = PresTableDef.ERelDatasourceType.MsSql;
 					rtTableDef.RelDatasourceSpecs = ((OptionsControlRelDatasourceMsSql)rtCurrentView).GetOptions();
