@@ -591,7 +591,7 @@ namespace PrinoVia
                     if (starMainPage.LastServerData != null)
                     {
                         string lcLine = string.Format("Document could not be opened! Reason: {0}",
-                            starMainPage.LastServerData.ServerResult);
+                            CalvoVia.Functions.EnumUtils.FirstName(starMainPage.LastServerData.ServerResult));
                         await starMainPage.ShowDialog(lcLine, false);
                     }
                     else if (!adHocIn)

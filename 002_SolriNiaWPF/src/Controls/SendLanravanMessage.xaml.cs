@@ -232,7 +232,7 @@ namespace SolriNia.WPF.Controls
                 if (result.ServerResult != EServerResult.OK)
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
-                        Content = $"{result.ServerResult}",
+                        Content = CalvoVia.Functions.EnumUtils.FirstName(result.ServerResult),
                         DialogIcon = DialogIcon.Critical,
                         DialogType = DialogType.OK
                     }).ConfigureAwait(true);

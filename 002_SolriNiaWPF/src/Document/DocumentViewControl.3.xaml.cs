@@ -82,7 +82,7 @@ namespace SolriNia.WPF.Document
                 // the error text.
                 if (result.ServerResult != EServerResult.Ok)
                 {
-                    lcResult = result.ServerResult.ToString();
+                    lcResult = CalvoVia.Functions.EnumUtils.FirstName(result.ServerResult);
                 }
             }
             else if (CtlResult.Content is Grid gridContainer)
@@ -123,7 +123,7 @@ namespace SolriNia.WPF.Document
 
                         if (lcAllPowerResult.ServerResult != EServerResult.Ok)
                         {
-                            lcResult = lcAllPowerResult.ServerResult.ToString();
+                            lcResult = CalvoVia.Functions.EnumUtils.FirstName(lcAllPowerResult.ServerResult);
                         }
                     }
                 }
@@ -161,7 +161,7 @@ namespace SolriNia.WPF.Document
                                 }
                                 else if (lcServerData.ServerResult != EServerResult.Ok)
                                 {
-                                    lcResult = lcServerData.ServerResult.ToString();
+                                    lcResult = CalvoVia.Functions.EnumUtils.FirstName(lcServerData.ServerResult);
                                 }
                                 else
                                 {
@@ -218,7 +218,7 @@ namespace SolriNia.WPF.Document
                                 }
                                 else if (lcAllpowerResult.ServerResult != EServerResult.Ok)
                                 {
-                                    lcResult = lcAllpowerResult.ServerResult.ToString();
+                                    lcResult = CalvoVia.Functions.EnumUtils.FirstName(lcAllpowerResult.ServerResult);
                                 }
                                 else
                                 {
@@ -508,7 +508,7 @@ namespace SolriNia.WPF.Document
             {
                 // Errors are appended to the passed text and returned, so callers can collect
                 // messages across several documents.
-                pmError += $"Server Error : {pmAllPowerResult.ServerResult}\n";
+                pmError += $"Server Error : {CalvoVia.Functions.EnumUtils.FirstName(pmAllPowerResult.ServerResult)}\n";
             }
 
             return pmError;

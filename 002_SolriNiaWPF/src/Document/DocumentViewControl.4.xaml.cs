@@ -483,15 +483,15 @@ namespace SolriNia.WPF.Document
 								// error text is the same as for any other exception.
 								if(lcAllPowerResult.ServerResultMessage.Contains("DbcState=Lost"))
 								{
-									lcError = $"Server Error : {lcAllPowerResult.ServerResult}";
+									lcError = $"Server Error : {CalvoVia.Functions.EnumUtils.FirstName(lcAllPowerResult.ServerResult)}";
 									string lcTmpMsg = ResourceExtensions.GetLocalized("DocumentNotOpened") + " (" + ResourceExtensions.GetLocalized("DbcStateLost") + ")";
 									await DialogService.ShowInfoDialogAsync(lcTmpMsg, ResourceExtensions.GetLocalized("OK"), "LANRAVAN.starlight+", 500, 200);
 								}
-								else lcError = $"Server Error : {lcAllPowerResult.ServerResult}";
+								else lcError = $"Server Error : {CalvoVia.Functions.EnumUtils.FirstName(lcAllPowerResult.ServerResult)}";
 							}
 							else
 							{
-								lcError = $"Server Error : {lcAllPowerResult.ServerResult}";
+								lcError = $"Server Error : {CalvoVia.Functions.EnumUtils.FirstName(lcAllPowerResult.ServerResult)}";
 							}
 						}
 					}

@@ -232,7 +232,7 @@ namespace SolriNia.WPF.UltimatePreview
                                     }
                                     else
                                     {
-                                        lcError = $"Server Error : {lcAllPowerResult.ServerResult}";
+                                        lcError = $"Server Error : {CalvoVia.Functions.EnumUtils.FirstName(lcAllPowerResult.ServerResult)}";
                                     }
 
 

@@ -405,7 +405,7 @@ namespace BelveRio.ViewModels
                                 {
                                     await
                                         _dialogService.ShowInfoDialogAsync(
-                                            string.Format(savingError, _starMainPage.LastServerData.ServerResult), "OK");
+                                            string.Format(savingError, CalvoVia.Functions.EnumUtils.FirstName(_starMainPage.LastServerData.ServerResult)), "OK");
                                 });
                             }
                             else
@@ -1257,7 +1257,7 @@ namespace BelveRio.ViewModels
                         {
                             await
                                 _dialogService.ShowInfoDialogAsync(
-                                    string.Format(savingError, _starMainPage.LastServerData.ServerResult), "OK");
+                                    string.Format(savingError, CalvoVia.Functions.EnumUtils.FirstName(_starMainPage.LastServerData.ServerResult)), "OK");
                         });
                     }
                     else
@@ -1329,7 +1329,7 @@ namespace BelveRio.ViewModels
                     {
                         await
                             _dialogService.ShowInfoDialogAsync(
-                                string.Format(savingError, _starMainPage.LastServerData.ServerResult), "OK");
+                                string.Format(savingError, CalvoVia.Functions.EnumUtils.FirstName(_starMainPage.LastServerData.ServerResult)), "OK");
                     });
                 }
                 else
@@ -1387,7 +1387,7 @@ namespace BelveRio.ViewModels
                     {
                         await
                             _dialogService.ShowInfoDialogAsync(
-                                string.Format(savingError, _starMainPage.LastServerData.ServerResult), "OK");
+                                string.Format(savingError, CalvoVia.Functions.EnumUtils.FirstName(_starMainPage.LastServerData.ServerResult)), "OK");
                     });
                 }
                 else
@@ -1523,7 +1523,7 @@ namespace BelveRio.ViewModels
                     {
                         await
                             _dialogService.ShowInfoDialogAsync(
-                                string.Format(savingError, _starMainPage.LastServerData.ServerResult), "OK");
+                                string.Format(savingError, CalvoVia.Functions.EnumUtils.FirstName(_starMainPage.LastServerData.ServerResult)), "OK");
                     });
                 }
                 else

@@ -266,7 +266,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     result = new TextBlock
                     {
                         FontSize = 14,
-                        Text = "!!! " + pmPresBaseObj.ObjectType.ToString(),
+                        Text = "!!! " + CalvoVia.Functions.EnumUtils.FirstName(pmPresBaseObj.ObjectType),
                         Foreground = new SolidColorBrush(Colors.Red)
                     };
                     break;

@@ -1046,7 +1046,7 @@ public class LanravanActions
                             .AnalysisOptions;
                     foreach (var item in Enum.GetValues(typeof(StarAnalysisOptions.EPLanravanPeriodOption)))
                     {
-                        if (Enum.GetName(typeof(StarAnalysisOptions.EPLanravanPeriodOption), item)
+                        if (CalvoVia.Functions.EnumUtils.FirstName((Enum)item)
                                 ?.Equals(pmAction.Parameter) == true)
                         {
                             analysisOptions.PeriodOption = (StarAnalysisOptions.EPLanravanPeriodOption)item;
@@ -1087,7 +1087,7 @@ public class LanravanActions
                             .AnalysisOptions;
                     foreach (var item in Enum.GetValues(typeof(StarAnalysisOptions.EPLanravanPeriodOption)))
                     {
-                        if (Enum.GetName(typeof(StarAnalysisOptions.EPLanravanPeriodOption), item)
+                        if (CalvoVia.Functions.EnumUtils.FirstName((Enum)item)
                                 ?.Equals(pmAction.Parameter) == true)
                         {
                             analysisOptions.PeriodOption = (StarAnalysisOptions.EPLanravanPeriodOption)item;

@@ -4097,7 +4097,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     if (serverdata.ServerResult != EServerResult.ExceptionServer)
                     {
-                        errortitle = errortitle + "(" + serverdata.ServerResult.ToString() + ")";
+                        errortitle = errortitle + "(" + CalvoVia.Functions.EnumUtils.FirstName(serverdata.ServerResult) + ")";
                     }
                     if (string.IsNullOrEmpty(errormessage))
                     {
@@ -5255,7 +5255,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 if (ServerCommandResult != null)
                 {
-                    string sMsg = string.Format(ResourceExtensions.GetLocalized("Restart-Ergebnis: {0}"), ServerCommandResult.ServerResult);
+                    string sMsg = string.Format(ResourceExtensions.GetLocalized("Restart-Ergebnis: {0}"), CalvoVia.Functions.EnumUtils.FirstName(ServerCommandResult.ServerResult));
                     Dispatcher.BeginInvoke(() => LanravanMessageBox.Show(sMsg));
                 }
             }
@@ -5281,7 +5281,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 if (ServerCommandResult != null)
                 {
-                    string sMsg = string.Format(GalmeVo.WPF.Localization.Localization.LocalizationFuncs.GetTs((ResourceManager)null, "ResultResetCache", "Result reset cache: {0}"), ServerCommandResult.ServerResult);
+                    string sMsg = string.Format(GalmeVo.WPF.Localization.Localization.LocalizationFuncs.GetTs((ResourceManager)null, "ResultResetCache", "Result reset cache: {0}"), CalvoVia.Functions.EnumUtils.FirstName(ServerCommandResult.ServerResult));
                     Dispatcher.BeginInvoke(() => LanravanMessageBox.Show(sMsg));
                 }
             }

@@ -228,7 +228,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							}
 							else
 							{
-								await DialogService.ShowContentDialogWithResultAsync($"You do not have permission to use {actionIn.ActionType} action");
+								await DialogService.ShowContentDialogWithResultAsync($"You do not have permission to use {CalvoVia.Functions.EnumUtils.FirstName(actionIn.ActionType)} action");
 							}
 
 							break;
@@ -251,7 +251,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							}
 							else
 							{
-								await DialogService.ShowContentDialogWithResultAsync($"You do not have permission to use {actionIn.ActionType} action");
+								await DialogService.ShowContentDialogWithResultAsync($"You do not have permission to use {CalvoVia.Functions.EnumUtils.FirstName(actionIn.ActionType)} action");
 							}
 
 							break;

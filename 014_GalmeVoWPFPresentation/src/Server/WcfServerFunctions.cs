@@ -2249,7 +2249,7 @@ namespace GalmeVo.WPF.Presentation.Server
                     if (StarMainPage.LastServerData != null)
                     {
 
-                        var str = String.Format("Document could not be opened! Reason: {0}", StarMainPage.LastServerData.ServerResult);
+                        var str = String.Format("Document could not be opened! Reason: {0}", CalvoVia.Functions.EnumUtils.FirstName(StarMainPage.LastServerData.ServerResult));
                         await DialogService.ShowInfoDialogAsync(str, ResourceExtensions.GetLocalized("Accept"), "", 500, 300, false);
                     }
                     else if (!adHocIn)

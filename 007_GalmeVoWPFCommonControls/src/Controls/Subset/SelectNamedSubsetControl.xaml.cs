@@ -308,7 +308,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 					if (sda.ServerResult == EServerResult.DeletingReferencedSubset)
 						retVal = "DeletingReferencedSubset".GetLocalized();
 					else
-						retVal = string.Format("DeletingSubsetFailed".GetLocalized(), sda.ServerResult);
+						retVal = string.Format("DeletingSubsetFailed".GetLocalized(), CalvoVia.Functions.EnumUtils.FirstName(sda.ServerResult));
 
 					String msg = retVal.ToString();
 					DialogPar dp = new() { Content = msg, Width = 500, DialogType = DialogType.OK };

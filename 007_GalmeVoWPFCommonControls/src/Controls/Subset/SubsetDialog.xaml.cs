@@ -1458,7 +1458,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 
             if (resultLC.ServerResult != EServerResult.Ok)
             {
-                string errorMsgLC = string.Format("{0} (ServerResult: {1})", ResourceExtensions.GetLocalized("SubsetNoSaved"), resultLC.ServerResult);
+                string errorMsgLC = string.Format("{0} (ServerResult: {1})", ResourceExtensions.GetLocalized("SubsetNoSaved"), CalvoVia.Functions.EnumUtils.FirstName(resultLC.ServerResult));
                 _dialogHelper.ShowInfoDialogAsync(errorMsgLC, "OK", "LANRAVAN.starlight+", 500, 300, false);
             }
             else
