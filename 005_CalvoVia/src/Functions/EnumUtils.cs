@@ -45,7 +45,8 @@ namespace CalvoVia.Functions
         /// </summary>
         public static string FirstName(Enum value)
         {
-            foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
+            // GetFields gives no fixed order; the metadata token is the order of declaration.
+            foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).OrderBy(f => f.MetadataToken))
             {
                 if (field.GetValue(null).Equals(value))
                 {
