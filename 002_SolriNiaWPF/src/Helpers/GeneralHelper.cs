@@ -483,7 +483,7 @@ namespace SolriNia.WPF.Helpers
          {
             pmCombo.Items.Clear();
 
-            foreach (string strItem in Enum.GetNames(typeof(CalvoVia.MetaInfos.EAnalysisSorting)))
+            foreach (string strItem in Enum.GetValues<CalvoVia.MetaInfos.EAnalysisSorting>().Distinct().Select(CalvoVia.Functions.EnumUtils.FirstName))
             {
                pmCombo.Items.Add(ResourceExtensions.GetLocalized(strItem));
             }
@@ -505,7 +505,7 @@ namespace SolriNia.WPF.Helpers
          {
             pmCombo.Items.Clear();
 
-            foreach (string strItem in Enum.GetNames(typeof(CalvoVia.MetaInfos.EAnalysisSorting)))
+            foreach (string strItem in Enum.GetValues<CalvoVia.MetaInfos.EAnalysisSorting>().Distinct().Select(CalvoVia.Functions.EnumUtils.FirstName))
             {
                pmCombo.Items.Add(ResourceExtensions.GetLocalized(strItem));
             }

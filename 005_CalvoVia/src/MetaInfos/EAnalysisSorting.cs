@@ -10,9 +10,10 @@ namespace CalvoVia.MetaInfos
         Ascending,
         Alphabetically,
         Reverse,
-        Alphabetical = 5,
-        Off = 6,
-        RelativeSize = 7,
-        Size = 8
+        // the names the sidebars read the sort options back under (GeneralHelper.GetSelectedAnalysisSort*Option)
+        Alphabetical = Alphabetically,
+        Off = None,
+        RelativeSize = Ascending,
+        Size = Descending
     }
 }

@@ -174,12 +174,13 @@ namespace Program.Tests.SolriNiaWPFGraphic
             {
                 StarAnalysisOptions.EPLanravanDataOption.DiffInPercent,
                 StarAnalysisOptions.EPLanravanDataOption.DiffInAbs,
-                StarAnalysisOptions.EPLanravanDataOption.SortStrOnRow,
-                StarAnalysisOptions.EPLanravanDataOption.SortRelOnRow
+                StarAnalysisOptions.EPLanravanDataOption.SAlphabetically,
+                StarAnalysisOptions.EPLanravanDataOption.SAscending
             };
 
             Assert.Equal((int)GeneralHelper.EAnalysisDeviationOptions.DeviationAbsolute, GeneralHelper.GetSelectedAnalysisDeviationOption(options));
-            Assert.Equal((int)EAnalysisSorting.RelativeSize, GeneralHelper.GetSelectedAnalysisSortRowOption(options));
+            // the table sidebar writes SAscending for its "Ascending" entry and shows it again
+            Assert.Equal((int)EAnalysisSorting.Ascending, GeneralHelper.GetSelectedAnalysisSortRowOption(options));
             Assert.Equal((int)EAnalysisSorting.None, GeneralHelper.GetSelectedAnalysisSortColOption(options));
         }
 
