@@ -1185,7 +1185,7 @@ namespace SolriNia.WPF.GraphicSidebar
             {
                 lcSelectedIndex = 3;
             }
-            else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.AscendingColsName))
+            else if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.ReverseCols))
             {
                 lcSelectedIndex = 4;
             }
