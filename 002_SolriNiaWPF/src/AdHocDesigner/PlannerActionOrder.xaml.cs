@@ -18,6 +18,7 @@ namespace SolriNia.WPF.AdHocDesigner
         public PlannerActionOrder()
         {
             InitializeComponent();
+            CtlDataGrid.AutoGeneratingColumn += GalmeVo.WPF.CommonControls.Helpers.GeneralHelper.ShowEnumsByFirstName;
 
             // OK is enabled only after at least one move; the flag is never reset.
             CanExecuteOkFunc = () => IsModified();

@@ -69,6 +69,7 @@ namespace SolriNia.WPF.Controls
         public DocumentSelectControl()
         {
             InitializeComponent();
+            xdtAvailableThemeItems.AutoGeneratingColumn += GalmeVo.WPF.CommonControls.Helpers.GeneralHelper.ShowEnumsByFirstName;
             tbSearchItem.Focus();
         }
 

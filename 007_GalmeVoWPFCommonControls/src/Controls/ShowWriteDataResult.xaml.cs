@@ -36,6 +36,7 @@ namespace GalmeVo.WPF.CommonControls.Controls
             // Subscribed before ItemsSource is set, because columns are generated when the source
             // is assigned.
             CtlDataGrid.AutoGeneratingColumn += datagrid_AutoGeneratingColumn;
+            CtlDataGrid.AutoGeneratingColumn += GeneralHelper.ShowEnumsByFirstName;
             this.CtlDataGrid.ItemsSource = writeDataResults;
         }
 

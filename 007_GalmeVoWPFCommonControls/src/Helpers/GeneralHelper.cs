@@ -445,6 +445,22 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         }
 
         /// <summary>
+        /// AutoGeneratingColumn handler of a grid that makes a column of each property: an enum value
+        /// shows by its first declared name, any other value as it is.
+        /// </summary>
+        public static void ShowEnumsByFirstName(object sender, Syncfusion.UI.Xaml.Grid.AutoGeneratingColumnArgs e)
+        {
+            e.Column.DisplayBinding = new System.Windows.Data.Binding(e.Column.MappingName) { Converter = new GalmeVo.WPF.Converters.Converters.EnumFirstNameConverter() };
+        }
+        public static void ShowEnumsByFirstName(object sender, DataGridAutoGeneratingColumnEventArgs e)
+        {
+            if (e.PropertyType.IsEnum)
+            {
+                e.Column = new DataGridTextColumn { Header = e.Column.Header, Binding = new System.Windows.Data.Binding(e.PropertyName) { Converter = new GalmeVo.WPF.Converters.Converters.EnumFirstNameConverter() } };
+            }
+        }
+
+        /// <summary>
         /// The first element of the given type below parentIn in the visual tree, depth first; null when there is none.
         /// </summary>
         public static T FindVisualChildOfType<T>(this DependencyObject parentIn) where T : DependencyObject

@@ -45,6 +45,7 @@ namespace GalmeVo.WPF.Dialog
 
             dgMessages.ItemsSource = messages;
             lanravanThemeItems = new List<LanravanThemeItem>();
+            dgLanravanThemes.AutoGeneratingColumn += GalmeVo.WPF.CommonControls.Helpers.GeneralHelper.ShowEnumsByFirstName;
             _dialogService = dialogService;
             // Starts at one line per message; extra lines inside a message's content are added
             // below.
