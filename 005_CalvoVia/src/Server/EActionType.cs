@@ -251,7 +251,7 @@ namespace CalvoVia.Server
       ClipboardCopyWithPage = 223,
       CloseProject = 224,
       CollapseNode = 225,
-      ContentsFavoritePage = 226,
+      ContentsFavoritePage = CallFavorite,
       CopyTableCellToCodeField = 227,
       CopyThemeItemV2 = 228,
       CreateBookmark = 229,
