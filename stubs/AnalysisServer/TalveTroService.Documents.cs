@@ -611,8 +611,9 @@ namespace AnalysisServer
             };
             List<AxisPlace> Plain(DataDimension dimension, DataAxis axis) => axis.Elements.Select(e => new AxisPlace(Header(dimension, e),
                 new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { [axis.Dimension] = e }, null)).ToList();
-            var ultimateRows = UltimatePlaces(opened, opened.DataSource.UltimateRows);
-            var ultimateCols = UltimatePlaces(opened, opened.DataSource.UltimateCols);
+            // The designer's items count only while their side is switched on (UseUltimateRows/UseUltimateCols).
+            var ultimateRows = opened.DataSource.UseUltimateRows ? UltimatePlaces(opened, opened.DataSource.UltimateRows) : null;
+            var ultimateCols = opened.DataSource.UseUltimateCols ? UltimatePlaces(opened, opened.DataSource.UltimateCols) : null;
             var value = ShowByDataOptions(opened, ultimateRows ?? Plain(rowDimension, rows), ultimateCols ?? Plain(colDimension, cols));
 
             var dataset = new StarDataset
@@ -657,11 +658,6 @@ namespace AnalysisServer
             }
 
             var source = opened.DataSource;
-            if (ultimateRows != null || ultimateCols != null)
-            {
-                source.UseUltimateRows = ultimateRows != null;
-                source.UseUltimateCols = ultimateCols != null;
-            }
             source.CubeId = opened.Cube.Name;
             source.DataBaseId = database;
             source.RowSubsets = Subsets(rowDimension, rows.Elements);

@@ -47,7 +47,7 @@ namespace Program.Tests.PrinoVia
             var connector = await LoggedIn();
             var table = await OpenSalesByRegion(connector);
             // As the ultimate designer converts the document's columns (UltimateDesignerView → StarNavigationUtilities.ConvertSubset:
-            // the row captions' "@ROWDIMENSION" item, 2024 as A, 2025 as B), renames 2025 and adds their difference and a layout
+            // the row captions' "@ROWDIMENSION" item, 2024 as A, 2025 as B, and switches them on), renames 2025 and adds their difference and a layout
             // column, and as its preview sends them (DocPanelCalculation.ChangeStarColsAndRowsNeu).
             var cols = StarNavigationUtilities.ConvertSubset(connector.StarHelper, table.TempDataSource.ColSubsets.Subsets[0].SubsetElements, true);
             cols.Items[2].Caption = "This year";
@@ -57,6 +57,7 @@ namespace Program.Tests.PrinoVia
                 new StarUltimateColRow { ColRowType = ColRowDefinition.EColRowType.LayoutCol, Key = "D", Caption = "Note" }
             });
             table.TempDataSource.UltimateCols = cols;
+            table.TempDataSource.UseUltimateCols = true;
             table.TempDataSource.AnalysisOptions.DataOptions.Add(StarAnalysisOptions.EPLanravanDataOption.ReverseSign);
 
             var result = await connector.GetAllPowerResultByServerActionAsync(Recalc(table, RecalcStarAllPower.ERecalcStarAllPower.ColsInfos));

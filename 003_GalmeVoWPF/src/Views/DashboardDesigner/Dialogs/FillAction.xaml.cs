@@ -822,6 +822,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 case EActionType.ExportUltimate:
                 case EActionType.CallUltimateExcel:
                 case EActionType.CallLanravanObjectDesigner:
+                case EActionType.CallFavorite:
                     needstarget = true;
                     break;
             }
