@@ -1,5 +1,6 @@
 // Stands in for the analysis server's TalveTro WCF service: the ultimate designer's columns and rows.
-// Where the data source holds UltimateCols or UltimateRows items, the result's axis is built from
+// Where the data source holds UltimateCols or UltimateRows items and uses them (UseUltimateCols or
+// UseUltimateRows), the result's axis is built from
 // them: a data item (ElementCol) is the sum under its element, a formula is evaluated over the other
 // items' values ([key] of an item, [row;col] of a cell, numbers, + - * /, parentheses, comparisons,
 // ABS, POWER, SUM, IF), any other item (layout, type) is a header without values.
