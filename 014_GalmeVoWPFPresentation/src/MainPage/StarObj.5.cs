@@ -1399,16 +1399,16 @@ namespace GalmeVo.WPF.Presentation.MainPage
 					case EActionType.RemovePageFromFavorites:
 						{                    
 							var pageName = StarMainPage.ActPage.PageName.Text;
-							var tempPageName = "";
-							// The lookup key stays empty unless the page has an alias, so removal
-							// only matches entries stored under that key.
+							var tempPageName = pageName;
+							// The lookup key is built as AddPageToFavorites stores it: the page
+							// text, followed by " : alias" when the page has an alias.
 							if (!string.IsNullOrEmpty(StarMainPage.ActPage.PageName.Alias))
 							{						
 								pageName = StarMainPage.ActPage.PageName.Alias;                   
 							}
 							if (!string.IsNullOrEmpty(StarMainPage.ActPage.PresPage.PageName.Alias))
 							{
-								tempPageName = $"{pageName}";
+								tempPageName = $"{tempPageName} : {StarMainPage.ActPage.PresPage.PageName.Alias}";
 							}
 
 							if (StarMainPage.StarSettings.UserSettings.FavoritePages.Contains(tempPageName))
@@ -1416,6 +1416,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 								StarMainPage.StarSettings.UserSettings.FavoritePages.Remove(tempPageName);
 								StarMainPage.UpdateFavorites();
 
+								StarMainPage.BuildActions.BlockServerActions = false;
 								StarMainPage.WcfServerFunctions.WriteUserFavorites();
 								var message = string.Format(ResourceExtensions.GetLocalized("RemovePageFromFavorites"),
 									StarMainPage.ActPage.PageName.Text);
@@ -1520,6 +1521,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									StarMainPage.StarSettings.UserSettings.FavoritePages.Clear();
 									StarMainPage.UpdateFavorites();
 
+									StarMainPage.BuildActions.BlockServerActions = false;
 									StarMainPage.WcfServerFunctions.WriteUserFavorites();
 									await StarMainPage.DialogService.ShowInfoDialogAsync(
 										ResourceExtensions.GetLocalized("RemoveAllPagesFromFavorites"), "OK", "LANRAVAN.starlight+");
