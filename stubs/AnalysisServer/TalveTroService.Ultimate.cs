@@ -1,8 +1,9 @@
 // Stands in for the analysis server's TalveTro WCF service: the ultimate designer's columns and rows.
-// Where the data source holds UltimateCols or UltimateRows items, the result's axis is built from
-// them: a data item (ElementCol) is the sum under its element, a formula is evaluated over the other
-// items' values ([key] of an item, [row;col] of a cell, numbers, + - * /, parentheses, comparisons,
-// ABS, POWER, SUM, IF), any other item (layout, type) is a header without values.
+// Where the data source holds UltimateCols or UltimateRows items and switches them on (UseUltimateCols,
+// UseUltimateRows), the result's axis is built from them: a data item (ElementCol) is the sum under
+// its element, a formula is evaluated over the other items' values ([key] of an item, [row;col] of a
+// cell, numbers, + - * /, parentheses, comparisons, ABS, POWER, SUM, IF), any other item (layout, type)
+// is a header without values.
 
 using System.Globalization;
 using System.Text.RegularExpressions;

@@ -407,7 +407,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                         }
                         else
                         {
-                            UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, true, true, false);
+                            UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, true, true, true);
                         }
                         this.BtnConvertSubsetCol.IsEnabled = true;
                         // Turning the layout on happens after the optional conversion, so the view
@@ -468,7 +468,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                         }
                         else
                         {
-                            UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, false, true, false);
+                            UltimateDesignerView.ConvertSubsetForColOrRow(UltimateDesignerView.DesignerStarObj, false, true, true);
                         }
                         UltimateDesignerView.SetUseUltimate(false, false, true);
                         BtnConvertSubsetRow.IsEnabled = true;
