@@ -34,7 +34,7 @@ namespace CalvoVia.Project
             DimWithRecalc = 15,
             FromDim = 16,
             FromDimAllLevels = 17,
-            FromFavorits = 18,
+            FromFavorits = Favorites,
             FromSubset = 19,
             FromWcfConnector = 20,
             GlobalListField = 21,

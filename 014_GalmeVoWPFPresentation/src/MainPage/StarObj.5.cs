@@ -1448,9 +1448,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							if (fe is Tree tree)
 							{
 
-								if (tree.GetCurrentTreeViewItem is not null && tree.GetCurrentTreeViewItem.IsSelectionActive)
+								if (tree.SelectedStarElement is not null)
 								{
-									workingString = tree.GetCurrentTreeViewItem.ToString();
+									workingString = tree.SelectedStarElement.Caption;
 								}
 							}
 							else if (fe is ListBox listbox)

@@ -480,13 +480,12 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 FavoritenList = new List<CustomItemClass>();
                 foreach (var favorite in _starMainPage.StarSettings.UserSettings.FavoritePages)
                 {
-                    // Each favourite is expected to be in the form "name:alias". The code reads
-                    // parts[1], which needs at least one colon.
+                    // A favourite is "name : alias", or the bare name of a page without alias.
                     var parts = favorite.Split(':');
                     FavoritenList.Add(new CustomItemClass
                         {
                             Name = parts[0],
-                            Alias = parts[1]
+                            Alias = parts.Length > 1 ? parts[1] : string.Empty
                         }
                     );
                 }
