@@ -20,7 +20,7 @@ namespace SolriNia.WPF.Converters
             {
                 // Caption and rights always appear. The comment line is added only for a non-empty
                 // description.
-                string tt = $"Thema: {((LanravanTheme)value).Caption}\n{ResourceExtensions.GetLocalized("Rights")}: {((LanravanTheme)value).UserRights}";
+                string tt = $"Thema: {((LanravanTheme)value).Caption}\n{ResourceExtensions.GetLocalized("Rights")}: {CalvoVia.Functions.EnumUtils.FirstName(((LanravanTheme)value).UserRights)}";
                 if (!string.IsNullOrEmpty(((LanravanTheme)value).Description))
                 {
                     tt += "\n" + ResourceExtensions.GetLocalized("Comment") + ": " + ((LanravanTheme)value).Description;
@@ -32,7 +32,7 @@ namespace SolriNia.WPF.Converters
                 if (cellInformation?.Record is LanravanThemeItem lanravanThemeItem)
                 {
                     string tt = $"{ResourceExtensions.GetLocalized("LanravanThemeItemRow_Document")}: {lanravanThemeItem.Caption}\n" +
-                        $"{ResourceExtensions.GetLocalized("Rights")}: {lanravanThemeItem.UserRights}";
+                        $"{ResourceExtensions.GetLocalized("Rights")}: {CalvoVia.Functions.EnumUtils.FirstName(lanravanThemeItem.UserRights)}";
                     if (!string.IsNullOrEmpty(lanravanThemeItem.Description))
                     {
                         tt += "\n" + ResourceExtensions.GetLocalized("Comment") + ": " + lanravanThemeItem.Description;

@@ -10,6 +10,6 @@ namespace CalvoVia.MetaInfos
         NonLeaves,
         LeavesWithoutReferences,
         All = 4,
-        NoRestriction = 5
+        NoRestriction = None
     }
 }

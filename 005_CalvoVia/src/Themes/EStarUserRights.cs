@@ -13,10 +13,10 @@ namespace CalvoVia.Themes
         Hide,
         Admin = 4,
         Invalid = 5,
-        NoRights = 6,
+        NoRights = None,
         Public = 7,
         Read = 8,
         Reports = 9,
-        Write = 10
+        Write = ReadWrite
     }
 }

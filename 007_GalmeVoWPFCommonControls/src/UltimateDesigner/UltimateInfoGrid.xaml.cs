@@ -1509,7 +1509,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 {
                     var subsetText = "EStarSubsetElementSpec." + Enum.GetName(typeof(EStarSubsetElementSpec), d.StarUltimateColRow.StarSubsetType);
 
-                    var subsetRestrictionText = "EStarSubsetElementRestriction." + Enum.GetName(typeof(EStarSubsetElementRestriction), d.StarUltimateColRow.StarSubsetRestriction);
+                    var subsetRestrictionText = "EStarSubsetElementRestriction." + CalvoVia.Functions.EnumUtils.FirstName(d.StarUltimateColRow.StarSubsetRestriction);
 
                     e.ToolTip.Content = ResourceExtensions.GetLocalized(subsetText) + " / " +
                                         ResourceExtensions.GetLocalized(subsetRestrictionText);

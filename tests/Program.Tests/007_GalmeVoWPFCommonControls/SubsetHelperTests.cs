@@ -4,6 +4,7 @@ using System.Reflection;
 using CalvoVia.AllPower;
 using CalvoVia.MetaInfos;
 using GalmeVo.WPF.CommonControls.Controls.Subset;
+using GalmeVo.WPF.Localization;
 using VelnoNia;
 using Xunit;
 
@@ -53,6 +54,14 @@ namespace Program.Tests.GalmeVoWPFCommonControls
             Assert.Equal(new[] { time, region, regionView }, shown);
             Assert.Same(region, dimless.Dim);
             Assert.Empty(helper.InitializeSlicerDimsToBeShown(null).Result);
+        }
+
+        [Fact]
+        public void NamedSubsetWithoutRestrictionShowsNoneText()
+        {
+            var restriction = new StarSubsetElementRestriction { SubsetElementRestriction = EStarSubsetElementRestriction.None };
+            Assert.Equal("EStarSubsetElementRestriction.None".GetLocalized(), restriction.SubsetElementRestrictionName);
+            Assert.NotEmpty(restriction.SubsetElementRestrictionName);
         }
     }
 }

@@ -245,7 +245,7 @@ public partial class ExclusionControl : IDisposable
             EStarSubsetElementSpec[] lcSubsetElementSpec =
                 (EStarSubsetElementSpec[])Enum.GetValues(typeof(EStarSubsetElementSpec));
             EStarSubsetElementRestriction[] lcSubsetElementRestriction =
-                (EStarSubsetElementRestriction[])Enum.GetValues(typeof(EStarSubsetElementRestriction));
+                Enum.GetValues<EStarSubsetElementRestriction>().Distinct().ToArray();
 
             ElementSpecCollection.Clear();
             lcSubsetElementSpec.ForEach(x => ElementSpecCollection.Add(x));

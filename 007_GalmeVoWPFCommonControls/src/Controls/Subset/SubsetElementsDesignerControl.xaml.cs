@@ -920,7 +920,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         {
             // The combo box choices are every value of the two enums, in declaration order.
             var lcElementSpecs = (EStarSubsetElementSpec[])Enum.GetValues(typeof(EStarSubsetElementSpec));
-            var lcElementRestrictions = (EStarSubsetElementRestriction[])Enum.GetValues(typeof(EStarSubsetElementRestriction));
+            var lcElementRestrictions = Enum.GetValues<EStarSubsetElementRestriction>().Distinct().ToArray();
 
             _dispatcher.Run(() =>
             {
