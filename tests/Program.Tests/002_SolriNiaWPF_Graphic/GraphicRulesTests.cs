@@ -125,6 +125,19 @@ namespace Program.Tests.SolriNiaWPFGraphic
         }
 
         [Fact]
+        public void ARowSetToStairInAStepChartKeepsTheMainTypeAndItsSum()
+        {
+            // The sidebar's Step button stores StepLine, the row menu's Stair entry Stair.
+            var result = Result(1, 1, 1);
+            result.StarDataset.Rows = new[] { new ColRowDefinition { MemIdTupel = new List<string> { "A" } } };
+            result.GraphDef.ChartType = EChartType.StepLine;
+            result.GraphDef.ChartTypeDeviant.Add(new DeviantChartType { ElementId = "A", ChartType = EChartType.Stair });
+
+            Assert.False(GeneralHelper.IsDeviantRowsChart(result));
+            Assert.True(GeneralHelper.ShowSumForDeviantRowsChart(result));
+        }
+
+        [Fact]
         public void UltimateRowsMakeACombinationOnlyWithAnotherChartType()
         {
             var result = Result(1, 1, 1);
