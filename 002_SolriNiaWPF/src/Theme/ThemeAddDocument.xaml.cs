@@ -594,7 +594,7 @@ namespace SolriNia.WPF.Theme
                         Caption = caption,
                         StarCube = cube,
                         Image = helper,
-                        Tooltip = ResourceExtensions.GetLocalized(cube.Type.ToString())
+                        Tooltip = ResourceExtensions.GetLocalized(CalvoVia.Functions.EnumUtils.FirstName(cube.Type))
                     });
                 }
             }

@@ -13,7 +13,7 @@ namespace CalvoVia.MetaInfos
         ObjectRefCube,
         AdvancedPlanning = 6,
         Archive = 7,
-        Attributes = 8,
+        Attributes = Attribute,
         Bi = 9,
         COST = 10,
         Command = 11,

@@ -90,7 +90,7 @@ namespace CalvoVia.MetaInfos
             Standard = STANDARD,
             Tbl = 70,
             Time = 71,
-            TimeDim = 72,
+            TimeDim = Year,
             TimeDimPrev = 73,
             TimeDimension = 74,
             TimeFormula = 75,

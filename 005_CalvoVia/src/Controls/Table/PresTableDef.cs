@@ -83,10 +83,10 @@ namespace CalvoVia.Controls.Table
             LanravanEtl = 1000,
             CSV = Csv,
             MSSQL = MsSql,
-            MsSqlAdHoc = 1001,
+            MsSqlAdHoc = MsSql,
             None = 1002,
-            Query = 1003,
-            SqlView = 1004,
+            Query = MsSql,
+            SqlView = MsSql,
             Text = 1005,
             noDatasource = 1006
         }

@@ -328,7 +328,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         Caption = caption,
                         StarCube = starCube,
                         Image = image,
-                        Tooltip = starCube.Type.ToString()
+                        Tooltip = CalvoVia.Functions.EnumUtils.FirstName(starCube.Type)
                     });
 
                     #endregion
