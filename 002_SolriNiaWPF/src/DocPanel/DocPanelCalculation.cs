@@ -737,7 +737,7 @@ namespace SolriNia.WPF.DocPanel
                             using (System.IO.StreamWriter outputFile = new System.IO.StreamWriter(text))
                             {
                                 outputFile.WriteLine("ExportRepFile");
-                                outputFile.WriteLine("EStarUserRights." + userRightsIn.ToString());
+                                outputFile.WriteLine("EStarUserRights." + CalvoVia.Functions.EnumUtils.FirstName(userRightsIn));
                                 for (int i = 0; i < exportFileNames.Length; i++)
                                 {
                                     outputFile.WriteLine(exportFileNames[i]);

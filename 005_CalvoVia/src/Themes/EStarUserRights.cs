@@ -15,7 +15,7 @@ namespace CalvoVia.Themes
         Invalid = 5,
         NoRights = None,
         Public = 7,
-        Read = 8,
+        Read = ReadOnly,
         Reports = 9,
         Write = ReadWrite
     }

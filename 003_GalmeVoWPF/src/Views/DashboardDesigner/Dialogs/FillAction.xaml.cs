@@ -801,6 +801,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 case EActionType.SetElementsFromCheckedListbox:
                 case EActionType.SetScaleOption:
                 case EActionType.DrillUpTable:
+                case EActionType.SaveTableCellText:
                 case EActionType.ReadOnly:
                 case EActionType.ReadWrite:
                 case EActionType.SyncScroll:
