@@ -1,8 +1,12 @@
 // Stands in for the analysis server's analysis data options (StarAnalysisOptions of the data source the
 // program sends): the options that the sidebars and option pages set hide empty rows and columns, reverse
-// the sign, sort rows and columns and scale the cells of the result.
+// the sign, sort rows and columns and scale the cells of the result; the period option cumulates, averages,
+// cumulates or averages over the last MovingPeriodOptionCount periods (moving) or decumulates the cells along
+// the axis of the period (Year) elements. The period options that need months (GjCumulation, MonthCumulation,
+// AllYearCumulation) and the others show the values as they are.
 
 using CalvoVia.AllPower;
+using CalvoVia.MetaInfos;
 using static CalvoVia.AllPower.StarAnalysisOptions;
 
 namespace AnalysisServer
@@ -59,7 +63,7 @@ namespace AnalysisServer
             var analysis = opened.DataSource?.AnalysisOptions;
             var options = analysis?.DataOptions ?? new List<EPLanravanDataOption>();
             var factor = ShownFactor(opened);
-            var values = PlaceValues(opened, rows, cols);
+            var values = ByPeriodOption(opened, rows, cols, PlaceValues(opened, rows, cols));
             double? Value(AxisPlace row, AxisPlace col) => values(row, col) * factor;
             bool Empty(List<double?> cells) => cells.Contains(0) && cells.All(v => v == 0 || v == null);
             if (options.Any(HideEmptyRows.Contains))
@@ -77,6 +81,48 @@ namespace AnalysisServer
             opened.ShownRows = Sorted(rows, RowKey, options, EPLanravanDataOption.AscendingRows, EPLanravanDataOption.AscendingRowsName, EPLanravanDataOption.DescendingRowsName, EPLanravanDataOption.ReverseRows);
             opened.ShownCols = Sorted(cols, ColKey, options, EPLanravanDataOption.AscendingCols, EPLanravanDataOption.DescendingCols, EPLanravanDataOption.AscendingColsName, EPLanravanDataOption.ReverseCols);
             return Value;
+        }
+
+        /// <summary>
+        /// The values as the period option shows them along the axis (columns, else rows) whose places stand for
+        /// elements of the cube's period dimension (type Year or Period), in that dimension's order: Cumulation
+        /// the running sum, Average the running average, MovingCumulation and MovingAverage the sum and average
+        /// of the last MovingPeriodOptionCount periods (none below 1: the values as they are), Decumulation a
+        /// period's value less the previous period's. Places of other elements keep their values.
+        /// </summary>
+        private Func<AxisPlace, AxisPlace, double?> ByPeriodOption(OpenDocument opened, List<AxisPlace> rows, List<AxisPlace> cols, Func<AxisPlace, AxisPlace, double?> values)
+        {
+            var analysis = opened.DataSource?.AnalysisOptions;
+            var option = analysis?.PeriodOption ?? EPLanravanPeriodOption.None;
+            var moving = option == EPLanravanPeriodOption.MovingCumulation || option == EPLanravanPeriodOption.MovingAverage;
+            var period = opened.Cube.Dimensions.Select(data.Dimension).FirstOrDefault(d => d?.Type == EStarDimType.Year || d?.Type == EStarDimType.Period);
+            if (period == null || (moving && analysis.MovingPeriodOptionCount < 1) || !(moving || option == EPLanravanPeriodOption.Cumulation
+                || option == EPLanravanPeriodOption.Average || option == EPLanravanPeriodOption.Decumulation))
+            {
+                return values;
+            }
+            int Order(AxisPlace place) => period.Elements.FindIndex(e => string.Equals(e.Name, place.At[period.Name], StringComparison.OrdinalIgnoreCase));
+            List<AxisPlace> Periods(List<AxisPlace> places) => places.Where(p => p.At?.ContainsKey(period.Name) == true).OrderBy(Order).ToList();
+            var rowPeriods = Periods(rows);
+            var colPeriods = Periods(cols);
+            return (row, col) =>
+            {
+                var onCols = colPeriods.Contains(col);
+                var periods = onCols ? colPeriods : rowPeriods;
+                var at = periods.IndexOf(onCols ? col : row);
+                if (at < 0)
+                {
+                    return values(row, col);
+                }
+                double? Cell(AxisPlace place) => onCols ? values(row, place) : values(place, col);
+                if (option == EPLanravanPeriodOption.Decumulation)
+                {
+                    return Cell(periods[at]) - (at > 0 ? Cell(periods[at - 1]) ?? 0 : 0);
+                }
+                var from = moving ? Math.Max(0, at + 1 - analysis.MovingPeriodOptionCount) : 0;
+                var cells = periods.Skip(from).Take(at + 1 - from).Select(Cell).ToList();
+                return option == EPLanravanPeriodOption.Average || option == EPLanravanPeriodOption.MovingAverage ? cells.Average() : cells.Sum();
+            };
         }
 
         private static List<AxisPlace> Sorted(List<AxisPlace> elements, Func<AxisPlace, double> key, List<EPLanravanDataOption> options,

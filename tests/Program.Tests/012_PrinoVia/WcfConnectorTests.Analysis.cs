@@ -89,5 +89,22 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(1000, shown.StarDataset.ScaleFactor);
             Assert.Equal(-1, Cell(written, 0, 0), 9);
         }
+
+        /// <summary>
+        /// "Cumulation" as the table's sidebar sets it (ToolClickCumulationOptions: Cumulate), sent as a period
+        /// change: the 2025 column shows the sum of 2024 and 2025.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task CumulationSumsTheYearsInOrder()
+        {
+            var connector = await LoggedIn();
+            var result = await OpenSalesByRegion(connector);
+            result.TempDataSource.AnalysisOptions.PeriodOption = StarAnalysisOptions.EPLanravanPeriodOption.Cumulate;
+
+            var shown = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateRecalcServerAction(result, RecalcStarAllPower.ERecalcStarAllPower.PERIOD_ANALYSIS_CHANGED));
+
+            Assert.Equal(new[] { 510.0, 900 }, new[] { Cell(shown, 0, 0), Cell(shown, 0, 1) });
+            Assert.Equal(new[] { 790.0, 1260 }, new[] { Cell(shown, 1, 0), Cell(shown, 1, 1) });
+        }
     }
 }
