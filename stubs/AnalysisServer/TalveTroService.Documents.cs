@@ -885,9 +885,10 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// One cell's value, as XML double (the reader of the data fields, WcfConnector.GetLanravanDataAsync).
+        /// One cell's value, as XML double (the reader of the data fields, WcfConnector.GetLanravanDataAsync),
+        /// its year element moved by the year offset.
         /// </summary>
-        private ServerData LanravanData(SessionInfos sessioninfos, string cubenameIn, List<string> elementsIn)
+        private ServerData LanravanData(SessionInfos sessioninfos, string cubenameIn, int yearoffsetIn, List<string> elementsIn)
         {
             if (LoggedInSession(sessioninfos) == null)
             {
@@ -896,13 +897,34 @@ namespace AnalysisServer
             lock (data.Sync)
             {
                 var cube = CubeOf(cubenameIn);
-                var at = cube == null ? null : CellOfElements(cube, elementsIn);
+                var at = cube == null ? null : WithYearOffset(cube, CellOfElements(cube, elementsIn), yearoffsetIn);
                 if (at == null)
                 {
                     return new ServerData { ServerResult = EServerResult.StarlightObjNotAvailable, ErrorList = new[] { "Cube not available: " + cubenameIn + " [" + database + "]" } };
                 }
                 return new ServerData { ServerResult = EServerResult.Ok, Data = CompressAndSerializer.Serialize(CellValue(cube, at), CompressAndSerializer.ESerializerType.DataContract) };
             }
+        }
+
+        /// <summary>
+        /// The cell with the element of the cube's Year dimension moved by the offset among its siblings, in
+        /// the data's order (2025 with -1 is 2024), as the program moves YEAR elements; null past either end.
+        /// </summary>
+        private Dictionary<string, string> WithYearOffset(DataCube cube, Dictionary<string, string> at, int offset)
+        {
+            var year = cube.Dimensions.Select(d => data.Dimension(d)).FirstOrDefault(d => d.Type == EStarDimType.Year);
+            if (at == null || offset == 0 || year == null || !at.TryGetValue(year.Name, out var element))
+            {
+                return at;
+            }
+            var siblings = year.Children(year.Elements.First(e => e.Name == element).Parent).ToList();
+            var index = siblings.FindIndex(e => e.Name == element) + offset;
+            if (index < 0 || index >= siblings.Count)
+            {
+                return null;
+            }
+            at[year.Name] = siblings[index].Name;
+            return at;
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace AnalysisServer
                     "WriteDataOldStyle" => WriteDataOldStyle(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "cube"), Param<List<string>>(call, "els"), Param<double>(call, "val")),
                     "SendData" => SendData(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "objectuid"), Param<byte[]>(call, "senddata")),
                     "WriteComment" => WriteComment(Param<SessionInfos>(call, "sessioninfos"), Param<int>(call, "colindex"), Param<int>(call, "rowindex"), Param<string>(call, "objectuid"), Param<string>(call, "valtext")),
-                    "LanravanData" => LanravanData(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "cubenameIn"), Param<List<string>>(call, "elementsIn")),
+                    "LanravanData" => LanravanData(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "cubenameIn"), Param<int>(call, "yearoffsetIn"), Param<List<string>>(call, "elementsIn")),
                     "SaveStarLight" => SaveStarLight(Param<SessionInfos>(call, "sessioninfos"), Param<byte[]>(call, "savebytes")),
                     "GetDocument" => GetDocument(Param<SessionInfos>(call, "sessioninfos"), Param<string>(call, "idorname")),
                     "SyreVoLogout" => SyreVoLogout(Param<SessionInfos>(call, "sessioninfos")),
