@@ -3,6 +3,7 @@ using CalvoVia.Controls;
 using CalvoVia.Controls.Graph;
 using CalvoVia.Controls.Table;
 using CalvoVia.Functions;
+using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.SerialPdf;
 using CalvoVia.Server;
@@ -151,6 +152,27 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(new[] { folder }, await connector.GetServerLogicalDrives());
             Assert.Equal(new[] { Path.Combine(folder, "sales.csv") }, await connector.GetServerFiles(folder, "*.csv"));
             Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// A page's data field (BuildObjects.CreateDataFieldAsync) on North, 2025 and the table's product, its year
+        /// offset ticked at -1 as the designer's element picker stores it, shows North's 2024 value.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task DataFieldWithYearOffsetShowsThePreviousYear()
+        {
+            var connector = await LoggedIn("demo");
+            var table = await OpenSalesByRegion(connector);
+            var sales = connector.AllStarCubes[0];
+            _ = connector.StarHelper;
+            var cell = new StarDataCell { CubeId = sales.CubeId, YearOffset = -1, EnableYearOffset = true };
+            foreach (var element in new[] { table.TempDataSource.RowSubsets.Subsets[0].SubsetElements[0], table.TempDataSource.ColSubsets.Subsets[0].SubsetElements[1] })
+            {
+                cell.ElementIds.Add(new ElementId { ID = element.ElementId, DimId = element.DimId });
+            }
+            cell.ElementIds.Add(new ElementId { ID = table.TempDataSource.Slicers[0].ID, DimId = sales.Dims[1].DimId });
+
+            Assert.Equal(Cell(table, 0, 0), await connector.GetLanravanDataAsync(cell));
         }
     }
 }
