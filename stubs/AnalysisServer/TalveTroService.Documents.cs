@@ -16,6 +16,7 @@ using CalvoVia.MetaInfos;
 using CalvoVia.Project;
 using CalvoVia.Server;
 using CalvoVia.Themes;
+using ERecalc = CalvoVia.AllPower.RecalcStarAllPower.ERecalcStarAllPower;
 
 namespace AnalysisServer
 {
@@ -322,9 +323,45 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// Takes the rows, columns and slicers of the data source the program sent; a drill of a row or
-        /// column element shows its children (with it first for a drill "with father"), a drill up the
-        /// level of its parent; swapping the axes (ePivotRecalc, ChangeSlicerListPivotViews) swaps rows and columns.
+        /// The recalculations the program sends for a drill of the one element in its row subset (column
+        /// subset for DrillsOfColumns), by value, as several names share one value: down (the table's and
+        /// chart's drills, the page's drill actions, a slicer member moved onto the rows or columns), up
+        /// (the menus' DeDrill, the page's drill up, which sends RowElementChangedWithInformations or, with
+        /// the father, its NoStack variant), and the drills "with father".
+        /// </summary>
+        private static readonly HashSet<ERecalc> DrillsDown = new()
+        {
+            ERecalc.DrillDownRow, ERecalc.DrillDownCol, ERecalc.DrillDownRowWithFather, ERecalc.DrillDown, ERecalc.ApDrilldown, ERecalc.DrillDownCols,
+            ERecalc.DrillDownForColumns, ERecalc.ActRowDef_Table_TopElement_TableDrillDown_Drill, ERecalc.ActRowDef_Table_4_TopElement_TableDrillDown_DrillWithFather,
+            ERecalc.ActColDef_Table_TopElement_TableDrillDown_Drill, ERecalc.RowElementChangedWithInformationsNoStackDrillDown,
+            ERecalc.ColElementChangedWithInformationsNoStackDrillDown, ERecalc.EDrillDownSlicer, ERecalc.EDrillDownSlicerUltimate
+        };
+
+        private static readonly HashSet<ERecalc> DrillsUp = new()
+        {
+            ERecalc.DrillUpRow, ERecalc.DrillUpCol, ERecalc.DrillUpRowWithFather, ERecalc.DrillUp, ERecalc.DrillUpCols, ERecalc.DrillUpForColumns,
+            ERecalc.ActRowDef_Table_TopElement_TableDrillDown_DeDrill, ERecalc.ActColDef_Table_TopElement_TableDrillDown_DeDrill,
+            ERecalc.RowElementChangedWithInformations, ERecalc.RowElementChangedWithInformationsNoStack, ERecalc.ColElementChangedWithInformations
+        };
+
+        private static readonly HashSet<ERecalc> DrillsOfColumns = new()
+        {
+            ERecalc.DrillDownCol, ERecalc.DrillUpCol, ERecalc.DrillDownCols, ERecalc.DrillUpCols, ERecalc.DrillDownForColumns, ERecalc.DrillUpForColumns,
+            ERecalc.ActColDef_Table_TopElement_TableDrillDown_Drill, ERecalc.ActColDef_Table_TopElement_TableDrillDown_DeDrill,
+            ERecalc.ColElementChangedWithInformations, ERecalc.ColElementChangedWithInformationsNoStackDrillDown, ERecalc.EDrillDownSlicerUltimate
+        };
+
+        private static readonly HashSet<ERecalc> DrillsWithFather = new()
+        {
+            ERecalc.DrillDownRowWithFather, ERecalc.ActRowDef_Table_4_TopElement_TableDrillDown_DrillWithFather, ERecalc.DrillUpRowWithFather,
+            ERecalc.RowElementChangedWithInformationsNoStack
+        };
+
+        /// <summary>
+        /// Takes the rows, columns and slicers of the data source the program sent; a drill (DrillsDown,
+        /// of the columns for DrillsOfColumns or IsCols) shows the element's children, a drill up
+        /// (DrillsUp) the level of its parent, a drill "with father" (DrillsWithFather) with the parent
+        /// of what it shows first; swapping the axes (ePivotRecalc, ChangeSlicerListPivotViews) swaps rows and columns.
         /// </summary>
         private void Apply(OpenDocument opened, StarDataSource source, RecalcStarAllPower.ERecalcStarAllPower recalcType, bool isCols)
         {
@@ -333,11 +370,19 @@ namespace AnalysisServer
                 return;
             }
             opened.DataSource = source;
-            var type = recalcType.ToString();
-            var drill = type.Contains("Drill", StringComparison.OrdinalIgnoreCase);
-            var drillCols = isCols || type.Contains("Col", StringComparison.OrdinalIgnoreCase);
-            SetAxis(opened.Now.Rows, source.RowSubsets, drill && !drillCols, type);
-            SetAxis(opened.Now.Columns, source.ColSubsets, drill && drillCols, type);
+            var drill = DrillsDown.Contains(recalcType) || DrillsUp.Contains(recalcType);
+            var drillCols = isCols || DrillsOfColumns.Contains(recalcType);
+            SetAxis(opened.Now.Rows, source.RowSubsets, drill && !drillCols, recalcType);
+            SetAxis(opened.Now.Columns, source.ColSubsets, drill && drillCols, recalcType);
+            // A slicer member moved onto an axis (EDrillDownSlicer, EDrillDownSlicerUltimate) leaves its slicer to the
+            // dimension that axis showed, whose element the program put among the slicers in its place.
+            var axes = opened.Now.Rows.Concat(opened.Now.Columns).ToList();
+            foreach (var moved in opened.Now.Slicers.Where(s => axes.Any(a => string.Equals(a.Dimension, s.Dimension, StringComparison.OrdinalIgnoreCase))))
+            {
+                var left = (source.Slicers ?? new StarElement[0]).Select(e => data.ElementById(e?.ID, out var of) == null ? null : of)
+                    .FirstOrDefault(d => d != null && !axes.Concat(opened.Now.Slicers).Any(a => string.Equals(a.Dimension, d.Name, StringComparison.OrdinalIgnoreCase)));
+                moved.Dimension = left?.Name ?? moved.Dimension;
+            }
             foreach (var slicer in source.Slicers ?? new StarElement[0])
             {
                 SetSlicer(opened, slicer);
@@ -348,7 +393,7 @@ namespace AnalysisServer
             }
         }
 
-        private void SetAxis(List<DataAxis> axes, StarDimSubsets subsets, bool drill, string recalcType)
+        private void SetAxis(List<DataAxis> axes, StarDimSubsets subsets, bool drill, ERecalc recalcType)
         {
             var subset = subsets?.Subsets?.FirstOrDefault();
             var axis = axes.FirstOrDefault();
@@ -366,14 +411,15 @@ namespace AnalysisServer
             {
                 var element = dimension.Elements.First(e => string.Equals(e.Name, elements[0], StringComparison.OrdinalIgnoreCase));
                 var children = dimension.Children(element.Name).Select(e => e.Name).ToList();
-                if (recalcType.Contains("DeDrill", StringComparison.OrdinalIgnoreCase) || recalcType.Contains("DrillUp", StringComparison.OrdinalIgnoreCase))
+                if (DrillsUp.Contains(recalcType))
                 {
                     var parent = dimension.Elements.FirstOrDefault(e => string.Equals(e.Name, element.Parent, StringComparison.OrdinalIgnoreCase));
-                    elements = parent == null ? elements : dimension.Children(parent.Parent).Select(e => e.Name).ToList();
+                    var father = DrillsWithFather.Contains(recalcType) && parent?.Parent != null ? new[] { parent.Parent } : new string[0];
+                    elements = parent == null ? elements : father.Concat(dimension.Children(parent.Parent).Select(e => e.Name)).ToList();
                 }
                 else if (children.Count > 0)
                 {
-                    elements = recalcType.Contains("WithFather", StringComparison.OrdinalIgnoreCase) ? elements.Concat(children).ToList() : children;
+                    elements = DrillsWithFather.Contains(recalcType) ? elements.Concat(children).ToList() : children;
                 }
             }
             if (elements.Count > 0)

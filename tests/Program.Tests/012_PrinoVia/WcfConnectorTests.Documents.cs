@@ -87,6 +87,28 @@ namespace Program.Tests.PrinoVia
         }
 
         [Fact(Timeout = 60000)]
+        public async Task PagesDrillUpOfTheRowsShowsTheLevelOfTheFirstRowsParent()
+        {
+            var connector = await LoggedIn();
+            // As StarObj.DrillDownRows/DrillUpRows and StarLightLanravanObj.DrillUpOrDownRowNeu send it: the first row's
+            // element alone in the first row subset, with an empty hint extension, recalculated with IsCols false.
+            async Task<AllPowerResult> Drill(AllPowerResult result, RecalcStarAllPower.ERecalcStarAllPower type)
+            {
+                var first = new StarElement { ID = result.StarDataset.Rows[0].MemIdTupel[0], Caption = result.StarDataset.Rows[0].Caption };
+                var subset = result.TempDataSource.RowSubsets.Subsets[0];
+                subset.SubsetElements.Clear();
+                subset.SubsetElements.Add(new StarSubsetElement { Element = first, ElementId = first.ID, DimId = subset.DimId.Clone(), Extensions = new StarSubsetElementExtensions { new StarSubsetElementExtension(null, null) } });
+                return await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateRecalcServerAction(result, type));
+            }
+
+            var down = await Drill(await OpenSalesByRegion(connector), RecalcStarAllPower.ERecalcStarAllPower.RowElementChangedWithInformationsNoStackDrillDown);
+            var up = await Drill(down, RecalcStarAllPower.ERecalcStarAllPower.RowElementChangedWithInformations);
+
+            Assert.Equal(new[] { "Hamburg", "Berlin" }, down.StarDataset.Rows.Select(r => r.Caption));
+            Assert.Equal(new[] { "North", "South" }, up.StarDataset.Rows.Select(r => r.Caption));
+        }
+
+        [Fact(Timeout = 60000)]
         public async Task WrittenValueAndCommentAreInTheNextResult()
         {
             var connector = await LoggedIn();
