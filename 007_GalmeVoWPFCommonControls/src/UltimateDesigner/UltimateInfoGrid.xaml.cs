@@ -1507,7 +1507,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 }
                 else if (d.StarUltimateColRow.ColRowType == ColRowDefinition.EColRowType.ElementCol)
                 {
-                    var subsetText = "EStarSubsetElementSpec." + Enum.GetName(typeof(EStarSubsetElementSpec), d.StarUltimateColRow.StarSubsetType);
+                    var subsetText = "EStarSubsetElementSpec." + CalvoVia.Functions.EnumUtils.FirstName(d.StarUltimateColRow.StarSubsetType);
 
                     var subsetRestrictionText = "EStarSubsetElementRestriction." + CalvoVia.Functions.EnumUtils.FirstName(d.StarUltimateColRow.StarSubsetRestriction);
 

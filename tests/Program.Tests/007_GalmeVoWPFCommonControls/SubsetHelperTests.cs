@@ -63,5 +63,13 @@ namespace Program.Tests.GalmeVoWPFCommonControls
             Assert.Equal("EStarSubsetElementRestriction.None".GetLocalized(), restriction.SubsetElementRestrictionName);
             Assert.NotEmpty(restriction.SubsetElementRestrictionName);
         }
+
+        [Fact]
+        public void NamedSubsetElementAppendedByTheDesignerShowsSelfText()
+        {
+            var spec = new ElementSpec { SubsetElementSpec = EStarSubsetElementSpec.OrdinaryElement };
+            Assert.Equal("EStarSubsetElementSpec.Self".GetLocalized(), spec.SubsetElementSpecName);
+            Assert.NotEmpty(spec.SubsetElementSpecName);
+        }
     }
 }

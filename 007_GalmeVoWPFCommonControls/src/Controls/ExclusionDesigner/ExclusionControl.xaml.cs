@@ -243,7 +243,7 @@ public partial class ExclusionControl : IDisposable
             // The spec and restriction choices come from every value of the enums, so adding an
             // enum member adds it to the editors automatically.
             EStarSubsetElementSpec[] lcSubsetElementSpec =
-                (EStarSubsetElementSpec[])Enum.GetValues(typeof(EStarSubsetElementSpec));
+                Enum.GetValues<EStarSubsetElementSpec>().Distinct().ToArray();
             EStarSubsetElementRestriction[] lcSubsetElementRestriction =
                 Enum.GetValues<EStarSubsetElementRestriction>().Distinct().ToArray();
 

@@ -919,7 +919,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         private void InitColumns()
         {
             // The combo box choices are every value of the two enums, in declaration order.
-            var lcElementSpecs = (EStarSubsetElementSpec[])Enum.GetValues(typeof(EStarSubsetElementSpec));
+            var lcElementSpecs = Enum.GetValues<EStarSubsetElementSpec>().Distinct().ToArray();
             var lcElementRestrictions = Enum.GetValues<EStarSubsetElementRestriction>().Distinct().ToArray();
 
             _dispatcher.Run(() =>
