@@ -431,17 +431,19 @@ namespace AnalysisServer
 
         /// <summary>
         /// The elements a subset element names (by its id, else its caption) as its spec takes them: itself,
-        /// its children, descendants ...; none if the dimension has no such element.
+        /// its children, descendants ..., the dimension's elements at the level Nummer (DimLevel, from the top at 0,
+        /// in the dimension's order); none if the dimension has no such element.
         /// </summary>
         private IEnumerable<string> SubsetNames(DataDimension dimension, StarSubsetElement item)
         {
             var name = ElementName(dimension, item.ElementId ?? item.Element?.ID) ?? ElementName(dimension, item.Element?.Caption);
-            return name == null ? new string[0] : Expand(dimension, name, item.SubsetElementSpec);
+            return name == null ? new string[0] : Expand(dimension, name, item.SubsetElementSpec, item.Nummer);
         }
 
-        private static IEnumerable<string> Expand(DataDimension dimension, string name, EStarSubsetElementSpec spec)
+        private static IEnumerable<string> Expand(DataDimension dimension, string name, EStarSubsetElementSpec spec, int level)
         {
             IEnumerable<string> Descendants(string parent) => dimension.Children(parent).SelectMany(c => new[] { c.Name }.Concat(Descendants(c.Name)));
+            int Level(string element) => dimension.Elements.FirstOrDefault(e => string.Equals(e.Name, element, StringComparison.OrdinalIgnoreCase))?.Parent is string parent ? Level(parent) + 1 : 0;
             switch (spec)
             {
                 case EStarSubsetElementSpec.Children:
@@ -454,6 +456,8 @@ namespace AnalysisServer
                     return new[] { name }.Concat(Descendants(name));
                 case EStarSubsetElementSpec.DimAllMems:
                     return dimension.Elements.Select(e => e.Name);
+                case EStarSubsetElementSpec.DimLevel:
+                    return dimension.Elements.Where(e => Level(e.Name) == level).Select(e => e.Name);
                 default:
                     return new[] { name };
             }

@@ -24,7 +24,7 @@ namespace CalvoVia.MetaInfos
         Include_Element = 16,
         Itself = Self,
         MemberIdOnly = Self,
-        Multiple = 19,
+        Multiple = DimLevel,
         OrdinaryElement = Self,
         RemoveElements = Self,
         Standard = Self,

@@ -87,6 +87,26 @@ namespace Program.Tests.PrinoVia
         }
 
         [Fact(Timeout = 60000)]
+        public async Task RowSubsetOfADimLevelElementShowsTheElementsOfThatLevel()
+        {
+            var connector = await LoggedIn();
+            var result = await OpenSalesByRegion(connector);
+            // As the subset designer hands its rows over (a picked element, its spec and the level entered) and the
+            // table sends them for the row axis (PerformServerActionForOlapSubsetAsync).
+            var subsets = new StarDimSubsets();
+            subsets.Subsets.Add(new StarDimSubset
+            {
+                DimId = result.StarDataset.RowDimIDs[0],
+                SubsetElements = { new StarSubsetElement { ElementId = result.StarDataset.Rows[0].MemIdTupel[0], SubsetElementSpec = EStarSubsetElementSpec.DimLevel, Nummer = 2 } }
+            });
+
+            var changed = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateChangeSubsetsRecalcServerAction(string.Empty, string.Empty, null, null, subsets, result));
+
+            Assert.Equal(new[] { "Hamburg", "Berlin", "Munich", "Stuttgart" }, changed.StarDataset.Rows.Select(r => r.Caption));
+            Assert.Equal(420, Cell(changed, 0, 0));
+        }
+
+        [Fact(Timeout = 60000)]
         public async Task PagesDrillUpOfTheRowsShowsTheLevelOfTheFirstRowsParent()
         {
             var connector = await LoggedIn();

@@ -50,11 +50,13 @@ public partial class ExclusionControl : IDisposable
     public ExclusionControl()
     {
         InitializeComponent();
+        CtlDataGrid.AutoGeneratingColumn += GeneralHelper.ShowEnumsByFirstName;
     }
 
     public ExclusionControl(bool isCol)
     {
         InitializeComponent();
+        CtlDataGrid.AutoGeneratingColumn += GeneralHelper.ShowEnumsByFirstName;
     }
 
     #endregion
