@@ -375,6 +375,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
 
             CtlDataGrid.Columns[1].IsHidden = false;
             CtlDataGrid.Columns[1].MappingName = "Type";
+            CtlDataGrid.Columns[1].DisplayBinding = new System.Windows.Data.Binding("Type") { Converter = (System.Windows.Data.IValueConverter)FindResource("EnumFirstNameConverter") };
             CtlDataGrid.Columns[1].HeaderText = "Type".GetLocalized();
 
             if (_starMainPage.MetaData.Databases.Count > 1)
@@ -428,6 +429,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
 
             CtlDataGrid.Columns[1].HeaderText = "ViewCaption".GetLocalized();
             CtlDataGrid.Columns[1].MappingName = "LastSearchCaption";
+            CtlDataGrid.Columns[1].DisplayBinding = new System.Windows.Data.Binding("LastSearchCaption");
             CtlDataGrid.Columns[1].IsHidden = false;
 
             CtlDataGrid.SelectionChanged -= CtlDataGrid_SelectionChanged;
@@ -498,6 +500,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             CtlDataGrid.Columns[0].ShowToolTip = false;
             CtlDataGrid.Columns[1].IsHidden = false;
             CtlDataGrid.Columns[1].MappingName = "Alias";
+            CtlDataGrid.Columns[1].DisplayBinding = new System.Windows.Data.Binding("Alias");
 
             CtlDataGrid.Columns[1].HeaderText = "Alias".GetLocalized();
             CtlDataGrid.Columns[2].IsHidden = true;
