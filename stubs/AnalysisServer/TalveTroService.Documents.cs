@@ -1,6 +1,7 @@
 // Stands in for the analysis server's TalveTro WCF service: documents and queries. A document of the
 // data file opens as an AllPowerResult whose cells are the sums of the cube's stored leaf values under
-// their row, column and slicer elements (no OLAP engine); drills, slicer and subset changes, written
+// their row, column and slicer elements (no OLAP engine), for each comparison the data source names
+// (ComparisonElements) with its element in place of its dimension's; drills, slicer and subset changes, written
 // values, comments, saved subsets and documents change what the next result shows. Dimension and element
 // ids are those of StandInData (the connector builds an element's id from ElementNumID, its place).
 
@@ -664,7 +665,10 @@ namespace AnalysisServer
             // The designer's items count only while their side is switched on (UseUltimateRows/UseUltimateCols).
             var ultimateRows = opened.DataSource.UseUltimateRows ? UltimatePlaces(opened, opened.DataSource.UltimateRows) : null;
             var ultimateCols = opened.DataSource.UseUltimateCols ? UltimatePlaces(opened, opened.DataSource.UltimateCols) : null;
-            var value = ShowByDataOptions(opened, ultimateRows ?? Plain(rowDimension, rows), ultimateCols ?? Plain(colDimension, cols));
+            var rowPlaces = ultimateRows ?? Plain(rowDimension, rows);
+            var colPlaces = ultimateCols ?? Plain(colDimension, cols);
+            var comparisons = Comparisons(opened, rowPlaces, colPlaces, ShowByDataOptions(opened, rowPlaces, colPlaces));
+            var compared = opened.DataSource.ComparisonElements?.Count > 0;
 
             var dataset = new StarDataset
             {
@@ -676,7 +680,10 @@ namespace AnalysisServer
                 CubeName = opened.Cube.Name,
                 NumberRows = opened.ShownRows.Count,
                 NumberCols = opened.ShownCols.Count,
-                NumberComparisons = 1,
+                NumberComparisons = comparisons.Count,
+                // The table's headers take comparison k's caption from ComparisonItems[Count - 1 - k].
+                ComparisonElements = compared ? comparisons.Select(c => c.Element).ToArray() : null,
+                ComparisonItems = compared ? comparisons.Select(c => c.Element?.Caption).Reverse().ToArray() : null,
                 NumberSlicers = slicers.Count,
                 ScaleFactor = ScaleFactor(opened),
                 LastCalculationTime = DateTime.Now,
@@ -695,9 +702,12 @@ namespace AnalysisServer
                 var dataRow = new StarDataRow(r);
                 for (var c = 0; c < opened.ShownCols.Count; c++)
                 {
-                    if (value(opened.ShownRows[r], opened.ShownCols[c]) is double cell)
+                    for (var k = 0; k < comparisons.Count; k++)
                     {
-                        dataRow.StarDataCols.Add(new StarDataCol { Col = c, Val = cell });
+                        if (comparisons[k].Value(opened.ShownRows[r], opened.ShownCols[c]) is double cell)
+                        {
+                            dataRow.StarDataCols.Add(new StarDataCol { Col = c, Comp = (short)k, Val = cell });
+                        }
                     }
                     if (comments.TryGetValue(CommentKey(opened, r, c), out var text))
                     {
@@ -729,8 +739,34 @@ namespace AnalysisServer
         }
 
         /// <summary>
-        /// A workbook of the result's cells: the column captions in the first row, each row's caption in
-        /// the first column.
+        /// The comparisons of the data source (its ComparisonElements, as the chart's and table's comparison
+        /// sidebars choose them: versions, years): each one's element and the values of its cells, those with its
+        /// element in place of its dimension's (the slicer's), as the data options show them; an element not in the
+        /// data file has no cells. Without comparisons the document's own values (own) as the one.
+        /// </summary>
+        private List<(StarElement Element, Func<AxisPlace, AxisPlace, double?> Value)> Comparisons(OpenDocument opened, List<AxisPlace> rows, List<AxisPlace> cols, Func<AxisPlace, AxisPlace, double?> own)
+        {
+            if (!(opened.DataSource.ComparisonElements?.Count > 0))
+            {
+                return new() { (null, own) };
+            }
+            var factor = ShownFactor(opened);
+            return opened.DataSource.ComparisonElements.Select(item =>
+            {
+                var dimension = DimensionOf(item.DimId);
+                var name = dimension == null ? null : SubsetNames(dimension, item).FirstOrDefault();
+                if (name == null)
+                {
+                    return (item.Element, (Func<AxisPlace, AxisPlace, double?>)((row, col) => null));
+                }
+                var values = ByPeriodOption(opened, rows, cols, PlaceValues(opened, rows, cols, (dimension.Name, name)));
+                return (ToStarElement(dimension, name), (Func<AxisPlace, AxisPlace, double?>)((row, col) => values(row, col) * factor));
+            }).ToList();
+        }
+
+        /// <summary>
+        /// A workbook of the result's cells: the column captions in the first row (a column for each comparison,
+        /// its caption after the column's), each row's caption in the first column.
         /// </summary>
         private ServerData XlsExport(ServerAction action)
         {
@@ -746,16 +782,17 @@ namespace AnalysisServer
             using var book = new XLWorkbook();
             var sheet = book.Worksheets.Add(result.CubeID);
             var dataset = result.StarDataset;
-            for (var c = 0; c < dataset.Cols.Length; c++)
+            var n = dataset.NumberComparisons;
+            for (var c = 0; c < dataset.Cols.Length * n; c++)
             {
-                sheet.Cell(1, c + 2).Value = dataset.Cols[c].Caption;
+                sheet.Cell(1, c + 2).Value = dataset.Cols[c / n].Caption + (n > 1 ? " / " + dataset.ComparisonElements[c % n]?.Caption : "");
             }
             foreach (var row in dataset.DataRows)
             {
                 sheet.Cell(row.RowNumber + 2, 1).Value = dataset.Rows[row.RowNumber].Caption;
                 foreach (var col in row.StarDataCols)
                 {
-                    sheet.Cell(row.RowNumber + 2, col.Col + 2).Value = col.Val;
+                    sheet.Cell(row.RowNumber + 2, col.Col * n + col.Comp + 2).Value = col.Val;
                 }
             }
             using var stream = new MemoryStream();

@@ -20,12 +20,16 @@ namespace AnalysisServer
 
         /// <summary>
         /// The stored value of a cell of the axes' places: a formula's over the other places of its axis,
-        /// else the sum under both places' elements and the slicers; null for a layout item or a formula
-        /// that names an item without a value.
+        /// else the sum under both places' elements and the slicers (a comparison's element in place of its
+        /// dimension's); null for a layout item or a formula that names an item without a value.
         /// </summary>
-        private Func<AxisPlace, AxisPlace, double?> PlaceValues(OpenDocument opened, List<AxisPlace> rows, List<AxisPlace> cols)
+        private Func<AxisPlace, AxisPlace, double?> PlaceValues(OpenDocument opened, List<AxisPlace> rows, List<AxisPlace> cols, (string Dimension, string Element)? compared = null)
         {
             var slicers = opened.Now.Slicers.Where(s => s.Elements.Count > 0).ToDictionary(s => s.Dimension, s => s.Elements[0], StringComparer.OrdinalIgnoreCase);
+            if (compared != null)
+            {
+                slicers[compared.Value.Dimension] = compared.Value.Element;
+            }
             var values = new Dictionary<(AxisPlace, AxisPlace), double?>();
             double? Value(AxisPlace row, AxisPlace col)
             {

@@ -106,5 +106,27 @@ namespace Program.Tests.PrinoVia
             Assert.Equal(new[] { 510.0, 900 }, new[] { Cell(shown, 0, 0), Cell(shown, 0, 1) });
             Assert.Equal(new[] { 790.0, 1260 }, new[] { Cell(shown, 1, 0), Cell(shown, 1, 1) });
         }
+
+        /// <summary>
+        /// Comparisons as the comparison sidebars build them (GetDefaultComparisonElements: the dimension's first three
+        /// elements, spec Default), here of the slicer's Product: comparison k shows the cells of element k.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task ComparisonsShowTheCellsOfTheirElements()
+        {
+            var connector = await LoggedIn("demo");
+            var result = await OpenSalesByRegion(connector);
+            var product = await connector.StarHelper.AssureMetaData(connector.StarHelper.GetStarCube(result).DimByCaption("Product"));
+            result.TempDataSource.ComparisonElements = product.Elements.Take(3).Select(e => new StarSubsetElement
+            {
+                DimId = product.DimId, Element = e, ElementId = e.ID, SubsetElementSpec = EStarSubsetElementSpec.Default
+            }).ToList();
+
+            var compared = await connector.GetAllPowerResultByServerActionAsync(ServerActionHelper.CreateRecalcServerAction(result, RecalcStarAllPower.ERecalcStarAllPower.ON_COMPARISON_CHANGE_1_LIMITED));
+
+            Assert.Equal(3, compared.StarDataset.NumberComparisons);
+            Assert.Equal(new[] { 510.0, 210, 300 }, compared.StarDataset.DataRows[0].StarDataCols.Where(c => c.Col == 0).OrderBy(c => c.Comp).Select(c => c.Val));
+            Assert.Equal(new[] { "All products", "Bikes", "Cars" }, compared.StarDataset.ComparisonElements.Select(e => e.Caption));
+        }
     }
 }
