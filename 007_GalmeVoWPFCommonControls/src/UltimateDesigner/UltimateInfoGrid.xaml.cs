@@ -98,6 +98,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             CtlDataGrid.RowDragDropController.Dropped += RowDragDropController_Dropped;
             CtlDataGrid.RowDragDropController.DragStart += RowDragDropController_DragStart;
             CtlDataGrid.RowDragDropController.Drop += RowDragDropController_Drop;
+            CtlDataGrid.RowDragDropController.DragOver += RowDragDropController_DragOver;
             PreviewKeyUp += UltimateInfoGrid_PreviewKeyUp;
         }
 

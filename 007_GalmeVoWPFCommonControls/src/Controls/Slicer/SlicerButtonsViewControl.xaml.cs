@@ -1259,6 +1259,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
             {
                 rtWindowBoundsPopup = new Popup();
                 rtWindowBoundsPopup.Opened += WindowBoundsPopupOpened;
+                rtWindowBoundsPopup.Closed += RtWindowBoundsPopup_Closed;
             }
 
             ElementTreeControl elementTreeFilterbox;
