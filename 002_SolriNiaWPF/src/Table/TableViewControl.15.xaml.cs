@@ -260,6 +260,7 @@ public partial class TableViewControl : ITableViewControl, ITreeNavigator, IDisp
         if(CellGrid_ResizingRowsActive)
         {
             CellGrid_ResizingRowsActive = false;
+            SetSummaryRowsRowHeight();
             if(rtDocumentViewControl != null)
             {
                 rtDocumentViewControl.UnsavedChanges = true;
