@@ -238,7 +238,8 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
                         lvStarDataSource.RowSubsets = new StarDimSubsets();
                         lvStarDataSource.RowSubsets.Subsets.Add(rtStarDimSubsetForDrillDownRow);
                         // This subset instance is also handed to every synced chart below, so they
-                        // share it.
+                        // share it. Behaviours such as zooming are removed before the drill.
+                        rtChart.Behaviors.Clear();
                         await rtQueryHelper.StartRecalc(this, rtAllPowerResult, pmDrillType, rtAllPowerResult.TempDataSource, false, _isRuntimeModeOn);
 
                         // set Changes for Save

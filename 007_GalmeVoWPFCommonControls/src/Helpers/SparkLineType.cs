@@ -30,6 +30,10 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                     timestringHelp = "Fläche".GetLocalized();
                     break;
 
+                case ESparkLineType.Bar:
+                    timestringHelp = "Bar".GetLocalized();
+                    break;
+
                 case ESparkLineType.Column:
                     timestringHelp = "Balken".GetLocalized();
                     break;
