@@ -151,7 +151,7 @@ namespace BelveRio.ViewModels
         }
 
         /// <summary>
-        /// Notifies only Bold, Italic and Underline; bindings to FontSize, FontName and the colours
+        /// Notifies itself, Bold, Italic and Underline; bindings to FontSize, FontName and the colours
         /// do not refresh when the template changes.
         /// </summary>
         public PresAppearance SelectedTemplate
@@ -161,6 +161,7 @@ namespace BelveRio.ViewModels
             set
             {
                 selectedTemplate = value;
+                OnPropertyChanged(nameof(SelectedTemplate));
                 OnPropertyChanged(nameof(Bold));
                 OnPropertyChanged(nameof(Italic));
                 OnPropertyChanged(nameof(Underline));
@@ -321,6 +322,7 @@ namespace BelveRio.ViewModels
             set
             {
                 selectedObject = value;
+                OnPropertyChanged(nameof(SelectedObject));
                 OnPropertyChanged(nameof(BoldValue));
                 OnPropertyChanged(nameof(ItalicValue));
                 OnPropertyChanged(nameof(UnderlineValue));
