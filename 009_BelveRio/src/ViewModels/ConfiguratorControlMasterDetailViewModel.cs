@@ -151,8 +151,8 @@ namespace BelveRio.ViewModels
         }
 
         /// <summary>
-        /// Notifies itself, Bold, Italic and Underline; bindings to FontSize, FontName and the colours
-        /// do not refresh when the template changes.
+        /// Notifies itself, Bold, Italic and Underline; bindings to this view model's own FontSize,
+        /// FontName and colour properties do not refresh when the template changes.
         /// </summary>
         public PresAppearance SelectedTemplate
         {
