@@ -775,7 +775,7 @@ namespace GalmeVo.WPF.Config
         private string CallImportExportDialog(bool forExportIn)
         {
             string importExportSource = null;
-            var control = new ConnectionListImportExport(forExportIn);
+            var control = new ConnectionListImportExport(forExportIn) { DataContext = ViewModel };
             var isOk = _dialogService.ShowDialogWithResultAsync(new DialogPar()
             {
                 DialogType = DialogType.YesNo,
