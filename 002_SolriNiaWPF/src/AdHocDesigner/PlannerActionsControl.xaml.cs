@@ -301,6 +301,7 @@ namespace SolriNia.WPF.AdHocDesigner
             }
             else
             {
+                rtSelectedAction          = null;
                 tbGroupId.Text            = string.Empty;
                 cmbActionTyp.SelectedIndex = -1;
             }
@@ -590,11 +591,14 @@ namespace SolriNia.WPF.AdHocDesigner
                 CanExecuteOkFunc = pao.CanExecuteOkFunc
             }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
             {
-                // The dialog edited a clone, so rtSelectedActions now points at a fresh copy
-                // rather than the entry in RtActionsList; the reordered list is not written back
-                // into RtActionsList.Items, and buttons and the list combo still see the old
-                // object.
+                // The dialog edited a clone, so the fresh copy replaces the selected entry in
+                // RtActionsList and in the list combo.
                 rtSelectedActions = ProtobufHelper.Clone(pao.GetData());
+                RtActionsList.Items[cmbAllActionList.SelectedIndex] = rtSelectedActions;
+                if (cmbAllActionList.SelectedItem is ComboBoxItem cbi)
+                {
+                    cbi.DataContext = rtSelectedActions;
+                }
                 FillActionList();
             }
         }
@@ -861,9 +865,8 @@ namespace SolriNia.WPF.AdHocDesigner
             rtSelectedActions = RtActionsList.Items[((ComboBox)sender).SelectedIndex];
             if (RtActionsList.Items[((ComboBox)sender).SelectedIndex].Items.Count > 0)
             {
-                // Only replaced when the new list has actions; for an empty list rtSelectedAction
-                // keeps pointing at an action of the previous list, and the type, group and
-                // definition handlers then write to that action.
+                // Only replaced when the new list has actions; FillActionList below then selects
+                // this axis's first action, or clears rtSelectedAction when there is none.
                 rtSelectedAction = RtActionsList.Items[((ComboBox)sender).SelectedIndex].Items[0];
             }
 
@@ -980,6 +983,10 @@ namespace SolriNia.WPF.AdHocDesigner
                     // change.
                     cmbPlannerDefs.SelectedItem = null;
                     cmbPlannerDefs.SelectedItem = rtSelectedAction.CopySplashDefName;
+                }
+                else
+                {
+                    cmbPlannerDefs.SelectedIndex = -1;
                 }
             }
             else
