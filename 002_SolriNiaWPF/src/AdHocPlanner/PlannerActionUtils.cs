@@ -226,7 +226,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                             {
                                 if (Loopmem.Dim == null)
                                 {
-                                    Loopmem.Dim = GetDimFromMasterId(cubeIn, Loopmem.TempSmallDimID);
+                                    Loopmem.Dim = GetDimFromMasterId(cubeIn ?? cube, Loopmem.TempSmallDimID);
                                 }
                                 // Slicers whose Dim could not be resolved from TempSmallDimID
                                 // leave Dim null, and this line throws.
@@ -265,7 +265,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                     {
                         if (Loopel.Dim == null)
                         {
-                            Loopel.Dim = GetDimFromMasterId(cubeIn, Loopel.TempSmallDimID);
+                            Loopel.Dim = GetDimFromMasterId(cubeIn ?? cube, Loopel.TempSmallDimID);
                         }
                         if (Loopel.Dim.Type == EStarDimType.YEAR)
                         {
@@ -279,7 +279,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                     {
                         if (Loopel.Dim == null)
                         {
-                            Loopel.Dim = GetDimFromMasterId(cubeIn, Loopel.TempSmallDimID);
+                            Loopel.Dim = GetDimFromMasterId(cubeIn ?? cube, Loopel.TempSmallDimID);
                         }
                         if (Loopel.Dim.Type == EStarDimType.YEAR)
                         {
@@ -297,7 +297,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                     {
                         if (Loopel.Dim == null)
                         {
-                            Loopel.Dim = GetDimFromMasterId(cubeIn, Loopel.TempSmallDimID);
+                            Loopel.Dim = GetDimFromMasterId(cubeIn ?? cube, Loopel.TempSmallDimID);
                         }
                         if (Loopel.Dim.DimId.EqualsWoView(cube.Dims[i].DimId))
                         {
@@ -309,12 +309,12 @@ namespace SolriNia.WPF.AdHocPlanner;
                     if (!dimexists)
                     {
                         StarElement newel = null;
+                        StarDim loadeddim = null;
                         if (cube.Dims[i].Mems == null)
                         {
                             // The dimension is loaded on demand when its members are not present.
-                            // The abstract check below still reads Mems, so it needs the original
-                            // Mems to be non-null.
-                            StarDim loadeddim = await starHelperIn.AssureMetaData(cube.Dims[i].DimId.MasterId, cube.Dims[i].DimId.ViewId, cube.Dims[i].DimId.DatabaseId);
+                            // The abstract check below then reads the loaded elements.
+                            loadeddim = await starHelperIn.AssureMetaData(cube.Dims[i].DimId.MasterId, cube.Dims[i].DimId.ViewId, cube.Dims[i].DimId.DatabaseId);
                             if (loadeddim.Elements != null && loadeddim.Elements.Count > 0)
                                 newel = loadeddim.Elements[0];
                         }
@@ -325,7 +325,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                         if (newel != null)
                         {
                             if (newel.isAbstract)
-                                newel = cube.Dims[i].Mems[1];
+                                newel = loadeddim != null ? loadeddim.Elements[1] : cube.Dims[i].Mems[1];
                             sourceelements.Add(newel);
                         }
                         newel = null;
@@ -370,7 +370,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                 {
                     if (Loopmem.Dim == null)
                     {
-                        Loopmem.Dim = GetDimFromMasterId(cubeIn, Loopmem.TempSmallDimID);
+                        Loopmem.Dim = GetDimFromMasterId(cubeIn ?? cube, Loopmem.TempSmallDimID);
                     }
                     if (Loopmem.Dim.Type == EStarDimType.YEAR)
                     {
@@ -428,7 +428,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                     {
                         if (Loopmem.Dim == null)
                         {
-                            Loopmem.Dim = GetDimFromMasterId(cubeIn, Loopmem.TempSmallDimID);
+                            Loopmem.Dim = GetDimFromMasterId(cubeIn ?? cube, Loopmem.TempSmallDimID);
                         }
                         if (Loopmem.Dim.Type == EStarDimType.PERIOD)
                         {
@@ -443,7 +443,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                     {
                         if (Loopmem.Dim == null)
                         {
-                            Loopmem.Dim = GetDimFromMasterId(cubeIn, Loopmem.TempSmallDimID);
+                            Loopmem.Dim = GetDimFromMasterId(cubeIn ?? cube, Loopmem.TempSmallDimID);
                         }
                         if (Loopmem.Dim.Type == EStarDimType.PERIOD)
                         {
@@ -458,7 +458,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                     {
                         if (Loopmem.Dim == null)
                         {
-                            Loopmem.Dim = GetDimFromMasterId(cubeIn, Loopmem.TempSmallDimID);
+                            Loopmem.Dim = GetDimFromMasterId(cubeIn ?? cube, Loopmem.TempSmallDimID);
                         }
                         if (Loopmem.Dim.Type == EStarDimType.PERIOD)
                         {
@@ -488,7 +488,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                 StarElement comparereferenceyear = null;
                 if (sourceelements != null)
                 {
-                    List<StarElement> basissourceelements = sourceelements;
+                    List<StarElement> basissourceelements = CloneListOfStarElements(sourceelements);
                     List<StarElement> referencelist = new List<StarElement>();
                     if (PlannerStartInfos.Copydef.SplashReferenceCell != null && PlannerStartInfos.Copydef.Type == ECopySplashType.VomReferenzKopieren)
                     {
@@ -525,9 +525,9 @@ namespace SolriNia.WPF.AdHocPlanner;
                                 int newlistindex = overtakelist[index];
                                 if (newlistindex >= 0)
                                 {
-                                    // basissourceelements is the same list object as
-                                    // sourceelements, not a copy. Each Remove/Add shifts
-                                    // positions, so later index lookups see the changed list.
+                                    // basissourceelements is a copy of sourceelements, so
+                                    // index lookups keep the original positions while
+                                    // sourceelements changes.
                                     sourceelements.Remove(basissourceelements[index]);
                                     sourceelements.Add(otherelements[newlistindex]);
                                     referencelist.Add(basissourceelements[index]);
@@ -818,10 +818,10 @@ namespace SolriNia.WPF.AdHocPlanner;
             catch (Exception ex)
             {
                 starObjIn.ShowMessage(ResourceExtensions.GetLocalized("ErrorCopySplash") + " " + ex);
+                return false;
             }
 
-            // This also returns true after an exception. The error is shown to the user but is not
-            // reported to the caller.
+            // After an exception the error is shown to the user and false is returned.
             return true;
         }
 
