@@ -734,8 +734,8 @@ public partial class PlannerControlTreeNavigator : UserControl {
                 newPlannerDef = new StarPlannerDef {
                     Name = newName,
                     Type = Copy,
-                    CubeId = rtActCube.CubeId.ID,
-                    CubeDb = rtActCube.CubeId.DatabaseCaption
+                    CubeId = rtActCube?.CubeId?.ID,
+                    CubeDb = rtActCube?.CubeId?.DatabaseCaption
                 };
             }
             rtPlannerDefs.Add(newPlannerDef);
