@@ -45,6 +45,8 @@ namespace SolriNia.WPF.AdHocPlanner
         public PlannerDefinitionSpread()
         {
             InitializeComponent();
+            cbKeepAggValues.Unchecked += (s, e) => PlannerDef.KeepFatherValues = false;
+            cbNoYearOffset.Unchecked += (s, e) => PlannerDef.NoReferenceYearOffset = false;
             Localize();
         }
         
@@ -172,7 +174,7 @@ namespace SolriNia.WPF.AdHocPlanner
         {
             ComboBoxItem item = ((ComboBox)sender).SelectedItem as ComboBoxItem;
             // A cleared selection or an item without a dimension leaves SplashDimId unchanged.
-            if (item?.DataContext == null) return;
+            if (item?.DataContext == null || PlannerDef == null) return;
             StarDim dim = item.DataContext as StarDim;
             // The dimension's master id is stored, and that is the id InitAsync uses to reselect
             // the entry.
