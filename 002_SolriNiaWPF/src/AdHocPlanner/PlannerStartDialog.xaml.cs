@@ -138,7 +138,11 @@ namespace SolriNia.WPF.AdHocPlanner
         private void nupdZuwachs_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double?> e)
         {
             // Growth is a percentage of oldabsval, so 10 on a base of 200 gives 10 * 200 / 100 +
-            // 200 = 220. With oldabsval at 0 the result is always 0. Casting a null Value throws.
+            // 200 = 220. With oldabsval at 0 the result is always 0. A null Value changes nothing.
+            if (nupdZuwachs.Value == null)
+            {
+                return;
+            }
             var newvalue = ((double)(nupdZuwachs.Value) * oldabsval) / 100 + oldabsval;
             // Setting the absolute value raises its ValueChanged handler, which writes the
             // percentage back here. The round trip settles because both formulas invert each
