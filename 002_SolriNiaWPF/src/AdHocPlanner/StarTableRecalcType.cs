@@ -41,12 +41,13 @@ namespace SolriNia.WPF.AdHocPlanner
         }
 
         /// <summary>
-        /// True only against a bare EStarTableRecalcType value, not against another
+        /// True against the same instance or a bare EStarTableRecalcType value, not against another
         /// StarTableRecalcType, so list lookups by enum value work while two wrapper instances
         /// never compare equal.
         /// </summary>
         public override bool Equals(object? obj)
         {
+            if (ReferenceEquals(this, obj)) { return true; }
             if (obj is EStarTableRecalcType other)
             {
                 if (TableRecalcType == other) { return true; }
