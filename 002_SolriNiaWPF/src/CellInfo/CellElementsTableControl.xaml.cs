@@ -41,8 +41,8 @@ namespace SolriNia.WPF.CellInfo
         #endregion contruction
 
         /// <summary>
-        /// The column index may be negative, in which case no column elements are listed, but the
-        /// earlier line reads Cols at that index first.
+        /// The column index may be negative, in which case no column elements are listed and no
+        /// column definition is read.
         /// </summary>
         public void Init(
             object pmCellValue,
@@ -51,14 +51,14 @@ namespace SolriNia.WPF.CellInfo
             IStarHelper pmStarHelper)
         {
             TblCubeName.Text = pmAllPowerResult.StarDataset.CubeName;
-            var colDef = pmAllPowerResult.StarDataset.Cols[pmStarDatasetColIndex];
+            var colDef = pmStarDatasetColIndex >= 0 ? pmAllPowerResult.StarDataset.Cols[pmStarDatasetColIndex] : null;
             var rowDef = pmAllPowerResult.StarDataset.Rows[pmStarDatasetRowIndex];
-            var tmpColCaption = colDef.Caption;
+            var tmpColCaption = colDef?.Caption;
             var tmpRowCaption = rowDef.Caption;
 
             if (pmCellValue != null)
             {
-                if (pmCellValue.GetType() == typeof(double))
+                if (pmCellValue.GetType() == typeof(double) && colDef != null)
                 {
                     ECellFormat cellFormat = pmAllPowerResult.StarDataset.Cols[pmStarDatasetColIndex].CellFormat;
                     double cellValue = (double)pmCellValue;
@@ -152,11 +152,9 @@ namespace SolriNia.WPF.CellInfo
                             // An explicit element of the cell takes the place of the element
                             // listed earlier for the same master dimension.
                             fetchTable.Add(new CellInfoRow(el, true));
-                            // Searches only the first slicer count plus two entries, and removes
-                            // at most one match for each element. More than two column or row
-                            // dimensions can push the entry to replace past that range, and fewer
-                            // rows than this bound make the index run past the list.
-                            for (var index = 0; index < pmAllPowerResult.StarDataset.Slicers.Length + 2; index++)
+                            // Searches the entries before the one just added, and removes at most
+                            // one match for each element.
+                            for (var index = 0; index < fetchTable.Count - 1; index++)
                             {
                                 if (fetchTable[index].dimID == elem.DimId.MasterId)
                                 {
