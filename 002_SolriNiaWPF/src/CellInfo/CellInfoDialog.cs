@@ -247,7 +247,7 @@ namespace SolriNia.WPF.CellInfo
 			ColRowDefinition starDatasetRow = this._allPowerResult.StarDataset.Rows[pmStarDatasetRowIndex];
 
 			StarUltimateColRow starUltimateCol = null;
-			if (this._allPowerResult.TempDataSource.UltimateCols.Items.Count > pmStarDatasetColIndex)
+			if (this._allPowerResult.TempDataSource.UltimateCols.Items.Count > pmStarDatasetColIndex + 1)
 			{
 				starUltimateCol = this._allPowerResult.TempDataSource.UltimateCols.Items[pmStarDatasetColIndex + 1];
 				if (starUltimateCol.OtherElements != null && starUltimateCol.OtherElements.CubeId != null)
@@ -478,10 +478,9 @@ namespace SolriNia.WPF.CellInfo
 								var info = new CellInfoRow(starElement, true) { StarDataCell = cell };
 								this.lcCellInfoRows.Add(info);
 								// An element of a single data field takes the place of the earlier
-								// row for the same dimension (compared by MasterId). Only the
-								// first rows are searched, up to Slicers.Length + 2, and only the
-								// first match is removed.
-								for (int k = 0; k < this._allPowerResult.StarDataset.Slicers.Length + 2; k++)
+								// row for the same dimension (compared by MasterId). The rows
+								// before it are searched, and only the first match is removed.
+								for (int k = 0; k < this.lcCellInfoRows.Count - 1; k++)
 								{
 									if (this.lcCellInfoRows[k].dimID == elId.DimId.MasterId)
 									{
@@ -647,6 +646,11 @@ namespace SolriNia.WPF.CellInfo
 
 		private string GetNameFromDim(StarDim lcStarDim, StarSubsetElementExclusion ex)
 		{
+			if (lcStarDim.Elements == null)
+			{
+				return "--";
+			}
+
 			foreach (StarElement starElement in lcStarDim.Elements)
 			{
 				if (starElement.ID == ex.ElementId)
