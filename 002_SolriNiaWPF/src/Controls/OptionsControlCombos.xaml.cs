@@ -361,6 +361,22 @@ namespace SolriNia.WPF.Controls
                         this.cbAppearanceHorizontal.SelectedIndex = 2;
                     }
 
+                    if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceDefault
+                             .TextVAlign == PresAppearance.VAlign.TOP)
+                    {
+                        this.cbAppearanceVertical.SelectedIndex = 0;
+                    }
+                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceDefault
+                                .TextVAlign == PresAppearance.VAlign.CENTER)
+                    {
+                        this.cbAppearanceVertical.SelectedIndex = 1;
+                    }
+                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceDefault
+                                .TextVAlign == PresAppearance.VAlign.BOTTOM)
+                    {
+                        this.cbAppearanceVertical.SelectedIndex = 2;
+                    }
+
                     this.ctlDefaultSlicerAppearance.Init(rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceDefault.FontData);
 
                     // A size of -1 in the stored font is shown as "8" in the size box. The stored
@@ -425,6 +441,22 @@ namespace SolriNia.WPF.Controls
                         this.cbAppearanceHorizontalMulti.SelectedIndex = 2;
                     }
 
+                    if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceMulti.TextVAlign ==
+                        PresAppearance.VAlign.TOP)
+                    {
+                        this.cbAppearanceVerticalMulti.SelectedIndex = 0;
+                    }
+                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceMulti
+                                .TextVAlign == PresAppearance.VAlign.CENTER)
+                    {
+                        this.cbAppearanceVerticalMulti.SelectedIndex = 1;
+                    }
+                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceMulti
+                                .TextVAlign == PresAppearance.VAlign.BOTTOM)
+                    {
+                        this.cbAppearanceVerticalMulti.SelectedIndex = 2;
+                    }
+
                     this.ctlDefaultSlicerAppearanceMulti.Init(rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceMulti.FontData);
 
                     if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceMulti.FontData
@@ -476,6 +508,22 @@ namespace SolriNia.WPF.Controls
                                 .TextHAlign == PresAppearance.HAlign.RIGHT)
                     {
                         this.cbAppearanceHorizontalSync.SelectedIndex = 2;
+                    }
+
+                    if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceSync.TextVAlign ==
+                        PresAppearance.VAlign.TOP)
+                    {
+                        this.cbAppearanceVerticalSync.SelectedIndex = 0;
+                    }
+                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceSync
+                                .TextVAlign == PresAppearance.VAlign.CENTER)
+                    {
+                        this.cbAppearanceVerticalSync.SelectedIndex = 1;
+                    }
+                    else if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceSync
+                                .TextVAlign == PresAppearance.VAlign.BOTTOM)
+                    {
+                        this.cbAppearanceVerticalSync.SelectedIndex = 2;
                     }
 
                     this.ctlDefaultSlicerAppearanceSync.Init(rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceSync.FontData);
