@@ -133,7 +133,8 @@ public sealed partial class OptionsControlTitles : IDisposable
             #region Title1Appearance
 
             // With no appearance given, the default goes into the private Title1AppearanceDefault
-            // field and the Title1Appearance property stays null. The colour button below falls
+            // field and is also stored in the Title1Appearance property, so GetOptionsTitles and
+            // ColorButton_Click have an object to write into. The colour button below falls
             // back to the default through the ?? operator.
             if (Title1Appearance == null)
             {
@@ -148,6 +149,7 @@ public sealed partial class OptionsControlTitles : IDisposable
                                               ForeColor = new SolidColorBrush(Colors.Black).GetArgbColorFromBrush()
                                           };
 
+                Title1Appearance = Title1AppearanceDefault;
                 ctlFontDataMainHeading.Init(Title1AppearanceDefault.FontData);
             }
             else
