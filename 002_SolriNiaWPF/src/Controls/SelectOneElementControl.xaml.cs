@@ -254,6 +254,10 @@ namespace SolriNia.WPF.Controls
 					var dim = await StarHelper.AssureMetaData(dimension.DimId.MasterId, dimension.DimId.ViewId, dimension.DimId.DatabaseId);
 					dimension.Elements = dim.Elements;
 				}
+				else if (dimension.Elements == null)
+				{
+					dimension.Elements = StarHelper.MetaDataFromCache(dimension).Elements;
+				}
 
 				var sdfDimension = new SDFDimension(cube, dimension, StarHelper, currentCell, ShowYearOffsetGrid);
 				sdfDimension.slicerButton.elementTreeCtrl.ViewsComboboxVisibility = ShowViewCombobox ? Visibility.Visible : Visibility.Collapsed;
