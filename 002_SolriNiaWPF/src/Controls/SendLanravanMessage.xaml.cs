@@ -107,6 +107,7 @@ namespace SolriNia.WPF.Controls
                 // raises no change notifications and the grid would otherwise show stale rows.
                 dgUsers.ItemsSource = null;
                 UserItems.Clear();
+                selectedUserCount = 0;
                 Mouse.OverrideCursor = Cursors.Wait;
                 // The button is disabled above and stays disabled until a checkbox or text change
                 // calls SetSendButton again, since the user selection is rebuilt here and the old
@@ -116,6 +117,7 @@ namespace SolriNia.WPF.Controls
                 // SetSendButton keeps the button disabled.
                 if (!rc)
                 {
+                    dgUsers.ItemsSource = UserItems;
                     Mouse.OverrideCursor = null;
                     MessageBox.Show($"{"ConnectionFailureMsgFromServer".GetLocalized()}");
                     return;
