@@ -341,10 +341,10 @@ namespace SolriNia.WPF.DocPanel
             {
                 if (!calledfrompreviewIn)
                 {
-                    // This assumes LanravanObj, AllPowerData and StarDataset are all set. A multi
-                    // object or theme-only object without data would throw here, and the exception
-                    // is not observed by the caller.
-                    if (starObjIn.LanravanObj.AllPowerData.StarDataset.IsRelational)
+                    // An object without a relational dataset, such as a multi object or theme-only
+                    // object without data, gets the text toolbar. Exceptions here are not observed
+                    // by the caller.
+                    if (starObjIn.LanravanObj?.AllPowerData?.StarDataset?.IsRelational == true)
                     {
                         documentPanel.CtlToolBar.InitForRelationalTable();
                     }
