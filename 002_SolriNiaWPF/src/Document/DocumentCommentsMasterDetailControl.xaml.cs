@@ -338,17 +338,17 @@ namespace SolriNia.WPF.Document
                     {
                         CtlRichEditBox.Tag = selectedItem;
                         TbxTitle.Text = selectedComment.Title;
-                        // An empty comment leaves the previous text in the box.
-                        if (!string.IsNullOrEmpty(selectedComment.Comment))
-                        {
-                            CtlRichEditBox.Text = selectedComment.Comment;
-                        }
+                        // An empty comment clears the box.
+                        CtlRichEditBox.Text = selectedComment.Comment ?? string.Empty;
                     }
                 }
             }
             
-            // Forces a selection. Items[0] throws if the tree is empty and nothing is selected.
-            // Select may raise this handler again.
+            // Forces a selection when the tree has items. Select may raise this handler again.
+            if (CtlMaster.Items.Count == 0)
+            {
+                return;
+            }
             int result = GetTreeIndex();
             if(result == -1)
             {
