@@ -1487,13 +1487,16 @@ namespace SolriNia.WPF.Document
                 BtnUndo.IsEnabled = undoStatus;
                 BtnRedo.IsEnabled = redoStatus;
 
-                // Save is recomputed with the same rule as in AdjustCmbResultDisplay, because
-                // EnableToolbarButtons(true) above enabled it unconditionally.
+                // Save, Save As and the table/graphic switch are recomputed with the same rules as
+                // in AdjustCmbResultDisplay, because EnableToolbarButtons(true) above enabled them
+                // unconditionally.
                 IWcfConnector wcfConnector = StaticInstances.Container.Resolve<IWcfConnector>() as WcfConnector;
                 ExtendedUserInfos extUserInfos = wcfConnector.ExtendedUserInfos;
                 bool isAdditionalVisibility = LanravanTheme != null && LanravanTheme.IsPublic && UserInfosAcessHelper.IsAdditionalVisibilityTheme(LanravanTheme.GroupId, wcfConnector.ExtendedUserInfos);
                 BtnSave.IsEnabled = !NavigationTemporaryHelper.WasAnalyseDocumentLaunchedFromRuntime && !isAdditionalVisibility && UserInfosAcessHelper.AllowChangingDocProps(DocumentViewControl.LanravanTheme, extUserInfos.UserInfos)
                                         && LanravanTheme != null;
+                BtnTable.IsEnabled = BtnGraphic.IsEnabled = UserInfosAcessHelper.AllowChangingDocProps(DocumentViewControl.LanravanTheme, extUserInfos.UserInfos);
+                BtnSaveAs.IsEnabled = UserInfosAcessHelper.AllowChangingThemeProps(null, extUserInfos.UserInfos);
             }
         }
 
