@@ -247,11 +247,11 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
                 }
               }
             }
-            else
-            {
-              string lcMessage = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("DocumentNotSaved") + ": " + lcResult;
-              await DialogService.ShowInfoDialogAsync(lcMessage, GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Accept"), "LANRAVAN.starlight+:  " + GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error"), 500, 300);
-            }
+          }
+          else
+          {
+            string lcMessage = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("DocumentNotSaved") + ": " + lcResult;
+            await DialogService.ShowInfoDialogAsync(lcMessage, GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Accept"), "LANRAVAN.starlight+:  " + GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("Error"), 500, 300);
           }
         }
         else
@@ -486,9 +486,9 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
   }
 
   /// <summary>
-  /// Cancels any running load before starting doFunc with a fresh token source. After the call, in
-  /// all cases, the source is replaced again so Token never refers to a disposed source. doAbort is
-  /// not called here.
+  /// Cancels any running load before starting doFunc with a fresh token source. After the call, its
+  /// own source is disposed and, while still current, replaced, so Token never refers to a disposed
+  /// source. doAbort is not called here.
   /// </summary>
   private async Task StartSelectedTask(Func<Task<object>> doFunc, Func<object> doAbort)
   {
@@ -505,6 +505,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
 
     _stopLoop = false;
     _cts = new CancellationTokenSource();
+    CancellationTokenSource lcCts = _cts;
     Task.Factory.StartNew(() =>
     {
       while (true)
@@ -528,8 +529,11 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
     finally
     {
       _stopLoop = true;
-      _cts.Dispose();
-      _cts = new CancellationTokenSource();
+      lcCts.Dispose();
+      if (_cts == lcCts)
+      {
+        _cts = new CancellationTokenSource();
+      }
     }
   }
 
