@@ -438,31 +438,34 @@ namespace SolriNia.WPF.Document
 							lcError = await InitMultiDocAsync(pmLanravanThemeItem.Type, lcAllPowerResultList, Token);
 						}
 					}
-					else if (lcAllPowerResultList.Count > 0 && _currentStarObj != null)
+					else if (lcAllPowerResultList.Count > 0)
 					{
 						AllPowerResult lcAllPowerResult = lcAllPowerResultList[0];
-						// Only the first non-null definition is copied, in the order table, graph,
-						// map, tacho.
-						if (lcAllPowerResult.TableDef != null)
+						if (_currentStarObj != null)
 						{
-							_currentStarObj.LanravanObj.Table.TableDef = ProtobufHelper.Clone(lcAllPowerResult.TableDef);
-						}
-						else if (lcAllPowerResult.GraphDef != null)
-						{
-							_currentStarObj.LanravanObj.Graph.GraphDef = ProtobufHelper.Clone(lcAllPowerResult.GraphDef);
-						}
-						else if (lcAllPowerResult.MapDef != null)
-						{
-							_currentStarObj.LanravanObj.Map.MapDef = ProtobufHelper.Clone(lcAllPowerResult.MapDef);
-						}
-						else if (lcAllPowerResult.TachoDef != null)
-						{
-							_currentStarObj.LanravanObj.Tacho.TachoDef = ProtobufHelper.Clone(lcAllPowerResult.TachoDef);
-						}
+							// Only the first non-null definition is copied, in the order table, graph,
+							// map, tacho.
+							if (lcAllPowerResult.TableDef != null)
+							{
+								_currentStarObj.LanravanObj.Table.TableDef = ProtobufHelper.Clone(lcAllPowerResult.TableDef);
+							}
+							else if (lcAllPowerResult.GraphDef != null)
+							{
+								_currentStarObj.LanravanObj.Graph.GraphDef = ProtobufHelper.Clone(lcAllPowerResult.GraphDef);
+							}
+							else if (lcAllPowerResult.MapDef != null)
+							{
+								_currentStarObj.LanravanObj.Map.MapDef = ProtobufHelper.Clone(lcAllPowerResult.MapDef);
+							}
+							else if (lcAllPowerResult.TachoDef != null)
+							{
+								_currentStarObj.LanravanObj.Tacho.TachoDef = ProtobufHelper.Clone(lcAllPowerResult.TachoDef);
+							}
 
-						if (lcAllPowerResult.TempDataSource != null)
-						{
-							_currentStarObj.LanravanObj.DataSource = ProtobufHelper.Clone(lcAllPowerResult.TempDataSource);
+							if (lcAllPowerResult.TempDataSource != null)
+							{
+								_currentStarObj.LanravanObj.DataSource = ProtobufHelper.Clone(lcAllPowerResult.TempDataSource);
+							}
 						}
 
 						if (this.DocumentName.Equals(pmLanravanThemeItem.Caption))
@@ -498,8 +501,7 @@ namespace SolriNia.WPF.Document
 					else
 					{
 						
-						// An empty list, or a single result with no star object, reports the
-						// connector's last error.
+						// An empty list reports the connector's last error.
 						lcError = WcfConnector.GetLastError();
 					}
 					
