@@ -788,10 +788,10 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                 {
                     // With no current member, the notice appears only when the first timeline
                     // dimension's key-figure view node is not "0"; an AllPower with no timeline
-                    // dimension would throw here.
-                    if (!pmStarElement.AllPower.AllDims.FirstOrDefault((t =>
+                    // dimension shows no notice.
+                    if (pmStarElement.AllPower.AllDims.FirstOrDefault((t =>
                             t.DimType == DimType.Timeline))
-                        .RelatedViewNodeIdKeyFigure.Equals("0"))
+                        ?.RelatedViewNodeIdKeyFigure.Equals("0") == false)
                     {
                         MessageBoxHelper.AtlasInformation("Notify", "ElementsHavePresetting");
                     }
