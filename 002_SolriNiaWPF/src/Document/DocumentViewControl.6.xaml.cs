@@ -72,10 +72,13 @@ namespace SolriNia.WPF.Document
             if (pmStarElement != null)
             {
                 Logger.LogDebug("START ChangeSlicerAsync Element=" + pmStarElement.Caption);
-                // The unsaved flag follows indicateChange, so a caller passing false also clears
-                // an earlier true. Later server calls read this flag to decide whether a session
+                // The unsaved flag is only set here, so a caller passing false leaves an earlier
+                // true in place. Later server calls read this flag to decide whether a session
                 // timeout is shown to the user.
-                UnsavedChanges = indicateChange;
+                if (indicateChange)
+                {
+                    UnsavedChanges = true;
+                }
 
                 // An explicitly passed result view takes priority over looking one up by id.
                 var resultViewControl = resultViewControlIn ?? GetResultView(actualAllPowerId);
@@ -119,9 +122,9 @@ namespace SolriNia.WPF.Document
                     var localActualInstanceId = ActualInstanceId;
 
                     var containerGrid = (this as IDocumentViewControl).ResultContentControl as Grid;
-                    // Only a grid with more than one child is walked. With zero or one child in
+                    // Only a grid with at least one child is walked. With no child in
                     // this path, nothing is recalculated and the selection is not restored.
-                    if (containerGrid != null && containerGrid.Children.Count > 1)
+                    if (containerGrid != null && containerGrid.Children.Count > 0)
                     {
                         foreach (var item in containerGrid.Children)
                         {
@@ -196,13 +199,12 @@ namespace SolriNia.WPF.Document
             {
                 if (pmServeraction != null)
                 {
-                    // When the caller supplies no token, the call uses the current Token. That
-                    // value is read before _cts is replaced, so the new source only affects later
-                    // calls.
+                    // When the caller supplies no token, _cts is replaced first and the call uses
+                    // the new Token, so cancelling the current source reaches this request.
                     if (token == default(CancellationToken))
                     {
-                        token = Token;
                         _cts = new CancellationTokenSource();
+                        token = Token;
                     }
 
                     ret = await WcfConnector.GetAllPowerResultByServerActionAsync(pmServeraction, token, pmAllPowerResultInstanceId);
@@ -252,8 +254,8 @@ namespace SolriNia.WPF.Document
                 {
                     if (token == default(CancellationToken))
                     {
-                        token = Token;
                         _cts = new CancellationTokenSource();
+                        token = Token;
                     }
 
                     ret = await WcfConnector.GetAllPowerResultByServerActionListAsync(pmServeraction, token);
@@ -348,8 +350,8 @@ namespace SolriNia.WPF.Document
                 {
                     if (token == default(CancellationToken))
                     {
-                        token = Token;
                         _cts = new CancellationTokenSource();
+                        token = Token;
                     }
 
                     ret = await WcfConnector.GetDashboardExportByAllPowerResultList(pmAllPowerResultList, token, pmType);
