@@ -51,9 +51,9 @@ namespace SolriNia.WPF.Graphic
                         tooltip = tooltip + "\nComment: " + comment;
                     }
                 }
-                catch (XamlParseException)
+                catch (Exception parseEx) when (parseEx is XamlParseException || parseEx is XmlException)
                 {
-                    tooltip = " " + comment + " ";
+                    tooltip = tooltip + "\nComment: " + comment;
                 }
                 catch (Exception ex)
                 {
@@ -432,10 +432,9 @@ namespace SolriNia.WPF.Graphic
                             int wordCount = strOut.Split(' ').Length;
                             if (wordCount == 1)
                             {
-                                double val = System.Convert.ToDouble(strOut);
-
-                                return (graphicViewControlIn != null) ? val.ToString(graphicViewControlIn.FormatString,
-                                       graphicViewControlIn.NumberFormatInfo) : strOut;
+                                if (double.TryParse(strOut, out double val))
+                                    return (graphicViewControlIn != null) ? val.ToString(graphicViewControlIn.FormatString,
+                                           graphicViewControlIn.NumberFormatInfo) : strOut;
                             }
                         }
                     }
