@@ -291,7 +291,7 @@ namespace SolriNia.WPF.Graphic
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value != null)
+            if (value is LineSegmentExt)
             {
                 var lineSegment = value as LineSegmentExt;
                 // The difference is the segment's end minus its start. For example, 10 then 7
