@@ -222,11 +222,14 @@ public partial class GraphicViewControl : UserControl, IGraphicViewControl
 
                 // This is the largest absolute value in the row, passed on to size the labels. For
                 // values -3, 2 and 1 it gives 3. With no columns it stays double.MinValue, and a
-                // missing Value fails the cast.
+                // missing Value is skipped.
                 double dataLabelValueMaxHorz = double.MinValue;
                 foreach (ColumnDataModel cd in ocColumnDataModel)
                 {
-                    dataLabelValueMaxHorz = Math.Max(dataLabelValueMaxHorz, Math.Abs((double)cd.RowValues[row].Value));
+                    if (cd.RowValues[row] is double cellValue)
+                    {
+                        dataLabelValueMaxHorz = Math.Max(dataLabelValueMaxHorz, Math.Abs(cellValue));
+                    }
                 }
                 // When labels go at top and bottom, they are centred in the segment. Otherwise
                 // they sit outside it.
