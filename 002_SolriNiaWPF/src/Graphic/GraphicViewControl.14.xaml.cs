@@ -142,7 +142,8 @@ namespace SolriNia.WPF.Graphic
                         if (rtGraphDef.ShowNegativeValuesRed &&
                             IsShowNegativeValuesInRedType(rtGraphDef.ChartType))
                         {
-                            DataLabelAppearanceForeColor = rtGraphDef.DataLabelAppearance.ForeColor;
+                            DataLabelAppearanceForeColor =
+                                StyleHelper.GetArgbColorFromBrush(DefaultLabelFontForeground);
                         }
                     }
 
