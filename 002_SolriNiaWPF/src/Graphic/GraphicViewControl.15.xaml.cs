@@ -411,15 +411,13 @@ namespace SolriNia.WPF.Graphic
                 }
 
 
-                (GraphDef is not null ? GraphDef.Liste.GetGraphList() : [])
-                  .ToList()
-                  .ForEach(lvGraph =>
+                foreach (var lvGraph in (GraphDef is not null ? GraphDef.Liste.GetGraphList() : [])
+                  .ToList())
                   {
                       // Runs once per horizontal-axis reference of each graph. The shared lvDoWork
                       // flag is set to true again on every pass, and nothing in this method sets
                       // it to false.
-                      lvGraph.ListeRef.GetHAxisRefList().ToList()
-                          .ForEach(async pmHRef =>
+                      foreach (var pmHRef in lvGraph.ListeRef.GetHAxisRefList().ToList())
                           {
                               lvDoWork = true;
 
@@ -495,8 +493,8 @@ namespace SolriNia.WPF.Graphic
                                       }
                                   }
                               }
-                          });
-                  });
+                          }
+                  }
             }
             catch (Exception ex)
             {
@@ -507,8 +505,8 @@ namespace SolriNia.WPF.Graphic
                 BelveRio.Query.SecExpression.AccessControl.IssueReporter.DispatchInfoMessage("F0701", "GraphicViewControl.OnPreloadAsync", "(No details available!)", new string[] { ex.ToString() });
             }
 
-            // This value is true on every path in the code shown. It is read before the async axis
-            // callbacks have necessarily finished.
+            // This value is true on every path in the code shown. It is read after all axis
+            // references have been processed.
             return lvDoWork;
         }
 #endif
