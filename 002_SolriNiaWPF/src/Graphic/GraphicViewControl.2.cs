@@ -569,9 +569,8 @@ namespace SolriNia.WPF.Graphic
                         pmShowMarker: false,
                         pmMarkerBrush: null,
                         pmSeriesColor: null);
-                // Rotation is applied only when adornments exist for the explicit setting, but the
-                // automatic-rotation flag bypasses that null check.
-                if ((abc.AdornmentsInfo != null && pmGraphDef.RotateDataPointLabels) || rtAutoRotateDataPointLabels)
+                // Rotation, explicit or automatic, is applied only when adornments exist.
+                if (abc.AdornmentsInfo != null && (pmGraphDef.RotateDataPointLabels || rtAutoRotateDataPointLabels))
                 {
                     abc.AdornmentsInfo.LabelRotationAngle = 270;
                 }
