@@ -205,10 +205,16 @@ namespace SolriNia.WPF.Graphic
                     }
                     else
                     {
-                        // Unlike the ABC branch, a failed server delete here is not caught inside
-                        // this method.
+                        // As in the ABC branch, a failed server delete is only logged.
                         DeleteComment(rtRowColumnIndex.RowIndex, rtRowColumnIndex.ColumnIndex);
-                        await rtQueryHelper.WriteCommentAsync(String.Empty, rtRowColumnIndex.ColumnIndex, rtRowColumnIndex.RowIndex, rtAllPowerResult.ActiveAllPowerControlID).ConfigureAwait(true);
+                        try
+                        {
+                            await rtQueryHelper.WriteCommentAsync(String.Empty, rtRowColumnIndex.ColumnIndex, rtRowColumnIndex.RowIndex, rtAllPowerResult.ActiveAllPowerControlID).ConfigureAwait(true);
+                        }
+                        catch (Exception pmEx)
+                        {
+                            Logger.Log(pmEx);
+                        }
                     }
 
 
