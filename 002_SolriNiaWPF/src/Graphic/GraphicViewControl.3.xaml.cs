@@ -82,12 +82,12 @@ namespace SolriNia.WPF.Graphic
             if (lcRtDestElement is TextBlock lcDropOnItem)
             {
               // IndexOf returns -1 when no column caption matches the dropped-on text, and
-              // Cols[-1] then throws; the column dimension is always taken from ColDimIDs[0].
+              // then no element is moved; the column dimension is always taken from ColDimIDs[0].
               int lcIndexOfDestElement = rtAllPowerResult.StarDataset.Cols.IndexOf(x => x.Caption.Equals(lcDropOnItem.Text));
               var lcDimId = rtAllPowerResult.StarDataset.ColDimIDs[0];
               var lcStarDim = rtStarHelper.GetDimFromDimId(lcDimId);
 
-              var lcDestStarElement = await rtStarHelper.GetElementFromCaptionKeyOrAlias(lcStarDim, rtAllPowerResult.StarDataset.Cols[lcIndexOfDestElement].Caption, rtGraphDef.RowKeyNr, rtGraphDef.RowAliasNr);
+              var lcDestStarElement = lcIndexOfDestElement < 0 ? null : await rtStarHelper.GetElementFromCaptionKeyOrAlias(lcStarDim, rtAllPowerResult.StarDataset.Cols[lcIndexOfDestElement].Caption, rtGraphDef.RowKeyNr, rtGraphDef.RowAliasNr);
               if (lcDestStarElement != null)
               {
                 await ProcDrillForSlicerMemberToAxis(lcDestStarElement, lcStarElement, true);
@@ -615,10 +615,10 @@ namespace SolriNia.WPF.Graphic
       //--------------------------> nur die Spalten sollen sich ändern <---------------------------------------------
 
       rtAllPowerResult = lcMoveRowAllPower.NewAllPowerResult;
-      // The recalculated result's first row dimension is overwritten with the clicked column
-      // element's dimension even though this is a column drill; RowDimIDs must have at least one
+      // The recalculated result's first column dimension is set to the clicked column
+      // element's dimension; ColDimIDs must have at least one
       // entry or this throws.
-      rtAllPowerResult.StarDataset.RowDimIDs[0] = lcDestStarDimId;
+      rtAllPowerResult.StarDataset.ColDimIDs[0] = lcDestStarDimId;
 
       GraphicObj.LanravanObj.GraphBaseObj.GraphDef = rtGraphDef;
 
