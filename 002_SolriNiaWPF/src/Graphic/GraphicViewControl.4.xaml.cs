@@ -87,8 +87,7 @@ namespace SolriNia.WPF.Graphic
                         if (myBarRectangle.Tag is StackingBarSegment myRowItem)
                         {
                             // Stacked bar segment. Unlike the column branch, this only checks
-                            // runtime mode, and it sets the row caption only for ABC charts, so a
-                            // non-ABC chart keeps the previous rtRowCaption.
+                            // runtime mode.
                             if (myRowItem.Series is StackingBarSeries myBarDataSeries)
                             {
                                 var myIndex = Convert.ToInt32(myRowItem.XData);
@@ -99,6 +98,10 @@ namespace SolriNia.WPF.Graphic
                                 if (IsAbcChart(rtAllPowerResult))
                                 {
                                     rtRowCaption = rtAllPowerResult.StarDataset.Cols[0].Caption;
+                                }
+                                else
+                                {
+                                    rtRowCaption = myRowItem.Series.Label;
                                 }
 
                                 if (!_isRuntimeModeOn)
