@@ -41,7 +41,7 @@ namespace SolriNia.WPF.Graphic
         /// <summary>
         /// Narrows the row dimension to the member on the clicked row and recalculates this chart,
         /// then any linked charts in a multi-chart document, then records history. Any exception is
-        /// logged and swallowed, so a failure mid-way can leave IsBusy set to true.
+        /// logged and swallowed, and IsBusy is set back to false.
         /// </summary>
         private async Task ProcRowDrill(RowColumnIndex pmRowColumnIndex, CalvoVia.AllPower.RecalcStarAllPower.ERecalcStarAllPower pmDrillType)
         {
@@ -89,10 +89,11 @@ namespace SolriNia.WPF.Graphic
 
                             var lcSlice = this.rtAllPowerResult.StarDataset.Rows[lcRow].MemIdTupel?[0];
 
-                            // This return leaves IsBusy true, because the reset further down is
-                            // skipped.
+                            // The reset further down is skipped by this return, so IsBusy is
+                            // reset here.
                             if (lcSlice == null)
                             {
+                                rtDocumentViewControl.IsBusy = false;
                                 return;
                             }
 
@@ -248,6 +249,10 @@ namespace SolriNia.WPF.Graphic
             catch (Exception e)
             {
                 Logger.Log(e);
+                if (rtDocumentViewControl != null)
+                {
+                    rtDocumentViewControl.IsBusy = false;
+                }
             }
         }
 #endif
