@@ -290,8 +290,8 @@ public partial class GraphicViewControl : IGraphicViewControl
                         {
                             lcLegend.Width = double.NaN;
                             lcLegend.Height = double.NaN;
-                            lcLegend.MaxHeight = double.NaN;
-                            lcLegend.MaxWidth = double.NaN;
+                            lcLegend.MaxHeight = double.PositiveInfinity;
+                            lcLegend.MaxWidth = double.PositiveInfinity;
                         }
                         catch (Exception)
                         {
