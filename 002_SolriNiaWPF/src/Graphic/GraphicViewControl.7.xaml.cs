@@ -21,6 +21,7 @@ namespace SolriNia.WPF.Graphic {
     /// </summary>
     public void DrawPortfolioSampleChart(CalvoVia.Controls.Graph.PresGraphDef pmGraphDef) {
       try {
+        ClearChartSeries();
         ObservableCollection<BubbleDataModel> m_Data = new ObservableCollection<BubbleDataModel>();
         NumericalAxis PrimaryAxis = new NumericalAxis();
         PrimaryAxis.Header = "Absatz";
@@ -336,6 +337,7 @@ namespace SolriNia.WPF.Graphic {
         BubbleDataModel rightBottomBar = new BubbleDataModel(this) { RowCaption = "MaxMax", XValue = Xmax, YValue = Ymax, ZValue = 0 };
         pmOcBubbleDataModel.Insert(0, rightBottomBar);
 
+        ClearChartSeries();
         // One series is created per item, including the two markers. Every series binds the whole
         // collection and differs only in its label.
         for (int i = 0; i < pmOcBubbleDataModel.Count; i++) {
