@@ -149,18 +149,17 @@ namespace SolriNia.WPF.Graphic
                             {
                                 var hasNumValue = false;
                                 double numValue = double.NaN;
-                                // This checks valueIn, not the adornment that was resolved. It
-                                // applies only when the bound value itself is an adornment or a
-                                // numeric string.
-                                var dataLabel = valueIn as ChartAdornment;
+                                // This checks the resolved value. It applies when that value is
+                                // an adornment or a numeric string.
+                                var dataLabel = valueVis as ChartAdornment;
                                 if (dataLabel != null)
                                 {
                                     numValue = dataLabel.YData;
                                     hasNumValue = true;
                                 }
-                                else if (valueIn is string)
+                                else if (valueVis is string)
                                 {
-                                    string strVisible = valueIn as string;
+                                    string strVisible = valueVis as string;
                                     if (!string.IsNullOrEmpty(strVisible))
                                         hasNumValue = double.TryParse(strVisible, out numValue);
                                 }
