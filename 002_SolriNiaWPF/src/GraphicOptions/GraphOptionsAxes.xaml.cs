@@ -87,6 +87,18 @@ public partial class GraphOptionsAxes : ISettingsView<PresGraphDef>, IDisposable
         afterUpdateAction?.Invoke(rtGraphDef);
     }
 
+    private async Task UpdateSecondYAxisAsync()
+    {
+        try
+        {
+            await GetGraphOptionsSecondYAxisAsync();
+        }
+        catch (Exception ex)
+        {
+            Logger.Log(ex);
+        }
+    }
+
     public void UpdateDataTileControl()
     {
     }
@@ -183,10 +195,10 @@ public partial class GraphOptionsAxes : ISettingsView<PresGraphDef>, IDisposable
         // Subtracting 1 stores -1 for Automatic, and index 3 stores 2 decimals.
         GraphDef.NrAxisDecimals = cmbYAxisDecimalPlaces.SelectedIndex - 1;
         GraphDef.YAxisAppearance.FontData = ctlFontDataYAxis.GetFontData();
-        // This is fire-and-forget. Any part that comes after an await runs later on the UI thread,
-        // possibly after UpdateData has passed rtGraphDef to its callback. The second-axis row may
-        // therefore not be set yet when the callback reads it.
-        _ = GetGraphOptionsSecondYAxisAsync();
+        // This is fire-and-forget; a failure is logged. Everything but the second-axis row is
+        // written before the first await, so UpdateData's callback gets it. Only a row whose
+        // element must first be loaded may be set after the callback has read rtGraphDef.
+        _ = UpdateSecondYAxisAsync();
     }
 
     public void Init(GraphicViewControl pmParentViewControl)
@@ -451,9 +463,9 @@ public partial class GraphOptionsAxes : ISettingsView<PresGraphDef>, IDisposable
                     else if (!string.IsNullOrEmpty(GraphDef.SecondaryYaxisRowID))
                     {
                         // A stored ID of the form "prefix.number" is matched by its numeric part
-                        // against ElementNumID. int.Parse throws if that part is not a number.
+                        // against ElementNumID. A part that is not a number matches no row.
                         string[] lcRowIds = GraphDef.SecondaryYaxisRowID.Split('.');
-                        if (lcRowIds.Length == 2 && int.Parse(lcRowIds[1]) == lcColRow.ElementNumID && lcColRow.HintMemId == GraphDef.SecondarYAxisRowHintID)
+                        if (lcRowIds.Length == 2 && int.TryParse(lcRowIds[1], out int lcRowNumId) && lcRowNumId == lcColRow.ElementNumID && lcColRow.HintMemId == GraphDef.SecondarYAxisRowHintID)
                         {
                             index = lcJoinLines.Count - 1;
                         }
@@ -461,12 +473,15 @@ public partial class GraphOptionsAxes : ISettingsView<PresGraphDef>, IDisposable
                 }
             }
 
-            // SelectedIndex is set before ItemsSource is assigned. The selection is applied to a
-            // list that is replaced straight after.
+            // ItemsSource is assigned before SelectedIndex, so the selection is applied to the
+            // new list.
+            cmbSecondYAxisJoinLine.ItemsSource = lcJoinLines;
             cmbSecondYAxisJoinLine.SelectedIndex = index;
         }
-
-        cmbSecondYAxisJoinLine.ItemsSource = lcJoinLines;
+        else
+        {
+            cmbSecondYAxisJoinLine.ItemsSource = lcJoinLines;
+        }
     }
 
     /// <summary>
@@ -497,6 +512,18 @@ public partial class GraphOptionsAxes : ISettingsView<PresGraphDef>, IDisposable
         // Bubble chart. Otherwise the stored values stay as they were.
         if (GraphDef.SecondaryYaxis && !GraphDef.ChartType.IsAnyOf(EChartType.Bubble))
         {
+            GraphDef.SecondYAxisNrDecimals = cmbSecondYAxisDecimalPlaces.SelectedIndex - 1;
+            GraphDef.SecondYAxisAppearance.FontData = ctlFontDataSecondYAxis.GetFontData();
+            GraphDef.SecondYAxisColor = ((SolidColorBrush)btnSecondYAxisFontColor.Foreground).GetArgbColorFromBrush();
+            GraphDef.SecondYAxisScaleFactor = Convert.ToInt32(nupdSecondYAxisScalingFactor.Value);
+            if (cbSecondYAxisUsedFixedValues.IsChecked != null)
+            {
+                GraphDef.SecondYAxisFixedScale = cbSecondYAxisUsedFixedValues.IsChecked.Value;
+            }
+
+            GraphDef.SecondYAxisMin = Convert.ToDouble(nupdSecondYAxisMinimumValue.Value);
+            GraphDef.SecondYAxisMax = Convert.ToDouble(nupdSecondYAxisMaximumValue.Value);
+
             if (cmbSecondYAxisJoinLine.SelectedItem is string lcSelectedJoinLine)
             {
                 ColRowDefinition lcColRow = GetColRowFromString(lcSelectedJoinLine);
@@ -571,18 +598,6 @@ public partial class GraphOptionsAxes : ISettingsView<PresGraphDef>, IDisposable
                     GraphDef.SecondarYAxisRowHintID = lcColRow.HintMemId;
                 }
             }
-
-            GraphDef.SecondYAxisNrDecimals = cmbSecondYAxisDecimalPlaces.SelectedIndex - 1;
-            GraphDef.SecondYAxisAppearance.FontData = ctlFontDataSecondYAxis.GetFontData();
-            GraphDef.SecondYAxisColor = ((SolidColorBrush)btnSecondYAxisFontColor.Foreground).GetArgbColorFromBrush();
-            GraphDef.SecondYAxisScaleFactor = Convert.ToInt32(nupdSecondYAxisScalingFactor.Value);
-            if (cbSecondYAxisUsedFixedValues.IsChecked != null)
-            {
-                GraphDef.SecondYAxisFixedScale = cbSecondYAxisUsedFixedValues.IsChecked.Value;
-            }
-
-            GraphDef.SecondYAxisMin = Convert.ToDouble(nupdSecondYAxisMinimumValue.Value);
-            GraphDef.SecondYAxisMax = Convert.ToDouble(nupdSecondYAxisMaximumValue.Value);
         }
     }
 
