@@ -287,7 +287,7 @@ namespace SolriNia.WPF.GraphicSidebar
                 {
                     // Rows with an empty caption are skipped, so combo box indices can differ from
                     // StarDataset.Rows indices once such rows exist. The selection handler indexes
-                    // Rows directly by the combo box index.
+                    // the captioned rows only by the combo box index.
                     if (!string.IsNullOrEmpty(row.Caption))
                     {
                         cmbReferenceRow.Items.Add(row.Caption);
@@ -462,16 +462,18 @@ namespace SolriNia.WPF.GraphicSidebar
 
         private void cmbReferenceRow_SelectionChanged(object pmSender, System.Windows.Controls.SelectionChangedEventArgs pmE)
         {
-            //Check is smaller than StarDataset.Rows Length to check if item is not RowSum
-            if (cmbReferenceRow.SelectedIndex > 0 && cmbReferenceRow.SelectedIndex < rtAllPowerResult.StarDataset.Rows.Length)
+            // Only captioned rows are in the combo box, in the same order as in FillGraphOptions.
+            ColRowDefinition[] lcCaptionedRows = rtAllPowerResult.StarDataset.Rows.Where(pmRow => !string.IsNullOrEmpty(pmRow.Caption)).ToArray();
+            //Check is smaller than the captioned row count to check if item is not RowSum
+            if (cmbReferenceRow.SelectedIndex > 0 && cmbReferenceRow.SelectedIndex < lcCaptionedRows.Length)
             {
-                List<string> lcGetElemRefNum = rtAllPowerResult.StarDataset.Rows[cmbReferenceRow.SelectedIndex].MemIdTupel;  // Selected references elemRefNums
+                List<string> lcGetElemRefNum = lcCaptionedRows[cmbReferenceRow.SelectedIndex].MemIdTupel;  // Selected references elemRefNums
                 if (lcGetElemRefNum != null)
                 {
                     rtAllPowerResult.TempDataSource.AnalysisOptions.MarkedRowId = lcGetElemRefNum[0];
                 }
             }
-            else if (cmbReferenceRow.SelectedIndex >= rtAllPowerResult.StarDataset.Rows.Length)
+            else if (cmbReferenceRow.SelectedIndex >= lcCaptionedRows.Length)
             {
                 rtAllPowerResult.TempDataSource.AnalysisOptions.MarkedRowId = "0.0";
             }
