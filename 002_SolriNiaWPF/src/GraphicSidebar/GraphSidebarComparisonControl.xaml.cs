@@ -849,7 +849,7 @@ namespace SolriNia.WPF.GraphicSidebar
             // With the DatasetFm option and exactly three elements, the first element is dropped
             // before the dialog.
             if (allPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.DatasetFm)
-                && allPowerResult.TempDataSource.ComparisonElements.Count == 3)
+                && allPowerResult.TempDataSource.ComparisonElements?.Count == 3)
             {
                 //After an enterprise dataset is selected the user is then given the option to choose other dimensions, which causes the incorrect element default  (full year RUN) to be displayed.
                 allPowerResult.TempDataSource.ComparisonElements.RemoveAt(0);
@@ -901,8 +901,7 @@ namespace SolriNia.WPF.GraphicSidebar
             CheckIfClearComparisonElements(EStarDimType.Version);
 
             // When at least two elements already exist, no dialog is shown and they are only
-            // resolved. rtContentChanged then keeps its value from the last dialog or from
-            // CheckIfClearComparisonElements.
+            // resolved. rtContentChanged is then set so the existing elements are applied.
             if (allPowerResult.TempDataSource.ComparisonElements == null || allPowerResult.TempDataSource.ComparisonElements.Count < 2)
             {
                 await ShowComparisonDialog(EStarComparison.Vip);
@@ -918,6 +917,8 @@ namespace SolriNia.WPF.GraphicSidebar
                                                         allPowerResult.StarDataset.DatabaseName);
                     }
                 }
+
+                rtContentChanged = true;
             }
 
             if (rtContentChanged)
