@@ -125,6 +125,7 @@ public partial class GraphSidebarDataControl : IDisposable
         // FillGraphOptions sets SelectedIndex and IsChecked on controls that raise
         // ToolbarControlClicked. The suppress flag keeps that setup from being handled as a user
         // change.
+        rtSuppressSidebarClickEvents = true;
         FillGraphOptions();
         rtSuppressSidebarClickEvents = false;
     }
@@ -309,8 +310,9 @@ public partial class GraphSidebarDataControl : IDisposable
             ctlSwitchZeroRows.Toggled += ToolbarControlClicked;
             ctlSwitchZeroCols.Toggled += ToolbarControlClicked;
 
-            // The flag is set back to true before the parent is notified, so the value from
-            // ChangeTheDecimalsDropdown lasts only until here.
+            // The flag is read and then set back to true before the parent is notified, so the
+            // value from ChangeTheDecimalsDropdown applies to this change only.
+            bool lcAddToHistory = addToHistory;
             addToHistory = true;
 
             // The parent is notified in a fixed order: data options, scaling, decimals, then
@@ -327,7 +329,7 @@ public partial class GraphSidebarDataControl : IDisposable
 
             if (lcDecimalPlacesChanged)
             {
-                await rtParentGraphicViewControl.AnalysisDecimalPlacesChanged(rtAnalysisOptions, addToHistory);
+                await rtParentGraphicViewControl.AnalysisDecimalPlacesChanged(rtAnalysisOptions, lcAddToHistory);
             }
 
             if (lcAttributesChanged)
@@ -650,8 +652,14 @@ public partial class GraphSidebarDataControl : IDisposable
                 // TempDataSource must be cleared before the server call so the request carries no
                 // attribute maps from the old cube. PreserveTempDatasource then copies over what
                 // it keeps from the previous result.
+                var lcPreviousTempDataSource = rtAllPowerResult.TempDataSource;
                 rtAllPowerResult.TempDataSource = null; // Reset to drop already created atrribute maps.
                 AllPowerResult lcAllPowerResult = await ExecuteServerActionAsync(lcCubeSelectServerAction, true);
+                if (lcAllPowerResult == null)
+                {
+                    rtAllPowerResult.TempDataSource = lcPreviousTempDataSource;
+                    return;
+                }
                 // The presentation definitions and temp data source are carried over from the
                 // previous result before subset elements are ensured and the parent is updated.
                 lcAllPowerResult = QueryHelper.PreservePresDefs(rtAllPowerResult, lcAllPowerResult);
