@@ -844,6 +844,9 @@ namespace SolriNia.WPF.GraphicSidebar
 
             if (pmMultiDocStyle == PresMultiDocDef.EMultiDocStyle.ThreeDocuments)
             {
+                spPos3.Height = double.NaN;
+                spHorizontalAlignment3.Height = double.NaN;
+                spVerticalAlignment3.Height = double.NaN;
                 FillPos3Or5Localized(true, pmMultiDocStyle);
             }
             else
