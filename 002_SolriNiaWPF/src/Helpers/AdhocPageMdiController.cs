@@ -112,7 +112,7 @@ namespace SolriNia.WPF.Helpers
                         if (lcContentControl.Content is DocumentViewControl docControl)
 
                         {
-                            if (docControl.UnsavedChangesSendData)
+                            if (docControl.UnsavedChangesSendData && docControl.UnsavedChanges)
                             {
                                 docIsUnsaved = true;
                             }
@@ -209,7 +209,7 @@ namespace SolriNia.WPF.Helpers
                             // without awaiting, so the tab can close before the save finishes.
                             var lcResult = ShowDiscardAllOpenChanges(UnsavedDocuments, "ExitApplication");
 
-                            if (lcResult == DialogResult.OK) // Save
+                            if (lcResult != DialogResult.OK && lcResult != DialogResult.Cancel) // Save
                             {
                                 _ = lcDocumentViewControl.ToolBar.RunBtnSave();
                             }
@@ -1028,19 +1028,19 @@ namespace SolriNia.WPF.Helpers
             return pmUiElement.TransformToVisual(rtAdhocPage).Transform(new Point(0, 0)).X;
         }
         /// <summary>
-        /// Returns "" when no selected TabItem with a ContentControl is found.
+        /// Returns "" when no tab whose Tag is the active document key is found.
         /// </summary>
         private string GetSelectedDocumentContainerName()
         {
             for (int lcIndex = 0; lcIndex < rtDockingManager.DocContainer?.Items?.Count; lcIndex++)
             {
-                if (rtDockingManager.DocContainer.Items[lcIndex] is TabItem lcTabItem)
+                if (rtDockingManager.DocContainer.Items[lcIndex] is ContentControl lcContentControl)
                 {
-                    if (lcTabItem.IsSelected)
+                    if (lcContentControl.Tag is string lcTag)
                     {
-                        if (lcTabItem.Content is ContentControl lcContentControl)
+                        if (lcTag == _activeDocumentName)
                         {
-                            return lcContentControl.Name;
+                            return lcTag;
                         }
                     }
                 }
