@@ -234,8 +234,7 @@ namespace SolriNia.WPF.Helpers
             if (tmpString is not null)
             {
                // The rolling entries may carry a " (n)" suffix from FillAnalysisItemsLocalized.
-               // Such a caption does not equal the bare localized name, so it falls through to
-               // None.
+               // Such a caption is matched by the localized name followed by that suffix.
                if (tmpString.Equals(ResourceExtensions.GetLocalized(nameof(EAnalysisPeriodOptions.None))))
                {
                   pmAnalysisPeriodOption = StarAnalysisOptions.EPLanravanPeriodOption.None;
@@ -248,11 +247,11 @@ namespace SolriNia.WPF.Helpers
                {
                   pmAnalysisPeriodOption = StarAnalysisOptions.EPLanravanPeriodOption.Average;
                }
-               else if (tmpString.Equals(ResourceExtensions.GetLocalized(nameof(EAnalysisPeriodOptions.RollingCumulation))))
+               else if (tmpString.Equals(ResourceExtensions.GetLocalized(nameof(EAnalysisPeriodOptions.RollingCumulation))) || tmpString.StartsWith(ResourceExtensions.GetLocalized(nameof(EAnalysisPeriodOptions.RollingCumulation)) + " (", StringComparison.Ordinal))
                {
                   pmAnalysisPeriodOption = StarAnalysisOptions.EPLanravanPeriodOption.MovingCum;
                }
-               else if (tmpString.Equals(ResourceExtensions.GetLocalized(nameof(EAnalysisPeriodOptions.RollingAverage))))
+               else if (tmpString.Equals(ResourceExtensions.GetLocalized(nameof(EAnalysisPeriodOptions.RollingAverage))) || tmpString.StartsWith(ResourceExtensions.GetLocalized(nameof(EAnalysisPeriodOptions.RollingAverage)) + " (", StringComparison.Ordinal))
                {
                   pmAnalysisPeriodOption = StarAnalysisOptions.EPLanravanPeriodOption.MovingAvg;
                }
