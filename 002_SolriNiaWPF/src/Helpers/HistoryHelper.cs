@@ -199,7 +199,11 @@ namespace SolriNia.WPF.Helpers
             // Only these recalc types build and send a request. Any other type only sets
             // HistoryRecalcType and then returns.
             if (recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.SortChange || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.UnSortChange || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ResetNameAndOrganize ||
-                recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.SetStandardColors || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ReloadDataset || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ReGetFromHistory)
+                recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.SetStandardColors || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ReloadDataset || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ReGetFromHistory ||
+                recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ReloadDatasetAfterTimeDimChart || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ManipulateSetValue || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.LanguageChange ||
+                recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ResetActualGraphDefs || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ResetActualTableDefs || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ResetActualTachoDefs ||
+                recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ResetActualMapDefs || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ResetActualDefs || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.ChangeResourceResult ||
+                recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.TableActualizeFormat || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.TableSortChange || recalcTypeIn == RecalcStarAllPower.ERecalcStarAllPower.TachoActualizeFormat)
             {
                 // The document's own session uid is preferred. The active control of the current
                 // result is used only when that uid is null.
