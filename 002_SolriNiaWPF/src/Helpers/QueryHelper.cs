@@ -570,8 +570,8 @@ namespace SolriNia.WPF.Helpers
                             // the end of the id array keep their own id.
                             if (lcActMultiObjIndex < (lcObjectUidsForMulti?.Length ?? 0))
                             {
-                                lcObjectUidForAllPaerControl = lcObjectUidsForMulti[lcActMultiObjIndex];
-                                if (!lcObjectUidForAllPaerControl.Equals(lcAllPowerResult.ActiveAllPowerControlID))
+                                lcObjectUidForAllPaerControl = lcObjectUidsForMulti[lcActMultiObjIndex] ?? lcAllPowerResult.ActiveAllPowerControlID;
+                                if (!string.Equals(lcObjectUidForAllPaerControl, lcAllPowerResult.ActiveAllPowerControlID))
                                 {
                                     lcAllPowerResult.ActiveAllPowerControlID = lcObjectUidForAllPaerControl;
                                 }
