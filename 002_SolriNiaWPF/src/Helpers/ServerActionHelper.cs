@@ -365,7 +365,7 @@ namespace SolriNia.WPF.Helpers
                 {
                     ActionType = EActionType.ModifyMultiDocNewResource,
                     ObjectUid = pmAllPowerResult.ActiveAllPowerControlID,
-                    ResType = ELanravanThemeItemType.MultiDoc,
+                    ResType = pmLanravanThemeItem.Type == ELanravanThemeItemType.StarAllPower ? ELanravanThemeItemType.StarAllPower : ELanravanThemeItemType.MultiDoc,
                     TargetResTypesMulti = pmMultiDocResourceTypes,
                     BoolParam1 = true,
                     BoolParam2 = pmClosing,
