@@ -272,6 +272,7 @@ namespace SolriNia.WPF.Map
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
+                return false;
             }
             return true;
         }
