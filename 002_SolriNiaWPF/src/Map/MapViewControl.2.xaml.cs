@@ -324,10 +324,9 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl
 
         if (ActualAllPowerResult?.MapDef != null && ActualAllPowerResult.MapDef.MapPoiFormat)
         {
-            if (ActualAllPowerResult.TempDataSource.UltimateCols?.Items.Count > 0)
+            if (ActualAllPowerResult.TempDataSource.UltimateCols?.Items.Count > 1)
             {
-                // Reads item 1, so this assumes at least two UltimateCols items although the guard
-                // above only checks for one.
+                // Reads item 1, so the guard above requires at least two UltimateCols items.
                 if (ActualAllPowerResult.TempDataSource.UltimateCols.Items[1].AllowTrafficLight)
                 {
                     if (colsInfo.IndexKeyFigure >= 0 && ActualAllPowerResult.StarDataset.Cols[colsInfo.IndexKeyFigure].UseTrafficLightDefs && ActualAllPowerResult.StarDataset.Cols[colsInfo.IndexKeyFigure].TrafficLightDefs != null)
@@ -445,6 +444,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl
                                     // loading, since a zip entry stream is not seekable; the
                                     // adapter gets this copy, not the entry stream.
                                     lcKmlStream.CopyTo(lcMs2);
+                                    lcMs2.Position = 0;
                                     KmlFileDataAdapter lcKmzRegionMapDataAdapter = new KmlFileDataAdapter();
                                     // The handler is attached before loading so bounds, tooltips
                                     // and the coordinate polygon are built as the shapes arrive.
@@ -629,8 +629,8 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl
         {
             // The UltimateCols item index is one past the key-figure column, matching the fixed
             // index 1 used in RefreshMap when the key figure is column 0. If IndexKeyFigure is -1
-            // this reads item 0; an index past the end throws rather than yielding null.
-            if (ActualAllPowerResult?.TempDataSource?.UltimateCols?.Items?[colsInfo.IndexKeyFigure + 1]?.AllowTrafficLight ?? false)
+            // the layer is hidden; an index past the end throws rather than yielding null.
+            if (colsInfo.IndexKeyFigure >= 0 && (ActualAllPowerResult?.TempDataSource?.UltimateCols?.Items?[colsInfo.IndexKeyFigure + 1]?.AllowTrafficLight ?? false))
             {
                 if (_poiLayer != null)
                 {

@@ -495,6 +495,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 						// from a buffer that does not depend on the zip entry stream, which is
 						// disposed at the end of this block.
 						stream.CopyTo(memoryStream2);
+						memoryStream2.Position = 0;
 						DevExpress.Xpf.Map.KmlFileDataAdapter kmlFileDataAdapter = new DevExpress.Xpf.Map.KmlFileDataAdapter();
 						((DevExpress.Xpf.Map.MapGeoDataAdapter)kmlFileDataAdapter).ShapesLoaded += OnDataAdapterShapesLoaded;
 						((DevExpress.Xpf.Map.MapGeoDataAdapter)kmlFileDataAdapter).LoadFromStream((Stream)memoryStream2);
