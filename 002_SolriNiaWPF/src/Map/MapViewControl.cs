@@ -174,7 +174,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			Header = "DynamicSubsetColumns".GetLocalized()
 		};
 		MenuItem menuItem4 = menuItem3;
-		menuItem4.Click += MenuItemRowSubset_ClickAsync;
+		menuItem4.Click += MenuItemColSubset_ClickAsync;
 		contextMenu.Items.Add(menuItem4);
 		MenuItem menuItem5 = new MenuItem
 		{
@@ -202,7 +202,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			Icon = GeneralHelper.TextBlockSegoe("\uE769")
 		};
 		MenuItem menuItem11 = menuItem10;
-		menuItem11.Click += MenuItemRowSubset_ClickAsync;
+		menuItem11.Click += MenuItemColSubset_ClickAsync;
 		menuItem5.Items.Add(menuItem11);
 		contextMenu.Items.Add(menuItem5);
 		contextMenu.Items.Add(new Separator());
