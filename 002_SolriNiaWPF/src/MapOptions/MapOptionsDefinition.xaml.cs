@@ -388,8 +388,9 @@ namespace SolriNia.WPF.MapOptions
                             "dummy.png",
                             "Delete32.png");
                     // The row is replaced with a new entry rather than updated in place, so the
-                    // grid refreshes the colour cell. The new entry gets no QueryColor, unlike the
+                    // grid refreshes the colour cell. The new entry gets the new QueryColor, like the
                     // entries built in Init.
+                    lNewEntry.QueryColor = lNewColor;
                     rtOcMapRangeEntries[rtDataGridActRowIndex - 1] = lNewEntry;
                 }
             }
@@ -467,13 +468,13 @@ namespace SolriNia.WPF.MapOptions
             {
                 int lColIndex = ctlDataGrid.SelectedIndex;
 
-                if (lColIndex <= MapDefinitionSettings.MapRanges.Ranges.Count - 1)
+                if (lColIndex > 0 && lColIndex <= MapDefinitionSettings.MapRanges.Ranges.Count - 1)
                 {
                     ctlDataGrid.ItemsSource = null;
 
                     // The selected grid row n is settings range n+1, so swapping n+1 with n moves
-                    // the row up one place. Settings range 0 can take part in this swap when the
-                    // first row is selected.
+                    // the row up one place. Settings range 0 never takes part in this swap, as the
+                    // first row is not moved up.
                     var temp = MapDefinitionSettings.MapRanges.Ranges[lColIndex + 1];
                     MapDefinitionSettings.MapRanges.Ranges[lColIndex + 1] = MapDefinitionSettings.MapRanges.Ranges[lColIndex];
                     MapDefinitionSettings.MapRanges.Ranges[lColIndex] = temp;
@@ -523,11 +524,13 @@ namespace SolriNia.WPF.MapOptions
                                 MapDefinitionSettings.MapRanges.Ranges[i].QueryColor.G,
                                 MapDefinitionSettings.MapRanges.Ranges[i].QueryColor.B);
 
-                            rtOcMapRangeEntries.Add(
+                            MapRangeOrTrafficLightEntry lEntry =
                                 new MapRangeOrTrafficLightEntry(MapDefinitionSettings.MapRanges.Ranges[i].FromValue,
                                     sColor,
                                     "dummy.png",
-                                    "Delete32.png"));
+                                    "Delete32.png");
+                            lEntry.QueryColor = MapDefinitionSettings.MapRanges.Ranges[i].QueryColor;
+                            rtOcMapRangeEntries.Add(lEntry);
                         }
                     }
                 }
@@ -546,7 +549,7 @@ namespace SolriNia.WPF.MapOptions
             {
                 int lColIndex = ctlDataGrid.SelectedIndex;
 
-                if (lColIndex < (MapDefinitionSettings.MapRanges.Ranges.Count - 1))
+                if (lColIndex < (MapDefinitionSettings.MapRanges.Ranges.Count - 2))
                 {
                     ctlDataGrid.ItemsSource = null;
 
@@ -834,7 +837,7 @@ namespace SolriNia.WPF.MapOptions
                 {
                     int numberRanges = (int)nupdNumberRanges.Value;
                     // Never asks for more ranges than the template has colours. GetARGBColors
-                    // divides by numberRanges-1, so a value of 1 would divide by zero.
+                    // divides by numberRanges-1 only when numberRanges is above 1.
                     if (numberRanges > lArgbColors.Count)
                     {
                         numberRanges = lArgbColors.Count;
@@ -843,9 +846,14 @@ namespace SolriNia.WPF.MapOptions
                     double maxRange = Math.Abs((int)nupdLastRange.Value);
                     if (maxRange != 0)
                     {
-                        // Drops values above the limit. If every value exceeds it, values.Min() in
-                        // CalculateBins throws on the empty list.
+                        // Drops values above the limit. If every value exceeds it, no ranges are
+                        // generated.
                         lValues = lValues.Where(v => v <= maxRange).ToList();
+                        if (lValues.Count == 0)
+                        {
+                            ShowMessagePopup("NoMapData".GetLocalized());
+                            return;
+                        }
                     }
 
                     var bins = CalculateBins(lValues, numberRanges, maxRange);
@@ -901,7 +909,7 @@ namespace SolriNia.WPF.MapOptions
             // Spreads the picks evenly across the template. For example, 10 colours and 4 picks
             // give an interval of 3 and indices 0,3,6,9. The Min clamp covers cases where
             // i*interval runs past the end.
-            int interval = allColors.Count / (numberColors - 1);
+            int interval = numberColors > 1 ? allColors.Count / (numberColors - 1) : 0;
 
             for (int i = 0; i < numberColors; i++)
             {
@@ -930,8 +938,8 @@ namespace SolriNia.WPF.MapOptions
 
             // The step is rounded to one significant digit. For example, min 0, max 95 and 5
             // ranges give 23.75, which rounds to 20, so the boundaries are 0,20,40,60 and then the
-            // last one. When max equals min, the log of 0 makes the step NaN.
-            double range = RoundToNiceNumber((max - min) / (numberRanges - 1));
+            // last one. When max equals min, the step is 0.
+            double range = max == min ? 0 : RoundToNiceNumber((max - min) / (numberRanges - 1));
             var binBoundaries = new List<double>();
             double currentBoundary = min;
 
