@@ -331,10 +331,9 @@ namespace SolriNia.WPF.MapOptions
                             {
                                 string folderName = folder.Name;
 
-                                // SanitizeFileName is called with folder.Name unguarded here,
-                                // unlike SplitKmlIntoKmz which substitutes an empty string for
-                                // null.
-                                string folderPath = Path.Combine(outputFolder, SanitizeFileName(folderName));
+                                // As in SplitKmlIntoKmz, an empty string is substituted for a
+                                // null folder.Name before SanitizeFileName is called.
+                                string folderPath = Path.Combine(outputFolder, SanitizeFileName(folderName ?? string.Empty));
                                 if (!onlyAnalyse)
                                 {
                                     Directory.CreateDirectory(folderPath);
@@ -342,7 +341,7 @@ namespace SolriNia.WPF.MapOptions
 
                                 foreach (var placemark in folder.Features.OfType<Placemark>())
                                 {
-                                    string placemarkName = SanitizeFileName(placemark.Name);
+                                    string placemarkName = SanitizeFileName(placemark.Name ?? string.Empty);
                                     string outputKmlPath = Path.Combine(folderPath, placemarkName + ".kml");
 
                                     var clonedDocument = new Document();
@@ -1235,6 +1234,7 @@ namespace SolriNia.WPF.MapOptions
             // The row button's DataContext is the grid row object; its MapRanges is the same
             // instance held in rtMapDef.MapRangesList until it is replaced below.
             MapDrillDownInfos selectedItem = (MapDrillDownInfos)((FrameworkElement)sender).DataContext;
+            int listIndex = rtMapDef.MapRangesList.IndexOf(selectedItem.MapRanges);
 
             LinkedMapDefinitionSettingsProvider settingsProvider =
                 new LinkedMapDefinitionSettingsProvider(rtMapDef, selectedItem.MapRanges);
@@ -1265,16 +1265,15 @@ namespace SolriNia.WPF.MapOptions
                     .MapRanges.StartLongitude = mod.MapDefinitionSettings.MapRanges.StartLongitude;
                 ((MapDrillDownInfos)((FrameworkElement)sender).DataContext)
                     .MapRanges.Zoom = mod.MapDefinitionSettings.MapRanges.Zoom;
-                // The list and the grid rows share indices because FillMapRangesItems builds one
-                // row per list entry in list order, so SelectedIndex addresses the matching
-                // MapRanges here. The grid copy was already replaced above, so both views point at
-                // the edited object.
-                rtMapDef.MapRangesList[mapsDataGrid.SelectedIndex] = mod.MapDefinitionSettings.MapRanges;
-                rtMapDef.MapRangesList[mapsDataGrid.SelectedIndex].StartLongitude =
+                // listIndex was taken from the list entry of the clicked row before the dialog,
+                // so it addresses the matching MapRanges here. The grid copy was already replaced
+                // above, so both views point at the edited object.
+                rtMapDef.MapRangesList[listIndex] = mod.MapDefinitionSettings.MapRanges;
+                rtMapDef.MapRangesList[listIndex].StartLongitude =
                     mod.MapDefinitionSettings.MapRanges.StartLongitude;
-                rtMapDef.MapRangesList[mapsDataGrid.SelectedIndex].StartLattitude =
+                rtMapDef.MapRangesList[listIndex].StartLattitude =
                     mod.MapDefinitionSettings.MapRanges.StartLattitude;
-                rtMapDef.MapRangesList[mapsDataGrid.SelectedIndex].Zoom =
+                rtMapDef.MapRangesList[listIndex].Zoom =
                     mod.MapDefinitionSettings.MapRanges.Zoom;
             }
         }
