@@ -93,20 +93,30 @@ namespace SolriNia.WPF.MapOptions
         private async void BtntbTableID_Click(object sender, RoutedEventArgs e)
         {
             DocumentSelectControl lcSearchControl = new DocumentSelectControl();
-            // The wait cursor is reset only on the normal path. If loading the tables throws, it
-            // stays set.
+            // The wait cursor is reset on every path. If loading the tables throws, the handler
+            // returns without showing the dialog.
             Mouse.OverrideCursor = Cursors.Wait;
-            lcSearchControl.Init();
+            try
+            {
+                lcSearchControl.Init();
 
-            List<LanravanThemeItem> lcList = await _wcfConnector.StarHelper.GetPublicRelationalTables(true)
-                .ConfigureAwait(true);
+                List<LanravanThemeItem> lcList = await _wcfConnector.StarHelper.GetPublicRelationalTables(true)
+                    .ConfigureAwait(true);
 
-            // Ordinal comparison sorts by character code, so "Zeta" comes before "alpha".
-            lcList.Sort((pmThemeItem1, pmThemeItem2) =>
-                string.Compare(pmThemeItem1.Caption, pmThemeItem2.Caption, StringComparison.Ordinal));
+                // Ordinal comparison sorts by character code, so "Zeta" comes before "alpha".
+                lcList.Sort((pmThemeItem1, pmThemeItem2) =>
+                    string.Compare(pmThemeItem1.Caption, pmThemeItem2.Caption, StringComparison.Ordinal));
 
-            lcSearchControl.SetData(ELanravanThemeItemType.All_connectedTables, lcList);
-            Mouse.OverrideCursor = null;
+                lcSearchControl.SetData(ELanravanThemeItemType.All_connectedTables, lcList);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            finally
+            {
+                Mouse.OverrideCursor = null;
+            }
 
             DialogResult lcDialogResult = await _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
@@ -129,14 +139,14 @@ namespace SolriNia.WPF.MapOptions
                 MapDef.TableResourceID = lcLanravanThemeItem.ResourceID;
                 MapDef.TableCaption = tbTableID.Text = lcLanravanThemeItem.Caption;
 
-                AllPowerResult lcAllPowerResult = null;
-                lcAllPowerResult = await _documentViewControl.GetAllPowerAsync(lcLanravanThemeItem)
-                    .ConfigureAwait(true);
-
-                // Any failure while reading the columns of the loaded data, including a null
+                // Any failure while loading the data or reading its columns, including a null
                 // result, resets the panel and unlinks the table.
                 try
                 {
+                    AllPowerResult lcAllPowerResult = null;
+                    lcAllPowerResult = await _documentViewControl.GetAllPowerAsync(lcLanravanThemeItem)
+                        .ConfigureAwait(true);
+
                     MapViewControl.ColsInfo lcColsInfo = new MapViewControl.ColsInfo(
                         lcAllPowerResult.StarDataset, lcAllPowerResult.TempDataSource.UseUltimateCols);
 
@@ -258,9 +268,10 @@ namespace SolriNia.WPF.MapOptions
                 tbSuccess.Visibility = Visibility.Hidden;
                 cmbKennzahlen.ItemsSource = _kennzahlen;
                 cmbKennzahlen.IsEnabled = true;
-                // SelectedIndex 0 with an empty or null list leaves nothing selected, and the
-                // traffic-light button would then fail.
+                // SelectedIndex 0 with an empty or null list leaves nothing selected, so the
+                // traffic-light button is only enabled when key figures exist.
                 cmbKennzahlen.SelectedIndex = 0;
+                BtnTrafficlight.IsEnabled = _kennzahlen?.Count > 0;
                 cmbKennzahlen.Visibility = Visibility.Visible;
                 BtnTrafficlight.Visibility = Visibility.Visible;
                 lbKeyFigues.Visibility = Visibility.Visible;
