@@ -183,9 +183,9 @@ namespace SolriNia.WPF.MapSidebar
                     dataControl = (MapSidebarDataControl)this.rtDataAccordionItem.Content;
                 }
 
-                // The data section receives the helper and parent view passed to this call, which
-                // on a refresh are the arguments, not the stored fields.
-                dataControl?.Init(this.rtAllPowerResult, pmStarHelper, queryHelper, pmParentViewControl, this.ctlMapAccordion);
+                // The data section receives the helper passed to this call and the stored parent
+                // view, so a refresh keeps the parent view of the last full call.
+                dataControl?.Init(this.rtAllPowerResult, pmStarHelper, queryHelper, this.rtParentViewControl, this.ctlMapAccordion);
 
                 MapSidebarVisualisation visualisationControl;
                 if (this.rtVisualisationAccordionItem == null)

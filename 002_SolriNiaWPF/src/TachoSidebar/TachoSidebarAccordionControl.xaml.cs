@@ -161,9 +161,9 @@ namespace SolriNia.WPF.TachoSidebar
                     lvTachoSidebarDataControl = (TachoSidebarDataControl)rtDataAccordionItem.Content;
                 }
 
-                // The Data panel gets pmParentViewControl directly, which is null on a re-run,
-                // while the Analysis and Information panels get the stored rtParentViewControl.
-                lvTachoSidebarDataControl?.Init(rtAllPowerResult, pmStarHelper, queryHelper, pmParentViewControl, ctlTachoAccordion);
+                // The Data panel, like the Analysis and Information panels, gets the stored
+                // rtParentViewControl, so a re-run keeps the parent view of the last full call.
+                lvTachoSidebarDataControl?.Init(rtAllPowerResult, pmStarHelper, queryHelper, rtParentViewControl, ctlTachoAccordion);
 
                 TachoSidebarAnalysisControl lvTachoSidebarAnalysisControl;
                 if (rtAnalysisAccordionItem == null)
