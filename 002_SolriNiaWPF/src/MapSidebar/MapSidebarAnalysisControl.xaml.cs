@@ -129,6 +129,8 @@ namespace SolriNia.WPF.MapSidebar
             lblDeviation.Text = "Deviation".GetLocalized();
             cmbDeviation.SelectionChanged -= SidebarControlClicked;
             GeneralHelper.FillDeviationItemsLocalized(rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions, cmbDeviation);
+            // Entfernt Erfüllungsgrad.
+            cmbDeviation.Items.RemoveAt(3);
             cmbDeviation.SelectionChanged += SidebarControlClicked;
 
             lblResetOptions.Text = "DeactivateAll".GetLocalized();
