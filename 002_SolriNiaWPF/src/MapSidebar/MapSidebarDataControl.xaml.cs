@@ -47,12 +47,11 @@ namespace SolriNia.WPF.MapSidebar
     private SfAccordion    rtCtlAccordion;
 
     /// <summary>
-    /// These fields are static, so they are shared by every instance of this sidebar. The most
-    /// recent Init overwrites them for all instances.
+    /// These fields belong to this instance of the sidebar and are set by its Init.
     /// </summary>
-    private static AllPowerResult rtAllPowerResult;
+    private AllPowerResult rtAllPowerResult;
 
-    private static IStarHelper starHelper;
+    private IStarHelper starHelper;
 
     private StarAnalysisOptions rtAnalysisOptions;
 
@@ -540,10 +539,16 @@ namespace SolriNia.WPF.MapSidebar
         async void Action()
         {
           //is done to avoid NEs when duplicating sidebars
+          var lcOldTempDataSource = rtAllPowerResult.TempDataSource;
           rtAllPowerResult.TempDataSource = null;
-          // ExecuteServerActionAsync returns null when the call throws. That null goes on
-          // unchanged into the preserve and update steps below.
+          // ExecuteServerActionAsync returns null when the call throws. In that case the old data
+          // source is restored and the preserve and update steps below are skipped.
           var allPowerResult = await ExecuteServerActionAsync(lcServerAction, true);
+          if (allPowerResult == null)
+          {
+            rtAllPowerResult.TempDataSource = lcOldTempDataSource;
+            return;
+          }
           // PreservePresDefs and PreserveTempDatasource take the old result as their source. They
           // run after the server call and before the map is updated with the new result.
           allPowerResult = QueryHelper.PreservePresDefs(rtAllPowerResult, allPowerResult);
