@@ -95,9 +95,8 @@ namespace SolriNia.WPF.Models
                                         if (col.Col < pmAllPowerResult.StarDataset.NumberCols)
                                         {
                                             // In this narrowed mode every visible column writes to
-                                            // index 0, so the last visible column read for a row
-                                            // wins.
-                                            values[0, row, (int)col.Comp] = col.Val;
+                                            // its position among the visible columns.
+                                            values[availableColNumbers.IndexOf(col.Col), row, (int)col.Comp] = col.Val;
                                         }
                                     }
                                 }

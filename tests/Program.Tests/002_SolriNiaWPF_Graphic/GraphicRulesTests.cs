@@ -66,6 +66,20 @@ namespace Program.Tests.SolriNiaWPFGraphic
         }
 
         [Fact]
+        public void MapPopupCellArrayKeepsEachVisibleColumnAtItsOwnSlot()
+        {
+            var result = Result(3, 1, 1);
+            result.StarDataset.Cols = new[] { new ColRowDefinition { Hidden = true }, new ColRowDefinition { Hidden = false }, new ColRowDefinition { Hidden = false } };
+            result.StarDataset.DataRows.Add(DataRow(0, (0, 0, 7), (1, 0, 8), (2, 0, 9)));
+
+            var values = LanravanDataPoints.GetCellArrayFromAllPowerData(result, 0, true);
+
+            Assert.Equal(2, values.GetLength(0));
+            Assert.Equal(8, values[0, 0, 0]);
+            Assert.Equal(9, values[1, 0, 0]);
+        }
+
+        [Fact]
         public void TextCellArraySkipsTheCaptionColumnAndReadsNonNumbersAsZero()
         {
             var result = Result(3, 1, 1);
