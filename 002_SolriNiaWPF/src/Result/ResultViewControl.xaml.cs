@@ -931,17 +931,9 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
                         {
                             for (var col = colsPos; col < cols; col++)
                             {
-                                double outDouble = 0;
-                                // Numeric cells are parsed and re-written in the current culture.
-                                // Example: "1.5" parsed under a German culture becomes 15.
-                                if (double.TryParse(grid.Model[row, col].Text.ToString(), out outDouble))
-                                {
-                                    sb.Append($"{outDouble};");
-                                }
-                                else
-                                {
-                                    sb.Append($"{grid.Model[row, col].Text.ToString(CultureInfo.InvariantCulture)};");
-                                }
+                                // Every cell is written with its original text, so leading zeros and
+                                // separators are kept.
+                                sb.Append($"{grid.Model[row, col].Text.ToString(CultureInfo.InvariantCulture)};");
                             }
 
                             sb.AppendLine();
