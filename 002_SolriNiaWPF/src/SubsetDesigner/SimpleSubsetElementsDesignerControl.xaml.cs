@@ -496,8 +496,8 @@ public sealed partial class SimpleSubsetElementsDesignerControl : UserControl, I
                     else
                     {
                         // Any other value is treated as a year caption picked from the year
-                        // column. TreeSpec and TreeSpecIterations are left as they were, so a
-                        // previous Predecessor or Successor setting on the extension carries over.
+                        // column. TreeSpec is set to Default with no iterations, so a previous
+                        // Predecessor or Successor setting on the extension does not carry over.
                         if (subsetEl.Extensions!.Count == 0)
                         {
                             subsetEl.Extensions!.
@@ -506,6 +506,8 @@ public sealed partial class SimpleSubsetElementsDesignerControl : UserControl, I
                                     DimId = rtStarDimYear!.DimId.Clone()
                                 });
                         }
+                        subsetEl.Extensions![0].TreeSpec = EStarTreeSpec.EStarTreeSpec_Default;
+                        subsetEl.Extensions![0].TreeSpecIterations = 0;
                         subsetEl.Extensions![0].Dim = rtStarDimYear;
                         subsetEl.Extensions![0].ElementId = GetIdFromResolvedDisplayedYear(subsetEl.ResolvedDisplayedYear);
                     }
