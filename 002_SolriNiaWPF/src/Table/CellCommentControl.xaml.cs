@@ -91,7 +91,16 @@ public partial class CellCommentControl : UserControl
         if (IsFlowDocument(xamlString))
         {
             // The restrictive XAML reader limits which types the stored markup can create.
-            return XamlReader.Load(XmlReader.Create(new StringReader(xamlString)), useRestrictiveXamlReader: true) as FlowDocument;
+            try
+            {
+                if (XamlReader.Load(XmlReader.Create(new StringReader(xamlString)), useRestrictiveXamlReader: true) is FlowDocument lcFlowDocument)
+                {
+                    return lcFlowDocument;
+                }
+            }
+            catch (Exception lcException) when (lcException is XamlParseException || lcException is XmlException)
+            {
+            }
         }
         Paragraph lcTextBlock = new();
         lcTextBlock.Inlines.Add(new Run(xamlString));
