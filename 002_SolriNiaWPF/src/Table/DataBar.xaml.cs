@@ -44,7 +44,7 @@ public sealed partial class DataBar : UserControl
                 RctPositiv.Width = 0;
 
                 if (Tbvalue.Visibility == System.Windows.Visibility.Visible)
-                    RctNegativ.Width = (rtBarWidth - 40) * value;
+                    RctNegativ.Width = Math.Max(0.0, (rtBarWidth - 40) * value);
                 else
                     RctNegativ.Width = rtBarWidth * value;
             }
@@ -55,7 +55,7 @@ public sealed partial class DataBar : UserControl
                     RctNegativ.Width = 0;
 
                     if (Tbvalue.Visibility == System.Windows.Visibility.Visible)
-                        RctPositiv.Width = (rtBarWidth - 40) * value;
+                        RctPositiv.Width = Math.Max(0.0, (rtBarWidth - 40) * value);
                     else
                         RctPositiv.Width = rtBarWidth * value;
                 }
