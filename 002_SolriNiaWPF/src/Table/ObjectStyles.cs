@@ -32,6 +32,7 @@ namespace SolriNia.WPF.Table
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.ToString());
+                    image = null;
                 }
             }
 
