@@ -92,12 +92,11 @@ namespace SolriNia.WPF.Table
           private void SetValueInAllCells(double lcCellValue, double newVal, SendData allSendData)
           {
               // Unlike the visible-cells variant, this one covers every dataset row, including
-              // parents and rows not shown. It uses the full grid ColumnCount and does not
-              // subtract the header columns, so the column count differs from
-              // SetValueInAllVisibleCells.
+              // parents and rows not shown. Like SetValueInAllVisibleCells, it subtracts the
+              // header columns from the grid ColumnCount.
               for (int i = 0; i < this.rtAllPowerResult.StarDataset.Rows.Length; i = i + 1)
               {
-                  for (var colIndex = 0; colIndex < (this.CellGrid.Model.ColumnCount); colIndex = colIndex + 1)
+                  for (var colIndex = 0; colIndex < (this.CellGrid.Model.ColumnCount - this.rtHeaderColsCount); colIndex = colIndex + 1)
                   {
                       var lcSendValue = new SendValue()
                       {
@@ -150,7 +149,7 @@ namespace SolriNia.WPF.Table
               // Iterates dataset rows rather than grid rows and skips parents by the dataset's own
               // HasChildren. Row is the dataset index, while the visible variant uses
               // ColRowDefinition.Index.
-              for (int rowIndex = 0; rowIndex < this.rtAllPowerResult.StarDataset.Rows.Length - this.rtHeaderRowsCount; rowIndex++)
+              for (int rowIndex = 0; rowIndex < this.rtAllPowerResult.StarDataset.Rows.Length; rowIndex++)
               {
                   if (this.rtAllPowerResult.StarDataset.Rows[rowIndex].HasChildren)
                   {
@@ -769,10 +768,15 @@ namespace SolriNia.WPF.Table
                         if (this.rtAllPowerResult.StarDataset.Cols[pmColIndex].MemIdTupel != null && this.rtAllPowerResult.StarDataset.Cols[pmColIndex].MemIdTupel.Count > 0)
                         {
                             var lcMemoberIdToDrill = this.rtAllPowerResult.StarDataset.Cols[pmColIndex].MemIdTupel[0];
-                            // There is no null check on lcStarElement, unlike the row drill. A
-                            // member id missing from the dimension throws here, and because this
-                            // method has no try/catch the exception reaches the caller.
+                            // A member id missing from the dimension gives a null element; it is
+                            // logged and no drill is performed, as in the row drill.
                             var lcStarElement = lcStarDim.GetElementById(lcMemoberIdToDrill);
+                            if (lcStarElement == null)
+                            {
+                                PrinoVia.Helpers.Logger.Log("ProcColumnDrill StarElement = null");
+                                Logger.LogDebug("END ProcColumnDrill");
+                                return;
+                            }
 
                             var lcStaticSubsetElement = new StarSubsetElement()
                             {
