@@ -224,8 +224,10 @@ namespace SolriNia.WPF.Table
             {
                 // Decides basis versus aggregated look from the first row dimension's element; an
                 // element with no children is a basis row.
-                var starElement = GetStarElement(rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex].MemIdTupel[0],
-                    rtAllPowerResult.StarDataset.RowDimIDs[0].ViewId, rtAllPowerResult.StarDataset.DatabaseName);
+                var starElement = lcOlapArrayRowIndex < rtAllPowerResult.StarDataset.Rows.Length
+                    ? GetStarElement(rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex].MemIdTupel[0],
+                        rtAllPowerResult.StarDataset.RowDimIDs[0].ViewId, rtAllPowerResult.StarDataset.DatabaseName)
+                    : null;
 
                 if (starElement != null)
                 {
