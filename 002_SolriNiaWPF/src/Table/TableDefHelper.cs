@@ -54,7 +54,7 @@ namespace SolriNia.WPF.Table
             }
 
             // Applied to every value before it is compared with thresholds; see ScaleCellValue.
-            scaleFactor = rtTableViewControl.ActualAllPowerResult.StarDataset.ScaleFactor;
+            scaleFactor = rtTableViewControl.ActualAllPowerResult.StarDataset?.ScaleFactor ?? 1d;
         }
 
         public SolidColorBrush BasisBrush { get; private set; }
