@@ -486,11 +486,11 @@ namespace SolriNia.WPF.Table
                                     {
                                         double content_h = Math.Max(CellGrid.RowHeights[highestIndex], rtAllPowerResult.TableDef.ColHeaderHeight);
                                         CellGrid.SetRowHeight(highestIndex, content_h);
-                                        // In this branch the count is raised to the row index,
-                                        // while the explicit-height branch uses index+1.
+                                        // As in the explicit-height branch, the count is raised to
+                                        // index+1.
                                         // SetHeaderRowHeight reads rtLayoutHeadersRowsCount as the
                                         // first row that is not a layout row.
-                                        rtLayoutHeadersRowsCount = Math.Max(rtLayoutHeadersRowsCount, highestIndex);
+                                        rtLayoutHeadersRowsCount = Math.Max(rtLayoutHeadersRowsCount, highestIndex + 1);
                                         Logger.LogDebug($"InitStackedHeaders SetRowHeight rowIndex = {highestIndex} to {content_h}");
                                     }
                                     // Layoutheaders are always within the col header part of the grid!
