@@ -332,8 +332,8 @@ namespace SolriNia.WPF.Table
 
         /// <summary>
         /// Rows whose caption matches BoldRowSubstring under the filter condition get SpaceRows as
-        /// their height. The dataset row is the grid row minus the header rows. This assumes every
-        /// row after the headers has a dataset row.
+        /// their height. The dataset row is the grid row minus the header rows. Rows after the
+        /// dataset rows, such as summary rows, are skipped.
         /// </summary>
         private void SetConditionRowHeight()
         {
@@ -342,7 +342,7 @@ namespace SolriNia.WPF.Table
             {
                 if (pmTableDef.SpaceRows > 0)
                 {
-                    for (int i = rtHeaderRowsCount; i < CellGrid.Model.RowCount; i++)
+                    for (int i = rtHeaderRowsCount; i < CellGrid.Model.RowCount && i - rtHeaderRowsCount < rtAllPowerResult.StarDataset.Rows.Count(); i++)
                     {
                         int starLightRowNr = i - rtHeaderRowsCount;
                         if (ConditionMet(rtAllPowerResult.StarDataset.Rows[starLightRowNr].Caption, pmTableDef.BoldRowSubstring, pmTableDef.BoldRowFilterCondition))
@@ -542,7 +542,7 @@ namespace SolriNia.WPF.Table
             // As a data field, the table gets at most one data column. Otherwise there are dataset
             // columns × comparisons, with the comparison count taken from the third array
             // dimension. For example, 4 columns × 2 comparisons gives 8 data columns.
-            if (rtAllPowerResult.TableDef.ShowTableAsDataField)
+            if (rtAllPowerResult.TableDef?.ShowTableAsDataField == true)
             {
                 if (rtDoubleArray != null)
                 {
