@@ -286,6 +286,7 @@ namespace SolriNia.WPF.Table
                 ShownTopLevel = Int32.MaxValue;
                 ShownMaxLevel = 0;
                 MaxRowHierarchyLevel = 0;
+                rtShownDatasetRowIndexes = Array.Empty<int>();
 
                 // The parent lists work as a stack of the open ancestors of the current row. One
                 // list holds row indexes and the other holds member ids, and both are always
