@@ -114,7 +114,7 @@ namespace SolriNia.WPF.Table
             rtDocumentViewControl.SetCurrentStarObjAnalysisOptions(rtAllPowerResult.TempDataSource.AnalysisOptions);
             await rtQueryHelper.StartRecalc(this, rtAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.DATA_ANALYSIS_CHANGED, rtAllPowerResult.TempDataSource, true);
             IStarObj starObj = rtDocumentViewControl.GetStarObjectForDocument();
-            if (starObj != null)
+            if (doHistory && starObj != null)
             {
                 if (rtAllPowerResult != null)
                     starObj.LanravanObj.DataSource.AnalysisOptions = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource.AnalysisOptions);
@@ -158,7 +158,7 @@ namespace SolriNia.WPF.Table
             // call is written back afterwards to keep the user's choice.
             rtAllPowerResult.TempDataSource.AnalysisOptions.MovingPeriodOptionCount = movingPeriodOptionCount;
             IStarObj starObj = rtDocumentViewControl.GetStarObjectForDocument();
-            if (starObj != null)
+            if (addToHistory && starObj != null)
             {
                 // A cloned copy is saved so the history entry is independent of the options object
                 // still used by the table.
