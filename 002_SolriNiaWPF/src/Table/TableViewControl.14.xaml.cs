@@ -232,8 +232,8 @@ namespace SolriNia.WPF.Table
                 IStarObj lcstarobjForCurrentDocument = rtDocumentViewControl.GetStarObjectForDocument();
                 if (lcstarobjForCurrentDocument != null)
                 {
-                    // The document copy is taken after the clearing and before the new option is
-                    // added, so it holds the options without any comparison flag.
+                    // The document copy is taken after the clearing; branches that add a
+                    // comparison option copy the options again after adding it.
                     lcstarobjForCurrentDocument.LanravanObj.DataSource.AnalysisOptions = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource.AnalysisOptions);
                 }
                 else
@@ -262,6 +262,8 @@ namespace SolriNia.WPF.Table
                 {
                     rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(
                         StarAnalysisOptions.EPLanravanDataOption.DifferencesToFirstDataset);
+                    if (lcstarobjForCurrentDocument != null)
+                        lcstarobjForCurrentDocument.LanravanObj.DataSource.AnalysisOptions = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource.AnalysisOptions);
                     await rtQueryHelper.StartRecalc(this, rtAllPowerResult,
                         RecalcStarAllPower.ERecalcStarAllPower.ComparisonDataOptionsChanged, rtAllPowerResult.TempDataSource, true);
                     if (setHistory)
@@ -279,6 +281,8 @@ namespace SolriNia.WPF.Table
                 {
                     rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(
                         StarAnalysisOptions.EPLanravanDataOption.DifferencesToLastDataset);
+                    if (lcstarobjForCurrentDocument != null)
+                        lcstarobjForCurrentDocument.LanravanObj.DataSource.AnalysisOptions = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource.AnalysisOptions);
                     await rtQueryHelper.StartRecalc(this, rtAllPowerResult,
                         RecalcStarAllPower.ERecalcStarAllPower.ComparisonDataOptionsChanged, rtAllPowerResult.TempDataSource, true);
                     if (setHistory) {
@@ -302,6 +306,8 @@ namespace SolriNia.WPF.Table
 
                     rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(
                         StarAnalysisOptions.EPLanravanDataOption.ChangesOfDataset);
+                    if (lcstarobjForCurrentDocument != null)
+                        lcstarobjForCurrentDocument.LanravanObj.DataSource.AnalysisOptions = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource.AnalysisOptions);
                     // Here doRecalc is passed through to StartRecalc instead of guarding the call,
                     // so the recalculation request is still issued when doRecalc is false.
                     await rtQueryHelper.StartRecalc(this, rtAllPowerResult,
@@ -321,6 +327,8 @@ namespace SolriNia.WPF.Table
                 {
                     rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(
                         StarAnalysisOptions.EPLanravanDataOption.DifferencesToAllDataSets);
+                    if (lcstarobjForCurrentDocument != null)
+                        lcstarobjForCurrentDocument.LanravanObj.DataSource.AnalysisOptions = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource.AnalysisOptions);
                     // In this branch and the table definition branch, doRecalc false skips the
                     // recalculation entirely, but history is still written when setHistory is
                     // true.
@@ -345,6 +353,8 @@ namespace SolriNia.WPF.Table
                 {
                     rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Add(StarAnalysisOptions.EPLanravanDataOption
                         .ChangesOfTableDefinition);
+                    if (lcstarobjForCurrentDocument != null)
+                        lcstarobjForCurrentDocument.LanravanObj.DataSource.AnalysisOptions = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource.AnalysisOptions);
                     if (pmSavedComparisonElements != null)
                     {
                         rtAllPowerResult.TempDataSource.ComparisonElements = pmSavedComparisonElements;
