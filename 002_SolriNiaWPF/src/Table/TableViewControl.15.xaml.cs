@@ -128,7 +128,7 @@ public partial class TableViewControl : ITableViewControl, ITreeNavigator, IDisp
 
     public async Task<string> Init(DocumentViewControl pmDocumentViewControl, ResultViewControl pmResultViewControl, AllPowerResult pmAllPowerResult, IStarHelper pmStarHelper, QueryHelper pmQueryHelper, ContentControl pmToolBoxContainer)
     {
-        if(pmDocumentViewControl.rtLanravanThemeItem == null)
+        if(pmDocumentViewControl != null && pmDocumentViewControl.rtLanravanThemeItem == null)
         {
             pmDocumentViewControl.rtLanravanThemeItem = UltimatePreviewHelper.LanravanThemeItem;
         }
