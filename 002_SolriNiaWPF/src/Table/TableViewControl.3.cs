@@ -178,9 +178,9 @@ namespace SolriNia.WPF.Table
 
                 }
                 TableShortInfoText = "";
-                if (rtAllPowerResult.TableDef.ServerWarnings.Count > 0)
+                if (rtAllPowerResult.TableDef?.ServerWarnings.Count > 0)
                     TableShortInfoText += rtAllPowerResult.TableDef.ServerWarnings[0];
-                else if (rtAllPowerResult.TableDef.ClientWarnings.Count > 0)
+                else if (rtAllPowerResult.TableDef?.ClientWarnings.Count > 0)
                     TableShortInfoText += rtAllPowerResult.TableDef.ClientWarnings[0];
                 else
                     TableShortInfoText += $"RowCount: {(_model?.RowCount.ToString() ?? "no row")} | ColCount: {(_model?.ColCount.ToString() ?? "no col")}";
@@ -299,13 +299,15 @@ namespace SolriNia.WPF.Table
             Logger.Log("START InitOlap DocumentName:'" + rtAllPowerResult.StarDataset.DocumentName + "'");
             // QueryCellInfo and the CurrentCellPreviewKeyDown handler are removed before being
             // added, which keeps repeated initialisation from attaching them twice.
-            // PreviewKeyDown, KeyDown and MouseMove are added without being removed first.
+            // PreviewKeyDown, KeyDown and MouseMove are removed before being added as well.
             CellGrid.Model.QueryCellInfo -= this.QueryCellInfo;
+            CellGrid.PreviewKeyDown -= this.CellGrid_PreviewKeyDownAsync;
             CellGrid.PreviewKeyDown += this.CellGrid_PreviewKeyDownAsync;
             if (rtAllPowerResult.TableDef != null)
             {
                 if (!rtAllPowerResult.TableDef.HideCol1 && rtAllPowerResult.TableDef.ShowTooltip)
                 {
+                    CellGrid.MouseMove -= this.CellGridOnMouseMove;
                     CellGrid.MouseMove += this.CellGridOnMouseMove;
                 }
                 if (!IsGraphPopup && !IsMapPopup)
@@ -314,6 +316,7 @@ namespace SolriNia.WPF.Table
                 }
             }
 
+            CellGrid.KeyDown -= this.CellGrid_KeyDown;
             CellGrid.KeyDown += this.CellGrid_KeyDown;
 
 
