@@ -670,7 +670,7 @@ namespace SolriNia.WPF.Table
                 }
                 else if (result == DialogResult.Cancel)
                 {
-                    if (_dialogService.ShowDialogWithResultAsync(new DialogPar
+                    if (await _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
                         Content = ("Comment".GetLocalized() + " " + "Delete".GetLocalized()),
                         DialogIcon = DialogIcon.Question,
@@ -678,7 +678,7 @@ namespace SolriNia.WPF.Table
                         CanDownSize = false,
                         CanMaximize = false,
                         CanResize = false
-                    }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
+                    }).ConfigureAwait(true) == DialogResult.Ok)
                     {
                         DeleteComment(rtActStarCellRowIndex, rtActStarCellColIndex);
 
