@@ -118,7 +118,7 @@ namespace SolriNia.WPF.Table
                 {
                     if (action.TableAction == EUltimateInitAction.COPYSPLASHFROMPLANNERDEFINITION)
                     {
-                        string planName = actionListActualCol.Items[0].CopySplashDefName;
+                        string planName = action.CopySplashDefName;
                         if (!String.IsNullOrEmpty(planName))
                         {
                             StarPlannerDefs planDefsEvaluator = lcStarTableObj.LanravanObj.DataSource.UltimateCols.PlannerDefs;
@@ -234,6 +234,7 @@ namespace SolriNia.WPF.Table
             string actionlistname = actionListNameIn;
             if (calledFromInput == true)
             {
+                merkeStarPlannerDef = null;
                 UltimateInitActionList actionListActualCol = FindActionList(colindexStarColsIn);
                 if (actionListActualCol != null && actionListActualCol.Items != null && actionListActualCol.Items.Count > 0)
                 {
@@ -502,7 +503,7 @@ namespace SolriNia.WPF.Table
                     rtDocumentViewControl.IsBusy = true;
                     // Action-list runs always pass true for the server call, whatever the
                     // definition type.
-                    await starTableObj.LanravanObj.WriteOlapDataWithPlannerInfos(this, colindexStarColsIn, rowindexStarRowsIn, val, oldvalue, text,
+                    await starTableObj.LanravanObj.WriteOlapDataWithPlannerInfos(this, colindexStarColsIn, rowindexStarRowsIn, val, scaledoldvalue, text,
                         serPlannerStartInfo, true, () =>
                        {
                            rtDocumentViewControl.IsBusy = false;
