@@ -132,7 +132,7 @@ namespace SolriNia.WPF.Table
                     Logger.LogDebug($"{"InitLocally -> CtlSlicerButtons.Init"}");
                     var tssb=DateTime.Now;
                     // With superslicers the slicer buttons are fixed; otherwise they can be dragged.
-                    if (rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Superslicers))
+                    if (rtAllPowerResult.TempDataSource?.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Superslicers) == true)
                     {
                         ret = await CtlSlicerButtons.Init(rtAllPowerResult, rtStarHelper, rtTableToolBox.QueryToolBar,   
                             false, rtDocumentViewControl, isPreview);
@@ -188,7 +188,15 @@ namespace SolriNia.WPF.Table
                 return;
             }
             errorList4Paste.Clear();
-            rtTextDataExchangeBuffer = Clipboard.GetText();
+            try
+            {
+                rtTextDataExchangeBuffer = Clipboard.GetText();
+            }
+            catch (Exception exception)
+            {
+                await _dialogService.ShowContentDialogWithResultAsync(string.Format(ResourceExtensions.GetLocalized("InputDataNoClipboardAccess"), exception.Message));
+                return;
+            }
             // A single trailing CRLF is removed so it does not become an extra empty row. A buffer
             // that is exactly "\r\n" is kept, because the length check leaves it unchanged.
             if (rtTextDataExchangeBuffer.EndsWith("\r\n"))
