@@ -586,8 +586,8 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
   {
     Logger.LogDebug("START ShowFillOrDeleteDialogAsync");
     // A non-numeric cell value (text or "-") ends the method here, before any dialog opens.
-    // rtCellValue is dereferenced without a null check.
-    if (!double.TryParse(rtCellValue.ToString(), out var result))
+    // A null rtCellValue also ends the method here.
+    if (!double.TryParse(rtCellValue?.ToString(), out var result))
     {
       return;
     }
