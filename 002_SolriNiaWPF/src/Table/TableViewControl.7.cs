@@ -173,7 +173,7 @@ namespace SolriNia.WPF.Table
                 ConfiguredTaskAwaitable<DialogResult> dialogResult = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = tf, 
                     DialogType = DialogType.ContentWithOkCancel, PrimaryButtonText = "Filter", CancelButtonText = "Cancel".GetLocalized(), 
                     CanDownSize = false, CanMaximize = false, CanResize = false, Width = 440, Height = 590, CanExecuteOkFunc = tf.canExecute }).ConfigureAwait(true);
-                if (dialogResult.GetAwaiter().GetResult() == DialogResult.Ok)
+                if ((await dialogResult) == DialogResult.Ok)
                 {
 
                     IsCalledFromSetFilter = true;
@@ -283,6 +283,7 @@ namespace SolriNia.WPF.Table
 
                         rtDocumentViewControl.UnsavedChangesSendData = true;
 
+                        rtOlapWriting = false;
                         return true;
                     }
 
@@ -290,6 +291,7 @@ namespace SolriNia.WPF.Table
                     GetCellInfos(rtActStarCellRowIndex, rtActStarCellColIndex, out var columnDefinition, out var rowDefinition, true);
                     if (columnDefinition == null || rowDefinition == null)
                     {
+                        rtOlapWriting = false;
                         return true;
                     }
 
