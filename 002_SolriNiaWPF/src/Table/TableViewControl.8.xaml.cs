@@ -170,6 +170,7 @@ namespace SolriNia.WPF.Table
                                 // and 1.000001. For example, old 1000 and new 1000.0000001 give a
                                 // ratio of about 0.9999999999, so nothing is sent. A zero or
                                 // negative new value is compared only by the both-zero test.
+                                rtOlapWriting = false;
                                 return true;
                             }
                         }
@@ -198,6 +199,7 @@ namespace SolriNia.WPF.Table
                             // offered later.
                             this.rtDocumentViewControl.UnsavedChangesSendData = true;
 
+                            rtOlapWriting = false;
                             return true;
                         }
 
@@ -647,7 +649,21 @@ namespace SolriNia.WPF.Table
 
             if (!selectedRanges.IsEmpty && Clipboard.ContainsText())
             {
-                this.rtTextDataExchangeBuffer = Clipboard.GetText(TextDataFormat.UnicodeText);
+                try
+                {
+                    this.rtTextDataExchangeBuffer = Clipboard.GetText(TextDataFormat.UnicodeText);
+                }
+                catch (Exception exception)
+                {
+                    await this._dialogService.ShowContentDialogWithResultAsync(string.Format(ResourceExtensions.GetLocalized("InputDataNoClipboardAccess"), exception.Message));
+                    return;
+                }
+                // A single trailing CRLF, as spreadsheets add, is removed so it does not become an
+                // extra empty row.
+                if (this.rtTextDataExchangeBuffer.EndsWith("\r\n"))
+                {
+                    this.rtTextDataExchangeBuffer = this.rtTextDataExchangeBuffer.Substring(0, this.rtTextDataExchangeBuffer.Length - 2);
+                }
                 var cellTexts = this.GetCellTextsFromBuffer(this.rtTextDataExchangeBuffer, out int rowCount, out int colCount);
 
                 int lcCellRowStart = 0;
@@ -751,7 +767,7 @@ namespace SolriNia.WPF.Table
             var newCellValueWritten = true;
             ColRowDefinition rowDef = null;
 
-            if (rtAllPowerResult.StarDataset.Rows.Length >= cellRow)
+            if (cellRow >= rtHeaderRowsCount && rtAllPowerResult.StarDataset.Rows.Length > cellRow - rtHeaderRowsCount)
             {
                 // Grid rows are offset by the header rows to reach the dataset row.
                 var lcGridRowIndex = cellRow - rtHeaderRowsCount;
@@ -775,7 +791,7 @@ namespace SolriNia.WPF.Table
                     lcGridColumnIndex = cellColumn - rtHeaderColsCount;
                 }
 
-                colDef = rtAllPowerResult.StarDataset.Cols[lcGridColumnIndex];
+                colDef = lcGridColumnIndex < rtAllPowerResult.StarDataset.Cols.Length ? rtAllPowerResult.StarDataset.Cols[lcGridColumnIndex] : null;
 
                 if (CellGrid.Model.ColumnCount > cellColumn && colDef != null && rowDef != null)
                 {
