@@ -156,7 +156,7 @@ namespace SolriNia.WPF.Table
                                 {
                                     // A string condition checks the raw cell text, not the
                                     // number-stripped rtCellValue.
-                                    rtAddFlag = CheckConditionStringIsValid(pmFilter.FilterCondition1, pmFilter.FilterCondition1Text, rtModelCellInfo.CellValue as string);
+                                    rtAddFlag = CheckConditionStringIsValid(pmFilter.FilterCondition1, pmFilter.FilterCondition1Text, Convert.ToString(rtModelCellInfo.CellValue));
                                 }
                                 else
                                 {
@@ -175,7 +175,7 @@ namespace SolriNia.WPF.Table
                                 double rtCondition2DoubleValue = 0;
                                 if (IsFilterStringOperation(pmFilter.FilterCondition2))
                                 {
-                                    rtAndFlag = CheckConditionStringIsValid(pmFilter.FilterCondition2, pmFilter.FilterCondition2Text, rtModelCellInfo.CellValue as string);
+                                    rtAndFlag = CheckConditionStringIsValid(pmFilter.FilterCondition2, pmFilter.FilterCondition2Text, Convert.ToString(rtModelCellInfo.CellValue));
                                 }
                                 else
                                 {
@@ -285,7 +285,7 @@ namespace SolriNia.WPF.Table
 
                                     if (IsFilterStringOperation(pmFilter.FilterCondition2))
                                     {
-                                        rtAndFlag = CheckConditionStringIsValid(pmFilter.FilterCondition2, pmFilter.FilterCondition2Text, rtModelCellInfo.CellValue as string);
+                                        rtAndFlag = CheckConditionStringIsValid(pmFilter.FilterCondition2, pmFilter.FilterCondition2Text, Convert.ToString(rtModelCellInfo.CellValue));
                                     }
                                     else if (rtSuccess)
                                     {
