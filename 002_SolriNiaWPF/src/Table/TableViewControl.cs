@@ -155,6 +155,10 @@ namespace SolriNia.WPF.Table
                     pmE.Style.Borders.All = new Pen(Brushes.Transparent, 0);
                     return;
                 }
+                else
+                {
+                    pmE.Style.Borders.All = new Pen(Brushes.Transparent, 0);
+                }
             }
             else
             {
@@ -295,7 +299,7 @@ namespace SolriNia.WPF.Table
                 {
                     if (ConditionMet(caption, pmPresTableDef.RowSubStringBeginsWith))
                     {
-                        var o = pmPresTableDef.OldRowSubstring.Split('|');
+                        var o = pmPresTableDef.OldRowSubstring.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (var s in o)
                         {
                             caption = caption.Replace(s, pmPresTableDef.NewRowSubstring);
@@ -326,7 +330,7 @@ namespace SolriNia.WPF.Table
                 {
                     if (ConditionMet(caption, pmPresTableDef.RowSubStringBeginsWith))
                     {
-                        var o = pmPresTableDef.OldRowSubstring.Split('|');
+                        var o = pmPresTableDef.OldRowSubstring.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (var s in o)
                         {
                             caption = caption.Replace(s, pmPresTableDef.NewRowSubstring);
