@@ -112,6 +112,7 @@ namespace SolriNia.WPF.TableOptions
           rtTableSingleDatafieldsAppearance = new CalvoVia.Appearance.PresAppearance();
           rtTableSingleDatafieldsAppearance.ForeColor = rtDefaultFontColor;
           rtTableSingleDatafieldsAppearance.BackColor = rtDefaultBackColor;
+          rtTableDef.SingleDataFieldsAppearance = rtTableSingleDatafieldsAppearance;
         }
         // Legacy colours are copied into the appearance only when they differ from the defaults
         // and the definition has not been converted yet, so a converted table never has its
