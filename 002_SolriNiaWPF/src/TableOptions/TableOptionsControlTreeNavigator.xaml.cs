@@ -249,12 +249,12 @@ namespace SolriNia.WPF.TableOptions
             ViewModel.Models.Add(new NavigatorItemModel(TreeItemTableColumnsName, TreeItemTableColumnsHeader));
 
             // Find returns null when no cube matches the result's CubeID, and the Type checks
-            // below would then throw.
+            // below then treat it as a non-BI cube.
             var currentCube = rtStarHelper.AllStarCubes.Find(c => c.CubeId.ID == rtAllPowerResult.CubeID);
 
             // Cells and ABC analysis are offered only for non-BI cubes with non-relational data;
             // Input, Combos, Comments, Templates and Others only need non-relational data.
-            if (currentCube.Type != EStarCubeType.Bi && !rtAllPowerResult.StarDataset.IsRelational)
+            if (currentCube?.Type != EStarCubeType.Bi && !rtAllPowerResult.StarDataset.IsRelational)
                 ViewModel.Models.Add(new NavigatorItemModel(TreeItemTableCellsName, TreeItemTableCellsHeader));
 
             ViewModel.Models.Add(new NavigatorItemModel(TreeItemTableStylesName, TreeItemTableStylesHeader));
@@ -262,7 +262,7 @@ namespace SolriNia.WPF.TableOptions
             if (!rtAllPowerResult.StarDataset.IsRelational)
                 ViewModel.Models.Add(new NavigatorItemModel(TreeItemTableInputName, TreeItemTableInputHeader));
 
-            if (currentCube.Type != EStarCubeType.Bi && !rtAllPowerResult.StarDataset.IsRelational)
+            if (currentCube?.Type != EStarCubeType.Bi && !rtAllPowerResult.StarDataset.IsRelational)
                 ViewModel.Models.Add(new NavigatorItemModel(TreeItemTableAbcName, TreeItemTableAbcHeader));
 
             if (!rtAllPowerResult.StarDataset.IsRelational)
