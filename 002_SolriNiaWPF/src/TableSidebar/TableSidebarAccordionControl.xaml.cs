@@ -131,7 +131,7 @@ public sealed partial class TableSidebarAccordionControl : UserControl, IDisposa
 		{
 			lcDataContent = (TableSidebarDataControl)rtDataAccordionItem.Content;
 		}
-		lcDataContent?.Init(rtAllPowerResult, pmStarHelper, pmParentViewControl, ctlTableAccordion, _queryHelper, pmKeepSidebarSelection);
+		lcDataContent?.Init(rtAllPowerResult, pmStarHelper, rtParentViewControl, ctlTableAccordion, _queryHelper, pmKeepSidebarSelection);
 		rtTableSidebarDataControl = lcDataContent;
 
 
