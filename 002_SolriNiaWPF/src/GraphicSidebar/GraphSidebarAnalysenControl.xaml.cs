@@ -515,11 +515,11 @@ namespace SolriNia.WPF.GraphicSidebar
                         cmbAnalysis.SelectionChanged += SidebarControlClicked;
                         lcPeriodOptionsChanged = true;
                         rtAllPowerResult.TempDataSource.AnalysisOptions.PeriodOption = StarAnalysisOptions.EPLanravanPeriodOption.Standard;
-                        // Unhooking the up-down handler only matters if the control is changed
-                        // here. Only the stored count is reset; the control shows the new value
-                        // only after the next fill.
+                        // The up-down handler is unhooked while the stored count and the control
+                        // are both set to 0.
                         NupdMovingPeriodCount.ValueChanged -= NupdMovingPeriodCountOnValueChanged;
                         rtAllPowerResult.TempDataSource.AnalysisOptions.MovingPeriodOptionCount = 0;
+                        NupdMovingPeriodCount.Value = 0;
                         NupdMovingPeriodCount.ValueChanged += NupdMovingPeriodCountOnValueChanged;
                         VisibilityMovingPeriodCount();
                     }

@@ -488,6 +488,7 @@ namespace SolriNia.WPF.TableSidebar
 					// not start its own recalculation; the period change below covers it.
 					NupdMovingPeriodCount.ValueChanged -= NupdMovingPeriodCountOnValueChanged;
 					this.rtAnalysisOptions.MovingPeriodOptionCount = 0;
+					NupdMovingPeriodCount.Value = 0;
 					NupdMovingPeriodCount.ValueChanged += NupdMovingPeriodCountOnValueChanged;
 					VisibilityMovingPeriodCount();
 				}
