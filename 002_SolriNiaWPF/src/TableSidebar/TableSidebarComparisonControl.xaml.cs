@@ -33,12 +33,11 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 	private readonly IDispatcherHelper _dispatcher;
 	private readonly IWcfConnector _wcfConnector;
 	/// <summary>
-	/// Held in a static field, so every instance of this control shares the last result set through
-	/// Init or the AllPowerResult setter.
+	/// Held per instance of this control and set through Init or the AllPowerResult setter.
 	/// </summary>
-	private static AllPowerResult allPowerResult;
-	private static StarCube starCube;
-	private static IStarHelper rtStarHelper;
+	private AllPowerResult allPowerResult;
+	private StarCube starCube;
+	private IStarHelper rtStarHelper;
 	/// <summary>
 	/// Combo indices (extended previous year, scenario, special comparison) whose element selection
 	/// can be configured with the "..." button.
@@ -397,7 +396,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 			this.rtHandlerBusy = true;
 			// Version does not exist in model flag anymore -> remove ComparisonElements[0]: DO NOT REMOVE!
 			if (allPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.VersionDoesNotExistInModel) &&
-			    allPowerResult.TempDataSource.ComparisonElements.Count == 3)
+			    allPowerResult.TempDataSource.ComparisonElements?.Count == 3)
 			{
 				allPowerResult.TempDataSource.ComparisonElements.RemoveAt(0);
 			}
