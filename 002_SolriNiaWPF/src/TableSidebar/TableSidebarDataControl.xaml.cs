@@ -151,24 +151,24 @@ namespace SolriNia.WPF.TableSidebar
         //Wenn vom Toolbar getriggert
         private void CheckOtherOptions()
         {
-            // Runs after a reset to sync the combos to the data source's stored options.
-            if (rtAllPowerResult?.TempDataSource?.AnalysisOptions == null)
+            // Runs after a reset to sync the combos to the reset options in rtAnalysisOptions.
+            if (rtAnalysisOptions == null)
             {
                 cmbScaling.SelectedIndex = 1;
             }
             else
             {
                 cmbScaling.SelectedIndex = GeneralHelper.GetSelectedAnalysisScalingOption(
-                    rtAllPowerResult.TempDataSource.AnalysisOptions.ScaleType);
+                    rtAnalysisOptions.ScaleType);
             }
 
-            if (rtAllPowerResult == null || rtAllPowerResult.TempDataSource == null)
+            if (rtAnalysisOptions == null)
             {
                 cmbDecimalPlaces.SelectedIndex = GeneralHelper.GetSelectedAnalysisDecimalPlaces(null, MaxDecimals);
             }
             else
             {
-                cmbDecimalPlaces.SelectedIndex = GeneralHelper.GetSelectedAnalysisDecimalPlaces(rtAllPowerResult.TempDataSource.AnalysisOptions, MaxDecimals);
+                cmbDecimalPlaces.SelectedIndex = GeneralHelper.GetSelectedAnalysisDecimalPlaces(rtAnalysisOptions, MaxDecimals);
             }
         }
 
@@ -259,20 +259,29 @@ namespace SolriNia.WPF.TableSidebar
                 ctlSwitchZeroRows.Toggled += ToolbarControlClicked;
 
                 ctlSwitchZeroCols.Toggled -= ToolbarControlClicked;
-                ctlSwitchZeroCols.IsChecked = rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.HideEmptyColumns);
+                if (rtAllPowerResult.TempDataSource != null)
+                {
+                    ctlSwitchZeroCols.IsChecked = rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.HideEmptyColumns);
+                }
                 ctlSwitchZeroCols.FontSize = rtLabelFontSize;
                 ctlSwitchZeroCols.LabelWidth = labelwith;
                 ctlSwitchZeroCols.Toggled += ToolbarControlClicked;
 
                 ctlSwitchReverve.Toggled -= ToolbarControlClicked;
-                ctlSwitchReverve.IsChecked = rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.ReverseSign);
+                if (rtAllPowerResult.TempDataSource != null)
+                {
+                    ctlSwitchReverve.IsChecked = rtAllPowerResult.TempDataSource.AnalysisOptions.DataOptions.Contains(StarAnalysisOptions.EPLanravanDataOption.ReverseSign);
+                }
                 ctlSwitchReverve.LabelWidth = labelwith;
                 ctlSwitchReverve.FontSize = rtLabelFontSize;
                 ctlSwitchReverve.Toggled += ToolbarControlClicked;
 
                 // Changing the cube is disabled while the data source uses ultimate columns or
                 // rows.
-                CubeButton.IsEnabled = !rtAllPowerResult.TempDataSource.UseUltimateCols && !rtAllPowerResult.TempDataSource.UseUltimateRows;
+                if (rtAllPowerResult.TempDataSource != null)
+                {
+                    CubeButton.IsEnabled = !rtAllPowerResult.TempDataSource.UseUltimateCols && !rtAllPowerResult.TempDataSource.UseUltimateRows;
+                }
 
                 CalvoVia.MetaInfos.StarCube lcCube = null;
 
@@ -546,6 +555,7 @@ namespace SolriNia.WPF.TableSidebar
 
                 // These calls set control state in code. They rely on the caller having detached
                 // the change handlers first.
+                ctlSwitchActivateInput.IsChecked = rtAllPowerResult.TableDef.AllowEditing;
                 CheckDataOptions();
                 CheckOtherOptions();
             }
@@ -611,7 +621,9 @@ namespace SolriNia.WPF.TableSidebar
 
                 await _dispatcher.RunAsync(async () =>
                    {
-                       // The current temporary data source is cleared before the server call.
+                       // The current temporary data source is cleared before the server call and
+                       // restored when the call fails.
+                       var lcPreviousTempDataSource = rtAllPowerResult.TempDataSource;
                        rtAllPowerResult.TempDataSource = null;
                        var l_NewAllPowerResult = await ExecuteServerActionAsync(l_ServerAction, true);
                        if (l_NewAllPowerResult != null)
@@ -636,13 +648,14 @@ namespace SolriNia.WPF.TableSidebar
                            await starHelper.AssureSubsetElements(l_NewAllPowerResult);
                            Logger.LogDebug($"CubeButton_OnClick ChangeCube after execute (2): database='{l_NewAllPowerResult.StarDataset.DatabaseName}' cube='{l_NewAllPowerResult.StarDataset.CubeName}'/{l_NewAllPowerResult.StarDataset.CubeID}");
                            // The parent updates with the new result first and is only then told
-                           // the cube changed. On a null result, only an error is logged and the
-                           // parent is left untouched.
+                           // the cube changed. On a null result, the data source is restored, an
+                           // error is logged and the parent is left untouched.
                            await rtParentViewControl.Update(l_NewAllPowerResult);
                            rtParentViewControl.CubeChanged(l_NewAllPowerResult);
                        }
                        else
                        {
+                           rtAllPowerResult.TempDataSource = lcPreviousTempDataSource;
                            Logger.LogError("CubeButton_OnClick ChangeCube AllPowerResult = null");
                        }
                    });
