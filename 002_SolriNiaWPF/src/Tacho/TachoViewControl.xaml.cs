@@ -740,7 +740,7 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
                         lcPointer.PointerType = LinearPointerType.BarPointer;
                         // Only the first row and column are shown in needle mode. If there are no
                         // data rows, the pointer value is 0.
-                        lcPointer.Value = ActualAllPowerResult.StarDataset.DataRows?[0].StarDataCols[0].Val ?? 0;
+                        lcPointer.Value = ActualAllPowerResult.StarDataset.DataRows?.Count > 0 ? ActualAllPowerResult.StarDataset.DataRows[0].StarDataCols[0].Val : 0;
                         lcPointer.ToolTip = ($"{ActualAllPowerResult.StarDataset.Rows[0].Caption}\n{lcPointer.Value:N2}");
                         lcPointer.BarPointerStroke = StyleHelper.SolidColorBrushFromArgbColor(rtTachoDef.LinearPointerStroke);
                         // Strokes of 10 or more are drawn 4 thinner so the bar sits inside the
@@ -995,11 +995,11 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
         // A cap size of 1 or more is read as a percentage and divided by 100. Smaller values are
         // used as a factor directly. For example, 50 becomes 0.5.
         CircularPointer lcCircularPointer = new CircularPointer { PointerType = PointerType.NeedlePointer, NeedleLengthFactor = 0.75, NeedlePointerType = NeedlePointerType.Tapered, NeedlePointerStroke = StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.PointerFill), KnobFill = StyleHelper.GetSolidColorBrushFromArgbColor(rtTachoDef.PointerCapFill), KnobRadiusFactor       = rtTachoDef.PointerCapSizeX >= 1 ? rtTachoDef.PointerCapSizeX / 100 : rtTachoDef.PointerCapSizeX, EnableAnimation = true, ToolTip = ActualAllPowerResult.StarDataset.Rows[index].Caption??"" };
-        // Every pointer takes its value from data row 0, whatever its index. Only the tooltip
-        // caption follows the row index.
-        if (ActualAllPowerResult.StarDataset?.DataRows?.Count >0)
+        // Each pointer takes its value from the data row with its index. The tooltip caption
+        // follows the same row index.
+        if (ActualAllPowerResult.StarDataset?.DataRows?.Count > index)
         {
-            lcCircularPointer.Value   = ActualAllPowerResult.StarDataset.DataRows[0].StarDataCols[0].Val;
+            lcCircularPointer.Value   = ActualAllPowerResult.StarDataset.DataRows[index].StarDataCols[0].Val;
             lcCircularPointer.ToolTip = ($"{ActualAllPowerResult.StarDataset.Rows[index].Caption}\n{lcCircularPointer.Value:N2}");
         }
 
