@@ -34,11 +34,11 @@ namespace SolriNia.WPF.TachoSidebar
     {
         private const int MaxDecimals = 14;
         /// <summary>
-        /// Static, so every instance of this control shares the result and star helper set by the
-        /// most recent Init call.
+        /// Per instance, so each control keeps the result and star helper set by its own Init
+        /// call.
         /// </summary>
-        private static AllPowerResult rtAllPowerResult;
-        private static IStarHelper starHelper;
+        private AllPowerResult rtAllPowerResult;
+        private IStarHelper starHelper;
         private PresTachoDef rtTachoDef;
         private double rtLabelFontSize;
         private TachoViewControl rtParentViewControl;
@@ -288,9 +288,15 @@ namespace SolriNia.WPF.TachoSidebar
                 await _dispatcher.RunAsync(async () =>
                 {
                     // TempDataSource is cleared before the request, so this result object has no
-                    // temp data source while the request runs.
+                    // temp data source while the request runs; a failed request restores it.
+                    var lcTempDataSource = rtAllPowerResult.TempDataSource;
                     rtAllPowerResult.TempDataSource = null;
                     AllPowerResult lcAllPowerResult = await ExecuteServerActionAsync(lcServerAction, true);
+                    if (lcAllPowerResult == null)
+                    {
+                        rtAllPowerResult.TempDataSource = lcTempDataSource;
+                        return;
+                    }
                     // The pres definitions and the temp data source are carried over from the
                     // previous result to the new one.
                     lcAllPowerResult = QueryHelper.PreservePresDefs(rtAllPowerResult, lcAllPowerResult);
