@@ -671,11 +671,10 @@ namespace SolriNia.WPF.Theme
             cmbRowDimension.SelectedIndex = 1;
             int i = cmbColDimension.SelectedIndex;
             int j = cmbRowDimension.SelectedIndex;
-            for (; j < allDimsToBeShown.Count; j++)
+            for (; j >= 0 && j < allDimsToBeShown.Count; j++)
             {
                 // Index i is always 0 here, because the column combo was just set to the first
-                // entry. A list with no dimensions at all makes this access throw once the loop
-                // runs.
+                // entry.
                 if (allDimsToBeShown[i].StarDim.DimId.MasterId != allDimsToBeShown[j].StarDim.DimId.MasterId)
                 {
                     break;
@@ -876,7 +875,7 @@ namespace SolriNia.WPF.Theme
                 }
                 if (selectedType == ELanravanThemeItemType.Graphic)
                 {
-                    if (fileName.StartsWith(themePath, StringComparison.CurrentCultureIgnoreCase))
+                    if (fileName.StartsWith(themePath.Replace('\\', '/'), StringComparison.CurrentCultureIgnoreCase))
                     {
                         // Skips the prefix plus one separator character, so the result does not
                         // start with a slash.
