@@ -158,7 +158,10 @@ public partial class ThemeEditDocument
                 {
                     // Only the CSV path is written back here; the MS-SQL specs were already
                     // replaced by the options dialog.
-                    TableDef.RelDatasourceSpecs[0] = TbFile.Text;
+                    if (TbFile.Text != Path.GetFileName(TableDef.RelDatasourceSpecs[0]))
+                    {
+                        TableDef.RelDatasourceSpecs[0] = TbFile.Text;
+                    }
                 }
             }
             else
