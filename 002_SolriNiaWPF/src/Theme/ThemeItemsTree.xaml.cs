@@ -691,9 +691,16 @@ namespace SolriNia.WPF.Theme
                     // refresh rebuilds the tree from the server data.
                     base.ProcessOnDrop(pmArgs, pmRowColumnIndex);
 
-                    // Because this override is async void, an exception thrown after the await is
-                    // not returned to the caller.
-                    await rtThemeItemsTree.ProcessDragAndDrop(rtSourceLanravanThemeItem, rtTargetLanravanThemeItem, rtDropPosition);
+                    // Because this override is async void, an exception thrown by the awaited call
+                    // is logged here and not returned to the caller.
+                    try
+                    {
+                        await rtThemeItemsTree.ProcessDragAndDrop(rtSourceLanravanThemeItem, rtTargetLanravanThemeItem, rtDropPosition);
+                    }
+                    catch (Exception _e)
+                    {
+                        Logger.Log(_e);
+                    }
                 }
                 else
                 {
