@@ -61,7 +61,7 @@ namespace SolriNia.WPF.Theme
             // Children are moved along by default whenever there are any. When there are none, the
             // box stays hidden and unchecked.
             cbMoveChildren.IsChecked = cbMoveChildren.Visibility == Visibility.Visible;
-            cbMoveChildren.IsEnabled = cbMoveChildren.Visibility != Visibility.Visible;
+            cbMoveChildren.IsEnabled = cbMoveChildren.Visibility == Visibility.Visible;
 
             cmbTheme.SelectionChanged += CmbTheme_SelectionChanged;
 
