@@ -96,19 +96,19 @@ namespace SolriNia.WPF.Theme
                 case PresMultiDocDef.EMultiDocStyle.Vertical2Way:
                     spAfter2V.Visibility = Visibility.Visible;
                     After2V1.Content = "1";
-                    After2V2.Content = "2";
+                    After2V2.Content = maxSourceGraphCount >= 2 ? "2" : "1";
                     AssureChartOrderList(2);
                     break;
                 case PresMultiDocDef.EMultiDocStyle.Horinzontal2Way:
                     spAfter2H.Visibility = Visibility.Visible;
                     After2H1.Content = "1";
-                    After2H2.Content = "2";
+                    After2H2.Content = maxSourceGraphCount >= 2 ? "2" : "1";
                     AssureChartOrderList(2);
                     break;
                 case PresMultiDocDef.EMultiDocStyle.Vertical3Way:
                     spAfter3.Visibility = Visibility.Visible;
                     After31.Content = "1";
-                    After32.Content = "2";
+                    After32.Content = maxSourceGraphCount >= 2 ? "2" : "1";
                     // Tiles beyond the number of source charts show 1, matching the fallback in
                     // AssureChartOrderList, so the label and the list start out in agreement.
                     After33.Content = maxSourceGraphCount >= 3 ? "3" : "1";
@@ -117,7 +117,7 @@ namespace SolriNia.WPF.Theme
                 case PresMultiDocDef.EMultiDocStyle.TileTop2Bottom2:
                     spAfter4.Visibility = Visibility.Visible;
                     After41.Content = "1";
-                    After42.Content = "2";
+                    After42.Content = maxSourceGraphCount >= 2 ? "2" : "1";
                     After43.Content = maxSourceGraphCount >= 3 ? "3" : "1";
                     After44.Content = maxSourceGraphCount >= 4 ? "4" : "1";
                     AssureChartOrderList(4);
@@ -125,7 +125,7 @@ namespace SolriNia.WPF.Theme
                 case PresMultiDocDef.EMultiDocStyle.TileTop3Bottom2:
                     spAfter5.Visibility = Visibility.Visible;
                     After51.Content = "1";
-                    After52.Content = "2";
+                    After52.Content = maxSourceGraphCount >= 2 ? "2" : "1";
                     After53.Content = maxSourceGraphCount >= 3 ? "3" : "1";
                     After54.Content = maxSourceGraphCount >= 4 ? "4" : "1";
                     After55.Content = maxSourceGraphCount >= 5 ? "5" : "1";
@@ -134,7 +134,7 @@ namespace SolriNia.WPF.Theme
                 case PresMultiDocDef.EMultiDocStyle.TileTop3Bottom3:
                     spAfter6.Visibility = Visibility.Visible;
                     After61.Content = "1";
-                    After62.Content = "2";
+                    After62.Content = maxSourceGraphCount >= 2 ? "2" : "1";
                     After63.Content = maxSourceGraphCount >= 3 ? "3" : "1";
                     After64.Content = maxSourceGraphCount >= 4 ? "4" : "1";
                     After65.Content = maxSourceGraphCount >= 5 ? "5" : "1";
