@@ -93,8 +93,8 @@ namespace SolriNia.WPF.Theme
                 }
                 // The enum value's first declared name is used as the localization key.
                 lvItemType = $"{CalvoVia.Functions.EnumUtils.FirstName(emikthemeitemType)}".GetLocalized();
-                // When no theme item matches the type, the grid's ItemsSource and listCount are
-                // left as they were and only the title changes to the "not found" text.
+                // When no theme item matches the type, the grid is emptied, listCount is reset and
+                // the title changes to the "not found" text.
                 if (lvLanravanThemeItemRowList.Count > 0)
                 {
                     listCount = lvLanravanThemeItemRowList.Count;
@@ -113,6 +113,8 @@ namespace SolriNia.WPF.Theme
                 }
                 else
                 {
+                    listCount = 0;
+                    CtlDataGrid.ItemsSource = lvLanravanThemeItemRowList;
                     tbTitle.Text = string.Format("NoDocFoundByType".GetLocalized(), lvItemType);
                 }
             }
