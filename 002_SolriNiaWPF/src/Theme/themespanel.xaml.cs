@@ -221,12 +221,12 @@ namespace SolriNia.WPF.Theme
 
         public void AddTheme(LanravanTheme theme, string resourceCaption)
         {
-            // A theme is added only when a theme with the same resource id is already listed, so
-            // the list can then hold that theme twice. The added theme keeps just the item whose
+            // A theme is added only when no theme with the same resource id is listed yet, so
+            // the list never holds that theme twice. The added theme keeps just the item whose
             // caption matches; SingleOrDefault throws on duplicate captions and adds null when
             // none match.
             if (this.rtLanravanThemesList != null && this.rtLanravanThemesList.Any() &&
-                this.rtLanravanThemesList.Any(x => x.ResourceId.Equals(theme.ResourceId)))
+                !this.rtLanravanThemesList.Any(x => x.ResourceId.Equals(theme.ResourceId)))
             {
                 var lcLanravanThemeItem = theme.ThemeItems.SingleOrDefault(x => x.Caption.Equals(resourceCaption));
                 theme.ThemeItems.Clear();
@@ -728,9 +728,9 @@ namespace SolriNia.WPF.Theme
         /// <returns></returns>
         public async Task ReorderThemesAsPredefinedAsync()
         {
-            // Reuses the cached list in the order the server returned it, which is then saved as
+            // Reloads the list in the order the server returns it, which is then saved as
             // the sort order.
-            this.rtLanravanThemesList = await this.GetLanravanThemesList(true);
+            this.rtLanravanThemesList = await this.GetLanravanThemesList(false);
             ThemesConfigModel lcThemesConfig = this._themeConfigService.Read(this._themeConfigService.ThemesFileConfigPath, false, false);
             lcThemesConfig.ThemesConfig.SortedThemeNames = new List<SimpleTheme>();
             foreach (LanravanTheme lcLanravanTheme in this.rtLanravanThemesList)
