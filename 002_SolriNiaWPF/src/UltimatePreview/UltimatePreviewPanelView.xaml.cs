@@ -100,12 +100,12 @@ namespace SolriNia.WPF.UltimatePreview
             // Token is read inside the lambda, and the lambda only runs after StartSelectedTask
             // has replaced _cts, so the load gets the token of the new source rather than the one
             // just cancelled.
-            await StartSelectedTask(async () => { return await InitAsync(pmLanravanThemeItem, pmReadOnly, allPowerResultIn, starObjIn, Token); });
+            var lcResult = string.Empty;
+            await StartSelectedTask(async () => { lcResult = await InitAsync(pmLanravanThemeItem, pmReadOnly, allPowerResultIn, starObjIn, Token); return lcResult; });
 
 
-            // Always returns an empty string. The error text from the inner load is not passed
-            // back to the caller.
-            return string.Empty;
+            // Returns the error text from the inner load, or an empty string on success.
+            return lcResult ?? string.Empty;
         }
 
         /// <summary>
@@ -758,10 +758,11 @@ namespace SolriNia.WPF.UltimatePreview
         /// <returns>Always <c>false</c>.</returns>
         bool WatchCancellation()
         {
+            var lcCts = _cts;
             try
             {
                 using (var reg =
-                    _cts.Token.Register(Thread.CurrentThread.Abort))
+                    lcCts.Token.Register(Thread.CurrentThread.Abort))
                 {
                     do
                     {
@@ -769,12 +770,12 @@ namespace SolriNia.WPF.UltimatePreview
 
                         // Polls every 100 ms. The loop ends either when the token is cancelled or
                         // when StartSelectedTask sets _stopLoop in its finally block.
-                        if (_cts.Token.IsCancellationRequested)
+                        if (lcCts.Token.IsCancellationRequested)
                         {
-                            if (_cts.Token.CanBeCanceled)
+                            if (lcCts.Token.CanBeCanceled)
                             {
 
-                                _cts.Token.ThrowIfCancellationRequested();
+                                lcCts.Token.ThrowIfCancellationRequested();
                                 return false;
                             }
                         }
@@ -796,11 +797,14 @@ namespace SolriNia.WPF.UltimatePreview
 
 
                 // The watcher's finally block also clears busy and swaps in a new source, the same
-                // as StartSelectedTask does. Whichever of the two runs last leaves the live _cts.
+                // as StartSelectedTask does, but only while the shared source is the one it watched.
                 IsBusy = false;
 
-                _cts.Dispose();
-                _cts = new CancellationTokenSource();
+                if (ReferenceEquals(_cts, lcCts))
+                {
+                    _cts.Dispose();
+                    _cts = new CancellationTokenSource();
+                }
             }
 
             return false;
