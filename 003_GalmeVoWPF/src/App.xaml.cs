@@ -162,6 +162,7 @@ namespace GalmeVo.WPF
             Logger.LogDebug($"OnStartup CultureName from CurrentCultue = '{CultureInfo.CurrentCulture.TextInfo.CultureName.ToLowerInvariant()}'");
 
             var argsList = new List<string>();
+            var linkArgs = new HashSet<string>();
             foreach (string arg in e.Args)
             {
                 if (arg.StartsWith(urlScheme, StringComparison.OrdinalIgnoreCase))
@@ -171,6 +172,7 @@ namespace GalmeVo.WPF
                     var data = Uri.UnescapeDataString(arg.Remove(0, urlScheme.Length));
                     var newArgsList = data.Split(' ');
                     argsList.AddRange(newArgsList);
+                    linkArgs.UnionWith(newArgsList);
                 }
                 else
                 {
@@ -519,8 +521,12 @@ namespace GalmeVo.WPF
                 // continue.
                 if (argument.Contains("/CFGFILE") || argument.Contains("/AUTH"))
                 {
-                    ConnectionHelper.DefaultConfigFile = argument.Split(':', 2)[1];
-                    Logger.LogDebug($"OnStartup CfgFile from args = '{argument}'");
+                    // A config file path is taken only from the command line, not from a link.
+                    if (!linkArgs.Contains(arg))
+                    {
+                        ConnectionHelper.DefaultConfigFile = argument.Split(':', 2)[1];
+                        Logger.LogDebug($"OnStartup CfgFile from args = '{argument}'");
+                    }
                 }
             }
 
