@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
@@ -102,9 +103,18 @@ namespace GalmeVo.WPF.Behaviors
                 sender.SetValue(CommandProperty, null);
 
                 var window = (sender as Window) ?? VisualTreeHelpers.FindParent<Window>(sender);
-                // if sender window has parent window, set dialog result.
+                // if sender window has parent window and was shown as a dialog, set dialog result.
                 if (window?.Owner != null && window?.DialogResult != val)
-                    window.DialogResult = val;
+                {
+                    try
+                    {
+                        window.DialogResult = val;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // Window was not shown as a dialog; it is closed below.
+                    }
+                }
 
                 window?.Close();
             }
