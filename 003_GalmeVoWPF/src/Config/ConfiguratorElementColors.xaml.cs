@@ -689,6 +689,11 @@ namespace GalmeVo.WPF.Config
 
                 lcNewColorEntry.Element = lcNewDim.Elements[lcNewElementIndex];
             }
+            else
+            {
+                InitRows();
+                return;
+            }
             // The default colour given to a new entry.
             lcNewColorEntry.FixedColor = new ArgbColor(255,0,0,255);
 

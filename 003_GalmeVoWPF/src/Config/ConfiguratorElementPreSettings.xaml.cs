@@ -509,6 +509,8 @@ public sealed partial class ConfiguratorElementPreSettings : UserControl, IConfi
             lcNewColorEntry.Element =
                 lcNewDim.Elements[lcNewElementIndex];
 
+        } else {
+            return;
         }
 
         this.rtElementPreSettings.Add(lcNewColorEntry);
