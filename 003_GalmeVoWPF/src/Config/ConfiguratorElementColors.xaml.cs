@@ -809,7 +809,7 @@ namespace GalmeVo.WPF.Config
                 CtlDataGrid.ItemsSource = null;
                 var lcSelectedRows = pmE.Items;
                 // Each deleted record is matched to the first settings entry with the same
-                // dimension caption, element caption and ARGB colour. Only that one entry is
+                // dimension id, element caption and ARGB colour. Only that one entry is
                 // removed, so of two identical entries only one goes per deleted record.
                 foreach (var lcSelectedRow in lcSelectedRows)
                 {
@@ -823,7 +823,7 @@ namespace GalmeVo.WPF.Config
                             && color.R == lcEntryInList.FixedColor.R
                                                            && color.G == lcEntryInList.FixedColor.G 
                                                            && color.B == lcEntryInList.FixedColor.B;
-                        if (lcColorEntry.Dimension.Caption == lcEntryInList.Dimension.Caption
+                        if (lcColorEntry.Dimension.DimId.Equals(lcEntryInList.Dimension.DimId)
                             && lcColorEntry.Element.Caption == lcEntryInList.Element.Caption
                             && lcIsMatch
                         )

@@ -612,9 +612,11 @@ public sealed partial class ConfiguratorElementPreSettings : UserControl, IConfi
                 for (var j = 0; j < this.rtElementPreSettings.Count; j++) {
                     FixedElementColor? lcCurrentElementPreSetting =
                         this.rtElementPreSettings[j];
-                    // Entries are matched by dimension and element caption, and only the first
+                    // Entries are matched by dimension id and element caption, and only the first
                     // match is removed. With two identical rows, the earlier one goes.
-                    if (lcRecordItem.Dimension.Caption == lcCurrentElementPreSetting.Dimension.Caption &&
+                    if (lcRecordItem.Dimension.DimId.DatabaseId == lcCurrentElementPreSetting.Dimension.DimId.DatabaseId &&
+                           lcRecordItem.Dimension.DimId.MasterId == lcCurrentElementPreSetting.Dimension.DimId.MasterId &&
+                           lcRecordItem.Dimension.DimId.ViewId == lcCurrentElementPreSetting.Dimension.DimId.ViewId &&
                            lcRecordItem.Element.Caption == lcCurrentElementPreSetting.Element.Caption) {
                         this.rtElementPreSettings.RemoveAt(j);
                         break;
