@@ -420,7 +420,15 @@ namespace GalmeVo.WPF.Config
                 return;
             }
 
-            await GetLoginConnections();
+            try
+            {
+                await GetLoginConnections();
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError(ex);
+                return;
+            }
 
             if (connectionString.Equals("local", StringComparison.InvariantCultureIgnoreCase))
             {
