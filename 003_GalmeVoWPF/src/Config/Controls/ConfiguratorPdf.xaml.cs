@@ -415,8 +415,6 @@ public partial class ConfiguratorPdf : IConfiguratorPdf, ISettingsView<StarGenSe
         // Clears the title image and its path together with the preview, so the text box, the
         // preview and the settings stay consistent.
         this.tbxImagePath.Text = "";
-        this.rtStarGenSettings.BackgroundImage = null;
-        this.rtStarGenSettings.BackgroundImagePath = string.Empty;
         this.ImagePreviewRect.Child = null;
         this.rtStarGenSettings.PdfTitleImage = null;
         this.rtStarGenSettings.PdfTitleImageFile = "";
