@@ -147,6 +147,7 @@ namespace GalmeVo.WPF.Config.Controls
             // The counter shows configured entries over the 18 mapped types, e.g. "(3 / 18)".
             tbValueCount.Text = $"({rtStarGenSettings.DefaultDashboardValuesList.Count} / {keyValuePairs.Count})";
 
+            this.viewModel.SelectedObject = null;
             nupdBorder.Value = 0;
             tbPrefix.Text = string.Empty;
 
@@ -718,9 +719,13 @@ namespace GalmeVo.WPF.Config.Controls
 
         private void nupdBorder_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double?> e)
         {
-            // This assumes SelectedObject and nupdBorder.Value are both non-null; Init sets Value
-            // to 0 after assigning a fresh SelectedObject only later, so the event order matters.
+            // Nothing is written when no object is selected; otherwise nupdBorder.Value is assumed
+            // non-null.
             // The double is truncated toward zero, e.g. 2.7 becomes 2.
+            if (viewModel.SelectedObject == null)
+            {
+                return;
+            }
             viewModel.SelectedObject.PresAppearance.BorderThickness = (int)nupdBorder.Value.Value;
             FillPreviewTextDbd();
         }
