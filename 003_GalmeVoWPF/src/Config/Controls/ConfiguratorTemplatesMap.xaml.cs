@@ -551,6 +551,7 @@ private void AddTrafficLightDefinitionButtonClick(object pmSender, RoutedEventAr
             };
         }
 
+        MapColorRangesList ??= new List<MapColorRange>();
         MapColorRangesList.Add(defaultMapColorRange);
         // The new scale is selected by name, which gives its position in the sorted list.
         FillDialog(0, defaultMapColorRange.Name);
@@ -690,9 +691,9 @@ private void InitFromSLButton_Click(object sender, RoutedEventArgs e)
     // The scale's name is kept and put on the freshly built default colors.
     var name = MapColorRange.Name;
     
-    // This replaces the MapColorRange reference only. The object stored in MapColorRangesList
-    // keeps its earlier colors.
-    MapColorRange = CreateSLPlusColorRange();
+    // The default colors are put on the current scale object, so the scale stored in
+    // MapColorRangesList receives them.
+    MapColorRange.MapColors = CreateSLPlusColorRange().MapColors;
     MapColorRange.Name = name;
     
     FillMapColorsGrid();
