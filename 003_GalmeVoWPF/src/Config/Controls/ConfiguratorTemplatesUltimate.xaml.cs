@@ -268,7 +268,7 @@ namespace GalmeVo.WPF.Config.Controls
                     break;
 
                 case PresAppearance.HAlign.Right:
-                    this.tbPreview.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Left;
+                    this.tbPreview.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right;
                     break;
 
                 case PresAppearance.HAlign.Center:
@@ -287,7 +287,7 @@ namespace GalmeVo.WPF.Config.Controls
                     break;
 
                 case PresAppearance.VAlign.Bottom:
-                    this.tbPreview.VerticalContentAlignment = System.Windows.VerticalAlignment.Top;
+                    this.tbPreview.VerticalContentAlignment = System.Windows.VerticalAlignment.Bottom;
                     break;
 
                 case PresAppearance.VAlign.Center:
