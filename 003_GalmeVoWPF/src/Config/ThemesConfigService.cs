@@ -44,7 +44,17 @@ namespace GalmeVo.WPF.Config
                 {
                     // The repository copy is fetched before the local file is opened, so a server
                     // version overwrites the local one when the fetch succeeds.
-                    if (!skipRepositoryIn) GetFileFromRepository(null);
+                    if (!skipRepositoryIn)
+                    {
+                        try
+                        {
+                            GetFileFromRepository(null);
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.LogError(ex);
+                        }
+                    }
 
                     string filePath = Path.Combine(this.AppDataLanravanFolderPath, FileName);
                     FileInfo fileInfo = new FileInfo(filePath);
@@ -181,7 +191,17 @@ namespace GalmeVo.WPF.Config
             {
                 lock (_lockTheme)
                 {
-                    if (!skipRepositoryIn) GetFileFromRepository(filenameIn);
+                    if (!skipRepositoryIn)
+                    {
+                        try
+                        {
+                            GetFileFromRepository(filenameIn);
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.LogError(ex);
+                        }
+                    }
 
                     string filePath = FullFilename(filenameIn);
 
@@ -239,8 +259,9 @@ namespace GalmeVo.WPF.Config
     
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.LogError(ex);
             }
 
             if (themesConfigModelReturn == null)
@@ -329,10 +350,9 @@ namespace GalmeVo.WPF.Config
         public bool IsThemesOrderModified(string fileName)
         {
             bool isChangedOrder = false;
-            // Because both reads share the cache, the second read only loads from fileName when
-            // the cache is empty; otherwise both lists can be the same instance.
+            // Both reads share the cache, so the second read is forced to load from fileName.
             List<SimpleTheme> januBarList = this.Read().ThemesConfig.SortedThemeNames;
-            List<SimpleTheme> configFileNameList = this.Read(fileName).ThemesConfig.SortedThemeNames;
+            List<SimpleTheme> configFileNameList = this.Read(fileName, true).ThemesConfig.SortedThemeNames;
             if (configFileNameList == null)
             {
                 configFileNameList = new List<SimpleTheme>();
