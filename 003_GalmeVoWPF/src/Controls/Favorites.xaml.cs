@@ -119,6 +119,7 @@ namespace GalmeVo.WPF.Controls
             }
 
             // A cleared selection gives index -1, which would fail the Items lookup below.
+            if (listBoxFavorites.SelectedIndex < 0) return;
             favoriteindex = listBoxFavorites.SelectedIndex;
             // Items are expected as "name: rest" strings; only the part before the first colon,
             // trimmed at the end, names the page.
