@@ -125,10 +125,9 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                     List<StarSubsetElement> starSubsetElements = new List<StarSubsetElement>();
                     StarDim resultSelectedDim;
 
-                    // Only a null element list triggers a metadata load here; an empty list is
-                    // used as is, unlike the edit-capable overload which also reloads on an empty
-                    // list.
-                    resultSelectedDim = dimSelectDialog.SelectedDim.Elements != null ? dimSelectDialog.SelectedDim : await wcfConnector.StarHelper.AssureMetaData(dimSelectDialog.SelectedDim);
+                    // Metadata is reloaded when the element list is null or empty, as in the
+                    // edit-capable overload.
+                    resultSelectedDim = dimSelectDialog.SelectedDim.Elements != null && dimSelectDialog.SelectedDim.Elements.Any() ? dimSelectDialog.SelectedDim : await wcfConnector.StarHelper.AssureMetaData(dimSelectDialog.SelectedDim);
                     
                     foreach (StarElement elt in resultSelectedDim.Elements)
                     {
@@ -249,12 +248,31 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                                 if (editMode)
                                 {
                                     var dim = resultSelectedDim;
-                                    // In this branch the subset's Elements and SubsetElements are
-                                    // replaced on the selected extension only; the caption and the
-                                    // page's stored subset are left unchanged, and Dirty is not
-                                    // set.
+                                    // The selection is written to the selected extension, the
+                                    // page's stored subset and the list item, as in the branch
+                                    // below, and the view model is marked dirty.
                                     VM.SelectedStarSubset.Elements = dim.Elements;
                                     VM.SelectedStarSubset.SubsetElements = dialog.SelectedSubsetElements;
+                                    VM.SelectedStarSubset.Caption = $"Dimension: {dim.Caption} - {dialog.SelectedSubsetElements.Count} Subsetelemente";
+                                    // Without a selected subset there is no stored subset or list
+                                    // item to update.
+                                    if (VM.SelectedStarSubsetIndex > -1)
+                                    {
+                                        var curSubset = VM.StarMainPage.StarPresentationPagePrintDefinitions[VM.SelectedSerialPrintDefinitionIndex].PrintDefs[VM.SelectedPageOfCurrentDefinitionIndex].Subsets[VM.SelectedStarSubsetIndex];
+                                        if (curSubset != null)
+                                        {
+                                            curSubset.DimId = dim.DimId;
+                                            curSubset.SubsetElements = dialog.SelectedSubsetElements;
+                                            curSubset.Caption = $"Dimension: {dim.Caption} - {curSubset.SubsetElements.Count} Subsetelemente";
+                                        }
+                                        var curstarsubset = VM.StarSubsets[VM.SelectedStarSubsetIndex];
+                                        if (curstarsubset != null)
+                                        {
+                                            curstarsubset.SubsetElements = dialog.SelectedSubsetElements;
+                                            curstarsubset.Caption = $"Dimension: {dim.Caption} - {curstarsubset.SubsetElements.Count} Subsetelemente";
+                                        }
+                                        VM.Dirty = true;
+                                    }
 
                                 }
                                 else
