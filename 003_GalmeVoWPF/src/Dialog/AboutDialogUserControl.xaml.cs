@@ -78,12 +78,13 @@ namespace GalmeVo.WPF.Dialog
             {
                 string errItems = string.Empty;
 
-                FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(Path.Combine(strXylona, "mikbisxlr.dll"));
-                version = string.Format("{0}", myFileVersionInfo.ProductVersion);
+                string dllPath = Path.Combine(strXylona, "mikbisxlr.dll");
+                FileVersionInfo myFileVersionInfo = File.Exists(dllPath) ? FileVersionInfo.GetVersionInfo(dllPath) : null;
+                version = string.Format("{0}", myFileVersionInfo?.ProductVersion);
 
                 // A prefix match, so a file version of "1.2" is accepted for a connection version
                 // of "1.2.3"; any mismatch turns the text red.
-                if (!ConnectionHelper.ConnectionProductVersion.StartsWith(myFileVersionInfo.ProductVersion))
+                if (myFileVersionInfo?.ProductVersion == null || !ConnectionHelper.ConnectionProductVersion.StartsWith(myFileVersionInfo.ProductVersion))
                 {
                     tbXylonaVersion.Foreground = (Brush)new BrushConverter().ConvertFrom("#FF0000");
                     errItems += ResourceExtensions.GetLocalized("WrongXylonaVersion");
@@ -622,10 +623,18 @@ namespace GalmeVo.WPF.Dialog
                 {
                     // Deletes the whole cache folder recursively. The Open link is then
                     // re-evaluated below.
-                    System.IO.Directory.Delete(Path.Combine(tbCache.Text), true);
+                    try
+                    {
+                        System.IO.Directory.Delete(Path.Combine(tbCache.Text), true);
 
-                    this.tbCacheDeleted.Visibility = Visibility.Visible;
-                    this.llDeleteCache.Visibility = Visibility.Hidden;
+                        this.tbCacheDeleted.Visibility = Visibility.Visible;
+                        this.llDeleteCache.Visibility = Visibility.Hidden;
+                    }
+                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                    {
+                        log.Error("Deleting the cache folder failed", ex);
+                        await DialogService.ShowInfoDialogAsync(ex.Message, "OK", "LANRAVAN.starlight+", 500, 300);
+                    }
                 }
             }
 
