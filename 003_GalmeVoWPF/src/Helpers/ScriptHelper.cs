@@ -320,7 +320,7 @@ namespace GalmeVo.WPF.Helpers
                         suffix = consistentName;
                     }
 
-                    s = "ThisWorkbook" + suffix + " = ExcelBook1.ExcelSheet";
+                    s = "ThisWorkbook" + suffix + " = " + consistentName + ".ExcelSheet";
                     sb.Append(s);
                     sb.Append(newLine);
                 }
@@ -362,7 +362,7 @@ namespace GalmeVo.WPF.Helpers
         public static string GetPageScript(IStarPage page)
         {
             string sqlSourceCode = string.Empty;
-            if (page.PresPage.PageScriptPlus != null && !string.IsNullOrEmpty(page.PresPage.PageScriptPlus.Script))
+            if (page.PresPage?.PageScriptPlus != null && !string.IsNullOrEmpty(page.PresPage.PageScriptPlus.Script))
             {
                 sqlSourceCode = page.PresPage.PageScriptPlus.Script;
             }
