@@ -97,7 +97,7 @@ namespace GalmeVo.WPF.Helpers
                             CheckedListBox checkedListBox = starObj.SilverlightControlWrappedFe as CheckedListBox;
                             if (checkedListBox != null)
                             {
-                                checkedListBox.FillUserControl(starObj, checkedListBox.StarDim);
+                                checkedListBox.FillUserControl(starObj, listBoxBase.StarDim);
                             }
                             else
                             {
