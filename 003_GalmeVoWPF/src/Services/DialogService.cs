@@ -75,7 +75,7 @@ namespace GalmeVo.WPF.Services
             TaskCompletionSource<DialogResult> completion = new TaskCompletionSource<DialogResult>();
             await _dispatcherHelper.RunAsync(async () =>
             {
-                var workCompletion = await ShowContentDialogWithResultAsync(msg, "", Localization.ResourceExtensions.GetLocalized("Accept"), Localization.ResourceExtensions.GetLocalized("cancel"), 500, 300);
+                var workCompletion = await ShowContentDialogWithResultAsync(msg, title, primaryButtonText, Localization.ResourceExtensions.GetLocalized("cancel"), 500, 300);
 
                 completion.SetResult(workCompletion);
             });
@@ -775,6 +775,7 @@ namespace GalmeVo.WPF.Services
                     {
                         Debugger.Break();
                     }
+                    completion.TrySetResult(DialogResult.eNone);
                 }
             });
 
