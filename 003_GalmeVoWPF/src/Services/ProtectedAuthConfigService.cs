@@ -252,7 +252,7 @@ namespace GalmeVo.WPF.Services
           // Mutates the caller's model: UserNames is null after saving.
           model.UserNames = null; // remove it to save space in the file
           // FileMode.Create truncates the existing file, so a serialisation failure can leave it
-          // partial or empty, and the return is still empty.
+          // partial or empty, and the return holds the exception message.
           using (FileStream fileStream = new FileStream(filepath, FileMode.Create))
           {
             try
@@ -261,6 +261,7 @@ namespace GalmeVo.WPF.Services
             }
             catch (Exception ex)
             {
+              returnString = ex.Message;
               PrinoVia.Helpers.Logger.LogError(ex);
             }
           }

@@ -50,6 +50,25 @@ namespace Program.Tests.GalmeVoWPF
         }
 
         [Fact]
+        public async Task AWriteThatCannotSerialiseTheModelReportsTheError()
+        {
+            var fileName = "Auth-" + Guid.NewGuid().ToString("N") + ".cfg";
+            var service = new ProtectedAuthConfigService(fileName);
+            var path = Path.Combine(ProtectedAuthConfigService.AppDataLanravanFolderPath, fileName);
+            try
+            {
+                // A control character cannot be written to XML, so the file is left empty; the
+                // write must not report success.
+                var model = new AuthConfigModelEx { Project = "Sales\u0001", LoginConnections = new List<LoginConnection>() };
+                Assert.NotEqual("", await service.WriteAsync(model));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public async Task MissingUserFileFallsBackToTheCfgFileArgument()
         {
             var fileName = "Auth-" + Guid.NewGuid().ToString("N") + ".cfg";
