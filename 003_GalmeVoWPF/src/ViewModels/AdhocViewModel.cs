@@ -156,7 +156,8 @@ namespace GalmeVo.WPF.ViewModels
             if (haveUnsavedDocs && isToQuit)
             {
                 var result = await this.ShowDiscardAllOpenChanges(this.AdhocPageMdiController.UnsavedDocuments, "ExitApplication").ConfigureAwait(true);
-                if (result == DialogResult.Primary)
+                // The secondary button is Save and the primary one DiscardChanges.
+                if (result == DialogResult.Secondary)
                 {
                     // Each pass activates the next unsaved document and saves it. The loop ends
                     // only once ActivateUnsavedDocuments stops returning a DocumentViewControl, so
@@ -166,7 +167,7 @@ namespace GalmeVo.WPF.ViewModels
                         await document.ToolBar.RunBtnSave();
                     }
                 }
-                else if (result == DialogResult.Secondary)
+                else if (result == DialogResult.Primary)
                 {
                     // Leaving without saving still detaches the message handler. It also returns
                     // before the open document keys are stored.
