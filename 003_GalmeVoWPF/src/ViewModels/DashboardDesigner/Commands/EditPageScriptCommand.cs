@@ -201,7 +201,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             if (pos >= 0)
             {
                 var starPage = _starMainPage[pos];
-                if (starPage is not null)
+                if (starPage is not null && starPage.PresPage.PageScript is not null)
                 {
                     // Converts the stored older-format page script into the editor; an unknown
                     // page name changes nothing.
