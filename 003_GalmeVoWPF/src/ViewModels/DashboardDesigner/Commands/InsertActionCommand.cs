@@ -463,16 +463,16 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             else
             {
                 // The edited action is matched by UiD and replaced in place. _action is invoked
-                // for each action before the match, but not for the matched one.
+                // for the replaced action only.
                 for (int i = 0; i < starObjectViewModelWrapper.StarObject.PresObj.Actions.Count; i++)
                 {
                     var myItem = starObjectViewModelWrapper.StarObject.PresObj.Actions[i];
                     if (myItem.UiD == serverAction.UiD)
                     {
                         starObjectViewModelWrapper.StarObject.PresObj.Actions[i] = serverAction;
+                        _action.Invoke(serverAction);
                         break;
                     }
-                    _action.Invoke(myItem);
                 }
 
             }
