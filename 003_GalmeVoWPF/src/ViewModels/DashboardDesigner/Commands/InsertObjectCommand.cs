@@ -191,16 +191,16 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                         // These four cases pick an already saved document. GetNextName runs only
                         // after the user confirms the selection dialog, so cancelling reserves no
                         // name.
-                        CallDocumentSelectDialogAsync(ELanravanThemeItemType.TableArea, EObjectType.TableArea);
+                        InsertExistingDocument(ELanravanThemeItemType.TableArea, EObjectType.TableArea);
                         break;
                     case "AddExistTacho":
-                        CallDocumentSelectDialogAsync(ELanravanThemeItemType.Tacho, EObjectType.TachoArea);
+                        InsertExistingDocument(ELanravanThemeItemType.Tacho, EObjectType.TachoArea);
                         break;
                     case "AddExistGraphic":
-                        CallDocumentSelectDialogAsync(ELanravanThemeItemType.Graph, EObjectType.GraphArea);
+                        InsertExistingDocument(ELanravanThemeItemType.Graph, EObjectType.GraphArea);
                         break;
                     case "AddExistMap":
-                        CallDocumentSelectDialogAsync(ELanravanThemeItemType.Map, EObjectType.MapArea);
+                        InsertExistingDocument(ELanravanThemeItemType.Map, EObjectType.MapArea);
                         break;
                     
                     default:
@@ -510,6 +510,24 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             }
         }
 
+        private async void InsertExistingDocument(ELanravanThemeItemType eLanravanThemeItemType, EObjectType objType)
+        {
+            try
+            {
+                await CallDocumentSelectDialogAsync(eLanravanThemeItemType, objType).ConfigureAwait(true);
+            }
+            catch (Exception ex)
+            {
+                DialogPar dlgPar = new DialogPar()
+                {
+                    Content = ex.Message,
+                    DialogType = DialogType.Ok, DialogIcon = DialogIcon.Info, CanResize = false, CanMaximize = false, Width = 400,
+                    Height = 200
+                };
+                await _dialogService.ShowDialogWithResultAsync(dlgPar).ConfigureAwait(true);
+            }
+        }
+
         private async Task<bool> CallDocumentSelectDialogAsync(ELanravanThemeItemType eLanravanThemeItemType, EObjectType objType)
         {
             DocumentSelectControl lcSearchControl = new DocumentSelectControl();
@@ -529,12 +547,18 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             if (retVal == DialogResult.Ok)
             {
                 string nextName = GetNextName($"{CalvoVia.Functions.EnumUtils.FirstName(objType)}", objType);
-                // The wait cursor covers the server round trip and the creation. It is reset only
-                // after CreateExistingLanravanObjectAsync returns.
+                // The wait cursor covers the server round trip and the creation. It is reset
+                // when CreateExistingLanravanObjectAsync returns or throws.
                 Mouse.OverrideCursor = Cursors.Wait;
-                LanravanThemeItem item = lcSearchControl.SelectedThemeItem;
-                await CreateExistingLanravanObjectAsync(item.ResourceID, item.Caption, objType, nextName).ConfigureAwait(true);
-                Mouse.OverrideCursor = null;
+                try
+                {
+                    LanravanThemeItem item = lcSearchControl.SelectedThemeItem;
+                    await CreateExistingLanravanObjectAsync(item.ResourceID, item.Caption, objType, nextName).ConfigureAwait(true);
+                }
+                finally
+                {
+                    Mouse.OverrideCursor = null;
+                }
             }
             // The method returns true both on Ok and on cancel.
             return true;
