@@ -303,9 +303,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 }
                 foreach (ServerAction action in starObj.PresObj.Actions)
                 {
-                    // StartsWith also matches longer names that begin with the old name. The
+                    // Only script actions of the renamed object itself are matched. The
                     // script method is then renamed to the pattern newName_event_uid.
-                    if (action.ActionType == EActionType.CallOrDefineScript && action.Parameter1 != null && action.Parameter1.StartsWith(oldName))
+                    if (action.ActionType == EActionType.CallOrDefineScript && action.Parameter1 != null && starObj.PresObj.Name == oldName && action.Parameter1.StartsWith(oldName))
                     {
                         // Fallback script method name built from the action's target and uid,
                         // checked when Parameter1 is not found in the script.
@@ -353,8 +353,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                                 {
                                     Uid = starObj.AAGuid,
                                     ActionUid = action.UiD,
-                                    MethodeNew = ad,
-                                    MethodeOld = action.Parameter1,
+                                    MethodeNew = nMethod,
+                                    MethodeOld = ad,
                                     ObjectName = starObj.PresObj.Name,
                                     ActionType = EActionType.CallOrDefineScript,
                                 };
@@ -436,12 +436,12 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
         }
 
         /// <summary>
-        /// Returns false whenever the project's global script is empty, even if the page script
-        /// holds the name.
+        /// Returns false when the page script is missing or empty, otherwise whether the page
+        /// script holds the name.
         /// </summary>
         private bool MehodeExist(string name)
         {
-            if (string.IsNullOrEmpty(_starMainPage.PresProject.GlobalScriptPlus))
+            if (string.IsNullOrEmpty(_starMainPage.ActPage.PresPage.PageScriptPlus?.Script))
             {
                 return false;
             }
@@ -459,7 +459,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
         /// </summary>
         private string CallingExist(string name, bool doChanges, string newName)
         {
-            if (string.IsNullOrEmpty(_starMainPage.PresProject.GlobalScriptPlus))
+            if (string.IsNullOrEmpty(_starMainPage.ActPage.PresPage.PageScriptPlus?.Script))
             {
                 return null;
             }
@@ -478,16 +478,16 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             {
                 num--;
             }
+            if (doChanges)
+            {
+                _starMainPage.ActPage.PresPage.PageScriptPlus.Script = _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Replace(name, newName);
+            }
             // Walks forward to the '\r' that ends the line, or to the end of the text. len starts
             // at 1 so the line always has at least one character.
             int len = 1;
             while (num + len < _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Length && _starMainPage.ActPage.PresPage.PageScriptPlus.Script[num + len] != '\r')
             {
                 len++;
-            }
-            if (doChanges)
-            {
-                _starMainPage.ActPage.PresPage.PageScriptPlus.Script = _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Replace(name, newName);
             }
             return _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Substring(num, len);
         }
