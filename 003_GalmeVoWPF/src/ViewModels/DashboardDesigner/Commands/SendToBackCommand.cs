@@ -55,12 +55,12 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     {
                         if (num2.HasValue)
                         {
-                            if (num2 - item.ZIndex == 1)
+                            if (item.ZIndex - num2 <= 1)
                             {
                                 num2 = item.ZIndex;
+                                item.ZIndex++;
                                 continue;
                             }
-                            item.ZIndex++;
                             break;
                         }
                         num2 = item.ZIndex;
