@@ -923,6 +923,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 
             if (StarMainPage.StartPage != StarMainPage.ActPage)
             {
+                savedPage = (StarPage)StarMainPage.ActPage;
                 Mouse.OverrideCursor = Cursors.Wait;
                 _starMainPage.SetPageAsync(StarMainPage.StartPage.PageName.Text, EPageCaller.Designer);
                 Mouse.OverrideCursor = null;
@@ -1038,8 +1039,11 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             }
 
             // Raising ObjectsCreated adds wrappers and runtime objects and selects them. The
-            // IsHistoryMethode flag is false by now, so new AddObject entries are recorded.
+            // IsHistoryMethode flag is set around it, so no new AddObject entries are recorded.
+            bool wasHistoryMethode = IsHistoryMethode;
+            IsHistoryMethode = true;
             DashboardEvents.InvokeObjectsCreated(pastedObjects);
+            IsHistoryMethode = wasHistoryMethode;
 
             return true;
         }
