@@ -919,11 +919,11 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                         {
                             _dispatcher.Run(() =>
                             {
-                                // When the entry is still Disabled, only the invisibility half is
+                                // When the entry still shows in the disabling view, only the invisibility half is
                                 // undone. Under negative mode the list shows entries with Hidden
                                 // false, so setting Hidden to true drops the entry from that view.
                                 // In positive mode Hidden is cleared instead.
-                                if (SelectedObjectPageInvisibility.Disabled)
+                                if (SelectedObjectPageInvisibility.Disabled != NegativePageDisabling)
                                 {
                                     if (NegativePageInvisibility) SelectedObjectPageInvisibility.Hidden = true;
                                     else SelectedObjectPageInvisibility.Hidden = false;
@@ -974,8 +974,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
         }
 
         /// <summary>
-        /// This mirrors RemovePageInvisibilityAction with the roles swapped. An entry that is also
-        /// Hidden keeps its record, and only Disabled is changed so that it leaves the disabling
+        /// This mirrors RemovePageInvisibilityAction with the roles swapped. An entry that also shows
+        /// in the invisibility view keeps its record, and only Disabled is changed so that it leaves the disabling
         /// view.
         /// </summary>
         private void RemovePageDisablingAction()
@@ -996,7 +996,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                         {
                             _dispatcher.Run(() =>
                             {
-                                if (SelectedObjectPageDisabling.Hidden)
+                                if (SelectedObjectPageDisabling.Hidden != NegativePageInvisibility)
                                 {
                                     // In negative mode the view lists entries that are not
                                     // Disabled, so setting Disabled to true removes the entry from
