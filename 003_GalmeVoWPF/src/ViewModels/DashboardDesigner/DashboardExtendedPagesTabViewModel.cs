@@ -24,13 +24,13 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
         {
             get
             {
-                // Appearance may be null here and the helper receives null, but the setter below
-                // dereferences Appearance directly.
+                // Appearance may be null here and the helper receives null; the setter below
+                // creates it in that case.
                 return StyleHelper.GetSolidColorBrushFromArgbColor(_starMainPage.ActPage.PresPage.Appearance?.ForeColor);
             }
             set
             {
-                _starMainPage.ActPage.PresPage.Appearance.ForeColor = StyleHelper.GetArgbColorFromBrush(value);
+                (_starMainPage.ActPage.PresPage.Appearance ??= new CalvoVia.Appearance.PresAppearance()).ForeColor = StyleHelper.GetArgbColorFromBrush(value);
                 // Both flags are raised so the change counts as unsaved and is also picked up for
                 // collaboration.
                 DashboardDesignerHelper.Changed = true;
@@ -46,7 +46,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             }
             set
             {
-                _starMainPage.ActPage.PresPage.Appearance.BackColor = StyleHelper.GetArgbColorFromBrush(value);
+                (_starMainPage.ActPage.PresPage.Appearance ??= new CalvoVia.Appearance.PresAppearance()).BackColor = StyleHelper.GetArgbColorFromBrush(value);
                 DashboardDesignerHelper.Changed = true;
                 DashboardDesignerHelper.ChangedForCollaboration = true;
             }
