@@ -461,6 +461,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 			set
 			{
 				_starMainPage.PresProject.ColorStyle = value;
+				DashboardDesignerHelper.Changed = true;
 			}
 		}
 
