@@ -74,6 +74,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 				// BasicObjectProperties
 				OnPropertyChanged(nameof(ObjectName));
 				OnPropertyChanged(nameof(ObjectText));
+				OnPropertyChanged(nameof(ObjectLanguageText));
                 OnPropertyChanged(nameof(ObjectTooltip));
                 OnPropertyChanged(nameof(ObjectSync));
 				OnPropertyChanged(nameof(SelectedTemplateKey));
