@@ -214,7 +214,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             InsertObjectCommand = new InsertObjectCommand(starSettings, dashboardEvents, selectionManager, StarMainPage);
             // Uses the protected _starMainPage from the base class, not the StarMainPage field
             // assigned above.
-            ObjectItems = new ObservableCollection<PresBaseObj>(_starMainPage.ActPage?.PresPage?.PageObjects.OrderBy(x => x.Name));
+            ObjectItems = new ObservableCollection<PresBaseObj>(_starMainPage.ActPage?.PresPage?.PageObjects.OrderBy(x => x.Name) ?? Enumerable.Empty<PresBaseObj>());
             dashboardEvents.ObjectsCreated += DashboardEvents_ObjectsCreated;
             dashboardEvents.ObjectsRemoved += DashboardEvents_ObjectsRemoved;
             dashboardEvents.PageChanged += DashboardEvents_PageChanged;
@@ -242,13 +242,13 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             // it again after the assignment, and that second notification is the one that carries
             // the new list.
             OnPropertyChanged(nameof(ObjectItems));
-            ObjectItems = new ObservableCollection<PresBaseObj>(_starMainPage.ActPage?.PresPage?.PageObjects.OrderBy(x => x.Name));
+            ObjectItems = new ObservableCollection<PresBaseObj>(_starMainPage.ActPage?.PresPage?.PageObjects.OrderBy(x => x.Name) ?? Enumerable.Empty<PresBaseObj>());
         }
 
         private void DashboardEvents_ObjectsRemoved(object sender, IEnumerable<IStarObj> e)
         {
             OnPropertyChanged(nameof(ObjectItems));
-            ObjectItems = new ObservableCollection<PresBaseObj>(_starMainPage.ActPage?.PresPage?.PageObjects.OrderBy(x => x.Name));
+            ObjectItems = new ObservableCollection<PresBaseObj>(_starMainPage.ActPage?.PresPage?.PageObjects.OrderBy(x => x.Name) ?? Enumerable.Empty<PresBaseObj>());
             // Grid mode can only be enabled while the page has fewer than two objects, for example
             // zero or one.
             _dashboardPagesTabViewModel.CanEnableGridMode = ObjectItems.Count() < 2;
@@ -257,7 +257,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
         private void DashboardEvents_ObjectsCreated(object sender, IEnumerable<IStarObj> e)
         {
             OnPropertyChanged(nameof(ObjectItems));
-            ObjectItems = new ObservableCollection<PresBaseObj>(_starMainPage.ActPage?.PresPage?.PageObjects.OrderBy(x => x.Name));
+            ObjectItems = new ObservableCollection<PresBaseObj>(_starMainPage.ActPage?.PresPage?.PageObjects.OrderBy(x => x.Name) ?? Enumerable.Empty<PresBaseObj>());
             _dashboardPagesTabViewModel.CanEnableGridMode = ObjectItems.Count() < 2;
         }
 
