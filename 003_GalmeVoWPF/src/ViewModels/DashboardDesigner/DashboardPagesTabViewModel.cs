@@ -462,6 +462,12 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                     return;
                 }
 
+                if (starMainPage.PresProject.PageNames.Any(x => x != null && x.ToUpper() == newPageName.ToUpper() && x.ToUpper() != starMainPage.ActPage.PageName.Text.ToUpper()))
+                {
+                    var task = _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ResourceExtensions.GetLocalized("InvalidPageName"), DialogType = DialogType.OK, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.STOP });
+                    return;
+                }
+
                 // The rename runs only after confirmation and is applied to the StarPage, the
                 // PresPage and the matching PageContent, matched case-insensitively on the old
                 // name.
@@ -1455,9 +1461,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
         {
             var ctrlProperties = new PageInfo();
             ctrlProperties.SetData(starMainPage);
-            // The dialog is not awaited, so HasModifiedPages is checked while it may still be
-            // open.
-            _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ctrlProperties, DialogType = DialogType.OK, CanMaximize = false, CanDownSize = false, Height = 550, Width = 900 }).ConfigureAwait(true);
+            // The dialog result is waited for, so HasModifiedPages is checked after it closes.
+            _dialogService.ShowDialogWithResultAsync(new DialogPar { Content = ctrlProperties, DialogType = DialogType.OK, CanMaximize = false, CanDownSize = false, Height = 550, Width = 900 }).ConfigureAwait(true).GetAwaiter().GetResult();
             //set change if the dialog was modified
             if (ctrlProperties.HasModifiedPages())
                 SetProjectChanged();
