@@ -447,6 +447,10 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
         internal async void EditElement()
         {
             var dims = starMainPage.MetaData.Dims;
+            if (_selectedDefaultElement == null)
+            {
+                return;
+            }
             Mouse.OverrideCursor = Cursors.Wait;
             // SelectedDefaultElement must be non-null here. A missing dimension caption is filled
             // from the connector's metadata, and that dimension must exist.
@@ -513,9 +517,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             }).ConfigureAwait(true).GetAwaiter().GetResult();
             if (result == DialogResult.Ok)
             {
-                // Remove does nothing when the selection is null or not in the list, but a null
-                // ElementSettings throws.
-                _starMainPage.PresProject.ElementSettings
+                // Remove does nothing when the selection is null or not in the list, or when
+                // ElementSettings is null.
+                _starMainPage.PresProject.ElementSettings?
                     .Remove(_selectedDefaultElement);
                 DefaultElements = _starMainPage.PresProject.ElementSettings?
                     .Where(x => x.ElementCaption != null && !x.NotValid)
