@@ -535,9 +535,10 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                 {
                     StarObject.PresObj.Left = value;
                     OnPropertyChanged("Left");
-                    // Unlike the other geometry setters, Left does not set
+                    // Like the other geometry setters, Left sets
                     // ChangedForCollaboration.
                     DashboardDesignerHelper.Changed = true;
+                    DashboardDesignerHelper.ChangedForCollaboration = true;
                 }
             }
         }
