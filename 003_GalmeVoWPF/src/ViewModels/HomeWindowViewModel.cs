@@ -462,7 +462,8 @@ public class HomeWindowViewModel : ViewModelBase, IDisposable
 
           // Returning from the designer restores the adhoc model saved on the way in, keeping its
           // open documents, instead of building a new one.
-          if (e.From == NavigationConstants.PageKeysEnum.UltimateDesigner)
+          if (e.From == NavigationConstants.PageKeysEnum.UltimateDesigner && _savedAdhocContentViewModel != null &&
+              ReferenceEquals(_savedAdhocContentViewModel, AdhocContentViewModel))
           {
             newContentViewModel = _savedAdhocContentViewModel;
             _savedAdhocContentViewModel = null;
