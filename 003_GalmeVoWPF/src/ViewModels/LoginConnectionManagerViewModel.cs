@@ -182,10 +182,18 @@ namespace GalmeVo.WPF.ViewModels
                 filedialog.Filter = ResourceExtensions.GetLocalized("XmlFile");
                 if (filedialog.ShowDialog() == true)
                 {
-                    using (TextWriter txtWriter = new StreamWriter(filedialog.FileName))
+                    try
                     {
-                        var serializer = new XmlSerializer(typeof(List<LoginConnection>));
-                        serializer.Serialize(txtWriter, LoginConnections.ToList());
+                        using (TextWriter txtWriter = new StreamWriter(filedialog.FileName))
+                        {
+                            var serializer = new XmlSerializer(typeof(List<LoginConnection>));
+                            serializer.Serialize(txtWriter, LoginConnections.ToList());
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.LogError(ex.Message);
+                        await DialogService.ShowInfoDialogAsync(ex.Message, "OK", "LANRAVAN.starlight+", 500, 300, false);
                     }
                 }
             }
@@ -307,6 +315,8 @@ namespace GalmeVo.WPF.ViewModels
                         Logger.LogError(ex);
                     }
                 }
+
+                IsImporting = false;
             }
             else
             {
@@ -538,12 +548,12 @@ namespace GalmeVo.WPF.ViewModels
                     else
                     {
                         PortIsChecked = false;
-                        var left = comps[1].TrimStart('/').Split('/');
+                        var left = comps[1].TrimStart('/').Split(new[] { '/' }, 2);
                         lc.ServerName = left[0];
                         if (left.Length > 1)
                         {
-                            // Only the first path segment is kept here, while the port branch
-                            // above keeps the full rest of the path.
+                            // The full rest of the path is kept here, as in the port branch
+                            // above.
                             lc.ServicePostfix = left[1];
                         }
                     }
@@ -1250,7 +1260,7 @@ namespace GalmeVo.WPF.ViewModels
                     else
                     {
                         PortIsChecked = false;
-                        var left = comps[1].TrimStart('/').Split('/');
+                        var left = comps[1].TrimStart('/').Split(new[] { '/' }, 2);
                         ServerName = left[0];
                         if (left.Length > 1)
                         {

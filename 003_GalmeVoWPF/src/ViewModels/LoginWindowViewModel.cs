@@ -294,7 +294,7 @@ namespace GalmeVo.WPF.ViewModels
                     }
                     else
                     {
-                        var parts2 = parts[1].TrimStart('/').Split('/');
+                        var parts2 = parts[1].TrimStart('/').Split(new[] { '/' }, 2);
                         loginConnection.ServerName = parts2[0];
                         if (parts2.Length > 1)
                         {

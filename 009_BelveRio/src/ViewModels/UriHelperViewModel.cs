@@ -186,7 +186,7 @@ namespace BelveRio.ViewModels
                         CbPortIsChecked = false;
                         TbxPortIsEnabled = false;
 
-                        var temp = parts[1].TrimStart('/').Split('/');
+                        var temp = parts[1].TrimStart('/').Split(new[] { '/' }, 2);
                         TxServerText = temp[0];
 
                         if (temp.Length > 1)

@@ -31,6 +31,17 @@ namespace Program.Tests.BelveRio
         }
 
         [Fact]
+        public void SelectedUrlWithoutPortKeepsTheWholeServicePath()
+        {
+            var vm = new UriHelperViewModel();
+            vm.Init(null);
+
+            vm.SelectedUrlChangedCommand.Execute("http://host/TalveTroWCF/TalveTroWCFService");
+            Assert.Equal("host", vm.TxServerText);
+            Assert.Equal("TalveTroWCF/TalveTroWCFService", vm.TxPostFixText);
+        }
+
+        [Fact]
         public void ResolvedUrlNeedsAProtocolAndFallsBackToLocalhost()
         {
             var vm = new UriHelperViewModel();
