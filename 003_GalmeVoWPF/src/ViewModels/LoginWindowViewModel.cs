@@ -154,6 +154,7 @@ namespace GalmeVo.WPF.ViewModels
             // -1 means no application is chosen, so LoginAsync falls back to the dashboard.
             SelectedProjectIndex = -1;
             SelectedProject = "";
+            LoginConnections = new ObservableCollection<LoginConnection>();
             ReadConnections();
             // Comes from commandline parameter 'connection'
             GetConnectionParameter();
@@ -705,7 +706,7 @@ namespace GalmeVo.WPF.ViewModels
             // characters to the tooltip.
             if (!IsValidUrl(CurrentUrl))
             {
-                var isValidServerString = IsValidServerString(selectedLoginConnection.ServerName, out var invalidCharacters);
+                var isValidServerString = IsValidServerString(selectedLoginConnection.ServerName ?? string.Empty, out var invalidCharacters);
                 var invalidCharactersString = string.Join(", ", invalidCharacters);
 
                 ErrorLabelContent = "\uE7BA"; // WarnSign;
@@ -778,7 +779,7 @@ namespace GalmeVo.WPF.ViewModels
             var lcCfg = await _authConfigService.ReadAsync();
             if (IsAutoLoginEnabled.HasValue)
             {
-                lcCfg.AutoLogin = false;
+                lcCfg.AutoLogin = IsAutoLoginEnabled.Value;
                 _appSettingsProvider.AutologinAllowed = IsAutoLoginEnabled.Value;
             }
 
