@@ -110,7 +110,7 @@ namespace GalmeVo.WPF.ViewModels
             {
                 rtHandle.Dispose();
                 // Dialog may be null after a close has finished, hence the null-conditional call.
-                Dialog?.Dispose();
+                if (Dialog?.IsCompleted == true) Dialog.Dispose();
             }
 
             rtDisposed = true;
