@@ -151,9 +151,8 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
 
         ShowPrivatePasswordCommand = new RelayCommand(ShowPrivatePasswordExecute);
 
-        // Waits for the power-user check while the constructor runs, so the edit icon starts with
-        // its final value.
-        IsEditDashboardIconVisible = wcfConnector.IsPowerUser().Result;
+        // Sets the edit icon once the power-user check completes, without blocking the constructor.
+        SetEditDashboardIconVisibility(wcfConnector);
         // The property pattern yields false both when the connector is null and when privacy mode
         // is not allowed.
         IsPrivacyIconVisible = wcfConnector is { StarGenSettings.AllowPrivacyMode: true };
@@ -175,6 +174,18 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
         // read the resolved services.
         UpdatePrivatePasswordVisibility();
         UserImageVisibility();
+    }
+
+    private async void SetEditDashboardIconVisibility(IWcfConnector wcfConnector)
+    {
+        try
+        {
+            IsEditDashboardIconVisible = await wcfConnector.IsPowerUser();
+        }
+        catch (Exception ex)
+        {
+            Logger.Log(ex);
+        }
     }
 
     /// <summary>
@@ -760,8 +771,8 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
     /// </summary>
     public async Task<bool> ShowDiscardAllOpenChanges(string pmAction)
     {
-        // Blocks until the dialog returns a result, before any of the save or discard steps run.
-        DialogResult result = _dialogService.ShowDialogWithResultAsync(new DialogPar
+        // Waits until the dialog returns a result, before any of the save or discard steps run.
+        DialogResult result = await _dialogService.ShowDialogWithResultAsync(new DialogPar
         {
             Content = "Do you want to save the changes of the project?",
             IsLocalized = false,
@@ -770,7 +781,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
             CanResize = false,
             CanMaximize = false,
             Width = 500
-        }).ConfigureAwait(true).GetAwaiter().GetResult();
+        }).ConfigureAwait(true);
 
         IStarMainPage starMainPage = WpfContainerManager.Container.Resolve<IStarMainPage>();
 
@@ -814,7 +825,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
 
         if (starMainPage.DeveloperProjectIsDirty())
         {
-            if (_dialogService.ShowDialogWithResultAsync(new DialogPar
+            if (await _dialogService.ShowDialogWithResultAsync(new DialogPar
                 {
                     Content = "EditWillDestroyObjects".GetLocalized(),
                     DialogType = DialogType.YesNo,
@@ -823,7 +834,7 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
                     CanMaximize = false,
                     Width = 500,
                     Height = 200
-                }).ConfigureAwait(true).GetAwaiter().GetResult() !=
+                }).ConfigureAwait(true) !=
                 DialogResult.OK)
             {
                 return;
