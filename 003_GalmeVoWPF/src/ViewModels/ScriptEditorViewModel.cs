@@ -119,8 +119,8 @@ namespace GalmeVo.WPF.ViewModels
         public bool IsPageSelectionEnabled => _starMainPage != null;
 
         /// <summary>
-        /// Switching pages with unsaved edits asks first; on Yes the new page's script is loaded,
-        /// on No the old name is restored through the dispatcher because the answer arrives on a
+        /// Switching pages with unsaved edits asks first; on No the new page's script is loaded,
+        /// otherwise the old name is restored through the dispatcher because the answer arrives on a
         /// continuation thread.
         /// </summary>
         public string SelectedPageName
@@ -148,7 +148,7 @@ namespace GalmeVo.WPF.ViewModels
                                     CanResize = false
                                 }).ContinueWith(result =>
                                 {
-                                    if (result.Result == DialogResult.Yes)
+                                    if (result.Result == DialogResult.No)
                                     {
                                         // The field already holds the new name, so only the change
                                         // notification is needed before loading.
