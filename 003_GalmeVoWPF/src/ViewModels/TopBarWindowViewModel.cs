@@ -194,7 +194,7 @@ namespace GalmeVo.WPF.ViewModels
                     }
                 }
             }
-            else if (e.Key == Key.Enter) // to esc paint
+            else if (e.Key == Key.Escape) // to esc paint
             {
                 // designer
                 var homeWindowViewModel = _window.DataContext as HomeWindowViewModel;
@@ -385,6 +385,7 @@ namespace GalmeVo.WPF.ViewModels
             // XOR with Maximized (2) switches Normal (0) and Maximized (2); a Minimized window (1)
             // would become 3, which is not a WindowState member.
             _window.WindowState ^= WindowState.Maximized;
+            RaiseProperties();
             RestoreCommand.RaiseCanExecuteChanged();
             MaximizeCommand.RaiseCanExecuteChanged();
         }
@@ -406,6 +407,8 @@ namespace GalmeVo.WPF.ViewModels
             OnPropertyChanged(nameof(ResizeBorderThickness));
 
             OnPropertyChanged(nameof(OuterMarginSize));
+            OnPropertyChanged(nameof(ResizeBorder));
+            OnPropertyChanged(nameof(TitleHeightGridLength));
         }
         #endregion
     }
