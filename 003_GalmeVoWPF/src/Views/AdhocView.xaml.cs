@@ -162,7 +162,6 @@ namespace GalmeVo.WPF.Views
          }
          // Relies on rtWcfConnector, which is resolved only in AdhocWindowLoaded.
          this.rtWcfConnector.ClearExtendedUserInfos();
-         this.Dispose();
       }
 
       private void _dispatcherHelper_ShuttingDown(object sender, EventArgs e)
@@ -175,8 +174,7 @@ namespace GalmeVo.WPF.Views
          {
             this.SaveDockSide();
          }
-         // Unloaded may already have disposed the view; the guard avoids clearing the user infos a
-         // second time.
+         // The guard avoids clearing the user infos and disposing a second time.
          if (!this.rtDisposed)
          {
             this.rtWcfConnector.ClearExtendedUserInfos();
@@ -323,11 +321,16 @@ namespace GalmeVo.WPF.Views
          if (this.rtWcfConnector.StarGenSettings.BackgroundImage is not null)
          {
             // Converting from byte array to BitmapSource
-            var bitmapSource = BitmapImageHelper.ByteArrayToBitmapSource(this.rtWcfConnector.StarGenSettings.BackgroundImage);
-            // An unreadable background image stops the load with an exception instead of showing
-            // an empty tab.
-            if (bitmapSource is null)
-               throw new InvalidOperationException("Die BitmapSource konnte nicht erstellt werden.");
+            BitmapSource bitmapSource = null;
+            try
+            {
+               bitmapSource = BitmapImageHelper.ByteArrayToBitmapSource(this.rtWcfConnector.StarGenSettings.BackgroundImage);
+            }
+            catch (Exception ex)
+            {
+               // An unreadable background image is logged and no image tab is added.
+               Logger.Log(ex);
+            }
 
             ImageBrush imageBrush = new ImageBrush
             {
@@ -356,7 +359,8 @@ namespace GalmeVo.WPF.Views
             // or auto-hidden, and its close menu items are hidden.
             ContentControl ctlImage = new ContentControl() { Name = "CtlImage", Content = border };
 
-            CtlDockingManager.Children.Add(ctlImage);
+            if (bitmapSource is not null)
+               CtlDockingManager.Children.Add(ctlImage);
             DockingManager.SetHeader(ctlImage, this.rtWcfConnector?.StarGenSettings?.BackgroundImageTabCaption);
             DockingManager.SetState(ctlImage, DockState.Document);
             DockingManager.SetCanClose(ctlImage, false);
@@ -901,7 +905,7 @@ namespace GalmeVo.WPF.Views
       }
 
       /// <summary>
-      /// Runs once; rtDisposed guards against the Unloaded and shutdown paths both disposing.
+      /// Runs once; rtDisposed guards against disposing a second time.
       /// Setting the controls to null makes later uses of them in this view throw.
       /// </summary>
       private void Dispose(bool pmDisposing)
