@@ -257,6 +257,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
 			{
 				// This reduces to newPosition - dragStartPosition. For example, a start of 40 and
 				// a pointer at 100 give a size of 60.
+				setSelectionStart(dragStartPosition);
 				setSelectionSize(selectionSize + newPosition - (dragStartPosition + selectionSize));
 			}
 		}
