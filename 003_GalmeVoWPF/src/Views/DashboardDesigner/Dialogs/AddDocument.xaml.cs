@@ -416,7 +416,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             // Move the row selection past every entry that shares the column entry's MasterId.
             // Example: for sorted MasterIds [A, A, B] it goes from index 1 to 2; for [A, A, A] it
             // runs off the end and the row stays at index 1.
-            while (index2 < allDimsToBeShown.Count)
+            while (index2 >= 0 && index2 < allDimsToBeShown.Count)
             {
                 if (allDimsToBeShown[index1].StarDim.DimId.MasterId != allDimsToBeShown[index2].StarDim.DimId.MasterId)
                     break;
