@@ -166,16 +166,18 @@ public partial class CommentEditor : System.Windows.Controls.UserControl
             TextRange range = new TextRange(Rtb.Selection.Start, Rtb.Selection.End);
             try
             {
-                // The colour goes in as its name. A failed conversion is ignored silently, and the
-                // button then shows whatever foreground the selection already has.
-                Rtb.Selection.ApplyPropertyValue(FlowDocument.ForegroundProperty, dialog.Color.Name);
+                // The colour goes in as a brush built from its ARGB values. A failed conversion is
+                // ignored silently, and the button then shows whatever foreground the selection already has.
+                Rtb.Selection.ApplyPropertyValue(FlowDocument.ForegroundProperty,
+                    new SolidColorBrush(System.Windows.Media.Color.FromArgb(dialog.Color.A, dialog.Color.R, dialog.Color.G, dialog.Color.B)));
             }
             catch {}
                 
             object colorProp = Rtb.Selection.GetPropertyValue(FlowDocument.ForegroundProperty);
-            // Throws if the selection has mixed foregrounds, because GetPropertyValue then returns
-            // UnsetValue, which is not a Brush.
-            BtnTextColor.Foreground = (Brush)colorProp;
+            // A selection with mixed foregrounds gives UnsetValue, which is not a Brush, so the
+            // button keeps its current foreground.
+            if (colorProp is Brush colorBrush)
+                BtnTextColor.Foreground = colorBrush;
             Rtb.Focus();
         }
     }
