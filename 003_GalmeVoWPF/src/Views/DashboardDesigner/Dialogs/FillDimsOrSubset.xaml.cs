@@ -1353,9 +1353,14 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     // and later steps use the loaded instance, not the row object.
                     if (starDim.Elements == null)
                     {
+                        var pickedRow = starDim;
                         Mouse.OverrideCursor = Cursors.Wait;
                         starDim = await _wcfConnector.StarHelper.AssureMetaData(starDim);
                         Mouse.OverrideCursor = null;
+                        if (!ReferenceEquals(CtlDataGrid.SelectedItem, pickedRow))
+                        {
+                            return;
+                        }
                     }
                     SelectedStarDim = starDim;
                 }
