@@ -70,7 +70,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         private void BtnUp_Click(object sender, RoutedEventArgs e)
         {
             int SelIdx = CtlDataGrid.SelectedIndex;
-            if (SelIdx <= treeModels.Count - 1)
+            if (SelIdx > 0 && SelIdx <= treeModels.Count - 1)
             {
                 CtlDataGrid.ItemsSource = null;
                 FillMenu.TreeModel item0 = treeModels[SelIdx - 1];
@@ -108,7 +108,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 {
                     btnCut.IsEnabled = btnCopy.IsEnabled = false;
                 }
-                btnDelete.IsEnabled = (treeModels.Count > 1);
+                btnDelete.IsEnabled = (treeModels.Count > 0);
             }
         }
 
@@ -146,6 +146,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 // Cut holds the instance itself, with no clone, because that instance leaves the
                 // list.
                 copyTree = treeModels[SelIdx];
+                btnPaste.IsEnabled = true;
                 treeModels.RemoveAt(SelIdx);
                 CtlDataGrid.ItemsSource = treeModels;
             }
