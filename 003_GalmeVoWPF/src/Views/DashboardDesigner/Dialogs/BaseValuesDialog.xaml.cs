@@ -107,13 +107,13 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             {
                 StringBuilder sb = new StringBuilder();
 
-                // Writes one "key,value" line per entry with no quoting. A comma in a key or value
-                // shifts its columns, and Comment and the dates are left out.
+                // Writes one "key,value" line per entry, quoted when needed. Comment and the dates
+                // are left out.
                 foreach (var item in baseValues)
                 {
                     string key = item.Key;
                     string value = item.Value;
-                    var newLine = string.Format("{0},{1}", key, value);
+                    var newLine = string.Format("{0},{1}", HistoryDialog.CsvField(key), HistoryDialog.CsvField(value));
                     sb.AppendLine(newLine);
                 }
                 try

@@ -142,15 +142,23 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 StringBuilder sb = new StringBuilder();
                 foreach (DeveloperHistoryExt item in liste)
                 {
-                    // Fields are joined with commas and no quoting. The comment is written as
+                    // Fields are joined with commas and quoted when needed. The comment is written as
                     // stored, possibly as RTF.
-                    string line = item.UserName + "," +
-                                    item.Time + "," +
-                                    item.Comment;
+                    string line = CsvField(item.UserName) + "," +
+                                    CsvField(item.Time) + "," +
+                                    CsvField(item.Comment);
                     sb.AppendLine(line);
                 }
                 File.WriteAllText(sfd.FileName, sb.ToString());
             }
+        }
+
+        internal static string CsvField(object valueIn)
+        {
+            string value = valueIn?.ToString() ?? string.Empty;
+            if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
+                return "\"" + value.Replace("\"", "\"\"") + "\"";
+            return value;
         }
         private void CtlDataGrid_OnCellDoubleTapped(object sender, GridCellDoubleTappedEventArgs e)
         {
