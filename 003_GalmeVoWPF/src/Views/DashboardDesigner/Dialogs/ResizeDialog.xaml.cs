@@ -366,8 +366,8 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     viewModel.Width = add.Width;
                     viewModel.Height = add.Height;
                     // Enables "To top" when the chosen object overlaps another whose z-index is
-                    // equal or higher. The target becomes one above the last such overlap in list
-                    // order. Example: overlaps with z-index 3 and then 1 give 2, not 4.
+                    // equal or higher. The target becomes one above the highest such overlap.
+                    // Example: overlaps with z-index 3 and then 1 give 4.
                     Rect r1 = new Rect(add.Left, add.Top, add.Width, add.Height);
                     foreach (var item in listOfObjects)
                     {
@@ -378,7 +378,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                         {
                             btnToTop.IsEnabled = true;
                             setToTop = add;
-                            zindex = item.Zindex + 1;
+                            zindex = Math.Max(zindex, item.Zindex + 1);
                         }
                     }
                     tbTitle.Text = "AlignWith".GetLocalized() + " '" + viewModel.SelectedObject.Name + "'";
