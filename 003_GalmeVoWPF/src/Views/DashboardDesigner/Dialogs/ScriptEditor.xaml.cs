@@ -138,9 +138,9 @@ public partial class ScriptEditor : UserControl, IScripEditorView
     {
         if (DataContext is ScriptEditorViewModel viewModel)
         {
-            // RowIndex counts the header row, so subtracting one maps grid row 1 to the first
-            // error item; this assumes a single header row and no grouping or summary rows.
-            var item = viewModel.ErrorItems[e.RowColumnIndex.RowIndex - 1];
+            // The grid supplies the record behind the tapped row, which follows sorting and
+            // filtering; the header row has no record.
+            var item = e.Record;
 
             if (item != null)
             {
