@@ -375,7 +375,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
         /// Method for simple adding action from context menu, or from designer menu
         /// </summary>
         /// <param name="isFirstAction"></param>
-        private void MiEditFirstAction(bool isFirstAction)
+        private async void MiEditFirstAction(bool isFirstAction)
         {
             var serverAction = (ServerAction)null;
             bool bCreateRegIshAction = false;
@@ -433,7 +433,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
 
             // The second argument is true only when an existing action is being edited.
             var fillAction = new FillAction(_dialogService, !bCreateRegIshAction);
-            fillAction.SetDataAsync(starObjectViewModelWrapper.StarObject, serverAction, _starMainPage as StarMainPage);
+            await fillAction.SetDataAsync(starObjectViewModelWrapper.StarObject, serverAction, _starMainPage as StarMainPage).ConfigureAwait(true);
 
             var result1 = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {

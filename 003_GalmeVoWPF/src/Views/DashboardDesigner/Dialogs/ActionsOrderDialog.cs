@@ -228,12 +228,12 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         /// <summary>
         /// Edit given action.
         /// </summary>
-        private void BtnEdit_Click(object sender, RoutedEventArgs e)
+        private async void BtnEdit_Click(object sender, RoutedEventArgs e)
         {
             if (CtlDataGrid.SelectedItem is ServerAction SelectedAction)
             {
                 FillAction fillAction = new(_dialogService, false);
-                fillAction.SetDataAsync(starObj, SelectedAction, starMainPage as StarMainPage);
+                await fillAction.SetDataAsync(starObj, SelectedAction, starMainPage as StarMainPage).ConfigureAwait(true);
                 DialogPar dialogPar = new()
                 {
                     Content = fillAction,

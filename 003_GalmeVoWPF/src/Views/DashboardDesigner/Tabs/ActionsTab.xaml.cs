@@ -100,7 +100,7 @@ public partial class ActionsTab : UserControl
     /// </summary>
     /// <param name="sender">object</param>
     /// <param name="e">RoutedEventArgs</param>
-    private void BtnEditAction_Click(object sender, System.Windows.RoutedEventArgs e)
+    private async void BtnEditAction_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         var selectedAction = cmbActionList.SelectedItem as ServerAction;
         if (selectedAction != null)
@@ -109,8 +109,8 @@ public partial class ActionsTab : UserControl
             var starObj = (StarObj)dashboardActionsTabViewModel!.StarObj;
 
             FillAction fillAction = new(_dialogService, true);
-            // The dialog must be filled before it is shown; the returned task is not awaited here.
-            fillAction.SetDataAsync(starObj, selectedAction, dashboardActionsTabViewModel.StarMainPage);
+            // The dialog must be filled before it is shown; the returned task is awaited here.
+            await fillAction.SetDataAsync(starObj, selectedAction, dashboardActionsTabViewModel.StarMainPage).ConfigureAwait(true);
 
             var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
             {
