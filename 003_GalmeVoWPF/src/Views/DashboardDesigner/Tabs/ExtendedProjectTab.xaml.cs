@@ -97,8 +97,8 @@ public partial class ExtendedProjectTab : UserControl
             // Selecting the group the project started with asks nothing.
             if (selectedGroup != null && selectedGroup.ID != groupIDOnInit)
             {
-                // ConfigureAwait(false) means code after the await may run off the UI thread.
-                var result = await DialogService!.ShowContentDialogWithResultAsync("ChangeGroupIdMessage".GetLocalized()).ConfigureAwait(false);
+                // ConfigureAwait(true) keeps the code after the await on the UI thread.
+                var result = await DialogService!.ShowContentDialogWithResultAsync("ChangeGroupIdMessage".GetLocalized()).ConfigureAwait(true);
                 if (result != DialogResult.OK)
                 {
                     // On refusal only a message naming the original group is shown; the combo box
