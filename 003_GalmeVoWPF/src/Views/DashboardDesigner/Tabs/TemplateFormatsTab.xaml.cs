@@ -102,6 +102,17 @@ public partial class TemplateFormatsTab : UserControl
         string tempString = "RemoveTemplate".GetLocalized();
         // Checked before removal so the prompt can warn that objects using this key will be reset.
         bool diff = dashboardTemplateFormatsTabViewModel.StarMainPage.ActPage.PresPage.PageObjects.Where(x => x.PresAppearanceKey == formatName).Any();
+        if (!diff)
+        {
+            foreach (var starObj in dashboardTemplateFormatsTabViewModel.StarMainPage.GetLayoutPage())
+            {
+                if (starObj.PresObj.PresAppearance.AppKey == formatName)
+                {
+                    diff = true;
+                    break;
+                }
+            }
+        }
         string stV = string.Empty;
         if (diff)
         {
@@ -175,8 +186,13 @@ public partial class TemplateFormatsTab : UserControl
 
     private void BtnDublicateFormat_Click(object sender, RoutedEventArgs e)
     {
-        // Same naming rule as for a new template; no uniqueness check is made here.
-        string newFormatName = $"TFormat{dashboardTemplateFormatsTabViewModel!.TemplateFormatsCount + 1}";
+        // Same naming rule as for a new template; the number is raised until the key is unused.
+        int formatNumber = dashboardTemplateFormatsTabViewModel!.TemplateFormatsCount + 1;
+        while (dashboardTemplateFormatsTabViewModel.StarMainPage.PresProject.PresAppearances.Any(x => x.AppKey == $"TFormat{formatNumber}"))
+        {
+            formatNumber++;
+        }
+        string newFormatName = $"TFormat{formatNumber}";
 
         // Deep copy through protobuf so edits to the duplicate do not affect the source template.
         PresAppearance copy = ProtobufHelper.Clone(dashboardTemplateFormatsTabViewModel.SelectedTemplate) as PresAppearance;
