@@ -827,13 +827,14 @@ namespace GalmeVo.WPF.Views
       }
 
       /// <summary>
-      /// The log file target is taken from the current appender via GetLogfile, so with logging
-      /// disabled the target passed on is the localized message text rather than a path.
+      /// The log file target is taken from the current file appender, or is the default log file
+      /// when there is none.
       /// </summary>
       internal void ModifyAndCreateLog4NetFile(string levelIn)
       {
          var sourcePath = System.IO.Path.Combine(Log4NetUtils.AssemblyLoadDirectory, "BrataTiaCore.template.log4net");
-         var logfilePath = this.GetLogfile();
+         var someAppender = ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root.Appenders.OfType<log4net.Appender.FileAppender>().FirstOrDefault();
+         var logfilePath = !string.IsNullOrEmpty(someAppender?.File) ? someAppender.File : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "LANRAVAN GmbH", "BrataTia", "Log", "BrataTia.log");
          var log4NetFilePath = System.IO.Path.Combine(Log4NetUtils.AssemblyLoadDirectory, "BrataTia.log4net");
 
          BelveRio.Helpers.Log4NetUtils.SetLogLevel(levelIn, logfilePath, log4NetFilePath, sourcePath, Log4NetUtils.EAppenderTypes.FileAppender, levelIn, true);

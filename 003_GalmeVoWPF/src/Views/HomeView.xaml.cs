@@ -560,7 +560,12 @@ namespace GalmeVo.WPF.Views
         internal void ModifyAndCreateLog4NetFile(string levelIn)
         {
             // Prerequisites
-            var output = GetLogfile();
+            var fileAppender = ((Hierarchy)LogManager.GetRepository()).Root.Appenders
+                .OfType<log4net.Appender.FileAppender>()
+                .FirstOrDefault();
+            var output = !string.IsNullOrEmpty(fileAppender?.File)
+                ? fileAppender.File
+                : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "LANRAVAN GmbH", "BrataTia", "Log", "BrataTia.log");
             var templateFullname = Path.Combine(Log4NetUtils.AssemblyLoadDirectory, "BrataTiaCore.template.log4net");
             var log4netFullFilename = Path.Combine(Log4NetUtils.AssemblyLoadDirectory, "BrataTia.log4net");
 

@@ -1496,7 +1496,9 @@ namespace GalmeVo.WPF.Views
             var lcLog4NetFilename = System.IO.Path.Combine(Log4NetUtils.AssemblyLoadDirectory,
                 "BrataTiaCore.template.log4net");
 
-            string lcLogfile = GetLogfile();
+            FileAppender lcFileAppender = ((Hierarchy)LogManager.GetRepository()).Root.Appenders.OfType<FileAppender>().FirstOrDefault();
+            string lcLogfile = !string.IsNullOrEmpty(lcFileAppender?.File) ? lcFileAppender.File : Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "LANRAVAN GmbH", "BrataTia", "Log", "BrataTia.log");
 
             var lcDestFile = System.IO.Path.Combine(Log4NetUtils.AssemblyLoadDirectory,
                 "BrataTia.log4net");
