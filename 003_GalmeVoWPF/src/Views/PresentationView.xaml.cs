@@ -611,7 +611,7 @@ namespace GalmeVo.WPF.Views
                 // Fix for not start page
                 else if (lcPars != null)
                 {
-                    if (lcPars.Length > 0)
+                    if (lcPars.Length > 0 && lcPars[0] is NavigationParameters)
                     {
                         var lcNavigationParameters = lcPars[0] as NavigationParameters;
                         if (lcNavigationParameters != null)
