@@ -13,11 +13,11 @@ namespace CalvoVia.AllPower {
             ClassCPercent = 5;
             ClassDPercent = 0;
         }
-        [ProtoMember(1)]
+        [ProtoMember(1, IsRequired = true)]
         public double ClassAPercent { get; set; }
-        [ProtoMember(2)]
+        [ProtoMember(2, IsRequired = true)]
         public double ClassBPercent { get; set; }
-        [ProtoMember(3)]
+        [ProtoMember(3, IsRequired = true)]
         public double ClassCPercent { get; set; }
         [ProtoMember(4)]
         public double ClassDPercent { get; set; }
