@@ -88,9 +88,8 @@ namespace CalvoVia.AllPower
 
         /// <summary>
         /// Behaves like browser history: adding while positioned in the middle drops every later
-        /// entry first. The index is then bumped by one rather than set to Count - 1. From the
-        /// initial state (index 0, empty list) the first add leaves the index at 1 with Count 1.
-        /// ActualHistory later maps that back to 0.
+        /// entry first. The index is then set to Count - 1, so it points at the new entry. From the
+        /// initial state (index 0, empty list) the first add leaves the index at 0 with Count 1.
         /// </summary>
         public void HistoryAdd(StarHistory starHistoryIn)
         {
@@ -105,7 +104,7 @@ namespace CalvoVia.AllPower
                 }
             }
             Add(starHistoryIn);
-            actualHistoryIndex++;
+            actualHistoryIndex = Count - 1;
         }
     }
 }
