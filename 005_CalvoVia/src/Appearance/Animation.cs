@@ -50,7 +50,7 @@ namespace CalvoVia.Appearance
         /// <summary>
         /// Die Animation wird umgekehrt
         /// </summary>
-        [ProtoMember(8)]
+        [ProtoMember(8, IsRequired = true)]
         public bool AutoReverse { get; set; }
 
         /// <summary>
