@@ -1028,6 +1028,7 @@ namespace CalvoVia.Controls
             // Text is set after Name and goes through its setter, so Captions are filled for the
             // current language. Actions always gets a new list, dropping any earlier one.
             Name = nameIn;
+            Uid = UidIn;
             Text = textIn;
             Left = xIn;
             Top = yIn;
