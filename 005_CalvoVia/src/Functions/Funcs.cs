@@ -33,7 +33,7 @@ namespace CalvoVia.Functions
                 string uniq2 = uniqeid.Remove(slash1, 1);
                 if (uniq2.IndexOf("-", 0, uniq2.Length) >= 0)
                 {
-                    string uniq3 = uniq2.Remove(slash1, 1);
+                    string uniq3 = uniq2.Remove(uniq2.IndexOf("-", 0, uniq2.Length), 1);
                     int slash3 = uniq3.IndexOf("-", 0, uniq3.Length);
                     if (slash3 >= 0)
                     {
@@ -42,6 +42,7 @@ namespace CalvoVia.Functions
                         if (slash4 >= 0)
                         {
                             string uniq5 = uniq4.Remove(slash4, 1);
+                            uinqe2 = uniq5;
                             int slash5 = uniq5.IndexOf("-", 0, uniq5.Length);
                             if (slash5 >= 0)
                             {
