@@ -536,18 +536,17 @@ namespace CalvoVia.MetaInfos
                   }
 
             }
-            // When set, a miss returns Elements[0] instead of null, and that default is cached
-            // like a real hit.
+            LastStartElement = startafterelement;
+            LastSearchCaption = caption;
+            LastSearchLanguage = lindex;
+            LastSearchElement = foundmember;
+
+            // When set, a miss returns Elements[0] instead of null; that default is not cached.
             if (takeFirstElementWhenNullIn)
             {
                 if (foundmember == null && Elements != null && Elements.Count > 0)
                     foundmember = Elements[0];
             }
-
-            LastStartElement = startafterelement;
-            LastSearchCaption = caption;
-            LastSearchLanguage = lindex;
-            LastSearchElement = foundmember;
 
 
             return foundmember;
@@ -561,7 +560,7 @@ namespace CalvoVia.MetaInfos
 
         public StarElement SearchElementByCaption(string captionpart, StarElement startafterelement, bool takeFirstElementWhenNullIn)
         {
-            StarElement se = SearchElementByCaption(captionpart, startafterelement, ProjectGloableSettings.LanguageIndex, takeFirstElementWhenNullIn);
+            StarElement se = SearchElementByCaption(captionpart, startafterelement, ProjectGloableSettings.LanguageIndex, false);
             if (se == null)
                 se = SearchElementByCaption(captionpart, startafterelement, 0, takeFirstElementWhenNullIn);
 
@@ -570,9 +569,9 @@ namespace CalvoVia.MetaInfos
 
         public StarElement SearchElementByCaption(string captionpart, StarElement startafterelement, int lindex, bool takeFirstElementWhenNullIn)
         {
-            // Calls the three-argument overload, so lindex is ignored here, and with takeFirst set
-            // an exact miss already returns Elements[0] and the substring pass never runs.
-            StarElement foundmember = GetElementByCaption(captionpart, startafterelement, takeFirstElementWhenNullIn);
+            // Calls the three-argument overload, so lindex is ignored here; with takeFirst set
+            // Elements[0] is returned only when the substring pass also misses.
+            StarElement foundmember = GetElementByCaption(captionpart, startafterelement, false);
             if (foundmember == null && !string.IsNullOrEmpty(captionpart) && Elements != null)
             {
                 foreach (StarElement sm in Elements)
@@ -602,6 +601,8 @@ namespace CalvoVia.MetaInfos
                     }
                 }
             }
+            if (takeFirstElementWhenNullIn && foundmember == null && Elements != null && Elements.Count > 0)
+                foundmember = Elements[0];
             return foundmember;
         }
 
@@ -720,9 +721,9 @@ namespace CalvoVia.MetaInfos
                     //Im letzten Schritt werden nun noch die niedrigsten Minis an die Haupt-Elemente der Hierarchie angehängt
                     try
                     {
-                        // Runs over the original Elements, not the clones in HierElements; any
+                        // Runs over the top entries in HierElements; any
                         // exception here is swallowed and leaves ChildChilds partly filled.
-                        foreach (StarElement tm in Elements)
+                        foreach (StarElement tm in HierElements)
                         {
                             List<StarElement> childi = tm.Children;
                             if (childi != null && childi.Count > 0)
