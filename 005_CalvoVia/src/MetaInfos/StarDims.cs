@@ -465,12 +465,15 @@ namespace CalvoVia.MetaInfos
 
 					int intid = StarElement.GetIntId(id);
 
-					// Slots never filled keep their default of 0. An unknown number that is still
-					// below the array length therefore returns the first element instead of null.
+					// Slots never filled keep their default of 0, so the element found there is
+					// returned only when its own number equals the requested one.
 					if (intid < dim.ElementIdIndex.Length)
 					{
 						int newindex = dim.ElementIdIndex[intid];
-						returnElement = dim.Elements[newindex];
+						if (StarElement.GetIntId(dim.Elements[newindex].ID) == intid)
+						{
+							returnElement = dim.Elements[newindex];
+						}
 					}
 				}
 			}

@@ -51,6 +51,17 @@ namespace Program.Tests.CalvoVia
         }
 
         [Fact]
+        public void NumericElementIdThatIsMissingGivesNull()
+        {
+            StarDim dim = Dim("D", null, null, "3", "7");
+            dim.isNumIDs = true;
+            var dims = new StarDims { dim };
+
+            Assert.Equal("7", dims.GetElementByID(dim, "D.7").Caption);
+            Assert.Null(dims.GetElementByID(dim, "D.5"));
+        }
+
+        [Fact]
         public void CubeLookupByCubeIdMatchesDatabaseCaseInsensitively()
         {
             var cubes = new StarCubes
