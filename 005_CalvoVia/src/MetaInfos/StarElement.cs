@@ -357,7 +357,7 @@ namespace CalvoVia.MetaInfos
                     if ((Dim != null) && (Dim.DimId != null))
                     {
                         var tempElement = obj as StarElement;
-                        return (Dim.DimId != null && Dim.DimId.Equals(tempElement.Dim.DimId) && ID.Equals(tempElement.ID));
+                        return (Dim.DimId != null && tempElement.Dim != null && Dim.DimId.Equals(tempElement.Dim.DimId) && ID != null && ID.Equals(tempElement.ID));
                     }
                 }
             }
