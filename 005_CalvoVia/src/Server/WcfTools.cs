@@ -148,7 +148,7 @@ namespace CalvoVia.Server
         [ProtoMember(4)]
         public string Cube { get; set; }
 
-        [ProtoMember(5)]
+        [ProtoMember(5, IsRequired = true)]
         public EOlapErrorStatus OlapErrorStatus { get; set; }
 
         [ProtoMember(6)]
