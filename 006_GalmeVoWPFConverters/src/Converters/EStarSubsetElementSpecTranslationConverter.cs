@@ -31,8 +31,8 @@ namespace GalmeVo.WPF.Converters.Converters
       };
 
     /// <summary>
-    /// One shared list is reused across calls. Every collection conversion clears and refills it,
-    /// so all targets bound through this instance see the latest result.
+    /// Holds the latest result. Every collection conversion creates a new list,
+    /// so each target bound through this instance keeps its own result.
     /// </summary>
     public ObservableCollection<string> EStarSubsetElementSpecsTranslated = new();
 
@@ -67,7 +67,7 @@ namespace GalmeVo.WPF.Converters.Converters
         return null;
       }
 
-      EStarSubsetElementSpecsTranslated.Clear();
+      EStarSubsetElementSpecsTranslated = new();
 
       foreach (var description in lanravanEnumDescriptions)
       {
