@@ -37,9 +37,10 @@ namespace GalmeVo.WPF.Converters.Converters
         return string.Empty;
       }
 
-      // The reverse direction returns serialized XAML markup, not the plain text that Convert
-      // accepted.
-      return XamlWriter.Save((FlowDocument) value);
+      // The reverse direction returns the document's plain text, matching what Convert accepts.
+      var doc = (FlowDocument) value;
+      var text = new TextRange(doc.ContentStart, doc.ContentEnd).Text;
+      return text.EndsWith("\r\n", StringComparison.Ordinal) ? text.Substring(0, text.Length - 2) : text;
     }
 
     #endregion

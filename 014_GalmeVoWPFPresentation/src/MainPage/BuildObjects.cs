@@ -1424,7 +1424,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             lcRichTextBox.StandardRichTextBox = new GalmeVo.WPF.Presentation.Controls.StandardRichTextBox(pmPresBaseObj, pmStarObj, fe);
 
-            // Text holds the rich-text document as XAML. Edits flow back on every change, and
+            // Text holds the document as plain text. Edits flow back on every change, and
             // SourceUpdated is raised for listeners.
             var lcBinding = new Binding("Text");
             lcBinding.Source = pmPresBaseObj;
