@@ -50,7 +50,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 		    this.rtWorkFullDbcSpec = pmDbcSpecs;
 		    this.rtSelectedColumnNames = new List<string>();
 
-		    await this.GetTableNames(this.rtWorkFullDbcSpec);
+		    if (!await this.GetTableNames(this.rtWorkFullDbcSpec))
+		    {
+			    return;
+		    }
 
 			this.InitTree();
 
@@ -69,7 +72,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 	        // each removed node.
 	        foreach (TreeViewNode lcTreeViewNode in pmE.RemovedItems)
 	        {
-		        if (lcTreeViewNode.Level == 2)
+		        if (lcTreeViewNode.Level == 3)
 		        {
 			        if (this.rtSelectedColumnNames.Contains((string)lcTreeViewNode.Content))
 			        {
@@ -226,7 +229,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 		{
 			try
 			{
-				// On failure the names stay unset and false is returned, which Init ignores.
+				// On failure the names stay unset and false is returned, so Init skips building the tree.
 				this.rtWorkTableNames = await this.rtStarHelper.GetTableNamesAsync(dbcSpecsIn);
 				return true;
 			}
