@@ -181,8 +181,19 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 			// The busy overlay covers loading the schema, not the dialog itself.
 			this.IsBusy = true;
 	        var lcContentControl = new MetadataRelationalPanel();
-	        await lcContentControl.Init(rtStarHelper, this.rtWorkSpecs);
-	        this.IsBusy = false;
+	        try
+	        {
+		        await lcContentControl.Init(rtStarHelper, this.rtWorkSpecs);
+	        }
+	        catch (Exception ex)
+	        {
+		        Logger.Log(ex);
+		        return;
+	        }
+	        finally
+	        {
+		        this.IsBusy = false;
+	        }
 
 			var lcAcceptChangesText = ResourceExtensions.GetLocalized("AcceptChanges");
 			var lcCancelText = ResourceExtensions.GetLocalized("cancel");
