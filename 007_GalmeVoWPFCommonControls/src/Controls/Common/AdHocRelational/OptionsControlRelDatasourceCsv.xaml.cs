@@ -321,13 +321,13 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
 				}
 			    // The handler is added on every call, so repeated fills add more handlers.
 			    SfTreeView.Loaded+=new RoutedEventHandler(SfTreeView_Loaded);
-			    // Not reached when an exception is logged, so the indicator stays busy in that
-			    // case.
+			    // Also cleared in the catch below when an exception is logged.
 			    IsBusy = false;
 			}
 			catch (Exception ex)
 			{
 				Logger.Log(ex);
+				IsBusy = false;
 			}
 		}
 
