@@ -274,15 +274,25 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
             this.IsEnabled = false;
             IsBusy = true;
             string[] rlSQLServers = null;
-            if (this.UseExternalConnectionList)
+            try
             {
-                rlSQLServers = await rtStarHelper.GetExternalDatasourcesAsync("MsSql");
+                if (this.UseExternalConnectionList)
+                {
+                    rlSQLServers = await rtStarHelper.GetExternalDatasourcesAsync("MsSql");
+                }
+                else
+                { 
+                    rlSQLServers = await rtStarHelper.GetSQLServers();
+                }
             }
-            else
-            { 
-                rlSQLServers = await rtStarHelper.GetSQLServers();
+            catch (Exception ex)
+            {
+                Logger.Log(ex);
             }
-            IsBusy = false;
+            finally
+            {
+                IsBusy = false;
+            }
             if (rlSQLServers?.Length > 0)
             {
                 // The current server is moved to the end of the list and selected, so fetching
@@ -380,10 +390,20 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common.AdHocRelational
                 tbTestConnection.Text = "TestConnectionOK".GetLocalized() ?? "";
                 // The query editor is enabled only after a successful test and database fetch.
                 IsBusy = true;
-                await GetDatabases();
-                IsBusy = false;
-                CtlOptionsControlQueryEditor.IsEnabled = true;
-                Mouse.OverrideCursor = null;
+                try
+                {
+                    await GetDatabases();
+                    CtlOptionsControlQueryEditor.IsEnabled = true;
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log(ex);
+                }
+                finally
+                {
+                    IsBusy = false;
+                    Mouse.OverrideCursor = null;
+                }
             }
             else
             {
