@@ -104,9 +104,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
 
         public string GetOriginalPageName()
         {
-            // Throws if no page is selected, because indexing SelectedItems happens before the
-            // null check.
-            return lvDashboardPages?.SelectedItems[0]?.ToString();
+            // Returns null if no page is selected.
+            return lvDashboardPages?.SelectedItems.Count > 0 ? lvDashboardPages.SelectedItems[0]?.ToString() : null;
         }
 
         public bool GetOverrideFlag()
@@ -154,8 +153,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
 
         private void comboboxAllProjects_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Throws if the selection is cleared, as SelectedItem would then be null.
-            var selectedProjectName = cbAllProjects.SelectedItem.ToString();
+            // SelectedItem is null if the selection is cleared; no project then matches.
+            var selectedProjectName = cbAllProjects.SelectedItem?.ToString();
             sourceProject = AllPresProjects.FirstOrDefault(p => p.ProjectName == selectedProjectName);
 
             PageNames = new ObservableCollection<string>();
@@ -163,8 +162,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
             // Sorts the source project's own list in place, ignoring case.
             items?.Sort(StringComparer.OrdinalIgnoreCase);
 
-            // Runs even when no project matched, so items can be null here.
-            PageNames = items.ToObservableCollection();
+            // Runs even when no project matched, so items can be null here; the list is then empty.
+            PageNames = items?.ToObservableCollection() ?? new ObservableCollection<string>();
 
             this.DataContext = this;
         }
