@@ -245,7 +245,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
             if (e.Key == Key.Enter)
             {
                 double tmpResult;
-                if (double.TryParse(TbValue.Text, out tmpResult))
+                if (double.TryParse(TbValue.Text, ParsingNumberStyle, Culture, out tmpResult) && tmpResult >= Minimum && tmpResult <= Maximum)
                 {
                     // Nullable Equals returns false when Value is null, so a parsed entry always
                     // replaces an empty value.
@@ -344,10 +344,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                                 return;
                             }
                         }
-                        // The step is not clamped to Maximum. For example, with Value 9, Maximum
-                        // 10 and Interval 5, the result is 14; the guard above only requires Value
-                        // to be below Maximum before stepping.
-                        result = result + Interval;
+                        // The step is clamped to Maximum. For example, with Value 9, Maximum
+                        // 10 and Interval 5, the result is 10.
+                        result = Math.Min(result + Interval, (double)Maximum);
                         SetValue(ValueProperty, result);
                         TbValue.Text = result.ToString(StringFormat);
                         ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double?>(oldValue, result));
@@ -372,9 +371,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                                 return;
                             }
                         }
-                        // As with plus, the result may pass Minimum. For example, 1 - 5 = -4 when
-                        // Minimum is 0.
-                        result = result - Interval;
+                        // As with plus, the result is clamped to Minimum. For example, 1 - 5 gives 0
+                        // when Minimum is 0.
+                        result = Math.Max(result - Interval, (double)Minimum);
                         SetValue(ValueProperty, result);
                         TbValue.Text = result.ToString(StringFormat);
                         ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double?>(oldValue, result));
@@ -399,6 +398,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         private void TbValue_LostFocus(object sender, RoutedEventArgs e)
         {
             double tmpParse;
+            var prevValue = Value;
             // Text is parsed with ParsingNumberStyle and Culture. Out-of-range numbers restore the
             // text of the current Value, while unparseable text is left in the box unchanged.
             if (double.TryParse(TbValue.Text, ParsingNumberStyle, Culture, out tmpParse))
@@ -417,7 +417,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
             else
                 e.Handled = true;
             // Listeners are notified on every focus loss, whether or not the value changed.
-            ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double?>(Value, 0));
+            ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double?>(prevValue, Value));
         }
 
         public void Dispose()
