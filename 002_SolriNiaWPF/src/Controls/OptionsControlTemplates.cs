@@ -411,12 +411,13 @@ namespace SolriNia.WPF.Controls
                 lcSelectedThemeId = lcTemplateId;
             }
 
+            var lcDefaultThemeId = DefaultThemeId;
             // The ordinal caption sort gives both combo boxes the same culture-independent order.
             // For example, "Zeta" sorts before "alpha" because uppercase letters compare lower.
             var lcItems = await rtStarHelper.GetPublicDocs(pmLanravanThemeItemType, true);
             lcItems.Sort((pmThemeItem1, pmThemeItem2) => string.Compare(pmThemeItem1.Caption, pmThemeItem2.Caption, StringComparison.Ordinal));
 
-            GeneralHelper.FillComboBoxWithThemeItems(cmbTemplateDefault, lcItems, DefaultThemeId, true);
+            GeneralHelper.FillComboBoxWithThemeItems(cmbTemplateDefault, lcItems, lcDefaultThemeId, true);
             // The default combo only shows which template the general settings name. It is
             // disabled so that the default cannot be changed from this panel.
             cmbTemplateDefault.IsEnabled = false;

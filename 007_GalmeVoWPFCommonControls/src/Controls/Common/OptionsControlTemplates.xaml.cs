@@ -120,8 +120,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
             cmbSelectedTemplate.SelectionChanged -= CmbSelectedTemplate_SelectionChanged;
             string                   lcSelectedThemeId = "";
 
-            // DefaultThemeId is static, so every instance shares it. A fill of one panel changes
-            // the value that another panel reads.
+            // DefaultThemeId is static, so every instance shares it. Each fill copies it before
+            // the await below, so a fill of another panel cannot change the id this one shows.
             DefaultThemeId          = "";
 
             try
@@ -191,6 +191,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                     }
                     break;
             }
+            string                  lcDefaultThemeId = DefaultThemeId;
             // NoTemplates wins over a stored template id. An id with NoTemplates false selects the
             // specific-template option.
             if (lcNoTemplate)
@@ -216,7 +217,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                                  );
             GeneralHelper.FillComboBoxWithThemeItems(cmbTemplateDefault, 
                                                        lcLanravanThemeitems,
-                                                       DefaultThemeId, true);
+                                                       lcDefaultThemeId, true);
             // The default combo only displays the configured default. The user cannot change it
             // here.
             cmbTemplateDefault.IsEnabled = false;
