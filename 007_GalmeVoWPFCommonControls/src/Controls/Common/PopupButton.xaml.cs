@@ -260,9 +260,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                 if (Math.Abs(diff.X) > SystemParameters.MinimumHorizontalDragDistance || Math.Abs(diff.Y) > SystemParameters.MinimumVerticalDragDistance)
                 {
                     FrameworkElement ctl = sender as System.Windows.FrameworkElement;
-                    // The caption's Tag must hold a StarElement or null; any other type throws
-                    // here.
-                    StarElement starTag = (StarElement)ctl.Tag;
+                    // The caption's Tag may hold a StarElement; any other value yields no element.
+                    StarElement starTag = ctl.Tag as StarElement;
                     string dragText = ctl.Name;
                     StarElement starDisplayLoader = this.Tag2 as StarElement;
                     if (starDisplayLoader != null)
@@ -276,7 +275,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                     }
                     DataObject dragData = new DataObject();
                     dragData.SetData("Name", dragText);
-                    dragData.SetData("starElement", starTag);
+                    if (starTag != null)
+                    {
+                        dragData.SetData("starElement", starTag);
+                    }
                     // With drag disallowed the drag still runs but allows no drop effect, so
                     // targets reject it.
                     if (_allowDragAndDrop)
