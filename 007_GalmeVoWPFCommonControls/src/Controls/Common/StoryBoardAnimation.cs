@@ -15,12 +15,12 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         {
            
             DoubleAnimation heightAnimation = new System.Windows.Media.Animation.DoubleAnimation();
-            // Width is NaN when it was never set explicitly, and in that case the animation has no
-            // usable From or To.
-            heightAnimation.From = control.Width;
-            // The target is 1.3 times the width, for example 100 gives 130; the bounce ease
+            // The current layout height is used, so the animation has usable From and To even when
+            // Height was never set explicitly.
+            heightAnimation.From = control.ActualHeight;
+            // The target is 1.3 times the height, for example 100 gives 130; the bounce ease
             // overshoots and settles on that value.
-            heightAnimation.To = control.Width * 1.3;
+            heightAnimation.To = control.ActualHeight * 1.3;
             // an.Duration is in seconds, for example 0.5 gives 500 ms; with AutoReverse a single
             // cycle lasts twice as long.
             heightAnimation.Duration = new Duration(System.TimeSpan.FromSeconds(an.Duration));
@@ -53,16 +53,15 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
             DoubleAnimation heightAnimation = new System.Windows.Media.Animation.DoubleAnimation();
             double expandSize = 1.3;
             // Small elements, under 50 pixels high, get a larger factor so the change stays
-            // visible: width 40 gives To = 80 instead of 52.
+            // visible: height 40 gives To = 80 instead of 52.
             if (control.ActualHeight < 50)
             {
                 expandSize = 2;
 
             }
-            // Height is animated starting from the current width, so a non-square element jumps to
-            // its width value when the animation starts.
-            heightAnimation.From = control.ActualWidth;
-            heightAnimation.To = control.ActualWidth * expandSize;
+            // Height is animated starting from the current height.
+            heightAnimation.From = control.ActualHeight;
+            heightAnimation.To = control.ActualHeight * expandSize;
             heightAnimation.Duration = new Duration(System.TimeSpan.FromSeconds(an.Duration));
             heightAnimation.AutoReverse = an.AutoReverse;
             if (an.Forever) heightAnimation.RepeatBehavior = RepeatBehavior.Forever;
