@@ -52,6 +52,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         private StarDim stardim;
         private string _selectionHistory;
         private StarElement _selectedStarElement;
+        private DateTime _lastSelectionTime;
 
         public Tree(PresBaseObj pmPresBaseObj, IStarObj starObj)
         {
@@ -301,14 +302,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                     {
                         if (TreeViewModel.StarElements?.Count > 0)
                         {
-                            foreach (TreeViewItem test in TreeViewNodes.ItemsSource)
+                            foreach (object test in TreeViewNodes.ItemsSource)
                             {
-                                if (test.DataContext is StarElement el)
+                                if (test is StarElement el)
                                 {
                                     if (el.ID != null && el.ID.Equals(foundMemIn.ID))
                                     {
-                                        foundIn = true;
-                                        tv = test;
+                                        tv = TreeViewNodes.ItemContainerGenerator.ContainerFromItem(test) as TreeViewItem;
+                                        foundIn = tv != null;
                                         break;
                                     }
                                 }
@@ -393,14 +394,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
 
                 if (GetCurrentTreeViewItem == null)
                 {
-                    ((TreeViewItem)TreeViewNodes.Items[0]).IsSelected = true;
+                    SelectFirstRootItem();
                 }
                 else
                 {
                     TreeViewItem prevItem = FindPreviousItem(GetCurrentTreeViewItem);
                     if (prevItem == null)
                     {
-                        ((TreeViewItem)TreeViewNodes.Items[0]).IsSelected = true;
+                        SelectFirstRootItem();
                     }
                     else
                     {
@@ -423,20 +424,28 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
 
                 if (GetCurrentTreeViewItem == null)
                 {
-                    ((TreeViewItem)TreeViewNodes.Items[0]).IsSelected = true;
+                    SelectFirstRootItem();
                 }
                 else
                 {
                     TreeViewItem nextItem = FindNextItem(GetCurrentTreeViewItem);
                     if (nextItem == null)
                     {
-                        ((TreeViewItem)TreeViewNodes.Items[0]).IsSelected = true;
+                        SelectFirstRootItem();
                     }
                     else
                     {
                         nextItem.IsSelected = true;
                     }
                 }
+            }
+        }
+
+        private void SelectFirstRootItem()
+        {
+            if (TreeViewNodes.ItemContainerGenerator.ContainerFromIndex(0) is TreeViewItem first)
+            {
+                first.IsSelected = true;
             }
         }
 
@@ -447,7 +456,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                 if (item.Parent is TreeViewItem parent)
                 {
                     int iIndex = parent.Items.IndexOf(item);
-                    if (iIndex > 0 && iIndex < parent.Items.Count - 1)
+                    if (iIndex >= 0 && iIndex < parent.Items.Count - 1)
                     {
                         return (TreeViewItem)parent.Items[iIndex + 1];
                     }
@@ -471,8 +480,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                 return item;
             }
 
-            // An item with children moves to its deepest last descendant.
-            return FindLastChildren(item);
+            // An item with children moves to its first child.
+            return (TreeViewItem)item.Items[0];
         }
 
         /// <summary>
@@ -682,7 +691,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                         //0002723: Tastaturnavigation in WpfTreeView: es wird beim Übergang horizontal nach vertikal auch immer gleich ein Element gedoppelt ausgewählt
                         if (string.Equals(el.Caption, selectionOld))
                         {
-                            if ((DateTime.Now - start).TotalMilliseconds < 500)
+                            if ((start - _lastSelectionTime).TotalMilliseconds < 500)
                             {
                                 Logger.LogDebug($"TreeViewNodes_OnSelectedItemChanged new '{el.Caption}' - old '{selectionOld}'");
                                 Logger.LogDebug($"TreeViewNodes_OnSelectedItemChanged RETURN < 500ms clicking");
@@ -691,6 +700,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                         }
 
                         _selectedStarElement = el;
+                        _lastSelectionTime = start;
                         this.SetSelectedStarElement(el);
                         TreeViewModel.SelectedStarElement = _selectedStarElement;
                         // The host gets an empty removed list and the new element as the only
