@@ -244,10 +244,26 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
 
                 if (newValue.Elements == null)
                 {
-                    // The wait cursor is reset only when the call returns normally.
+                    // The wait cursor is reset however the call ends; a failed load shows no elements.
+                    var requestedDim = newValue;
                     Mouse.OverrideCursor = Cursors.Wait;
-                    newValue = await wcfConnector.StarHelper.AssureMetaData(newValue).ConfigureAwait(true);
-                    Mouse.OverrideCursor = null;
+                    try
+                    {
+                        newValue = await wcfConnector.StarHelper.AssureMetaData(newValue).ConfigureAwait(true);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Log(ex);
+                    }
+                    finally
+                    {
+                        Mouse.OverrideCursor = null;
+                    }
+
+                    if (CtlDataGridL.SelectedItem != requestedDim)
+                    {
+                        return;
+                    }
                 }
 
                 if (newValue.Elements != null)
@@ -404,6 +420,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
                 foreach (var dim in newValue.Dims)
                 {
                     if (dim.Elements?.Count == 0)
+                    {
+                        continue;
+                    }
+                    if (!rtStarDims.Cast<StarDim>().Any(d => d.Caption == dim.Caption))
                     {
                         continue;
                     }
