@@ -203,7 +203,7 @@ public partial class ExclusionControl : IDisposable
     /// <summary>
     /// The exclusions passed in are resolved against mikdimIn's elements first and then copied into
     /// grid rows. When subsetElementExclusionsIn is null, seletedSubsetElements keeps its previous
-    /// value, which must not be null or InitRows throws.
+    /// value, and a null value leaves the grid empty.
     /// </summary>
     public void Init(StarDim? mikdimIn, List<StarElement>? exclusionElementsInTreeIn,
         StarSubsetElementExclusions? subsetElementExclusionsIn, bool isCol, bool ignoreHierarchieIn)
@@ -503,8 +503,8 @@ public partial class ExclusionControl : IDisposable
     {
         rtStarSubsetElements.Clear();
 
-        // The null-forgiving operator assumes a list is always passed, and null throws here.
-        foreach (StarSubsetElement lcStarSubsetElement in subsetElementExclusionsIn!)
+        // A null list is treated as empty, so no rows are added.
+        foreach (StarSubsetElement lcStarSubsetElement in subsetElementExclusionsIn ?? Enumerable.Empty<StarSubsetElement>())
         {
             _dispatcher.Run(() =>
             {
