@@ -217,11 +217,11 @@ namespace GalmeVo.WPF.CommonControls.Controls.ExtensionsDesigner
                     {
                         if (!string.IsNullOrEmpty(actSse.ElementId))
                         {
-                            actSse.Element = actSse.Dim.GetElementById(actSse.ElementId);
+                            actSse.Element = actSse.Dim?.GetElementById(actSse.ElementId);
                         }
                         else if (actSse.TreeSpec != EStarTreeSpec.none)
                         {
-                            actSse.Element = actSse.Dim.FirstNonAbstractElement;
+                            actSse.Element = actSse.Dim?.FirstNonAbstractElement;
                             actSse.ElementId = actSse.Element?.ID;
                         }
                     }
@@ -264,7 +264,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.ExtensionsDesigner
             {
                 foreach (var sse in rtStarSubsetElementExtensions)
                 {
-                    if (!rtExceptStarDim.Equals(sse.Dim) && isSlicerDim(sse.Dim))
+                    if (rtExceptStarDim?.Equals(sse.Dim) != true && isSlicerDim(sse.Dim))
                     {
                         rtSlicerToBeShown.Add(sse.Dim);
                         if (pmSelectedDimIn == null || pmSelectedDimIn.Equals(sse.Dim))
@@ -289,7 +289,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.ExtensionsDesigner
 
             foreach (var aDim in listOfAllViewDims)
             {
-                if (!rtExceptStarDim.Equals(aDim) && !rtSlicerToBeShown.Contains(aDim) && isSlicerDim(aDim))
+                if (rtExceptStarDim?.Equals(aDim) != true && !rtSlicerToBeShown.Contains(aDim) && isSlicerDim(aDim))
                 {
                     rtSlicerToBeShown.Add(aDim);
                     if (pmSelectedDimIn == null || pmSelectedDimIn.Equals(aDim))
@@ -481,7 +481,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.ExtensionsDesigner
                     }
                     else if (theEStarTreeSpec == EStarTreeSpec.none && cbExtensionType.SelectedIndex == 0)
                     {
-                        var sse = GetExtension();
+                        var sse = rtStarSubsetElementExtensions != null ? GetExtension() : null;
                         if (sse != null)
                         {
                             rtStarSubsetElementExtensions.Remove(sse);
