@@ -191,8 +191,8 @@ namespace SolriNia.WPF.Controls
             Logger.LogDebug("START FillDimensionsAsync");
             if (e != null)
             {
-                // Only the first added item is read; a SelectionChanged without added items would
-                // throw here.
+                // Only the first added item is read; the handler skips a SelectionChanged without
+                // added items.
                 var _cube = e.AddedItems[0] as StarCube;
                 //make sure to pick the right cube based on ID and DatabaseName
                 currentStarCube = StarHelper.AllStarCubes.FirstOrDefault(cube => cube.CubeId.ID == _cube.CubeId.ID && cube.CubeId.DatabaseCaption == _cube.CubeId.DatabaseCaption);
@@ -235,6 +235,11 @@ namespace SolriNia.WPF.Controls
 
 		private async void CbCubes_SelectionChangedAsync(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
 		{
+            // Clearing the selection leaves AddedItems empty; there is no cube to load then.
+            if (e.AddedItems.Count == 0)
+            {
+                return;
+            }
             Logger.LogDebug("!!!!!!!  START CbCubes_SelectionChangedAsync --> FillDimensionsAsync");
             await FillDimensionsAsync(e).ConfigureAwait(true);
             Logger.LogDebug("!!!!!!!  END CbCubes_SelectionChangedAsync <- FillDimensionsAsync");
@@ -264,14 +269,14 @@ namespace SolriNia.WPF.Controls
 				sdfDimension.slicerButton.elementTreeCtrl.Init(currentStarCube, dimension, StarHelper, null);
 				sdfDimension.Uid = dimension.DimId.MasterId;
 				bool found = false;
-				// Preselects the element that matches one of the cell's ElementIds by ID alone;
+				// Preselects the element that matches one of the cell's ElementIds in this dimension;
 				// the inner break leaves only the ElementIds loop, so a later matching element
 				// still overrides.
 				foreach (var element in dimension.Elements)
 				{
 					foreach (var id in currentCell.ElementIds)
 					{
-						if (element.ID == id.ID)
+						if (element.ID == id.ID && dimension.DimId.EqualsWoView(id.DimId))
 						{
 							sdfDimension.slicerButton.SelectedStarElement = element;
 							found = true;
@@ -325,10 +330,9 @@ namespace SolriNia.WPF.Controls
 
 					if (sdfDimension.StarDimension.Type == EStarDimType.TimeDim)
 					{
-						if (sdfDimension.yearCheckBox.IsChecked == true)
+						if (sdfDimension.yearCheckBox.IsChecked == true && sdfDimension.nupdYearOffset.Value.HasValue)
 						{
-							// Throws if the year offset control has no value while the checkbox is
-							// checked.
+							// An empty year offset control is handled like an unchecked box.
 							currentCell.YearOffset = (int)sdfDimension.nupdYearOffset.Value.Value;
 							currentCell.EnableYearOffset = true;
 						}

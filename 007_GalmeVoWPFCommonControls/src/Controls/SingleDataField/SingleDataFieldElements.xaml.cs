@@ -157,8 +157,11 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
 
         private async void CbCubes_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			// Assumes one item was added; clearing the selection leaves AddedItems empty and this
-			// throws.
+			// Clearing the selection leaves AddedItems empty; there is no cube to load then.
+			if (e.AddedItems.Count == 0)
+			{
+				return;
+			}
 			StarCube _cube = e.AddedItems[0] as StarCube;
 			// The selected item may be a clone with an edited caption, so the shared cube is
 			// looked up again by id and database caption.
@@ -222,9 +225,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
 				{
 					foreach (ElementId cur in currentCell.ElementIds)
 					{
-						// Compares element ids only, without the dimension, so an equal id in
-						// another dimension also matches.
-						if (elem.ID == cur.ID)
+						// Compares element ids within the same dimension only.
+						if (elem.ID == cur.ID && dimension.DimId.EqualsWoView(cur.DimId))
                         {
 							newDimControl.slicerButton.SelectedStarElement = elem;
 							break;
@@ -292,10 +294,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
 					}
 					if (singleDataFieldDimension.StarDimension.Type == EStarDimType.dtMessage)
 					{
-						if (singleDataFieldDimension.yearCheckBox.IsChecked.GetValueOrDefault())
+						if (singleDataFieldDimension.yearCheckBox.IsChecked.GetValueOrDefault() && singleDataFieldDimension.nupdYearOffset.Value.HasValue)
 						{
-							// Value is nullable; .Value throws if the up-down is empty while the
-							// box is checked.
+							// Value is nullable; an empty up-down is handled like an unchecked box.
 							currentCell.YearOffset = (int)singleDataFieldDimension.nupdYearOffset.Value.Value;
 							currentCell.EnableYearOffset = true;
 							yo = true;
