@@ -201,10 +201,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
             else
             {
                 SingleDataFieldHeaderTextBlock.Text = ResourceExtensions.GetLocalized("SingleDataField");
-                // Uses the raw column index, while IdentifyCell divides it by the comparison
-                // count; once a section is shown, the header is rewritten from the cell's
-                // captions.
-                SingleDataFieldHeaderTextBlock.Text += $" [ {AllPowerResult.StarDataset.Rows[rowIndex].Caption} / {AllPowerResult.StarDataset.Cols[ColumnIndex].Caption} ]";
+                // Divides the column index by the comparison count, as IdentifyCell does; once a
+                // section is shown, the header is rewritten from the cell's captions.
+                SingleDataFieldHeaderTextBlock.Text += $" [ {AllPowerResult.StarDataset.Rows[rowIndex].Caption} / {AllPowerResult.StarDataset.Cols[GetColIndexWhenComp(ColumnIndex, AllPowerResult.StarDataset.NumberComparisons)].Caption} ]";
             }
 
             // Binding to view model
@@ -316,10 +315,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
 
         /// <summary>
         /// Position of the grid column inside its comparison group, e.g. 7 % 3 = 1. A comparison
-        /// count of 0 throws DivideByZeroException.
+        /// count of 0 gives 0.
         /// </summary>
         private int GetStarDatasetComparisonIndex2(int pmDataGridIndex)
         {
+            if (rtAllPowerResult.StarDataset.NumberComparisons == 0)
+            {
+                return 0;
+            }
             return (pmDataGridIndex) % rtAllPowerResult.StarDataset.NumberComparisons;
         }
 
@@ -453,13 +456,13 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
         }
 
         /// <summary>
-        /// Both parameters are ignored; the fields are used and the column is not divided by the
-        /// comparison count, unlike in IdentifyCell.
+        /// Both parameters are ignored; the fields are used and the column is divided by the
+        /// comparison count, as in IdentifyCell.
         /// </summary>
         private StarDataCell CreateStarDataCell(int colindex, int rowindexCellInfo)
         {
             ColRowDefinition lcRow = rtAllPowerResult.StarDataset.Rows[rowIndex];
-            ColRowDefinition lcCol = rtAllPowerResult.StarDataset.Cols[columnIndex];
+            ColRowDefinition lcCol = rtAllPowerResult.StarDataset.Cols[GetColIndexWhenComp(columnIndex, rtAllPowerResult.StarDataset.NumberComparisons)];
 
             string lcColKey1 = lcCol.Key;
             string lcRowKey1 = lcRow.Key;
