@@ -19,7 +19,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
     public partial class SlicerButton : UserControl, IDisposable
     {
         /// <summary>
-        /// Remains null until a tree row is selected, so a drag started before that carries a null
+        /// Remains null until a tree row is selected, so a drag started before that carries no
         /// "Object".
         /// </summary>
         private StarElement selectedStarElement;
@@ -48,7 +48,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
             {
                 var obj = new DataObject();
                 obj.SetData(DataFormats.StringFormat, tbDropdown.Text);
-                obj.SetData("Object", selectedStarElement);
+                if (selectedStarElement != null)
+                    obj.SetData("Object", selectedStarElement);
                 DragDrop.DoDragDrop(this, obj, DragDropEffects.Copy | DragDropEffects.Move);
 
             }
