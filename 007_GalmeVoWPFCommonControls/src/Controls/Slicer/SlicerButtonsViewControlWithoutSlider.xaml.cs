@@ -591,7 +591,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
 
         /// <summary>
         /// A single popup is shared by all buttons and created lazily. Its tree control is reused,
-        /// but its Tag keeps the button it was first created for. Requires an active window,
+        /// and its Tag is set to the button that opened it. Requires an active window,
         /// because RestoreBounds is read from CurrentWindow.
         /// </summary>
         private void ShowTreeViewPopup(PopupButton pmButton, StarElement pmStarElement, Popup popup)
@@ -608,6 +608,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
             if (rtWindowBoundsPopup.Child is ElementTreeControl)
             {
                 lcElementTreeControl = (ElementTreeControl) rtWindowBoundsPopup.Child;
+                lcElementTreeControl.Tag = pmButton;
                 lcElementTreeControl.HideAdditionalCols();
             }
             else
