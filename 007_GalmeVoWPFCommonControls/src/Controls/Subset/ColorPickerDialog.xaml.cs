@@ -508,7 +508,9 @@ public partial class ColorPickerDialog : IDisposable, IClosableControl
                 this.NumericUpDownG.Value = rtColorItem.Color.G;
                 this.NumericUpDownB.Value = rtColorItem.Color.B;
                 this.HexTextBox.Text = this.ArgbToHex(rtColorItem.Color.A, rtColorItem.Color.R, rtColorItem.Color.G, rtColorItem.Color.B);
+                this.HexBox.TextChanged -= HexBox_TextChanging;
                 this.HexBox.Text = this.HexTextBox.Text;
+                this.HexBox.TextChanged += HexBox_TextChanging;
                 this.rtSelected = true;
             }
         }
