@@ -54,6 +54,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         /// </summary>
         public override bool Equals(object obj)
         {
+            if (ReferenceEquals(this, obj)) return true;
             EStarSubsetElementSpec elementSpec;
             if (obj is EStarSubsetElementSpec)
             {
