@@ -48,8 +48,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
         private StarDim rtStarDim;
 
         /// <summary>
-        /// Passed to every QueryPanel.SetInfos call, but no code shown here ever assigns it, so the
-        /// panel receives whatever this field holds.
+        /// Passed to every QueryPanel.SetInfos call. The StarHelper setter assigns it, so the
+        /// panel receives the current helper.
         /// </summary>
         private IStarHelper rtStarHelper;
 
@@ -117,6 +117,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
             set
             {
                 _starHelper = value;
+                rtStarHelper = value;
             }
         }
 
