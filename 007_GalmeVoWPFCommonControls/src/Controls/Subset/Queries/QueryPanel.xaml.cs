@@ -154,8 +154,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
             FillcbCompTyp();
             SelectActItemInComboBox(cbCompTyp, starQuery);
 
-            // The enabled state follows the stored comparison only at load time; after that, the
-            // selection handler toggles visibility instead, so both properties control this list.
+            // The enabled state follows the stored comparison at load time; after that, the
+            // selection handler sets it together with visibility, so both properties control this list.
             if (starQuery.Comparison == EStarQueryComparison.Dataset)
             {
                 ((UIElement)cbCompMem).IsEnabled = true;
@@ -342,10 +342,12 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
                     if (sub == EStarQueryComparison.Dataset)
                     {
                         cbCompMem.Visibility = Visibility.Visible;
+                        ((UIElement)cbCompMem).IsEnabled = true;
                     }
                     else
                     {
                         cbCompMem.Visibility = Visibility.Collapsed;
+                        ((UIElement)cbCompMem).IsEnabled = false;
                     }
                 }
             }
