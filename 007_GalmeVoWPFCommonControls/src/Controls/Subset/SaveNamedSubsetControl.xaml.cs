@@ -366,7 +366,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 SwitchToNewSubsetAsync();
             }
             else
+            {
                 this.SfTreeViewAvailableSubsets.IsEnabled = true;
+                subsetToOverride = GetSubsetFromList((this.SfTreeViewAvailableSubsets.SelectedItem as TreeViewNode)?.Content as string);
+            }
         }
 
         private void tbxNameToSave_TextChanged(object sender, TextChangedEventArgs e)
