@@ -614,8 +614,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 
                 // Sized to one slot per shown slicer dimension; each dimension fills at most one
                 // slot, so indexslicers never exceeds the length. A dimension that has no matching
-                // old slicer and no elements leaves its slot unfilled, and the array stays
-                // compacted: later entries shift left, so slot i need not belong to dimension i.
+                // old slicer and no elements leaves its slot unfilled, so slot i always belongs to
+                // dimension i.
                 var newslicers = new StarElement[this._parentDialog.SlicerDimsToBeShown.Count];
                 var indexslicers = 0;
                 // cube bleibt wie es ist und slicer wird jetzt aber wie im Datenblatt bestimmt
@@ -650,11 +650,15 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                         newslicers[indexslicers] = dim.Elements[0];
                         indexslicers++;
                     }
+                    else if (!isIncluded)
+                    {
+                        indexslicers++;
+                    }
                 }
 
                 // Null slots are skipped, so a dimension with neither a match nor elements keeps
                 // its entry in SlicerDimsToBeShown. Filled slots overwrite by position, which
-                // matches the source dimension only while no earlier slot was left empty.
+                // matches the source dimension.
                 for (int i = 0; i < newslicers.Length; i++)
                 {
                     if (newslicers[i] != null)
