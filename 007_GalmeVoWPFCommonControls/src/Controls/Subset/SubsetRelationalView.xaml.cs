@@ -58,7 +58,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 
             CanExecuteOkFunc = () =>
             {
-                if (ViewModel.SelectedItem == null || DimToSelect == null)
+                if (ViewModel.SelectedItem == null || SelectedDim == null)
                 {
                     return false;
                 }
@@ -228,6 +228,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 
         private void FillAllDimsToBeShown(StarDims allDimsToBeShownStarDimsIn)
         {
+            if (allDimsToBeShownStarDimsIn == null)
+                return;
             allDimsToBeShown = new StarDims();
             foreach (StarDim d in allDimsToBeShownStarDimsIn)
             {
