@@ -96,10 +96,10 @@ namespace GalmeVo.WPF.CommonControls.Controls
 
         private void UintTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // If parsing fails, for example on empty text or overflow, newValue is 0, so clearing
-            // the box sets ValueP to 0.
-            uint.TryParse(((UintTextBox)sender).Text, out var newValue);
-            if (newValue <= Maximum)
+            // If the text is empty, parsing fails and newValue is 0, so clearing the box sets
+            // ValueP to 0; other text that fails to parse, such as an overflow, is reverted.
+            var parsed = uint.TryParse(((UintTextBox)sender).Text, out var newValue);
+            if ((parsed || string.IsNullOrEmpty(((UintTextBox)sender).Text)) && newValue <= Maximum)
             {
                 ValueP = newValue;
             }
@@ -117,9 +117,8 @@ namespace GalmeVo.WPF.CommonControls.Controls
             {
                 for (var i = 0; i < pmString.Length; i++)
                 {
-                    // char.IsNumber also accepts non-ASCII numeric characters, which uint.Parse
-                    // may then reject.
-                    if (!char.IsNumber(pmString, i)) return false;
+                    // Only ASCII digits are accepted, as uint.Parse rejects other numeric characters.
+                    if (pmString[i] < '0' || pmString[i] > '9') return false;
                 }
             }
 
