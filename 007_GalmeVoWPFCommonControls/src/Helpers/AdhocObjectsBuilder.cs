@@ -692,7 +692,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                 {
                     if (IsXlReport(typeIn))
                     {
-                        if (lanravanThemeItemIn != null)
+                        if (lanravanThemeItemIn != null && iStarObj != null)
                         {
                             iStarObj.UserRightsResource = lanravanThemeItemIn.UserRights;
                             iStarObj.ThemeItem = lanravanThemeItemIn;
@@ -701,7 +701,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
 
                     if (IsFile(typeIn))
                     {
-                        if (lanravanThemeItemIn != null)
+                        if (lanravanThemeItemIn != null && iStarObj != null)
                         {
                             iStarObj.UserRightsResource = lanravanThemeItemIn.UserRights;
                             iStarObj.ThemeItem = lanravanThemeItemIn;
@@ -710,7 +710,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
 
                     if (IsImage(typeIn))
                     {
-                        if (lanravanThemeItemIn != null)
+                        if (lanravanThemeItemIn != null && iStarObj != null)
                         {
                             iStarObj.UserRightsResource = lanravanThemeItemIn.UserRights;
                             iStarObj.ThemeItem = lanravanThemeItemIn;

@@ -56,5 +56,20 @@ namespace Program.Tests.GalmeVoWPFCommonControls
             builder.BuildAllPowerObjectFromThemeItem(null, null).GetAwaiter().GetResult();
             Assert.Same(entry, Assert.Single(builder.SingleDocPanelAndStarObjList));
         }
+
+        [Fact]
+        public void FileThemeItemGivesAnActiveEntryWithoutDocument()
+        {
+            var mainPage = DispatchProxy.Create<IStarMainPage, MainPageProxy>();
+            var builder = new AdhocObjectsBuilder(mainPage);
+            var item = new LanravanThemeItem { Type = ELanravanThemeItemType.FILE, ResourceID = "f1", GroupId = "g" };
+
+            // No document is built for a file item, so nothing is there to take its rights.
+            builder.BuildAllPowerObjectFromThemeItem(item, null).GetAwaiter().GetResult();
+
+            var entry = Assert.Single(builder.SingleDocPanelAndStarObjList);
+            Assert.Same(item, entry.LanravanThemeItem);
+            Assert.Null(entry.SingleStarObj);
+        }
     }
 }
