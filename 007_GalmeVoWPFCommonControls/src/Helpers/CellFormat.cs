@@ -115,12 +115,16 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         }
 
         /// <summary>
-        /// Equality compares against a bare ECellFormat value, not another CellFormat: two
-        /// CellFormat objects holding the same format are not equal to each other, which matters
+        /// Equality compares against a bare ECellFormat value or another CellFormat: two
+        /// CellFormat objects holding the same format are equal to each other, which matters
         /// for Contains, IndexOf and selection matching.
         /// </summary>
         public override bool Equals(object obj)
         {
+            var other = obj as CellFormat;
+            if (other != null)
+                return TypeCellFormat == other.TypeCellFormat;
+
             if (obj is ECellFormat)
             {
                 var o = (ECellFormat)obj;
