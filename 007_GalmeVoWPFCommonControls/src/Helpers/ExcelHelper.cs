@@ -194,9 +194,9 @@ namespace GalmeVo.WPF.CommonControls.Helpers
             ExtendedUserInfos extendedUserInfos = rtWcfConnector?.ExtendedUserInfos;
             bool useSLPlusProtocol = rtWcfConnector != null && rtWcfConnector.StarGenSettings.UseSLPlusProtocol;
             string serverURL = (!string.IsNullOrEmpty(rtWcfConnector?.NetTcpServerUrl)) && (!useSLPlusProtocol) ? rtWcfConnector.NetTcpServerUrl : "";
-            // rtWcfConnector.User is read without a null check, even though the lines above allow
-            // a null connector.
-            var writeXylonaTask = xylonaLauncher.WriteXylonaFile(xylonaType, theme, extendedUserInfos, key, rtWcfConnector.User, "", "", serverURL);
+            // rtWcfConnector.User is read with a null check, as the lines above allow a null
+            // connector.
+            var writeXylonaTask = xylonaLauncher.WriteXylonaFile(xylonaType, theme, extendedUserInfos, key, rtWcfConnector?.User, "", "", serverURL);
             
             // Blocks on the write task on the calling thread until the launcher file has been
             // written.
@@ -204,7 +204,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
 
             var excelPath = Settings?.ExcelPath;
             
-            var rtWcfConXylonaPath = rtWcfConnector.StarGenSettings?.XylonaPath;
+            var rtWcfConXylonaPath = rtWcfConnector?.StarGenSettings?.XylonaPath;
 
 
             var excelexe = GetExcelPath(true, rtWcfConXylonaPath, excelPath);
@@ -317,9 +317,8 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                         if (xlsm != null)
                         {
                             bool calledFromAdhocIn = calledFromAdhoc;
-                            // actionIn.ActionType is read without a null check, although actionIn
-                            // may be null above.
-                            await saveDynamicXlsExport(wcfConnector, xlsm, cryptPW, serverNamePath, serverURL, serveraction.BoolParam1, calledFromAdhocIn, serveraction.BoolParam3, actionIn.ActionType);
+                            // Without actionIn, the action type of the built export request is used.
+                            await saveDynamicXlsExport(wcfConnector, xlsm, cryptPW, serverNamePath, serverURL, serveraction.BoolParam1, calledFromAdhocIn, serveraction.BoolParam3, actionIn?.ActionType ?? serveraction.ActionType);
                         }
                     }
                     else if (result.ErrorList != null)
