@@ -48,9 +48,6 @@ namespace GalmeVo.WPF.CommonControls.Helpers
             object pmDataContext)
         {
             base.OnInitializeEditElement(pmDataColumn, pmUIElement, pmDataContext);
-            // The edit box is always set to the placeholder, even when a filter value exists, so
-            // the user replaces that text when typing.
-            pmUIElement.Text = PlaceHolderText;
         }
     }
 }
