@@ -25,7 +25,7 @@ namespace GalmeVo.WPF.Converters.Converters
 
             if (element is not null)
             {
-                // Encodes the choice: 0 uses Caption, positive n uses Captions[n], negative n uses
+                // Encodes the choice: 0 uses Caption, positive n uses Captions[n-1], negative n uses
                 // Keys[-n-1].
                 int aliasOrKey = 0;
                 try
@@ -61,7 +61,7 @@ namespace GalmeVo.WPF.Converters.Converters
             string memberText = null;
             if (aliasOrKeyIn > 0)
             {
-                memberText = memIn?.Captions?.Count > aliasOrKeyIn ? memIn.Captions[aliasOrKeyIn] : null;
+                memberText = memIn?.Captions?.Count >= aliasOrKeyIn ? memIn.Captions[aliasOrKeyIn - 1] : null;
             }
             else if (aliasOrKeyIn < 0)
             {

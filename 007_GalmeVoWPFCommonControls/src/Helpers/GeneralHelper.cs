@@ -550,9 +550,10 @@ namespace GalmeVo.WPF.CommonControls.Helpers
             // Index 0 = member.Caption, Index 1 = member.Captions[0]
             if (aliasOrKeyIn > 0)
             {
-                // A positive value n reads Captions[n] directly, so 1 yields Captions[1]. An index
+                // A positive value n reads Captions[n - 1], so 1 yields Captions[0]. An index
                 // beyond the list gives null, which then falls back to Caption.
-                retValue = memIn?.Captions?.Count > aliasOrKeyIn ? memIn.Captions[aliasOrKeyIn] : null;
+                int aliasIndex = aliasOrKeyIn - 1;
+                retValue = memIn?.Captions?.Count > aliasIndex ? memIn.Captions[aliasIndex] : null;
             }
             else if (aliasOrKeyIn < 0)
             {

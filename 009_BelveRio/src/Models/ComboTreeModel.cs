@@ -76,15 +76,15 @@ namespace BelveRio.Models
         }
 
         /// <summary>
-        /// Positive values index Captions directly, negative ones map to Keys, so -1 selects
-        /// Keys[0] and -3 selects Keys[2].
+        /// Positive values map to Captions and negative ones to Keys, both counted from one, so 1
+        /// selects Captions[0], -1 selects Keys[0] and -3 selects Keys[2].
         /// </summary>
         public static string CreateMemberEntry(StarElement memIn, int aliasOrKeyIn)
         {
             string outString = null;
             if (aliasOrKeyIn > 0)
             {
-                outString = memIn?.Captions?.Count > aliasOrKeyIn ? memIn.Captions[aliasOrKeyIn] : null;
+                outString = memIn?.Captions?.Count >= aliasOrKeyIn ? memIn.Captions[aliasOrKeyIn - 1] : null;
             }
             else if (aliasOrKeyIn < 0)
             {
