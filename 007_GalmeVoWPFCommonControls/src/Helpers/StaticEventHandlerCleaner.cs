@@ -1,16 +1,26 @@
 using System;
 using System.Reflection;
+using System.ComponentModel;
 
 namespace GalmeVo.WPF.CommonControls.Helpers{
     /// <summary>
     /// Removes all handlers from an event by finding its backing field through reflection and
-    /// setting that field to null.
+    /// setting that field to null, or by removing the handlers stored under its key in the Events list.
     /// </summary>
     public static class StaticEventHandlerCleaner {
         public static void ClearEventInvocations(this object obj, string eventName) {
             FieldInfo fi = GetEventField(obj.GetType(), eventName);
 
             if (fi == null) return;
+
+            if (!typeof(Delegate).IsAssignableFrom(fi.FieldType)) {
+                PropertyInfo pi = obj.GetType().GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic);
+                EventHandlerList list = pi == null ? null : pi.GetValue(obj, null) as EventHandlerList;
+                if (list == null) return;
+                object key = fi.GetValue(obj);
+                list.RemoveHandler(key, list[key]);
+                return;
+            }
 
             // For a static field the obj argument is ignored, so passing an instance also clears a
             // static event.
