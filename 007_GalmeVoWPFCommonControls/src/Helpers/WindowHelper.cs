@@ -36,8 +36,9 @@ namespace GalmeVo.WPF.CommonControls.Helpers {
       }
 
       public static void SetMinimizedWindowMode() {
-          CurrentWindow.WindowState = WindowState.Minimized;
-          CurrentWindow.WindowStyle = WindowStyle.SingleBorderWindow;
+          Window window = CurrentWindow;
+          window.WindowState = WindowState.Minimized;
+          window.WindowStyle = WindowStyle.SingleBorderWindow;
       }
 
     }
