@@ -124,7 +124,7 @@ namespace GalmeVo.WPF.CommonControls.Models
 
         /// <summary>
         /// OK is allowed only for a leaf row that differs from the preselected one. If nothing was
-        /// preselected, OK is never enabled, and a cube row with value dimensions has children, so
+        /// preselected, any leaf row enables OK, and a cube row with value dimensions has children, so
         /// it never counts as a leaf.
         /// </summary>
         private bool SelectionPossible()
@@ -133,8 +133,7 @@ namespace GalmeVo.WPF.CommonControls.Models
             // e non è uguale a quello inizialmente selezionato
             return this.selectedStarCubeRow != null
                    && this.selectedStarCubeRow.Children.Count == 0
-                   && _initialySelected != null
-                   && !selectedStarCubeRow.Equals(_initialySelected);
+                   && (_initialySelected == null || !selectedStarCubeRow.Equals(_initialySelected));
         }
         #endregion Ctor
 
