@@ -44,6 +44,8 @@ namespace GalmeVo.WPF.CommonControls.Models
         private StarElement elementAltToSelect;
         private bool flatnodes;
         private List<StarElement> hierDimElements;
+        private readonly object _buildLock = new object();
+        private int _buildGeneration;
 
         #endregion Member
         #region Konstruktoren
@@ -66,8 +68,8 @@ namespace GalmeVo.WPF.CommonControls.Models
             {
                 _filtr = value;
 
-                // Filtering runs on every assignment, including null; _starElements must already
-                // be set or the query throws.
+                // Filtering runs on every assignment, including null; it does nothing until
+                // _starElements is set.
                 _FilterNodes(_filtr);
 
                 OnPropertyChanged("Filtr");
@@ -353,10 +355,12 @@ namespace GalmeVo.WPF.CommonControls.Models
 
         /// <summary>
         /// Keeps only top-level elements whose caption, or one direct child's caption, contains the
-        /// text. The match is case-sensitive, and a null filter throws.
+        /// text. The match is case-sensitive, and a null filter matches everything.
         /// </summary>
         private async void _FilterNodes(string filter)
         {
+            if (_starElements == null) return;
+            filter = filter ?? string.Empty;
             var filteredStarElementList = _starElements.Where
             (x => x.Caption.Contains(filter) || (x.Children != null && x.Children.FindAll(y => y.Caption.Contains(filter)).Any())).ToList()
             .Where(x => x.Parent == null).ToList();
@@ -381,8 +385,10 @@ namespace GalmeVo.WPF.CommonControls.Models
         private async Task BuildTree(List<StarElement> topNodes)
         {
             List<StarElement> listOfNodes = new List<StarElement>();
+            int generation = System.Threading.Interlocked.Increment(ref _buildGeneration);
             await Task.Run(() =>
             {
+                lock (_buildLock)
                 for (int topNodeCount = 0; topNodeCount < topNodes.Count(); topNodeCount++)
                 {
                     var node = topNodes[topNodeCount];
@@ -399,6 +405,7 @@ namespace GalmeVo.WPF.CommonControls.Models
             {
                 _dispatcher.Run(() =>
                 {
+                    if (generation != System.Threading.Volatile.Read(ref _buildGeneration)) return;
                     TopNodes = CollectionViewSource.GetDefaultView(new ObservableCollection<StarElement>(listOfNodes));
                     SelectedStarElement = elementAltToSelect;
                 });
