@@ -33,6 +33,9 @@ namespace GalmeVo.WPF.CommonControls.Models
         StarElement _selectedStarElement;
         private SolidColorBrush _foregroundColor;
 
+        private readonly object _buildLock = new object();
+        private int _buildVersion;
+
         #endregion Member
 
         #region Public-Eigenschaften
@@ -94,6 +97,9 @@ namespace GalmeVo.WPF.CommonControls.Models
         {
             // A match is kept when it has no parent or is itself one of the dimension's hierarchy
             // top elements.
+            if (_starElements == null)
+                return;
+            filter = filter ?? String.Empty;
             var filteredStarElementList = _starElements.Where
                 (x => x.Caption.Contains(filter) || (x.Children != null && x.Children.FindAll(y => y.Caption.Contains(filter)).Any())).ToList()
                 .Where(x => x.Parent == null || StarDim.HierElements.Any(y => y.ID == x.ID)).ToList();
@@ -106,9 +112,12 @@ namespace GalmeVo.WPF.CommonControls.Models
         private async Task BuildTree(List<StarElement> topNodes)
         {
             List<StarElement> listOfNodes = new List<StarElement>();
+            int version = System.Threading.Interlocked.Increment(ref _buildVersion);
 
             await Task.Run(() =>
             {
+                lock (_buildLock)
+                {
                 for (int topNodeCount = 0; topNodeCount < topNodes.Count(); topNodeCount++)
                 {
                     var node = topNodes[topNodeCount];
@@ -116,10 +125,15 @@ namespace GalmeVo.WPF.CommonControls.Models
                     if (listOfNodes.Find(x => x.ID == node.ID) == null)
                         listOfNodes.Add(node);
                 }
+                }
                 return;
             }).ContinueWith(e =>
              {
-                 TopNodes = CollectionViewSource.GetDefaultView(new ObservableCollection<StarElement>(listOfNodes));
+                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                 {
+                     if (version == _buildVersion)
+                         TopNodes = CollectionViewSource.GetDefaultView(new ObservableCollection<StarElement>(listOfNodes));
+                 });
              });
         }
 
