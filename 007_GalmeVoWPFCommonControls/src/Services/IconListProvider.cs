@@ -66,9 +66,9 @@ namespace GalmeVo.WPF.CommonControls.Services
         {
             try
             {
-                // Clearing first means a failed read returns an empty list. Because the same
-                // instance may be stored in IconsDictionary, this also empties the cached entry.
-                CurrentList.Clear();
+                // Starting from a new list means a failed read returns an empty list, while a
+                // list already stored in IconsDictionary keeps its icons.
+                CurrentList = new List<Icon>();
                 var store = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Assembly, null, null); // https://www.geeksforgeeks.org/isolated-storage-in-c-sharp/
                 using (var stream = new IsolatedStorageFileStream(FullFileName(pmListName), System.IO.FileMode.OpenOrCreate, store))
                 {
