@@ -192,14 +192,21 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                         }
 
                         string ret = match.Value.Substring(1, match.Value.Length - 2);
+                        bool isDim = false;
                         foreach (StarDim dim in WcfConnector.ExtendedUserInfos.MetaData.Dims)
                         {
                             if (dim.Caption == ret || (dim.Captions != null && dim.Captions.Contains(ret)))
                             {
-                                // The first token that matches a dimension caption returns true
-                                // straight away, so tokens after it are not checked.
-                                return true;
+                                // A token that matches a dimension caption is accepted, and the
+                                // tokens after it are still checked.
+                                isDim = true;
+                                break;
                             }
+                        }
+
+                        if (isDim)
+                        {
+                            continue;
                         }
 
                         Message = match.Value;
@@ -267,9 +274,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 }
 
                 // This builds a regex from the first character and tests it against the digits.
-                // The result is true only when that character, used as a pattern, matches within
+                // The result is true only when that character, escaped as a literal, matches within
                 // "0123456789".
-                if (!returnVal && !string.IsNullOrEmpty(text) && new Regex(text.Substring(0, 1)).IsMatch("0123456789"))
+                if (!returnVal && !string.IsNullOrEmpty(text) && new Regex(Regex.Escape(text.Substring(0, 1))).IsMatch("0123456789"))
                 {
                     returnVal = true;
                 }
@@ -941,10 +948,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                     return true;
                 }
 
-                // Only integers and single letters count as operands. Bracketed multi-character
-                // keys such as "[A1]" are rejected here, and CheckColRows checks those keys
-                // against the known lists.
-                return Regex.IsMatch(expr, @"^\d+$") || Regex.IsMatch(expr, @"^\[?[A-Za-z]\]?$");
+                // Integers, single letters and bracketed keys such as "[A1]" or "[A;1]" count as
+                // operands. CheckColRows checks those keys against the known lists.
+                return Regex.IsMatch(expr, @"^\d+$") || Regex.IsMatch(expr, @"^\[?[A-Za-z]\]?$") || Regex.IsMatch(expr, @"^\[[^\[\]]+\]$");
             }
 
             /// <summary>
@@ -1224,9 +1230,8 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 int pos = this.tbFormular.CaretIndex;
                 if (!string.IsNullOrEmpty(this.tbFormular.SelectedText))
                 {
-                    // Replace changes every occurrence of the selected text in the formula, not
-                    // only the selected range.
-                    this.tbFormular.Text = this.tbFormular.Text.Replace(this.tbFormular.SelectedText, rec.Content);
+                    // Only the selected range is replaced.
+                    this.tbFormular.SelectedText = rec.Content;
                 }
                 else
                 {
@@ -1244,7 +1249,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 int pos = this.tbFormular.CaretIndex;
                 if (!string.IsNullOrEmpty(this.tbFormular.SelectedText))
                 {
-                    this.tbFormular.Text = this.tbFormular.Text.Replace(this.tbFormular.SelectedText, rec.Key);
+                    this.tbFormular.SelectedText = rec.Key;
                 }
                 else
                 {
@@ -1332,9 +1337,8 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             {
                 if (!string.IsNullOrEmpty(dopl.Message))
                 {
-                    // The localized message is used as a format string with Message as its
-                    // argument, so any braces it contains must form valid placeholders.
-                    this.tbFehler.Text = string.Format(val, dopl.Message);
+                    // The placeholder {0} in the localized message is replaced by Message.
+                    this.tbFehler.Text = val.Replace("{0}", dopl.Message);
                     
                     // der fehlerhafte Text wird im Formel markiert
                     int pos = this.tbFormular.Text.IndexOf(dopl.Message);

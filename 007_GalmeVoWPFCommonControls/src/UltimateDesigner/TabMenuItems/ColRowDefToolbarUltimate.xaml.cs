@@ -1283,7 +1283,7 @@ public partial class ColRowDefToolbarUltimate
 
 		if (!string.IsNullOrEmpty(this.tbCaption.SelectedText))
 		{
-			this.tbCaption.Text = this.tbCaption.Text.Replace(this.tbCaption.SelectedText, gotPlaceHolder);
+			this.tbCaption.SelectedText = gotPlaceHolder;
 		}
 		else
 		{
@@ -1303,7 +1303,7 @@ public partial class ColRowDefToolbarUltimate
 
 		if (!string.IsNullOrEmpty(this.tbCaption2.SelectedText))
 		{
-			this.tbCaption2.Text = this.tbCaption2.Text.Replace(this.tbCaption2.SelectedText, gotPlaceHolder);
+			this.tbCaption2.SelectedText = gotPlaceHolder;
 		}
 		else
 		{
