@@ -1229,7 +1229,10 @@ public partial class ColRowDefToolbarUltimate
 
 	private void NupdNrDecimals_LostFocus(object sender, RoutedEventArgs e)
 	{
-		this.ultimateDesignerMain!.SetDecimals((int)this.nupdNrDecimals.Value!.Value);
+		if (this.nupdNrDecimals.Value.HasValue)
+		{
+			this.ultimateDesignerMain!.SetDecimals((int)this.nupdNrDecimals.Value!.Value);
+		}
 	}
 
 	#endregion
@@ -1257,16 +1260,16 @@ public partial class ColRowDefToolbarUltimate
 		this.clTrafficLights.Visibility = this.starUltimateColRowToShow!.AllowTrafficLight ? Visibility.Collapsed : Visibility.Visible;
 	}
 
-	private void BtnLanguagesCaption1_Click(object sender, RoutedEventArgs e)
+	private async void BtnLanguagesCaption1_Click(object sender, RoutedEventArgs e)
 	{
-		this.ultimateDesignerMain!.ShowEditCaptionAsync(this.starUltimateColRowToShow, false);
+		await this.ultimateDesignerMain!.ShowEditCaptionAsync(this.starUltimateColRowToShow, false).ConfigureAwait(true);
 		this.tbCaption.Text = this.starUltimateColRowToShow.NativeCaption;
 		this.ultimateDesignerMain!.SetCaption(this.tbCaption.Text);
 	}
 
-	private void BtnLanguagesCaption2_Click(object sender, RoutedEventArgs e)
+	private async void BtnLanguagesCaption2_Click(object sender, RoutedEventArgs e)
 	{
-		this.ultimateDesignerMain!.ShowEditCaptionAsync(this.starUltimateColRowToShow, true);
+		await this.ultimateDesignerMain!.ShowEditCaptionAsync(this.starUltimateColRowToShow, true).ConfigureAwait(true);
 		this.tbCaption2.Text = this.starUltimateColRowToShow.NativeCaption2;
 
 		// Needed is because text has changed via code an not via lost focus!
