@@ -73,6 +73,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     cbSuppressInputColors.IsChecked = starUltimateColRow.SuppressInputColors;
                     cbCopyFormatToChilds.IsEnabled = true;
                     cbShowNegativeValuesRed.IsEnabled = true;
+                    cbShowPositiveValuesRed.IsEnabled = true;
                     cbSuppressInputColors.IsEnabled = true;
                     // "Ignore row format in this column" only applies to columns, so it stays
                     // disabled in the row toolbar.
@@ -157,6 +158,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                                     if (btnNegativeValuesColor.Background == Brushes.Transparent)
                                     {
                                         cbShowNegativeValuesRed.IsChecked = false;
+                                        ultimateDesignerMain.SetShowNegativeValuesRed(false, _isCol);
                                     }
                                 }
                             }
@@ -178,6 +180,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                                     if (btnPositiveValuesColor.Background == Brushes.Transparent)
                                     {
                                         cbShowPositiveValuesRed.IsChecked = false;
+                                        ultimateDesignerMain.SetShowPositiveValuesRed(false, _isCol);
                                     }
                                 }
                             }
