@@ -285,9 +285,7 @@ namespace GalmeVo.WPF.Views
       var fileName = ViewModel.IsColumnSelected ? "ExtExportCols" : "ExtExportRows";
       var fileFilter = ViewModel.IsColumnSelected ? "ExtColRow-Files (*.ZipCols)|*.ZipCols" : "ColRow-Dateien (*.ZipRows)|*.ZipRows";
       var dimView = "";
-      // Subsets[0] is indexed before the null-conditional operator applies, so an empty subset
-      // list throws here.
-      if (DataSource?.ColSubsets?.Subsets[0]?.DimId != null)
+      if (DataSource?.ColSubsets?.Subsets?.FirstOrDefault()?.DimId != null)
       {
         dimView = wcfConnector.StarHelper.GetDimFromDimId(DataSource.ColSubsets.Subsets[0].DimId, true).Caption;
       }

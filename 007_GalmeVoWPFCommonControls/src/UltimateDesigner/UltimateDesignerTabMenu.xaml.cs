@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using GalmeVo.WPF.CommonControls.Helpers;
@@ -176,9 +177,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
         {
             if (ViewModel.IsColumnsSelected)
             {
-                // The ?. chain only guards against a missing data source or subset list; an empty
-                // Subsets list still throws at index 0.
-                if (_ultimateDesigner.DataSource?.ColSubsets?.Subsets[0]?.DimId != null)
+                // The ?. chain guards against a missing data source, subset list or first subset;
+                // an empty Subsets list falls back to the fixed header.
+                if (_ultimateDesigner.DataSource?.ColSubsets?.Subsets?.FirstOrDefault()?.DimId != null)
                 {
                     StarDim selectedStarDim = _starHelper.GetDimFromDimId(_ultimateDesigner.DataSource.ColSubsets.Subsets[0].DimId, true);
                     // Captions longer than 30 characters are cut to 27 plus "...", so the header
@@ -198,7 +199,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             else
             {
                 // Same as the column branch, but for the row subsets and the row tooltip text.
-                if (_ultimateDesigner.DataSource?.RowSubsets?.Subsets[0]?.DimId != null)
+                if (_ultimateDesigner.DataSource?.RowSubsets?.Subsets?.FirstOrDefault()?.DimId != null)
                 {
                     StarDim selectedStarDim = _starHelper.GetDimFromDimId(_ultimateDesigner.DataSource.RowSubsets.Subsets[0].DimId, true);
                     string headerText = selectedStarDim.Caption.Length > 30 ? $"{selectedStarDim.Caption[..(27)]}..." : selectedStarDim.Caption;
@@ -318,6 +319,11 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                             tiFormateCol.Visibility = Visibility.Collapsed;
                         }
 
+                        // This runs after the object type rules and can hide the varying elements
+                        // and sparkline tabs again for hierarchy, static value and variable
+                        // entries.
+                        SetVisisbilityColRowType(_ultimateDesigner.SelectedStarCol.ColRowType);
+
                         // The previously selected tab stays selected while it is still visible;
                         // otherwise the selection falls back to the definition tab so a hidden tab
                         // is never left active.
@@ -329,11 +335,6 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                         {
                             ColRowDefTab.IsSelected = true;
                         }
-
-                        // This runs after the object type rules and can hide the varying elements
-                        // and sparkline tabs again for hierarchy, static value and variable
-                        // entries.
-                        SetVisisbilityColRowType(_ultimateDesigner.SelectedStarCol.ColRowType);
                         isVisibilitySet = true;
                     }
                 }

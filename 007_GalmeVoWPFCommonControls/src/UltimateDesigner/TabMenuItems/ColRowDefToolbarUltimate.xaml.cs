@@ -1007,7 +1007,7 @@ public partial class ColRowDefToolbarUltimate
 			{
 				if (graphObj.GraphDef?.ChartType == EChartType.CandleStick)
 				{
-					if (dataSourceIn.RowSubsets != null)
+					if (dataSourceIn.RowSubsets?.Subsets?.Count > 0)
 					{
 						if (dataSourceIn.RowSubsets.Subsets[0].Dim == null)
 						{
@@ -1025,7 +1025,7 @@ public partial class ColRowDefToolbarUltimate
 				}
 				else if (graphObj.GraphDef?.ChartType == EChartType.CandleStockGraph)
 				{
-					if (dataSourceIn.RowSubsets != null)
+					if (dataSourceIn.RowSubsets?.Subsets?.Count > 0)
 					{
 						if (dataSourceIn.RowSubsets.Subsets[0].Dim == null)
 						{
