@@ -110,17 +110,20 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
         {
             if (e.Key == Key.Delete)
             {
-                BtnDelete.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnDelete));
+                if (BtnDelete.IsEnabled)
+                    BtnDelete.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnDelete));
                 e.Handled = true;
             }
             else if (e.Key == Key.Insert)
             {
-                BtnAdd.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnAdd));
+                if (BtnAdd.IsEnabled)
+                    BtnAdd.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnAdd));
                 e.Handled = true;
             }
             else if (e.Key == Key.V && Keyboard.Modifiers == ModifierKeys.Control)
             {
-                BtnClone.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnClone));
+                if (BtnClone.IsEnabled)
+                    BtnClone.RaiseEvent(new RoutedEventArgs(Button.ClickEvent, BtnClone));
                 e.Handled = true;
             }
         }
@@ -636,8 +639,11 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                 return null;
             }
 
-            newClonedCol.Element.Dim = ProtobufHelper.Clone<StarDim>(mapColRow.StarUltimateColRow.Element.Dim) as StarDim;
-            newClonedCol.Element.Dim.Elements = ProtobufHelper.Clone<List<StarElement>>(mapColRow.StarUltimateColRow.Element.Dim.Elements) as List<StarElement>;
+            if (mapColRow.StarUltimateColRow.Element?.Dim != null)
+            {
+                newClonedCol.Element.Dim = ProtobufHelper.Clone<StarDim>(mapColRow.StarUltimateColRow.Element.Dim) as StarDim;
+                newClonedCol.Element.Dim.Elements = ProtobufHelper.Clone<List<StarElement>>(mapColRow.StarUltimateColRow.Element.Dim.Elements) as List<StarElement>;
+            }
 
             return newClonedCol;
         }
@@ -1175,7 +1181,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                     {
                         foreach (string abcCol in abcToDelete)
                         {
-                            if (starUltimateColRow.Formula.Contains(abcCol))
+                            if (!string.IsNullOrEmpty(starUltimateColRow.Formula) && starUltimateColRow.Formula.Contains(abcCol))
                             {
                                 var s = $"Fehler in Formel {starUltimateColRow.Formula}\nKey {abcCol} gelöscht.";
                                 _dialogService.ShowDialogWithResultAsync(new DialogPar()
