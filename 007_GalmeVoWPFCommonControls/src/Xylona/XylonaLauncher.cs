@@ -84,7 +84,7 @@ namespace GalmeVo.WPF.CommonControls.Xylona
             string userName = userNameIn;
             content.AppendLine(userName); //4
             // An explicit password argument wins over the one in the user infos. With neither,
-            // line 5 is not written at all.
+            // line 5 is left empty.
             if (!string.IsNullOrEmpty(cryptpwIn))
             {
                 content.AppendLine(cryptpwIn); //5
@@ -92,6 +92,10 @@ namespace GalmeVo.WPF.CommonControls.Xylona
             else if (userInfosIn != null)
             {
                 content.AppendLine(userInfosIn.UserInfos.Cryptpw); //5
+            }
+            else
+            {
+                content.AppendLine(""); //5
             }
 
             content.AppendLine("1"); //6
@@ -104,6 +108,10 @@ namespace GalmeVo.WPF.CommonControls.Xylona
             else if (userInfosIn != null)
             {
                 content.AppendLine(userInfosIn.UserInfos.Server); //7
+            }
+            else
+            {
+                content.AppendLine(""); //7
             }
 
             if (!string.IsNullOrEmpty(serverurlIn))
@@ -135,6 +143,10 @@ namespace GalmeVo.WPF.CommonControls.Xylona
 
                     content.AppendLine(sUrlnr); //8
                 }
+            }
+            else
+            {
+                content.AppendLine(""); //8
             }
 
             // These four theme item values are written here and again further down. Without a
@@ -168,7 +180,7 @@ namespace GalmeVo.WPF.CommonControls.Xylona
 
 
             // A file name takes priority. With only a theme item "-" is written, and with neither
-            // no line is written.
+            // an empty line is written.
             if (!string.IsNullOrEmpty(filenameIn))
             {
                 content.AppendLine(filenameIn);
@@ -176,6 +188,10 @@ namespace GalmeVo.WPF.CommonControls.Xylona
             else if (ttiIn != null)
             {
                 content.AppendLine("-");
+            }
+            else
+            {
+                content.AppendLine("");
             }
 
             content.AppendLine("");
