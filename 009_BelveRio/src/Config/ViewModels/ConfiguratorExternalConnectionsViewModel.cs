@@ -191,9 +191,16 @@ namespace BelveRio.Config.ViewModels
                 {
                     foreach (var connection in connnectionListStringArray)
                     {
-                        // A parse failure is logged and ends the loop, so entries already parsed
-                        // are kept and the rest are dropped.
-                        retVal.Add(ExternalConnectionHelper.Parse(connection));
+                        // A parse failure is logged and skips only that entry, so the other
+                        // entries are still parsed and kept.
+                        try
+                        {
+                            retVal.Add(ExternalConnectionHelper.Parse(connection));
+                        }
+                        catch (Exception parseEx)
+                        {
+                            Logger.Log(parseEx);
+                        }
                     }
                 }
             }
