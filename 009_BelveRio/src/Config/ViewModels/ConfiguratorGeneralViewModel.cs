@@ -248,11 +248,12 @@ namespace BelveRio.Config.ViewModels
 
             if (GeneralCheckboxDashboardCollaborationIsChecked.HasValue)
             {
+                bool collaborationWasOn = rtStarGenSettings.DashboardCollaboration;
                 rtStarGenSettings.DashboardCollaboration = GeneralCheckboxDashboardCollaborationIsChecked.Value;
 
                 // Turning collaboration on records the current user as its owner; turning it off
                 // keeps the previous owner id.
-                if (rtStarGenSettings.DashboardCollaboration)
+                if (rtStarGenSettings.DashboardCollaboration && !collaborationWasOn)
                 {
                     rtStarGenSettings.DashboardCollaborationUserId = rtStarGenSettings.ActLoggedInUserId;
                 }
