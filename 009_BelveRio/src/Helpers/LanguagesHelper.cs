@@ -92,7 +92,7 @@ public static class LanguagesHelper
             {
                 // Slot 0 may itself be null or empty. In that case the user's slot receives that
                 // same value.
-                outList[userLanguageIndexIn] = preDefinedTextArrayIn[0];
+                outList[userLanguageIndexIn] = outList[0];
             }
         }
 
