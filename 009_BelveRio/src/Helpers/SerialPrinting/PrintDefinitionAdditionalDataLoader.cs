@@ -59,10 +59,9 @@ namespace BelveRio.Helpers.SerialPrinting
                         //we need to load subset elements first
                         var lcPresItemInfos = new PresItemInfos() { SubsetID = $"subIndex{subIdx}.pageIndex{selectedPageIndex}.{selectedSerialPrintDefinition.Caption}", ItemSource = PresItemInfos.EItemSource.Serial };
                         StarSubset tmpLoadedSubset = wcfConnector.CallGetPdfSubsetElements(lcTmpSubset, lcPresItemInfos);
-                        // Writes the loaded subset back into the definition at selectedDefIndex,
-                        // which may differ from selectedPageIndex, so later calls can skip the
-                        // load.
-                        selectedSerialPrintDefinition.PrintDefs[selectedDefIndex].Subsets[subIdx] = tmpLoadedSubset;
+                        // Writes the loaded subset back into the definition at selectedPageIndex,
+                        // so later calls can skip the load.
+                        tmpSubset.Subsets[subIdx] = tmpLoadedSubset;
                         if (tmpLoadedSubset.SubsetElements != null && tmpLoadedSubset.SubsetElements.Count > 0)
                         {
                             // The dimension is taken from the first element; all elements are
