@@ -204,6 +204,7 @@ namespace BelveRio.ViewModels
 
                 if (_graphDef.ChartType == EChartType.DoughnutIn)
                 {
+                    GraphOptionsLinePieDoughnutCoeffizientValue = _graphDef.SfDoughnutCoeffizient;
                     GraphOptionsLinePieDoughnutStartAngleValue = _graphDef.SfDoughnutStartAngle;
                     GraphOptionsLinePieDoughnutEndAngleValue = _graphDef.SfDoughnutEndAngle;
                 }
