@@ -953,6 +953,11 @@ namespace BelveRio.ViewModels
                 this._starMainPage.InitStarMainPage();
 
                 PresProject destinationProject = FindPresProject(LastSelectedItem);
+                if (destinationProject == null)
+                {
+                    Logger.LogDebug("END ShowImportDashboardPageCommandExecute");
+                    return;
+                }
 
                 IImportDashboardPage importDashboardPageCtrl = this._container.Resolve<IImportDashboardPage>();
                 // The dialog gets the full filtered project list to choose the source from.
