@@ -441,6 +441,10 @@ namespace BelveRio.ViewModels
                         }
                     }                    
                 }
+                catch (InvalidOperationException ex)
+                {
+                    Logger.LogError(ex);
+                }
                 catch (IndexOutOfRangeException) 
                 {
                 }                               
