@@ -190,6 +190,7 @@ public class PrivatePasswordViewModel : ViewModelBase, IDialog, IDisposable
         // The settings carry the old password during the call and switch to the new one only when
         // the server returns an empty string.
         StarSettings.Name = _wcfConnector.User;
+        string rtPreviousPassword = StarSettings.Password;
         StarSettings.Password = rtPasswordOld;
 
         CalvoVia.Functions.Funcs.SetCulture(StarSettings.Culture);
@@ -205,6 +206,7 @@ public class PrivatePasswordViewModel : ViewModelBase, IDialog, IDisposable
         }
         else
         {
+            StarSettings.Password = rtPreviousPassword;
             isError = true;
             passwordNotOk(rtResult);
         }
