@@ -378,9 +378,9 @@ public class TableOptionsOthersViewModel : ViewModelBase
         // this value.
         AllowDrilldownIsEnabled = new bool?(rtTableDef.AllowDrillDown);
 
-        // The formula option is enabled based on its own checked state, not on the plain "leave
-        // empty" box.
-        LeaveNullValuesEmptyForFormulaIsEnabled = new bool?(rtTableDef.ShowZeroAsNullForFormula);
+        // The formula option is enabled based on the plain "leave empty" box, not on its own
+        // checked state.
+        LeaveNullValuesEmptyForFormulaIsEnabled = new bool?(rtTableDef.ShowZeroAsNull);
     }
 
     /// <summary>
