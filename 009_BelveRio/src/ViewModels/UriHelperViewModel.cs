@@ -194,6 +194,10 @@ namespace BelveRio.ViewModels
                             var post_fix = temp[1];
                             TxPostFixText = post_fix;
                         }
+                        else
+                        {
+                            TxPostFixText = "";
+                        }
                     }
                 }
             }

@@ -42,6 +42,17 @@ namespace Program.Tests.BelveRio
         }
 
         [Fact]
+        public void SelectedUrlWithoutPortAndPathClearsThePostfix()
+        {
+            var vm = new UriHelperViewModel();
+            vm.Init(null);
+
+            vm.SelectedUrlChangedCommand.Execute("http://host");
+            Assert.Equal("host", vm.TxServerText);
+            Assert.Equal("", vm.TxPostFixText);
+        }
+
+        [Fact]
         public void ResolvedUrlNeedsAProtocolAndFallsBackToLocalhost()
         {
             var vm = new UriHelperViewModel();
