@@ -179,7 +179,10 @@ namespace GalmeVo.WPF.StaticHelpers
                     {
                         ms.Seek(0, SeekOrigin.Begin);
                         bmp = new BitmapImage();
+                        bmp.BeginInit();
+                        bmp.CacheOption = BitmapCacheOption.OnLoad;
                         bmp.StreamSource = ms;
+                        bmp.EndInit();
                     }
                 }
                 catch (Exception ex)
