@@ -22,15 +22,15 @@ namespace GalmeVo.WPF.StaticHelpers
             string result = "";
             try
             {
-                // An entry that is null throws at result.Length below, because the catch here only
-                // covers indexing.
+                // An entry that is null is treated like an empty one below and gives the default
+                // text.
                 result = CalvoVia.Project.ProjectGloableSettings.LanguageIndex >= 0 && presBaseObj.Captions.Length > CalvoVia.Project.ProjectGloableSettings.LanguageIndex ? presBaseObj.Captions[CalvoVia.Project.ProjectGloableSettings.LanguageIndex] : "";
             }
             catch (Exception)
             {
             }
 
-            if (result.Length == 0)
+            if (string.IsNullOrEmpty(result))
             {
                 return defaultText;
             }

@@ -25,5 +25,19 @@ namespace Program.Tests.GalmeVoWPFStaticHelpers
                 LanguageHelper.SetDashboardLanguageIndex(0);
             }
         }
+
+        [Fact]
+        public void NullCaptionAtTheLanguageIndexGivesTheDefaultText()
+        {
+            try
+            {
+                LanguageHelper.SetDashboardLanguageIndex(1, 2);
+                Assert.Equal("Text", LanguagePresHelper.SetLanguageOnCreation("Text", new PresBaseObj { Captions = new[] { "Umsatz", null } }));
+            }
+            finally
+            {
+                LanguageHelper.SetDashboardLanguageIndex(0);
+            }
+        }
     }
 }
