@@ -229,6 +229,10 @@ namespace GalmeVo.WPF.StaticHelpers
             if (itemStyle == null)
             {
                 itemStyle = new Style(typeOfControl);
+                if (control is ItemsControl itemsControl)
+                {
+                    itemsControl.ItemContainerStyle = itemStyle;
+                }
             }
 
             itemStyle.Setters.Add(new Setter(property, value));
@@ -315,7 +319,7 @@ namespace GalmeVo.WPF.StaticHelpers
         /// </summary>
         public static System.Windows.Media.Color GetForeColor(ArgbColor argbcolorIn)
         {
-            if (IsTransparent(argbcolorIn) || argbcolorIn.isTransparent)
+            if (argbcolorIn != null && (IsTransparent(argbcolorIn) || argbcolorIn.isTransparent))
             {
                 return System.Windows.Media.Colors.Transparent;
             }
@@ -335,7 +339,7 @@ namespace GalmeVo.WPF.StaticHelpers
         /// </summary>
         public static System.Windows.Media.Color GetBorderColor(ArgbColor argbcolorIn)
         {
-            if (IsTransparent(argbcolorIn) || argbcolorIn.isTransparent)
+            if (argbcolorIn != null && (IsTransparent(argbcolorIn) || argbcolorIn.isTransparent))
             {
                 return System.Windows.Media.Colors.Transparent;
             }
@@ -1201,7 +1205,7 @@ namespace GalmeVo.WPF.StaticHelpers
 
                 if (appearance.FontData.Name.isFilled())
                 {
-                    Setter fontnameSetter = new Setter(Control.FontFamilyProperty, appearance.FontData.Name);
+                    Setter fontnameSetter = new Setter(Control.FontFamilyProperty, new FontFamily(appearance.FontData.Name));
                     st.Setters.Add(fontnameSetter);
                     isStyle = true;
                 }
@@ -1268,8 +1272,8 @@ namespace GalmeVo.WPF.StaticHelpers
 
 
         /// <summary>
-        /// Caches one Image element per name, so every caller gets the same instance. A WPF element
-        /// can have only one parent at a time.
+        /// Caches one Image element per name; later callers get a new Image sharing its bitmap,
+        /// because a WPF element can have only one parent at a time.
         /// </summary>
         private static readonly Dictionary<string, System.Windows.Controls.Image> themeImageList = new Dictionary<string, System.Windows.Controls.Image>();
         private static string imagesFolderPath = "pack://application:,,,/SolriNia.WPF;component/Images/";
@@ -1282,7 +1286,7 @@ namespace GalmeVo.WPF.StaticHelpers
         {
             if (themeImageList.TryGetValue(imageName, out var result))
             {
-                return result;
+                return new System.Windows.Controls.Image { Source = result.Source };
             }
             else
             {
