@@ -246,7 +246,7 @@ namespace PrinoVia.Helpers
             }
             catch (System.Exception)
             {
-                return dataToEncrypt;
+                return "";
             }
             finally
             {
