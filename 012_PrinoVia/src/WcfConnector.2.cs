@@ -277,10 +277,8 @@ namespace PrinoVia
                             {
                                 if (entry?.StarDataset?.RowDimIDs != null)
                                 {
-                                    // Only the first col and row dimension are logged. This
-                                    // indexes [0], so empty lists would throw here and end in the
-                                    // general catch, which returns null.
-                                    Logger.LogDebug("GetAllPowerResultByServerActionListAsync: StarDataset ColDimIDs/RowDimIDs = " + entry?.StarDataset?.ColDimIDs[0].MasterId + "/" + entry?.StarDataset?.RowDimIDs[0].MasterId);
+                                    // Only the first col and row dimension are logged.
+                                    Logger.LogDebug("GetAllPowerResultByServerActionListAsync: StarDataset ColDimIDs/RowDimIDs = " + entry?.StarDataset?.ColDimIDs.FirstOrDefault()?.MasterId + "/" + entry?.StarDataset?.RowDimIDs.FirstOrDefault()?.MasterId);
                                 }
                             }
                             // Fills a missing CubeId in the temporary data source from the
@@ -433,7 +431,7 @@ namespace PrinoVia
                         {
                             if (apr?.StarDataset?.RowDimIDs != null)
                             {
-                                Logger.LogDebug("GetAllPowerResultByServerActionAsync: StarDataset ColDimIDs/RowDimIDs = " + apr?.StarDataset?.ColDimIDs[0].MasterId + "/" + apr?.StarDataset?.RowDimIDs[0].MasterId);
+                                Logger.LogDebug("GetAllPowerResultByServerActionAsync: StarDataset ColDimIDs/RowDimIDs = " + apr?.StarDataset?.ColDimIDs.FirstOrDefault()?.MasterId + "/" + apr?.StarDataset?.RowDimIDs.FirstOrDefault()?.MasterId);
                             }
                         }
                         if (apr.TempDataSource != null && apr.TempDataSource.CubeId == null)

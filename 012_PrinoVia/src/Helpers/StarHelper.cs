@@ -312,7 +312,7 @@ namespace PrinoVia.Helpers
                     return;
                 }
 
-	            Logger.LogDebug("AssureAllMetaData: StarDataset ColDimIDs/RowDimIDs = " + pmAllPowerResult?.StarDataset?.ColDimIDs[0].MasterId + "/" + pmAllPowerResult?.StarDataset?.RowDimIDs[0].MasterId );
+	            Logger.LogDebug("AssureAllMetaData: StarDataset ColDimIDs/RowDimIDs = " + pmAllPowerResult?.StarDataset?.ColDimIDs.FirstOrDefault()?.MasterId + "/" + pmAllPowerResult?.StarDataset?.RowDimIDs.FirstOrDefault()?.MasterId );
 
                 if (pmAllPowerResult?.StarDataset?.Slicers != null )
                 {
@@ -415,7 +415,7 @@ namespace PrinoVia.Helpers
                         {
                             // The first dimension whose caption at this alias slot matches wins,
                             // so order in the list matters.
-                            if (lcStarDim.Captions?[aliasNrIn] != null && lcStarDim.Captions[aliasNrIn].Equals(dimCaptionIn))
+                            if (lcStarDim.Captions?.ElementAtOrDefault(aliasNrIn) != null && lcStarDim.Captions[aliasNrIn].Equals(dimCaptionIn))
                             {
                                 return lcStarDim;
                             }
