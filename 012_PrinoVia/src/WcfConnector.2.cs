@@ -565,9 +565,9 @@ namespace PrinoVia
 
                     if (serverdata.ServerResult == EServerResult.Succeeded)
                     {
-                        // Assumes ErrorList is non-null on success. Only the first "Possible
+                        // ErrorList may be null on success. Only the first "Possible
                         // SQL-Syntax error" message gets a dialog.
-                        if (serverdata.ErrorList.Length > 0)
+                        if (serverdata.ErrorList != null && serverdata.ErrorList.Length > 0)
                         {
                             // Check for "Possible SQL-Syntax error"
                             foreach (var err in serverdata.ErrorList)
