@@ -565,6 +565,10 @@ public partial class WcfConnector : IWcfConnector
             {
                 var result = await GetExtendedUserInfosAsync(pmLanguageIndex);
                 EvaluateExtendedUserInfos(result, starMainPage);
+                if (result == null)
+                {
+                    lcError = "GetExtendedUserInfosAsync returned no extended user infos";
+                }
             }
             catch (Exception f)
             {

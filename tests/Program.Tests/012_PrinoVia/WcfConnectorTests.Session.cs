@@ -35,6 +35,15 @@ namespace Program.Tests.PrinoVia
         }
 
         [Fact(Timeout = 60000)]
+        public async Task ExtendedUserInfosThatTheServerDoesNotGiveAreReportedAsAnError()
+        {
+            var connector = Connector("demo");
+            await connector.InitializeAsync();
+
+            Assert.NotEqual("", await connector.GetExtendedUserInfos(null, 0));
+        }
+
+        [Fact(Timeout = 60000)]
         public async Task QueryIsAnsweredAsTheConnectorsResultAndAnUnknownCubeIsReported()
         {
             var connector = Connector("demo");
