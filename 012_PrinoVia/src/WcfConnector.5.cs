@@ -312,6 +312,7 @@ namespace PrinoVia
                 }
                 catch (Exception ex)
                 {
+                    LogAndSetErrorString($"{nameof(CallExecuteServerAction)}", ex);
                 }
                 finally
                 {
@@ -345,7 +346,7 @@ namespace PrinoVia
             {
                 var lcRawActionIn = CompressAndSerializer.Serialize(actionIn, CompressAndSerializer.ESerializerType.NewtonsoftCompression);
 
-                mySemaphoreSlim.WaitAsync().GetAwaiter();
+                await mySemaphoreSlim.WaitAsync();
                 try
                 {
                     var lcServerData = await rtTalveTroWcfServiceClient.ExecuteServerActionAsync(rtSessionInfos, lcRawActionIn);
@@ -390,8 +391,9 @@ namespace PrinoVia
                     if (EvaluateServerActionResult(actionIn, starLightLanravanObjIn, calledfromadhoc, starMainPage, lcServerData, null))
                         return;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    LogAndSetErrorString(nameof(CallExecuteServerActionAsync), ex);
                 }
                 finally
                 {
