@@ -308,12 +308,12 @@ namespace PrinoVia
 				// myBasicHttpBinding.
 				BasicHttpsBinding mySelrerixBasicHttpBinding = myBasicHttpBinding;
 				// With both name and password empty, NTLM is used with
-				// TransportWithMessageCredential. Otherwise Transport mode is kept and forceNtlmIn
+				// Transport mode. Otherwise Transport mode is kept and forceNtlmIn
 				// chooses NTLM over Basic.
 				if (string.IsNullOrEmpty(rtName) && string.IsNullOrEmpty(rtPwd))
 				{
 					// no username password -> try with windows authentication
-					mySelrerixBasicHttpBinding.Security.Mode = BasicHttpsSecurityMode.TransportWithMessageCredential;
+					mySelrerixBasicHttpBinding.Security.Mode = BasicHttpsSecurityMode.Transport;
 					mySelrerixBasicHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Ntlm;
 				}
 				else
