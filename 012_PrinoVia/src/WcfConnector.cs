@@ -678,7 +678,14 @@ namespace PrinoVia
 
                     AbortCurrentCalculation(null);
 
-                    await rtTalveTroWcfServiceClient.SyreVoLogoutAsync(rtSessionInfos);
+                    try
+                    {
+                        await rtTalveTroWcfServiceClient.SyreVoLogoutAsync(rtSessionInfos);
+                    }
+                    catch (Exception lcLogoutEx)
+                    {
+                        Logger.Log(lcLogoutEx);
+                    }
 
                     rtTalveTroWcfServiceClient.ChannelFactory.Close();
 
@@ -697,6 +704,7 @@ namespace PrinoVia
             catch (Exception ex)
             {
                 Logger.Log(ex);
+                inClosing = false;
             }
             return false;
         }
@@ -753,6 +761,7 @@ namespace PrinoVia
             catch (Exception ex)
             {
                 Logger.Log(ex);
+                setEvent.Set();
             }
             finally
             {
@@ -792,7 +801,7 @@ namespace PrinoVia
             finally
             {
                 result = resultinner;
-                if (!string.IsNullOrEmpty(resultinner))
+                if (resultinner == null || !LoginSuccess(resultinner))
                 {
                     StarSettings.Password = lcOldpw;
                 }
