@@ -187,6 +187,7 @@ namespace GalmeVo.WPF.Presentation
                 {
                     Int32 offset = 0;
                     int offsetmonth = -1;
+                    bool passedMarch = false;
                     // The prefix checks run in a fixed order, and the first element whose caption
                     // matches the requested month wins. This makes the order of elements in the
                     // dimension matter.
@@ -216,8 +217,12 @@ namespace GalmeVo.WPF.Presentation
                         }
                         else if (elem.Caption.StartsWith("Ma") && date.Month == 5)
                         {
-                            offsetmonth = offset;
-                            break;
+                            if (passedMarch)
+                            {
+                                offsetmonth = offset;
+                                break;
+                            }
+                            passedMarch = true;
 
                         }
                         else if (elem.Caption.StartsWith("Jun") && date.Month == 6)
@@ -286,10 +291,10 @@ namespace GalmeVo.WPF.Presentation
         {
             DateTime jan1 = new DateTime(yyyy, 1, 1);
 
-            // Shifts 1 January by (Tuesday - weekday of 1 January) days. Example: if 1 January is
-            // a Sunday (0), the shift is 2 days, to 3 January. If 1 January is a Thursday (4), the
-            // shift is -2 days, back to 30 December.
-            int daysOffset = (int)DayOfWeek.Tuesday - (int)jan1.DayOfWeek;
+            // Shifts 1 January back to the Monday of its own week. Example: if 1 January is a
+            // Sunday (0), the shift is -6 days, back to 26 December. If 1 January is a Thursday (4),
+            // the shift is -3 days, back to 29 December.
+            int daysOffset = -(((int)jan1.DayOfWeek + 6) % 7);
 
             DateTime firstMonday = jan1.AddDays(daysOffset);
 
@@ -300,7 +305,7 @@ namespace GalmeVo.WPF.Presentation
             int www = ww;
             // When 1 January already falls in week 1, the requested week is reduced by one,
             // because the base date is already inside week 1. Example: if 1 January is a Thursday,
-            // the base is 30 December, so week 1 with day 1 gives 30 December.
+            // the base is 29 December, so week 1 with day 1 gives 29 December.
             if (weekNum <= 1)
             {
                 www = www - 1;
@@ -1710,7 +1715,7 @@ namespace GalmeVo.WPF.Presentation
             {
                 try
                 {
-                    Process.Start(new ProcessStartInfo { FileName = "explorer.exe", Arguments = path });
+                    Process.Start(new ProcessStartInfo { FileName = "explorer.exe", Arguments = "\"" + path + "\"" });
                 }
                 catch (Exception)
                 {

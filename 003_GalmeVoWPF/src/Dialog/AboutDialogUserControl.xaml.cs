@@ -319,7 +319,7 @@ namespace GalmeVo.WPF.Dialog
         {
             string inventoryReport = GetInventoryReport();
             // Explorer opens the PDF with its associated viewer.
-            var helperProcess = new ProcessStartInfo { FileName = "explorer.exe", Arguments = inventoryReport, UseShellExecute = true };
+            var helperProcess = new ProcessStartInfo { FileName = "explorer.exe", Arguments = "\"" + inventoryReport + "\"", UseShellExecute = true };
             Process.Start(helperProcess);
         }
 
