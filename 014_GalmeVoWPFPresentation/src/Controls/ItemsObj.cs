@@ -389,6 +389,10 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
                     return -1;
                 }
             }
+            else if (ComboTree != null)
+            {
+                return ComboTree.SelectedIndex;
+            }
             else if (Tree != null)
             {
                 StarElement sel = Tree.SelectedStarElement;
@@ -455,7 +459,7 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
 
             // Keeps the text in step with an index set from script. A negative value clears the
             // selection in the control but leaves the text unchanged.
-            if (value >= 0)
+            if (value >= 0 && StarDim?.Elements != null && value < StarDim.Elements.Count)
             {
                 string text2 = StarDim.Elements[value].Caption;
                 base.Text = text2;
