@@ -72,9 +72,8 @@ namespace GalmeVo.WPF.Presentation.Controls
             set
             {
                 base.Visible = value;
-                // Throws when StarObj is null, including during CopyFromBase. Visible is copied
-                // first, so the failure happens before any other field.
-                this.StarObj.PresObj.Visible = value;
+                if (this.StarObj != null)
+                    this.StarObj.PresObj.Visible = value;
             }
         }
         #endregion Public Properties and public overrides

@@ -66,9 +66,11 @@ namespace GalmeVo.WPF.Presentation.Controls
                     }
                     this.StarObj.SilverlightControlOriginalFe.IsHitTestVisible = value;
                 }
-                // Outside the null check, so this still throws when StarObj is null, even though
-                // the block above guards against it.
-                this.StarObj.PresObj.Visible = value;
+                // Kept apart from the block above, but skipped as well when StarObj is null.
+                if (this.StarObj != null)
+                {
+                    this.StarObj.PresObj.Visible = value;
+                }
             }
         }
 

@@ -58,11 +58,12 @@ namespace GalmeVo.WPF.Presentation.Controls
             set
             {
                 base.Visible = value;
-                this.StarObj.PresObj.Visible = value;
+                if (this.StarObj != null)
+                    this.StarObj.PresObj.Visible = value;
             }
         }
         /// <summary>
-        /// Hides the base version. Visible runs first and needs StarObj, and Text runs before
+        /// Hides the base version. Visible runs first, and Text runs before
         /// PresAppearance is copied.
         /// </summary>
         public void CopyFromBase(PresBaseObj pmPresBaseObj)
