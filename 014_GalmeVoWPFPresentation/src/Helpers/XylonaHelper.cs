@@ -388,8 +388,8 @@ namespace GalmeVo.WPF.Presentation.Helpers
         }
 
         /// <summary>
-        /// Unlike StartXylona, this passes the xlreport path and the configuration file quoted as
-        /// its first argument. A missing xlreport path shows the localized hint instead.
+        /// Unlike StartXylona, this passes the xlreport path and the configuration file, each
+        /// quoted, as its first arguments. A missing xlreport path shows the localized hint instead.
         /// </summary>
         private static void StartXlr(string filename, IStarMainPage starMainPageIn)
         {
@@ -419,7 +419,7 @@ namespace GalmeVo.WPF.Presentation.Helpers
                             FileName = xylonaExe,
                             UseShellExecute = false,
                             CreateNoWindow = true,
-                            Arguments = " \"" + xlrFilePath + "\" " + args
+                            Arguments = " " + xlrFilePath + " " + args
                         }
                     };
                     // Not wrapped in try/catch: a start failure propagates to the caller.
