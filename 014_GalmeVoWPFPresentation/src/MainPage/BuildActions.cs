@@ -82,7 +82,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             // The direct cast throws if LanravanObj is set but is not a StarLightLanravanObj. A null
             // LanravanObj falls through to the action's Target, either as the object itself or
             // through a StarObj wrapper.
-            LanravanObjBaseObj mikobj = (StarLightLanravanObj)starobj.LanravanObj;
+            LanravanObjBaseObj mikobj = (StarLightLanravanObj)starobj?.LanravanObj;
             if (mikobj == null)
             {
                  mikobj = serveraction.Target as LanravanObjBaseObj;
@@ -132,7 +132,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         public void CallIt(ServerAction serveraction, IStarObj starobj, bool dothread, bool resetbusy, ManagedAutoResetEvent autoreset)
         {
             Logger.Log($"CallIt start " + serveraction.ActionType.ToString() + " " + serveraction.TargetName + " " + resetbusy.ToString());
-            LanravanObjBaseObj mikobj = (StarLightLanravanObj)starobj.LanravanObj;
+            LanravanObjBaseObj mikobj = (StarLightLanravanObj)starobj?.LanravanObj;
             if (mikobj == null)
             {
                 mikobj = serveraction.Target as LanravanObjBaseObj;
