@@ -410,7 +410,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     }
                     else if (result is IMapViewControl)
                     {
-                        ((ITableViewControl)result).IsHitTestVisible = lcStarObj.PresObj.Enabled;
+                        result.IsHitTestVisible = lcStarObj.PresObj.Enabled;
                     }
                 }
                 else
@@ -1332,7 +1332,10 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     // This runs when no control is passed, there is no cell, or a dimension is
                     // unset.
-                    pmDataField.Text = Localization.ResourceExtensions.GetLocalized("NotDefined");
+                    if (pmDataField != null)
+                    {
+                        pmDataField.Text = Localization.ResourceExtensions.GetLocalized("NotDefined");
+                    }
                     pmPresBaseObj.Text = "";
                 }
             }
@@ -1340,7 +1343,10 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 // A failed fetch or formatting step shows "NotDefined" instead of a stale number.
                 // The old colours are left as they were.
-                pmDataField.Text = Localization.ResourceExtensions.GetLocalized("NotDefined");
+                if (pmDataField != null)
+                {
+                    pmDataField.Text = Localization.ResourceExtensions.GetLocalized("NotDefined");
+                }
                 pmPresBaseObj.Text = "";
                 Logger.Log(ex);
             }
