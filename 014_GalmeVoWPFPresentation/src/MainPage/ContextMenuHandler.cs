@@ -429,12 +429,16 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     var dataObj = obj.DataContext;
                     if (dataObj is IDashboardDesignerViewControl objDashboardDesignerViewControl)
+                    {
                         if (_starMainPage.Ask4Continue(() =>
                         {
                             _starMainPage.Dispatcher.Run(async () => { await objDashboardDesignerViewControl.SaveProject(false).ConfigureAwait(true); });
                         }) ==
                             false)
                             return;
+                    }
+                    else if (_starMainPage.Ask4Continue(null) == false)
+                        return;
                 }
                 else
                 {
@@ -498,11 +502,19 @@ namespace GalmeVo.WPF.Presentation.MainPage
         {
             if (canvasPresentationPage != null)
             {
-                var canUserViewAdhoc = await _starMainPage.WcfConnector.CanUserLaunchAdhoc();
-                var canUserUseDashboardDesigner = await _starMainPage.WcfConnector.IsPowerUser();
-                var contextMenu = GetContextMenu(canUserViewAdhoc, canUserUseDashboardDesigner);
+                try
+                {
+                    var canUserViewAdhoc = await _starMainPage.WcfConnector.CanUserLaunchAdhoc();
+                    var canUserUseDashboardDesigner = await _starMainPage.WcfConnector.IsPowerUser();
+                    var contextMenu = GetContextMenu(canUserViewAdhoc, canUserUseDashboardDesigner);
 
-                canvasPresentationPage.SetValue(ContextMenuService.ContextMenuProperty, contextMenu);
+                    canvasPresentationPage.SetValue(ContextMenuService.ContextMenuProperty, contextMenu);
+                }
+                catch (Exception exception)
+                {
+                    Logger.Log($"SetCanvasContextMenu EXC : {exception}");
+                    PresHelper.WriteToDebug(exception);
+                }
             }
         }
 
@@ -524,7 +536,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 var resource = Application.GetResourceStream(new Uri(PresHelper.GetPathToImage(name)));
                 var bitmap = new BitmapImage();
+                bitmap.BeginInit();
                 bitmap.StreamSource = resource.Stream;
+                bitmap.EndInit();
 
                 return new Image { Source = bitmap, Width = bitmap.PixelWidth, Height = bitmap.PixelHeight };
             }
@@ -532,7 +546,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 var resdummy = Application.GetResourceStream(new Uri(PresHelper.GetPathToImage("dummy")));
                 var bitmapdummy = new BitmapImage();
+                bitmapdummy.BeginInit();
                 bitmapdummy.StreamSource = resdummy.Stream;
+                bitmapdummy.EndInit();
                 var img = new Image { Source = bitmapdummy };
 
                 PresHelper.WriteToDebug(ex);
@@ -595,7 +611,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 var resource = Application.GetResourceStream(new Uri(PresHelper.GetPathToImage(name)));
                 var bitmap = new BitmapImage();
+                bitmap.BeginInit();
                 bitmap.StreamSource = resource.Stream;
+                bitmap.EndInit();
 
                 return new Image { Source = bitmap, Width = bitmap.PixelWidth, Height = bitmap.PixelHeight };
             }
@@ -604,7 +622,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 Logger.Log(ex);
                 var resdummy = Application.GetResourceStream(new Uri(PresHelper.GetPathToImage("dummy")));
                 var bitmapdummy = new BitmapImage();
+                bitmapdummy.BeginInit();
                 bitmapdummy.StreamSource = resdummy.Stream;
+                bitmapdummy.EndInit();
 
                 var img = new Image();
                 img.Source = bitmapdummy;
