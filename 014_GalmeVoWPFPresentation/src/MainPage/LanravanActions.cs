@@ -180,6 +180,10 @@ public class LanravanActions
         }
         else if (isfound)
         {
+            dialogViewModel.SelectedSerialDefinition =
+                dialogViewModel.PrintDefinitions.FirstOrDefault(x =>
+                    x.ShortCaption.ToUpperInvariant().Equals(actionInParameter.ToUpperInvariant()) ||
+                    x.Caption.ToUpperInvariant().Equals(actionInParameter.ToUpperInvariant()));
             var actionIn = new ServerAction { Parameter = actionInParameter };
             _ExecuteSerialPrinting(dialogViewModel.SelectedSerialDefinition, actionIn);
         }
@@ -386,6 +390,8 @@ public class LanravanActions
     {
         var index = 0;
         var originalPageName = _starMainPage.ActPage.PageName.Text;
+        if (PdfQueue == null)
+            PdfQueue = new List<PdfQueue>();
         foreach (var pdfq in PdfQueue)
         {
             var actualPage = await _starMainPage.GetPageFromNameLoad(pdfq.PageName);
