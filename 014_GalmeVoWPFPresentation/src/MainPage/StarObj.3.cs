@@ -481,14 +481,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (!AllowDoubleClickEvent)
             {
-                // Click throttle: LastClickTime is pushed forward one second, so a press within
+                // Click throttle: the cutoff is LastClickTime plus one second, so a press within
                 // one second of the last accepted press is dropped. For example, last accepted at
                 // 10:00:00.2 gives a cutoff of 10:00:01.2, and a press at 10:00:00.9 is ignored.
                 DateTime time = DateTime.Now;
 
-                LastClickTime = LastClickTime.AddSeconds(1);
+                DateTime cutoff = LastClickTime.AddSeconds(1);
 
-                if (time < LastClickTime)
+                if (time < cutoff)
                 {
                     return;
                 }
