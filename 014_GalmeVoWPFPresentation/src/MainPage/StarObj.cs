@@ -225,6 +225,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 						if (obj.PresObj.Name == buttonObj.MenuChild)
 						{
 							obj.SilverlightControlWrappedFe.Visibility = Visibility.Visible;
+							obj.SilverlightControlOriginalFe.Visibility = Visibility.Visible;
 							obj.SilverlightControlOriginalFe.IsHitTestVisible = true;
 						}
 					}
