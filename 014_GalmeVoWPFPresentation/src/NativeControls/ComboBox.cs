@@ -101,9 +101,9 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             if (rtWorkSelectedIndex != this.SelectedIndex)
             {
                 // The bounds check keeps a cleared selection (-1) or an index past the element
-                // list from reaching the indexer. This handler uses rtWorkStarDim, so it throws if
-                // a selection arrives before FillUserControl has set a dimension.
-                if ((this.SelectedIndex > -1) && (this.SelectedIndex < rtWorkStarDim.Elements.Count))
+                // list from reaching the indexer. A selection that arrives while no dimension is
+                // set is ignored.
+                if ((rtWorkStarDim != null) && (this.SelectedIndex > -1) && (this.SelectedIndex < rtWorkStarDim.Elements.Count))
                 {
                     Logger.LogDebug($"OnSelectionChanged ComboBox InstanceID='{InstanceID}' rtWorkSelectedIndex={rtWorkSelectedIndex}  SelectedIndex={this.SelectedIndex} ");
                     try
@@ -114,7 +114,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                         // the caption. If none matches, IndexOf returns -1 and the indexer below
                         // throws. Both exceptions end in the catch block, which leaves
                         // rtWorkSelectedIndex at its earlier value.
-                        if ((rtWorkSelectedIndex == -1) && !string.IsNullOrWhiteSpace(PresBaseObject.PreSelectionText))
+                        if ((rtWorkSelectedIndex == -1) && !string.IsNullOrWhiteSpace(PresBaseObject?.PreSelectionText))
                         {
                             //workaround because ComboBox is still not initialized!
                             rtWorkStarElement = rtWorkStarDim.Elements.SingleOrDefault(x => x.Caption == PresBaseObject.PreSelectionText);

@@ -80,8 +80,8 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                 Height = pmPresBaseObj.Height;
             }
 
-            // Selection handling depends on rtWorkStarDim, so selections raised before
-            // FillUserControl has run end in an exception inside the handler condition.
+            // Selection handling depends on rtWorkStarDim, so selections raised while no
+            // dimension is set are ignored.
             ComboBox.SelectionChanged += OnSelectionChanged;
 
             if (pmStarObj.PresObj?.PresAppearance != null)
@@ -148,7 +148,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             // cleared selection (-1) is ignored, and re-raising the same index does not notify the
             // owner twice.
             if (rtWorkSelectedIndex != ComboBox.SelectedIndex && ComboBox.SelectedIndex > -1 &&
-                 ComboBox.SelectedIndex < rtWorkStarDim.Elements.Count)
+                 rtWorkStarDim != null && ComboBox.SelectedIndex < rtWorkStarDim.Elements.Count)
             {
                 PrinoVia.Helpers.Logger.LogDebug(
                     $"OnSelectionChanged ComboBox InstanceID='{InstanceID}' rtWorkSelectedIndex={rtWorkSelectedIndex}  SelectedIndex={ComboBox.SelectedIndex} ");
