@@ -110,15 +110,17 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                     {
 
                         // On the first handled change the preselection caption decides the element
-                        // rather than SelectedIndex. SingleOrDefault throws if two elements share
-                        // the caption. If none matches, IndexOf returns -1 and the indexer below
-                        // throws. Both exceptions end in the catch block, which leaves
-                        // rtWorkSelectedIndex at its earlier value.
+                        // rather than SelectedIndex. If no element or more than one element has
+                        // that caption, SelectedIndex is used instead.
                         if ((rtWorkSelectedIndex == -1) && !string.IsNullOrWhiteSpace(PresBaseObject?.PreSelectionText))
                         {
                             //workaround because ComboBox is still not initialized!
-                            rtWorkStarElement = rtWorkStarDim.Elements.SingleOrDefault(x => x.Caption == PresBaseObject.PreSelectionText);
-                            rtWorkSelectedIndex = rtWorkStarDim.Elements.IndexOf(rtWorkStarElement);
+                            rtWorkStarElement = rtWorkStarDim.Elements.Count(x => x.Caption == PresBaseObject.PreSelectionText) == 1
+                                ? rtWorkStarDim.Elements.Single(x => x.Caption == PresBaseObject.PreSelectionText)
+                                : null;
+                            rtWorkSelectedIndex = rtWorkStarElement != null
+                                ? rtWorkStarDim.Elements.IndexOf(rtWorkStarElement)
+                                : this.SelectedIndex;
                         }
                         else
                         {
@@ -170,6 +172,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             // Items are shown as flat strings built according to the key-or-alias setting, so the
             // item positions have to match rtWorkStarDim.Elements for the index lookup in
             // OnSelectionChanged.
+            rtWorkSelectedIndex = -1;
             this.ItemsSource = createFlatMemberList(rtWorkStarDim.Elements);
         }
 

@@ -158,14 +158,16 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
                     // On the very first selection, a configured pre-selection caption wins over
                     // the index the combo box reported. If no element or more than one element has
-                    // that caption, SingleOrDefault yields null or throws, and the catch below
-                    // logs it.
-                    if (rtWorkSelectedIndex == -1 && !string.IsNullOrWhiteSpace(PresBaseObject.PreSelectionText))
+                    // that caption, the index the combo box reported is used instead.
+                    if (rtWorkSelectedIndex == -1 && !string.IsNullOrWhiteSpace(PresBaseObject?.PreSelectionText))
                     {
-                        rtWorkStarElement = rtWorkStarDim.Elements.SingleOrDefault(x => x.Caption == PresBaseObject.PreSelectionText);
-                        // IndexOf on a null element gives -1, which makes the indexer below throw.
-                        // The catch then handles it and the cached index stays at -1.
-                        rtWorkSelectedIndex = rtWorkStarDim.Elements.IndexOf(rtWorkStarElement);
+                        rtWorkStarElement = rtWorkStarDim.Elements.Count(x => x.Caption == PresBaseObject.PreSelectionText) == 1
+                            ? rtWorkStarDim.Elements.Single(x => x.Caption == PresBaseObject.PreSelectionText)
+                            : null;
+                        // Without a unique match the combo box index is kept.
+                        rtWorkSelectedIndex = rtWorkStarElement != null
+                            ? rtWorkStarDim.Elements.IndexOf(rtWorkStarElement)
+                            : (int)ComboBox.SelectedIndex;
                     }
                     else
                     {
@@ -269,7 +271,9 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             // the new list has nothing selected.
             if ( rtWorkSelectedIndex >= 0 && ComboBox.SelectedIndex < 0 )
             {
-                ComboBox.SelectedIndex = rtWorkSelectedIndex;
+                int restoreIndex = rtWorkSelectedIndex;
+                rtWorkSelectedIndex = int.MinValue;
+                ComboBox.SelectedIndex = restoreIndex;
             }
             
         }
