@@ -41,8 +41,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             // points like the appearance-driven size.
             FontSize = 13;
 
-            // Without an appearance, StarObj, PresBaseObject and PresAppearance all stay null, so
-            // AdjustToPresAppearance would throw on StarObj when it reaches the alignment calls.
+            // Without an appearance, StarObj, PresBaseObject and PresAppearance all stay null.
             if (pmStarObj.PresObj?.PresAppearance == null)
             {
                 return;
@@ -118,10 +117,9 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                 : new FontFamily(presAppearance.FontData.Name);
 
             //Changing Alignment of the Control resp. the text inside the control
-            SetHorizontalAndVerticalAlignmentOfContent(StarObj.PresObj.PresAppearance, this, typeof(TextBox));
-            // Alignment reads the appearance held by StarObj, not the argument, so it needs
-            // StarObj set in the constructor.
-            SetHorizontalAndVerticalAlignment(StarObj.PresObj.PresAppearance, this, typeof(TextBox));
+            SetHorizontalAndVerticalAlignmentOfContent(presAppearance, this, typeof(TextBox));
+            // Alignment reads the appearance passed as the argument.
+            SetHorizontalAndVerticalAlignment(presAppearance, this, typeof(TextBox));
 
             FontWeight = presAppearance.FontData.Bold
                 ? FontWeights.Bold

@@ -108,11 +108,11 @@ public sealed class TextBox : System.Windows.Controls.TextBox, IStandardLanravan
             ? new FontFamily(StyleHelper.DefaultFontName)
             : new FontFamily(appearance.FontData.Name);
 
-        // Alignment reads the StarObj's own appearance, not the argument, so StarObj must be set.
-        StyleHelper.SetHorizontalAndVerticalAlignmentOfContent(StarObj.PresObj.PresAppearance, this,
+        // Alignment reads the appearance passed as the argument.
+        StyleHelper.SetHorizontalAndVerticalAlignmentOfContent(appearance, this,
             typeof(TextBox));
 
-        StyleHelper.SetHorizontalAndVerticalAlignment(StarObj.PresObj.PresAppearance, this, typeof(TextBox));
+        StyleHelper.SetHorizontalAndVerticalAlignment(appearance, this, typeof(TextBox));
 
         FontWeight = appearance.FontData.Bold ? FontWeights.Bold : FontWeights.Normal;
         FontStyle = appearance.FontData.Italic ? FontStyles.Italic : FontStyles.Normal;
