@@ -374,7 +374,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                 path.Stroke = presAppearance.BorderColor.isEmpty ? System.Windows.Media.Brushes.Black : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BorderColor);
                 // The background colour fills the inside of the path and the rectangle, not just
                 // the control. An empty colour leaves the inside transparent.
-                path.Fill = presAppearance.BackColor.isEmpty ? StaticHelpers.StyleHelper.TransparentBrush : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
+                path.Fill = Background;
             }else if (line != null)
             {
                 // A line has no inside, so only its stroke colour is set.
@@ -383,7 +383,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             else if(rectangle != null)
             {
                 rectangle.Stroke = presAppearance.BorderColor.isEmpty ? System.Windows.Media.Brushes.Black : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BorderColor);
-                rectangle.Fill = presAppearance.BackColor.isEmpty ? StaticHelpers.StyleHelper.TransparentBrush : StaticHelpers.StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
+                rectangle.Fill = Background;
 
             }
         }
