@@ -144,6 +144,7 @@ public class LanravanToggle : ContentControl, IStandardLanravanControl // Note: 
         {
                 // Raised with this control as the sender, so subscribers never see the inner
                 // ToggleButton.
+                isChecked = false;
                 Unchecked?.Invoke(this, new RoutedEventArgs());
         }
 
@@ -152,6 +153,7 @@ public class LanravanToggle : ContentControl, IStandardLanravanControl // Note: 
         /// </summary>
         private void ToggleButton_Checked(object sender, RoutedEventArgs e)
         {
+                isChecked = true;
                 Checked?.Invoke(this, new RoutedEventArgs());
         }
 
