@@ -136,8 +136,7 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
         SelectionChanged += OnSelectionChanged;
 
         // PresBaseObject is only set when an appearance exists; otherwise it stays null and
-        // OnSelectionChanged will throw on PreSelectionText for the first selection, which the
-        // catch logs.
+        // OnSelectionChanged skips the pre-selection.
         if (pmStarObj.PresObj?.PresAppearance != null)
         {
             PresBaseObject = pmStarObj.PresObj;
@@ -214,13 +213,18 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
         try
         {
             // Only the first real selection honours PreSelectionText: the element whose caption
-            // matches it replaces whatever index the user picked. SingleOrDefault throws if two
-            // elements share that caption, and a missing caption gives IndexOf -1; both cases end
-            // in the catch below.
-            if ((rtWorkSelectedIndex == -1) && !string.IsNullOrWhiteSpace(this.PresBaseObject.PreSelectionText))
+            // matches it replaces whatever index the user picked. A caption that no element or
+            // more than one element has falls back to the picked index.
+            if ((rtWorkSelectedIndex == -1) && !string.IsNullOrWhiteSpace(this.PresBaseObject?.PreSelectionText))
             {
-                rtWorkStarElement = rtWorkStarDim.Elements.SingleOrDefault(x => x.Caption == this.PresBaseObject.PreSelectionText);
+                rtWorkStarElement = rtWorkStarDim.Elements.Count(x => x.Caption == this.PresBaseObject.PreSelectionText) == 1
+                    ? rtWorkStarDim.Elements.Single(x => x.Caption == this.PresBaseObject.PreSelectionText)
+                    : null;
                 rtWorkSelectedIndex = rtWorkStarDim.Elements.IndexOf(rtWorkStarElement);
+                if (rtWorkSelectedIndex == -1)
+                {
+                    rtWorkSelectedIndex = this.SelectedIndex;
+                }
             }
             else
             {
@@ -237,8 +241,8 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
         }
         catch (Exception exc)
         {
-            // Failures are only logged, so a bad pre-selection leaves the previous element in
-            // place without telling the caller.
+            // Failures are only logged, so the previous element stays in place without telling
+            // the caller.
             Logger.Log($"SET ComboBox.SelectedIndex '{this.SelectedIndex}' FAILED : {exc.Message}");
             exc.WriteToDebug();
         }
@@ -255,14 +259,14 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
     public void FillUserControl(MainPage.StarObj starObjIn, StarDim starDimIn)
     {
         // The owner and dimension are stored before the null check, so a null dimension still
-        // replaces the previous one and OnSelectionChanged would then fail on
-        // rtWorkStarDim.Elements.
+        // replaces the previous one; the old items are then cleared.
         rtWorkStarObj = starObjIn;
         rtWorkStarMainPage = starObjIn.StarMainPage;
         rtWorkStarDim = starDimIn;
 
         if (rtWorkStarDim == null)
         {
+            this.Items.Clear();
             return;
         }
 
@@ -289,6 +293,7 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
         }
 
         //fill listbox-items
+        rtWorkSelectedIndex = -1;
         this.Items.Clear();
         foreach (var s in myMemberList)
         {
