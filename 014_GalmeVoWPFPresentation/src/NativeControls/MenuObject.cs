@@ -87,9 +87,10 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
             if (_menuBaseObject == null) return;
             if (clearMenuItems)
             {
-                // Clearing removes only the visual items. The cached favorites item and the
+                // Clearing removes the visual items and the cached favorites item. The
                 // dimension item lists still refer to the previous items.
                 Items.Clear();
+                _favoriteItem = null;
             }
             ExpandMode = _menuBaseObject.ExpandOnHover ? Syncfusion.Windows.Shared.ExpandModes.ExpandOnMouseOver : Syncfusion.Windows.Shared.ExpandModes.ExpandOnClick;
             Orientation = _menuBaseObject.Vertical ? Orientation.Vertical : Orientation.Horizontal;
@@ -102,8 +103,8 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
                 foreach (StarMenuBaseGroup group in _menuBaseObject.Groups)
                 {
                     // The group header is a TextBlock so AdjustToPresAppearance can set underline
-                    // on it. GroupitemOnClick, however, reads Header as a string, so group clicks
-                    // carry no title.
+                    // on it. GroupitemOnClick reads Header as a string, so group clicks carry no
+                    // title; an execute event then takes the TextBlock's text.
                     Syncfusion.Windows.Shared.MenuItemAdv groupitem = new Syncfusion.Windows.Shared.MenuItemAdv { Height = 35 };
                     groupitem.Header = new TextBlock { Text = group.Caption };
                     // Falls back to Caption when the language index is 0, is above 3, or the
@@ -125,9 +126,9 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
                         string sIcon = GetIcon4Menu(group.MenuGroupImageType);
                         if (!string.IsNullOrEmpty(sIcon))
                         {
-                            // PresAppearance must be set whenever a group or item has an icon. The
-                            // constructor assigns it only when the StarObj has a PresObj.
-                            groupitem.Icon = GeneralHelper.TextBlockSegoe(sIcon, PresAppearance.FontData.SizeInPoints > 0
+                            // The constructor assigns PresAppearance only when the StarObj has a
+                            // PresObj. Without it, the default font size is used.
+                            groupitem.Icon = GeneralHelper.TextBlockSegoe(sIcon, PresAppearance?.FontData.SizeInPoints > 0
                                 ? StyleHelper.PointsToPixels(PresAppearance.FontData.SizeInPoints)
                                 : StyleHelper.PointsToPixels(StyleHelper.DefaultFontSize));
                         }
@@ -176,7 +177,7 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
                             string sIcon = GetIcon4Menu(menuBaseItem.ImageType);
                             if (!string.IsNullOrEmpty(sIcon))
                             {
-                                item.Icon = GeneralHelper.TextBlockSegoe(sIcon, PresAppearance.FontData.SizeInPoints > 0
+                                item.Icon = GeneralHelper.TextBlockSegoe(sIcon, PresAppearance?.FontData.SizeInPoints > 0
                                     ? StyleHelper.PointsToPixels(PresAppearance.FontData.SizeInPoints)
                                     : StyleHelper.PointsToPixels(StyleHelper.DefaultFontSize));
                             }
@@ -683,7 +684,7 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
                     // the menu bar.
                     if (parent != null && string.IsNullOrEmpty(starSilverlightAction.Parameter))
                     {
-                        starSilverlightAction.Parameter = title;
+                        starSilverlightAction.Parameter = title ?? (item.Header as TextBlock)?.Text;
                     }
                     starSilverlightAction.ActionType = EActionType.ExecuteEvent;
                     if (!string.IsNullOrEmpty(starSilverlightAction.Parameter))
