@@ -492,7 +492,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                         foreach (StarObj s in ap)
                         {
                             if (s.PresObj.ObjectType == PresBaseObj.EObjectType.TableObj &&
-                                s.PresObj.Name.ToUpper() == starObjStar.PresObj.Name.ToUpper())
+                                s.PresObj.Name.ToUpper() != starObjStar.PresObj.Name.ToUpper())
                             {
                                 ITableViewControl ctrl = s.SilverlightControlOriginalFe as ITableViewControl;
                                 if (ctrl != null && ctrl.TableObj != null && ctrl.TableObj.TableDef != null && ctrl.TableObj.TableDef.ShowVerticalScrollbar)
@@ -562,7 +562,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                         foreach (StarObj s in ap)
                         {
                             if (s.PresObj.ObjectType == PresBaseObj.EObjectType.TableObj &&
-                                s.PresObj.Name.ToUpper() == starObjStar.PresObj.Name.ToUpper())
+                                s.PresObj.Name.ToUpper() != starObjStar.PresObj.Name.ToUpper())
                             {
                                 ITableViewControl ctrl = s.SilverlightControlOriginalFe as ITableViewControl;
                                 if (ctrl != null && ctrl.TableObj != null && ctrl.TableObj.TableDef != null && ctrl.TableObj.TableDef.ShowHorizontalScrollbar)
