@@ -4901,13 +4901,13 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
                                 string filename = parameterAsFileName.ToUpperInvariant().Contains(".CSV") ? parameterAsFileName : parameterAsFileName + ".csv";
 
-                                // Going through a Uri escapes characters in the path; AbsolutePath
-                                // keeps that escaping, for example spaces become %20.
+                                // Going through a Uri escapes characters in the path; LocalPath
+                                // gives the unescaped file path back, so spaces stay spaces.
                                 Uri pathToCsvFile = new Uri(Path.GetDirectoryName(Path.GetTempPath()) + @"\" + filename, UriKind.Absolute);
 
-                                gridCtrl.Model.ExportToCSV(pathToCsvFile.AbsolutePath);
-                                Clipboard.SetText(File.ReadAllLines(Path.ChangeExtension(pathToCsvFile.AbsolutePath, ".csv")).ToString());
-                                newParam = pathToCsvFile.AbsolutePath;
+                                gridCtrl.Model.ExportToCSV(pathToCsvFile.LocalPath);
+                                Clipboard.SetText(File.ReadAllLines(Path.ChangeExtension(pathToCsvFile.LocalPath, ".csv")).ToString());
+                                newParam = pathToCsvFile.LocalPath;
                                 printoutdone = true;
                             }
                         }

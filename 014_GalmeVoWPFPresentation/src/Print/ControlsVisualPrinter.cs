@@ -182,7 +182,7 @@ namespace GalmeVo.WPF.Presentation.Print
 
                 foreach (var item in PrintQueueDocuments)
                 {
-                    streams[index] = File.OpenRead(item.Value.AbsolutePath);
+                    streams[index] = File.OpenRead(item.Value.LocalPath);
 
                     index++;
                 }
@@ -225,9 +225,9 @@ namespace GalmeVo.WPF.Presentation.Print
 
                 foreach (var document in PrintQueueDocuments)
                 {
-                    if (File.Exists(document.Value.AbsolutePath))
+                    if (File.Exists(document.Value.LocalPath))
                     {
-                        File.Delete(document.Value.AbsolutePath);
+                        File.Delete(document.Value.LocalPath);
                     }
                 }
 
@@ -344,7 +344,7 @@ namespace GalmeVo.WPF.Presentation.Print
 
                 foreach (var item in SerialPrintingItems)
                 {
-                    streams[index] = File.OpenRead(item.Value.AbsolutePath);
+                    streams[index] = File.OpenRead(item.Value.LocalPath);
 
                     index++;
                 }
@@ -377,9 +377,9 @@ namespace GalmeVo.WPF.Presentation.Print
 
                     foreach (var document in SerialPrintingItems)
                     {
-                        if (File.Exists(document.Value.AbsolutePath))
+                        if (File.Exists(document.Value.LocalPath))
                         {
-                            File.Delete(document.Value.AbsolutePath);
+                            File.Delete(document.Value.LocalPath);
                         }
                     }
 
@@ -444,7 +444,7 @@ namespace GalmeVo.WPF.Presentation.Print
         {
             var fileName = $"{prefixForSerial}{Guid.NewGuid()}_{pageName}";
             pdfPath = new Uri(directory + "\\" + fileName + ".pdf", UriKind.Absolute);
-            document.Save(pdfPath.AbsolutePath);
+            document.Save(pdfPath.LocalPath);
             // Closing with true disposes the document, so the caller's Document field must not be
             // used again after this call.
             document.Close(true);
@@ -466,7 +466,7 @@ namespace GalmeVo.WPF.Presentation.Print
             string newFilename = fileName;
 
             pdfPath = new Uri(filepath ?? "", UriKind.Absolute);
-            document.Save(pdfPath.AbsolutePath);
+            document.Save(pdfPath.LocalPath);
             document.Close(true);
 
             return newFilename;
@@ -642,12 +642,12 @@ namespace GalmeVo.WPF.Presentation.Print
             try
             {
                 Uri xpspath = new Uri(directory + "\\" + (tempname), UriKind.Absolute);
-                xpsPathToDelete = xpspath.AbsolutePath;
+                xpsPathToDelete = xpspath.LocalPath;
                 await ExportToXpsAsync(xpspath, frameworkEl);
                 XPSToPdfConverter converter = new XPSToPdfConverter();
                 // If export or conversion fails, Document stays as the empty A4-sized document
                 // created above and callers save that.
-                Document = converter.Convert(xpspath.AbsolutePath);
+                Document = converter.Convert(xpspath.LocalPath);
             }
             catch (Exception ex)
             {
@@ -682,10 +682,10 @@ namespace GalmeVo.WPF.Presentation.Print
             try
             {
                 Uri xpspath = new Uri(directory + "\\" + (tempname), UriKind.Absolute);
-                xpsPathToDelete = xpspath.AbsolutePath;
+                xpsPathToDelete = xpspath.LocalPath;
                 await ExportToXpsAsync(xpspath, canvas);
                 XPSToPdfConverter converter = new XPSToPdfConverter();
-                Document = converter.Convert(xpspath.AbsolutePath);
+                Document = converter.Convert(xpspath.LocalPath);
             }
             catch (Exception ex)
             {
@@ -890,7 +890,7 @@ namespace GalmeVo.WPF.Presentation.Print
             {
                 throw new ArgumentException("The file name must not contain a path.", nameof(pdfDilename));
             }
-            File.WriteAllBytes(pdfPath.AbsolutePath, rawBytes);
+            File.WriteAllBytes(pdfPath.LocalPath, rawBytes);
 
             PdfViewerControlViewModel pdfViewerCtrlViewModel = PresentationInstances.Container.Resolve<PdfViewerControlViewModel>();
             pdfViewerCtrlViewModel.ShowOpenButton = false;
@@ -1190,9 +1190,9 @@ namespace GalmeVo.WPF.Presentation.Print
 
                 pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(29.7), CmToPx(21));
 
-                // The ticket gets the 816 × 1056 px size from A4PageSize. The scale and centring
-                // below are calculated from pageSize, which is a separate value.
-                prnt.PrintTicket.PageMediaSize = new PageMediaSize(A4PageSize.Width, A4PageSize.Height);
+                // The ticket gets the same pageSize that the scale and centring below are
+                // calculated from.
+                prnt.PrintTicket.PageMediaSize = pageSize;
 
 
 
@@ -1201,8 +1201,8 @@ namespace GalmeVo.WPF.Presentation.Print
                     prnt.PrintTicket.PageOrientation = PageOrientation.Landscape;
 
                     // The ISOA4 PageMediaSize carries width 1122.5 px (29.7 cm) and height 793.7
-                    // px (21 cm). The fit is calculated from these values, not from the size put
-                    // on the ticket below.
+                    // px (21 cm). The fit is calculated from these values, which are also put on
+                    // the ticket above.
                     if (pageSize.Width != null && pageSize.Height != null)
                     {
                         // Landscape swaps the axes, so the page height is set against the element
@@ -1241,19 +1241,19 @@ namespace GalmeVo.WPF.Presentation.Print
                 if (forceLandscape)
                 {
                     // Centres the element by splitting the leftover page width and height equally
-                    // between the two sides. This uses the declared Width and Height, not the
-                    // Actual ones, so a NaN Width yields NaN margins.
-                    frameworkElement.Margin = new Thickness(((double)pageSize.Width - frameworkElement.Width) / 2,
-                        ((double)pageSize.Height - frameworkElement.Height) / 2,
-                        ((double)pageSize.Width - frameworkElement.Width) / 2,
-                        ((double)pageSize.Height - frameworkElement.Height) / 2);
+                    // between the two sides. This uses the Actual width and height, so an
+                    // auto-sized element also yields valid margins.
+                    frameworkElement.Margin = new Thickness(((double)pageSize.Width - frameworkElement.ActualWidth) / 2,
+                        ((double)pageSize.Height - frameworkElement.ActualHeight) / 2,
+                        ((double)pageSize.Width - frameworkElement.ActualWidth) / 2,
+                        ((double)pageSize.Height - frameworkElement.ActualHeight) / 2);
                 }
                 else
                 {
-                    frameworkElement.Margin = new Thickness(((double)pageSize.Width - frameworkElement.Width) / 2,
-                        ((double)pageSize.Height - frameworkElement.Height) / 2,
-                        ((double)pageSize.Width - frameworkElement.Width) / 2,
-                        ((double)pageSize.Height - frameworkElement.Height) / 2);
+                    frameworkElement.Margin = new Thickness(((double)pageSize.Width - frameworkElement.ActualWidth) / 2,
+                        ((double)pageSize.Height - frameworkElement.ActualHeight) / 2,
+                        ((double)pageSize.Width - frameworkElement.ActualWidth) / 2,
+                        ((double)pageSize.Height - frameworkElement.ActualHeight) / 2);
 
                 }
 
@@ -1588,6 +1588,8 @@ namespace GalmeVo.WPF.Presentation.Print
 
 
             var originalScale = frameworkElement.LayoutTransform.Clone();
+            _left = (double)frameworkElement.GetValue(Canvas.LeftProperty);
+            _top = (double)frameworkElement.GetValue(Canvas.TopProperty);
             try
             {
                 forceLandscape = false || frameworkElement.ActualWidth > prnt.PrintableAreaWidth;
@@ -1667,7 +1669,7 @@ namespace GalmeVo.WPF.Presentation.Print
                     _SavePdfDocumentToGivenDirectory(docPath, Document, pageName, out Uri pdfPath);
 
 
-                    pdfPathToDelete = pdfPath.AbsolutePath;
+                    pdfPathToDelete = pdfPath.LocalPath;
                     _GetViewerSizeWithGivenOrientation(forceLandscape, out int height, out int width);
                     await _LaunchPdfViewer(pageName, pdfPath, width, height);
                 }
