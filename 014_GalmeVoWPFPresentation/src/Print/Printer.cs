@@ -173,6 +173,7 @@ namespace GalmeVo.WPF.Presentation.Print
         {
             printtype = printtypeIn;
             page = pageIn;
+            currentPresObject = null;
 
             // With no printable objects, no print job is started, so nothing on screen is
             // detached.
@@ -264,6 +265,7 @@ namespace GalmeVo.WPF.Presentation.Print
             PresObj po = null;
             maxwidth = 0.0;
             maxheight = 0.0;
+            uis.Clear();
 
             if (this.page != null)
             {
@@ -311,6 +313,7 @@ namespace GalmeVo.WPF.Presentation.Print
         {
             PresObj po = null;
             int cnt = 0;
+            origuis.Clear();
             if (this.page != null)
             {
                 foreach (StarObj so in this.starMainPage.LayoutPage)
@@ -463,6 +466,7 @@ namespace GalmeVo.WPF.Presentation.Print
                         st.ScaleY = sfh;
                     }
                 }
+                printgrid.RenderTransform = st;
                 Grid grid = new Grid();
                 // The margin is added on both sides. Content 1000 wide gets an outer grid 1040
                 // wide.
@@ -548,8 +552,9 @@ namespace GalmeVo.WPF.Presentation.Print
         {
             Logger.Log("End Printing");
 
-            // Restoration runs only after a page has been rendered.
-            if(!this.onepageprinted)
+            // A single element is restored only after a page has been rendered; page objects
+            // detached in PdOnBeginPrint are always restored.
+            if(!this.onepageprinted && page == null)
             {
                 return;
             }
