@@ -109,9 +109,9 @@ namespace GalmeVo.WPF.Presentation.Scripts {
                 OK = false;
                 if (element.Keys != null) {
                     // keyindex is treated as 1-based: 1 reads Keys[0]. The else branch falls back
-                    // one position, e.g. with 2 keys, keyindex 3 reads Keys[1]. keyindex 0 gives
-                    // index -1 and throws.
-                    if (keyindex - 1 < element.Keys.Count) {
+                    // one position, e.g. with 2 keys, keyindex 3 reads Keys[1]. keyindex 0 matches
+                    // neither branch and falls back to the caption.
+                    if (keyindex >= 1 && keyindex - 1 < element.Keys.Count) {
                         returnValue = element.Keys[keyindex - 1];
                         OK = true;
                     }
