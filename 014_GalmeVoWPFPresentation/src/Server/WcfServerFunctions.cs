@@ -453,12 +453,13 @@ namespace GalmeVo.WPF.Presentation.Server
             {
                 if (starLightLanravanObjIn!=null && starLightLanravanObjIn.LastAllPowerResult != null)
                 {
-                    // A result without rows stops here with a message, and the action's wait
-                    // handle is then not set.
+                    // A result without rows stops here with a message, after the action's wait
+                    // handle is set.
                     if (starLightLanravanObjIn.LastAllPowerResult.StarDataset.Rows == null)
                     {
                         Controls.LanravanMessageBox.Show(string.Format(ResourceExtensions.GetLocalized("PresObjectNoRows"),
                             starLightLanravanObjIn.Name));
+                        serveraction.ManagedAutoResetEvent?.Set();
                         return;
                     }
                     //read needed dimensions
@@ -570,6 +571,10 @@ namespace GalmeVo.WPF.Presentation.Server
                 {
                     Controls.LanravanMessageBox.Show(string.Format(ResourceExtensions.GetLocalized("PresObjectNoRows"),
                         starLightLanravanObjIn.Name));
+                    if (serveraction.ManagedAutoResetEvent != null)
+                    {
+                        serveraction.ManagedAutoResetEvent.Set();
+                    }
                     return;
                 }
                 //read needed dimensions
