@@ -78,7 +78,7 @@ namespace SolriNia.WPF.Table
             return initLocallyResult;
         }
 
-        // second copy of TableViewControl.InitLocally: the copy in TableViewControl.6.cs is kept
+        // second copy of TableViewControl.InitLocally: the copy in TableViewControl.InitLocally.cs is kept
 #if SECOND_COPY
         /// <summary>
         /// Builds the view from the stored result. A flat table shown as a single data field is

@@ -27,7 +27,7 @@ namespace SolriNia.WPF.Table;
 
 public partial class TableViewControl : UserControl, IDisposable, ITableViewControl, IViewControl, ITreeNavigator
 {
-  // second copy of TableViewControl.EMenuItemType: the copy in TableViewControl.7.cs is kept
+  // second copy of TableViewControl.EMenuItemType: the copy in TableViewControl.EnumsAndWriteDouble.cs is kept
 #if SECOND_COPY
   private enum EMenuItemType
   {

@@ -28,7 +28,7 @@ namespace SolriNia.WPF.Table
    /// </summary>
    public partial class TableViewControl
    {
-      // second copy of TableViewControl.fields rtAggregatedRowAppearanceIndexes, HasComments, rtDoubleArray, rtTableDefHelper, rtAllPowerResult and PresAppearance: the copy in TableViewControl.xaml.cs and TableViewControl.13.xaml.cs is kept
+      // second copy of TableViewControl.fields rtAggregatedRowAppearanceIndexes, HasComments, rtDoubleArray, rtTableDefHelper, rtAllPowerResult and PresAppearance: the copy in TableViewControl.xaml.cs and TableViewControl.FieldsAndConstructors.cs is kept
 #if SECOND_COPY
       private List<int> rtAggregatedRowAppearanceIndexes;
       private bool HasComments;

@@ -46,7 +46,7 @@ namespace SolriNia.WPF.Table
 
     public partial class TableViewControl : UserControl, IDisposable, ITableViewControl, IViewControl, ITreeNavigator
     {
-        // second copy of TableViewControl.LayoutAllocation: the copy in TableViewControl.7.cs is kept
+        // second copy of TableViewControl.LayoutAllocation: the copy in TableViewControl.EnumsAndWriteDouble.cs is kept
 #if SECOND_COPY
         public enum LayoutAllocation
         {

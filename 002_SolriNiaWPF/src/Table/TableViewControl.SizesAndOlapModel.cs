@@ -318,7 +318,7 @@ namespace SolriNia.WPF.Table
             }
         }
 
-        // second copy of TableViewControl.CellGrid_MouseLeftButtonUpAsync: the copy in TableViewControl.15.xaml.cs is kept
+        // second copy of TableViewControl.CellGrid_MouseLeftButtonUpAsync: the copy in TableViewControl.DisposeAndInit.cs is kept
 #if SECOND_COPY
         /// <summary>
         /// A mouse release can end a row resize, so the summary rows are set back to their fixed

@@ -86,7 +86,7 @@ namespace SolriNia.WPF.Table
             }
         }
 
-        // second copy of TableViewControl.WriteDouble (7.cs kept)
+        // second copy of TableViewControl.WriteDouble (TableViewControl.EnumsAndWriteDouble.cs kept)
 #if SECOND_COPY
         private async Task<bool> WriteDouble(System.Windows.Controls.TextBox pmTextBox)
         {
@@ -1083,7 +1083,7 @@ namespace SolriNia.WPF.Table
             }
         }
 
-        // second copy of TableViewControl.IsFilterStringOperation: the copy in TableViewControl.9.xaml.cs is kept
+        // second copy of TableViewControl.IsFilterStringOperation: the copy in TableViewControl.Filtering.cs is kept
 #if SECOND_COPY
         /// <summary>
         /// Begins, Ends, Contains and NotContains compare text. All other conditions compare

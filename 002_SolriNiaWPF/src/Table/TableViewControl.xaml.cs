@@ -59,7 +59,7 @@ namespace SolriNia.WPF.Table
         private string[] rtAdditionalInfosRowsRowCaptions;
         private List<int> rtAggregatedRowAppearanceIndexes;
         private Dictionary<string, int> rtColkeyFixedKeyDictionary;
-        // second copy of TableViewControl.rtFilterDefs: the copy in TableViewControl.13.xaml.cs is kept
+        // second copy of TableViewControl.rtFilterDefs: the copy in TableViewControl.FieldsAndConstructors.cs is kept
 #if SECOND_COPY
         private List<TableFilterDefinition> rtFilterDefs;
 #endif
@@ -147,7 +147,7 @@ namespace SolriNia.WPF.Table
         private readonly DisabledLanravanObjectVisualManager _disabledOpacityManager;
         #endregion
 
-        // second copy of TableViewControl.ButtonPressed: the copy in TableViewControl.7.cs is kept
+        // second copy of TableViewControl.ButtonPressed: the copy in TableViewControl.EnumsAndWriteDouble.cs is kept
 #if SECOND_COPY
         public enum ButtonPressed
         {
