@@ -1,7 +1,7 @@
 // Stand-in for DevExpress.Map: CoordPoint, the base of a map coordinate (X is the longitude of a
 // geographic point, Y its latitude), and the type names that the program's files name in using
 // aliases only (Document and KmlElement in MapViewControl.xaml.cs, MapPoint in
-// TableViewControl.13.xaml.cs).
+// TableViewControl.FieldsAndConstructors.cs).
 namespace DevExpress.Map
 {
     public abstract class CoordPoint
@@ -21,7 +21,7 @@ namespace DevExpress.Map
     {
     }
 
-    /// <summary>Named by a using alias in TableViewControl.13.xaml.cs; no member is used.</summary>
+    /// <summary>Named by a using alias in TableViewControl.FieldsAndConstructors.cs; no member is used.</summary>
     public class MapPoint
     {
     }
