@@ -143,13 +143,13 @@ namespace SolriNia.WPF.Table
                     if (rtAllPowerResult.StarDataset.Cols[lcOlapArrayColIndex].TrafficLightDefs.Offset != 0)
                     {
                         int offset = rtAllPowerResult.StarDataset.Cols[lcOlapArrayColIndex].TrafficLightDefs.Offset;
-                        int i1 = rtDoubleArray.GetLength(0);
-                        int i2 = rtDoubleArray.GetLength(1);
-                        int i3 = rtDoubleArray.GetLength(2);
+                        int colLength = rtDoubleArray.GetLength(0);
+                        int rowLength = rtDoubleArray.GetLength(1);
+                        int comparisonLength = rtDoubleArray.GetLength(2);
 
                         // If the shifted column falls outside the array, an error is logged and
                         // the cell's own value is used for the thresholds.
-                        if (((lcOlapArrayColIndex + offset) < i1) && ((lcOlapArrayColIndex + offset) >= 0) && (lcOlapArrayRowIndex < i2) && lcOlapArrayComparisonIndex < i3)
+                        if (((lcOlapArrayColIndex + offset) < colLength) && ((lcOlapArrayColIndex + offset) >= 0) && (lcOlapArrayRowIndex < rowLength) && lcOlapArrayComparisonIndex < comparisonLength)
                             val2 = rtDoubleArray[lcOlapArrayColIndex + offset, lcOlapArrayRowIndex, lcOlapArrayComparisonIndex];
                         else
                             Logger.LogError(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ErrorTrafficLightColDefinitionOffset"));
@@ -434,13 +434,13 @@ namespace SolriNia.WPF.Table
                 if (rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex].TrafficLightDefs.Offset != 0)
                 {
                     int offset = rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex].TrafficLightDefs.Offset;
-                    int i1 = rtDoubleArray.GetLength(0);
-                    int i2 = rtDoubleArray.GetLength(1);
-                    int i3 = rtDoubleArray.GetLength(2);
+                    int colLength = rtDoubleArray.GetLength(0);
+                    int rowLength = rtDoubleArray.GetLength(1);
+                    int comparisonLength = rtDoubleArray.GetLength(2);
 
                     // If the shifted row is outside the array, an error is logged and the cell's
                     // own value is used for the thresholds.
-                    if ((lcOlapArrayColIndex < i1) && ((lcOlapArrayRowIndex + offset) < i2) && ((lcOlapArrayRowIndex + offset) >= 0) && lcOlapArrayComparisonIndex < i3)
+                    if ((lcOlapArrayColIndex < colLength) && ((lcOlapArrayRowIndex + offset) < rowLength) && ((lcOlapArrayRowIndex + offset) >= 0) && lcOlapArrayComparisonIndex < comparisonLength)
                         val2 = rtDoubleArray[lcOlapArrayColIndex, lcOlapArrayRowIndex + offset, lcOlapArrayComparisonIndex];
                     else
                         Logger.LogError(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ErrorTrafficLightRowDefinitionOffset"));
