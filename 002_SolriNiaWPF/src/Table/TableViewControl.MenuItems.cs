@@ -600,13 +600,13 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
       pmHasChildren = true;
     }
 
-    FillValueDialog obj = new FillValueDialog();
-    obj.SetData(rtAllPowerResult.TableDef, result, pmUsedToFill, pmHasChildren);
+    FillValueDialog fillValueDialog = new FillValueDialog();
+    fillValueDialog.SetData(rtAllPowerResult.TableDef, result, pmUsedToFill, pmHasChildren);
     // The dialog task is blocked on with GetResult, so the UI thread waits here until the dialog
     // returns a result. Any result other than Ok cancels the whole operation.
     if (_dialogService.ShowDialogWithResultAsync(new DialogPar
     {
-      Content = obj,
+      Content = fillValueDialog,
       Height = 280,
       Width = 450,
       DialogType = DialogType.OkCancel,
@@ -620,8 +620,8 @@ public partial class TableViewControl : UserControl, IDisposable, ITableViewCont
     // The wait cursor is set only after confirmation. It is reset at the end only on the normal
     // path, so an exception in the loops or in SendData leaves it set.
     Mouse.OverrideCursor = Cursors.Wait;
-    FillValueDialog.Range range = obj.range;
-    double newVal = obj.newValue;
+    FillValueDialog.Range range = fillValueDialog.range;
+    double newVal = fillValueDialog.newValue;
     Logger.LogDebug($"ShowFillDialogAsync Value={newVal} OldValue={result} Range={range} ActStarColIndex={rtActStarCellColIndex} ActStarRowIndex={rtActStarCellRowIndex}");
     Logger.Log("Start ShowFillOrDeleteDialog");
     SendData allSendData = new SendData();
