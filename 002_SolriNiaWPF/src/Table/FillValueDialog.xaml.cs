@@ -103,7 +103,7 @@ namespace SolriNia.WPF.Table
                 // An emptied control is reset to 0, so newValue always holds a number; setting
                 // Value here may raise this handler again with 0.
                 this.NumericUpDownValue.Value = 0;
-                this.newValue = (double)0;
+                this.newValue = 0;
             }
 
             if (withHelpText)

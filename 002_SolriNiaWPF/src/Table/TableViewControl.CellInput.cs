@@ -886,7 +886,7 @@ namespace SolriNia.WPF.Table
                         // grid cell's own value.
                         if (colindex > 0)
                         {
-                            s = rtDoubleArray[(int)(colindex - 1), rowindex, cgi];
+                            s = rtDoubleArray[colindex - 1, rowindex, cgi];
                         }
                         else
                         {
@@ -932,14 +932,14 @@ namespace SolriNia.WPF.Table
                 {
                     if (colindex > 0 && rtStringArray != null)
                     {
-                        s = rtStringArray[(int)(colindex - 1), rowindex, cgi];
+                        s = rtStringArray[colindex - 1, rowindex, cgi];
                     }
                     // This check runs after the string-array read. When that read gives a non-null
                     // string, the else branch replaces it with the grid text. So the array string
                     // only survives when it is null and the double array fills it in.
                     if (s == null && colindex > 0 && rtDoubleArray != null)
                     {
-                        s = rtDoubleArray[(int)(colindex - 1), rowindex, cgi].ToString();
+                        s = rtDoubleArray[colindex - 1, rowindex, cgi].ToString();
                     }
                     else
                     {
