@@ -722,7 +722,7 @@ namespace SolriNia.WPF.Table
             if (!string.IsNullOrEmpty(gridHeaderColToolTipFromUltimate))
             {
                 pmE.Style.TooltipTemplateKey = "TooltipTemplate";
-                pmE.Style.ShowTooltip = rtAllPowerResult.TableDef.ShowTooltip; //BUG 18368 switched off tooltips are visible in browser
+                pmE.Style.ShowTooltip = rtAllPowerResult.TableDef.ShowTooltip; //switched off tooltips are visible in browser
                 pmE.Style.ToolTip = gridHeaderColToolTipFromUltimate;
             }
         }
