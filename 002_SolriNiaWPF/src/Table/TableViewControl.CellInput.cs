@@ -1044,7 +1044,6 @@ namespace SolriNia.WPF.Table
                 else if (spdef != null)
                 {
                     double oldval = 0.0;
-                    double indiosavealue = 0.0;
                     try
                     {
                         // The comparison index is also stored in rtStarDatasetCompIndex for later
@@ -1055,7 +1054,6 @@ namespace SolriNia.WPF.Table
                         if (rtCellValue != null && rtCellValue.GetType() == typeof(double))
                         {
                             oldval = (double)rtCellValue;
-                            indiosavealue = oldval;
                         }
                     }
                     catch (Exception ex)
@@ -1105,7 +1103,7 @@ namespace SolriNia.WPF.Table
                             coldef,
                             rowdef,
                             oldval,
-                            indiosavealue,
+                            oldval,
                             "",
                             false,
                             spdef,
