@@ -130,7 +130,7 @@ namespace SolriNia.WPF.Table
                     }
 
                     Logger.LogDebug($"{"InitLocally -> CtlSlicerButtons.Init"}");
-                    var tssb=DateTime.Now;
+                    var slicerInitStart=DateTime.Now;
                     // With superslicers the slicer buttons are fixed; otherwise they can be dragged.
                     if (rtAllPowerResult.TempDataSource?.AnalysisOptions.DataOptions.Contains(EPLanravanDataOption.Superslicers) == true)
                     {
@@ -142,7 +142,7 @@ namespace SolriNia.WPF.Table
                         ret = await CtlSlicerButtons.Init(rtAllPowerResult, rtStarHelper, rtTableToolBox.QueryToolBar,   
                             allowDragAndDrop: true, rtDocumentViewControl, isPreview);
                     }
-                    tsTotalSclicer = DateTime.Now - tssb;
+                    tsTotalSclicer = DateTime.Now - slicerInitStart;
                     var s = tsTotalSclicer.TotalSeconds;
                     Logger.LogDebug($"{"InitLocally <- CtlSlicerButtons.Init"} : {s:F} sec");
                 }

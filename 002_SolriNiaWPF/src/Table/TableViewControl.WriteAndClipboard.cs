@@ -250,11 +250,11 @@ namespace SolriNia.WPF.Table
                 lcDialogHeight = 500;
             }
 
-            var cntr = new ShowWriteDataResult(liste);
+            var writeDataResultView = new ShowWriteDataResult(liste);
 
             var resTask = this._dialogService.ShowDialogWithResultAsync(new BelveRio.Infrastructure.DialogPar
             {
-                Content = cntr,
+                Content = writeDataResultView,
                 DialogType = BelveRio.Infrastructure.DialogType.ReportWindow,
                 CanDownSize = false,
                 CanMaximize = false,
