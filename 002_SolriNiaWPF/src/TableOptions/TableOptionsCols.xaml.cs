@@ -293,9 +293,9 @@ namespace SolriNia.WPF.TableOptions
         {
             try
             {
-                int sd = Convert.ToInt32(nupdColKeyNumber.Value);
-                nupdColAliasNumber.IsEnabled = (sd == -1);
-                if (sd >= 0)
+                int keyNumber = Convert.ToInt32(nupdColKeyNumber.Value);
+                nupdColAliasNumber.IsEnabled = (keyNumber == -1);
+                if (keyNumber >= 0)
                 {
                     // The alias handler is detached while the alias is reset. Otherwise it would
                     // run and set the key back to -1, undoing the user's choice.
@@ -316,9 +316,9 @@ namespace SolriNia.WPF.TableOptions
             {
                 // Mirror of the key handler. An alias of 0 or more forces the key to -1 and
                 // disables the key box.
-                int sd = Convert.ToInt32(nupdColAliasNumber.Value);
-                nupdColKeyNumber.IsEnabled = (sd == -1);
-                if (sd >= 0)
+                int aliasNumber = Convert.ToInt32(nupdColAliasNumber.Value);
+                nupdColKeyNumber.IsEnabled = (aliasNumber == -1);
+                if (aliasNumber >= 0)
                 {
                     // Detached for the same reason, so this reset does not start the key handler
                     // in turn.
