@@ -677,8 +677,7 @@ namespace SolriNia.WPF.Table
         {
             get
             {
-                var rtRetValue = new PresTableDef();
-                return rtRetValue;
+                return new PresTableDef();
             }
         }
 

@@ -697,8 +697,7 @@ namespace SolriNia.WPF.Table
         }
         public bool IsBarOrGantType(EChartType pmChartType)
         {
-            bool lcRueckvalue = false;
-            return lcRueckvalue;
+            return false;
         }
 
         #region Implementation of IDisposable

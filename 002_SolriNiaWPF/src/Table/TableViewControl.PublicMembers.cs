@@ -102,8 +102,7 @@ namespace SolriNia.WPF.Table
 
         public SendValue SetActualCellInfosWithActualValue()
         {
-            SendValue lcSendValue = new SendValue();
-            return lcSendValue;
+            return new SendValue();
         }
 
         

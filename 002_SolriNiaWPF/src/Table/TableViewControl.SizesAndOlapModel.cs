@@ -468,8 +468,7 @@ namespace SolriNia.WPF.Table
 
         private int GetStarDatasetColIndexNoComparison(int pmCellGridIndex)
         {
-            int cellGridHeaderOffset = pmCellGridIndex - rtHeaderColsCount;
-            return cellGridHeaderOffset;
+            return pmCellGridIndex - rtHeaderColsCount;
         }
 
         /// <summary>
