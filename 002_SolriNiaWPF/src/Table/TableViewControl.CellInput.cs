@@ -259,7 +259,7 @@ namespace SolriNia.WPF.Table
                             // if columndef is enabled for separate billing
                             if (!actionfound)
                             {
-                                Action<int> act2 = delegate (int pmc)
+                                Action<int> startSeparateBillingInput = delegate (int pmc)
                                 {
                                     bool retval = false;
                                     if (rtAllPowerResult != null)
@@ -284,7 +284,7 @@ namespace SolriNia.WPF.Table
                                         rtDocumentViewControl.StartInputDialog(null, pmc - rtHeaderColsCount, EColRowType.NotSet, this as ITableViewControl);
                                     }
                                 };
-                                act2(pmE.ColumnIndex);
+                                startSeparateBillingInput(pmE.ColumnIndex);
                             }
                         }
                     }
@@ -1123,14 +1123,14 @@ namespace SolriNia.WPF.Table
             }
             else
             {
-                string s1 = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ActionListMissing") + ": " + actionListNameIn;
+                string message = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ActionListMissing") + ": " + actionListNameIn;
                 // An empty name swaps in the not-provided text, keeping the empty name after the
                 // colon.
                 if (string.IsNullOrEmpty(actionListNameIn))
                 {
-                    s1 = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ActionListNotProvided") + ": " + actionListNameIn;
+                    message = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ActionListNotProvided") + ": " + actionListNameIn;
                 }
-                await _dialogService.ShowInfoDialogAsync(s1, "OK", "LANRAVAN.starlight+", 500, 300, false).ConfigureAwait(true);
+                await _dialogService.ShowInfoDialogAsync(message, "OK", "LANRAVAN.starlight+", 500, 300, false).ConfigureAwait(true);
             }
         }
         /// <summary>
