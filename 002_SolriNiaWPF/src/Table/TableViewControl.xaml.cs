@@ -571,14 +571,14 @@ namespace SolriNia.WPF.Table
                 }
                 else if (rtStringArray != null)
                 {
-                    int len1 = rtStringArray.GetLength(0);
-                    int len2 = rtStringArray.GetLength(1);
-                    int len3 = rtStringArray.GetLength(2);
+                    int colLength = rtStringArray.GetLength(0);
+                    int rowLength = rtStringArray.GetLength(1);
+                    int comparisonLength = rtStringArray.GetLength(2);
                     // rtStringArray can be smaller than the grid expects, so each dimension is
                     // checked before indexing and an out-of-range cell is only logged.
-                    if (lcOlapArrayColIndex >= len1 || lcOlapArrayRowIndex >= len2 || lcOlapArrayComparisonIndex >= len3)
+                    if (lcOlapArrayColIndex >= colLength || lcOlapArrayRowIndex >= rowLength || lcOlapArrayComparisonIndex >= comparisonLength)
                     {
-                        Logger.LogDebug($"!!! QueryOlapCellInfo out of bounds CreateTextCell : []:{len1}/{len2}/{len3} access to {lcOlapArrayColIndex}/{lcOlapArrayRowIndex}/{lcOlapArrayComparisonIndex}");
+                        Logger.LogDebug($"!!! QueryOlapCellInfo out of bounds CreateTextCell : []:{colLength}/{rowLength}/{comparisonLength} access to {lcOlapArrayColIndex}/{lcOlapArrayRowIndex}/{lcOlapArrayComparisonIndex}");
                     }
                     else
                     {
