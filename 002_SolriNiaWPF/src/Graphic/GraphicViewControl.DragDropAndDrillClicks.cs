@@ -164,7 +164,7 @@ namespace SolriNia.WPF.Graphic
       RestoreLegendItems();
     }
 
-    // second copy of GraphicViewControl.MoveSlicerElementToAxis: its callers use ProcDrillForSlicerMemberToAxis of GraphicViewControl.16.xaml.cs, which is kept
+    // second copy of GraphicViewControl.MoveSlicerElementToAxis: its callers use ProcDrillForSlicerMemberToAxis of GraphicViewControl.Drill.cs, which is kept
 #if SECOND_COPY
     public async Task MoveSlicerElementToAxis(StarElement pmSlicerElement, StarElement pmDestElement, bool pmIsCol)
     {
@@ -579,7 +579,7 @@ namespace SolriNia.WPF.Graphic
       }
     }
 
-    // second copy of GraphicViewControl.ProcColumnDrill: the copy in GraphicViewControl.16.xaml.cs is kept
+    // second copy of GraphicViewControl.ProcColumnDrill: the copy in GraphicViewControl.Drill.cs is kept
 #if SECOND_COPY
     private async Task ProcColumnDrill(RowColumnIndex pmRowColumnIndex, RecalcStarAllPower.ERecalcStarAllPower pmDrillType)
     {
@@ -824,7 +824,7 @@ namespace SolriNia.WPF.Graphic
 #endif
 
 
-    // second copy of GraphicViewControl.ProcRowDrill: the copy in GraphicViewControl.16.xaml.cs is kept
+    // second copy of GraphicViewControl.ProcRowDrill: the copy in GraphicViewControl.Drill.cs is kept
 #if SECOND_COPY
     private async Task ProcRowDrill(RowColumnIndex pmRowColumnIndex, RecalcStarAllPower.ERecalcStarAllPower pmDrillType)
     {

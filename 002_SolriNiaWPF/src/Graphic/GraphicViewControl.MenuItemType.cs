@@ -36,7 +36,7 @@ namespace SolriNia.WPF.Graphic
             ShowTablePopup,
         }
 
-        // second copy of GraphicViewControl.ProcRowDrill: the copy in GraphicViewControl.16.xaml.cs is kept
+        // second copy of GraphicViewControl.ProcRowDrill: the copy in GraphicViewControl.Drill.cs is kept
 #if SECOND_COPY
         /// <summary>
         /// Narrows the row dimension to the member on the clicked row and recalculates this chart,
