@@ -93,13 +93,13 @@ namespace SolriNia.WPF.Graphic
                 {
                     // Read the count before the options are assigned and recalculated; this local
                     // is the only copy that survives the recalc.
-                    int num = pmAnalysisOptions.MovingPeriodOptionCount;
+                    int movingPeriodCount = pmAnalysisOptions.MovingPeriodOptionCount;
                     ActualAllPowerResult.TempDataSource.AnalysisOptions = pmAnalysisOptions;
                     await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.rf_SetThreeXPeriods, ActualAllPowerResult.TempDataSource, true, false);
                     // StartRecalc can change MovingPeriodOptionCount on the shared options object,
                     // so the value read before the recalc is written back afterwards to keep the
                     // user's choice.
-                    ActualAllPowerResult.TempDataSource.AnalysisOptions.MovingPeriodOptionCount = num;
+                    ActualAllPowerResult.TempDataSource.AnalysisOptions.MovingPeriodOptionCount = movingPeriodCount;
                     IStarObj starObjectForDocument = rtDocumentViewControl.GetStarObjectForDocument(true);
                     if (starObjectForDocument != null)
                     {
@@ -116,12 +116,12 @@ namespace SolriNia.WPF.Graphic
                 }
                 else
                 {
-                    int num2 = pmAnalysisOptions.MovingPeriodOptionCount;
+                    int movingPeriodCount = pmAnalysisOptions.MovingPeriodOptionCount;
                     ActualAllPowerResult.TempDataSource.AnalysisOptions = pmAnalysisOptions;
                     await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.rf_SetPeriodFields, ActualAllPowerResult.TempDataSource, true, false);
                     // Same as the toggle branch: the moving period count taken before the recalc
                     // is restored, because the recalc may overwrite it.
-                    ActualAllPowerResult.TempDataSource.AnalysisOptions.MovingPeriodOptionCount = num2;
+                    ActualAllPowerResult.TempDataSource.AnalysisOptions.MovingPeriodOptionCount = movingPeriodCount;
                     IStarObj starObjectForDocument2 = rtDocumentViewControl.GetStarObjectForDocument(true);
                     if (starObjectForDocument2 != null)
                     {

@@ -623,11 +623,11 @@ namespace SolriNia.WPF.Graphic
                                 else if (label is TextBlock textBlock)
                                 {
                                     if (double.TryParse(textBlock.Text, numberStyles, CultureInfo.CurrentCulture,
-                                            out double text))
+                                            out double labelValue))
                                     {
                                         // Checking whether the TextBlock's Text property is not Null or 0
                                         if (string.IsNullOrEmpty(textBlock.Text) ||
-                                            Math.Abs(text) < rtHideValueTolerance)
+                                            Math.Abs(labelValue) < rtHideValueTolerance)
                                         {
                                             label.Visibility = Visibility.Hidden;
                                         }
@@ -843,9 +843,9 @@ namespace SolriNia.WPF.Graphic
                             if (textBlock != null &&
                                 double.TryParse(textBlock.Text, NumberStyles.AllowDecimalPoint,
                                     new CultureInfo(CultureInfo.CurrentCulture.Name),
-                                    out double text))
+                                    out double labelValue))
                             {
-                                if (Math.Abs(text) < 1e-14)
+                                if (Math.Abs(labelValue) < 1e-14)
                                 {
                                     label.Visibility = Visibility.Hidden;
                                 }
