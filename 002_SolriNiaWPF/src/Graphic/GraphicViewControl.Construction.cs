@@ -527,7 +527,7 @@ namespace SolriNia.WPF.Graphic
                         Header = "",
                         HeaderPosition = AxisHeaderPosition.Far,
                         LabelsIntersectAction = rtGraphDef.AxisLabelsIntersectAction,
-                        LabelRotationAngle = (double)pmGraphDef.XAxisLableAngle,
+                        LabelRotationAngle = pmGraphDef.XAxisLableAngle,
                         ShowGridLines = rtGraphDef.ShowXGrid,
 
                         Visibility = rtGraphDef.ShowXAxis ?
