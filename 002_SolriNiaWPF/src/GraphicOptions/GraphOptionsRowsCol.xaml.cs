@@ -107,25 +107,17 @@ public partial class GraphOptionsRowsCol : ISettingsView<PresGraphDef>, IDisposa
     /// </summary>
     public void UpdateGraphDef()
     {
-        var lmValue = Convert.ToInt32(nupdRowOptionsMaxRows.Value);
-        rtGraphDef.MaxLines = lmValue;
-        var lmBoolValue = Convert.ToBoolean(cbNotTotalOthers.IsChecked);
-        rtAllPowerResult.TempDataSource.AnalysisOptions.NoOtherSums = lmBoolValue;
-        var lmValue1 = Convert.ToInt32(nupdOthersRowKeyNumber.Value);
-        rtGraphDef.RowKeyNr = lmValue1;
-        var lmValue2 = Convert.ToInt32(nupdOthersRowAliasNumber.Value);
-        rtGraphDef.RowAliasNr = lmValue2;
+        rtGraphDef.MaxLines = Convert.ToInt32(nupdRowOptionsMaxRows.Value);
+        rtAllPowerResult.TempDataSource.AnalysisOptions.NoOtherSums = Convert.ToBoolean(cbNotTotalOthers.IsChecked);
+        rtGraphDef.RowKeyNr = Convert.ToInt32(nupdOthersRowKeyNumber.Value);
+        rtGraphDef.RowAliasNr = Convert.ToInt32(nupdOthersRowAliasNumber.Value);
         // A spacing of 0 is written back as 25, the reverse of the mapping in Init. For example,
         // the control shows 0, so 25 is stored; the control shows 12, so 12 is stored.
         rtGraphDef.SeriesGap = Convert.ToInt32(nupdColumnsOptionsSegmentSpacing.Value) == 0 ? 25 : Convert.ToInt32(nupdColumnsOptionsSegmentSpacing.Value);
-        double lmValue5 = Convert.ToInt32(nupdColumnsOptionsSegmentMaxWidth.Value);
-        rtGraphDef.DataPointWidthMax = lmValue5;
-        var lmValue6 = Convert.ToInt32(nupdColumnOptionsShowScrollMaxCols.Value);
-        rtGraphDef.SfShowHScrollTresholdMaxCols = lmValue6;
-        var lmValue7 = Convert.ToInt32(nupdColKeyNumber.Value);
-        rtGraphDef.ColKeyNr = lmValue7;
-        var lmValue8 = Convert.ToInt32(nupdColAliasNumber.Value);
-        rtGraphDef.ColAliasNr = lmValue8;
+        rtGraphDef.DataPointWidthMax = Convert.ToInt32(nupdColumnsOptionsSegmentMaxWidth.Value);
+        rtGraphDef.SfShowHScrollTresholdMaxCols = Convert.ToInt32(nupdColumnOptionsShowScrollMaxCols.Value);
+        rtGraphDef.ColKeyNr = Convert.ToInt32(nupdColKeyNumber.Value);
+        rtGraphDef.ColAliasNr = Convert.ToInt32(nupdColAliasNumber.Value);
         rtGraphDef.AllowDrillDown = Convert.ToBoolean(cbAllowDrilldown.IsChecked);
         rtGraphDef.SyncDrillDown = Convert.ToBoolean(cbSyncDrilldown.IsChecked);
         rtGraphDef.AllowInput = Convert.ToBoolean(cbAllowDataInput.IsChecked);
