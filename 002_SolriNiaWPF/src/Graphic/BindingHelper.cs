@@ -121,13 +121,13 @@ namespace SolriNia.WPF.Graphic
         {
             // values[0] is read outside the try block, so a null or empty array throws to the
             // caller instead of returning null.
-            value = values[0];
+            value = values[posSelf];
             GraphicViewControl ret = null;
             try
             {
                 // A GraphicViewControl passed in slot posUserControl takes priority over any
                 // lookup through the chart element's item.
-                if (values.Length > 1 && values[1] is GraphicViewControl lcGraphicViewControl)
+                if (values.Length > posUserControl && values[posUserControl] is GraphicViewControl lcGraphicViewControl)
                 {
                     ret = lcGraphicViewControl;
                 }
