@@ -23,7 +23,7 @@ namespace SolriNia.WPF.Graphic
                 return graphicViewControl == null
                     ? null
                     : (string)parameter == "DoSum"
-                        ? (object)graphicViewControl.SumLabelFontFamily
+                        ? graphicViewControl.SumLabelFontFamily
                         : (graphicViewControl.GraphDef?.UseFixedPointColor ?? false)
                             ? graphicViewControl.LabelFontFamily
                             : GraphicViewControl.DefaultLabelFontFamily;
