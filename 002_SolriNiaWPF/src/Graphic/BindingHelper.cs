@@ -231,7 +231,7 @@ namespace SolriNia.WPF.Graphic
     }
 
     /// <summary>
-    /// Helper class with similar responsibilities to MultiConverter.DataArrowLabelMultiConverter
+    /// Helper class with similar responsibilities to DataArrowLabelConverter
     /// </summary>
     public class DataArrowLabelSingleConverter : IValueConverter
     {
