@@ -36,15 +36,15 @@ namespace SolriNia.WPF.Graphic
                 if (dectivateAll)
                 {
                     await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.rf_SetAnalyseDataFields, ActualAllPowerResult.TempDataSource, true, false);
-                    IStarObj starObj2 = rtDocumentViewControl.GetStarObjectForDocument(true);
+                    IStarObj starObj = rtDocumentViewControl.GetStarObjectForDocument(true);
                     // When all data options are deactivated, the document's stored options get an
                     // empty data option list instead of a clone, so navigating back to this
                     // history entry restores no active data options.
-                    starObj2.LanravanObj.DataSource.AnalysisOptions.DataOptions = new List<StarAnalysisOptions.EPLanravanDataOption>();
+                    starObj.LanravanObj.DataSource.AnalysisOptions.DataOptions = new List<StarAnalysisOptions.EPLanravanDataOption>();
                     // History is recorded only after the recalc has finished and the document
                     // object holds the new state; recording earlier would store the previous
                     // values.
-                    StarNavigationUtilities.AddHistory(starObj2, RecalcStarAllPower.ERecalcStarAllPower.rf_SetAnalyseDataFields);
+                    StarNavigationUtilities.AddHistory(starObj, RecalcStarAllPower.ERecalcStarAllPower.rf_SetAnalyseDataFields);
                     rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                 }
                 else
@@ -122,12 +122,12 @@ namespace SolriNia.WPF.Graphic
                     // Same as the toggle branch: the moving period count taken before the recalc
                     // is restored, because the recalc may overwrite it.
                     ActualAllPowerResult.TempDataSource.AnalysisOptions.MovingPeriodOptionCount = movingPeriodCount;
-                    IStarObj starObjectForDocument2 = rtDocumentViewControl.GetStarObjectForDocument(true);
-                    if (starObjectForDocument2 != null)
+                    IStarObj starObjectForDocument = rtDocumentViewControl.GetStarObjectForDocument(true);
+                    if (starObjectForDocument != null)
                     {
-                        starObjectForDocument2.LanravanObj.Graph.DataSource = Clone(ActualAllPowerResult.TempDataSource);
-                        starObjectForDocument2.LanravanObj.DataSource = Clone(ActualAllPowerResult.TempDataSource);
-                        StarNavigationUtilities.AddHistory(starObjectForDocument2, RecalcStarAllPower.ERecalcStarAllPower.rf_SetPeriodFields);
+                        starObjectForDocument.LanravanObj.Graph.DataSource = Clone(ActualAllPowerResult.TempDataSource);
+                        starObjectForDocument.LanravanObj.DataSource = Clone(ActualAllPowerResult.TempDataSource);
+                        StarNavigationUtilities.AddHistory(starObjectForDocument, RecalcStarAllPower.ERecalcStarAllPower.rf_SetPeriodFields);
                         rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                     }
                 }
@@ -215,11 +215,11 @@ namespace SolriNia.WPF.Graphic
                     ActualAllPowerResult.TempDataSource.AnalysisOptions.MarkedRowId = pmAnalysisOptions.MarkedRowId;
                     rtDocumentViewControl.SetCurrentStarObjAnalysisOptions(rtAllPowerResult.TempDataSource.AnalysisOptions);
                     await rtQueryHelper.StartRecalc(this, ActualAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.rf_SetFromSortRow, ActualAllPowerResult.TempDataSource, true, false);
-                    IStarObj starObjectForDocument2 = rtDocumentViewControl.GetStarObjectForDocument(true);
-                    if (starObjectForDocument2 != null)
+                    IStarObj starObjectForDocument = rtDocumentViewControl.GetStarObjectForDocument(true);
+                    if (starObjectForDocument != null)
                     {
-                        starObjectForDocument2.LanravanObj.DataSource.AnalysisOptions = Clone(pmAnalysisOptions);
-                        StarNavigationUtilities.AddHistory(starObjectForDocument2, RecalcStarAllPower.ERecalcStarAllPower.rf_SetFromSortRow);
+                        starObjectForDocument.LanravanObj.DataSource.AnalysisOptions = Clone(pmAnalysisOptions);
+                        StarNavigationUtilities.AddHistory(starObjectForDocument, RecalcStarAllPower.ERecalcStarAllPower.rf_SetFromSortRow);
                         rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                     }
                 }

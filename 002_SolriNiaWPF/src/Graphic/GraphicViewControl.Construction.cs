@@ -521,7 +521,7 @@ namespace SolriNia.WPF.Graphic
                     FormatString = GetFormatString(nrDecimals);
                 }
 
-                CategoryAxis xAxis2 =
+                CategoryAxis xAxis =
                     new CategoryAxis
                     {
                         Header = "",
@@ -535,7 +535,7 @@ namespace SolriNia.WPF.Graphic
                             Visibility.Collapsed
                     };
 
-                rtChart.PrimaryAxis = xAxis2;
+                rtChart.PrimaryAxis = xAxis;
 
                 // Runs after PrimaryAxis is assigned, so DefineXAxis acts on the new category
                 // axis.
