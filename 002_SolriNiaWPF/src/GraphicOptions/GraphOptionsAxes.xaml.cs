@@ -441,11 +441,11 @@ public partial class GraphOptionsAxes : ISettingsView<PresGraphDef>, IDisposable
                 }
                 else if ((lcColRow.Element != null) && (string.Equals(lcColRow.Caption, lcColRow.Element.Caption) == false))
                 {
-                    StarElement l2 = await rtStarHelper.GetElementFromCaption(lcColRow.Element.Dim, lcColRow.Caption);
+                    StarElement lcCaptionElement = await rtStarHelper.GetElementFromCaption(lcColRow.Element.Dim, lcColRow.Caption);
 
-                    if (l2 != null)
+                    if (lcCaptionElement != null)
                     {
-                        if (rtGraphDef.SecondaryYaxisRowID == l2.ID && lcColRow.HintMemId == GraphDef.SecondarYAxisRowHintID)
+                        if (rtGraphDef.SecondaryYaxisRowID == lcCaptionElement.ID && lcColRow.HintMemId == GraphDef.SecondarYAxisRowHintID)
                         {
                             index = lcJoinLines.Count - 1;
                         }
