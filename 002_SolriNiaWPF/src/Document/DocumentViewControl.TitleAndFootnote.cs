@@ -578,7 +578,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
         }
     }
 
-    // second copy of DocumentViewControl.ChangeSlicerAsync: the copy in DocumentViewControl.6.xaml.cs is kept
+    // second copy of DocumentViewControl.ChangeSlicerAsync: the copy in DocumentViewControl.SlicerAndServerActions.cs is kept
 #if SECOND_COPY
     /// <summary>
     /// Setzt bei aktivierter Serienelemente-Vorgabe den Slicer auf die entsprechende Slicervorgabe und versorgt die neuen Choose-Elemente-Äste mit Daten. Alle synchronisierten Choose-Elemente-Äste erhalten die gleiche Slicervorgabe.
