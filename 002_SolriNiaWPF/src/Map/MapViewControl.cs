@@ -388,14 +388,13 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 				dictionary.Add(row.Caption, 0.0);
 			}
 		}
-		int? num;
+		int? rowCount;
 		if (starDataset != null)
 		{
 			// The data-row path is only taken when there are at least two data rows; with one or
 			// none, the text-row path below is used instead.
-			num = ((List<StarDataRow>)starDataset.DataRows)?.Count;
-			int num2 = 1;
-			if (num > num2)
+			rowCount = ((List<StarDataRow>)starDataset.DataRows)?.Count;
+			if (rowCount > 1)
 			{
 				for (int i = 0; i < ((List<StarDataRow>)starDataset.DataRows).Count; i++)
 				{
@@ -425,25 +424,24 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 		}
 		if (starDataset != null)
 		{
-			num = starDataset.TextRows?.Count;
-			int num2 = 1;
-			if (num > num2)
+			rowCount = starDataset.TextRows?.Count;
+			if (rowCount > 1)
 			{
 				for (int j = 0; j < starDataset.TextRows.Count; j++)
 				{
 					StarTextRow starTextRow = starDataset.TextRows[j];
 					// Text rows are paired with Rows by position rather than by RowNumber, and the
 					// value is always taken from text column 1.
-					string caption2 = starDataset.Rows[j].Caption;
+					string caption = starDataset.Rows[j].Caption;
 					// If parsing fails, the colour value stays 0.0, but a tooltip entry is still
 					// added using the default of result, which is 0.
 					if (double.TryParse(starTextRow.StarTextCols[1].Text, out var result))
 					{
-						dictionary[caption2] = result * scaleFactor;
+						dictionary[caption] = result * scaleFactor;
 					}
-					if (!Values4Tooltip.ContainsKey(caption2))
+					if (!Values4Tooltip.ContainsKey(caption))
 					{
-						Values4Tooltip.Add(caption2, $"{starDataset.UnitTitle} {result:N1}");
+						Values4Tooltip.Add(caption, $"{starDataset.UnitTitle} {result:N1}");
 					}
 				}
 			}
