@@ -292,8 +292,8 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			// While a region is drilled into, Save and the toolbox are disabled. The context menu
 			// is rebuilt on every assignment and gets a new Opened handler each time.
 			_isMapDrilledDown = value;
-			((UIElement)rtDocumentViewControl.ToolBar.BtnSave).IsEnabled = !_isMapDrilledDown;
-			((UIElement)rtDocumentViewControl.ToolBox).IsEnabled = !_isMapDrilledDown;
+			rtDocumentViewControl.ToolBar.BtnSave.IsEnabled = !_isMapDrilledDown;
+			rtDocumentViewControl.ToolBox.IsEnabled = !_isMapDrilledDown;
 			// Outside runtime mode, saving settings is blocked while drilled down. In runtime mode
 			// it is never blocked by this setter.
 			if (!_isRuntimeModeOn)
@@ -327,7 +327,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 		LoadMapAndRanges(regionName, RangeStops, RangeColors);
 		_mainMapLayer.Colorizer = new DevExpress.Xpf.Map.ChoroplethColorizer
 		{
-			ValueProvider = (DevExpress.Xpf.Map.IColorizerValueProvider)colorizerValueProviderByName,
+			ValueProvider = colorizerValueProviderByName,
 			RangeStops = RangeStops,
 			Colors = RangeColors
 		};
@@ -344,22 +344,22 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 				rtMapDef.BackGroundColorLegend = new ArgbColor(102, 102, 102, 255);
 			}
 			DevExpress.Xpf.Map.ColorListLegend colorListLegend = new DevExpress.Xpf.Map.ColorListLegend();
-			((DevExpress.Xpf.Map.ItemsLayerLegend)colorListLegend).Layer = (DevExpress.Xpf.Map.LayerBase)(object)_mainMapLayer;
-			((DevExpress.Xpf.Map.MapLegendBase)colorListLegend).Header = rtAllPowerResult.StarDataset.Cols[keyFigure].Text;
-			((Control)colorListLegend).Background = (Brush)StyleHelper.GetSolidColorBrushFromArgbColor(rtMapDef.BackGroundColorLegend);
-			((FrameworkElement)colorListLegend).ToolTip = "MapRangesTooltip".GetLocalized();
-			((DevExpress.Xpf.Map.MapLegendBase)colorListLegend).Alignment = DevExpress.Xpf.Map.LegendAlignment.TopRight;
-			((DevExpress.Xpf.Map.MapDependencyObjectCollectionBase<DevExpress.Xpf.Map.MapLegendBase>)mapControl.Legends).Clear();
-			((DevExpress.Xpf.Map.MapDependencyObjectCollectionBase<DevExpress.Xpf.Map.MapLegendBase>)mapControl.Legends).Add((DevExpress.Xpf.Map.MapLegendBase)(object)colorListLegend);
+			colorListLegend.Layer = _mainMapLayer;
+			colorListLegend.Header = rtAllPowerResult.StarDataset.Cols[keyFigure].Text;
+			colorListLegend.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtMapDef.BackGroundColorLegend);
+			colorListLegend.ToolTip = "MapRangesTooltip".GetLocalized();
+			colorListLegend.Alignment = DevExpress.Xpf.Map.LegendAlignment.TopRight;
+			mapControl.Legends.Clear();
+			mapControl.Legends.Add(colorListLegend);
 		}
 		else
 		{
-			((DevExpress.Xpf.Map.MapDependencyObjectCollectionBase<DevExpress.Xpf.Map.MapLegendBase>)mapControl.Legends).Clear();
+			mapControl.Legends.Clear();
 		}
-		((UIElement)tbMapHeader).Visibility = (rtMapDef.ShowColumnDim ? Visibility.Visible : Visibility.Collapsed);
+		tbMapHeader.Visibility = (rtMapDef.ShowColumnDim ? Visibility.Visible : Visibility.Collapsed);
 		if (rtMapDef.ShowColumnDim)
 		{
-			((TextBlock)tbMapHeader).Text = rtAllPowerResult.StarDataset.Cols[keyFigure].Text ?? "";
+			tbMapHeader.Text = rtAllPowerResult.StarDataset.Cols[keyFigure].Text ?? "";
 			// The header background is only applied when a colour is set and not empty; otherwise
 			// it falls back to transparent.
 			if (rtMapDef.BackGroundColor?.isEmpty == false)
@@ -393,12 +393,12 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 		{
 			// The data-row path is only taken when there are at least two data rows; with one or
 			// none, the text-row path below is used instead.
-			rowCount = ((List<StarDataRow>)starDataset.DataRows)?.Count;
+			rowCount = starDataset.DataRows?.Count;
 			if (rowCount > 1)
 			{
-				for (int i = 0; i < ((List<StarDataRow>)starDataset.DataRows).Count; i++)
+				for (int i = 0; i < starDataset.DataRows.Count; i++)
 				{
-					StarDataRow starDataRow = ((List<StarDataRow>)starDataset.DataRows)[i];
+					StarDataRow starDataRow = starDataset.DataRows[i];
 					string caption = starDataset.Rows[starDataRow.RowNumber].Caption;
 					// Only the cell for the requested column is used. Rows without that column
 					// keep the 0.0 placed in the dictionary above, so they are still coloured, as
@@ -495,9 +495,9 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 						stream.CopyTo(memoryStream2);
 						memoryStream2.Position = 0;
 						DevExpress.Xpf.Map.KmlFileDataAdapter kmlFileDataAdapter = new DevExpress.Xpf.Map.KmlFileDataAdapter();
-						((DevExpress.Xpf.Map.MapGeoDataAdapter)kmlFileDataAdapter).ShapesLoaded += OnDataAdapterShapesLoaded;
-						((DevExpress.Xpf.Map.MapGeoDataAdapter)kmlFileDataAdapter).LoadFromStream((Stream)memoryStream2);
-						_mainMapLayer.Data = (DevExpress.Xpf.Map.MapDataAdapterBase)(object)kmlFileDataAdapter;
+						kmlFileDataAdapter.ShapesLoaded += OnDataAdapterShapesLoaded;
+						kmlFileDataAdapter.LoadFromStream(memoryStream2);
+						_mainMapLayer.Data = kmlFileDataAdapter;
 					}
 					// Drill-down is only flagged after the layer data has been replaced; if
 					// loading throws, the previous flag and its context menu stay as they were.
@@ -509,11 +509,11 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 					// than centred.
 					if (ActualRegionMap.StartLattitude == 0.0)
 					{
-						mapControl.ZoomToFitLayerItems(new DevExpress.Xpf.Map.LayerBase[1] { (DevExpress.Xpf.Map.LayerBase)(object)_mainMapLayer }, 0.15);
+						mapControl.ZoomToFitLayerItems(new DevExpress.Xpf.Map.LayerBase[1] { _mainMapLayer }, 0.15);
 					}
 					else
 					{
-						mapControl.CenterPoint = (DevExpress.Map.CoordPoint)new DevExpress.Xpf.Map.GeoPoint(ActualRegionMap.StartLattitude, ActualRegionMap.StartLongitude);
+						mapControl.CenterPoint = new DevExpress.Xpf.Map.GeoPoint(ActualRegionMap.StartLattitude, ActualRegionMap.StartLongitude);
 					}
 				}
 				FillRanges(ActualRegionMap, rangeStops, rangeColors);
