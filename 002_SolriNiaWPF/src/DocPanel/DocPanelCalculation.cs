@@ -728,13 +728,13 @@ namespace SolriNia.WPF.DocPanel
                     saveFileDialog.Filter = ResourceExtensions.GetLocalized("ExportDateien") + " (*.exprep)|*.exprep";
                     if (saveFileDialog.ShowDialog() == true)
                     {
-                        string text = saveFileDialog.FileName;
-                        if (!string.IsNullOrEmpty(text))
+                        string listFilePath = saveFileDialog.FileName;
+                        if (!string.IsNullOrEmpty(listFilePath))
                         {
                             // The list file is written first. Its format is a header line, a line
                             // with the rights enum, then one line per exported file name. The data
                             // files go next to it.
-                            using (System.IO.StreamWriter outputFile = new System.IO.StreamWriter(text))
+                            using (System.IO.StreamWriter outputFile = new System.IO.StreamWriter(listFilePath))
                             {
                                 outputFile.WriteLine("ExportRepFile");
                                 outputFile.WriteLine("EStarUserRights." + CalvoVia.Functions.EnumUtils.FirstName(userRightsIn));
@@ -743,7 +743,7 @@ namespace SolriNia.WPF.DocPanel
                                     outputFile.WriteLine(exportFileNames[i]);
                                 }
                             }
-                            string directoryName = System.IO.Path.GetDirectoryName(text);
+                            string directoryName = System.IO.Path.GetDirectoryName(listFilePath);
                             for (int i = 0; i < fileContentList.Count; i++)
                             {
                                 if (fileContentList[i] != null)
@@ -751,13 +751,13 @@ namespace SolriNia.WPF.DocPanel
                                     // Only the file name part of each export name is kept, so
                                     // every file lands in the chosen directory. Existing files
                                     // with the same name are overwritten.
-                                    string text2 = System.IO.Path.GetFileName(exportFileNames[i]);
-                                    text2 = System.IO.Path.Combine(directoryName, text2);
+                                    string exportFilePath = System.IO.Path.GetFileName(exportFileNames[i]);
+                                    exportFilePath = System.IO.Path.Combine(directoryName, exportFilePath);
                                     // A failure on one file shows a dialog and continues with the
                                     // rest. The streams are closed only on success.
                                     try
                                     {
-                                        System.IO.FileStream fileStream = new System.IO.FileStream(text2, System.IO.FileMode.Create);
+                                        System.IO.FileStream fileStream = new System.IO.FileStream(exportFilePath, System.IO.FileMode.Create);
                                         System.IO.BinaryWriter binaryWriter = new System.IO.BinaryWriter(fileStream);
                                         binaryWriter.Write(fileContentList[i]);
                                         binaryWriter.Close();
@@ -765,8 +765,8 @@ namespace SolriNia.WPF.DocPanel
                                     }
                                     catch (Exception ex)
                                     {
-                                        string text3 = string.Format(ResourceExtensions.GetLocalized("FehlerbeimExport0"), ex.Message);
-                                        this._dialogHelper.ShowInfoDialogAsync(text3, "OK",
+                                        string errorMessage = string.Format(ResourceExtensions.GetLocalized("FehlerbeimExport0"), ex.Message);
+                                        this._dialogHelper.ShowInfoDialogAsync(errorMessage, "OK",
                                             "LANRAVAN.starlight+", 500, 200, false);
                                     }
                                 }
@@ -784,8 +784,8 @@ namespace SolriNia.WPF.DocPanel
             }
             catch (Exception ex2)
             {
-                string text4 = string.Format(ResourceExtensions.GetLocalized("FehlerbeimExport0"), ex2.Message);
-                this._dialogHelper.ShowInfoDialogAsync(text4, "OK",
+                string errorMessage = string.Format(ResourceExtensions.GetLocalized("FehlerbeimExport0"), ex2.Message);
+                this._dialogHelper.ShowInfoDialogAsync(errorMessage, "OK",
                     "LANRAVAN.starlight+", 500, 200, false);
             }
         }
