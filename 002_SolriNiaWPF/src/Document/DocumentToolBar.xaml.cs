@@ -425,8 +425,8 @@ namespace SolriNia.WPF.Document
         public void AdjustToolBoxToBtnState()
         {
             bool setToolBoxVisible;
-            object obj = DocumentViewControl.ToolBox.Content;
-            if (obj is UserControl lcUserControl)
+            object toolBoxContent = DocumentViewControl.ToolBox.Content;
+            if (toolBoxContent is UserControl lcUserControl)
             {
                 // The sidebar is toggled from its own current visibility rather than from the
                 // button state, so the button is afterwards forced to match it.
@@ -443,7 +443,7 @@ namespace SolriNia.WPF.Document
                         disableChangeEvent = false;
                     }
 
-                    GraphicToolBox lcGraphicToolBox = obj as GraphicToolBox;
+                    GraphicToolBox lcGraphicToolBox = toolBoxContent as GraphicToolBox;
                     // A hidden graphic sidebar has its open accordion index reset to -1, so no
                     // section is open when it is shown again.
                     if (lcGraphicToolBox != null && !setToolBoxVisible)
