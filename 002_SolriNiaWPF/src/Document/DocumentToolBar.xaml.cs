@@ -433,7 +433,7 @@ namespace SolriNia.WPF.Document
                 setToolBoxVisible = lcUserControl.Visibility != Visibility.Visible;
                 _dispatcher.Run(() =>
                 {
-                    ((UIElement)lcUserControl).Visibility = setToolBoxVisible ? Visibility.Visible : Visibility.Collapsed;
+                    lcUserControl.Visibility = setToolBoxVisible ? Visibility.Visible : Visibility.Collapsed;
                     if (BtnToolBox.IsChecked != setToolBoxVisible)
                     {
                         // The flag suppresses BtnToolBoxOnChecked while IsChecked is set here,
