@@ -559,9 +559,9 @@ namespace SolriNia.WPF.Helpers
             }
             else
             {
-                Logger.LogDebug("AdhocPageMdiController existingDocument = " + ((ContentControl)existingDocument).Name);
-                _activeDocumentName = ((ContentControl)existingDocument).Name;
-                rtDockingManager.ActivateWindow(((ContentControl)existingDocument).Name);
+                Logger.LogDebug("AdhocPageMdiController existingDocument = " + existingDocument.Name);
+                _activeDocumentName = existingDocument.Name;
+                rtDockingManager.ActivateWindow(existingDocument.Name);
             }
             Logger.LogDebug("END AdhocPageMdiController");
             return lcContentControl;
