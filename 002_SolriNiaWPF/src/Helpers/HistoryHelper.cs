@@ -214,19 +214,19 @@ namespace SolriNia.WPF.Helpers
                     {
                         if (starObjMultiIn.MultiStarDocs != null)
                         {
-                            int length3 = starObjMultiIn.MultiStarDocs.Count;
-                            var tempstring3 = new string[length3];
+                            int multiDocCount = starObjMultiIn.MultiStarDocs.Count;
+                            var objectUids = new string[multiDocCount];
                             // Children with no object leave a null at their index, so the array
                             // keeps one slot per child in the same order.
-                            for (int i = 0; i < length3; i++)
+                            for (int i = 0; i < multiDocCount; i++)
                             {
                                 var tempStarObjMulti = starObjMultiIn.MultiStarDocs[i].LanravanObj;
                                 if (tempStarObjMulti != null)
                                 {
-                                    tempstring3[i] = tempStarObjMulti.SessionObjectUid;
+                                    objectUids[i] = tempStarObjMulti.SessionObjectUid;
                                 }
                             }
-                            save.ObjectUidsForMulti = tempstring3;
+                            save.ObjectUidsForMulti = objectUids;
                         }
 
                         if (starObjMultiIn.LanravanObj != null)
@@ -245,13 +245,13 @@ namespace SolriNia.WPF.Helpers
 
                         if (starObjMultiIn.MultiDocDef != null && starObjMultiIn.MultiDocDef.SyncDimIds != null)
                         {
-                            int length4 = starObjMultiIn.MultiDocDef.SyncDimIds.Count;
-                            var tempstring4 = new string[length4];
-                            for (int i = 0; i < length4; i++)
+                            int syncDimCount = starObjMultiIn.MultiDocDef.SyncDimIds.Count;
+                            var syncDims = new string[syncDimCount];
+                            for (int i = 0; i < syncDimCount; i++)
                             {
-                                tempstring4[i] = starObjMultiIn.MultiDocDef.SyncDimIds[i];
+                                syncDims[i] = starObjMultiIn.MultiDocDef.SyncDimIds[i];
                             }
-                            save.SyncDims = tempstring4;
+                            save.SyncDims = syncDims;
                         }
                     }
                 }
