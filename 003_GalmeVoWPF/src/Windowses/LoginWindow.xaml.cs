@@ -330,16 +330,16 @@ namespace GalmeVo.WPF.Windowses
             {
                 BtnUserNamesList.IsEnabled = false;
             }
-            if (ConnectionHelper.NoApplicationSelection || ConnectionHelper.LoginType != 0)
+            if (ConnectionHelper.NoApplicationSelection || ConnectionHelper.LoginType != ConnectionHelper.LoginTypes.Normal)
             {
                 CbxApplication.Visibility = Visibility.Collapsed;
                 TblApplication.Visibility = Visibility.Collapsed;
             }
-            if (ConnectionHelper.WindowWidth > (400 - 1) && ConnectionHelper.WindowWidth < 1500)
+            if (ConnectionHelper.WindowWidth > 399 && ConnectionHelper.WindowWidth < 1500)
             {
                 Width = ConnectionHelper.WindowWidth;
             }
-            if (ConnectionHelper.WindowHeight > (450 - 1) && ConnectionHelper.WindowHeight < 1200)
+            if (ConnectionHelper.WindowHeight > 449 && ConnectionHelper.WindowHeight < 1200)
             {
                 Height = ConnectionHelper.WindowHeight;
             }
