@@ -467,16 +467,16 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             {
                 return null;
             }
-            int num = _starMainPage.ActPage.PresPage.PageScriptPlus.Script.IndexOf(name, 0);
-            if (num == -1)
+            int lineStart = _starMainPage.ActPage.PresPage.PageScriptPlus.Script.IndexOf(name, 0);
+            if (lineStart == -1)
             {
                 return null;
             }
             // Walks back to the start of the line, which is just after the previous '\n' or at
             // index 0.
-            while (num > 0 && _starMainPage.ActPage.PresPage.PageScriptPlus.Script[num - 1] != '\n')
+            while (lineStart > 0 && _starMainPage.ActPage.PresPage.PageScriptPlus.Script[lineStart - 1] != '\n')
             {
-                num--;
+                lineStart--;
             }
             if (doChanges)
             {
@@ -485,11 +485,11 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             // Walks forward to the '\r' that ends the line, or to the end of the text. len starts
             // at 1 so the line always has at least one character.
             int len = 1;
-            while (num + len < _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Length && _starMainPage.ActPage.PresPage.PageScriptPlus.Script[num + len] != '\r')
+            while (lineStart + len < _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Length && _starMainPage.ActPage.PresPage.PageScriptPlus.Script[lineStart + len] != '\r')
             {
                 len++;
             }
-            return _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Substring(num, len);
+            return _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Substring(lineStart, len);
         }
 
 

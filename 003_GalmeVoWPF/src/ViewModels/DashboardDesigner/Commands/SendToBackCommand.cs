@@ -43,31 +43,31 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 }
                 // For example, other ZIndex values 3 and 5 give 2. The value is raised to 0 when
                 // it would be 0 or less.
-                int num = useObject.Where(x => x != objectToSendToBack).Min(x => x.ZIndex) - 1;
+                int newZIndex = useObject.Where(x => x != objectToSendToBack).Min(x => x.ZIndex) - 1;
                 // There is no room below 0, so objects are raised starting from the lowest. The
                 // loop moves up while ZIndex values are consecutive and raises objects until it
                 // reaches the first gap.
-                if (num <= 0)
+                if (newZIndex <= 0)
                 {
-                    num = 0;
-                    int? num2 = null;
+                    newZIndex = 0;
+                    int? previousZIndex = null;
                     foreach (StarObjectViewModelWrapper item in _pageObjectViewModelsProvider.SelectableObjects.OrderBy(x => x.ZIndex))
                     {
-                        if (num2.HasValue)
+                        if (previousZIndex.HasValue)
                         {
-                            if (item.ZIndex - num2 <= 1)
+                            if (item.ZIndex - previousZIndex <= 1)
                             {
-                                num2 = item.ZIndex;
+                                previousZIndex = item.ZIndex;
                                 item.ZIndex++;
                                 continue;
                             }
                             break;
                         }
-                        num2 = item.ZIndex;
+                        previousZIndex = item.ZIndex;
                         item.ZIndex++;
                     }
                 }
-                objectToSendToBack.ZIndex = num;
+                objectToSendToBack.ZIndex = newZIndex;
             }
         }
         #endregion
