@@ -31,15 +31,15 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
 
         public override void Execute(object parameter)
         {
-            var objectToBringToFont = parameter as StarObjectViewModelWrapper;
-            if (objectToBringToFont != null)
+            var objectToBringToFront = parameter as StarObjectViewModelWrapper;
+            if (objectToBringToFront != null)
             {
                 IEnumerable<StarObjectViewModelWrapper> objects;
                 // With no selection, or only the clicked object selected, the object is compared
                 // with every selectable object on the page; otherwise it is compared only with the
                 // selection.
                 if (_selectionManager.SelectedCount == 0 ||
-                    (_selectionManager.SelectedCount == 1 && _selectionManager.SelectedItems.Contains(objectToBringToFont)))
+                    (_selectionManager.SelectedCount == 1 && _selectionManager.SelectedItems.Contains(objectToBringToFront)))
                     objects = _pageObjectViewModelsProvider.SelectableObjects;
                 else
                     objects = _selectionManager.SelectedItems;
@@ -48,11 +48,11 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 // an empty sequence.
                 if (objects.Count() > 1)
                 {
-                    var actualMaxZIndex = objects.Where(x => x != objectToBringToFont).Max(x => x.ZIndex);
+                    var actualMaxZIndex = objects.Where(x => x != objectToBringToFront).Max(x => x.ZIndex);
                     // Example: others at 2 and 5 and this object at 3 gives 6. An object already
                     // above all others keeps its ZIndex.
-                    if (objectToBringToFont.ZIndex <= actualMaxZIndex)
-                        objectToBringToFont.ZIndex = actualMaxZIndex + 1;
+                    if (objectToBringToFront.ZIndex <= actualMaxZIndex)
+                        objectToBringToFront.ZIndex = actualMaxZIndex + 1;
                 }
             }
         }
