@@ -151,8 +151,7 @@ namespace GalmeVo.WPF.Config
             // The dimensions are cloned before their captions are changed below, so the shared
             // metadata keeps its original captions.
             var lcDimsClone = ProtobufHelper.Clone<List<StarDim>>(_wcfConnector.ExtendedUserInfos.MetaData.Dims
-                    .Select(x => _wcfConnector.ExtendedUserInfos.MetaData.Dims.GetDimByDimId(x.DimId)).ToList())
-                as List<StarDim>;
+                    .Select(x => _wcfConnector.ExtendedUserInfos.MetaData.Dims.GetDimByDimId(x.DimId)).ToList());
 
             // With more than one database, captions are not unique on their own, so the database
             // id is appended, for example "Region" becomes "Region (2)".
@@ -292,7 +291,7 @@ namespace GalmeVo.WPF.Config
                     {
                         // The clone gets the database suffix only for display. The Contains check
                         // stops the suffix from being added twice when the caption already has it.
-                        var lcStarDim = ProtobufHelper.Clone<StarDim>(lcEntry.Dimension) as StarDim;
+                        var lcStarDim = ProtobufHelper.Clone<StarDim>(lcEntry.Dimension);
                         if (!lcStarDim.Caption.Contains(" (" + lcStarDim.DimId.DatabaseId + ")"))
                         {
                             lcStarDim.Caption += " (" + lcStarDim.DimId.DatabaseId + ")";

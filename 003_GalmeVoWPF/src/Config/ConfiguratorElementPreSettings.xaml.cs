@@ -88,7 +88,7 @@ public sealed partial class ConfiguratorElementPreSettings : UserControl, IConfi
 
         // Dimensions are cloned so the database suffix added below changes only these copies and
         // not the shared metadata.
-        var lcFormDimensions = ProtobufHelper.Clone<List<StarDim>>(this._wcfConnector.ExtendedUserInfos.MetaData.Dims.Select(x => this._wcfConnector.ExtendedUserInfos.MetaData.Dims.GetDimByDimId(x.DimId)).ToList()) as List<StarDim> ;
+        var lcFormDimensions = ProtobufHelper.Clone<List<StarDim>>(this._wcfConnector.ExtendedUserInfos.MetaData.Dims.Select(x => this._wcfConnector.ExtendedUserInfos.MetaData.Dims.GetDimByDimId(x.DimId)).ToList()) ;
 
         // The database id is appended only when there is more than one database, so that equal
         // captions from different databases stay apart in the combo list.

@@ -95,19 +95,19 @@ namespace GalmeVo.WPF.Config.Controls
             }
             else
             {
-                this.ViewModel.TbxMaxRowsInfoLogValue = (uint)(currentMaxRowsInfoLog == 0 ? (int)100  : currentMaxRowsInfoLog);
+                this.ViewModel.TbxMaxRowsInfoLogValue = (uint)(currentMaxRowsInfoLog == 0 ? 100 : currentMaxRowsInfoLog);
             }
 
-            this.NupdSlicerHeight.Value = (double)this.ViewModel.ConfigModel.SlicerHeight;
+            this.NupdSlicerHeight.Value = this.ViewModel.ConfigModel.SlicerHeight;
 
             int maxDocs = adhocConfig.MaxDocs;
             // MaxDocs is clamped into the up-down range, so an out-of-range saved value is changed
             // silently the next time it is saved.
-            if ((double)maxDocs < this.NupdMaxDocs.Minimum)
+            if (maxDocs < this.NupdMaxDocs.Minimum)
             {
                 this.NupdMaxDocs.Value = this.NupdMaxDocs.Minimum;
             }
-            else if ((double)maxDocs > this.NupdMaxDocs.Maximum)
+            else if (maxDocs > this.NupdMaxDocs.Maximum)
             {
                 this.NupdMaxDocs.Value = this.NupdMaxDocs.Maximum;
             }
@@ -205,7 +205,7 @@ namespace GalmeVo.WPF.Config.Controls
         /// <param name="param">The parameter.</param>
         public void OnNavigatedTo(object param)
         {
-            ((ViewModelBase)this.ViewModel).OnNavigatedTo(param);
+            this.ViewModel.OnNavigatedTo(param);
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace GalmeVo.WPF.Config.Controls
         /// <param name="param">The optional param.</param>
         public void OnNavigatedFrom(object param)
         {
-            ((ViewModelBase)this.ViewModel).OnNavigatedFrom(param);
+            this.ViewModel.OnNavigatedFrom(param);
         }
 
         private void Grid_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)

@@ -497,7 +497,7 @@ public partial class ConfiguratorControlMasterDetail : IConfiguratorControlMaste
     {
         if (rtConfiguratorElementPreSettings != null)
         {
-            ((ISettingsView<AdhocConfigModel>)rtConfiguratorElementPreSettings).UpdateData(settings => { ViewModel.AdhocConfigModel.ConfigModel = settings; });
+            rtConfiguratorElementPreSettings.UpdateData(settings => { ViewModel.AdhocConfigModel.ConfigModel = settings; });
             // The second argument here is false, while the ad-hoc save passes true, and no user
             // settings file is saved.
             var lcRes = _adhocConfigService.Write(ViewModel.AdhocConfigModel.ConfigModel, false);

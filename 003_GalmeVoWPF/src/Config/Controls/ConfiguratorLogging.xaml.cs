@@ -65,7 +65,7 @@ namespace GalmeVo.WPF.Config.Controls
             this.config = _adhocConfigService.Read(forceReadIn: false);
 
             // Init must run before UpdateData, because config is only assigned here.
-            this.NupdMaxLines.Value = (double?)this.config.MaxRowsInfoLog;
+            this.NupdMaxLines.Value = this.config.MaxRowsInfoLog;
 
             this.CbShowInfoLog.IsChecked = config.ShowInfoLog;
             this.CbShowStatusLog.IsChecked = config.LogIntoBar;

@@ -532,7 +532,7 @@ private void AddTrafficLightDefinitionButtonClick(object pmSender, RoutedEventAr
             {
                 if (mapColorRange.Name.Equals(stvm.CloneName))
                 {
-                    defaultMapColorRange = ProtobufHelper.Clone<MapColorRange>(mapColorRange) as MapColorRange;
+                    defaultMapColorRange = ProtobufHelper.Clone<MapColorRange>(mapColorRange);
                     break;
                 }
             }

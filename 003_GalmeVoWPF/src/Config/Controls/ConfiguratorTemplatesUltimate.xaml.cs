@@ -395,7 +395,7 @@ namespace GalmeVo.WPF.Config.Controls
                     {
                         if (presAppearance.AppKey.Equals(confDialog.CloneName))
                         {
-                            newTemplate = ProtobufHelper.Clone<PresAppearance>(presAppearance) as PresAppearance;
+                            newTemplate = ProtobufHelper.Clone<PresAppearance>(presAppearance);
                             newTemplate.AppKey = newFormatName;
                             break;
                         }
