@@ -765,7 +765,7 @@ namespace GalmeVo.WPF
             this._dialogService = WpfContainerManager.Container.Resolve<IDialogService>();
             DialogPar dialogPar = new DialogPar()
             {
-                Content = (object)dataGrid,
+                Content = dataGrid,
                 DialogType = DialogType.Ok,
                 DialogIcon = DialogIcon.Info,
                 CanDownSize = false,

@@ -40,7 +40,7 @@ namespace GalmeVo.WPF.Behaviors
 
         public static object GetCloseRequest(DependencyObject o)
         {
-            return (object)o.GetValue(CloseRequestProperty);
+            return o.GetValue(CloseRequestProperty);
         }
 
         public static void SetCloseRequest(DependencyObject o, object value)

@@ -99,7 +99,7 @@ namespace GalmeVo.WPF.Services
                         // have set eNone and a second SetResult would throw.
                         completion.TrySetResult(window.ViewModel.DialogResult);
 
-                        Window owner = window.Owner as Window;
+                        Window owner = window.Owner;
                         owner?.Focus();
                     };
 
@@ -146,7 +146,7 @@ namespace GalmeVo.WPF.Services
                     {
                         completion.TrySetResult(window.ViewModel.DialogResult);
 
-                        Window owner = window.Owner as Window;
+                        Window owner = window.Owner;
                         owner?.Focus();
                     };
 
@@ -249,7 +249,7 @@ namespace GalmeVo.WPF.Services
                             d.Dispose();
                         }
 
-                        Window owner = window.Owner as Window;
+                        Window owner = window.Owner;
                         owner?.Focus();
 
                         // The dialog's own view model is disposed last, after the result has been
@@ -361,7 +361,7 @@ namespace GalmeVo.WPF.Services
                             d.Dispose();
                         }
 
-                        Window owner = window.Owner as Window;
+                        Window owner = window.Owner;
                         owner?.Focus();
                     };
 
@@ -539,7 +539,7 @@ namespace GalmeVo.WPF.Services
                     {
                         completion.TrySetResult(window.ViewModel.DialogResult);
 
-                        Window owner = window.Owner as Window;
+                        Window owner = window.Owner;
                         owner?.Focus();
 
                         window.ViewModel.Dispose();
@@ -621,7 +621,7 @@ namespace GalmeVo.WPF.Services
                     {
                         completion.TrySetResult(window.ViewModel.DialogResult);
 
-                        Window owner = window.Owner as Window;
+                        Window owner = window.Owner;
                         owner?.Focus();
 
                         window.ViewModel.Dispose();
@@ -701,7 +701,7 @@ namespace GalmeVo.WPF.Services
                     {
                         completion.TrySetResult(window.ViewModel.DialogResult);
 
-                        Window owner = window.Owner as Window;
+                        Window owner = window.Owner;
                         owner?.Focus();
                     };
 
@@ -758,7 +758,7 @@ namespace GalmeVo.WPF.Services
                     {
                         completion.TrySetResult(window.ViewModel.DialogResult);
 
-                        Window owner = window.Owner as Window;
+                        Window owner = window.Owner;
                         owner?.Focus();
                     };
                     window.ShowDialog();
@@ -854,7 +854,7 @@ namespace GalmeVo.WPF.Services
                 {
                     completion.TrySetResult(window.ViewModel.DialogResult);
 
-                    Window owner = window.Owner as Window;
+                    Window owner = window.Owner;
                     owner?.Focus();
 
                     window.ViewModel.Dispose();

@@ -165,7 +165,7 @@ namespace GalmeVo.WPF.Services
       // Queues ExitFrame at Render priority, so work at Render or higher runs before the nested
       // frame ends; lower-priority items such as Background may stay pending. This uses the
       // calling thread's dispatcher, not the captured one.
-      Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, (Delegate)new DispatcherOperationCallback(ExitFrame), frame);
+      Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, new DispatcherOperationCallback(ExitFrame), frame);
       // Pushes a nested message loop that returns once ExitFrame clears Continue.
       Dispatcher.PushFrame(frame);
     }
@@ -177,7 +177,7 @@ namespace GalmeVo.WPF.Services
     public void DoEvents(int delayMilliseconds)
     {
       DispatcherFrame frame = new DispatcherFrame();
-      Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, (Delegate)new DispatcherOperationCallback(ExitFrame), frame);
+      Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, new DispatcherOperationCallback(ExitFrame), frame);
       Dispatcher.PushFrame(frame);
       // Zero or a negative delay behaves like the parameterless DoEvents.
       if (delayMilliseconds <= 0)
@@ -189,7 +189,7 @@ namespace GalmeVo.WPF.Services
       // and the second frame then drains what arrived meanwhile.
       Thread.Sleep(delayMilliseconds); //Optional – adds a delay for a UI response to finish (otherwise, DoEvents gets exited immediately).
       frame = new DispatcherFrame();
-      Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, (Delegate)new DispatcherOperationCallback(ExitFrame), frame);
+      Dispatcher.CurrentDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, new DispatcherOperationCallback(ExitFrame), frame);
       Dispatcher.PushFrame(frame);
     }
 
