@@ -208,7 +208,7 @@ namespace GalmeVo.WPF.ViewModels
                     }
             }
             else
-            if (readResult is AuthConfigModel && ((AuthConfigModel)readResult).Urls != null && ((AuthConfigModel)readResult).Urls.Any())
+            if (readResult is AuthConfigModel && readResult.Urls != null && readResult.Urls.Any())
             {
                 PopulateConnectionsFromUrls(readResult);
             }

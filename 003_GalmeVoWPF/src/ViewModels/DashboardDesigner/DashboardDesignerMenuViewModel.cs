@@ -363,7 +363,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             SaveChangesAndCheckinCommand = new RelayCommand(() => SaveChangesAndCheckInAsync());
             // The selection manager takes this instance as its source of selectable objects, so
             // PageObjectsViewModels has to be filled before anything is selected.
-            SelectionManager = new DashboardDesignerSelectionManager(DashboardEvents, ((ISelectableObjectsProvider)this));
+            SelectionManager = new DashboardDesignerSelectionManager(DashboardEvents, this);
             _dashboardClipboard = new DesignerObjectsClipboard(SelectionManager, starMainPage, DashboardEvents);
             DashboardEvents.PageChanged += _dashboardEvents_PageChanged;
             DashboardEvents.ObjectsCreated += _dashboardEvents_ObjectsCreated;
@@ -1427,7 +1427,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                     // object do not change the stored undo state. ResultingDim is copied back by
                     // reference after the clone.
                     dashboardHistory.StarDim = itemsBasisObj.StarDim.Clone();
-                    dashboardHistory.PresItemInfos = ProtobufHelper.Clone<CalvoVia.Project.PresItemInfos>(itemsBasisObj.ItemInfos) as CalvoVia.Project.PresItemInfos;
+                    dashboardHistory.PresItemInfos = ProtobufHelper.Clone<CalvoVia.Project.PresItemInfos>(itemsBasisObj.ItemInfos);
                     dashboardHistory.PresItemInfos.ResultingDim = itemsBasisObj.ItemInfos.ResultingDim;
                     if (starObj.PresObj is ComboBaseObj comboboxobj)
                     {
@@ -1547,7 +1547,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                     {
                         ObjectData data = new ObjectData()
                         {
-                            ObjGridInfo = ProtobufHelper.Clone<StarObjGridInfo>(centry.StarObject.PresObj.GridInfo) as StarObjGridInfo,
+                            ObjGridInfo = ProtobufHelper.Clone<StarObjGridInfo>(centry.StarObject.PresObj.GridInfo),
                             Uid = centry.StarObject.AAGuid
                         };
                         dashboardHistory.Add(data);

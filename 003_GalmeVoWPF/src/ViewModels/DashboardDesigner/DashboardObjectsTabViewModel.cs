@@ -131,8 +131,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                                 {
                                     if (!c.PresObj.Visible)
                                     {
-                                        ((global::System.Windows.UIElement)c.SilverlightControlOriginalFe).Visibility = visibility;
-                                        ((global::System.Windows.UIElement)c.SilverlightControlOriginalFe).IsHitTestVisible = false;
+                                        c.SilverlightControlOriginalFe.Visibility = visibility;
+                                        c.SilverlightControlOriginalFe.IsHitTestVisible = false;
                                         // A Grid wrapper has its first child revealed as well. On
                                         // the active page that child is made hit-test visible
                                         // again, while the wrapper itself stays non-hit-testable.
@@ -166,8 +166,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                                 {
                                     if (!c.PresObj.Visible)
                                     {
-                                        ((global::System.Windows.UIElement)c.SilverlightControlOriginalFe).Visibility = visibility;
-                                        ((global::System.Windows.UIElement)c.SilverlightControlOriginalFe).IsHitTestVisible = false;
+                                        c.SilverlightControlOriginalFe.Visibility = visibility;
+                                        c.SilverlightControlOriginalFe.IsHitTestVisible = false;
                                         // Unlike the active-page branch, the first child of a
                                         // layout object is left non-hit-testable.
                                         if (c.SilverlightControlOriginalFe is global::System.Windows.Controls.Grid g && g.Children.Count > 0)

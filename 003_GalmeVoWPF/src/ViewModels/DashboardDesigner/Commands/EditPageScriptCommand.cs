@@ -159,7 +159,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 activePageTmp = _starMainPage.ActPage;
                 // Blocks until the named page is loaded; the result is cast and throws if it is
                 // not an IStarPage.
-                _starMainPage.ActPage = (IStarPage)_starMainPage.GetPageFromNameLoad(editorViewModel.SelectedPageName).ConfigureAwait(true).GetAwaiter().GetResult();
+                _starMainPage.ActPage = _starMainPage.GetPageFromNameLoad(editorViewModel.SelectedPageName).ConfigureAwait(true).GetAwaiter().GetResult();
                 _starMainPage.ActPage.PresPage.PageScriptPlus = new PageScript { Script = editorViewModel.ScriptContent };
                 _starMainPage.ActPage.PresPage.DeactivateScript = editorViewModel.DeactivatePageScript.GetValueOrDefault();
 

@@ -108,7 +108,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 // page at the time GetUniqueName enumerates it, which is before this object is
                 // created.
                 var all = _starMainPage.ActPage.Select(x => x.PresObj.Name);
-                var newObject = (_starMainPage.CloneInstance(presBaseObj) as PresBaseObj);
+                var newObject = _starMainPage.CloneInstance(presBaseObj);
 
 
 
