@@ -1030,9 +1030,9 @@ namespace GalmeVo.WPF.Helpers
                 if (standardLanravanControl is Presentation.NativeControls.LanravanShape lanravanShape)
                 {
                     RotateTransform rt = new RotateTransform();
-                    rt.Angle = (double)starObject.PresObj.RotationAngle;
-                    rt.CenterX = (double)(starObject.PresObj.Width / 2);
-                    rt.CenterY = (double)(starObject.PresObj.Height / 2);
+                    rt.Angle = starObject.PresObj.RotationAngle;
+                    rt.CenterX = starObject.PresObj.Width / 2;
+                    rt.CenterY = starObject.PresObj.Height / 2;
                     lanravanShape.RenderTransform = rt;
                 }
             }

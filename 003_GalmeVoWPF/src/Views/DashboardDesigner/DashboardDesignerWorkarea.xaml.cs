@@ -394,7 +394,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
             }
             this._dialogService.ShowDialogWithResultAsync(new DialogPar
             {
-                Content = (object)string.Format(ResourceExtensions.GetLocalized("LayoutObjectPageSelected"), (object)objectName),
+                Content = string.Format(ResourceExtensions.GetLocalized("LayoutObjectPageSelected"), objectName),
                 DialogType = DialogType.OKCancel,
                 CanMaximize = false,
                 CanResize = false,
@@ -403,11 +403,11 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
             {
                 if (dialogResult.Result != DialogResult.OK)
                     return;
-                this._dispatcher.Run((Action)(() =>
+                this._dispatcher.Run(() =>
                 {
                     this.GoToLayoutPageAction();
                     selectionAction();
-                }));
+                });
             });
         }
 
@@ -604,7 +604,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner
 			Action<StarObjectViewModelWrapper, int, int> dragHandler)
 		{
 			var starObjectViewModel =
-				(StarObjectViewModelWrapper)((FrameworkElement)((Thumb)sender)).DataContext;
+				(StarObjectViewModelWrapper)((Thumb)sender).DataContext;
 			if (starObjectViewModel.IsSelected)
 			{
 				this.dragInProgress = true;

@@ -51,7 +51,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             get { return serverAction; }
             // The setter stores a protobuf clone, so edits made in the dialog stay off the
             // caller's instance until GetData returns it; the getter returns that clone.
-            set { this.serverAction = ProtobufHelper.Clone<ServerAction>(value) as ServerAction; }
+            set { this.serverAction = ProtobufHelper.Clone<ServerAction>(value); }
         }
 
         private StarObj starObj;

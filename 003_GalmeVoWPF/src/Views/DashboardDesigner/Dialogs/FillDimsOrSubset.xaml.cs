@@ -62,7 +62,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         private ItemsBasisObj BasisObj 
         { 
             get => _basisObj;
-            set => _basisObj = ProtobufHelper.Clone<ItemsBasisObj>(value) as ItemsBasisObj; 
+            set => _basisObj = ProtobufHelper.Clone<ItemsBasisObj>(value); 
         }
         private List<StarSubset> StarSubsets { get; set; }
         private List<string> SubsetsCaptions { get; set; }
@@ -367,7 +367,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             // selection from the previous list (subsets, custom or favourites) would be carried
             // over into the dimension list.
             CtlDataGrid.ItemsSource = null;
-            ((ObservableCollection<object>)(CtlDataGrid.SelectedItems)).Clear();
+            CtlDataGrid.SelectedItems.Clear();
             CtlDataGrid.ItemsSource = StarDims;
             CtlDataGrid.Columns[0].HeaderText = "Caption".GetLocalized();
             CtlDataGrid.Columns[0].MappingName = "Caption";
@@ -421,7 +421,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             }
 
             CtlDataGrid.ItemsSource = null;
-            ((ObservableCollection<object>)(CtlDataGrid.SelectedItems)).Clear();
+            CtlDataGrid.SelectedItems.Clear();
             CtlDataGrid.ItemsSource = StarSubsets;
             CtlDataGrid.Columns[0].HeaderText = "SubsetCaption".GetLocalized();
             CtlDataGrid.Columns[0].ShowToolTip = true;

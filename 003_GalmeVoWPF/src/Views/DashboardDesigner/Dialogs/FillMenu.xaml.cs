@@ -69,7 +69,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         /// Gets or sets RtMenuBaseObj.
         /// RtMenuBaseObj Eigenschaft.
         /// </summary>
-        public MenuBaseObj RtMenuBaseObj { get => this.rtMenuBaseObj; set => this.rtMenuBaseObj = ProtobufHelper.Clone<MenuBaseObj>(value) as MenuBaseObj; }
+        public MenuBaseObj RtMenuBaseObj { get => this.rtMenuBaseObj; set => this.rtMenuBaseObj = ProtobufHelper.Clone<MenuBaseObj>(value); }
 
         #region Interface IInitializableSettingsView
 

@@ -871,7 +871,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             listOfObjects = new List<OneValue>();
             int i = 1;
             // The page's grid is cloned, so row and column edits here change only the copy.
-            gridInfo = ProtobufHelper.Clone<Project.GridInfo>(_starMainPage.ActPage.PresPage.GridInfo) as Project.GridInfo;
+            gridInfo = ProtobufHelper.Clone<Project.GridInfo>(_starMainPage.ActPage.PresPage.GridInfo);
             viewModel.GridColDefinitions.AddRange(gridInfo.GridColDefinitions.ToArray());
             viewModel.GridRowDefinitions.AddRange(gridInfo.GridRowDefinitions.ToArray());
             foreach (var v in viewModel.GridRowDefinitions)

@@ -192,7 +192,7 @@ public class DashboardHistory
 
     public void Add(GridInfo gridInfo)
     {
-        GridInfo = ProtobufHelper.Clone<GridInfo>(gridInfo) as GridInfo;
+        GridInfo = ProtobufHelper.Clone<GridInfo>(gridInfo);
     }
 
     public void Add(RemovedAction removedAction)

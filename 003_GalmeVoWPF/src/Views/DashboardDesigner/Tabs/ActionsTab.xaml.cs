@@ -106,7 +106,7 @@ public partial class ActionsTab : UserControl
         if (selectedAction != null)
         {
             dashboardActionsTabViewModel = DataContext as DashboardActionsTabViewModel;
-            var starObj = (StarObj)dashboardActionsTabViewModel!.StarObj;
+            var starObj = dashboardActionsTabViewModel!.StarObj;
 
             FillAction fillAction = new(_dialogService, true);
             // The dialog must be filled before it is shown; the returned task is awaited here.

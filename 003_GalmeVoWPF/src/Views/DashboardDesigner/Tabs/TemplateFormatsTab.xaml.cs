@@ -195,7 +195,7 @@ public partial class TemplateFormatsTab : UserControl
         string newFormatName = $"TFormat{formatNumber}";
 
         // Deep copy through protobuf so edits to the duplicate do not affect the source template.
-        PresAppearance copy = ProtobufHelper.Clone(dashboardTemplateFormatsTabViewModel.SelectedTemplate) as PresAppearance;
+        PresAppearance copy = ProtobufHelper.Clone(dashboardTemplateFormatsTabViewModel.SelectedTemplate);
         copy.AppKey = newFormatName;
 
         // Assumes the appearance list already exists, since a selected template is taken from it.
