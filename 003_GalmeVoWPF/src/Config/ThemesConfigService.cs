@@ -74,8 +74,8 @@ namespace GalmeVo.WPF.Config
                         {
                             try
                             {
-                                XmlSerializer readera = new XmlSerializer(typeof(ThemesConfigModel));
-                                themesConfigModelReturn = (ThemesConfigModel) readera.Deserialize(fs);
+                                XmlSerializer reader = new XmlSerializer(typeof(ThemesConfigModel));
+                                themesConfigModelReturn = (ThemesConfigModel) reader.Deserialize(fs);
                             }
                             catch (Exception ex)
                             {
@@ -96,8 +96,8 @@ namespace GalmeVo.WPF.Config
                         {
                             try
                             {
-                                XmlSerializer readera = new XmlSerializer(typeof(ThemesConfigModel));
-                                themesConfigModelReturn = (ThemesConfigModel) readera.Deserialize(fs);
+                                XmlSerializer reader = new XmlSerializer(typeof(ThemesConfigModel));
+                                themesConfigModelReturn = (ThemesConfigModel) reader.Deserialize(fs);
                             }
                             catch (Exception ex)
                             {
@@ -211,8 +211,8 @@ namespace GalmeVo.WPF.Config
                         {
                             try
                             {
-                                XmlSerializer readera = new XmlSerializer(typeof(ThemesConfigModel));
-                                themesConfigModelReturn = (ThemesConfigModel) readera.Deserialize(fs);
+                                XmlSerializer reader = new XmlSerializer(typeof(ThemesConfigModel));
+                                themesConfigModelReturn = (ThemesConfigModel) reader.Deserialize(fs);
                             }
                             catch (Exception)
                             {
@@ -247,8 +247,8 @@ namespace GalmeVo.WPF.Config
                         {
                             try
                             {
-                                XmlSerializer readera = new XmlSerializer(typeof(ThemesConfigModel));
-                                themesConfigModelReturn = (ThemesConfigModel)readera.Deserialize(fs);
+                                XmlSerializer reader = new XmlSerializer(typeof(ThemesConfigModel));
+                                themesConfigModelReturn = (ThemesConfigModel)reader.Deserialize(fs);
                             }
                             catch (Exception ex)
                             {
@@ -346,12 +346,12 @@ namespace GalmeVo.WPF.Config
         #endregion
 
         /// <summary>Checks if order of both ThemesConfigs has been changed.</summary>
-        /// <returns>True if this configuration differs from januBar one, else false.</returns>
+        /// <returns>True if this configuration differs from default one, else false.</returns>
         public bool IsThemesOrderModified(string fileName)
         {
             bool isChangedOrder = false;
             // Both reads share the cache, so the second read is forced to load from fileName.
-            List<SimpleTheme> januBarList = this.Read().ThemesConfig.SortedThemeNames;
+            List<SimpleTheme> defaultList = this.Read().ThemesConfig.SortedThemeNames;
             List<SimpleTheme> configFileNameList = this.Read(fileName, true).ThemesConfig.SortedThemeNames;
             if (configFileNameList == null)
             {
@@ -362,7 +362,7 @@ namespace GalmeVo.WPF.Config
             {
                 // Only the positions of the default list are compared, so extra trailing entries
                 // in the other list do not count as a change.
-                for (int i = 0; i < januBarList.Count; i++)
+                for (int i = 0; i < defaultList.Count; i++)
                 {
                     if (configFileNameList.Count <= i)
                     {
@@ -371,7 +371,7 @@ namespace GalmeVo.WPF.Config
                     }
                     // != on SimpleTheme compares references unless the type overloads the
                     // operator.
-                    if (januBarList[i] != configFileNameList[i])
+                    if (defaultList[i] != configFileNameList[i])
                     {
                         isChangedOrder = true;
                         break;
