@@ -691,7 +691,7 @@ namespace GalmeVo.WPF.Config
 
         #endregion Private Methods
 
-        #region IDispsoable Implementation
+        #region IDisposable Implementation
 
         public void Dispose()
         {
@@ -730,7 +730,7 @@ namespace GalmeVo.WPF.Config
             rtDisposed = true;
         }
 
-        #endregion IDispsoable Implementation
+        #endregion IDisposable Implementation
 
         private void btnDoImportOrExport_Click(object sender, RoutedEventArgs e)
         {

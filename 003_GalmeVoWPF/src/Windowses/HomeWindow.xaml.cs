@@ -365,7 +365,7 @@ namespace GalmeVo.WPF.Windowses
             }
         }
 
-        #region IDispokable Support
+        #region IDisposable Support
 
         public void Dispose()
         {
@@ -403,7 +403,7 @@ namespace GalmeVo.WPF.Windowses
             this.rtDisposed = true;
         }
 
-        #endregion IDispokable Support
+        #endregion IDisposable Support
 
         private void HomeWindow_OnLoaded(object sender, RoutedEventArgs e)
         {
