@@ -1279,7 +1279,6 @@ namespace GalmeVo.WPF.ViewModels
                     // never a single sign-on name. Without it, any stored name is cleared.
                     if (lcChangedConnectionIn.SaveLastValidLogin)
                     {
-                        // STARALP-1144
                         if (string.IsNullOrEmpty(ConnectionHelper.SsoUserName))
                         {
                             lcChangedConnectionIn.LastValidLogin = _userName;
@@ -1320,7 +1319,7 @@ namespace GalmeVo.WPF.ViewModels
             }
             else if (!LoginResultIsPrivatePassword(lcLoginResult))
             {
-                // STARFM-24: Remove Method name and the three dots (called because of error in) from the message
+                // Remove Method name and the three dots (called because of error in) from the message
                 var indexOfAt = lcLoginResult.IndexOf("at SyreVo.Gui");
                 // A match at position 0 is left untouched, which also keeps Substring from
                 // receiving -1. Otherwise the text before the marker is kept, minus the one
@@ -1760,7 +1759,6 @@ namespace GalmeVo.WPF.ViewModels
                     }
                 }
 
-                // STARALP-94
                 if (lcWcfConnector.StarGenSettings.ShowVersionMissmatch && !Debugger.IsAttached)
                 {
                     try
