@@ -291,17 +291,17 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
         /// Adds an empty page method when neither the suffix nor the alternative name occurs, but
         /// only when the active page has a name and the marker comment is found.
         /// </summary>
-        protected virtual string AddMethodIfNeeded(string scriptContent, string methodSuffix, out bool useALterName, string? alterName = null, bool appendPageName = true)
+        protected virtual string AddMethodIfNeeded(string scriptContent, string methodSuffix, out bool useAlterName, string? alterName = null, bool appendPageName = true)
         {
             string pageName = _starMainPage.ActPage.PageName.Text;
             var pos = scriptContent.IndexOf(methodSuffix);
-            useALterName = false;
+            useAlterName = false;
             if (pos < 0 && !string.IsNullOrEmpty(alterName))
             {
                 pos = scriptContent.IndexOf(alterName);
                 if (pos >= 0)
                 {
-                    useALterName = true;
+                    useAlterName = true;
                 }
             }
             if (!string.IsNullOrWhiteSpace(pageName))

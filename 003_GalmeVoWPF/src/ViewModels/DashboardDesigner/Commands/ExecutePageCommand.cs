@@ -32,9 +32,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
         public event EventHandler CanExecuteChanged;
 
         /// <inheritdoc />
-        public ExecutePageCommand(IStarMainPage mainPage, DashboardPagesTabViewModel tabViewModelIn, bool userGHasPetrmissonIn, DashboardDesignerEvents _dashboardEvents)
+        public ExecutePageCommand(IStarMainPage mainPage, DashboardPagesTabViewModel tabViewModelIn, bool userHasPermissonIn, DashboardDesignerEvents _dashboardEvents)
         {
-            _userHasPermisson = userGHasPetrmissonIn;
+            _userHasPermisson = userHasPermissonIn;
             _mainPage = mainPage;
             _tabViewModel = tabViewModelIn;
 
