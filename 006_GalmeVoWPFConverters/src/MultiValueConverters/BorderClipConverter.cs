@@ -50,13 +50,11 @@ namespace GalmeVo.WPF.Converters.MultiValueConverters
             // passed without a radius is ignored and the border is taken as zero.
             if (2 < values.Length && values[2] is CornerRadius)
             {
-              var localCornerRadius = (CornerRadius) values[2];
-              cR = localCornerRadius;
+              cR = (CornerRadius) values[2];
 
               if (3 < values.Length && values[3] is Thickness)
               {
-                var localThickness = (Thickness) values[3];
-                bT = localThickness;
+                bT = (Thickness) values[3];
               }
             }
 
