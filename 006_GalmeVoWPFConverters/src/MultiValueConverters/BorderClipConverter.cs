@@ -97,44 +97,44 @@ namespace GalmeVo.WPF.Converters.MultiValueConverters
       if (cornerRadius.BottomRight < epsilon) cornerRadius.BottomRight = 0;
 
       //the scaled BorderThickness for this element's actual size
-      var t = borderThickness.Left * 0.5;
+      var left = borderThickness.Left * 0.5;
       // Only half of each thickness is subtracted. A radius of 10 with a thickness of 4 gives an
       // arc box of 8.
-      if (t < epsilon) t = 0;
+      if (left < epsilon) left = 0;
 
-      var l = borderThickness.Top * 0.5;
-      if (l < epsilon) l = 0;
+      var top = borderThickness.Top * 0.5;
+      if (top < epsilon) top = 0;
 
-      var b = borderThickness.Right * 0.5;
-      if (b < epsilon) b = 0;
+      var right = borderThickness.Right * 0.5;
+      if (right < epsilon) right = 0;
 
-      var r = borderThickness.Bottom * 0.5;
-      if (r < epsilon) r = 0;
+      var bottom = borderThickness.Bottom * 0.5;
+      if (bottom < epsilon) bottom = 0;
 
       //the curve rectangles for 4 corners
       var rectT = new Rect(
         baseRect.Location.X,
         baseRect.Location.Y,
-        Math.Max(0, cornerRadius.TopLeft - t),
-        Math.Max(0, cornerRadius.TopLeft - b));
+        Math.Max(0, cornerRadius.TopLeft - left),
+        Math.Max(0, cornerRadius.TopLeft - right));
 
       var rectR = new Rect(
-        baseRect.Location.X + baseRect.Width - cornerRadius.TopRight + b,
+        baseRect.Location.X + baseRect.Width - cornerRadius.TopRight + right,
         baseRect.Location.Y,
-        Math.Max(0, cornerRadius.TopRight - b),
-        Math.Max(0, cornerRadius.TopRight - l));
+        Math.Max(0, cornerRadius.TopRight - right),
+        Math.Max(0, cornerRadius.TopRight - top));
 
       var rectB = new Rect(
-        baseRect.Location.X + baseRect.Width - cornerRadius.BottomRight + b,
-        baseRect.Location.Y + baseRect.Height - cornerRadius.BottomRight + r,
-        Math.Max(0, cornerRadius.BottomRight - b),
-        Math.Max(0, cornerRadius.BottomRight - r));
+        baseRect.Location.X + baseRect.Width - cornerRadius.BottomRight + right,
+        baseRect.Location.Y + baseRect.Height - cornerRadius.BottomRight + bottom,
+        Math.Max(0, cornerRadius.BottomRight - right),
+        Math.Max(0, cornerRadius.BottomRight - bottom));
 
       var rectL = new Rect(
         baseRect.Location.X,
-        baseRect.Location.Y + baseRect.Height - cornerRadius.BottomLeft + r,
-        Math.Max(0, cornerRadius.BottomLeft - t),
-        Math.Max(0, cornerRadius.BottomLeft - r));
+        baseRect.Location.Y + baseRect.Height - cornerRadius.BottomLeft + bottom,
+        Math.Max(0, cornerRadius.BottomLeft - left),
+        Math.Max(0, cornerRadius.BottomLeft - bottom));
 
       /*
              * The following logic is to make sure that each of the curved rectangle does not overlap with each other.
