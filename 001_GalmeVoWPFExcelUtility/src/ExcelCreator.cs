@@ -19,16 +19,16 @@ namespace GalmeVo.WPF.ExcelUtility
     public class ExcelParameters
     {
         public ExcelParameters(
-            AllPowerResult mobjAllPowerData,
-            PresTableDef tableTableDef,
+            AllPowerResult allPowerData,
+            PresTableDef presTableDef,
             string objName,
             double[,,] data,
             string[,,] text,
             bool dynamicExcel = true,
             bool openExcel = true)
         {
-            AllPowerData = mobjAllPowerData;
-            PresTableDef = tableTableDef;
+            AllPowerData = allPowerData;
+            PresTableDef = presTableDef;
             Data = data;
             Text = text;
             Name = objName;
@@ -527,8 +527,8 @@ namespace GalmeVo.WPF.ExcelUtility
         private static void SaveExport(IWorkbook book, bool isDynamicExcel, bool openExcel)
         {
             var saveFileDialog = new SaveFileDialog();
-            var behaviour = ResourceExtensions.GetLocalized("Excel Datei (*.xlsx) |*.xlsx");
-            saveFileDialog = new SaveFileDialog { Filter = behaviour, DefaultExt = "xlsx" };
+            var filter = ResourceExtensions.GetLocalized("Excel Datei (*.xlsx) |*.xlsx");
+            saveFileDialog = new SaveFileDialog { Filter = filter, DefaultExt = "xlsx" };
 
             var dialogResult = saveFileDialog.ShowDialog();
             if (dialogResult.HasValue && dialogResult.Value)
@@ -758,10 +758,10 @@ namespace GalmeVo.WPF.ExcelUtility
                 fontname = app.FontData.Name;
             }
 
-            ExcelUnderline unterline = ExcelUnderline.None;
+            ExcelUnderline underline = ExcelUnderline.None;
             if (app.FontData.Underline)
             {
-                unterline = ExcelUnderline.Single;
+                underline = ExcelUnderline.Single;
             }
 
             style.Font.FontName = fontname;
@@ -769,7 +769,7 @@ namespace GalmeVo.WPF.ExcelUtility
             style.Font.Italic = app.FontData.Italic;
             style.Font.Strikethrough = app.FontData.Strikeout;
             style.Font.Subscript = false;
-            style.Font.Underline = unterline;
+            style.Font.Underline = underline;
             style.Font.Size = fontsize;
             return style;
         }
