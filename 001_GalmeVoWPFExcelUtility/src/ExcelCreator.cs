@@ -526,9 +526,8 @@ namespace GalmeVo.WPF.ExcelUtility
         /// </summary>
         private static void SaveExport(IWorkbook book, bool isDynamicExcel, bool openExcel)
         {
-            var saveFileDialog = new SaveFileDialog();
             var filter = ResourceExtensions.GetLocalized("Excel Datei (*.xlsx) |*.xlsx");
-            saveFileDialog = new SaveFileDialog { Filter = filter, DefaultExt = "xlsx" };
+            var saveFileDialog = new SaveFileDialog { Filter = filter, DefaultExt = "xlsx" };
 
             var dialogResult = saveFileDialog.ShowDialog();
             if (dialogResult.HasValue && dialogResult.Value)
