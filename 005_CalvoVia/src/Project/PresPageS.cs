@@ -194,7 +194,7 @@ namespace CalvoVia.Project
                 // first read.
                 if (Math.Abs(pdfzoomfactor - 0) < 0.001)
                     pdfzoomfactor = 100;
-                return (double)(pdfzoomfactor);
+                return pdfzoomfactor;
             }
             set
             {
@@ -212,7 +212,7 @@ namespace CalvoVia.Project
         {
             get
             {
-                return (int)(maxpdfpages);
+                return maxpdfpages;
             }
             set
             {
