@@ -298,7 +298,7 @@ namespace CalvoVia.Functions
             }
             try
             {
-                uncompressedlen = Convert.ToInt32(uncomp.Length);
+                uncompressedlen = uncomp.Length;
 
                 if (IsDataContractKind(type))
                 {
@@ -317,7 +317,7 @@ namespace CalvoVia.Functions
                     // Rewind after writing, or protobuf-net would start reading at the end of the
                     // stream.
                     stream.Seek(0, 0);
-                    ret = (T)ProtoBuf.Serializer.Deserialize<T>(stream);
+                    ret = ProtoBuf.Serializer.Deserialize<T>(stream);
                     stream.Dispose();
                 }
             }
