@@ -119,23 +119,23 @@ namespace CalvoVia.Themes
         /// Attaches the direct children recursively and returns the index reached, which is the
         /// input plus the total number of descendants added.
         /// </summary>
-        private int AddAllChildren(LanravanThemeItem iStarElement, int zaehlerIn)
+        private int AddAllChildren(LanravanThemeItem themeItem, int zaehlerIn)
         {
             int zaehler = zaehlerIn;
 
             // Cleared even when the item has no children, since it is entered for every root.
             IsFlatHierarchie = false;
 
-            List<LanravanThemeItem> children = ChildrenForThemItem(iStarElement);
+            List<LanravanThemeItem> children = ChildrenForThemItem(themeItem);
 
-            if (children.Count > 0 && iStarElement.Children == null)
-                iStarElement.Children = new List<LanravanThemeItem>();
-            foreach (LanravanThemeItem iStarElement2 in children)
+            if (children.Count > 0 && themeItem.Children == null)
+                themeItem.Children = new List<LanravanThemeItem>();
+            foreach (LanravanThemeItem child in children)
             {
                 zaehler++;
-                iStarElement.Children.Add(iStarElement2);
+                themeItem.Children.Add(child);
 
-                zaehler = AddAllChildren(iStarElement2, zaehler);
+                zaehler = AddAllChildren(child, zaehler);
             }
 
             return zaehler;
@@ -176,14 +176,14 @@ namespace CalvoVia.Themes
         /// </summary>
         public LanravanThemeItem DimSuccessor(LanravanThemeItem element)
         {
-            int zu = ThemeItems.IndexOf(element);
+            int index = ThemeItems.IndexOf(element);
 
-            if (zu == ThemeItems.Count - 1)
+            if (index == ThemeItems.Count - 1)
             {
                 return null;
             }
 
-            return ThemeItems[zu + 1];
+            return ThemeItems[index + 1];
         }
 
         /// <summary>
