@@ -70,7 +70,7 @@ namespace VelnoNia
         /// </summary>
         Task<AllPowerResult> ExecuteServerActionAsync(ServerAction pmServeraction, CancellationToken token = new CancellationToken(), string pmAllPowerResultInstanceId = "");
         Task<List<AllPowerResult>> ExecuteServerActionMultiAsync(ServerAction pmServeraction, CancellationToken token = new CancellationToken());
-        IStarObj GetMultiStarObj(bool obj);
+        IStarObj GetMultiStarObj(bool returnSingleIfNotMulti);
         void SetMultiStarObj(IStarObj multiStarObjIn);
 
         IStarObj GetStarObjectForDocument();
