@@ -57,14 +57,12 @@ namespace CalvoVia.AllPower
         {
             // True when no entry follows the current one. Example: Count 3 and index 2 gives 3 >
             // 2, so true.
-            bool retV = (actualHistoryIndex + 1 > (Count - 1));
-            return retV;
+            return (actualHistoryIndex + 1 > (Count - 1));
         }
         public bool IsFirstHistory()
         {
             // True for index 0 or below, including the -1 an empty list can leave behind.
-            bool retV = (actualHistoryIndex < 1);
-            return retV;
+            return (actualHistoryIndex < 1);
         }
 
         /// <summary>
