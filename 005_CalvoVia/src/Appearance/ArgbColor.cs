@@ -113,8 +113,7 @@ namespace CalvoVia.Appearance
         /// </summary>
         public static ArgbColor FromArgb(byte r, byte g, byte b, byte a)
         {
-            ArgbColor newArgb = new ArgbColor(r, g, b, a);
-            return newArgb;
+            return new ArgbColor(r, g, b, a);
         }
 
         /// <summary>
