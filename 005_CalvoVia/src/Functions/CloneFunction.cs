@@ -14,8 +14,7 @@ namespace CalvoVia.Functions
             // Receives a mode value from the deserializer; it is not used here.
             int mode;
             
-            T compSerdeObj = (T)CompressAndSerializer.Deserialize<T>(CompressAndSerializer.Serialize<T>(obj, CompressAndSerializer.ESerializerType.ProtoBufQuickLZ), out mode, CompressAndSerializer.ESerializerType.ProtoBufQuickLZ);
-            return compSerdeObj;
+            return (T)CompressAndSerializer.Deserialize<T>(CompressAndSerializer.Serialize<T>(obj, CompressAndSerializer.ESerializerType.ProtoBufQuickLZ), out mode, CompressAndSerializer.ESerializerType.ProtoBufQuickLZ);
         }
     }
 }
