@@ -76,23 +76,23 @@ namespace CalvoVia
             if (String.IsNullOrWhiteSpace(netscript))
                 return ScriptStart + string.Empty;
 
-            int iDummy = netscript.IndexOf(OwnImportsArea);
+            int codeStart = netscript.IndexOf(OwnImportsArea);
 
             bool aboveNoCode = false;
 
-            if (iDummy < 0)
+            if (codeStart < 0)
             {
                 // Without the marker, the cut is made at the class declaration and the marker is
                 // added back, so later calls find it.
-                iDummy = netscript.IndexOf("Public Class");
+                codeStart = netscript.IndexOf("Public Class");
                 aboveNoCode = true;
             }
 
-            if (iDummy >= 0)
+            if (codeStart >= 0)
             {
                 // Keeps one character before the match. For example, with the marker at index 10,
                 // the first 9 characters are removed. A match at index 0 or 1 removes nothing.
-                netscript = netscript.Remove(0, Math.Max(iDummy - 1, 0));
+                netscript = netscript.Remove(0, Math.Max(codeStart - 1, 0));
 
                 if (aboveNoCode)
                     netscript = OwnImportsArea + "\r\n" + netscript;
@@ -129,18 +129,18 @@ namespace CalvoVia
                 silverscript = silverscript.Replace("ArgbColors", "ArgbColorsStar");
             }
 
-            bool imports = silverscript.IndexOf(OwnImportsArea) >= 0;
+            bool hasOwnImportsArea = silverscript.IndexOf(OwnImportsArea) >= 0;
 
-            string imports2 = "";
+            string importLines = "";
 
             foreach (string sImportString in StarLightClasses)
             {
                 if (sImportString.Length > 0)
-                    imports2 += "Imports " + sImportString + "\r\n";
+                    importLines += "Imports " + sImportString + "\r\n";
             }
 
             silverscript = silverscript.Insert(ScriptStart.Length,
-                imports2 + (imports ? "" : "\r\n\r\n"));
+                importLines + (hasOwnImportsArea ? "" : "\r\n\r\n"));
 
             return silverscript;
         }

@@ -83,19 +83,19 @@ namespace CalvoVia
             if (String.IsNullOrWhiteSpace(netscript))
                 return ScriptStart + string.Empty;
 
-            int iDummy = netscript.IndexOf(Scripts.OwnImportsArea);
+            int codeStart = netscript.IndexOf(Scripts.OwnImportsArea);
 
             bool aboveNoCode = false;
 
-            if (iDummy < 0)
+            if (codeStart < 0)
             {
-                iDummy = netscript.IndexOf("Public Class");
+                codeStart = netscript.IndexOf("Public Class");
                 aboveNoCode = true;
             }
 
-            if (iDummy >= 0)
+            if (codeStart >= 0)
             {
-                netscript = netscript.Remove(0, Math.Max(iDummy - 1, 0));
+                netscript = netscript.Remove(0, Math.Max(codeStart - 1, 0));
 
                 if (aboveNoCode)
                     netscript = Scripts.OwnImportsArea + "\r\n" + netscript;
@@ -129,18 +129,18 @@ namespace CalvoVia
                 silverscript = silverscript.Replace("ArgbColors", "ArgbColorsStar");
             }
 
-            bool imports = silverscript.IndexOf(Scripts.OwnImportsArea) >= 0;
+            bool hasOwnImportsArea = silverscript.IndexOf(Scripts.OwnImportsArea) >= 0;
 
-            string imports2 = "";
+            string importLines = "";
 
             foreach (string sImportString in StarLightClasses)
             {
                 if (sImportString.Length > 0)
-                    imports2 += "Imports " + sImportString + "\r\n";
+                    importLines += "Imports " + sImportString + "\r\n";
             }
 
             silverscript = silverscript.Insert(ScriptStart.Length,
-                imports2 + (imports ? "" : "\r\n\r\n"));
+                importLines + (hasOwnImportsArea ? "" : "\r\n\r\n"));
 
             return silverscript;
         }
