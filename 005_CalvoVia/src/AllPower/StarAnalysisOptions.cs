@@ -43,7 +43,7 @@ namespace CalvoVia.AllPower
             Randomize = 7,
             /// <summary>
             /// Do not create columns with all zeros. Filter value= starAttu3406.
-            /// <remarks>Bug 201600458 is still not fixed, so if AutoCalc refresh is done using this option,
+            /// <remarks>A known bug is still not fixed, so if AutoCalc refresh is done using this option,
             /// no SuppressSums structures are built.
             /// Therefore it is a question, whether this filter is supported at all or not.</remarks>
             /// </summary>
