@@ -239,7 +239,7 @@ namespace CalvoVia.Functions
 
             return ret;
         }
-        public static byte[] Deompress(byte[] compressed)
+        public static byte[] Decompress(byte[] compressed)
         {
             return Decompress(compressed, ECompressType.MiniLZO);
         }
