@@ -15,14 +15,14 @@ namespace GalmeVo.WPF.Converters.Converters
     /// </summary>
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      var rgb = ((string) value).Split('\n')[0].Split('-');
+      var argb = ((string) value).Split('\n')[0].Split('-');
 
       return new SolidColorBrush(
         Color.FromArgb(
-          System.Convert.ToByte(rgb[0]),
-          System.Convert.ToByte(rgb[1]),
-          System.Convert.ToByte(rgb[2]),
-          System.Convert.ToByte(rgb[3])));
+          System.Convert.ToByte(argb[0]),
+          System.Convert.ToByte(argb[1]),
+          System.Convert.ToByte(argb[2]),
+          System.Convert.ToByte(argb[3])));
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) =>
