@@ -9,7 +9,7 @@ namespace CalvoVia.Functions
         /// Spaces become underscores before the lookup, so "Local Currency" matches Local_Currency.
         /// IsDefined matches names by exact case, and numeric strings are never accepted.
         /// </summary>
-        public static Boolean TryParse<T>(string strType,bool duumy, out T result) 
+        public static Boolean TryParse<T>(string strType,bool dummy, out T result) 
         {
             if (!String.IsNullOrEmpty(strType))
             {
