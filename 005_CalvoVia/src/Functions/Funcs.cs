@@ -26,7 +26,7 @@ namespace CalvoVia.Functions
             // Guid.ToString() gives 36 characters: 32 hex digits in five groups joined by four
             // hyphens.
             string uniqeid = Guid.NewGuid().ToString();
-            string uinqe2 = uniqeid;
+            string result = uniqeid;
             int slash1 = uniqeid.IndexOf("-", 0, uniqeid.Length);
             if (slash1 >= 0)
             {
@@ -42,7 +42,7 @@ namespace CalvoVia.Functions
                         if (slash4 >= 0)
                         {
                             string uniq5 = uniq4.Remove(slash4, 1);
-                            uinqe2 = uniq5;
+                            result = uniq5;
                             int slash5 = uniq5.IndexOf("-", 0, uniq5.Length);
                             if (slash5 >= 0)
                             {
@@ -50,14 +50,14 @@ namespace CalvoVia.Functions
                                 int slash6 = uniq6.IndexOf("-", 0, uniq6.Length);
                                 if (slash6 >= 0)
                                 {
-                                    uinqe2 = uniq6.Remove(slash6, 1);
+                                    result = uniq6.Remove(slash6, 1);
                                 }
                             }
                         }
                     }
                 }
             }
-            return uinqe2;
+            return result;
         }
 
         /// <summary>
