@@ -33,7 +33,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
     private ColorPickerButton btnBackColor;
     private ColorPickerButton btnFontColor;
     private readonly IDialogService _dialogService;
-    private SafeHandle rtHandle = (SafeHandle) new Microsoft.Win32.SafeHandles.SafeFileHandle(IntPtr.Zero, true);
+    private SafeHandle rtHandle = new Microsoft.Win32.SafeHandles.SafeFileHandle(IntPtr.Zero, true);
     private bool rtDisposed;
 
     /// <summary>Initializes a new instance of this class.</summary>
@@ -45,27 +45,27 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       // Alignment and font props changes are forwarded as OnItemChanged. The font family control
       // has no such hookup, so its changes raise no event here.
       this.CtlHorizontalAlignment.OnItemChanged += new ItemChanged(this.SubControlOnItemChanged);
-      ((ContentControl) this.SwitchHorizontalAlignment).Content = (object) this.CtlHorizontalAlignment;
+      ((ContentControl) this.SwitchHorizontalAlignment).Content = this.CtlHorizontalAlignment;
       this.CtlVerticalAlignment = new VerticalAlignmentSelectorControl();
       this.CtlVerticalAlignment.OnItemChanged += new ItemChanged(this.SubControlOnItemChanged);
-      ((ContentControl) this.SwitchVerticalAlignment).Content = (object) this.CtlVerticalAlignment;
+      ((ContentControl) this.SwitchVerticalAlignment).Content = this.CtlVerticalAlignment;
       this.CtlFontProps = new FontPropsSelectorControl();
       this.CtlFontProps.OnItemChanged += new ItemChanged(this.SubControlOnItemChanged);
-      ((ContentControl) this.SwitchFontProps).Content = (object) this.CtlFontProps;
+      ((ContentControl) this.SwitchFontProps).Content = this.CtlFontProps;
       this.CtlFontFamily = new FontFamilySelectorControl();
-      ((ContentControl) this.SwitchFontFamily).Content = (object) this.CtlFontFamily;
+      ((ContentControl) this.SwitchFontFamily).Content = this.CtlFontFamily;
       this.btnBackColor = new ColorPickerButton();
       this.btnBackColor.Click += new RoutedEventHandler(this.ColorOnClick);
-      ((ContentControl) this.SwitchBackColor).Content = (object) this.btnBackColor;
+      ((ContentControl) this.SwitchBackColor).Content = this.btnBackColor;
       // Only the back colour label is set here, because Init may replace it when only the back
       // colour is shown.
-      this.SwitchBackColor.Label = ((string) "BackgroundColor").GetLocalized();
+      this.SwitchBackColor.Label = "BackgroundColor".GetLocalized();
       this.BtnBorderColor = new ColorPickerButton();
       this.BtnBorderColor.Click += new RoutedEventHandler(this.ColorOnClick);
-      ((ContentControl) this.SwitchBorderColor).Content = (object) this.BtnBorderColor;
+      ((ContentControl) this.SwitchBorderColor).Content = this.BtnBorderColor;
       this.btnFontColor = new ColorPickerButton();
       this.btnFontColor.Click += new RoutedEventHandler(this.ColorOnClick);
-      ((ContentControl) this.SwitchFontColor).Content = (object) this.btnFontColor;
+      ((ContentControl) this.SwitchFontColor).Content = this.btnFontColor;
     }
 
     /// <summary>Event called when an item is changed/modified</summary>
@@ -226,8 +226,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       if (flag1)
       {
         this.SwitchBorderColor.IsOn = true;
-        this.BtnBorderColor.Background = (Brush) StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.BorderColor);
-        ToolTipService.SetToolTip((DependencyObject) this.BtnBorderColor, (object) StyleHelper.GetColorName(this.rtAppearance.BorderColor));
+        this.BtnBorderColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.BorderColor);
+        ToolTipService.SetToolTip(this.BtnBorderColor, StyleHelper.GetColorName(this.rtAppearance.BorderColor));
       }
       bool flag2;
       if (this.rtAppearance == null)
@@ -248,8 +248,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       if (flag2)
       {
         this.SwitchBackColor.IsOn = true;
-        this.btnBackColor.Background = (Brush) StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.BackColor);
-        ToolTipService.SetToolTip((DependencyObject) this.btnBackColor, (object) StyleHelper.GetColorName(this.rtAppearance.BackColor));
+        this.btnBackColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.BackColor);
+        ToolTipService.SetToolTip(this.btnBackColor, StyleHelper.GetColorName(this.rtAppearance.BackColor));
       }
       bool flag3;
       if (this.rtAppearance == null)
@@ -269,8 +269,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       if (flag3)
       {
         this.SwitchFontColor.IsOn = true;
-        this.btnFontColor.Background = (Brush) StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.ForeColor);
-        ToolTipService.SetToolTip((DependencyObject) this.btnFontColor, (object) StyleHelper.GetColorName(this.rtAppearance.ForeColor));
+        this.btnFontColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.ForeColor);
+        ToolTipService.SetToolTip(this.btnFontColor, StyleHelper.GetColorName(this.rtAppearance.ForeColor));
       }
       if (this.rtAppearance != null && this.rtAppearance.TextHAlign != PresAppearance.HAlign.hNone)
       {
@@ -327,14 +327,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
 
     private void BackColorSwitchedOff()
     {
-      this.btnBackColor.Background = (Brush) new SolidColorBrush(Colors.Transparent);
-      ToolTipService.SetToolTip((DependencyObject) this.btnBackColor, (object) StyleHelper.GetColorName((SolidColorBrush) this.btnBackColor.Background));
+      this.btnBackColor.Background = new SolidColorBrush(Colors.Transparent);
+      ToolTipService.SetToolTip(this.btnBackColor, StyleHelper.GetColorName((SolidColorBrush) this.btnBackColor.Background));
     }
 
     private void BorderColorSwitchedOff()
     {
-      this.BtnBorderColor.Background = (Brush) new SolidColorBrush(Colors.Transparent);
-      ToolTipService.SetToolTip((DependencyObject) this.BtnBorderColor, (object) StyleHelper.GetColorName((SolidColorBrush) this.BtnBorderColor.Background));
+      this.BtnBorderColor.Background = new SolidColorBrush(Colors.Transparent);
+      ToolTipService.SetToolTip(this.BtnBorderColor, StyleHelper.GetColorName((SolidColorBrush) this.BtnBorderColor.Background));
     }
 
     private void ColorOnClick(object pmSender, RoutedEventArgs pmE)
@@ -356,7 +356,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       if (((IDialogServiceBasic) this._dialogService).ShowDialogWithResultAsync(new DialogPar()
       {
         DialogType = DialogType.OkCancel,
-        Content = (object) data,
+        Content = data,
         Width = 680,
         Height = 540,
         CanResize = false,
@@ -365,8 +365,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         return;
       // The new colour is stored only as the button background. ResolvedAppearance reads it back
       // from there.
-      this.rtButton.Background = (Brush) StyleHelper.GetSolidColorBrushFromArgbColor(data.GetData());
-      ToolTipService.SetToolTip((DependencyObject) this.rtButton, (object) StyleHelper.GetColorName((SolidColorBrush) this.rtButton.Background));
+      this.rtButton.Background = StyleHelper.GetSolidColorBrushFromArgbColor(data.GetData());
+      ToolTipService.SetToolTip(this.rtButton, StyleHelper.GetColorName((SolidColorBrush) this.rtButton.Background));
       ItemChanged? onItemChanged = this.OnItemChanged;
       if (onItemChanged != null)
         onItemChanged();
@@ -374,8 +374,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
 
     private void FontColorSwitchedOff()
     {
-      this.btnFontColor.Background = (Brush) new SolidColorBrush(Colors.Transparent);
-      ToolTipService.SetToolTip((DependencyObject) this.btnFontColor, (object) StyleHelper.GetColorName((SolidColorBrush) this.btnFontColor.Background));
+      this.btnFontColor.Background = new SolidColorBrush(Colors.Transparent);
+      ToolTipService.SetToolTip(this.btnFontColor, StyleHelper.GetColorName((SolidColorBrush) this.btnFontColor.Background));
     }
 
     private void FontFamilySwitchedOff()
@@ -402,14 +402,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       this.SwitchBorderColor.IsOn = false;
       // A switched-off colour is shown as a transparent solid brush. That keeps the background a
       // SolidColorBrush, which ColorOnClick needs before it can open the picker.
-      this.BtnBorderColor.Background = (Brush) new SolidColorBrush(Colors.Transparent);
-      ToolTipService.SetToolTip((DependencyObject) this.BtnBorderColor, (object) StyleHelper.GetColorName((SolidColorBrush) this.BtnBorderColor.Background));
+      this.BtnBorderColor.Background = new SolidColorBrush(Colors.Transparent);
+      ToolTipService.SetToolTip(this.BtnBorderColor, StyleHelper.GetColorName((SolidColorBrush) this.BtnBorderColor.Background));
       this.SwitchBackColor.IsOn = false;
-      this.btnBackColor.Background = (Brush) new SolidColorBrush(Colors.Transparent);
-      ToolTipService.SetToolTip((DependencyObject) this.btnBackColor, (object) StyleHelper.GetColorName((SolidColorBrush) this.btnBackColor.Background));
+      this.btnBackColor.Background = new SolidColorBrush(Colors.Transparent);
+      ToolTipService.SetToolTip(this.btnBackColor, StyleHelper.GetColorName((SolidColorBrush) this.btnBackColor.Background));
       this.SwitchFontColor.IsOn = false;
-      this.btnFontColor.Background = (Brush) new SolidColorBrush(Colors.Transparent);
-      ToolTipService.SetToolTip((DependencyObject) this.btnFontColor, (object) StyleHelper.GetColorName((SolidColorBrush) this.btnFontColor.Background));
+      this.btnFontColor.Background = new SolidColorBrush(Colors.Transparent);
+      ToolTipService.SetToolTip(this.btnFontColor, StyleHelper.GetColorName((SolidColorBrush) this.btnFontColor.Background));
       this.SwitchFontProps.IsOn = false;
       this.CtlFontProps.Reset();
       this.SwitchFontFamily.IsOn = false;
@@ -433,7 +433,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
     public void Dispose()
     {
       this.Dispose(true);
-      GC.SuppressFinalize((object) this);
+      GC.SuppressFinalize(this);
     }
 
     private void Dispose(bool pmDisposing)
@@ -479,7 +479,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
           alignmentSelectorControl1.Dispose();
         // Detaches the popup content so the child can be given to another parent.
         if (this.ColorPickerPopup != null)
-          this.ColorPickerPopup.Child = (UIElement) null;
+          this.ColorPickerPopup.Child = null;
       }
       this.rtDisposed = true;
     }
