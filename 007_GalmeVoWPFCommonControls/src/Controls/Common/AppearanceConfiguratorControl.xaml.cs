@@ -208,65 +208,63 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       this.SwitchFontColor.LabelWidth = pmLabelWidth;
       this.SwitchFontProps.LabelWidth = pmLabelWidth;
       this.SwitchFontFamily.LabelWidth = pmLabelWidth;
-      bool? nullable;
+      bool? isEmpty;
       bool? isSet;
       if (this.rtAppearance == null)
       {
-        nullable = new bool?();
-        isSet = nullable;
+        isEmpty = new bool?();
+        isSet = isEmpty;
       }
       else
       {
-        nullable = this.rtAppearance.BorderColor?.isEmpty;
+        isEmpty = this.rtAppearance.BorderColor?.isEmpty;
         // A colour counts as set only when it exists and is not empty. A null colour gives a null
         // result, GetValueOrDefault turns that into false, and the switch stays off.
-        isSet = nullable.HasValue ? new bool?(!nullable.GetValueOrDefault()) : new bool?();
+        isSet = isEmpty.HasValue ? new bool?(!isEmpty.GetValueOrDefault()) : new bool?();
       }
-      bool flag1 = isSet.GetValueOrDefault();
-      if (flag1)
+      bool hasBorderColor = isSet.GetValueOrDefault();
+      if (hasBorderColor)
       {
         this.SwitchBorderColor.IsOn = true;
         this.BtnBorderColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.BorderColor);
         ToolTipService.SetToolTip(this.BtnBorderColor, StyleHelper.GetColorName(this.rtAppearance.BorderColor));
       }
-      bool flag2;
+      bool hasBackColor;
       if (this.rtAppearance == null)
       {
-        nullable = new bool?();
-        isSet = nullable;
+        isEmpty = new bool?();
+        isSet = isEmpty;
       }
       else
       {
-        nullable = this.rtAppearance.BackColor?.isEmpty;
-        isSet = nullable.HasValue ? new bool?(!nullable.GetValueOrDefault()) : new bool?();
+        isEmpty = this.rtAppearance.BackColor?.isEmpty;
+        isSet = isEmpty.HasValue ? new bool?(!isEmpty.GetValueOrDefault()) : new bool?();
       }
-      bool? nullable1;
       if (!isSet.GetValueOrDefault())
-        flag2 = false;
+        hasBackColor = false;
       else
-        flag2 = true;
-      if (flag2)
+        hasBackColor = true;
+      if (hasBackColor)
       {
         this.SwitchBackColor.IsOn = true;
         this.btnBackColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.BackColor);
         ToolTipService.SetToolTip(this.btnBackColor, StyleHelper.GetColorName(this.rtAppearance.BackColor));
       }
-      bool flag3;
+      bool hasForeColor;
       if (this.rtAppearance == null)
       {
-        nullable1 = new bool?();
-        isSet = nullable1;
+        isSet = new bool?();
       }
       else
       {
-        nullable = this.rtAppearance.ForeColor?.isEmpty;
-        isSet = nullable.HasValue ? new bool?(!nullable.GetValueOrDefault()) : new bool?();
+        isEmpty = this.rtAppearance.ForeColor?.isEmpty;
+        isSet = isEmpty.HasValue ? new bool?(!isEmpty.GetValueOrDefault()) : new bool?();
       }
       if (!isSet.GetValueOrDefault())
-        flag3 = false;
+        hasForeColor = false;
       else
-        flag3 = true;
-      if (flag3)
+        hasForeColor = true;
+      if (hasForeColor)
       {
         this.SwitchFontColor.IsOn = true;
         this.btnFontColor.Background = StyleHelper.GetSolidColorBrushFromArgbColor(this.rtAppearance.ForeColor);
