@@ -9,21 +9,21 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
   /// <summary>Button showing a count badge</summary>
   public class BadgeButton : Button, IDisposable
   {
-    private SafeHandle rtHandle = (SafeHandle) new Microsoft.Win32.SafeHandles.SafeFileHandle(IntPtr.Zero, true);
+    private SafeHandle rtHandle = new Microsoft.Win32.SafeHandles.SafeFileHandle(IntPtr.Zero, true);
     private bool rtDisposed;
     /// <summary>Count Property</summary>
-    public static readonly DependencyProperty CountProperty = DependencyProperty.Register(nameof (Count), typeof (string), typeof (BadgeButton), new PropertyMetadata((object) "0", new PropertyChangedCallback(BadgeButton.OnCountChanged)));
+    public static readonly DependencyProperty CountProperty = DependencyProperty.Register(nameof (Count), typeof (string), typeof (BadgeButton), new PropertyMetadata("0", new PropertyChangedCallback(BadgeButton.OnCountChanged)));
     /// <summary>BadgeVisibility Property</summary>
-    public static readonly DependencyProperty BadgeVisibilityProperty = DependencyProperty.Register(nameof (BadgeVisibility), typeof (Visibility), typeof (BadgeButton), new PropertyMetadata((object) Visibility.Hidden, (PropertyChangedCallback) null));
+    public static readonly DependencyProperty BadgeVisibilityProperty = DependencyProperty.Register(nameof (BadgeVisibility), typeof (Visibility), typeof (BadgeButton), new PropertyMetadata(Visibility.Hidden, null));
 
     /// <summary>Initializes a new instance of this class.</summary>
-    public BadgeButton() => this.DefaultStyleKey = (object) typeof (BadgeButton);
+    public BadgeButton() => this.DefaultStyleKey = typeof (BadgeButton);
 
     /// <summary>Badge content</summary>
     public string? Count
     {
       get => (string) this.GetValue(BadgeButton.CountProperty);
-      set => this.SetValue(BadgeButton.CountProperty, (object) value);
+      set => this.SetValue(BadgeButton.CountProperty, value);
     }
 
     private static void OnCountChanged(
@@ -34,23 +34,23 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       // badge is shown for any other value, including negatives.
       int.TryParse(e.NewValue?.ToString(), out int count);
       if (count != 0)
-        d.SetValue(BadgeButton.BadgeVisibilityProperty, (object) Visibility.Visible);
+        d.SetValue(BadgeButton.BadgeVisibilityProperty, Visibility.Visible);
       else
-        d.SetValue(BadgeButton.BadgeVisibilityProperty, (object) Visibility.Hidden);
+        d.SetValue(BadgeButton.BadgeVisibilityProperty, Visibility.Hidden);
     }
 
     /// <summary>Visibility indicating whether badge is visible or not</summary>
     public Visibility BadgeVisibility
     {
       get => (Visibility) this.GetValue(BadgeButton.BadgeVisibilityProperty);
-      set => this.SetValue(BadgeButton.BadgeVisibilityProperty, (object) value);
+      set => this.SetValue(BadgeButton.BadgeVisibilityProperty, value);
     }
 
     /// <summary>Dispose object</summary>
     public void Dispose()
     {
       this.Dispose(true);
-      GC.SuppressFinalize((object) this);
+      GC.SuppressFinalize(this);
     }
 
     private void Dispose(bool pmDisposing)

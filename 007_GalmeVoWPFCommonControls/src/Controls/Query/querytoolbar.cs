@@ -74,7 +74,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
             _dispatcher = CommonControlsStaticInstances.Container.Resolve<IDispatcherHelper>(Array.Empty<ResolverOverride>());
             _dialogService = WcfStaticInstances.Container.Resolve<IDialogService>(Array.Empty<ResolverOverride>());
             // Holds null unless the registered IWcfConnector is a WcfConnector.
-            _wcfConnector = (object)WcfStaticInstances.Container.Resolve<IWcfConnector>(Array.Empty<ResolverOverride>()) as WcfConnector;
+            _wcfConnector = WcfStaticInstances.Container.Resolve<IWcfConnector>(Array.Empty<ResolverOverride>()) as WcfConnector;
             Localize();
         }
 
@@ -106,7 +106,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
         {
             _dispatcher.Run((Action)delegate
             {
-                ((UIElement)BtnPivot).IsEnabled = value;
+                BtnPivot.IsEnabled = value;
             });
         }
 
@@ -114,7 +114,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
         {
             _dispatcher.Run((Action)delegate
             {
-                ((UIElement)BtnUltimateDesigner).IsEnabled = value;
+                BtnUltimateDesigner.IsEnabled = value;
             });
         }
 
@@ -126,27 +126,27 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
         {
             _dispatcher.Run((Action)delegate
             {
-                ((Control)BtnRowSubset).Foreground = (Brush)(object)new SolidColorBrush(Colors.White);
+                BtnRowSubset.Foreground = new SolidColorBrush(Colors.White);
             });
             _dispatcher.Run((Action)delegate
             {
-                IconRowSubset.Foreground = (Brush)(object)new SolidColorBrush(Colors.White);
+                IconRowSubset.Foreground = new SolidColorBrush(Colors.White);
             });
             _dispatcher.Run((Action)delegate
             {
-                IconColumnSubset.Foreground = (Brush)(object)new SolidColorBrush(Colors.White);
+                IconColumnSubset.Foreground = new SolidColorBrush(Colors.White);
             });
             _dispatcher.Run((Action)delegate
             {
-                IconUltimateDesigner.Foreground = (Brush)(object)new SolidColorBrush(Colors.White);
+                IconUltimateDesigner.Foreground = new SolidColorBrush(Colors.White);
             });
             _dispatcher.Run((Action)delegate
             {
-                IconTreeNavigatorOptions.Foreground = (Brush)(object)new SolidColorBrush(Colors.White);
+                IconTreeNavigatorOptions.Foreground = new SolidColorBrush(Colors.White);
             });
             _dispatcher.Run((Action)delegate
             {
-                IconPivot.Foreground = (Brush)(object)new SolidColorBrush(Colors.White);
+                IconPivot.Foreground = new SolidColorBrush(Colors.White);
             });
         }
 
@@ -160,10 +160,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
 
         public void Localize()
         {
-            ToolTipService.SetToolTip((DependencyObject)(object)BtnTreeNavigatorOptions, (object)"Options".GetLocalized());
-            ToolTipService.SetToolTip((DependencyObject)(object)BtnRowSubset, (object)"RowSubsetDotDotDot".GetLocalized());
-            ToolTipService.SetToolTip((DependencyObject)(object)BtnColumnSubset, (object)"ColumnSubsetDotDotDot".GetLocalized());
-            ToolTipService.SetToolTip((DependencyObject)(object)BtnPivot, (object)"SwapAxes".GetLocalized());
+            ToolTipService.SetToolTip(BtnTreeNavigatorOptions, "Options".GetLocalized());
+            ToolTipService.SetToolTip(BtnRowSubset, "RowSubsetDotDotDot".GetLocalized());
+            ToolTipService.SetToolTip(BtnColumnSubset, "ColumnSubsetDotDotDot".GetLocalized());
+            ToolTipService.SetToolTip(BtnPivot, "SwapAxes".GetLocalized());
             string text = "UltimateDesignerDotDotDot".GetLocalized();
             // True adds Error, false adds Warning, and null (including no document view) leaves
             // the text plain. UpdateIconForeground uses the same three states: red, orange, plain.
@@ -175,7 +175,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
             {
                 text = text + " (" + "Warning".GetLocalized() + ")";
             }
-            ToolTipService.SetToolTip((DependencyObject)(object)BtnUltimateDesigner, (object)text);
+            ToolTipService.SetToolTip(BtnUltimateDesigner, text);
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
             rtActCubeName = pmActCubeName;
             _dispatcher.Run((Action)delegate
             {
-                ((UIElement)BtnPivot).IsEnabled = pmShowPivotButton;
+                BtnPivot.IsEnabled = pmShowPivotButton;
                 UpdateIconForeground();
             });
         }
@@ -404,12 +404,12 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
                 }
                 if (stringBuilder.Length > 0)
                 {
-                    var pmMsg = $"{"PleaseDisableMultiSlicer".GetLocalized()}\n{(object)stringBuilder}";
+                    var pmMsg = $"{"PleaseDisableMultiSlicer".GetLocalized()}\n{stringBuilder}";
                     // Not awaited: the method returns true while the dialog may still be open, and
                     // the user's answer is never read.
                     _dialogService.ShowDialogWithResultAsync(new DialogPar
                     {
-                        Content = (object)pmMsg,
+                        Content = pmMsg,
                         DialogType = DialogType.Ok,
                         DialogIcon = DialogIcon.Warning,
                         CanResize = false,

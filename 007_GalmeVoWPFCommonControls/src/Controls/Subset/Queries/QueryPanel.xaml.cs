@@ -49,11 +49,11 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
         public QueryPanel()
         {
             InitializeComponent();
-            ((UIElement)cbCompMem).KeyDown += KeyDownInControl;
-            ((UIElement)cbCompTyp).KeyDown += KeyDownInControl;
-            ((UIElement)cbRefMem).KeyDown += KeyDownInControl;
-            ((UIElement)cbTyp).KeyDown += KeyDownInControl;
-            ((UIElement)cbVariable).KeyDown += KeyDownInControl;
+            cbCompMem.KeyDown += KeyDownInControl;
+            cbCompTyp.KeyDown += KeyDownInControl;
+            cbRefMem.KeyDown += KeyDownInControl;
+            cbTyp.KeyDown += KeyDownInControl;
+            cbVariable.KeyDown += KeyDownInControl;
         }
 
         private void KeyDownInControl(object sender, KeyEventArgs e)
@@ -158,11 +158,11 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
             // selection handler sets it together with visibility, so both properties control this list.
             if (starQuery.Comparison == EStarQueryComparison.Dataset)
             {
-                ((UIElement)cbCompMem).IsEnabled = true;
+                cbCompMem.IsEnabled = true;
             }
             else
             {
-                ((UIElement)cbCompMem).IsEnabled = false;
+                cbCompMem.IsEnabled = false;
             }
             FillcbCompMem();
             // No fallback selection: if no comparison member is stored, this list starts with
@@ -342,12 +342,12 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
                     if (sub == EStarQueryComparison.Dataset)
                     {
                         cbCompMem.Visibility = Visibility.Visible;
-                        ((UIElement)cbCompMem).IsEnabled = true;
+                        cbCompMem.IsEnabled = true;
                     }
                     else
                     {
                         cbCompMem.Visibility = Visibility.Collapsed;
-                        ((UIElement)cbCompMem).IsEnabled = false;
+                        cbCompMem.IsEnabled = false;
                     }
                 }
             }
@@ -396,13 +396,13 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
                 {
                     // The up-down value is nullable; it is cast to double because the query stores
                     // doubles. Minimum and maximum are not checked against each other.
-                    starQuery.MinValue = starQueryFiltered.MinValue = (double)nupdMinumum.Value.Value;
+                    starQuery.MinValue = starQueryFiltered.MinValue = nupdMinumum.Value.Value;
                 }
 
                 // Maximum
                 if (nupdMaximum.Value != null && starQueryFiltered != null)
                 {
-                    starQuery.MaxValue = starQueryFiltered.MaxValue = (double)nupdMaximum.Value.Value;
+                    starQuery.MaxValue = starQueryFiltered.MaxValue = nupdMaximum.Value.Value;
                 }
 
                 // Vergleichsmember
