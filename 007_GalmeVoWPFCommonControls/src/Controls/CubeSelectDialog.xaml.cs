@@ -195,7 +195,7 @@ namespace GalmeVo.WPF.CommonControls.Controls
         {
             var text = TbxFilter.Text;
             delayTimer.Stop();
-            var temp = TbxFilter.CaretIndex;
+            var caretIndex = TbxFilter.CaretIndex;
             // The handler is detached while the text is reset and restored, so that these
             // assignments do not restart the timer and filter again in a loop. The caret index is
             // saved beforehand because setting Text moves the caret.
@@ -203,7 +203,7 @@ namespace GalmeVo.WPF.CommonControls.Controls
             TbxFilter.Text        =  "";
             TbxFilter.Text        =  text;
             this.DoFilter();
-            TbxFilter.CaretIndex  = temp;
+            TbxFilter.CaretIndex  = caretIndex;
             TbxFilter.TextChanged += this.TbxFilterTextChanged;
         }
 

@@ -236,14 +236,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
         /// </summary>
         public bool SetSelectedResultView(string actualAllPowerId = "")
         {
-            var flag = false;
+            var changed = false;
             if (rtResultViewControl.ActualAllPowerResult?.MultiDocDef != null)
             {
                 // Switches only when the requested id differs from the active one; the flag then
                 // carries SetResultViewControl's result.
                 if (!rtDocumentViewControl.SelectedResultViewControl.ActualAllPowerResult.ActiveAllPowerControlID.Equals(actualAllPowerId))
                 {
-                    flag = rtDocumentViewControl.SetResultViewControl(actualAllPowerId);
+                    changed = rtDocumentViewControl.SetResultViewControl(actualAllPowerId);
                 }
                 // Rebinds only when both views are graphic and their InstanceIDs differ. The
                 // toolbar then follows the selected view and reinitialises that view's tool box
@@ -255,10 +255,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
                     {
                         graphicViewControl.GraphToolBoxInitAccordion();
                     }
-                    flag = true;
+                    changed = true;
                 }
             }
-            return flag;
+            return changed;
         }
 
         public async Task UpdateSlicerButtonsAsync(StarElement pmStarElement, List<string> pmSyncDimIds)
@@ -389,13 +389,13 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
             var stringBuilder = new StringBuilder();
             if (rtResultViewControl.ActualAllPowerResult.StarDataset.ExtendedSlicers.Length != 0)
             {
-                for (var num = 0; num < rtResultViewControl.ActualAllPowerResult.StarDataset.ExtendedSlicers.Length; num++)
+                for (var slicerIndex = 0; slicerIndex < rtResultViewControl.ActualAllPowerResult.StarDataset.ExtendedSlicers.Length; slicerIndex++)
                 {
-                    if (rtResultViewControl.ActualAllPowerResult.StarDataset.ExtendedSlicers[num].SubsetElements.Count > 1)
+                    if (rtResultViewControl.ActualAllPowerResult.StarDataset.ExtendedSlicers[slicerIndex].SubsetElements.Count > 1)
                     {
                         foreach (StarElement current in rtResultViewControl.ActualAllPowerResult.StarDataset.Slicers)
                         {
-                            if (current.Dim.DimId.Equals(rtResultViewControl.ActualAllPowerResult.StarDataset.ExtendedSlicers[num].DimId))
+                            if (current.Dim.DimId.Equals(rtResultViewControl.ActualAllPowerResult.StarDataset.ExtendedSlicers[slicerIndex].DimId))
                             {
                                 stringBuilder.Append($"'{current.Dim.Caption}'\n");
                             }
