@@ -130,17 +130,17 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                     switch (name)
                     {
                         case "cbCopyFormatToChilds":
-                            bool value = StarNavigationUtilities.ConvertToBool(cbCopyFormatToChilds.IsChecked);
-                            ultimateDesignerMain.SetCopyFormatToChilds(value, _isCol);
+                            bool copyFormatToChilds = StarNavigationUtilities.ConvertToBool(cbCopyFormatToChilds.IsChecked);
+                            ultimateDesignerMain.SetCopyFormatToChilds(copyFormatToChilds, _isCol);
                             break;
                         case "cbIgnoreRowFormatInThisCol":
-                            bool value1 = StarNavigationUtilities.ConvertToBool(cbIgnoreRowFormatInThisCol.IsChecked);
-                            ultimateDesignerMain.SetIgnoreRowFormatInThisCol(value1, _isCol);
+                            bool ignoreRowFormat = StarNavigationUtilities.ConvertToBool(cbIgnoreRowFormatInThisCol.IsChecked);
+                            ultimateDesignerMain.SetIgnoreRowFormatInThisCol(ignoreRowFormat, _isCol);
                             break;
                         case "cbShowNegativeValuesRed":
-                            bool value2 = StarNavigationUtilities.ConvertToBool(cbShowNegativeValuesRed.IsChecked);
-                            ultimateDesignerMain.SetShowNegativeValuesRed(value2, _isCol);
-                            if (value2)
+                            bool showNegativeRed = StarNavigationUtilities.ConvertToBool(cbShowNegativeValuesRed.IsChecked);
+                            ultimateDesignerMain.SetShowNegativeValuesRed(showNegativeRed, _isCol);
+                            if (showNegativeRed)
                             {
                                 // Transparent marks "no colour chosen yet". This is a reference
                                 // comparison, so only the shared Brushes.Transparent instance
@@ -170,9 +170,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             }
                             break;
                         case "cbShowPositiveValuesRed":
-                            bool value3 = StarNavigationUtilities.ConvertToBool(cbShowPositiveValuesRed.IsChecked);
-                            ultimateDesignerMain.SetShowPositiveValuesRed(value3, _isCol);
-                            if (value3)
+                            bool showPositiveRed = StarNavigationUtilities.ConvertToBool(cbShowPositiveValuesRed.IsChecked);
+                            ultimateDesignerMain.SetShowPositiveValuesRed(showPositiveRed, _isCol);
+                            if (showPositiveRed)
                             {
                                 if (btnPositiveValuesColor.Background == Brushes.Transparent)
                                 {
@@ -190,8 +190,8 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             }
                             break;
                         case "cbSuppressInputColors":
-                            bool value4 = StarNavigationUtilities.ConvertToBool(cbSuppressInputColors.IsChecked);
-                            ultimateDesignerMain.SetSuppressInputColors(value4, _isCol);
+                            bool suppressInputColors = StarNavigationUtilities.ConvertToBool(cbSuppressInputColors.IsChecked);
+                            ultimateDesignerMain.SetSuppressInputColors(suppressInputColors, _isCol);
                             break;
                     }
                     

@@ -316,12 +316,12 @@ public partial class SettingsToolbarUltimate
                 switch (checkBoxName)
                 {
                     case "cbUseKeyForFormulaCols":
-                        var value = StarNavigationUtilities.ConvertToBool(cbUseKeyForFormulaCols.IsChecked);
-                        ultimateDesignerMain.SetUseKeysForFormulas(value, true);
+                        var useKeysForCols = StarNavigationUtilities.ConvertToBool(cbUseKeyForFormulaCols.IsChecked);
+                        ultimateDesignerMain.SetUseKeysForFormulas(useKeysForCols, true);
                         break;
                     case "cbUseKeyForFormulaRows":
-                        var value2 = StarNavigationUtilities.ConvertToBool(cbUseKeyForFormulaRows.IsChecked);
-                        ultimateDesignerMain.SetUseKeysForFormulas(value2, false);
+                        var useKeysForRows = StarNavigationUtilities.ConvertToBool(cbUseKeyForFormulaRows.IsChecked);
+                        ultimateDesignerMain.SetUseKeysForFormulas(useKeysForRows, false);
                         break;
                 }
             }
@@ -349,12 +349,12 @@ public partial class SettingsToolbarUltimate
                 switch (checkBoxName)
                 {
                     case "cbUseKeyForFormulaCols":
-                        var value = StarNavigationUtilities.ConvertToBool(cbUseKeyForFormulaCols.IsChecked);
-                        ultimateDesignerMain.SetUseKeysForFormulas(value, true);
+                        var useKeysForCols = StarNavigationUtilities.ConvertToBool(cbUseKeyForFormulaCols.IsChecked);
+                        ultimateDesignerMain.SetUseKeysForFormulas(useKeysForCols, true);
                         break;
                     case "cbUseKeyForFormulaRows":
-                        var value2 = StarNavigationUtilities.ConvertToBool(cbUseKeyForFormulaRows.IsChecked);
-                        ultimateDesignerMain.SetUseKeysForFormulas(value2, false);
+                        var useKeysForRows = StarNavigationUtilities.ConvertToBool(cbUseKeyForFormulaRows.IsChecked);
+                        ultimateDesignerMain.SetUseKeysForFormulas(useKeysForRows, false);
                         break;
                 }
             }
