@@ -580,16 +580,16 @@ namespace GalmeVo.WPF.CommonControls.Controls.ExtensionsDesigner
 
             try
             {
-                if ((double) Int32.MaxValue > doubleValueIn &&
-                    (double) Int32.MinValue < doubleValueIn)
+                if (Int32.MaxValue > doubleValueIn &&
+                    Int32.MinValue < doubleValueIn)
                 {
                     intvalue = Convert.ToInt32(doubleValueIn);
                 }
-                else if ((double) Int32.MaxValue <= doubleValueIn)
+                else if (Int32.MaxValue <= doubleValueIn)
                 {
                     intvalue = int.MaxValue;
                 }
-                else if ((double) Int32.MinValue >= doubleValueIn)
+                else if (Int32.MinValue >= doubleValueIn)
                 {
                     intvalue = int.MinValue;
                 }
