@@ -14,7 +14,7 @@ namespace GalmeVo.WPF.CommonControls.Models.UltimateToolbar
         #region Class-Members
 
         private bool _isColumnSelected = true;
-        private string _isColRowHeaderFormat;
+        private string _colRowHeaderFormat;
         private string _colRowDefHeader;
         private string _colRowFormatHeader;
 
@@ -45,8 +45,8 @@ namespace GalmeVo.WPF.CommonControls.Models.UltimateToolbar
         }
         public string ColRowHeaderFormat
         {
-            get { return _isColRowHeaderFormat; }
-            set { Set(ref _isColRowHeaderFormat , value, nameof(ColRowHeaderFormat)); }
+            get { return _colRowHeaderFormat; }
+            set { Set(ref _colRowHeaderFormat , value, nameof(ColRowHeaderFormat)); }
         }
 
         public string ColRowDefHeader
