@@ -577,9 +577,9 @@ namespace GalmeVo.WPF.CommonControls.Helpers
             if (message)
             {
                 ResourceExtensions.GetLocalized("NoExcelFound");
-                var x = WcfStaticInstances.Container.Resolve<IDialogService>();
+                var dialogService = WcfStaticInstances.Container.Resolve<IDialogService>();
                 // Blocks the calling thread on the asynchronous dialog until it returns a result.
-                var dlgResult = x.ShowDialogWithResultAsync(
+                var dlgResult = dialogService.ShowDialogWithResultAsync(
                     new DialogPar
                     {
                         Content = ResourceExtensions.GetLocalized("NoExcelFound") +
@@ -618,7 +618,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                         {
                             string msg = string.Format(ResourceExtensions.GetLocalized("noexcelfile"),
                                 dlgOpenFile.FileName);
-                            x.ShowInfoDialogAsync(msg, "OK", "LANRAVAN.starlight+", 500, 300, false);
+                            dialogService.ShowInfoDialogAsync(msg, "OK", "LANRAVAN.starlight+", 500, 300, false);
                         }
                     }
                 }

@@ -670,9 +670,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
         /// </summary>
         private void CmbFilter_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            string tmp = TbFilter.Text;
+            string filterText = TbFilter.Text;
             TbFilter.Text = string.Empty;
-            TbFilter.Text = tmp;
+            TbFilter.Text = filterText;
         }
 
         /// <summary>

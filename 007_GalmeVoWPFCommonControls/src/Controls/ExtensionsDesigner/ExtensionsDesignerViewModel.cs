@@ -54,14 +54,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.ExtensionsDesigner
                 {
                     if (item.Content is ExtensionPanelViewModel)
                     {
-                        var x = item.Content as ExtensionPanelViewModel;
-                        x?.GetData();
+                        var panel = item.Content as ExtensionPanelViewModel;
+                        panel?.GetData();
                         getDataOk = true;
                         // Panels whose extension stays null are left out, so the result can have
                         // fewer entries than there are slicers.
-                        if (x?.AktStarSubsetElementExtension != null)
+                        if (panel?.AktStarSubsetElementExtension != null)
                         {
-                            _listOfExtensions.Add(x.AktStarSubsetElementExtension);
+                            _listOfExtensions.Add(panel.AktStarSubsetElementExtension);
                         }
                     }
                 }
