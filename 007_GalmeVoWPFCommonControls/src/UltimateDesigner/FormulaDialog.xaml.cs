@@ -1196,9 +1196,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             {
                 foreach (FormelReplaceCondition item in this.RtStarultimateColRow.FormelReplaceConditionList)
                 {
-                    var test = new SimpleCondition() { Condition = item, Description = $"{item.Condition} ({item.ConditionValue} -  {item.ReplaceText})" };
+                    var simpleCondition = new SimpleCondition() { Condition = item, Description = $"{item.Condition} ({item.ConditionValue} -  {item.ReplaceText})" };
 
-                    this.listeConditions.Add(test);
+                    this.listeConditions.Add(simpleCondition);
                 }
             }
         }
@@ -1382,9 +1382,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             if (result == DialogResult.OK)
             {
                 v = addDialog.GetData();
-                var test = new SimpleCondition() { Condition = v, Description = $"{v.Condition} ({v.ConditionValue} -  {v.ReplaceText})" };
+                var simpleCondition = new SimpleCondition() { Condition = v, Description = $"{v.Condition} ({v.ConditionValue} -  {v.ReplaceText})" };
 
-                this.listeConditions.Add(test);
+                this.listeConditions.Add(simpleCondition);
             }
         }
 

@@ -302,13 +302,13 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                     {
                         if (TreeViewModel.StarElements?.Count > 0)
                         {
-                            foreach (object test in TreeViewNodes.ItemsSource)
+                            foreach (object item in TreeViewNodes.ItemsSource)
                             {
-                                if (test is StarElement el)
+                                if (item is StarElement el)
                                 {
                                     if (el.ID != null && el.ID.Equals(foundMemIn.ID))
                                     {
-                                        tv = TreeViewNodes.ItemContainerGenerator.ContainerFromItem(test) as TreeViewItem;
+                                        tv = TreeViewNodes.ItemContainerGenerator.ContainerFromItem(item) as TreeViewItem;
                                         foundIn = tv != null;
                                         break;
                                     }
