@@ -111,14 +111,14 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
             if(cntControl!=null)
             {
                 ColorAnimation ColorAnimation = new ColorAnimation();
-                System.Windows.Media.Color color1 = GalmeVo.WPF.StaticHelpers.StyleHelper.GetForeColor(an.FromColor);
-                System.Windows.Media.Color color2 = GalmeVo.WPF.StaticHelpers.StyleHelper.GetForeColor(an.ToColor);
+                System.Windows.Media.Color fromColor = GalmeVo.WPF.StaticHelpers.StyleHelper.GetForeColor(an.FromColor);
+                System.Windows.Media.Color toColor = GalmeVo.WPF.StaticHelpers.StyleHelper.GetForeColor(an.ToColor);
                 // A new brush is assigned before animating because a brush coming from a style or
                 // resource may be frozen and could not be animated; white is shown only until the
                 // animation applies its From colour.
                 cntControl.Foreground = new SolidColorBrush(Colors.White);
-                ColorAnimation.From = color1;
-                ColorAnimation.To = color2;
+                ColorAnimation.From = fromColor;
+                ColorAnimation.To = toColor;
                 ColorAnimation.Duration = new Duration(System.TimeSpan.FromSeconds(an.Duration));
                 ColorAnimation.AutoReverse = an.AutoReverse;
                 if (an.Forever) ColorAnimation.RepeatBehavior = RepeatBehavior.Forever;
@@ -146,13 +146,13 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
                 ColorAnimation ColorAnimation = new ColorAnimation();
                 // Both the foreground and background effects convert the stored colours through
                 // GetForeColor.
-                System.Windows.Media.Color color1 = GalmeVo.WPF.StaticHelpers.StyleHelper.GetForeColor(an.FromColor);
-                System.Windows.Media.Color color2 = GalmeVo.WPF.StaticHelpers.StyleHelper.GetForeColor(an.ToColor);
+                System.Windows.Media.Color fromColor = GalmeVo.WPF.StaticHelpers.StyleHelper.GetForeColor(an.FromColor);
+                System.Windows.Media.Color toColor = GalmeVo.WPF.StaticHelpers.StyleHelper.GetForeColor(an.ToColor);
                 // Same reason as in the foreground version: a fresh brush avoids animating a
                 // possibly frozen or shared background brush.
                 cntControl.Background = new SolidColorBrush(Colors.White);
-                ColorAnimation.From = color1;
-                ColorAnimation.To = color2;
+                ColorAnimation.From = fromColor;
+                ColorAnimation.To = toColor;
                 ColorAnimation.Duration = new Duration(System.TimeSpan.FromSeconds(an.Duration));
                 ColorAnimation.AutoReverse = an.AutoReverse;
                 if (an.Forever) ColorAnimation.RepeatBehavior = RepeatBehavior.Forever;
