@@ -442,39 +442,39 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       if (pmDisposing)
       {
         this.rtHandle.Dispose();
-        SingleRowPropertyHeaderSwitchControl sw = this.SwitchBackColor;
-        if (sw != null)
-          sw.Dispose();
-        SingleRowPropertyHeaderSwitchControl sw1 = this.SwitchBorderColor;
-        if (sw1 != null)
-          sw1.Dispose();
-        SingleRowPropertyHeaderSwitchControl sw2 = this.SwitchFontColor;
-        if (sw2 != null)
-          sw2.Dispose();
-        SingleRowPropertyHeaderSwitchControl sw3 = this.SwitchFontProps;
-        if (sw3 != null)
-          sw3.Dispose();
-        SingleRowPropertyHeaderSwitchControl sw4 = this.SwitchFontFamily;
-        if (sw4 != null)
-          sw4.Dispose();
-        SingleRowPropertyHeaderSwitchControl sw5 = this.SwitchHorizontalAlignment;
-        if (sw5 != null)
-          sw5.Dispose();
-        SingleRowPropertyHeaderSwitchControl sw6 = this.SwitchVerticalAlignment;
-        if (sw6 != null)
-          sw6.Dispose();
+        SingleRowPropertyHeaderSwitchControl switchBackColor = this.SwitchBackColor;
+        if (switchBackColor != null)
+          switchBackColor.Dispose();
+        SingleRowPropertyHeaderSwitchControl switchBorderColor = this.SwitchBorderColor;
+        if (switchBorderColor != null)
+          switchBorderColor.Dispose();
+        SingleRowPropertyHeaderSwitchControl switchFontColor = this.SwitchFontColor;
+        if (switchFontColor != null)
+          switchFontColor.Dispose();
+        SingleRowPropertyHeaderSwitchControl switchFontProps = this.SwitchFontProps;
+        if (switchFontProps != null)
+          switchFontProps.Dispose();
+        SingleRowPropertyHeaderSwitchControl switchFontFamily = this.SwitchFontFamily;
+        if (switchFontFamily != null)
+          switchFontFamily.Dispose();
+        SingleRowPropertyHeaderSwitchControl switchHorizontalAlignment = this.SwitchHorizontalAlignment;
+        if (switchHorizontalAlignment != null)
+          switchHorizontalAlignment.Dispose();
+        SingleRowPropertyHeaderSwitchControl switchVerticalAlignment = this.SwitchVerticalAlignment;
+        if (switchVerticalAlignment != null)
+          switchVerticalAlignment.Dispose();
         FontFamilySelectorControl ctlFontFamily = this.CtlFontFamily;
         if (ctlFontFamily != null)
           ctlFontFamily.Dispose();
         FontPropsSelectorControl ctlFontProps = this.CtlFontProps;
         if (ctlFontProps != null)
           ctlFontProps.Dispose();
-        HorizontalAlignmentSelectorControl alignmentSelectorControl = this.CtlHorizontalAlignment;
-        if (alignmentSelectorControl != null)
-          alignmentSelectorControl.Dispose();
-        VerticalAlignmentSelectorControl alignmentSelectorControl1 = this.CtlVerticalAlignment;
-        if (alignmentSelectorControl1 != null)
-          alignmentSelectorControl1.Dispose();
+        HorizontalAlignmentSelectorControl ctlHorizontalAlignment = this.CtlHorizontalAlignment;
+        if (ctlHorizontalAlignment != null)
+          ctlHorizontalAlignment.Dispose();
+        VerticalAlignmentSelectorControl ctlVerticalAlignment = this.CtlVerticalAlignment;
+        if (ctlVerticalAlignment != null)
+          ctlVerticalAlignment.Dispose();
         // Detaches the popup content so the child can be given to another parent.
         if (this.ColorPickerPopup != null)
           this.ColorPickerPopup.Child = null;
