@@ -16,7 +16,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.LanravanComboTree
         {
             var extendedTreeViewItem = ExtendedTreeViewItem.CreateItemWithBinding();
             extendedTreeViewItem.OnHierarchyMouseUp += OnChildItemMouseLeftButtonUp;
-            return (DependencyObject)(object)extendedTreeViewItem;
+            return extendedTreeViewItem;
         }
 
         private void OnChildItemMouseLeftButtonUp(object sender, MouseEventArgs e)
@@ -24,7 +24,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.LanravanComboTree
             // With no subscribers, the forwarded event is dropped.
             if (this.OnHierarchyMouseUp != null)
             {
-                this.OnHierarchyMouseUp((object)this, e);
+                this.OnHierarchyMouseUp(this, e);
             }
         }
     }
