@@ -1355,11 +1355,11 @@ namespace BelveRio.ViewModels
                     shortCaption = longCaptionIn.Replace(DefPrefix.PdfPrintDefNew, "");
                 }
 
-                var num = shortCaption.IndexOf(".", StringComparison.Ordinal);
-                if (num > 0)
+                var dotIndex = shortCaption.IndexOf(".", StringComparison.Ordinal);
+                if (dotIndex > 0)
                 {
                     shortCaption = shortCaption.Substring(0,
-                        num);
+                        dotIndex);
                 }
             }
             catch (Exception ex)
