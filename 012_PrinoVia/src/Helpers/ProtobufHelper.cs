@@ -103,10 +103,10 @@ namespace PrinoVia.Helpers
                 // skipped when the list is null or empty.
                 if (pmLanravanThemeItem.Children != null && pmLanravanThemeItem.Children.Count > 0)
                 {
-                    byte[] array = CompressAndSerializer.Serialize(pmLanravanThemeItem.Children, CompressAndSerializer.ESerializerType.Protobuf);
+                    byte[] childrenBytes = CompressAndSerializer.Serialize(pmLanravanThemeItem.Children, CompressAndSerializer.ESerializerType.Protobuf);
                     // The "as" cast yields null if the serializer hands back anything other than a
                     // List of LanravanThemeItem.
-                    lanravanThemeItem.Children = CompressAndSerializer.Deserialize<List<LanravanThemeItem>>(array, out var _, CompressAndSerializer.ESerializerType.Protobuf) as List<LanravanThemeItem>;
+                    lanravanThemeItem.Children = CompressAndSerializer.Deserialize<List<LanravanThemeItem>>(childrenBytes, out var _, CompressAndSerializer.ESerializerType.Protobuf) as List<LanravanThemeItem>;
                 }
                 return lanravanThemeItem;
             }
