@@ -794,7 +794,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 pmComboBox.Items.Add("---");
                 foreach (NamedColor nc in StyleHelper.UIColors)
                 {
-                    pmComboBox.Items.Add((object)nc.Name);
+                    pmComboBox.Items.Add(nc.Name);
                 } 
             }
             if (pmComboBox.Items != null && pmComboBox.Items.Count > pmSelColorNameIndex )
@@ -849,11 +849,11 @@ namespace GalmeVo.WPF.StaticHelpers
             pmComboBox.Items?.Clear();
             if (pmComboBox.Items != null)
             {
-                pmComboBox.Items.Add((object)"---");
+                pmComboBox.Items.Add("---");
                 var actualIndex = 0;
                 foreach (NamedColor nc in StyleHelper.UIColors)
                 {
-                    pmComboBox.Items.Add((object)nc.Name);
+                    pmComboBox.Items.Add(nc.Name);
                     // There is no break, so when several names share one value the last is
                     // selected, unlike SelectUiColorFromCombo, which takes the first.
                     if (nc.Color.R == pmSelColorIn.R && nc.Color.G == pmSelColorIn.G && nc.Color.B == pmSelColorIn.B && nc.Color.A == pmSelColorIn.A)
@@ -903,7 +903,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 // 1.6 × factor.
                 if (ConvertDoubleToInt32(pmAppearance.FontData.SizeInPoints) > 1)
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.FontSizeProperty,
                         Value = (pmAppearance.FontData.SizeInPoints * pmFontSizeFactor)
@@ -911,7 +911,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 }
                 else
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.FontSizeProperty,
                         Value = 8.0 * pmFontSizeFactor
@@ -921,19 +921,19 @@ namespace GalmeVo.WPF.StaticHelpers
                 {
                     var font = new Setter();
                     font.Property = TextBlock.FontFamilyProperty;
-                    font.Value = new FontFamily((string)pmAppearance.FontData.Name);
-                    st.Setters.Add((SetterBase)font);
+                    font.Value = new FontFamily(pmAppearance.FontData.Name);
+                    st.Setters.Add(font);
                 }
                 else
                 {
                     var font = new Setter();
                     font.Property = TextBlock.FontFamilyProperty;
                     font.Value = new FontFamily("Verdana");
-                    st.Setters.Add((SetterBase)font);
+                    st.Setters.Add(font);
                 }
                 if (pmAppearance.FontData.Bold)
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.FontWeightProperty,
                         Value = FontWeights.Bold
@@ -941,20 +941,20 @@ namespace GalmeVo.WPF.StaticHelpers
                 }
                 if (pmAppearance.FontData.Italic)
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.FontStyleProperty,
                         Value = System.Windows.FontStyles.Italic
                     });
                 }
-                st.Setters.Add((SetterBase)new Setter()
+                st.Setters.Add(new Setter()
                 {
                     Property = TextBlock.PaddingProperty,
                     Value = new Thickness(4, 0, 0, 4)
                 });
                 if (pmAppearance.ForeColor != null && !pmAppearance.ForeColor.isEmpty)
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.ForegroundProperty,
                         Value = GetSolidColorBrushFromArgbColor(pmAppearance.ForeColor)
@@ -963,7 +963,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 // Justify and any other value fall back to Left.
                 if (pmAppearance.TextHAlign == PresAppearance.HAlign.Center)
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.TextAlignmentProperty,
                         Value = System.Windows.TextAlignment.Center
@@ -971,7 +971,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 }
                 else if (pmAppearance.TextHAlign == PresAppearance.HAlign.Right)
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.TextAlignmentProperty,
                         Value = System.Windows.TextAlignment.Right
@@ -979,7 +979,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 }
                 else
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.TextAlignmentProperty,
                         Value = System.Windows.TextAlignment.Left
@@ -988,7 +988,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 // Justify and any other value fall back to Center.
                 if (pmAppearance.TextVAlign == PresAppearance.VAlign.Top)
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.VerticalAlignmentProperty,
                         Value = System.Windows.VerticalAlignment.Top
@@ -996,7 +996,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 }
                 else if (pmAppearance.TextVAlign == PresAppearance.VAlign.Bottom)
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.VerticalAlignmentProperty,
                         Value = System.Windows.VerticalAlignment.Bottom
@@ -1004,7 +1004,7 @@ namespace GalmeVo.WPF.StaticHelpers
                 }
                 else
                 {
-                    st.Setters.Add((SetterBase)new Setter()
+                    st.Setters.Add(new Setter()
                     {
                         Property = TextBlock.VerticalAlignmentProperty,
                         Value = System.Windows.VerticalAlignment.Center
