@@ -127,8 +127,8 @@ namespace BelveRio.ViewModels
             }
             else
             {
-                GraphOptionsOthersNumericUpDownThresholdColumnsValue = (double)_graphDef.EmptyColsThreshold;
-                GraphOptionsOthersNumericUpDownThresholdRowsValue = (double)_graphDef.EmptyRowsThreshold;
+                GraphOptionsOthersNumericUpDownThresholdColumnsValue = _graphDef.EmptyColsThreshold;
+                GraphOptionsOthersNumericUpDownThresholdRowsValue = _graphDef.EmptyRowsThreshold;
             }
             GraphOptionsOthersCheckboxAllowTemporaryTableDataInputIsChecked = _graphDef.AllowTemporaryTableInput;
             GraphOptionsOthersCheckboxCreateXylonaInputSheetsIsChecked = _graphDef.AllowInput;

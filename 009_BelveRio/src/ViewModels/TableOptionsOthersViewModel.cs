@@ -354,7 +354,7 @@ public class TableOptionsOthersViewModel : ViewModelBase
         // A stored threshold of 0 is shown as 1000.
         if (rtTableDef.EmptyColsThreshold == 0)
         {
-            NupdThresholdColumnsValue = new double?((double)((decimal)1000));
+            NupdThresholdColumnsValue = new double?(1000);
         }
         else
         {
@@ -363,7 +363,7 @@ public class TableOptionsOthersViewModel : ViewModelBase
 
         if (rtTableDef.EmptyRowsThreshold == 0)
         {
-            NupdThresholdRowsValue = new double?((double)((decimal)1000));
+            NupdThresholdRowsValue = new double?(1000);
         }
         else
         {
