@@ -134,12 +134,12 @@ namespace GalmeVo.WPF.StaticHelpers
         /// </summary>
         public static string MakeValidFileName(string name)
         {
-            char[] chArray = System.IO.Path.GetInvalidFileNameChars();
-            string s1 = new string(chArray);
-            char[] chArray2 = System.IO.Path.GetInvalidPathChars();
-            string s2 = new string(chArray2);
-            string s3 = System.Text.RegularExpressions.Regex.Escape(s1 + s2);
-            string regexSearch = string.Format("[{0}]", s3);
+            char[] invalidFileNameChars = System.IO.Path.GetInvalidFileNameChars();
+            string invalidFileNameText = new string(invalidFileNameChars);
+            char[] invalidPathChars = System.IO.Path.GetInvalidPathChars();
+            string invalidPathText = new string(invalidPathChars);
+            string escapedInvalidChars = System.Text.RegularExpressions.Regex.Escape(invalidFileNameText + invalidPathText);
+            string regexSearch = string.Format("[{0}]", escapedInvalidChars);
             var r = new System.Text.RegularExpressions.Regex(regexSearch);
             return r.Replace(name, "_");
         }
