@@ -304,27 +304,24 @@ namespace PrinoVia
 						Mode = BasicHttpsSecurityMode.Transport
 					}
 				};
-				// This is the same instance, not a copy; the security changes below also apply to
-				// myBasicHttpBinding.
-				BasicHttpsBinding mySelrerixBasicHttpBinding = myBasicHttpBinding;
 				// With both name and password empty, NTLM is used with
 				// Transport mode. Otherwise Transport mode is kept and forceNtlmIn
 				// chooses NTLM over Basic.
 				if (string.IsNullOrEmpty(rtName) && string.IsNullOrEmpty(rtPwd))
 				{
 					// no username password -> try with windows authentication
-					mySelrerixBasicHttpBinding.Security.Mode = BasicHttpsSecurityMode.Transport;
-					mySelrerixBasicHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Ntlm;
+					myBasicHttpBinding.Security.Mode = BasicHttpsSecurityMode.Transport;
+					myBasicHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Ntlm;
 				}
 				else
 				{
 					if (forceNtlmIn)
-						mySelrerixBasicHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Ntlm;
+						myBasicHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Ntlm;
 					else
-						mySelrerixBasicHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
+						myBasicHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
 				}
 
-				rtTalveTroWcfServiceClient = new TalveTroWCFServiceClient(mySelrerixBasicHttpBinding, pmMyEndpointAddress);
+				rtTalveTroWcfServiceClient = new TalveTroWCFServiceClient(myBasicHttpBinding, pmMyEndpointAddress);
 				// Reset for the new client, so a close flag left by an earlier connection does not
 				// carry over.
 				inClosing = false;
