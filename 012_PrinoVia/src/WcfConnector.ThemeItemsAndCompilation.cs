@@ -298,7 +298,7 @@ namespace PrinoVia
 					CloseTimeout = new TimeSpan(0, 0, 10),
 					SendTimeout = rtRemotingTimeout,
 					MaxBufferSize = int.MaxValue,
-					MaxReceivedMessageSize = 2147483647L,
+					MaxReceivedMessageSize = int.MaxValue,
 					Security =
 					{
 						Mode = BasicHttpsSecurityMode.Transport

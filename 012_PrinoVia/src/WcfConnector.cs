@@ -416,7 +416,7 @@ namespace PrinoVia
                     CloseTimeout = new TimeSpan(0, 0, 10),
                     SendTimeout = rtRemotingTimeout,
                     MaxBufferSize = Int32.MaxValue,
-                    MaxReceivedMessageSize = 2147483647L
+                    MaxReceivedMessageSize = Int32.MaxValue
                 };
                 if (string.IsNullOrEmpty(rtName) && string.IsNullOrEmpty(rtPwd) || !withBasicAuthIn)
                 {
