@@ -879,11 +879,11 @@ namespace GalmeVo.WPF.StaticHelpers
         /// </summary>
         public static int ConvertDoubleToInt32(double pmDoubleValueIn)
         {
-            if (pmDoubleValueIn >= 2147483647)
+            if (pmDoubleValueIn >= System.Int32.MaxValue)
             {
                 return System.Int32.MaxValue;
             }
-            else if (pmDoubleValueIn <= -2147483648)
+            else if (pmDoubleValueIn <= System.Int32.MinValue)
             {
                 return System.Int32.MinValue;
             }
