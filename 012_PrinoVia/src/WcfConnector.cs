@@ -613,8 +613,8 @@ namespace PrinoVia
                             });
                         }
                     }
-                    var lcBestimmteId1 = CompressAndSerializer.Serialize<LoginInfos>(lcLoginInfos, CompressAndSerializer.ESerializerType.DataContract);
-                    result = await rtTalveTroWcfServiceClient.SyreVoLogin2Async(rtSessionInfos, lcBestimmteId1);
+                    var lcSerializedLoginInfos = CompressAndSerializer.Serialize<LoginInfos>(lcLoginInfos, CompressAndSerializer.ESerializerType.DataContract);
+                    result = await rtTalveTroWcfServiceClient.SyreVoLogin2Async(rtSessionInfos, lcSerializedLoginInfos);
                     if (!LoginSuccess(result))
                     {
                         throw new Exception(result);                        
