@@ -4,14 +4,13 @@ using System;
 namespace BelveRio.Models
 {
     /// <summary>
-    /// Copies the fields of an existing subset and adds a caption; starBase must also be castable
-    /// to StarDim or this throws.
+    /// Copies the fields of an existing subset and adds a caption.
     /// </summary>
     public class StarSubsetExtension : StarSubset
     {
         public StarSubsetExtension(StarSubset starBase, String caption)
         {
-            DimId = ((StarDim)starBase).DimId;
+            DimId = starBase.DimId;
             SubsetID = starBase.SubsetID;
             SubsetCaption = starBase.SubsetCaption;
             SubsetElements = starBase.SubsetElements;

@@ -70,7 +70,7 @@ namespace BelveRio.Helpers.SerialPrinting
                             var lcPresSubsetDim = starMainPage.GetDimByMasterId(lcDimId);
                             if (lcPresSubsetDim != null)
                             {
-                                ((StarDim)tmpLoadedSubset).DimId.MasterId = lcDimId.MasterId;
+                                tmpLoadedSubset.DimId.MasterId = lcDimId.MasterId;
                                 string tmpCaption = "";
                                 // The caption uses the singular wording only when there is exactly
                                 // one element.
@@ -114,7 +114,7 @@ namespace BelveRio.Helpers.SerialPrinting
                             var lcPresSubsetDim = starMainPage.GetDimByMasterId(lcDimId);
                             if (lcPresSubsetDim != null)
                             {
-                                ((StarDim)lcStarSubset).DimId.MasterId = lcDimId.MasterId;
+                                lcStarSubset.DimId.MasterId = lcDimId.MasterId;
                                 string tmpCaption = "";
                                 if (lcStarSubset.SubsetElements.Count > 1)
                                     tmpCaption = "Dimension: " + lcPresSubsetDim.Caption + " - " + lcStarSubset.SubsetElements.Count + " Subsetelemente";
