@@ -128,7 +128,7 @@ namespace AnalysisServer
                     presObj = new ButtonBaseObj { Text = item.Text };
                     if (!string.IsNullOrEmpty(item.GoToPage))
                     {
-                        // The names the runtime reads: StarObj.5.cs runs PrevPage with the page in Parameter.
+                        // The names the runtime reads: StarObj.ExecuteInternalAction.cs runs PrevPage with the page in Parameter.
                         presObj.Actions.Add(new ServerAction { ActionEvent = EActionEvent.OnClick, ActionType = EActionType.PrevPage, Parameter = item.GoToPage });
                     }
                 }

@@ -57,7 +57,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		private readonly IResourcesService _resourcesService;
 		public DateTime LastClickTime;
 		private string guid;
-		// second copy of StarObj: these members are declared in StarObj.2.cs (StarMainPage there
+		// second copy of StarObj: these members are declared in StarObj.ConstructorPropertiesAndEvents.cs (StarMainPage there
 		// reads and writes rtStarMainPage, which the constructor sets), so this copy stays out.
 		/*
 		public bool? CanRaiseAction { get; set; }
