@@ -28,14 +28,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
 		/// </summary>
 		private void OpenAndDrawUnVisibleLanravanObj(StarObj sobj, bool buildinprogress = false)
 		{
-			if (sobj.LanravanObj is StarLightLanravanObj mikobj2)
+			if (sobj.LanravanObj is StarLightLanravanObj lanravanObj)
 			{
 				try
 				{
 					// The busy notice is set only when none is showing. A failure here is logged
 					// and the open still goes ahead.
 					if (!StarMainPage.isBusy2)
-						StarMainPage.SetBusy("Showobj " + mikobj2.Name);
+						StarMainPage.SetBusy("Showobj " + lanravanObj.Name);
 				}
 				catch (Exception e) {Logger.Log(e.Message); }
 				var autoreset = new ManagedAutoResetEvent(false);
@@ -48,14 +48,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
 					Funcs.SetCulture(StarMainPage.StarSettings.Culture);
 					// BlockBuildObject is true only while queued server actions exist, so those
 					// actions are replayed instead of showing the element directly.
-					mikobj2.BlockBuildObject = sobj.PendingServerActions != null && sobj.PendingServerActions.Count > 0;
+					lanravanObj.BlockBuildObject = sobj.PendingServerActions != null && sobj.PendingServerActions.Count > 0;
 					if (sobj.AllPowerInfos == null)
-						sobj.AllPowerInfos = StarMainPage.GetAllPowerInfos(mikobj2, out var error);
-					var t = mikobj2.LoadedAllPowerObject;
+						sobj.AllPowerInfos = StarMainPage.GetAllPowerInfos(lanravanObj, out var error);
+					var t = lanravanObj.LoadedAllPowerObject;
 					sobj.BlockOpen = false;
-					if (mikobj2.BlockBuildObject)
+					if (lanravanObj.BlockBuildObject)
 					{
-						mikobj2.BlockBuildObject = false;
+						lanravanObj.BlockBuildObject = false;
 						// The queue is copied and then cleared before replay.
 						var sActions = new List<ServerAction>();
 						if (sobj.PendingServerActions != null)
