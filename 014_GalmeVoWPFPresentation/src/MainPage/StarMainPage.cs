@@ -4314,14 +4314,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (!String.IsNullOrEmpty(infoString))
             {
-                String[] array = infoString.Split(';');
-                if (array.Length > 1)
+                String[] fields = infoString.Split(';');
+                if (fields.Length > 1)
                 {
-                    String[] files = new string[array.Length - 1];
+                    String[] files = new string[fields.Length - 1];
 
-                    for (int i = 1; i < array.Length; i++)
+                    for (int i = 1; i < fields.Length; i++)
                     {
-                        files[i - 1] = array[i];
+                        files[i - 1] = fields[i];
                     }
                     return files;
                 }
@@ -4423,14 +4423,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             if (!String.IsNullOrEmpty(infoString))
             {
-                String[] array = infoString.Split(';');
-                if (array.Length > 1)
+                String[] fields = infoString.Split(';');
+                if (fields.Length > 1)
                 {
-                    String[] files = new string[array.Length - 1];
+                    String[] files = new string[fields.Length - 1];
 
-                    for (int i = 1; i < array.Length; i++)
+                    for (int i = 1; i < fields.Length; i++)
                     {
-                        files[i - 1] = System.IO.Path.GetFileName(array[i]);
+                        files[i - 1] = System.IO.Path.GetFileName(fields[i]);
                     }
                     return files;
                 }
@@ -4466,8 +4466,8 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     String[] namearray = new string[LanravanEtlJobInfos.Length];
                     for (int i = 0; i < LanravanEtlJobInfos.Length; i++)
                     {
-                        String[] array = LanravanEtlJobInfos[i].Split(';');
-                        String jobName = array[0];
+                        String[] fields = LanravanEtlJobInfos[i].Split(';');
+                        String jobName = fields[0];
                         namearray[i] = System.IO.Path.GetFileNameWithoutExtension(jobName);
                     }
                     return namearray;
@@ -4495,8 +4495,8 @@ namespace GalmeVo.WPF.Presentation.MainPage
             String infoString = LanravanEtlInfo(jobIndex);
             if (!(String.IsNullOrEmpty(infoString)))
             {
-                String[] array = infoString.Split(';');
-                return array[0];
+                String[] fields = infoString.Split(';');
+                return fields[0];
             }
             return "";
         }
@@ -4565,7 +4565,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 return null;
             }
 
-            String[] array = new string[1];
+            String[] importDefs = new string[1];
             StarCube cube = null;
             if (cubeNameOrId != null)
             {
@@ -4592,10 +4592,10 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 if (DocumentRawBytes != null)
                 {
                     int errors;
-                    array = (String[])CompressAndSerializer.Deserialize<String[]>(DocumentRawBytes, out errors, CompressAndSerializer.ESerializerType.CompressedBinary);
-                    if ((array != null && array.Length > 0) && allowInteractiveIn && callSelectImportDefWindowIn != null)
+                    importDefs = (String[])CompressAndSerializer.Deserialize<String[]>(DocumentRawBytes, out errors, CompressAndSerializer.ESerializerType.CompressedBinary);
+                    if ((importDefs != null && importDefs.Length > 0) && allowInteractiveIn && callSelectImportDefWindowIn != null)
                     {
-                        callSelectImportDefWindowIn(array);
+                        callSelectImportDefWindowIn(importDefs);
                     }
                 }
             }
@@ -4608,7 +4608,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     DialogService.ShowInfoDialogAsync(message, "OK", "LANRAVAN.starlight+");
                 }
             }
-            return array;
+            return importDefs;
         }
 
 
