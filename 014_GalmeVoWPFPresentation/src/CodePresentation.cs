@@ -1395,8 +1395,8 @@ namespace GalmeVo.WPF.Presentation
             }
             if (string.IsNullOrWhiteSpace(pdfFullPathFileName))
             {
-                string meldung1 = ResourceExtensions.GetLocalized("PdfNotGiven");
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = ResourceExtensions.GetLocalized("PdfNotGiven");
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 return;
             }
 
@@ -1421,13 +1421,13 @@ namespace GalmeVo.WPF.Presentation
                     // page.
                     if (this.starmainpage.LastServerResult == EServerResult.Ok)
                     {
-                        string meldung1 = String.Format(ResourceExtensions.GetLocalized("PdfSuccessWritten"));
-                        this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", fileName);
+                        string meldung = String.Format(ResourceExtensions.GetLocalized("PdfSuccessWritten"));
+                        this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", fileName);
                     }
                     else
                     {
-                        string meldung1 = String.Format(ResourceExtensions.GetLocalized("PdfNotWritten"));
-                        this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", fileName);
+                        string meldung = String.Format(ResourceExtensions.GetLocalized("PdfNotWritten"));
+                        this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", fileName);
                     }
                 }
                 catch (Exception ex)
@@ -1441,8 +1441,8 @@ namespace GalmeVo.WPF.Presentation
             }
             else
             {
-                string meldung1 = String.Format(ResourceExtensions.GetLocalized("PdfNotFound"), pdfFullPathFileName);
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = String.Format(ResourceExtensions.GetLocalized("PdfNotFound"), pdfFullPathFileName);
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
             }
         }
 
@@ -1458,14 +1458,14 @@ namespace GalmeVo.WPF.Presentation
             }
             if (maxFilesIn < 1)
             {
-                string meldung1 = ResourceExtensions.GetLocalized("MaxFilesIsZero");
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = ResourceExtensions.GetLocalized("MaxFilesIsZero");
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 return;
             }
             if (string.IsNullOrWhiteSpace(folderPathIn))
             {
-                string meldung1 = ResourceExtensions.GetLocalized("FolderNotGiven");
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = ResourceExtensions.GetLocalized("FolderNotGiven");
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 return;
             }
             if (Directory.Exists(folderPathIn))
@@ -1473,8 +1473,8 @@ namespace GalmeVo.WPF.Presentation
                 string[] localFilesInFolder = Directory.GetFiles(folderPathIn, "*.pdf");
                 if (localFilesInFolder.Length == 0)
                 {
-                    string meldung1 = ResourceExtensions.GetLocalized("NoPdfFilesFoundInPath");
-                    this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                    string meldung = ResourceExtensions.GetLocalized("NoPdfFilesFoundInPath");
+                    this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                     return;
                 }
                 int sentFiles = 0;
@@ -1519,21 +1519,21 @@ namespace GalmeVo.WPF.Presentation
                 // one file uses the single-file text.
                 if (this.starmainpage.LastServerResult == EServerResult.Ok)
                 {
-                    string meldung1 = sentFiles == 1
+                    string meldung = sentFiles == 1
                         ? String.Format(ResourceExtensions.GetLocalized("PdfAllSuccessWrittenSingle"), sentFiles)
                         : String.Format(ResourceExtensions.GetLocalized("PdfAllSuccessWrittenMulti"), sentFiles);
-                    this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                    this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 }
                 else
                 {
-                    string meldung1 = String.Format(ResourceExtensions.GetLocalized("PdfAllSuccessWrittenMultiFailed"), sentFiles);
-                    this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                    string meldung = String.Format(ResourceExtensions.GetLocalized("PdfAllSuccessWrittenMultiFailed"), sentFiles);
+                    this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 }
             }
             else
             {
-                string meldung1 = String.Format(ResourceExtensions.GetLocalized("FolderNotFound"), folderPathIn);
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = String.Format(ResourceExtensions.GetLocalized("FolderNotFound"), folderPathIn);
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
             }
         }
 
@@ -1549,8 +1549,8 @@ namespace GalmeVo.WPF.Presentation
             }
             if (string.IsNullOrWhiteSpace(fileNameIn))
             {
-                string meldung1 = String.Format(ResourceExtensions.GetLocalized("FileNotGiven"));
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = String.Format(ResourceExtensions.GetLocalized("FileNotGiven"));
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 return;
             }
 
@@ -1572,8 +1572,8 @@ namespace GalmeVo.WPF.Presentation
                     await this.starmainpage.WcfServerFunctions.WriteRepositoryFile(fileName, docType, groupIdIn, userIdIn, serializedBytes);
                     if (this.starmainpage.LastServerResult == EServerResult.Ok)
                     {
-                        string meldung1 = String.Format(ResourceExtensions.GetLocalized("FileSuccessWritten"));
-                        this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                        string meldung = String.Format(ResourceExtensions.GetLocalized("FileSuccessWritten"));
+                        this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                     }
                 }
                 catch (Exception ex)
@@ -1583,8 +1583,8 @@ namespace GalmeVo.WPF.Presentation
             }
             else
             {
-                string meldung1 = String.Format(ResourceExtensions.GetLocalized("FileNotFound"), fileNameIn);
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = String.Format(ResourceExtensions.GetLocalized("FileNotFound"), fileNameIn);
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
             }
         }
 
@@ -1667,8 +1667,8 @@ namespace GalmeVo.WPF.Presentation
         {
             if (string.IsNullOrWhiteSpace(pdfFileName))
             {
-                string meldung1 = String.Format(ResourceExtensions.GetLocalized("PdfNotGiven"));
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = String.Format(ResourceExtensions.GetLocalized("PdfNotGiven"));
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 return;
             }
             string groupId = "SyreVoGlobal";
@@ -1735,8 +1735,8 @@ namespace GalmeVo.WPF.Presentation
         {
             if (string.IsNullOrWhiteSpace(fileNameIn))
             {
-                string meldung1 = String.Format(ResourceExtensions.GetLocalized("FileNotGiven"));
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = String.Format(ResourceExtensions.GetLocalized("FileNotGiven"));
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 return;
             }
             string groupId = "SyreVoGlobal";
@@ -1776,8 +1776,8 @@ namespace GalmeVo.WPF.Presentation
         {
             if (string.IsNullOrWhiteSpace(fileNameIn))
             {
-                string meldung1 = String.Format(ResourceExtensions.GetLocalized("FileNotGiven"));
-                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung1, "OK", "LANRAVAN.starlight+");
+                string meldung = String.Format(ResourceExtensions.GetLocalized("FileNotGiven"));
+                this.starmainpage.DialogService.ShowInfoDialogAsync(meldung, "OK", "LANRAVAN.starlight+");
                 return;
             }
             string groupId = "SyreVoGlobal";
@@ -2524,7 +2524,7 @@ namespace GalmeVo.WPF.Presentation
         // ReSharper restore UnusedMember.Global
         private bool WriteOlapData(string cubename, ArrayList al, string val)
         {
-            bool flag = false;
+            bool written = false;
             List<String> elements = new List<String>();
             foreach (String s in al)
             {
@@ -2534,8 +2534,8 @@ namespace GalmeVo.WPF.Presentation
             {
                 // Parsed with the current culture, so "1,5" and "1.5" depend on the locale. A
                 // parse failure returns false.
-                double valval = Convert.ToDouble(val);
-                flag = starmainpage.WcfServerFunctions.CallWriteOlapDataOldStyle(cubename, elements, valval, 0.0, null);
+                double value = Convert.ToDouble(val);
+                written = starmainpage.WcfServerFunctions.CallWriteOlapDataOldStyle(cubename, elements, value, 0.0, null);
 
             }
             catch
@@ -2543,12 +2543,12 @@ namespace GalmeVo.WPF.Presentation
                 // ignored
             }
 
-            return flag;
+            return written;
         }
 
         private bool WriteOlapText(string cubename, ArrayList al, string textIn)
         {
-            var flag = false;
+            var written = false;
             var elements = new List<String>();
             foreach (String s in al)
             {
@@ -2558,7 +2558,7 @@ namespace GalmeVo.WPF.Presentation
             {
                 // Text writes pass NaN as the numeric value, and the text travels in the last
                 // argument.
-                flag = starmainpage.WcfServerFunctions.CallWriteOlapDataOldStyle(cubename, elements, double.NaN, 0, textIn);
+                written = starmainpage.WcfServerFunctions.CallWriteOlapDataOldStyle(cubename, elements, double.NaN, 0, textIn);
 
             }
             catch
@@ -2566,7 +2566,7 @@ namespace GalmeVo.WPF.Presentation
                 // ignored
             }
 
-            return flag;
+            return written;
         }
 
         // ReSharper disable UnusedMember.Global
