@@ -49,8 +49,8 @@ namespace GalmeVo.WPF.Presentation.Scripts {
                         break;
                     }
                     if (this[i] is TableObj) {
-                        var ga1 = (TableObj)this[i];
-                        if (ga1 == null || ((PresBaseObj)ga1.TableBaseObj).Name != key) {
+                        var tableObj = (TableObj)this[i];
+                        if (tableObj == null || ((PresBaseObj)tableObj.TableBaseObj).Name != key) {
                             continue;
                         }
 
@@ -58,8 +58,8 @@ namespace GalmeVo.WPF.Presentation.Scripts {
                         break;
                     }
                     if (this[i] is TachoObj) {
-                        var ga1 = (TachoObj)this[i];
-                        if (ga1 == null || ((PresBaseObj)ga1.TachoBaseObj).Name != key) {
+                        var tachoObj = (TachoObj)this[i];
+                        if (tachoObj == null || ((PresBaseObj)tachoObj.TachoBaseObj).Name != key) {
                             continue;
                         }
                         returnValue = i;
@@ -67,8 +67,8 @@ namespace GalmeVo.WPF.Presentation.Scripts {
                     }
 
                     if (this[i] is GraphObj) {
-                        var ga1 = (GraphObj)this[i];
-                        if (ga1 != null && ((PresBaseObj)ga1.GraphBaseObj).Name == key) {
+                        var graphObj = (GraphObj)this[i];
+                        if (graphObj != null && ((PresBaseObj)graphObj.GraphBaseObj).Name == key) {
                             returnValue = i;
                             break;
                         }
