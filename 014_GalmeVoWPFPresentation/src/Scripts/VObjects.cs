@@ -50,7 +50,7 @@ namespace GalmeVo.WPF.Presentation.Scripts {
                     }
                     if (this[i] is TableObj) {
                         var tableObj = (TableObj)this[i];
-                        if (tableObj == null || ((PresBaseObj)tableObj.TableBaseObj).Name != key) {
+                        if (tableObj == null || tableObj.TableBaseObj.Name != key) {
                             continue;
                         }
 
@@ -59,7 +59,7 @@ namespace GalmeVo.WPF.Presentation.Scripts {
                     }
                     if (this[i] is TachoObj) {
                         var tachoObj = (TachoObj)this[i];
-                        if (tachoObj == null || ((PresBaseObj)tachoObj.TachoBaseObj).Name != key) {
+                        if (tachoObj == null || tachoObj.TachoBaseObj.Name != key) {
                             continue;
                         }
                         returnValue = i;
@@ -68,7 +68,7 @@ namespace GalmeVo.WPF.Presentation.Scripts {
 
                     if (this[i] is GraphObj) {
                         var graphObj = (GraphObj)this[i];
-                        if (graphObj != null && ((PresBaseObj)graphObj.GraphBaseObj).Name == key) {
+                        if (graphObj != null && graphObj.GraphBaseObj.Name == key) {
                             returnValue = i;
                             break;
                         }
