@@ -485,8 +485,7 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
                 // type also yields null.
                 if (ComboBox.ComboBox.SelectedIndex < 0)
                     return null;
-                var item = ComboBox.ComboBox.Items[ComboBox.ComboBox.SelectedIndex] as string;
-                return item;
+                return ComboBox.ComboBox.Items[ComboBox.ComboBox.SelectedIndex] as string;
             }
             if (LanravanComboTree != null)
                 return LanravanComboTree.SelectedStarElement?.Caption;
