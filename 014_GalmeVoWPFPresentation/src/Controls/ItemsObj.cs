@@ -461,9 +461,9 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
             // selection in the control but leaves the text unchanged.
             if (value >= 0 && StarDim?.Elements != null && value < StarDim.Elements.Count)
             {
-                string text2 = StarDim.Elements[value].Caption;
-                base.Text = text2;
-                BaseText = text2;
+                string caption = StarDim.Elements[value].Caption;
+                base.Text = caption;
+                BaseText = caption;
                 if (StarDim != null)
                     SetDataSourceDim(StarDim);
             }
