@@ -905,11 +905,11 @@ public partial class BuildPage
                             }
                             else
                             {
-                                foreach (StarElement item2 in dimensions)
+                                foreach (StarElement element in dimensions)
                                 {
-                                    if (item2.Caption.ToUpper() == selText.ToUpper())
+                                    if (element.Caption.ToUpper() == selText.ToUpper())
                                     {
-                                        selelement = item2;
+                                        selelement = element;
                                     }
                                 }
                             }

@@ -1754,11 +1754,11 @@ namespace GalmeVo.WPF.Presentation.MainPage
                                 if (!StarPageHelper.IsLayoutPage(item))
                                 {
                                     await CallGetSerializedPresPage(item);
-                                    foreach (StarPage item2 in this)
+                                    foreach (StarPage starPage in this)
                                     {
-                                        if (!StarPageHelper.IsLayoutPage(item2.PageName.Text))
+                                        if (!StarPageHelper.IsLayoutPage(starPage.PageName.Text))
                                         {
-                                            item2.PresPage = JustLoadedPage;
+                                            starPage.PresPage = JustLoadedPage;
                                             break;
                                         }
                                     }
