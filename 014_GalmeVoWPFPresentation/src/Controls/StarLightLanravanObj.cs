@@ -932,7 +932,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 sa.TargetName = this.Name;
                 StarMainPage.isBuildingObjectByUser = true;
 
-                string cap = (string)"Neu berechnen ...".GetLocalized();
+                string cap = "Neu berechnen ...".GetLocalized();
                 StarMainPage.SetBusyIndicator(cap, true);
 
 
@@ -990,7 +990,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 sa.TargetName = this.Name;
                 this.StarMainPage.isBuildingObjectByUser = true;
 
-                cap = (string)"Neu berechnen ...".GetLocalized();
+                cap = "Neu berechnen ...".GetLocalized();
                 this.StarMainPage.SetBusyIndicator(cap, true);
 
                 await StarMainPage.LanravanObjectServerFunctions.CallServerFunction("CalcImmediate", sa, this.StarObj, true, true);

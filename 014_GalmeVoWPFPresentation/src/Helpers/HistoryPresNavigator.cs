@@ -62,7 +62,7 @@ public static class HistoryPresNavigator
         {
             if (string.IsNullOrWhiteSpace(pageName))
             {
-                return (string)"pageNameForHistoryNotProvided".GetLocalized();
+                return "pageNameForHistoryNotProvided".GetLocalized();
             }
 
             if (HistoryElements.Count > 0)
