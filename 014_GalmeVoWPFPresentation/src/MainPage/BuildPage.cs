@@ -898,7 +898,7 @@ public partial class BuildPage
                         }
                         else if (invalidSelection && index >= 0 && (treeBaseObj3 == null || !treeBaseObj3.MenuAdapater))
                         {
-                            string? selText = ((PresBaseObj)itemsbasisobj).PreSelectionText;
+                            string? selText = itemsbasisobj.PreSelectionText;
                             if (string.IsNullOrWhiteSpace(selText))
                             {
                                 selelement = dimensions[0];
