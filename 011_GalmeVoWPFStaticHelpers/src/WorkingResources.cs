@@ -16,7 +16,7 @@ namespace GalmeVo.WPF.StaticHelpers.WorkingResources
         /// <summary>
         /// Themes come from the server while the connector holds a valid session, else they are kept locally.
         /// </summary>
-        public static EDataSource IsThemesWorkingOffline(WcfConnector pmWcfConnector)
+        public static EDataSource GetThemesDataSource(WcfConnector pmWcfConnector)
         {
             return pmWcfConnector != null && pmWcfConnector.IsValidSession() ? EDataSource.Server : EDataSource.Local;
         }

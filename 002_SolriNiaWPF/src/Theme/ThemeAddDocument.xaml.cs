@@ -866,7 +866,7 @@ namespace SolriNia.WPF.Theme
             // When themes are not stored locally, the name is made server-relative. Slashes become
             // forward slashes and ".mibz" is appended if missing. For Graphic, the chart
             // subdirectory prefix is removed, so "dir/charts/x.mibz" becomes "x.mibz".
-            if (WorkingResources.IsThemesWorkingOffline(_wcfConnector) != WorkingResources.EDataSource.Local)
+            if (WorkingResources.GetThemesDataSource(_wcfConnector) != WorkingResources.EDataSource.Local)
             {
                 fileName = fileName.Replace('\\', '/');
                 if (!fileName.EndsWith(".mibz", StringComparison.CurrentCultureIgnoreCase))
