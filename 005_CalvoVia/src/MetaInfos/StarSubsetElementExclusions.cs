@@ -66,7 +66,7 @@ namespace CalvoVia.MetaInfos
     {
         public override string ToString()
         {
-            return ((string) "Exclusions " + this.Count.ToString());
+            return ("Exclusions " + this.Count.ToString());
         } 
     }
 }
