@@ -66,7 +66,7 @@ namespace GalmeVo.WPF.Localization.Localization
         /// </summary>
         public static string GetTs(string resTextIn, string textIn)
         {
-            return GetTs((ResourceManager)null, resTextIn, textIn);
+            return GetTs(null, resTextIn, textIn);
         }
 
         /// <summary>
