@@ -727,8 +727,7 @@ namespace PrinoVia
                                     }
                                     if (!lcNewBtlAdded)
                                     {
-                                        // An item that is not an ImageCache is added as null.
-                                        starMainPage.ImageCaches.Add(item as ImageCache);
+                                        starMainPage.ImageCaches.Add(item);
                                     }
                                 }
                             }
