@@ -116,7 +116,7 @@ namespace GalmeVo.WPF.CommonControls.Controls
         public ImageBaseObj ImageBaseObj
         {
             get => imageBaseObj;
-            set => imageBaseObj = ProtobufHelper.Clone<ImageBaseObj>(value) as ImageBaseObj;
+            set => imageBaseObj = ProtobufHelper.Clone<ImageBaseObj>(value);
         }
         #endregion
 

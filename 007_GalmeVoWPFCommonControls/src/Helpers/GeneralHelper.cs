@@ -360,7 +360,7 @@ namespace GalmeVo.WPF.CommonControls.Helpers
             TextBlock retValue = new TextBlock
             {
                 FontFamily = new FontFamily("Segoe MDL2 Assets"),
-                FontSize = (double)15,
+                FontSize = 15,
                 HorizontalAlignment = HorizontalAlignment.Center,
                 VerticalAlignment = VerticalAlignment.Center,
                 Text = segoeText

@@ -87,7 +87,7 @@ namespace SolriNia.WPF.Models
                                     {
                                         if (col.Col < pmAllPowerResult.StarDataset.NumberCols)
                                         {
-                                            values[col.Col, row, (int)col.Comp] = col.Val;
+                                            values[col.Col, row, col.Comp] = col.Val;
                                         }
                                     }
                                     else
@@ -96,7 +96,7 @@ namespace SolriNia.WPF.Models
                                         {
                                             // In this narrowed mode every visible column writes to
                                             // its position among the visible columns.
-                                            values[availableColNumbers.IndexOf(col.Col), row, (int)col.Comp] = col.Val;
+                                            values[availableColNumbers.IndexOf(col.Col), row, col.Comp] = col.Val;
                                         }
                                     }
                                 }
@@ -105,7 +105,7 @@ namespace SolriNia.WPF.Models
                             {
                                 if (col.Col < pmAllPowerResult.StarDataset.NumberCols)
                                 {
-                                    values[col.Col, row, (int)col.Comp] = col.Val;
+                                    values[col.Col, row, col.Comp] = col.Val;
                                 }
                             }
                         }
@@ -150,13 +150,13 @@ namespace SolriNia.WPF.Models
                             double val;
                             if (double.TryParse(col.Text, out val))
                             {
-                                values[col.Col - 1, row, (int)col.Comp] = val;
+                                values[col.Col - 1, row, col.Comp] = val;
                             }
                             else
                             {
                                 // Text that does not parse as a number is stored as 0 so every
                                 // slot holds a number.
-                                values[col.Col - 1, row, (int)col.Comp] = 0;
+                                values[col.Col - 1, row, col.Comp] = 0;
                             }
                         }
                     }
@@ -190,7 +190,7 @@ namespace SolriNia.WPF.Models
                     {
                         if (col.Col < pmAllPowerResult.StarDataset.NumberCols)
                         {
-                            values[col.Col, (int)col.Comp] = col.Val;
+                            values[col.Col, col.Comp] = col.Val;
                         }
                     }
                 }
@@ -225,7 +225,7 @@ namespace SolriNia.WPF.Models
                 {
                     if (col.Col < pmAllPowerResult.StarDataset.NumberCols)
                     {
-                        values[col.Col, row, (int)col.Comp] = col.Text;
+                        values[col.Col, row, col.Comp] = col.Text;
                     }
                 }
             }
@@ -290,7 +290,7 @@ namespace SolriNia.WPF.Models
                     {
                         if (col.Col < pmAllPowerResult.StarDataset.NumberCols)
                         {
-                            textdata[col.Col, row, (int)col.Comp] = col.Text;
+                            textdata[col.Col, row, col.Comp] = col.Text;
                         }
                     }
                 }
@@ -305,7 +305,7 @@ namespace SolriNia.WPF.Models
                     {
                         if (col.Col < pmAllPowerResult.StarDataset.NumberCols)
                         {
-                            doubledata[col.Col, row, (int)col.Comp] = col.Val;
+                            doubledata[col.Col, row, col.Comp] = col.Val;
                         }
                     }
                 }

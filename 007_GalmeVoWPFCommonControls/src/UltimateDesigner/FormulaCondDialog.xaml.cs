@@ -26,7 +26,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
             {
                 // Stores a protobuf clone, so cancelling the dialog leaves the caller's condition
                 // untouched.
-                formelReplaceCondition = ProtobufHelper.Clone(value) as FormelReplaceCondition;
+                formelReplaceCondition = ProtobufHelper.Clone(value);
             }
         }
 

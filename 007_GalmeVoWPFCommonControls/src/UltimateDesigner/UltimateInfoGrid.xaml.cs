@@ -632,7 +632,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
         /// </summary>
         private StarUltimateColRow CloneRolRow(ColRowData mapColRow)
         {
-            StarUltimateColRow newClonedCol = ProtobufHelper.Clone<StarUltimateColRow>(mapColRow.StarUltimateColRow) as StarUltimateColRow;
+            StarUltimateColRow newClonedCol = ProtobufHelper.Clone<StarUltimateColRow>(mapColRow.StarUltimateColRow);
             if (newClonedCol.Element == null)
             {
                 _dialogService.ShowDialogWithResultAsync(new DialogPar() { Content = "ViewNoteNotFound", IsLocalized = false, PrimaryButtonText = "OK", CanMaximize = false, CanResize = false }).ConfigureAwait(true);
@@ -641,8 +641,8 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
             if (mapColRow.StarUltimateColRow.Element?.Dim != null)
             {
-                newClonedCol.Element.Dim = ProtobufHelper.Clone<StarDim>(mapColRow.StarUltimateColRow.Element.Dim) as StarDim;
-                newClonedCol.Element.Dim.Elements = ProtobufHelper.Clone<List<StarElement>>(mapColRow.StarUltimateColRow.Element.Dim.Elements) as List<StarElement>;
+                newClonedCol.Element.Dim = ProtobufHelper.Clone<StarDim>(mapColRow.StarUltimateColRow.Element.Dim);
+                newClonedCol.Element.Dim.Elements = ProtobufHelper.Clone<List<StarElement>>(mapColRow.StarUltimateColRow.Element.Dim.Elements);
             }
 
             return newClonedCol;

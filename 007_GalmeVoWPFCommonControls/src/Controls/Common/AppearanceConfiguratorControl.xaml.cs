@@ -116,15 +116,15 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         if (this.SwitchBorderColor.IsOn)
           this.rtAppearance.BorderColor = StyleHelper.GetArgbColorFromBrush(this.BtnBorderColor.Background as SolidColorBrush);
         else
-          this.rtAppearance.BorderColor = (ArgbColor) null;
+          this.rtAppearance.BorderColor = null;
         if (this.SwitchBackColor.IsOn)
           this.rtAppearance.BackColor = StyleHelper.GetArgbColorFromBrush(this.btnBackColor.Background as SolidColorBrush);
         else
-          this.rtAppearance.BackColor = (ArgbColor) null;
+          this.rtAppearance.BackColor = null;
         if (this.SwitchFontColor.IsOn)
           this.rtAppearance.ForeColor = StyleHelper.GetArgbColorFromBrush(this.btnFontColor.Background as SolidColorBrush);
         else
-          this.rtAppearance.ForeColor = (ArgbColor) null;
+          this.rtAppearance.ForeColor = null;
         // Font settings are written only when the appearance already has FontData. None is created
         // here, so bold, italic, name and size chosen for an appearance without FontData are not
         // kept.
@@ -351,7 +351,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
       data.Init(argbColorFromBrush);
       // Blocks on the async dialog until it closes. If the dialog is cancelled or returns anything
       // other than OK, the button and tooltip stay as they were and no change is raised.
-      if (((IDialogServiceBasic) this._dialogService).ShowDialogWithResultAsync(new DialogPar()
+      if (this._dialogService.ShowDialogWithResultAsync(new DialogPar()
       {
         DialogType = DialogType.OkCancel,
         Content = data,

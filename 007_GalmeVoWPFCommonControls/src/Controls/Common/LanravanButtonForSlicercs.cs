@@ -54,7 +54,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Common
         {
             if (presAppearance is null) return;
             if (!presAppearance.BackColor.isEmpty) Background = StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BackColor);
-            else Background = StyleHelper.GetSolidColorBrushFromArgbColor(((ArgbColor)null));
+            else Background = StyleHelper.GetSolidColorBrushFromArgbColor(null);
             if (!presAppearance.ForeColor.isEmpty) Foreground = StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.ForeColor);
             if (!presAppearance.BorderColor.isEmpty) BorderBrush = StyleHelper.GetSolidColorBrushFromArgbColor(presAppearance.BorderColor);
 

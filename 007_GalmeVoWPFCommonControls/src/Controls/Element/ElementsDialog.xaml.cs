@@ -58,7 +58,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
 
             // The cube list is cloned so that appending database captions below never changes the
             // shared metadata; command cubes are left out.
-            var cubes = ProtobufHelper.Clone<List<StarCube>>(wcfConnector?.ExtendedUserInfos?.MetaData?.Cubes) as List<StarCube>;
+            var cubes = ProtobufHelper.Clone<List<StarCube>>(wcfConnector?.ExtendedUserInfos?.MetaData?.Cubes);
             var orderedCubes = cubes.Where(c => c.Type != EStarCubeType.Command).OrderBy(c => c.Caption);
 
             var allCubes = new List<StarCube> { noneCube };

@@ -165,7 +165,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.ElementTree {
     }
 
     public double CaptionColWidth {
-      set { ((GridColumnBase)TreeGrid.Columns[0]).Width = value; }
+      set { TreeGrid.Columns[0].Width = value; }
     }
 
     public Visibility InfoTextVisibility {
@@ -689,7 +689,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.ElementTree {
         // 20 px of padding is added to the measured width and the result is truncated to an int.
         // Empty text gives 0.
         var lcBr  = (int)(lcS).Width + 20;
-        return (double)lcBr;
+        return lcBr;
       }
       return 0;
     }

@@ -81,7 +81,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.LanravanComboTree
 
         if ( StarObj != null )
         {
-          PresBaseObject = StarObj?.PresObj as PresBaseObj;
+          PresBaseObject = StarObj?.PresObj;
           PresAppearance = PresBaseObject?.PresAppearance;
           rtComboBaseObj = PresBaseObject as ComboBaseObj;
 

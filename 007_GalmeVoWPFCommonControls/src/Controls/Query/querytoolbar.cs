@@ -55,10 +55,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
         /// </summary>
         bool IQueryToolBar.IsEnabled
         {
-            get => ((FrameworkElement)this).IsEnabled;
+            get => this.IsEnabled;
             set
             {
-                ((FrameworkElement)this).IsEnabled = value;
+                this.IsEnabled = value;
             }
         }
 
@@ -88,7 +88,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
 
         public void NoPivot()
         {
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 BtnPivot.Visibility = Visibility.Collapsed;
             });
@@ -96,7 +96,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
 
         public void YesPivot()
         {
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 BtnPivot.Visibility = Visibility.Visible;
             });
@@ -104,7 +104,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
 
         public void EnableOrDisablePivot(bool value)
         {
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 BtnPivot.IsEnabled = value;
             });
@@ -112,7 +112,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
 
         public void EnableOrDisableUltimateDesigner(bool value)
         {
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 BtnUltimateDesigner.IsEnabled = value;
             });
@@ -124,27 +124,27 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
         /// </summary>
         public void SetWhiteButtonForeground()
         {
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 BtnRowSubset.Foreground = new SolidColorBrush(Colors.White);
             });
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 IconRowSubset.Foreground = new SolidColorBrush(Colors.White);
             });
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 IconColumnSubset.Foreground = new SolidColorBrush(Colors.White);
             });
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 IconUltimateDesigner.Foreground = new SolidColorBrush(Colors.White);
             });
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 IconTreeNavigatorOptions.Foreground = new SolidColorBrush(Colors.White);
             });
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 IconPivot.Foreground = new SolidColorBrush(Colors.White);
             });
@@ -152,7 +152,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
 
         public void VisibleUltimateDesigner(bool pmValue)
         {
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 BtnUltimateDesigner.Visibility = pmValue ? Visibility.Visible : Visibility.Collapsed;
             });
@@ -187,7 +187,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
             rtDocumentViewControl = pmDocumentViewControl;
             rtResultViewControl = pmResultViewControl;
             rtActCubeName = pmActCubeName;
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 BtnPivot.IsEnabled = pmShowPivotButton;
                 UpdateIconForeground();
@@ -196,7 +196,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
 
         public void UpdateIconForeground()
         {
-            _dispatcher.Run((Action)delegate
+            _dispatcher.Run(delegate
             {
                 // A row or column icon turns light grey while its ultimate subset is in use, and
                 // white or black otherwise. With no data source, both icons are black whatever the
@@ -430,7 +430,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
                 // Set before navigating so the state is already in place when the designer view
                 // opens; the document view control is passed as the navigation parameter.
                 NavigationTemporaryHelper.WasUltimateDesignerLaunchedFromAdhoc = true;
-                navigationService.NavigateToView(NavigationConstants.PageKeysEnum.UltimateDesigner, (IEnumerable<object>)new List<object> { rtDocumentViewControl });
+                navigationService.NavigateToView(NavigationConstants.PageKeysEnum.UltimateDesigner, new List<object> { rtDocumentViewControl });
             }
         }
     }

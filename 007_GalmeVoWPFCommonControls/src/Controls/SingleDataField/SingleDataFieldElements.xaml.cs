@@ -71,7 +71,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
                     // With more than one database, the cubes are cloned before the database
                     // caption is appended to Caption, so the shared AllStarCubes entries keep
                     // their plain captions.
-                    IOrderedEnumerable<StarCube> cubes = (ProtobufHelper.Clone<List<StarCube>>(StarHelper.AllStarCubes) as List<StarCube>)
+                    IOrderedEnumerable<StarCube> cubes = ProtobufHelper.Clone<List<StarCube>>(StarHelper.AllStarCubes)
                         .Where(c => c.Type != EStarCubeType.StoragePlanning && !(c.Type == EStarCubeType.Mounting))
                         .OrderBy(c => c.Caption);
                     cbCubes.ItemsSource = cubes;

@@ -518,7 +518,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
       {
          // The table definition is cloned so edits stay on the copy until UpdateData hands it to
          // the caller.
-         rtTableDef = ProtobufHelper.Clone<PresTableDef>(data) as PresTableDef;
+         rtTableDef = ProtobufHelper.Clone<PresTableDef>(data);
       }
 
       #region EventHandlers/Methods

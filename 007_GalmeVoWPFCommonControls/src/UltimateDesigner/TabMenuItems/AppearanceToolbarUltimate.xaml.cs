@@ -193,17 +193,17 @@ public partial class AppearanceToolbarUltimate
                     //Sicherung der alten Formate
                     if (isHeaderApperance && _selectedColRow.SaveHeaderAppearance == null)
                     {
-                        _selectedColRow.SaveHeaderAppearance = ProtobufHelper.Clone<PresAppearance>(presApp) as PresAppearance;
+                        _selectedColRow.SaveHeaderAppearance = ProtobufHelper.Clone<PresAppearance>(presApp);
                     }
 
                     if (!isHeaderApperance && _selectedColRow.SaveAppearance == null)
                     {
-                        _selectedColRow.SaveAppearance = ProtobufHelper.Clone<PresAppearance>(presApp) as PresAppearance;
+                        _selectedColRow.SaveAppearance = ProtobufHelper.Clone<PresAppearance>(presApp);
                     }
 
                     // The template is cloned so that edits to the row never write back into the
                     // shared template list.
-                    presApp = ProtobufHelper.Clone<PresAppearance>(app) as PresAppearance;
+                    presApp = ProtobufHelper.Clone<PresAppearance>(app);
                     // The prefix marks the format as coming from a global template; the lookups
                     // elsewhere strip exactly these 7 characters.
                     presApp.AppKey = "Global»" + app.AppKey;

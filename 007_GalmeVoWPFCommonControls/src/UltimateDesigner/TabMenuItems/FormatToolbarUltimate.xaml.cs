@@ -150,7 +150,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                                     // Opens the colour picker through the button's own Click
                                     // handler, so turning the option on always ends with a colour
                                     // being chosen.
-                                    btnNegativeValuesColor.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, (Button)btnNegativeValuesColor));
+                                    btnNegativeValuesColor.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, btnNegativeValuesColor));
                                     // The dialog result is awaited synchronously in
                                     // ColorButton_Click, so the background here already reflects
                                     // the user's choice. If it is still transparent, the dialog
@@ -176,7 +176,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                             {
                                 if (btnPositiveValuesColor.Background == Brushes.Transparent)
                                 {
-                                    btnPositiveValuesColor.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, (Button)btnPositiveValuesColor));
+                                    btnPositiveValuesColor.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, btnPositiveValuesColor));
                                     if (btnPositiveValuesColor.Background == Brushes.Transparent)
                                     {
                                         cbShowPositiveValuesRed.IsChecked = false;

@@ -60,14 +60,14 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
     public TrafficLights TrafficLights {
       get { return trafficLights; }
       set {
-        trafficLights = ProtobufHelper.Clone<TrafficLights>(value) as TrafficLights;
+        trafficLights = ProtobufHelper.Clone<TrafficLights>(value);
       }
     }
 
     public TrafficLights TrafficLightsAlter {
       get { return trafficLightsAlter; }
       set {
-        trafficLightsAlter = ProtobufHelper.Clone<TrafficLights>(value) as TrafficLights;
+        trafficLightsAlter = ProtobufHelper.Clone<TrafficLights>(value);
       }
     }
 
