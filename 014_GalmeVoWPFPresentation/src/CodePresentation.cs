@@ -2257,7 +2257,7 @@ namespace GalmeVo.WPF.Presentation
             if (string.IsNullOrEmpty(name))
                 return;
             var starlightLanravanObj = mikobjs.ItemsBasisObj;
-            CalvoVia.MetaInfos.StarSubset si1 = this.starmainpage.MetaData.Subsets.FirstOrDefault(x => ((StarDim)x).Caption == name);
+            CalvoVia.MetaInfos.StarSubset si1 = this.starmainpage.MetaData.Subsets.FirstOrDefault(x => x.Caption == name);
             if (si1 == null)
             {
                 this.MessageBoxShow("Subset: '" + name + "' not found");
@@ -2811,7 +2811,7 @@ namespace GalmeVo.WPF.Presentation
                             ItemSource = PresItemInfos.EItemSource.FromDim,
                             NeedsKeys = QueryHelperStaticMethods.NeedsKeys
                         };
-                        dim = (CalvoVia.MetaInfos.StarDim)this.starmainpage.WcfServerFunctions.CallGetElements(dim, iteminfos);
+                        dim = this.starmainpage.WcfServerFunctions.CallGetElements(dim, iteminfos);
 
 
                     }
@@ -2857,7 +2857,7 @@ namespace GalmeVo.WPF.Presentation
                             ItemSource = PresItemInfos.EItemSource.FromDim,
                             NeedsKeys = QueryHelperStaticMethods.NeedsKeys
                         };
-                        dim = (CalvoVia.MetaInfos.StarDim)this.starmainpage.WcfServerFunctions.CallGetElements(dim, iteminfos);
+                        dim = this.starmainpage.WcfServerFunctions.CallGetElements(dim, iteminfos);
                     }
                     catch (Exception ex)
                     {
@@ -2895,7 +2895,7 @@ namespace GalmeVo.WPF.Presentation
                             ItemSource = PresItemInfos.EItemSource.FromDim,
                             NeedsKeys = QueryHelperStaticMethods.NeedsKeys
                         };
-                        dim = (CalvoVia.MetaInfos.StarDim)this.starmainpage.WcfServerFunctions.CallGetElements(dim, iteminfos);
+                        dim = this.starmainpage.WcfServerFunctions.CallGetElements(dim, iteminfos);
                     }
                     catch (Exception)
                     {

@@ -1247,13 +1247,13 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
     int IItemsObj.Height
     {
         // The interface exposes whole pixels, so fractional sizes are truncated.
-        get { return (int)Height; }
+        get { return Height; }
         set { Height = value; }
     }
 
     int IItemsObj.Width
     {
-        get { return (int)Width; }
+        get { return Width; }
         set { Width = value; }
     }
 }

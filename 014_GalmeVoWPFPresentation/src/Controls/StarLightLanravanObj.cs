@@ -830,7 +830,7 @@ namespace GalmeVo.WPF.Presentation.Controls
             StarObj starObjIn = MainPage.StarMainPage.StarObjectInfoList[this.Uid] as StarObj;
             if (starObjIn != null)
             {
-                (starObjIn.SilverlightControlOriginalFe as UIElement).UpdateLayout();
+                starObjIn.SilverlightControlOriginalFe.UpdateLayout();
             }
         }
 
@@ -848,7 +848,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                 {
                     if (SuperDataset.LanravanObj.DataSource.UltimateCols.Items.Count > 0)
                     {
-                        StarUltimateColRow colUlti = SuperDataset.LanravanObj.DataSource.UltimateCols.Items[colIndexIn] as StarUltimateColRow;
+                        StarUltimateColRow colUlti = SuperDataset.LanravanObj.DataSource.UltimateCols.Items[colIndexIn];
                         if (colUlti is not null)
                         {
                             SolidColorBrush myBrush = StyleHelper.GetSolidColorBrushFromHexValue(hexvalueIn);
@@ -880,7 +880,7 @@ namespace GalmeVo.WPF.Presentation.Controls
                     if (SuperDataset.LanravanObj.DataSource.UltimateRows.Items.Count > 0)
                     {
 
-                        StarUltimateColRow rowUlti = SuperDataset.LanravanObj.DataSource.UltimateRows.Items[rowIndexIn] as StarUltimateColRow;
+                        StarUltimateColRow rowUlti = SuperDataset.LanravanObj.DataSource.UltimateRows.Items[rowIndexIn];
 
                         if (rowUlti is not null)
                         {

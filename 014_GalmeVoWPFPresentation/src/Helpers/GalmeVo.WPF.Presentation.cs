@@ -324,14 +324,14 @@ namespace GalmeVo.WPF.Presentation.Helpers
                     if (appearance.TextVAlign == Appearance.PresAppearance.VAlign.Left || appearance.TextVAlign == Appearance.PresAppearance.VAlign.Center)
                     {
                         control.VerticalContentAlignment = VerticalAlignment.Center;
-                        if ((object)labelcontrol != null)
+                        if (labelcontrol != null)
                             labelcontrol.VerticalAlignment = VerticalAlignment.Center;
 
                     }
                     else if (appearance.TextVAlign == Appearance.PresAppearance.VAlign.Bottom)
                     {
                         control.VerticalContentAlignment = VerticalAlignment.Bottom;
-                        if ((object)labelcontrol != null)
+                        if (labelcontrol != null)
                             labelcontrol.VerticalAlignment = VerticalAlignment.Bottom;
 
                     }
@@ -347,11 +347,11 @@ namespace GalmeVo.WPF.Presentation.Helpers
                         control.HorizontalContentAlignment = HorizontalAlignment.Center;
                         // Only one of text box, label or text block receives the horizontal
                         // alignment, in that order.
-                        if ((object)textcontrol != null)
+                        if (textcontrol != null)
                         {
                             textcontrol.TextAlignment = TextAlignment.Center;
                         }
-                        else if ((object)labelcontrol != null)
+                        else if (labelcontrol != null)
                         {
                             labelcontrol.HorizontalAlignment = HorizontalAlignment.Center;
                         }
@@ -363,11 +363,11 @@ namespace GalmeVo.WPF.Presentation.Helpers
                     else if (appearance.TextHAlign == Appearance.PresAppearance.HAlign.Left)
                     {
                         control.HorizontalContentAlignment = HorizontalAlignment.Left;
-                        if ((object)textcontrol != null)
+                        if (textcontrol != null)
                         {
                             textcontrol.TextAlignment = TextAlignment.Left;
                         }
-                        else if ((object)labelcontrol != null)
+                        else if (labelcontrol != null)
                         {
                             labelcontrol.HorizontalAlignment = HorizontalAlignment.Left;
                         }
@@ -379,11 +379,11 @@ namespace GalmeVo.WPF.Presentation.Helpers
                     else if (appearance.TextHAlign == Appearance.PresAppearance.HAlign.Right)
                     {
                         control.HorizontalContentAlignment = HorizontalAlignment.Right;
-                        if ((object)textcontrol != null)
+                        if (textcontrol != null)
                         {
                             textcontrol.TextAlignment = TextAlignment.Right;
                         }
-                        else if ((object)labelcontrol != null)
+                        else if (labelcontrol != null)
                         {
                             labelcontrol.HorizontalAlignment = HorizontalAlignment.Right;
                         }
@@ -506,7 +506,7 @@ namespace GalmeVo.WPF.Presentation.Helpers
                         }
                         // Combo boxes always get a 1-unit border, black when no border colour is
                         // stored.
-                        if ((object)combocontrol != null)
+                        if (combocontrol != null)
                         {
                             if ((appearance.BorderColor != null && !appearance.BorderColor.isEmpty))
                             {
@@ -535,7 +535,7 @@ namespace GalmeVo.WPF.Presentation.Helpers
                                 control.FontStyle = FontStyles.Normal;
                             }
                         }
-                        else if ((object)combotreecontrol != null)
+                        else if (combotreecontrol != null)
                         {
                             if ((appearance.BorderColor != null && !appearance.BorderColor.isEmpty))
                             {
@@ -573,12 +573,12 @@ namespace GalmeVo.WPF.Presentation.Helpers
                                 combotreecontrol.BorderThickness = new System.Windows.Thickness(0);
                             }
 
-                            if ((object)appearance.BackColor != null && !appearance.BackColor.isEmpty)
+                            if (appearance.BackColor != null && !appearance.BackColor.isEmpty)
                             {
                                 combotreecontrol.Background = StyleHelper.SolidColorBrushFromArgbColor(appearance.BackColor);
                             }
                         }
-                        else if ((object)tree != null || (object)listboxcontrol != null || listcheckcontrol != null)
+                        else if (tree != null || listboxcontrol != null || listcheckcontrol != null)
                         {
                             if (appearance.FontData.Bold)
                             {
@@ -599,11 +599,11 @@ namespace GalmeVo.WPF.Presentation.Helpers
 
                             if (listcheckcontrol != null)
                             {
-                                if ((object)appearance.BackColor != null && !appearance.BackColor.isEmpty)
+                                if (appearance.BackColor != null && !appearance.BackColor.isEmpty)
                                 {
                                     listcheckcontrol.SpCheckedListBox.Background = StyleHelper.SolidColorBrushFromArgbColor(appearance.BackColor);
                                 }
-                                if ((object)appearance.ForeColor != null && !appearance.ForeColor.isEmpty)
+                                if (appearance.ForeColor != null && !appearance.ForeColor.isEmpty)
                                 {
                                     // Every child of the checked list panel is cast to CheckBox,
                                     // so another child type would throw here.
@@ -615,9 +615,9 @@ namespace GalmeVo.WPF.Presentation.Helpers
                                 }
                             }
 
-                            if ((object)listboxcontrol != null)
+                            if (listboxcontrol != null)
                             {
-                                if ((object)appearance.BackColor != null && !appearance.BackColor.isEmpty)
+                                if (appearance.BackColor != null && !appearance.BackColor.isEmpty)
                                 {
                                     // The foreground setter is only added when a back colour
                                     // exists, and uses ForeColor without checking it.
@@ -626,7 +626,7 @@ namespace GalmeVo.WPF.Presentation.Helpers
                                     setStyle(listboxcontrol.ItemContainerStyle, setter);
                                     setStyle(listboxcontrol.ItemContainerStyle, setter2);
                                 }
-                                if ((object)appearance.ForeColor != null && !appearance.ForeColor.isEmpty)
+                                if (appearance.ForeColor != null && !appearance.ForeColor.isEmpty)
                                 {
                                     // Items are cast to ListBoxItem, so a list holding other item
                                     // types would throw here.

@@ -130,7 +130,7 @@ public static class PresHelper
         // code returns false without a dialog.
         var retVal = false;
         // Datendokument vorhanden
-        if ((EServerResult)serverdata.ServerResult == EServerResult.NewDocMasterDocAlreadyExists)
+        if (serverdata.ServerResult == EServerResult.NewDocMasterDocAlreadyExists)
         {
             retVal = true;
             // The message variant depends on how many names the server sent: none, only
@@ -157,7 +157,7 @@ public static class PresHelper
             }
         }
         // Schreibensthema erst dann
-        else if ((EServerResult)serverdata.ServerResult == EServerResult.WriteDocumentInThisThemeNotAllowed)
+        else if (serverdata.ServerResult == EServerResult.WriteDocumentInThisThemeNotAllowed)
         {
             // An empty or null name becomes an empty string so the placeholder in the format is
             // never filled with null.

@@ -801,7 +801,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         {
             if (objIn != null && objIn.LanravanObj != null && objIn.LanravanObj.Graph != null)
             {
-                (rtStarMainPage.Dispatcher as BelveRio.Infrastructure.IDispatcherHelperBasic).BeginInvoke(new Action(async () =>
+                rtStarMainPage.Dispatcher.BeginInvoke(new Action(async () =>
                 {
                     await objIn.LanravanObj.Graph.GraphicView.Update(objIn.LanravanObj.LastAllPowerResult);
                 }));
@@ -918,7 +918,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                                             starObj.IsBuilded = true;
                                             // Both branches make the same call, so thread access
                                             // does not change the behaviour here.
-                                            if (!(rtStarMainPage.Dispatcher as BelveRio.Infrastructure.IDispatcherHelperBasic).CheckAccess())
+                                            if (!rtStarMainPage.Dispatcher.CheckAccess())
                                             {
                                                 await starObj.LanravanObj.BuildControl(buildinprogress);
                                             }

@@ -885,7 +885,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             _starMainPage.ActPage.Builded = false;
             _starMainPage.ActPage.PresPage.Builded = false;
 
-            ((ICollection<IStarObj>)_starMainPage.ActPage).Clear();
+            _starMainPage.ActPage.Clear();
             _starMainPage.ActPage.PageApplicationVBInstance = null;
             _starMainPage.ActPage.PageApplicationVBVInitiated = false;
             _starMainPage.SetBusy("ResetPage");

@@ -307,7 +307,7 @@ public class LanravanActions
                             int pageIndex = 0;
                             var temp = new PresItemInfos
                             {
-                                SubsetID = $"subsetIndex{index}.pageIndex{pageIndex}.{((StarPresentationPagePrintDefs)selectedSerialDefinition).Caption}",
+                                SubsetID = $"subsetIndex{index}.pageIndex{pageIndex}.{selectedSerialDefinition.Caption}",
                                 ItemSource = PresItemInfos.EItemSource.InternalListField
                             };
                             temp.DimId.ViewId = subset.DimId.ViewId;

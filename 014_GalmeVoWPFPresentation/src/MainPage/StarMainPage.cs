@@ -1052,7 +1052,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 String msg = ResourceExtensions.GetLocalized("DoImportFailed");
                 msg = string.Format(msg, exc.Message);
-                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = msg, DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false }).ConfigureAwait(true);
+                DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = msg, DialogType = DialogType.OkOnly, DialogIcon = DialogIcon.Error, CanMaximize = false, CanResize = false }).ConfigureAwait(true);
 
             }
 
@@ -1206,7 +1206,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// </summary>
         public void ShowDialog(DialogPar par)
         {
-            ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(par);
+            DialogService.ShowDialogWithResultAsync(par);
         }
 
         /// <summary>
@@ -1215,7 +1215,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// </summary>
         public async Task<Boolean> ShowConfirmDialog(string message, string title, Boolean localize, MessageBoxButtons buttons, MessageBoxIcon icon, params string[] args)
         {
-            if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = string.Format(localize ? ResourceExtensions.GetLocalized(message) : message, args), DialogType = DialogType.YesNoOnly, DialogIcon = DialogIcon.Question, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
+            if (DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = string.Format(localize ? ResourceExtensions.GetLocalized(message) : message, args), DialogType = DialogType.YesNoOnly, DialogIcon = DialogIcon.Question, CanMaximize = false, CanResize = false }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
             {
                 return true;
             }
@@ -1770,9 +1770,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
                             foreach (StarObj starObj in spage)
                             {
-                                RadioButton button = (starObj as StarObj).SilverlightControlOriginalFe as RadioButton;
+                                RadioButton button = starObj.SilverlightControlOriginalFe as RadioButton;
                                 if (button != null)
-                                { checkedlist[(starObj as StarObj).PresObj.Uid] = GeneralControlsHelper.ConvertToBool((button as RadioButton).IsChecked); }
+                                { checkedlist[starObj.PresObj.Uid] = GeneralControlsHelper.ConvertToBool(button.IsChecked); }
                             }
 
                             if (showit)
@@ -2055,7 +2055,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 }
                 else if (StarPageHelper.IsLayoutPage(pageName) && caller != EPageCaller.VB)
                 {
-                    await ((IDialogServiceBasic)DialogService).ShowContentDialogWithResultAsync(ResourceExtensions.GetLocalized("LayoutNotSetPage"));
+                    await DialogService.ShowContentDialogWithResultAsync(ResourceExtensions.GetLocalized("LayoutNotSetPage"));
                     ClearBusyIndicator("no source");
                     return false;
                 }
@@ -2072,7 +2072,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     var msg2 = string.Format(msgOrg, pageName);
                     string message = ResourceExtensions.GetLocalized("PageNotFound") + ". " + msg2;
 
-                    if (((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = message, DialogType = DialogType.YesNoOnly, IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
+                    if (DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = message, DialogType = DialogType.YesNoOnly, IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
 
                         foreach (StarPage p in this)
@@ -2346,7 +2346,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     Logger.Log("Language name not found: " + langIn);
                     string msgLangNotFound = ResourceExtensions.GetLocalized("langNotFound");
-                    await ((IDialogServiceBasic)DialogService).ShowContentDialogWithResultAsync(string.Format(msgLangNotFound, langIn));
+                    await DialogService.ShowContentDialogWithResultAsync(string.Format(msgLangNotFound, langIn));
                 }
 
                 Logger.Log("END SetUILanguage");
@@ -2373,11 +2373,11 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 Funcs.SetCulture(StarSettings.Culture);
 
-                if (index != (int)ProjectGloableSettings.LanguageIndex)
+                if (index != ProjectGloableSettings.LanguageIndex)
                 {
                     ProjectGloableSettings.LanguageIndex = index;
                     ManagedAutoResetEvent evt = new ManagedAutoResetEvent(false);
-                    await WcfConnector.CallSetLanguageAsync(evt, index, (IStarMainPage)this);
+                    await WcfConnector.CallSetLanguageAsync(evt, index, this);
                     // Blocks the calling thread until the server callback sets the event.
                     evt.WaitOne();
                     try
@@ -2659,13 +2659,13 @@ namespace GalmeVo.WPF.Presentation.MainPage
             }
             newcanvasheight += 20;
             newcanvaswidth += 20;
-            if (newcanvaswidth < (double)PresProject.MinPageWidth)
+            if (newcanvaswidth < PresProject.MinPageWidth)
             {
-                newcanvaswidth = (double)PresProject.MinPageWidth;
+                newcanvaswidth = PresProject.MinPageWidth;
             }
-            if (newcanvasheight < (double)PresProject.MinPageHeight)
+            if (newcanvasheight < PresProject.MinPageHeight)
             {
-                newcanvasheight = (double)PresProject.MinPageHeight;
+                newcanvasheight = PresProject.MinPageHeight;
             }
 
             Canvas.Width = newcanvaswidth;
@@ -3705,7 +3705,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     string msg4 = ResourceExtensions.GetLocalized("InputError1");
                     string message = string.Format(msg4, elementcaption);
-                    await ((IDialogServiceBasic)DialogService).ShowContentDialogWithResultAsync(message);
+                    await DialogService.ShowContentDialogWithResultAsync(message);
                 }
             }
             else
@@ -4142,7 +4142,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     }
                 }
                 ShowWriteDataResult content = new ShowWriteDataResult(writeDataResults);
-                ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar() { Content = content, DialogType = DialogType.ContentOnly, CanDownSize = false, CanMaximize = false, Width = 900, Height = 500 }).ConfigureAwait(true);
+                DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = content, DialogType = DialogType.ContentOnly, CanDownSize = false, CanMaximize = false, Width = 900, Height = 500 }).ConfigureAwait(true);
             }
         }
 
@@ -4786,7 +4786,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 try
                 {
                     var privatePasswordViewModel = _container.Resolve<PrivatePasswordViewModel>();
-                    await ((IDialogServiceBasic)DialogService).ShowContentDialogWithResultAsync<IPrivatePasswordControl>(privatePasswordViewModel, ResourceExtensions.GetLocalized("AcceptChanges"), ResourceExtensions.GetLocalized("cancel"), 500, 320, null, privatePasswordViewModel.GetData, null, privatePasswordViewModel.CanExecuteOkFunc, true, true);
+                    await DialogService.ShowContentDialogWithResultAsync<IPrivatePasswordControl>(privatePasswordViewModel, ResourceExtensions.GetLocalized("AcceptChanges"), ResourceExtensions.GetLocalized("cancel"), 500, 320, null, privatePasswordViewModel.GetData, null, privatePasswordViewModel.CanExecuteOkFunc, true, true);
 
                 }
                 catch (Exception ex)
@@ -5286,7 +5286,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 if (ServerCommandResult != null)
                 {
-                    string sMsg = string.Format(GalmeVo.WPF.Localization.Localization.LocalizationFuncs.GetTs((ResourceManager)null, "ResultResetCache", "Result reset cache: {0}"), CalvoVia.Functions.EnumUtils.FirstName(ServerCommandResult.ServerResult));
+                    string sMsg = string.Format(GalmeVo.WPF.Localization.Localization.LocalizationFuncs.GetTs(null, "ResultResetCache", "Result reset cache: {0}"), CalvoVia.Functions.EnumUtils.FirstName(ServerCommandResult.ServerResult));
                     Dispatcher.BeginInvoke(() => LanravanMessageBox.Show(sMsg));
                 }
             }
@@ -5368,7 +5368,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             FrameworkElement fe = starObject?.SilverlightControlOriginalFe;
             if (fe != null)
             {
-                ((Canvas)this.Canvas).Children.Remove(fe);
+                Canvas.Children.Remove(fe);
                 var canvasParent = PresHelper.FindParent<Canvas>(fe);
                 canvasParent?.Children.Remove(fe);
             }
@@ -5382,7 +5382,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
         {
             if (fnSaveProjectIn != null)
             {
-                var res = ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar()
+                var res = DialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ResourceExtensions.GetLocalized("EditWillDestroyObjectsWithSave"),
                     DialogType = DialogType.Yes_No_Cancel,
@@ -5406,7 +5406,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             }
             else
             {
-                var res = ((IDialogServiceBasic)DialogService).ShowDialogWithResultAsync(new DialogPar()
+                var res = DialogService.ShowDialogWithResultAsync(new DialogPar()
                 {
                     Content = ResourceExtensions.GetLocalized("EditWillDestroyObjects"),
                     DialogType = DialogType.YesNoOnly,

@@ -340,9 +340,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     // Hover styling only applies to buttons whose Tag is a ButtonBaseObj with a
                     // hot-tracking appearance.
-                    if (button != null && button.Tag != null && ((((FrameworkElement)button).Tag) as object) is ButtonBaseObj)
+                    if (button != null && button.Tag != null && button.Tag is ButtonBaseObj)
                     {
-                        ButtonBaseObj pb = ((FrameworkElement)button).Tag as ButtonBaseObj;
+                        ButtonBaseObj pb = button.Tag as ButtonBaseObj;
                         if (pb.HasHottrackingAppearance && pb.HottrackingAppearance != null)
                         {
                             ObjectStyles.SetStyleFromAppearance(this.StarMainPage, this.StarMainPage.ActPage as StarPage, pb, null,
@@ -409,7 +409,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     var button = sender as Button;
                     if (button != null)
                     {
-                        var pb = ((FrameworkElement)button).Tag as ButtonBaseObj;
+                        var pb = button.Tag as ButtonBaseObj;
                         if (pb != null)
                         {
                             // On leave, the normal PresAppearance is restored, but only for

@@ -54,8 +54,8 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             if (pmPresBaseObj != null)
             {
-                this.Width = (double)pmPresBaseObj.Width;
-                this.Height = (double)pmPresBaseObj.Height;
+                this.Width = pmPresBaseObj.Width;
+                this.Height = pmPresBaseObj.Height;
                 this.Content = new TextBlock
                 {
                     Text = pmPresBaseObj.Text

@@ -167,11 +167,11 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                         // Without a unique match the combo box index is kept.
                         rtWorkSelectedIndex = rtWorkStarElement != null
                             ? rtWorkStarDim.Elements.IndexOf(rtWorkStarElement)
-                            : (int)ComboBox.SelectedIndex;
+                            : ComboBox.SelectedIndex;
                     }
                     else
                     {
-                        rtWorkSelectedIndex = (int)ComboBox.SelectedIndex;
+                        rtWorkSelectedIndex = ComboBox.SelectedIndex;
                     }
                     
                     

@@ -39,7 +39,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
         /// <summary>
         /// Forwards chart clicks to the shared click handling of StarObj.
         /// </summary>
-        private void GraphOnMouseUp(object sender, MouseButtonEventArgs e) => StarObj.ClickFromMouseUp(sender, (EventArgs)e);
+        private void GraphOnMouseUp(object sender, MouseButtonEventArgs e) => StarObj.ClickFromMouseUp(sender, e);
 
         public IGraphicViewControl GraphicView => StarObj.GetSilverlightControlOriginalFe() as IGraphicViewControl;
 

@@ -22,7 +22,7 @@ public class MapObj : StarLightLanravanObj, VelnoNia.PresInterfaces.IMapObj, Vel
         // object and with no change-notification source.
         if (SuperDataset == null)
         {
-            SuperDataset = new SuperDataset((VelnoNia.PresInterfaces.IStarLightLanravanObj)this, (CalvoVia.AllPower.StarDataset)null);
+            SuperDataset = new SuperDataset(this, null);
         }
 
         // Runs last so base settings are copied after the page, owner and dataset are in place.

@@ -307,7 +307,7 @@ public class MenuObject : Syncfusion.Windows.Shared.MenuAdv, IStandardLanravanCo
                     item.Header = "";
                     if (elem.Lvl > 0)
                     {
-                        item.Header = shift.Substring(0, (int)elem.Lvl);
+                        item.Header = shift.Substring(0, elem.Lvl);
                     }
                     item.Header = item.Header + elem.Caption;
                     item.Click += GroupitemOnClick;

@@ -475,7 +475,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             ScrollInfo scrollInfo = sender as ScrollInfo;
             StarObj starObjStar = this.StarObj as StarObj;
-            PresBaseObj pObj = starObjStar.PresObj as PresBaseObj;
+            PresBaseObj pObj = starObjStar.PresObj;
             ServerAction targetActionV = this.StarObj.StarMainPageI.BuilderOfObjects.GetFilteredAction(pObj, EActionEvent.OnVertScrollChanging);
             ServerAction targetActionH;
 

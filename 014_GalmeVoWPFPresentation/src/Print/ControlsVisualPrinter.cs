@@ -509,7 +509,7 @@ namespace GalmeVo.WPF.Presentation.Print
 
                     if (item is LanravanWebBrowserGrid browser)
                     {
-                        IStandardLanravanControl browserc = browser as IStandardLanravanControl;
+                        IStandardLanravanControl browserc = browser;
                         if (browserc != null)
                         {
                             browserc.VisibilityChangedDuringPrinting = false;
@@ -586,7 +586,7 @@ namespace GalmeVo.WPF.Presentation.Print
 
                     if (item is LanravanWebBrowserGrid browser)
                     {
-                        IStandardLanravanControl browserc = browser as IStandardLanravanControl;
+                        IStandardLanravanControl browserc = browser;
                         if (browserc != null)
                         {
                             browserc.VisibilityChangedDuringPrinting = false;
@@ -1141,7 +1141,7 @@ namespace GalmeVo.WPF.Presentation.Print
             var document = new XpsDocument(package);
 
             SerializerWriter writer = XpsDocument.CreateXpsDocumentWriter(document);
-            writer.Write(surface as System.Windows.Media.Visual);
+            writer.Write(surface);
 
 
             // The document must be closed before the package, so that XPS writing completes before

@@ -359,8 +359,8 @@ namespace GalmeVo.WPF.Presentation.Print
             // The same 20 units serve as the left and top offset of the image and as the padding
             // on each side of the grid.
             double margintop = 20.0;
-            double width = (double)e.PageBounds.Width;
-            double height =  (double)e.PageBounds.Height;
+            double width = e.PageBounds.Width;
+            double height =  e.PageBounds.Height;
             double printwidth = 0;
             double printheight = 0;
 
@@ -388,8 +388,8 @@ namespace GalmeVo.WPF.Presentation.Print
                 // The page dimensions are swapped so that the factors below are measured against
                 // the rotated sheet. For example, bounds of 827 x 1169 become width 1169 and
                 // height 827.
-                width = (double)e.PageBounds.Height;
-                height =  (double)e.PageBounds.Width;
+                width = e.PageBounds.Height;
+                height =  e.PageBounds.Width;
             }
 
             // Separate factors per axis can change the aspect ratio. For example, content 2338

@@ -76,7 +76,7 @@ namespace GalmeVo.WPF.Presentation.Scripts {
             var StarElementCollection = new StarElementCollection();
             if (element.Attributes != null) {
                 foreach (var StarAttribute in element.Attributes) {
-                    ((List<StarElement>)StarElementCollection).Add(StarAttribute.StarElement);
+                    StarElementCollection.Add(StarAttribute.StarElement);
                 }
             }
 
@@ -153,7 +153,7 @@ namespace GalmeVo.WPF.Presentation.Scripts {
                 }
 
                 if (!FoundOk) {
-                    ((IDialogServiceBasic)starMainPage.DialogService).ShowContentDialogWithResultAsync("GetElementKey failed for element: "+element.Caption);
+                    starMainPage.DialogService.ShowContentDialogWithResultAsync("GetElementKey failed for element: "+element.Caption);
                 }
             }
 

@@ -35,7 +35,7 @@ namespace GalmeVo.WPF.Presentation.Server
             set
             {
                 this.datavolume = value;
-                this.dispatcher.Run((Action)(() => this.RaisePropertyChanged("DataVolume")));
+                this.dispatcher.Run(() => this.RaisePropertyChanged("DataVolume"));
             }
         }
         
@@ -45,7 +45,7 @@ namespace GalmeVo.WPF.Presentation.Server
             set
             {
                 this.datacells = value;
-                this.dispatcher.Run((Action)(() => this.RaisePropertyChanged("DataCells")));
+                this.dispatcher.Run(() => this.RaisePropertyChanged("DataCells"));
             }
         }
         
@@ -55,7 +55,7 @@ namespace GalmeVo.WPF.Presentation.Server
             set
             {
                 this.textcells = value;
-                this.dispatcher.Run((Action)(() => this.RaisePropertyChanged("TextCells")));
+                this.dispatcher.Run(() => this.RaisePropertyChanged("TextCells"));
             }
         }
         
@@ -65,7 +65,7 @@ namespace GalmeVo.WPF.Presentation.Server
             set
             {
                 this.threads = value;
-                this.dispatcher.Run((Action)(() => this.RaisePropertyChanged("Threads")));
+                this.dispatcher.Run(() => this.RaisePropertyChanged("Threads"));
             }
         }
         
@@ -77,7 +77,7 @@ namespace GalmeVo.WPF.Presentation.Server
                 this.actiontext = value;
                 // Only ActionText and LoadOnDemand tolerate a null dispatcher; the other setters
                 // need one.
-                this.dispatcher?.Run((Action)(() => this.RaisePropertyChanged("ActionText")));
+                this.dispatcher?.Run(() => this.RaisePropertyChanged("ActionText"));
             }
         }
         
@@ -87,7 +87,7 @@ namespace GalmeVo.WPF.Presentation.Server
             set
             {
                 this.loadondemand = value;
-                this.dispatcher?.Run((Action)(() => this.RaisePropertyChanged("LoadOnDemand")));
+                this.dispatcher?.Run(() => this.RaisePropertyChanged("LoadOnDemand"));
             }
         }
         
@@ -97,7 +97,7 @@ namespace GalmeVo.WPF.Presentation.Server
             set
             {
                 this.lastexception = value;
-                this.dispatcher.Run((Action)(() => this.RaisePropertyChanged("LastException")));
+                this.dispatcher.Run(() => this.RaisePropertyChanged("LastException"));
             }
         }
         #endregion

@@ -232,7 +232,7 @@ namespace GalmeVo.WPF.Presentation.Server
                     if (tableViewControl.SendValues != null && tableViewControl.SendValues.Values.Count > 0)
                     {
                         Controls.LanravanMessageBox.ShowError(string.Format(ResourceExtensions.GetLocalized("WertTimeoutproblem"),
-                            ((IStarLightLanravanObj)tableViewControl.TableObj).Name));
+                            tableViewControl.TableObj.Name));
                         tableViewControl.SendValues.Values.Clear();
                     }
                 }
@@ -903,7 +903,7 @@ namespace GalmeVo.WPF.Presentation.Server
 
                 try
                 {
-                    CompressAndSerializer.ESerializerType serializertype = (CompressAndSerializer.ESerializerType)serverdata.SerializerTypeResult;
+                    CompressAndSerializer.ESerializerType serializertype = serverdata.SerializerTypeResult;
                     result = CompressAndSerializer.Deserialize<AllPowerResult>(serverdata.Data, out uncompressedsizetemp, serializertype) as AllPowerResult;
                 }
                 catch (Exception exe)
@@ -949,7 +949,7 @@ namespace GalmeVo.WPF.Presentation.Server
                 {
                     try
                     {
-                        CompressAndSerializer.ESerializerType serializertype = (CompressAndSerializer.ESerializerType)serverdata.SerializerTypeResult;
+                        CompressAndSerializer.ESerializerType serializertype = serverdata.SerializerTypeResult;
                         // uncompressedsizetemp is overwritten on each pass and not used for
                         // statistics in this method.
                         result = CompressAndSerializer.Deserialize<AllPowerResult>(serverdata.DataList[i], out uncompressedsizetemp, serializertype) as AllPowerResult;
@@ -966,7 +966,7 @@ namespace GalmeVo.WPF.Presentation.Server
             {
                 try
                 {
-                    CompressAndSerializer.ESerializerType serializertype = (CompressAndSerializer.ESerializerType)serverdata.SerializerTypeResult;
+                    CompressAndSerializer.ESerializerType serializertype = serverdata.SerializerTypeResult;
                     resultOut = CompressAndSerializer.Deserialize<AllPowerResult>(serverdata.Data, out uncompressedsizetemp, serializertype) as AllPowerResult;
                 }
                 catch (Exception exe)
@@ -1317,7 +1317,7 @@ namespace GalmeVo.WPF.Presentation.Server
                 // Only an OK decoded result replaces the object's last result.
                 if (serialresult != null && serialresult.ServerResult == EServerResult.Ok)
                 {
-                    Logger.LogDebug($"CallExecuteServerActionsAsync set LastAllPowerResult for obj='{((PresBaseObj)starLightLanravanObjIn).Name}'");
+                    Logger.LogDebug($"CallExecuteServerActionsAsync set LastAllPowerResult for obj='{starLightLanravanObjIn.Name}'");
                     starLightLanravanObjIn.LastAllPowerResult = serialresult;
                 }
             }
@@ -1475,7 +1475,7 @@ namespace GalmeVo.WPF.Presentation.Server
                 {
                     // Excel documents are requested as "name|group", for example "Budget|G1"; the
                     // cast requires the document object to be an LanravanObjBaseObj.
-                    string documentWithGroup = string.Format("{0}|{1}", docobject.DocumentName, ((LanravanObjBaseObj)docobject).GroupID);
+                    string documentWithGroup = string.Format("{0}|{1}", docobject.DocumentName, docobject.GroupID);
                     serverdata = await StarMainPage.WcfConnector.CallGetDocumentAsync(ELanravanThemeItemType.ExcelAllPower, false, documentWithGroup);
                 }
                 else
@@ -1616,7 +1616,7 @@ namespace GalmeVo.WPF.Presentation.Server
                         }
                         if (dorecalctable)
                         {                            
-                            ((IStarLightLanravanObj)mikobj.Table).Recalc();
+                            mikobj.Table.Recalc();
                         }
                     }
                 }
