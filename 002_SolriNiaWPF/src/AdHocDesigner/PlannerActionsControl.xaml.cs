@@ -41,7 +41,7 @@ namespace SolriNia.WPF.AdHocDesigner
             get => rtActionButtonList;
             // Stores a protobuf clone, so edits made in this panel never reach the caller's
             // object; callers must read this property back to get the result.
-            set => rtActionButtonList = ProtobufHelper.Clone(value) as UltimateActionButtonList;
+            set => rtActionButtonList = ProtobufHelper.Clone(value);
         }
 
         public UltimateInitActionsList RtActionsList
@@ -49,7 +49,7 @@ namespace SolriNia.WPF.AdHocDesigner
             get => rtActionsList;
             // Same as RtActionButtonList: a clone is kept, and the caller reads the edited lists
             // back from this property.
-            set => rtActionsList = ProtobufHelper.Clone(value) as UltimateInitActionsList;
+            set => rtActionsList = ProtobufHelper.Clone(value);
         }
 
         public UltimateInitActionList RtActionList {

@@ -23,7 +23,7 @@ namespace SolriNia.WPF.CellInfo
             starDataCell = cellInfoRow.StarDataCell;
             tbTitleExt.Text = $" [{starDataCell.RowCaption} / {starDataCell.ColCaption}]";
             // Any period option not listed here, StackStd included, is shown as stacking standard.
-            switch ((StarAnalysisOptions.EPLanravanPeriodOption)starDataCell.PeriodOption)
+            switch (starDataCell.PeriodOption)
             {
                 case StarAnalysisOptions.EPLanravanPeriodOption.EPMOCumulate:
                     tbAnalysisOptions.Text = "Cumulation".GetLocalized();

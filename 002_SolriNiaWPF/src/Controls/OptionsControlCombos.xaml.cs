@@ -340,7 +340,7 @@ namespace SolriNia.WPF.Controls
                 // appearances keep whatever PresAppearance starts with.
                 if (rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceDefault != null)
                 {
-                    this.nupdWidthGeneral.Value = (double)rtAllPowerResult.TempDataSource.AnalysisOptions
+                    this.nupdWidthGeneral.Value = rtAllPowerResult.TempDataSource.AnalysisOptions
                         .IndividualSlicerAppearanceDefault.BorderThickness;
 
                     // The combo index matches the item order in the XAML: 0 is Left, 1 is Center,
@@ -413,7 +413,7 @@ namespace SolriNia.WPF.Controls
                         new PresAppearance.WinFontData();
                     this.ctlDefaultSlicerAppearance.Init(rtAllPowerResult.TempDataSource.AnalysisOptions.IndividualSlicerAppearanceDefault.FontData);
 
-                    this.nupdWidthGeneral.Value = (double)rtAllPowerResult.TempDataSource.AnalysisOptions
+                    this.nupdWidthGeneral.Value = rtAllPowerResult.TempDataSource.AnalysisOptions
                         .IndividualSlicerAppearanceDefault.BorderThickness;
 
                     this.btnDefForegroundColor.Background = new SolidColorBrush(Colors.Black);

@@ -98,7 +98,7 @@ namespace SolriNia.WPF.Controls
             {
                 // Works on a protobuf clone so the "(database)" suffix appended below changes only
                 // the captions shown here, not the shared StarHelper.AllStarCubes entries.
-                var filteredStarCubes = PrinoVia.Helpers.ProtobufHelper.Clone<List<StarCube>>(StarHelper.AllStarCubes) as List<StarCube>;
+                var filteredStarCubes = PrinoVia.Helpers.ProtobufHelper.Clone<List<StarCube>>(StarHelper.AllStarCubes);
                 var cubes = filteredStarCubes.Where(c => (c.Type != EStarCubeType.Planning && c.Type != EStarCubeType.AdvancedPlanning)).OrderBy(c => c.Caption);
                 this.cbCubes.ItemsSource = cubes;
                 foreach (var item in this.cbCubes.ItemsSource)

@@ -141,7 +141,7 @@ public partial class DocumentViewControl : IDocumentViewControl
     /// <param name="starObjIn"></param>
     public void FillMultiDoc(IStarObj starObjIn)
     {
-        IStarObj srcStarObj = starObjIn as IStarObj;
+        IStarObj srcStarObj = starObjIn;
         if (srcStarObj.MultiDocDef != null)
         {
             multiStarObj.MultiDocDef = srcStarObj.MultiDocDef;
@@ -484,7 +484,7 @@ public partial class DocumentViewControl : IDocumentViewControl
     {
         #region Get MulitObj with InitializeByDefinition
 
-        IStarObj srcStarObj = starObjIn as IStarObj;
+        IStarObj srcStarObj = starObjIn;
         // The multi object is fetched only once and reused on later calls, so its document list
         // keeps growing across refreshes.
         if (multiStarObj == null)
@@ -573,7 +573,7 @@ public partial class DocumentViewControl : IDocumentViewControl
                             if (SingleDocPanelAndStarObjList != null)
                             {
                                 SingleDocPanelAndStarObj singleDocPanelAndStarObjNew = new SingleDocPanelAndStarObj();
-                                singleDocPanelAndStarObjNew.DocPanelSingle = this as IDocumentViewControl;
+                                singleDocPanelAndStarObjNew.DocPanelSingle = this;
                                 // ResId is set from the result's control id; reuse lookups and
                                 // removals later depend on this value.
                                 starObj.ResId = apw.ActiveAllPowerControlID;
@@ -595,7 +595,7 @@ public partial class DocumentViewControl : IDocumentViewControl
                                 SingleDocPanelAndStarObjList.Add(singleDocPanelAndStarObjNew);
                                 // Every new entry points back to this panel as its own parent and
                                 // single panel.
-                                singleDocPanelAndStarObjNew.DocPanelSingle.SetInfos(this as IDocumentViewControl, UsedDocPanelCalculation as IDocPanelCalculation, StarMainPageDocPanel, StarMainPageDocPanel.WcfServerFunctions, singleDocPanelAndStarObjNew.SingleStarObj);
+                                singleDocPanelAndStarObjNew.DocPanelSingle.SetInfos(this, UsedDocPanelCalculation, StarMainPageDocPanel, StarMainPageDocPanel.WcfServerFunctions, singleDocPanelAndStarObjNew.SingleStarObj);
                             }
                             multiStarObj.MultiStarDocs.Add(starObj);
                         }

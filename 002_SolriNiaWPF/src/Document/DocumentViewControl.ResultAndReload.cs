@@ -49,7 +49,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
         {
           // Works on a protobuf clone so that changing Type and Caption leaves the open document's
           // item untouched.
-          LanravanThemeItem cloneThemeItem = ProtobufHelper.Clone<LanravanThemeItem>(LanravanThemeItem) as LanravanThemeItem;
+          LanravanThemeItem cloneThemeItem = ProtobufHelper.Clone<LanravanThemeItem>(LanravanThemeItem);
           cloneThemeItem.Type = pmLanravanThemeItemType;
 
           // The existing documents of the target type are fetched from the public or private list,
@@ -127,7 +127,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
                         {
                           // Options are cloned, not shared, so later edits in either document do
                           // not affect the other.
-                          lcStarAnalysisOptions = ProtobufHelper.Clone<StarAnalysisOptions>(lcAllPowerResultOld.TempDataSource.AnalysisOptions) as StarAnalysisOptions;
+                          lcStarAnalysisOptions = ProtobufHelper.Clone<StarAnalysisOptions>(lcAllPowerResultOld.TempDataSource.AnalysisOptions);
                           lcGvc.ActualAllPowerResult.TempDataSource.AnalysisOptions = lcStarAnalysisOptions;
                           lcGvc.ActualAllPowerResult.GraphDef.ShowTitle = lcAllPowerResultOld.TableDef.ShowTitle;
                           lcGvc.ActualAllPowerResult.GraphDef.Title1 = lcAllPowerResultOld.TableDef.Title1;
@@ -186,7 +186,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
                         if (lcResultViewControl.ActualAllPowerResult?.TempDataSource?.AnalysisOptions != null)
                         {
                           // Cloned for the same reason as in the graphic branch.
-                          lcStarAnalysisOptions = ProtobufHelper.Clone<StarAnalysisOptions>(lcAllPowerResultOld.TempDataSource.AnalysisOptions) as StarAnalysisOptions;
+                          lcStarAnalysisOptions = ProtobufHelper.Clone<StarAnalysisOptions>(lcAllPowerResultOld.TempDataSource.AnalysisOptions);
                           lcTvc.ActualAllPowerResult.TempDataSource.AnalysisOptions = lcStarAnalysisOptions;
                           lcTvc.ActualAllPowerResult.TableDef.ShowTitle = lcAllPowerResultOld.GraphDef.ShowTitle;
                           lcTvc.ActualAllPowerResult.TableDef.Title1 = lcAllPowerResultOld.GraphDef.Title1;

@@ -191,7 +191,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                     var imageBrush = new ImageBrush
                     {
                         Stretch = Stretch.Uniform,
-                        ImageSource = (BitmapSource) source
+                        ImageSource = source
                     };
                     // The preview rectangle is fixed at 250 by 250 whatever PdfTitleWidth and
                     // PdfTitleHeight say; those sizes go to the view box only, and Uniform stretch
@@ -203,7 +203,7 @@ public partial class DocumentViewControl : UserControl, IDisposable, IDocumentVi
                         Width = 250,
                         Height = 250
                     };
-                    bImagePreviewRect.Child = (UIElement) pdfTitleImageRect;
+                    bImagePreviewRect.Child = pdfTitleImageRect;
                     tbPdfTitle.Text = "";
                 }
             }

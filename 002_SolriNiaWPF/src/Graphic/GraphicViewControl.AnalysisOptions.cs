@@ -317,7 +317,7 @@ namespace SolriNia.WPF.Graphic
                         // The selected index is cast directly to the enum, so the combo box items
                         // must stay in the same order as EChartStackedType. If the cast throws,
                         // rf_Absolute is used.
-                        index = (EChartStackedType)((Selector)comboBox).SelectedIndex;
+                        index = (EChartStackedType)comboBox.SelectedIndex;
                     }
                     catch (Exception)
                     {
@@ -379,7 +379,7 @@ namespace SolriNia.WPF.Graphic
                     int index;
                     try
                     {
-                        index = ((Selector)comboBox).SelectedIndex;
+                        index = comboBox.SelectedIndex;
                     }
                     catch (Exception)
                     {
@@ -412,7 +412,7 @@ namespace SolriNia.WPF.Graphic
                     int index;
                     try
                     {
-                        index = ((Selector)comboBox).SelectedIndex;
+                        index = comboBox.SelectedIndex;
                     }
                     catch (Exception)
                     {
@@ -443,7 +443,7 @@ namespace SolriNia.WPF.Graphic
                     int index;
                     try
                     {
-                        index = ((Selector)comboBox).SelectedIndex;
+                        index = comboBox.SelectedIndex;
                     }
                     catch (Exception)
                     {

@@ -560,7 +560,7 @@ namespace SolriNia.WPF.Graphic
                 _dispatcher.Run(() =>
                 {
                     lcSubsetLevelControl =
-                        StaticInstances.Container.Resolve<ISubsetDialog>() as ISubsetDialog;
+                        StaticInstances.Container.Resolve<ISubsetDialog>();
                 });
                 if (lcSubsetLevelControl == null)
                     throw new Exception("developer error");
@@ -651,8 +651,8 @@ namespace SolriNia.WPF.Graphic
                         // These clones are taken before the dialog opens and serve as a baseline
                         // for the checks after OK. They must be deep copies, or edits made in the
                         // dialog would also show up here and no change would be detected.
-                        var lcTempDataSource = ProtobufHelper.Clone(lcAllPowerResult.TempDataSource.AnalysisOptions) as StarAnalysisOptions;
-                        var lcPresGraphDef = ProtobufHelper.Clone(lcAllPowerResult.GraphDef) as PresGraphDef;
+                        var lcTempDataSource = ProtobufHelper.Clone(lcAllPowerResult.TempDataSource.AnalysisOptions);
+                        var lcPresGraphDef = ProtobufHelper.Clone(lcAllPowerResult.GraphDef);
 
                         lcTreeOptionsControl.SetTitle(lcCaption);
                         // This blocks on the dialog task inside the dispatcher callback instead of

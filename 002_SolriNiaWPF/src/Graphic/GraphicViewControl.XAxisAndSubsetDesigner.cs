@@ -53,7 +53,7 @@ public partial class GraphicViewControl : IGraphicViewControl
             lcPrimaryAxis.HeaderPosition = AxisHeaderPosition.Center;
             lcPrimaryAxis.LabelsIntersectAction = rtGraphDef.AxisLabelsIntersectAction;
             lcPrimaryAxis.MultiLevelLabelsBorderType = BorderType.None;
-            lcPrimaryAxis.LabelRotationAngle = (float)rtGraphDef.XAxisLableAngle;
+            lcPrimaryAxis.LabelRotationAngle = rtGraphDef.XAxisLableAngle;
             lcPrimaryAxis.ShowGridLines = rtGraphDef.ShowXGrid;
 
             lcPrimaryAxis.LabelStyle = new LabelStyle();

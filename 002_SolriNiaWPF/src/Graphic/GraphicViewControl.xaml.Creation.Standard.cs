@@ -267,7 +267,7 @@ namespace SolriNia.WPF.Graphic
             pmAxis.FontStyle = pmAxisAppearance.FontData.Italic ? FontStyles.Italic : FontStyles.Normal; ;
             pmAxis.FontWeight = pmAxisAppearance.FontData.Bold ? FontWeights.Bold : FontWeights.Normal;
             pmAxis.FontSize = StyleHelper.ConvertPointsToUwp(pmAxisAppearance.FontData.SizeInPoints);
-            pmAxis.Foreground = (Brush)StyleHelper.GetSolidColorBrushFromArgbColor(pmAxisAppearance.ForeColor);
+            pmAxis.Foreground = StyleHelper.GetSolidColorBrushFromArgbColor(pmAxisAppearance.ForeColor);
         }
 
         /// <summary>

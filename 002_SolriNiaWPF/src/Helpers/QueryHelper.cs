@@ -1555,7 +1555,7 @@ namespace SolriNia.WPF.Helpers
                         if (lcMapViewControl != null)
                         {
                             lcServerAction = CreateChangeMapDefRecalcServerActionWithHistory(pmAllPowerResult, pmRecalcType, pmStarDataSource, history, starObj);
-                            lcError = await ProcessServerActionAndUpdate((IMapViewControl)lcMapViewControl, lcServerAction, true);
+                            lcError = await ProcessServerActionAndUpdate(lcMapViewControl, lcServerAction, true);
                         }
                     }
                 }

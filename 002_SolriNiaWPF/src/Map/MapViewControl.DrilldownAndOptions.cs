@@ -564,10 +564,8 @@ namespace SolriNia.WPF.Map
                     // Snapshots are cloned before the dialog opens so that edits made inside it
                     // can be detected afterwards.
                     StarAnalysisOptions analysisOptionsBefore =
-                        ProtobufHelper.Clone<StarAnalysisOptions>(ActualAllPowerResult.TempDataSource.AnalysisOptions)
-                        as StarAnalysisOptions;
-                    PresMapDef mapDefBefore = ProtobufHelper.Clone<PresMapDef>(rtMapDef)
-                        as PresMapDef;
+                        ProtobufHelper.Clone<StarAnalysisOptions>(ActualAllPowerResult.TempDataSource.AnalysisOptions);
+                    PresMapDef mapDefBefore = ProtobufHelper.Clone<PresMapDef>(rtMapDef);
 
                     MapOptionsControlTreeNavigator lcTreeOptionsControl =
                         new MapOptionsControlTreeNavigator(rtMapDef, useUltimate,

@@ -364,11 +364,11 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			// it falls back to transparent.
 			if (rtMapDef.BackGroundColor?.isEmpty == false)
 			{
-				tbMapHeader.Background = (Brush)StyleHelper.GetSolidColorBrushFromArgbColor(rtMapDef.BackGroundColor);
+				tbMapHeader.Background = StyleHelper.GetSolidColorBrushFromArgbColor(rtMapDef.BackGroundColor);
 			}
 			else
 			{
-				tbMapHeader.Background = (Brush)new SolidColorBrush(Colors.Transparent);
+				tbMapHeader.Background = new SolidColorBrush(Colors.Transparent);
 			}
 		}
 	}

@@ -18,11 +18,11 @@ namespace SolriNia.WPF.Result
         {
             // Measure with infinite size so the grid reports its full unclipped size, then arrange
             // at that size so every row and column is laid out before it is rendered.
-            dispatcherHelper.Run((Action)(() =>
+            dispatcherHelper.Run(() =>
             {
                 grid.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
                 grid.Arrange(new Rect(grid.DesiredSize));
-            }));
+            });
 
             // The width and height are read after layout but are not used; the bitmap size comes
             // from the descendant bounds in ToBitmapSource.

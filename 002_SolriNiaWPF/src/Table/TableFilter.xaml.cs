@@ -157,15 +157,15 @@ namespace SolriNia.WPF.Table
             // Each combo item carries its enum value as DataContext and its localized name as
             // Content; both are stored so the tooltip can use the name.
             ComboBoxItem comboBoximem=(ComboBoxItem)((ComboBox)sender).SelectedItem;
-            this.rtTableFilterDefinition. FilterCondition1= (EFilterCondition)((ComboBoxItem)comboBoximem).DataContext;
-            this.rtTableFilterDefinition.Filter1Localized = ((ComboBoxItem)comboBoximem).Content.ToString();
+            this.rtTableFilterDefinition. FilterCondition1= (EFilterCondition)comboBoximem.DataContext;
+            this.rtTableFilterDefinition.Filter1Localized = comboBoximem.Content.ToString();
             tbFilterItem1.Focus();
         }
         private void CmbFilterMode2_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ComboBoxItem comboBoximem=(ComboBoxItem)((ComboBox)sender).SelectedItem;
-            this.rtTableFilterDefinition. FilterCondition2= (EFilterCondition)((ComboBoxItem)comboBoximem).DataContext;
-            this.rtTableFilterDefinition.Filter2Localized = ((ComboBoxItem)comboBoximem).Content.ToString();
+            this.rtTableFilterDefinition. FilterCondition2= (EFilterCondition)comboBoximem.DataContext;
+            this.rtTableFilterDefinition.Filter2Localized = comboBoximem.Content.ToString();
             tbFilterItem2.Focus();
         }
         private void RbConditonOperator_Click(object sender, RoutedEventArgs e)

@@ -190,12 +190,12 @@ namespace SolriNia.WPF.Table
                     {
                         if (pmTransparentAllowed || (!StyleHelper.ColorIsTransparent(pmAppearance.BackColor)))
                         {
-                            pmE.Style.Background = (System.Windows.Media.Brush)StyleHelper.GetSolidColorBrushFromArgbColor(pmAppearance.BackColor);
+                            pmE.Style.Background = StyleHelper.GetSolidColorBrushFromArgbColor(pmAppearance.BackColor);
                         }
                     }
                     else if (pmTransparentAllowed & initColorsAndFonts)
                     {
-                        pmE.Style.Background = (System.Windows.Media.Brush)System.Windows.Media.Brushes.Transparent;
+                        pmE.Style.Background = System.Windows.Media.Brushes.Transparent;
                     }
                 }
             }

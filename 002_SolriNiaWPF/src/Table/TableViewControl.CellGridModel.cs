@@ -376,7 +376,7 @@ namespace SolriNia.WPF.Table
                     // ExpandLevel -2 expands only row 0. A value of 0 or more expands every row
                     // whose level is below it, so 2 expands levels 0 and 1. Both requests are
                     // one-shot and reset to -1.
-                    if (ExpandLevel == (int)-2) //expand 1st level
+                    if (ExpandLevel == -2) //expand 1st level
                     {
                         for (int i = 0; i < rtAllPowerResult.StarDataset.Rows.Length; i++)
                         {
@@ -389,7 +389,7 @@ namespace SolriNia.WPF.Table
                                 rtAllPowerResult.TableDef.RowsExpanded[i] = false;
                             }
                         }
-                        ExpandLevel = (int)-1;
+                        ExpandLevel = -1;
                     }
                     else if (ExpandLevel >= 0)
                     {
@@ -404,7 +404,7 @@ namespace SolriNia.WPF.Table
                                 rtAllPowerResult.TableDef.RowsExpanded[i] = false;
                             }
                         }
-                        ExpandLevel = (int)-1;
+                        ExpandLevel = -1;
                     }
                     else if (ExpandAllRows)
                     {
@@ -509,12 +509,12 @@ namespace SolriNia.WPF.Table
                                             {
                                                 // -1 marks an empty stack, which ends the loop and
                                                 // turns the row into a root.
-                                                lmLastParentDatasetLevel = (int)-1;
+                                                lmLastParentDatasetLevel = -1;
                                             }
                                         }
                                         while (lmLastParentDatasetLevel >= lmCurrentLevel);
 
-                                        if (lmLastParentDatasetLevel == (int)-1)
+                                        if (lmLastParentDatasetLevel == -1)
                                         {
                                             lmColRowDefinition.Tag = "IgnoreLevel";
                                             ShownTopLevel = Math.Min(ShownTopLevel, this.rtAllPowerResult.StarDataset.Rows[i].Level);

@@ -281,7 +281,7 @@ namespace SolriNia.WPF.Table
                                     }
                                     if (retval)
                                     {
-                                        rtDocumentViewControl.StartInputDialog(null, pmc - rtHeaderColsCount, EColRowType.NotSet, this as ITableViewControl);
+                                        rtDocumentViewControl.StartInputDialog(null, pmc - rtHeaderColsCount, EColRowType.NotSet, this);
                                     }
                                 };
                                 startSeparateBillingInput(pmE.ColumnIndex);
@@ -1149,7 +1149,7 @@ namespace SolriNia.WPF.Table
                 {
                 if (this.TableObj != null)
                 {
-                    await this.TableObj.PerformActionList(foundActionList, (IDocumentViewControl)null, (ITableViewControl)null);
+                    await this.TableObj.PerformActionList(foundActionList, null, null);
                 }
                 else
                 {

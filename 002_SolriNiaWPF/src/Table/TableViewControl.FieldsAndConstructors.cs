@@ -286,7 +286,7 @@ namespace SolriNia.WPF.Table
 
         public void SetScale(StarAnalysisOptions.EScaleType escale)
         {
-            ((IStarLightLanravanObj)TableObj).SetScale(escale);
+            TableObj.SetScale(escale);
         }
 
         /// <summary>
@@ -311,7 +311,7 @@ namespace SolriNia.WPF.Table
 
         public void SetDecimals(int nr)
         {
-            ((IStarLightLanravanObj)TableObj).SetDecimals(nr);
+            TableObj.SetDecimals(nr);
         }
 
         public void SetRowAttributes()
@@ -323,11 +323,11 @@ namespace SolriNia.WPF.Table
         {
             get
             {
-                return ((IStarLightLanravanObj)TableObj).DataSource;
+                return TableObj.DataSource;
             }
             set
             {
-                ((IStarLightLanravanObj)TableObj).DataSource = value;
+                TableObj.DataSource = value;
             }
         }
         public bool Enabled
@@ -409,7 +409,7 @@ namespace SolriNia.WPF.Table
 
         public void RecalcOtherObject(string name)
         {
-            ((IStarLightLanravanObj)TableObj).RecalcOtherObject(name);
+            TableObj.RecalcOtherObject(name);
         }
 
         #region Sort
@@ -543,7 +543,7 @@ namespace SolriNia.WPF.Table
                     }
 
                     // The menu is opened only when it has at least one item.
-                    if (((ItemCollection)menu.Items)?.Count > 0)
+                    if (menu.Items?.Count > 0)
                     {
                         // Before opening, the clicked cell becomes the current cell and a left
                         // click is simulated so the rest of the view matches the selection.
@@ -576,7 +576,7 @@ namespace SolriNia.WPF.Table
             if (e.RightButton == MouseButtonState.Pressed)
             {
                 ContextMenu menu = CreateContextMenu(out var isClickedOnSelection);
-                if (((ItemCollection)menu.Items).Count > 0)
+                if (menu.Items.Count > 0)
                 {
                     // When the right click lands outside the current selection, the selection
                     // moves to the clicked cell before the menu opens.

@@ -780,7 +780,7 @@ namespace SolriNia.WPF.Table
         public DocumentViewControl DocumentViewControl { get => rtDocumentViewControl; set => rtDocumentViewControl = value; }
         public IDocumentViewControl GetDocumentView()
         {
-            return (rtDocumentViewControl ?? (IDocumentViewControl)rtQueryHelper.GetDocumentView());
+            return (rtDocumentViewControl ?? rtQueryHelper.GetDocumentView());
         }
 
         public QueryHelper QueryHelper { get => rtQueryHelper; set => rtQueryHelper = value; }

@@ -117,7 +117,7 @@ namespace SolriNia.WPF.Table
         {
             // Same rule as the title: the footer element only when PrintFootnote is set, else an
             // empty string.
-            return rtAllPowerResult?.TableDef.PrintFootnote == true ? tbFooter : (object)string.Empty;
+            return rtAllPowerResult?.TableDef.PrintFootnote == true ? tbFooter : string.Empty;
         }
 
         #endregion Öffentliche Properties
@@ -659,7 +659,7 @@ namespace SolriNia.WPF.Table
                         return false;
                     // In runtime mode the project setting MobileNoTableDrilldown can switch drill
                     // down off, and the cast assumes that setting is not null.
-                    bool drillenabled = !(bool)TableObj.StarObj.StarMainPageI.PresProject.MobileNoTableDrilldown;
+                    bool drillenabled = !TableObj.StarObj.StarMainPageI.PresProject.MobileNoTableDrilldown;
                     // Element hierarchies never allow drill down, whatever AllowDrillDown says.
                     return TableObj.TableDef.AllowDrillDown &&(TableObj.TableDef.Hierarchie != PresTableDef.EHierarchie.true_Element) && drillenabled;
                 }

@@ -347,7 +347,7 @@ namespace SolriNia.WPF.Table
                         int starLightRowNr = i - rtHeaderRowsCount;
                         if (ConditionMet(rtAllPowerResult.StarDataset.Rows[starLightRowNr].Caption, pmTableDef.BoldRowSubstring, pmTableDef.BoldRowFilterCondition))
                         {
-                            CellGrid.SetRowHeight(i, (double)pmTableDef.SpaceRows);
+                            CellGrid.SetRowHeight(i, pmTableDef.SpaceRows);
                             Logger.LogDebug($"SetConditionRowHeight SetRowHeight rowIndex = {i} to {pmTableDef.SpaceRows}");
                         }
                     }

@@ -61,7 +61,7 @@ namespace SolriNia.WPF.TableOptions
         /// </summary>
         public void SetData(PresTableDef data)
         {
-            rtTableDef = ProtobufHelper.Clone<PresTableDef>(data) as PresTableDef;
+            rtTableDef = ProtobufHelper.Clone<PresTableDef>(data);
         }
         public void Init()
         {

@@ -278,8 +278,8 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
                                        // Snapshots are taken before the dialog opens, so that
                                        // changes can be detected by comparing against them after
                                        // OK.
-                                       StarAnalysisOptions analysisOptionsBefore = ProtobufHelper.Clone<StarAnalysisOptions>(ActualAllPowerResult.TempDataSource.AnalysisOptions) as StarAnalysisOptions;
-                                       PresTachoDef        tachoDefBefore        = ProtobufHelper.Clone<PresTachoDef>(rtTachoDef) as PresTachoDef;
+                                       StarAnalysisOptions analysisOptionsBefore = ProtobufHelper.Clone<StarAnalysisOptions>(ActualAllPowerResult.TempDataSource.AnalysisOptions);
+                                       PresTachoDef        tachoDefBefore        = ProtobufHelper.Clone<PresTachoDef>(rtTachoDef);
 
                                        // Null translation lists are replaced with empty ones, so
                                        // the comparison does not report a change just because the
@@ -799,7 +799,7 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
         {
             rtResultViewControl = StaticInstances.Container.Resolve<IResultViewControl>() as ResultViewControl;
             Logger.LogDebug("TachoViewControl resultViewControl guid = " + rtResultViewControl.Guid);
-            rtResultViewControl?.InitForRuntime((AllPowerResult)pmAllPowerResult, ELanravanThemeItemType.Tacho, rtTachoDef.TemplateTachoName, pmStarHelper, queryHelper, new System.Drawing.Size((int)width, (int)height), this, queryHelper.GetDocumentView());
+            rtResultViewControl?.InitForRuntime(pmAllPowerResult, ELanravanThemeItemType.Tacho, rtTachoDef.TemplateTachoName, pmStarHelper, queryHelper, new System.Drawing.Size((int)width, (int)height), this, queryHelper.GetDocumentView());
             rtDocumentViewControl.ResultContentControl = rtResultViewControl;
         }
         catch (Exception ex) { Logger.LogError(ex); }

@@ -182,7 +182,7 @@ namespace SolriNia.WPF.TachoOptions
 
             // The colour cycles through the UI palette by position. With 5 palette colours, the
             // 7th range (Count 6) gets index 1.
-            int xlRandomColorIndex = (int)(rtTachoDef.Ranges.Count % StyleHelper.UIColors.Count);
+            int xlRandomColorIndex = rtTachoDef.Ranges.Count % StyleHelper.UIColors.Count;
             StyleHelper.NamedColor xlNamedColor = StyleHelper.UIColors[xlRandomColorIndex];
 
             Range xlRange = new Range { FillColor = new ArgbColor(xlNamedColor.Color.R, xlNamedColor.Color.G, xlNamedColor.Color.B, xlNamedColor.Color.A) };

@@ -610,7 +610,7 @@ namespace SolriNia.WPF.Theme
         private void FillDimension()
         {
             allDimsToBeShown.Clear();
-            foreach (StarDim stardim in starMainPage.MetaData.Dims.GetDimsAndViewsForCube((StarCube)selCube))
+            foreach (StarDim stardim in starMainPage.MetaData.Dims.GetDimsAndViewsForCube(selCube))
             {
                 string helper = string.Empty;
                 switch (stardim.Type)

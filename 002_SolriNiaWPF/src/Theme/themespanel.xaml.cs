@@ -46,13 +46,13 @@ namespace SolriNia.WPF.Theme
         private WcfConnector rtWcfConnector;
 
         public static SolidColorBrush ThemePanelBackground = new SolidColorBrush(
-            Color.FromArgb((byte)255, (byte)63, (byte)79, (byte)90));
+            Color.FromArgb(255, 63, 79, 90));
 
         public static SolidColorBrush ThemePanelForeground = new SolidColorBrush(
-            Color.FromArgb((byte)255, (byte)255, (byte)255, (byte)255));
+            Color.FromArgb(255, 255, 255, 255));
 
         public static SolidColorBrush ThemeSplitterBackground = new SolidColorBrush(
-            Color.FromArgb((byte)255, (byte)63, (byte)79, (byte)90));
+            Color.FromArgb(255, 63, 79, 90));
 
         public static SolidColorBrush DockingManagerBackground = System.Windows.Media.Brushes.White;
 
@@ -317,7 +317,7 @@ namespace SolriNia.WPF.Theme
                 if (this.rtWcfConnector != null)
                 {
                     LanravanThemes lcLanravanThemes = await this.rtWcfConnector.GetAllThemesAsync(pmUseCache)
-                        .ConfigureAwait(true) as LanravanThemes;
+                        .ConfigureAwait(true);
                     // If the server returns nothing, the cache stays an empty list instead of
                     // null, so later cached calls do not query again.
                     if (lcLanravanThemes != null)

@@ -467,7 +467,7 @@ namespace SolriNia.WPF.UltimatePreview
 
                 // The ring is shown only while the server is being fetched. The finally block
                 // collapses it on success, on cancellation and on error.
-                _dispatcher.Run(() => { ((UIElement) DataFetchProgressRing).Visibility = Visibility.Visible; });
+                _dispatcher.Run(() => { DataFetchProgressRing.Visibility = Visibility.Visible; });
 
                 List<AllPowerResult> lcReturnList=null;
 
@@ -490,7 +490,7 @@ namespace SolriNia.WPF.UltimatePreview
             }
             finally
             {
-                _dispatcher.Run(() => { ((UIElement) DataFetchProgressRing).Visibility = Visibility.Collapsed; });
+                _dispatcher.Run(() => { DataFetchProgressRing.Visibility = Visibility.Collapsed; });
             }
         }
 
