@@ -447,37 +447,37 @@ namespace SolriNia.WPF.Graphic
             // instead of indexing at -1.
             double nth_rank = (((doubles.Count + 1) * n) / 100);
 
-            double value1 = 0;
-            double value2 = 0;
+            double lowerValue = 0;
+            double upperValue = 0;
 
             // Linear-interpolation position, 1-based: for 5 sorted values and the 25th percentile,
-            // pos = 0.25 * 4 + 1 = 2, so value1 = doubles[1], value2 = doubles[2] and the fraction
+            // pos = 0.25 * 4 + 1 = 2, so lowerValue = doubles[1], upperValue = doubles[2] and the fraction
             // is 0. For the 50th percentile of 4 values, pos = 0.5 * 3 + 1 = 2.5, giving the
             // midpoint of doubles[1] and doubles[2].
             double pos = (n / 100) * (doubles.Count - 1) + 1;
             if (nth_rank >= 1)
             {
-                value1 = doubles[((int)Math.Floor(pos) - 1)];
+                lowerValue = doubles[((int)Math.Floor(pos) - 1)];
                 // Reads one past floor(pos); this stays in range because n < 100 keeps pos below
                 // Count, so floor(pos) is at most Count - 1.
-                value2 = doubles[(int)Math.Floor(pos)];
+                upperValue = doubles[(int)Math.Floor(pos)];
             }
             else
             {
-                value1 = doubles[0];
-                value2 = doubles[1];
+                lowerValue = doubles[0];
+                upperValue = doubles[1];
             }
 
             // Equal neighbours need no interpolation; this also returns exactly the stored value
             // instead of one computed through floating point.
-            if (value1 == value2)
+            if (lowerValue == upperValue)
             {
-                return value1;
+                return lowerValue;
             }
-            // Fractional part of pos is the weight towards value2, e.g. pos 2.5 gives value1 + 0.5
-            // * (value2 - value1).
+            // Fractional part of pos is the weight towards upperValue, e.g. pos 2.5 gives lowerValue + 0.5
+            // * (upperValue - lowerValue).
             double dif = pos - Math.Floor(pos);
-            double final = value1 + (dif * (value2 - value1));
+            double final = lowerValue + (dif * (upperValue - lowerValue));
             return final;
         }
 

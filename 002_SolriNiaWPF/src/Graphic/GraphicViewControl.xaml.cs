@@ -289,11 +289,11 @@ namespace SolriNia.WPF.Graphic
 			}
 			else if (ArrowLabelsAbsolut && ArrowLabelsPercent)
 			{
-				string s1 = dataPointLabel.ToString(graphicViewControlIn.FormatString, graphicViewControlIn.NumberFormatInfo);
+				string absoluteText = dataPointLabel.ToString(graphicViewControlIn.FormatString, graphicViewControlIn.NumberFormatInfo);
 				double valPercent = dataPointLabel / Math.Abs(Y1) * 100;
-				string s2 = valPercent.ToString(graphicViewControlIn.FormatString, graphicViewControlIn.NumberFormatInfo);
-				s2 += "%";
-				return s1 + " (" + s2 + ")";
+				string percentText = valPercent.ToString(graphicViewControlIn.FormatString, graphicViewControlIn.NumberFormatInfo);
+				percentText += "%";
+				return absoluteText + " (" + percentText + ")";
 			}
 			else if (ArrowLabelsPercent)
 			{
