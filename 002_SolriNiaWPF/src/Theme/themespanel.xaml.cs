@@ -328,11 +328,11 @@ namespace SolriNia.WPF.Theme
                             // is kept even when public themes are hidden, so a requested item
                             // stays reachable. With the default empty arguments a match needs an
                             // item whose caption or resource id is itself empty.
-                            var x1 = lcLanravanTheme.ThemeItems.Any(x => x.Caption.Equals(choosenCaption) || x.ResourceID.Equals(resourceId));
+                            var hasMatchingItem = lcLanravanTheme.ThemeItems.Any(x => x.Caption.Equals(choosenCaption) || x.ResourceID.Equals(resourceId));
 
                             if (ShowPublicThemes != null)
                             {
-                                if (this.ShowPublicThemes is false && lcLanravanTheme.IsPublic && !x1)
+                                if (this.ShowPublicThemes is false && lcLanravanTheme.IsPublic && !hasMatchingItem)
                                 {
                                     continue;
                                 }
@@ -351,7 +351,7 @@ namespace SolriNia.WPF.Theme
                                     // items stay in the list.
                                     if (this.ShowPublicThemes != null)
                                     {
-                                        if (this.ShowPublicThemes is false && lcLanravanThemeItem.ThemeIsPublic && !x1)
+                                        if (this.ShowPublicThemes is false && lcLanravanThemeItem.ThemeIsPublic && !hasMatchingItem)
                                         {
                                             continue;
                                         }
