@@ -293,8 +293,8 @@ public partial class GraphOptionsRowsCol : ISettingsView<PresGraphDef>, IDisposa
     /// </summary>
     private void GrayOptionsOut()
     {
-        var lmGrid1 = GraphDef.ChartType;
-        switch ((int)lmGrid1)
+        var chartType = GraphDef.ChartType;
+        switch ((int)chartType)
         {
             case 1:
             case 3:
