@@ -1152,10 +1152,10 @@ public partial class ResultViewControl : IResultViewControl, IDisposable
                         lcElementValue = CtlContentControl.Content;
                         // The gauge that gets re-rendered and captured is the document's
                         // ResultView, which need not be this control.
-                        var lcTachoViewControl2 = rtDocumentViewControl.ResultView;
-                        if (lcTachoViewControl2 != null && lcTachoViewControl2.CtlContentControl.Content is TachoViewControl)
+                        var lcDocumentResultView = rtDocumentViewControl.ResultView;
+                        if (lcDocumentResultView != null && lcDocumentResultView.CtlContentControl.Content is TachoViewControl)
                         {
-                            lcTachoViewControlResetTachoBackGround = (TachoViewControl?)lcTachoViewControl2.CtlContentControl.Content;
+                            lcTachoViewControlResetTachoBackGround = (TachoViewControl?)lcDocumentResultView.CtlContentControl.Content;
                             if (StyleHelper.ColorIsTransparent(lcTachoViewControlResetTachoBackGround.ActualAllPowerResult.TachoDef.BackGroundColor))
                             {
                                 lcTachoViewControlResetTachoBackGround.ActualAllPowerResult.TachoDef.BackGroundColor = new ArgbColor(255, 255, 255, 255);
