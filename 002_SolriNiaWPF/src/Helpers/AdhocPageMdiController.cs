@@ -895,7 +895,7 @@ namespace SolriNia.WPF.Helpers
         {
             if (rtDockingManager?.Children.Count > 0 && !string.IsNullOrEmpty(resourceName))
             {
-                var lcDocVControl1 = lanravanControl.GetDocumentView();
+                var lcOwnerDocVControl = lanravanControl.GetDocumentView();
                 foreach (var item in rtDockingManager.Children)
                 {
                     if (item is ContentControl lcContentControl)
@@ -904,7 +904,7 @@ namespace SolriNia.WPF.Helpers
                         {
                             if (lcDocVControl.DocumentName == resourceName)
                             {
-                                if (lcDocVControl == lcDocVControl1)
+                                if (lcDocVControl == lcOwnerDocVControl)
                                 {
                                     return lcDocVControl;
                                 }
