@@ -302,13 +302,13 @@ namespace SolriNia.WPF.AdHocStatusBar
                 }
                 else
                 {
-                    var dp2 = new DialogPar()
+                    var notFoundDialogPar = new DialogPar()
                     {
                         Content = "ThemeItemNotFound",
                         DialogIcon = DialogIcon.Info,
                         DialogType = DialogType.OkOnly,
                     };
-                    _dialogService.ShowDialogWithResultAsync(dp2).ConfigureAwait(true);
+                    _dialogService.ShowDialogWithResultAsync(notFoundDialogPar).ConfigureAwait(true);
                 }
             }
         }
