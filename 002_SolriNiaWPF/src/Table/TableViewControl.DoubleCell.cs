@@ -131,11 +131,11 @@ namespace SolriNia.WPF.Table
                    rtAllPowerResult?.StarDataset?.Cols[lcOlapArrayColIndex].TrafficLightDefs.UseSymbols == true &&
                    !applyOnlyFormatIn)
                 {
-                    // val is the value that is displayed. val2 is the value that is compared
+                    // val is the value that is displayed. thresholdVal is the value that is compared
                     // against the thresholds. They differ only when an offset is configured.
                     val = rtDoubleArray[lcOlapArrayColIndex, lcOlapArrayRowIndex, lcOlapArrayComparisonIndex];
                     
-                    double val2 = val;
+                    double thresholdVal = val;
 
                     // A non-zero offset takes the threshold value from another column in the same
                     // row and comparison. For example, offset -1 on column 3 colours the cell by
@@ -150,15 +150,15 @@ namespace SolriNia.WPF.Table
                         // If the shifted column falls outside the array, an error is logged and
                         // the cell's own value is used for the thresholds.
                         if (((lcOlapArrayColIndex + offset) < colLength) && ((lcOlapArrayColIndex + offset) >= 0) && (lcOlapArrayRowIndex < rowLength) && lcOlapArrayComparisonIndex < comparisonLength)
-                            val2 = rtDoubleArray[lcOlapArrayColIndex + offset, lcOlapArrayRowIndex, lcOlapArrayComparisonIndex];
+                            thresholdVal = rtDoubleArray[lcOlapArrayColIndex + offset, lcOlapArrayRowIndex, lcOlapArrayComparisonIndex];
                         else
                             Logger.LogError(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ErrorTrafficLightColDefinitionOffset"));
                     }
-                    string colorCode = rtTableDefHelper.TrafficLightColorInfo(rtAllPowerResult.StarDataset.Cols[lcOlapArrayColIndex], val2);
+                    string colorCode = rtTableDefHelper.TrafficLightColorInfo(rtAllPowerResult.StarDataset.Cols[lcOlapArrayColIndex], thresholdVal);
 
                     // The row can switch the column's traffic light to its alternative colour set.
                     if (rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex].ShowAlternateTrafficLight)
-                        colorCode = rtTableDefHelper.AlternativeTrafficLightColorInfo(rtAllPowerResult.StarDataset.Cols[lcOlapArrayColIndex], val2);
+                        colorCode = rtTableDefHelper.AlternativeTrafficLightColorInfo(rtAllPowerResult.StarDataset.Cols[lcOlapArrayColIndex], thresholdVal);
 
                     // A null colour code skips the icon branch and falls through to the bitmap
                     // lookup below.
@@ -245,7 +245,7 @@ namespace SolriNia.WPF.Table
                         // When there is no colour code, the definition may supply a bitmap symbol
                         // for the threshold value instead.
                         byte[] arrbmp = rtTableDefHelper.TrafficLightBitmapImage(
-                            rtAllPowerResult.StarDataset.Cols[lcOlapArrayColIndex], val2);
+                            rtAllPowerResult.StarDataset.Cols[lcOlapArrayColIndex], thresholdVal);
 
                         // No bitmap means no symbol applies. The cell becomes plain text. The
                         // template is cleared first so the text is not rendered through a
@@ -427,7 +427,7 @@ namespace SolriNia.WPF.Table
 
                 val = rtDoubleArray[lcOlapArrayColIndex, lcOlapArrayRowIndex, lcOlapArrayComparisonIndex];
 
-                double val2 = val;
+                double thresholdVal = val;
 
                 // A non-zero row offset takes the threshold value from another row in the same
                 // column. For example, offset 1 on row 4 colours the cell by row 5's value.
@@ -441,12 +441,12 @@ namespace SolriNia.WPF.Table
                     // If the shifted row is outside the array, an error is logged and the cell's
                     // own value is used for the thresholds.
                     if ((lcOlapArrayColIndex < colLength) && ((lcOlapArrayRowIndex + offset) < rowLength) && ((lcOlapArrayRowIndex + offset) >= 0) && lcOlapArrayComparisonIndex < comparisonLength)
-                        val2 = rtDoubleArray[lcOlapArrayColIndex, lcOlapArrayRowIndex + offset, lcOlapArrayComparisonIndex];
+                        thresholdVal = rtDoubleArray[lcOlapArrayColIndex, lcOlapArrayRowIndex + offset, lcOlapArrayComparisonIndex];
                     else
                         Logger.LogError(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ErrorTrafficLightRowDefinitionOffset"));
                 }
 
-                string colorCode = rtTableDefHelper.TrafficLightColorInfo(rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex], val2);
+                string colorCode = rtTableDefHelper.TrafficLightColorInfo(rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex], thresholdVal);
 
                 if (!string.IsNullOrEmpty(colorCode))
                 {
@@ -514,7 +514,7 @@ namespace SolriNia.WPF.Table
 
                     // When there is no colour code, a bitmap symbol is looked up from the row
                     // definition.
-                    byte[] arrbmp = rtTableDefHelper.TrafficLightBitmapImage(rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex], val2);
+                    byte[] arrbmp = rtTableDefHelper.TrafficLightBitmapImage(rtAllPowerResult.StarDataset.Rows[lcOlapArrayRowIndex], thresholdVal);
 
                     if (arrbmp is null)
                     {

@@ -999,11 +999,11 @@ namespace SolriNia.WPF.Table
                         continue;
                     }
 
-                    double lcVal1 = 0;
-                    double lcVal2 = 0;
+                    double lcCellVal = 0;
+                    double lcCondition1Val = 0;
                     // An unparsable condition text leaves the comparison value as produced by
                     // CheckConditionValue.
-                    CheckConditionValue(fd.FilterCondition1Text, out lcVal2);
+                    CheckConditionValue(fd.FilterCondition1Text, out lcCondition1Val);
                     if (cellInfo.CellValue is string stringCellValue)
                     {
                         if (!rtAllPowerResult.StarDataset.IsRelational)
@@ -1018,7 +1018,7 @@ namespace SolriNia.WPF.Table
                             }
                         }
 
-                        double.TryParse(stringCellValue, out lcVal1);
+                        double.TryParse(stringCellValue, out lcCellVal);
                     }
 
                     var lcCondition1IsValid = true;
@@ -1030,7 +1030,7 @@ namespace SolriNia.WPF.Table
                         }
                         else
                         {
-                            lcCondition1IsValid = CheckConditionValueIsValid(fd.FilterCondition1, lcVal2, lcVal1);
+                            lcCondition1IsValid = CheckConditionValueIsValid(fd.FilterCondition1, lcCondition1Val, lcCellVal);
                         }
                     }
 
@@ -1043,9 +1043,9 @@ namespace SolriNia.WPF.Table
                         }
                         else
                         {
-                            var lcVal3 = 0.0;
-                            CheckConditionValue(fd.FilterCondition2Text, out lcVal3);
-                            lcCondition2IsValid = CheckConditionValueIsValid(fd.FilterCondition2, lcVal3, lcVal1);
+                            var lcCondition2Val = 0.0;
+                            CheckConditionValue(fd.FilterCondition2Text, out lcCondition2Val);
+                            lcCondition2IsValid = CheckConditionValueIsValid(fd.FilterCondition2, lcCondition2Val, lcCellVal);
                         }
 
                         // The And and Or operators apply only when both conditions are active.

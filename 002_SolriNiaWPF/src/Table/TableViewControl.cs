@@ -122,7 +122,7 @@ namespace SolriNia.WPF.Table
                         if ((bool)rtAllPowerResult.TableDef?.StarlightBorderLeft || (bool)rtAllPowerResult.TableDef?.StarlightBorderTop || (bool)rtAllPowerResult.TableDef?.StarlightBorderRight || (bool)rtAllPowerResult.TableDef?.StarlightBorderBottom || onlyStarlight)
                         {
 
-                            var color1 = StyleHelper.LanravanBrushes(color);
+                            var borderBrush = StyleHelper.LanravanBrushes(color);
 
 
                             // All sides start transparent, so only the enabled pairs below become
@@ -137,14 +137,14 @@ namespace SolriNia.WPF.Table
                             // cells add up to the full width.
                             if ((bool)rtAllPowerResult.TableDef?.StarlightBorderLeft || (bool)rtAllPowerResult.TableDef?.StarlightBorderRight || onlyStarlight)
                             {
-                                borders.Left = new Pen(color1, Convert.ToDouble(rtAllPowerResult.TableDef?.StarlightBorderStrokeWidth * 0.5));
-                                borders.Right = new Pen(color1, Convert.ToDouble(rtAllPowerResult.TableDef?.StarlightBorderStrokeWidth * 0.5));
+                                borders.Left = new Pen(borderBrush, Convert.ToDouble(rtAllPowerResult.TableDef?.StarlightBorderStrokeWidth * 0.5));
+                                borders.Right = new Pen(borderBrush, Convert.ToDouble(rtAllPowerResult.TableDef?.StarlightBorderStrokeWidth * 0.5));
                             }
 
                             if ((bool)rtAllPowerResult.TableDef?.StarlightBorderTop || (bool)rtAllPowerResult.TableDef?.StarlightBorderBottom || onlyStarlight)
                             {
-                                borders.Top = new Pen(color1, Convert.ToDouble(rtAllPowerResult.TableDef?.StarlightBorderStrokeWidth * 0.5));
-                                borders.Bottom = new Pen(color1, Convert.ToDouble(rtAllPowerResult.TableDef?.StarlightBorderStrokeWidth * 0.5));
+                                borders.Top = new Pen(borderBrush, Convert.ToDouble(rtAllPowerResult.TableDef?.StarlightBorderStrokeWidth * 0.5));
+                                borders.Bottom = new Pen(borderBrush, Convert.ToDouble(rtAllPowerResult.TableDef?.StarlightBorderStrokeWidth * 0.5));
                             }
 
                             pmE.Style.Borders = borders;
