@@ -901,12 +901,12 @@ namespace SolriNia.WPF.Theme
                     return;
                 }
                 fileName = folderSelect.FileName;
-                var directoryInfo2 = new DirectoryInfo(fileName);
+                var selectedDirectoryInfo = new DirectoryInfo(fileName);
 
                 // This first check also accepts sibling folders with a longer name. For example
                 // "Models2" starts with "Models". The second check, with a trailing backslash
                 // appended, requires a real subfolder.
-                if (!directoryInfo2.FullName.StartsWith(directoryInfo.FullName, StringComparison.CurrentCultureIgnoreCase))
+                if (!selectedDirectoryInfo.FullName.StartsWith(directoryInfo.FullName, StringComparison.CurrentCultureIgnoreCase))
                 {
                     throw new TLanravanException(ResourceExtensions.GetLocalized("LOCPATH_MUSTBEWITHIN") + directoryInfo.FullName + "'", 313, "ThemeAddDocument.xaml.cs");
                 }
@@ -924,9 +924,9 @@ namespace SolriNia.WPF.Theme
                     throw new TLanravanException("Der Pfad muss direkt unter '" + checkPath + "' liegen!", 326, "ThemeAddDocument.cs");
                 }
                 fileName = fileName.Remove(0,checkPath.Length);
-                if (!directoryInfo2.Exists)
+                if (!selectedDirectoryInfo.Exists)
                 {
-                    directoryInfo2.Create();
+                    selectedDirectoryInfo.Create();
                 }
                 doOpenDocument = true;
             }
@@ -947,14 +947,14 @@ namespace SolriNia.WPF.Theme
             // Public documents are loaded first and private ones after them into
             // listLanravanThemeItems. Because this runs after an await, a quick second type change
             // can interleave with the first call.
-            var lcThemeItemsList = await _wcfConnector.StarHelper.GetPublicDocs(selTypeType).ConfigureAwait(true);
-            var lcThemeItemsList2 = await _wcfConnector.StarHelper.GetPrivateDocs(selTypeType).ConfigureAwait(true);
+            var lcPublicThemeItems = await _wcfConnector.StarHelper.GetPublicDocs(selTypeType).ConfigureAwait(true);
+            var lcPrivateThemeItems = await _wcfConnector.StarHelper.GetPrivateDocs(selTypeType).ConfigureAwait(true);
             listLanravanThemeItems.Clear();
-            foreach (var mkBisShortcut in lcThemeItemsList)
+            foreach (var mkBisShortcut in lcPublicThemeItems)
             {
                 listLanravanThemeItems.Add(mkBisShortcut);
             }
-            foreach (var mkBisShortcut2 in lcThemeItemsList2)
+            foreach (var mkBisShortcut2 in lcPrivateThemeItems)
             {
                 listLanravanThemeItems.Add(mkBisShortcut2);
             }
