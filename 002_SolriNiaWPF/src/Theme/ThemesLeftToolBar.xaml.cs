@@ -168,7 +168,7 @@ namespace SolriNia.WPF.Theme
             ThemesGridControl grd = new ThemesGridControl();
             var themesList = ThemesPanel.GetLanravanThemesList(true, "", "").ConfigureAwait(true);
             grd.Init(null, null, themesList.GetAwaiter().GetResult(), _wcfConnector, "", "");
-            var res2 = _dialogService.ShowDialogWithResultAsync(new DialogPar
+            var dialogTask = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = grd,
                 DialogType = DialogType.TopLeftMiddleButtonAndBlockMainWindow,
@@ -181,7 +181,7 @@ namespace SolriNia.WPF.Theme
             }).ConfigureAwait(true);
             // Only an OK result opens the selected theme and tree item; any other result leaves
             // the tree unchanged.
-            if (res2.GetAwaiter().GetResult() == DialogResult.OK)
+            if (dialogTask.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 grd.GetSelectedThemeAndItem(out var themeName, out var itemid);
                 ThemesCompositeControl.ShowThemeAndThemeTreeItem(themeName, itemid);
@@ -563,7 +563,7 @@ namespace SolriNia.WPF.Theme
             ThemesGridControl grd = new ThemesGridControl();
             var themesList = ThemesPanel.GetLanravanThemesList(true, "", "").ConfigureAwait(true);
             grd.InitByType(null, null, themesList.GetAwaiter().GetResult(), _wcfConnector, "", "", typeIn);
-            var res2 = _dialogService.ShowDialogWithResultAsync(new DialogPar
+            var dialogTask = _dialogService.ShowDialogWithResultAsync(new DialogPar
             {
                 Content = grd,
                 DialogType = DialogType.TopLeftMiddleButtonAndBlockMainWindow,
@@ -574,7 +574,7 @@ namespace SolriNia.WPF.Theme
                 Width = 1200,
                 CanExecuteOkFunc = grd.canExecute
             }).ConfigureAwait(true);
-            if (res2.GetAwaiter().GetResult() == DialogResult.OK)
+            if (dialogTask.GetAwaiter().GetResult() == DialogResult.OK)
             {
                 grd.GetSelectedThemeAndItem(out var themeName, out var itemid);
                 ThemesCompositeControl.ShowThemeAndThemeTreeItem(themeName, itemid);
