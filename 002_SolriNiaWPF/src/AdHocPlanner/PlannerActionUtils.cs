@@ -467,18 +467,18 @@ namespace SolriNia.WPF.AdHocPlanner;
                         }
                     }
                 }
-                int i2 = 0;
+                int basisListIndex = 0;
                 bool allelementsfound = true;
                 // The first pass only checks that every source element resolves. The lists built
                 // here are thrown away, and a failure aborts the whole call.
                 foreach (StarElement newel in sourceelements)
                 {
                     allelementlists.Add(new List<StarElement>());
-                    if (GetBasisMems(starObjIn, 1, PlannerStartInfos.Copydef, assumedPeriod, allelementlists[i2], newel, PlannerStartInfos.Slicerelements, retperiod, retperioddim, null, PlannerStartInfos.Rowsum, cube) == false)
+                    if (GetBasisMems(starObjIn, 1, PlannerStartInfos.Copydef, assumedPeriod, allelementlists[basisListIndex], newel, PlannerStartInfos.Slicerelements, retperiod, retperioddim, null, PlannerStartInfos.Rowsum, cube) == false)
                     {
                         allelementsfound = false;
                     }
-                    i2++;
+                    basisListIndex++;
                 }
                 if (allelementsfound == false)
                 {
@@ -533,12 +533,12 @@ namespace SolriNia.WPF.AdHocPlanner;
                                     referencelist.Add(basissourceelements[index]);
                                 }
                             }
-                            for (int i3 = 0; i3 < cube.Dims.Count; i3++)
+                            for (int dimIndex = 0; dimIndex < cube.Dims.Count; dimIndex++)
                             {
                                 //hole referenzelement
                                 if (yearoffset2 != 0)
                                 {
-                                    if (cube.Dims[i3].Type == EStarDimType.YEAR && yearmem != null)
+                                    if (cube.Dims[dimIndex].Type == EStarDimType.YEAR && yearmem != null)
                                     {
                                         StarElement memoffset = GetMemWithOffset(yearmem, yearoffset2);
                                         AddMemToCollection(sourceelements, memoffset, true);
@@ -552,7 +552,7 @@ namespace SolriNia.WPF.AdHocPlanner;
                     // allalreadystarteddims is never filled.
                     allelementlists = new List<List<StarElement>>();
                     //Auf dem selbem Feld wird ein Inputformat ausgeführt
-                    i2 = 0;
+                    basisListIndex = 0;
                     if (PlannerStartInfos.Copydef.Type == ECopySplashType.Inputformat)
                     {
                         // For Inputformat the variable element is replaced by the configured basis
@@ -590,8 +590,8 @@ namespace SolriNia.WPF.AdHocPlanner;
                         if (!allalreadystarteddims.Contains(newel.Dim))
                         {
                             allelementlists.Add(new List<StarElement>());
-                            GetBasisMems(starObjIn, 1, PlannerStartInfos.Copydef, assumedPeriod, allelementlists[i2], newel, PlannerStartInfos.Slicerelements, retperiod, retperioddim, null, PlannerStartInfos.Rowsum, cube);
-                            i2++;
+                            GetBasisMems(starObjIn, 1, PlannerStartInfos.Copydef, assumedPeriod, allelementlists[basisListIndex], newel, PlannerStartInfos.Slicerelements, retperiod, retperioddim, null, PlannerStartInfos.Rowsum, cube);
+                            basisListIndex++;
                         }
                     }
 
