@@ -879,14 +879,13 @@ namespace SolriNia.WPF.AdHocPlanner;
             // A reference element stands for its target, so the target's hierarchy is expanded.
             if (mem.Reference != null)
                 mem = mem.Reference;
-            var cubeIn2 = cubeIn;
             // With rowsum, the row-dimension element expands to every member of the first row
             // subset, and rowsum is switched off for those recursive calls.
             if (rowsum && mem.Dim == rowsdim)
             {
                 foreach (StarElement memel in starObjIn.LanravanObj.DataSource.RowSubsets.Subsets[0].MemsList)
                 {
-                    GetBasisMems(starObjIn, round, copydef, null, basislist, memel, slicerelements, onlyonecurrency, cyssdim, excludelements, false, cubeIn2);
+                    GetBasisMems(starObjIn, round, copydef, null, basislist, memel, slicerelements, onlyonecurrency, cyssdim, excludelements, false, cubeIn);
                 }
                 return true;
             }
@@ -979,11 +978,11 @@ namespace SolriNia.WPF.AdHocPlanner;
                         AddBasisMem(basislist, scenariomem);
                     }
                 }
-                else if (mem.Children != null && cubeIn2.Type != EStarCubeType.MemberTable)
+                else if (mem.Children != null && cubeIn.Type != EStarCubeType.MemberTable)
                 {
                     foreach (StarElement Loopmem in mem.Children)
                     {
-                        GetBasisMems(starObjIn, round, copydef, null, basislist, Loopmem, slicerelements, onlyonecurrency, cyssdim, excludelements, rowsum, cubeIn2);
+                        GetBasisMems(starObjIn, round, copydef, null, basislist, Loopmem, slicerelements, onlyonecurrency, cyssdim, excludelements, rowsum, cubeIn);
                     }
                 }
                 else
@@ -991,11 +990,11 @@ namespace SolriNia.WPF.AdHocPlanner;
                     AddBasisMem(basislist, mem);
                     // This branch is reached only when the condition above was false, so these
                     // children are never expanded here.
-                    if (mem.Children != null && cubeIn2.Type != EStarCubeType.MemberTable)
+                    if (mem.Children != null && cubeIn.Type != EStarCubeType.MemberTable)
                     {
                         foreach (StarElement Loopmem in mem.Children)
                         {
-                            GetBasisMems(starObjIn, round, copydef, null, basislist, Loopmem, slicerelements, onlyonecurrency, cyssdim, excludelements, rowsum, cubeIn2);
+                            GetBasisMems(starObjIn, round, copydef, null, basislist, Loopmem, slicerelements, onlyonecurrency, cyssdim, excludelements, rowsum, cubeIn);
                         }
                     }
                 }
@@ -1003,7 +1002,7 @@ namespace SolriNia.WPF.AdHocPlanner;
             //nur bei writecube
             if (onlyonecurrency != null && memdim.Type == EStarDimType.CURRENCY && cyssdim == memdim)
             {
-                if (mem.GetLanravanCurrencyMem(cubeIn2) != onlyonecurrency)
+                if (mem.GetLanravanCurrencyMem(cubeIn) != onlyonecurrency)
                     basislist.Remove(mem);
             }
             return retval;
