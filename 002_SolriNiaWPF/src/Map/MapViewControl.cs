@@ -50,21 +50,20 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 					Header = keyFigure.Value,
 					Tag = keyFigure.Key
 				};
-				MenuItem menuItem3 = menuItem2;
 				// The active key figure is shown as disabled with a marker suffix and has no click
 				// handler, so it cannot be selected again.
 				if (keyFigure.Key == colsInfo.IndexKeyFigure)
 				{
-					menuItem3.IsEnabled = false;
-					menuItem3.Header = (menuItem3.Header?.ToString() ?? "") + "KeyFigureActiv".GetLocalized();
-					menuItem3.FontWeight = FontWeights.Light;
-					menuItem3.Width = 400.0;
+					menuItem2.IsEnabled = false;
+					menuItem2.Header = (menuItem2.Header?.ToString() ?? "") + "KeyFigureActiv".GetLocalized();
+					menuItem2.FontWeight = FontWeights.Light;
+					menuItem2.Width = 400.0;
 				}
 				else
 				{
-					menuItem3.Click += KeyFigure_Click;
+					menuItem2.Click += KeyFigure_Click;
 				}
-				menuItem.Items.Add(menuItem3);
+				menuItem.Items.Add(menuItem2);
 			}
 			break;
 		}
@@ -90,25 +89,22 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			Header = "AdHocAnalysis".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE9F9")
 		};
-		MenuItem menuItem2 = menuItem;
-		menuItem2.Click += AdHocAnalysisItemOnClick;
-		contextMenu.Items.Add(menuItem2);
+		menuItem.Click += AdHocAnalysisItemOnClick;
+		contextMenu.Items.Add(menuItem);
 		MenuItem menuItem3 = new MenuItem
 		{
 			Header = "MapFitToPage".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE9A6")
 		};
-		MenuItem menuItem4 = menuItem3;
-		menuItem4.Click += FitToPage_Click;
-		contextMenu.Items.Add(menuItem4);
+		menuItem3.Click += FitToPage_Click;
+		contextMenu.Items.Add(menuItem3);
 		MenuItem menuItem5 = new MenuItem
 		{
 			Header = "MapsShowLables".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE932")
 		};
-		MenuItem menuItem6 = menuItem5;
-		menuItem6.Click += ToggleLablesOnOff_Click;
-		contextMenu.Items.Add(menuItem6);
+		menuItem5.Click += ToggleLablesOnOff_Click;
+		contextMenu.Items.Add(menuItem5);
 		contextMenu.Items.Add(new Separator
 		{
 			Width = 250.0,
@@ -119,9 +115,8 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			Header = "Recalculate".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE72C")
 		};
-		MenuItem menuItem8 = menuItem7;
-		menuItem8.Click += MenuItemRecalculate_ClickAsync;
-		contextMenu.Items.Add(menuItem8);
+		menuItem7.Click += MenuItemRecalculate_ClickAsync;
+		contextMenu.Items.Add(menuItem7);
 		return contextMenu;
 	}
 
@@ -166,16 +161,14 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 		{
 			Header = "DynamicSubsetRows".GetLocalized()
 		};
-		MenuItem menuItem2 = menuItem;
-		menuItem2.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem2);
+		menuItem.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(menuItem);
 		MenuItem menuItem3 = new MenuItem
 		{
 			Header = "DynamicSubsetColumns".GetLocalized()
 		};
-		MenuItem menuItem4 = menuItem3;
-		menuItem4.Click += MenuItemColSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem4);
+		menuItem3.Click += MenuItemColSubset_ClickAsync;
+		contextMenu.Items.Add(menuItem3);
 		MenuItem menuItem5 = new MenuItem
 		{
 			Header = "Data".GetLocalized()
@@ -185,25 +178,22 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			Header = "HeaderElements".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE737")
 		};
-		MenuItem menuItem7 = menuItem6;
-		menuItem7.Click += MenuItemRowSubset_ClickAsync;
-		menuItem5.Items.Add(menuItem7);
+		menuItem6.Click += MenuItemRowSubset_ClickAsync;
+		menuItem5.Items.Add(menuItem6);
 		MenuItem menuItem8 = new MenuItem
 		{
 			Header = "RowSubset".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE94E")
 		};
-		MenuItem menuItem9 = menuItem8;
-		menuItem9.Click += MenuItemRowSubset_ClickAsync;
-		menuItem5.Items.Add(menuItem9);
+		menuItem8.Click += MenuItemRowSubset_ClickAsync;
+		menuItem5.Items.Add(menuItem8);
 		MenuItem menuItem10 = new MenuItem
 		{
 			Header = "ColSubset".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE769")
 		};
-		MenuItem menuItem11 = menuItem10;
-		menuItem11.Click += MenuItemColSubset_ClickAsync;
-		menuItem5.Items.Add(menuItem11);
+		menuItem10.Click += MenuItemColSubset_ClickAsync;
+		menuItem5.Items.Add(menuItem10);
 		contextMenu.Items.Add(menuItem5);
 		contextMenu.Items.Add(new Separator());
 		MenuItem menuItem12 = new MenuItem
@@ -211,73 +201,64 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			Header = "Recalculate".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE72C")
 		};
-		MenuItem menuItem13 = menuItem12;
-		menuItem13.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem13);
+		menuItem12.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(menuItem12);
 		contextMenu.Items.Add(new Separator());
 		MenuItem menuItem14 = new MenuItem
 		{
 			Header = "Object".GetLocalized()
 		};
-		MenuItem menuItem15 = menuItem14;
-		menuItem15.Click += MenuItemRowSubset_ClickAsync;
+		menuItem14.Click += MenuItemRowSubset_ClickAsync;
 		MenuItem menuItem16 = new MenuItem
 		{
 			Header = "IncreaseObjectSize".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE8A3")
 		};
-		MenuItem menuItem17 = menuItem16;
-		menuItem17.Click += MenuItemRowSubset_ClickAsync;
-		menuItem15.Items.Add(menuItem17);
+		menuItem16.Click += MenuItemRowSubset_ClickAsync;
+		menuItem14.Items.Add(menuItem16);
 		MenuItem menuItem18 = new MenuItem
 		{
 			Header = "DecreaseObjectSize".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE71F")
 		};
-		MenuItem menuItem19 = menuItem18;
-		menuItem19.Click += MenuItemRowSubset_ClickAsync;
-		menuItem15.Items.Add(menuItem19);
+		menuItem18.Click += MenuItemRowSubset_ClickAsync;
+		menuItem14.Items.Add(menuItem18);
 		MenuItem menuItem20 = new MenuItem
 		{
 			Header = "BringToFront".GetLocalized()
 		};
-		MenuItem menuItem21 = menuItem20;
-		menuItem21.Click += MenuItemRowSubset_ClickAsync;
-		menuItem15.Items.Add(menuItem21);
+		menuItem20.Click += MenuItemRowSubset_ClickAsync;
+		menuItem14.Items.Add(menuItem20);
 		MenuItem menuItem22 = new MenuItem
 		{
 			Header = "Infos".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE946")
 		};
-		MenuItem menuItem23 = menuItem22;
-		menuItem23.Click += MenuItemRowSubset_ClickAsync;
-		menuItem15.Items.Add(menuItem23);
-		contextMenu.Items.Add(menuItem15);
+		menuItem22.Click += MenuItemRowSubset_ClickAsync;
+		menuItem14.Items.Add(menuItem22);
+		contextMenu.Items.Add(menuItem14);
 		MenuItem menuItem24 = new MenuItem
 		{
 			Header = "BuildActions".GetLocalized()
 		};
-		MenuItem menuItem25 = menuItem24;
-		menuItem25.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem25);
+		menuItem24.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(menuItem24);
 		MenuItem menuItem26 = new MenuItem
 		{
 			Header = "Save".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE74E")
 		};
-		MenuItem menuItem27 = menuItem26;
-		menuItem27.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem27);
+		menuItem26.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(menuItem26);
 		contextMenu.Items.Add(new Separator());
 		MenuItem menuItem28 = new MenuItem
 		{
 			Header = "AdHocAnalysis".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE9F9")
 		};
-		MenuItem menuItem29 = menuItem28;
-		menuItem29.Tag = this;
-		menuItem29.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem29);
+		menuItem28.Tag = this;
+		menuItem28.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(menuItem28);
 		return contextMenu;
 	}
 
