@@ -45,7 +45,7 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			menuItem.Items.Clear();
 			foreach (KeyValuePair<int, string> keyFigure in colsInfo.ListKeyFigures)
 			{
-				MenuItem menuItem2 = new MenuItem
+				MenuItem keyFigureItem = new MenuItem
 				{
 					Header = keyFigure.Value,
 					Tag = keyFigure.Key
@@ -54,16 +54,16 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 				// handler, so it cannot be selected again.
 				if (keyFigure.Key == colsInfo.IndexKeyFigure)
 				{
-					menuItem2.IsEnabled = false;
-					menuItem2.Header = (menuItem2.Header?.ToString() ?? "") + "KeyFigureActiv".GetLocalized();
-					menuItem2.FontWeight = FontWeights.Light;
-					menuItem2.Width = 400.0;
+					keyFigureItem.IsEnabled = false;
+					keyFigureItem.Header = (keyFigureItem.Header?.ToString() ?? "") + "KeyFigureActiv".GetLocalized();
+					keyFigureItem.FontWeight = FontWeights.Light;
+					keyFigureItem.Width = 400.0;
 				}
 				else
 				{
-					menuItem2.Click += KeyFigure_Click;
+					keyFigureItem.Click += KeyFigure_Click;
 				}
-				menuItem.Items.Add(menuItem2);
+				menuItem.Items.Add(keyFigureItem);
 			}
 			break;
 		}
@@ -84,39 +84,39 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 			Width = 250.0,
 			Margin = new Thickness(-30.0, 0.0, 0.0, 0.0)
 		});
-		MenuItem menuItem = new MenuItem
+		MenuItem adHocAnalysisItem = new MenuItem
 		{
 			Header = "AdHocAnalysis".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE9F9")
 		};
-		menuItem.Click += AdHocAnalysisItemOnClick;
-		contextMenu.Items.Add(menuItem);
-		MenuItem menuItem3 = new MenuItem
+		adHocAnalysisItem.Click += AdHocAnalysisItemOnClick;
+		contextMenu.Items.Add(adHocAnalysisItem);
+		MenuItem fitToPageItem = new MenuItem
 		{
 			Header = "MapFitToPage".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE9A6")
 		};
-		menuItem3.Click += FitToPage_Click;
-		contextMenu.Items.Add(menuItem3);
-		MenuItem menuItem5 = new MenuItem
+		fitToPageItem.Click += FitToPage_Click;
+		contextMenu.Items.Add(fitToPageItem);
+		MenuItem showLabelsItem = new MenuItem
 		{
 			Header = "MapsShowLables".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE932")
 		};
-		menuItem5.Click += ToggleLablesOnOff_Click;
-		contextMenu.Items.Add(menuItem5);
+		showLabelsItem.Click += ToggleLablesOnOff_Click;
+		contextMenu.Items.Add(showLabelsItem);
 		contextMenu.Items.Add(new Separator
 		{
 			Width = 250.0,
 			Margin = new Thickness(-30.0, 0.0, 0.0, 0.0)
 		});
-		MenuItem menuItem7 = new MenuItem
+		MenuItem recalculateItem = new MenuItem
 		{
 			Header = "Recalculate".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE72C")
 		};
-		menuItem7.Click += MenuItemRecalculate_ClickAsync;
-		contextMenu.Items.Add(menuItem7);
+		recalculateItem.Click += MenuItemRecalculate_ClickAsync;
+		contextMenu.Items.Add(recalculateItem);
 		return contextMenu;
 	}
 
@@ -157,108 +157,108 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl,
 	private ContextMenu GetContextMenuForDashboard()
 	{
 		ContextMenu contextMenu = new ContextMenu();
-		MenuItem menuItem = new MenuItem
+		MenuItem dynamicRowSubsetItem = new MenuItem
 		{
 			Header = "DynamicSubsetRows".GetLocalized()
 		};
-		menuItem.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem);
-		MenuItem menuItem3 = new MenuItem
+		dynamicRowSubsetItem.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(dynamicRowSubsetItem);
+		MenuItem dynamicColSubsetItem = new MenuItem
 		{
 			Header = "DynamicSubsetColumns".GetLocalized()
 		};
-		menuItem3.Click += MenuItemColSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem3);
-		MenuItem menuItem5 = new MenuItem
+		dynamicColSubsetItem.Click += MenuItemColSubset_ClickAsync;
+		contextMenu.Items.Add(dynamicColSubsetItem);
+		MenuItem dataItem = new MenuItem
 		{
 			Header = "Data".GetLocalized()
 		};
-		MenuItem menuItem6 = new MenuItem
+		MenuItem headerElementsItem = new MenuItem
 		{
 			Header = "HeaderElements".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE737")
 		};
-		menuItem6.Click += MenuItemRowSubset_ClickAsync;
-		menuItem5.Items.Add(menuItem6);
-		MenuItem menuItem8 = new MenuItem
+		headerElementsItem.Click += MenuItemRowSubset_ClickAsync;
+		dataItem.Items.Add(headerElementsItem);
+		MenuItem rowSubsetItem = new MenuItem
 		{
 			Header = "RowSubset".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE94E")
 		};
-		menuItem8.Click += MenuItemRowSubset_ClickAsync;
-		menuItem5.Items.Add(menuItem8);
-		MenuItem menuItem10 = new MenuItem
+		rowSubsetItem.Click += MenuItemRowSubset_ClickAsync;
+		dataItem.Items.Add(rowSubsetItem);
+		MenuItem colSubsetItem = new MenuItem
 		{
 			Header = "ColSubset".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE769")
 		};
-		menuItem10.Click += MenuItemColSubset_ClickAsync;
-		menuItem5.Items.Add(menuItem10);
-		contextMenu.Items.Add(menuItem5);
+		colSubsetItem.Click += MenuItemColSubset_ClickAsync;
+		dataItem.Items.Add(colSubsetItem);
+		contextMenu.Items.Add(dataItem);
 		contextMenu.Items.Add(new Separator());
-		MenuItem menuItem12 = new MenuItem
+		MenuItem recalculateItem = new MenuItem
 		{
 			Header = "Recalculate".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE72C")
 		};
-		menuItem12.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem12);
+		recalculateItem.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(recalculateItem);
 		contextMenu.Items.Add(new Separator());
-		MenuItem menuItem14 = new MenuItem
+		MenuItem objectItem = new MenuItem
 		{
 			Header = "Object".GetLocalized()
 		};
-		menuItem14.Click += MenuItemRowSubset_ClickAsync;
-		MenuItem menuItem16 = new MenuItem
+		objectItem.Click += MenuItemRowSubset_ClickAsync;
+		MenuItem increaseObjectSizeItem = new MenuItem
 		{
 			Header = "IncreaseObjectSize".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE8A3")
 		};
-		menuItem16.Click += MenuItemRowSubset_ClickAsync;
-		menuItem14.Items.Add(menuItem16);
-		MenuItem menuItem18 = new MenuItem
+		increaseObjectSizeItem.Click += MenuItemRowSubset_ClickAsync;
+		objectItem.Items.Add(increaseObjectSizeItem);
+		MenuItem decreaseObjectSizeItem = new MenuItem
 		{
 			Header = "DecreaseObjectSize".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE71F")
 		};
-		menuItem18.Click += MenuItemRowSubset_ClickAsync;
-		menuItem14.Items.Add(menuItem18);
-		MenuItem menuItem20 = new MenuItem
+		decreaseObjectSizeItem.Click += MenuItemRowSubset_ClickAsync;
+		objectItem.Items.Add(decreaseObjectSizeItem);
+		MenuItem bringToFrontItem = new MenuItem
 		{
 			Header = "BringToFront".GetLocalized()
 		};
-		menuItem20.Click += MenuItemRowSubset_ClickAsync;
-		menuItem14.Items.Add(menuItem20);
-		MenuItem menuItem22 = new MenuItem
+		bringToFrontItem.Click += MenuItemRowSubset_ClickAsync;
+		objectItem.Items.Add(bringToFrontItem);
+		MenuItem infosItem = new MenuItem
 		{
 			Header = "Infos".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE946")
 		};
-		menuItem22.Click += MenuItemRowSubset_ClickAsync;
-		menuItem14.Items.Add(menuItem22);
-		contextMenu.Items.Add(menuItem14);
-		MenuItem menuItem24 = new MenuItem
+		infosItem.Click += MenuItemRowSubset_ClickAsync;
+		objectItem.Items.Add(infosItem);
+		contextMenu.Items.Add(objectItem);
+		MenuItem buildActionsItem = new MenuItem
 		{
 			Header = "BuildActions".GetLocalized()
 		};
-		menuItem24.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem24);
-		MenuItem menuItem26 = new MenuItem
+		buildActionsItem.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(buildActionsItem);
+		MenuItem saveItem = new MenuItem
 		{
 			Header = "Save".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE74E")
 		};
-		menuItem26.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem26);
+		saveItem.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(saveItem);
 		contextMenu.Items.Add(new Separator());
-		MenuItem menuItem28 = new MenuItem
+		MenuItem adHocAnalysisItem = new MenuItem
 		{
 			Header = "AdHocAnalysis".GetLocalized(),
 			Icon = GeneralHelper.TextBlockSegoe("\uE9F9")
 		};
-		menuItem28.Tag = this;
-		menuItem28.Click += MenuItemRowSubset_ClickAsync;
-		contextMenu.Items.Add(menuItem28);
+		adHocAnalysisItem.Tag = this;
+		adHocAnalysisItem.Click += MenuItemRowSubset_ClickAsync;
+		contextMenu.Items.Add(adHocAnalysisItem);
 		return contextMenu;
 	}
 
