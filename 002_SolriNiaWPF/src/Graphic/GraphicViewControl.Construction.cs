@@ -477,8 +477,7 @@ namespace SolriNia.WPF.Graphic
             // Fractional part of pos is the weight towards upperValue, e.g. pos 2.5 gives lowerValue + 0.5
             // * (upperValue - lowerValue).
             double dif = pos - Math.Floor(pos);
-            double final = lowerValue + (dif * (upperValue - lowerValue));
-            return final;
+            return lowerValue + (dif * (upperValue - lowerValue));
         }
 
         #endregion

@@ -331,8 +331,7 @@ namespace SolriNia.WPF.Graphic
 				System.Drawing.Font font = new System.Drawing.Font(fontFamily, rtGraphDef.DataSumLabelAppearance.FontData.SizeInPoints, fontStyle);
 				// Use TextRenderer to measure the string's width using the previously created font.
 				string s = doubleValue.ToString(FormatString, NumberFormatInfo);
-				var width = System.Windows.Forms.TextRenderer.MeasureText(s, font).Width;
-				return width;
+				return System.Windows.Forms.TextRenderer.MeasureText(s, font).Width;
 			}
 			return 0d;
 		}

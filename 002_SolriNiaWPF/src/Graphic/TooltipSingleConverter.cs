@@ -170,8 +170,7 @@ namespace SolriNia.WPF.Graphic
                             var seriesName = series?.Label;
                             // Unlike the step line and spline area branches, this one keeps the
                             // series name when there is no value.
-                            string tooltip = colName + " - " + seriesName;
-                            return tooltip;
+                            return colName + " - " + seriesName;
                         }
                     }
                     else if (valueVis is StepLineSegment stepLineSegment)
