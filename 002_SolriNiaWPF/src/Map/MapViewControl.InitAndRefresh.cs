@@ -245,13 +245,11 @@ public partial class MapViewControl : UserControl, IDisposable, IMapViewControl
             // no last result.
             var lcAllPowerResult = lcStarObj?.LastAllPowerResult ?? rtAllPowerResult;
 
-            string lcResult = await rtQueryHelper.StartRecalc( this,
+            return await rtQueryHelper.StartRecalc( this,
                                                                 lcAllPowerResult,
                                                                 RecalcStarAllPower.ERecalcStarAllPower.FromRuntimePage,
                                                                 lcAllPowerResult.TempDataSource,
                                                                 true);
-
-            return lcResult;
         }
         catch (Exception lcException)
         {

@@ -18,8 +18,7 @@ namespace SolriNia.WPF.Map
             _isRuntimeModeOn = true;
             rtAllPowerResult = pmAllPowerResult;
             SetWidthAndHeight(width, height);
-            string lcStatus = await Init(queryHelper.GetDocumentView() as DocumentViewControl, null, pmAllPowerResult, pmStarHelper, queryHelper as QueryHelper, null);
-            return lcStatus;
+            return await Init(queryHelper.GetDocumentView() as DocumentViewControl, null, pmAllPowerResult, pmStarHelper, queryHelper as QueryHelper, null);
         }
 
         public void Dispose()

@@ -106,9 +106,7 @@ namespace SolriNia.WPF.Map
                 var kmzFile = KmzFile.Open(memoryStream);
                 var kmlFile = kmzFile.ReadKml();
 
-                var mapElements = CreateSyncfusionMapElements(kmlFile, pmLayerName, pmDrilldownMaps);
-
-                return mapElements;
+                return CreateSyncfusionMapElements(kmlFile, pmLayerName, pmDrilldownMaps);
 
             }
             catch (Exception) { }
@@ -567,9 +565,7 @@ namespace SolriNia.WPF.Map
 
         private String MakeHeaderText(PoiTag pmPoiTag, string unitTitle)
         {
-            var rtValue = colsInfo.FieldCaption + ": " + pmPoiTag.DataValue.ToString(formatString, LanguageHelper.NumberFormatInfo);
-
-            return rtValue;
+            return colsInfo.FieldCaption + ": " + pmPoiTag.DataValue.ToString(formatString, LanguageHelper.NumberFormatInfo);
         }
 
         /// <summary>
