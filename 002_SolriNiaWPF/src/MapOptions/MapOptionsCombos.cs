@@ -114,8 +114,7 @@ namespace SolriNia.WPF.MapOptions
 
         public bool CheckUpdateData()
         {
-            bool ok = true;
-            return ok;
+            return true;
         }
 
         public void Dispose()
