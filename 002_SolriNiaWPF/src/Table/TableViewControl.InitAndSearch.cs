@@ -73,9 +73,7 @@ namespace SolriNia.WPF.Table
             rtStarHelper = pmStarHelper;
             rtQueryHelper = pmQueryHelper;
 
-            string initLocallyResult = await InitLocally();
-
-            return initLocallyResult;
+            return await InitLocally();
         }
 
         // second copy of TableViewControl.InitLocally: the copy in TableViewControl.InitLocally.cs is kept

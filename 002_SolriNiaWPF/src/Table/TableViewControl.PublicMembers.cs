@@ -490,8 +490,7 @@ namespace SolriNia.WPF.Table
 
                     if (lcAllPowerResult != null)
                     {
-                        string lcOperation = await rtQueryHelper.StartRecalc(this, lcAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.BackendRequest, EActionType.FourthDimension, lcAllPowerResult.TempDataSource, false, lcToken);
-                        return lcOperation;
+                        return await rtQueryHelper.StartRecalc(this, lcAllPowerResult, RecalcStarAllPower.ERecalcStarAllPower.BackendRequest, EActionType.FourthDimension, lcAllPowerResult.TempDataSource, false, lcToken);
                     }
                     else
                     {
