@@ -910,7 +910,7 @@ namespace SolriNia.WPF.Graphic
                 {
                     if (colRow.NrDecimals >= 0)
                     {
-                        // SCH-63757: Need to change format string - resetting because min and max are not taken here
+                        // Need to change format string - resetting because min and max are not taken here
                         result = "#,0";
                         if (colRow.NrDecimals > 0)
                         {

@@ -56,7 +56,6 @@ namespace SolriNia.WPF.Map
                 rangeColors.Add(new System.Windows.Media.Color { A = 255, R = range.QueryColor.R, G = range.QueryColor.G, B = range.QueryColor.B });
             }
 
-            //doc 25201 start
             //workaraound: the above code yields the 0 as boundary for the zero-range. Instead of the -20 done in syncfusion, we do it this ugly way here
             rangeStops[1] = Math.Pow(10, -20); //still better than e-20...
 
@@ -77,7 +76,6 @@ namespace SolriNia.WPF.Map
                 if (rangeStops.Count > 2)
                     rangeStops[1] = rangeStops[2] > minVal ? minVal - 1 : rangeStops[2] - 1;
             }
-            //doc 25201 end
         }
         #endregion
 

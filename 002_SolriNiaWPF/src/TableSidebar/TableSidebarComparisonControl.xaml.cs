@@ -248,7 +248,7 @@ public partial class TableSidebarComparisonControl : UserControl, IDisposable
 				{
 					case 3:
 					{
-						// CSDZ-96 / CSDZ-146: show warning if Comparison with previous period is not available for time dimensions
+						// show warning if Comparison with previous period is not available for time dimensions
 						var currentColStarDim = rtStarHelper.GetDimFromDimId(allPowerResult.TempDataSource.ColSubsets.Subsets[0].DimId, true);
 						var currentRowStarDim = rtStarHelper.GetDimFromDimId(allPowerResult.TempDataSource.RowSubsets.Subsets[0].DimId, true);
 						if (currentColStarDim.Type == EStarDimType.HVariable || currentRowStarDim.Type == EStarDimType.HVariable)
