@@ -773,14 +773,12 @@ namespace SolriNia.WPF.Theme
                 new LanravanTheme { IsPublic = false, Caption = string.Empty, CaptionList = LanguagesHelper.CreateEmptyStrings(0), Description = string.Empty, UserRights = EStarUserRights.Public }, this.rtWcfConnector, this._dialogService, false);
             lcTheme.LanravanThemes = this.rtLanravanThemesList;
 
-            ThemeAdd lcContent = lcTheme;
-
             // The dialog result is awaited synchronously on the UI thread; the theme is created on
             // the server only after OK, and the tree then reloads with the new theme selected.
-            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcContent, DialogType = DialogType.OkClose, CanDownSize = false, CanMaximize = false, Width = 450, Height = 320 ,CanExecuteOkFunc = lcContent.canExecute, Validate4OK = lcContent.validate4Ok}).ConfigureAwait(true).GetAwaiter().GetResult() ==
+            if (this._dialogService.ShowDialogWithResultAsync(new DialogPar { Content = lcTheme, DialogType = DialogType.OkClose, CanDownSize = false, CanMaximize = false, Width = 450, Height = 320 ,CanExecuteOkFunc = lcTheme.canExecute, Validate4OK = lcTheme.validate4Ok}).ConfigureAwait(true).GetAwaiter().GetResult() ==
                 DialogResult.OK)
             {
-                LanravanTheme newTheme = lcContent.GetData();
+                LanravanTheme newTheme = lcTheme.GetData();
                 // neues theme erzeugen
                 ServerAction lcServerAction = ServerActionHelper.CreateNewThemeServerAction(newTheme);
                 await this.rtWcfConnector.GetAllPowerResultByServerActionAsync(lcServerAction,
