@@ -1347,9 +1347,8 @@ namespace SolriNia.WPF.AdHocPlanner;
 
         private static ColRowDefinition FindColDef(ITableViewControl datagrid, int colIndexIn)
         {
-            int count = colIndexIn;
             GridControl theGrid = datagrid.GetGrid() as GridControl;
-            if (count > -1 && count < theGrid.Model.ColumnCount)
+            if (colIndexIn > -1 && colIndexIn < theGrid.Model.ColumnCount)
             {
                 // The bound is the grid's column count, not Cols.Length, so a column outside the
                 // dataset can still throw.
