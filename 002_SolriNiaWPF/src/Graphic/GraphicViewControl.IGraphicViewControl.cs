@@ -742,10 +742,10 @@ namespace SolriNia.WPF.Graphic
             Logger.LogDebug("START GraphicViewControl Update");
             try
             {
-                var xx = await InitAsync(rtDocumentViewControl, rtResultViewControl as SolriNia.WPF.Result.ResultViewControl, pmAllPowerResult, rtStarHelper,
+                var lcStatus = await InitAsync(rtDocumentViewControl, rtResultViewControl as SolriNia.WPF.Result.ResultViewControl, pmAllPowerResult, rtStarHelper,
                     rtQueryHelper, null);
                 Logger.LogDebug("END GraphicViewControl Update");
-                return xx;
+                return lcStatus;
             }
             catch (Exception ex)
             {
