@@ -581,8 +581,8 @@ namespace SolriNia.WPF.AdHocDesigner
 
             // Cloned so that cancelling the order dialog leaves the current list and its order
             // untouched.
-            var xx = ProtobufHelper.Clone(rtSelectedActions);
-            pao.Init(xx);
+            var clonedActions = ProtobufHelper.Clone(rtSelectedActions);
+            pao.Init(clonedActions);
 
             if (_dialogService.ShowDialogWithResultAsync(new DialogPar
             {
