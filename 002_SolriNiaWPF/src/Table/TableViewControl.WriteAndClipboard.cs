@@ -556,10 +556,10 @@ namespace SolriNia.WPF.Table
                     // empty, becomes the final line.
                     while (pmTextDataExchangeBuffer.Contains("\r\n"))
                     {
-                        var tmp = pmTextDataExchangeBuffer.Substring(0, pmTextDataExchangeBuffer.IndexOf("\r\n"));
+                        var line = pmTextDataExchangeBuffer.Substring(0, pmTextDataExchangeBuffer.IndexOf("\r\n"));
                         pmTextDataExchangeBuffer = pmTextDataExchangeBuffer.Remove(0, pmTextDataExchangeBuffer.IndexOf("\r\n") + 2);
 
-                        linesList.Add(tmp);
+                        linesList.Add(line);
                     }
 
                     linesList.Add(pmTextDataExchangeBuffer);

@@ -299,8 +299,8 @@ namespace SolriNia.WPF.Table
                 {
                     if (ConditionMet(caption, pmPresTableDef.RowSubStringBeginsWith))
                     {
-                        var o = pmPresTableDef.OldRowSubstring.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-                        foreach (var s in o)
+                        var oldSubstrings = pmPresTableDef.OldRowSubstring.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (var s in oldSubstrings)
                         {
                             caption = caption.Replace(s, pmPresTableDef.NewRowSubstring);
                         }
@@ -330,8 +330,8 @@ namespace SolriNia.WPF.Table
                 {
                     if (ConditionMet(caption, pmPresTableDef.RowSubStringBeginsWith))
                     {
-                        var o = pmPresTableDef.OldRowSubstring.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-                        foreach (var s in o)
+                        var oldSubstrings = pmPresTableDef.OldRowSubstring.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (var s in oldSubstrings)
                         {
                             caption = caption.Replace(s, pmPresTableDef.NewRowSubstring);
                         }
