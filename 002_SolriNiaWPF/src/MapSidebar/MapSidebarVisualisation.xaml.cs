@@ -89,10 +89,10 @@ namespace SolriNia.WPF.MapSidebar
 
             // Clamps the stored zoom into 1..50, the same range as MinZoomLevel and MaxZoomLevel;
             // for example, 0.4 becomes 1.0 and 72 becomes 50.0.
-            if (rtMapDef.Zoom < 1.0)
-                rtMapDef.Zoom = 1.0;
-            else if (rtMapDef.Zoom > 50.0)
-                rtMapDef.Zoom = 50.0;
+            if (rtMapDef.Zoom < MinZoomLevel)
+                rtMapDef.Zoom = MinZoomLevel;
+            else if (rtMapDef.Zoom > MaxZoomLevel)
+                rtMapDef.Zoom = MaxZoomLevel;
 
             ctlShowLables.FontSize = rtLabelFontSize;
             ctlShowLables.IsChecked = rtMapDef.ShowLabels;
