@@ -84,22 +84,22 @@ namespace SolriNia.WPF.Document
                             if (MasterAllPowerResult.MultiDocDef.LastOf3Or5Position == 0 || MasterAllPowerResult.MultiDocDef.LastOf3Or5Position == 2)
                             {
                                 // Vertical align to the Multi Doc
-                                if (MasterAllPowerResult.MultiDocDef.HorizontalAlignment == 0) // Links
+                                if (MasterAllPowerResult.MultiDocDef.HorizontalAlignment == (int)CalvoVia.Controls.MultiDoc.PresMultiDocDef.EHorizontalAlignment.Left) // Links
                                 {
                                     // With a span of 6: alignment 0 uses columns 0–5, alignment 1
                                     // uses columns 3–8 (centred), and alignment 2 uses columns
                                     // 6–11.
                                     rowOffsetMainGraph = 0;
                                 }
-                                else if (MasterAllPowerResult.MultiDocDef.HorizontalAlignment == 1) // Middle
+                                else if (MasterAllPowerResult.MultiDocDef.HorizontalAlignment == (int)CalvoVia.Controls.MultiDoc.PresMultiDocDef.EHorizontalAlignment.Middle) // Middle
                                 {
                                     rowOffsetMainGraph = 3;
                                 }
-                                else if (MasterAllPowerResult.MultiDocDef.HorizontalAlignment == 2) // Rechts
+                                else if (MasterAllPowerResult.MultiDocDef.HorizontalAlignment == (int)CalvoVia.Controls.MultiDoc.PresMultiDocDef.EHorizontalAlignment.Right) // Rechts
                                 {
                                     rowOffsetMainGraph = 6;
                                 }
-                                else if (MasterAllPowerResult.MultiDocDef.HorizontalAlignment == 3) // Max
+                                else if (MasterAllPowerResult.MultiDocDef.HorizontalAlignment == (int)CalvoVia.Controls.MultiDoc.PresMultiDocDef.EHorizontalAlignment.Stretched) // Max
                                 {
                                     // The offset stays 0, so the panel covers all 12 columns.
                                     colSpanMainGraph = 12;

@@ -435,7 +435,7 @@ namespace SolriNia.WPF.Graphic
                             MultiDocStyle = (int)pmNewMultiDocStyle,
                             NrMultiDocs = lcNrMultiDocs,
                             SyncDimIds = ActualAllPowerResult.MultiDocDef.SyncDimIds,
-                            HorizontalAlignment = 1,
+                            HorizontalAlignment = (int)PresMultiDocDef.EHorizontalAlignment.Middle,
                             ChartResultList = lcDocSizes
                         };
 
@@ -479,7 +479,7 @@ namespace SolriNia.WPF.Graphic
                         {
                             MultiDocStyle = (int)pmNewMultiDocStyle,
                             NrMultiDocs = lcNrMultiDocs,
-                            HorizontalAlignment = 1
+                            HorizontalAlignment = (int)PresMultiDocDef.EHorizontalAlignment.Middle
                         };
 
                         var lcDocumentTypes = new ELanravanThemeItemType[lcNrMultiDocs];
