@@ -43,38 +43,38 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             viewModel.MaxGridObjWidth = selectedObject.MaxGridObjWidth;
             // The codes map to the buttons in order: 0 left, 1 center, 2 right, 3 stretch.
             // ToggleButtonHA_Click uses the same codes, so the two must stay in step.
-            if (viewModel.HorizontalAlignment == 0)
+            if (viewModel.HorizontalAlignment == (int)System.Windows.HorizontalAlignment.Left)
             {
                 viewModel.BorderHALeft = SelectedBrush;
             }
-            else if (viewModel.HorizontalAlignment == 1)
+            else if (viewModel.HorizontalAlignment == (int)System.Windows.HorizontalAlignment.Center)
             {
                 viewModel.BorderHACenter = SelectedBrush;
             }
-            else if (viewModel.HorizontalAlignment == 2)
+            else if (viewModel.HorizontalAlignment == (int)System.Windows.HorizontalAlignment.Right)
             {
                 viewModel.BorderHARight = SelectedBrush;
             }
-            else if (viewModel.HorizontalAlignment == 3)
+            else if (viewModel.HorizontalAlignment == (int)System.Windows.HorizontalAlignment.Stretch)
             {
                 viewModel.BorderHAStretch = SelectedBrush;
             }
             viewModel.VerticalAlignment = selectedObject.VerticalAlignment.Value;
             // The same 0 to 3 mapping applies vertically. The VA "Left" and "Right" members are
             // the buttons shown as Top and Bottom.
-            if (viewModel.VerticalAlignment == 0)
+            if (viewModel.VerticalAlignment == (int)System.Windows.VerticalAlignment.Top)
             {
                 viewModel.BorderVALeft = SelectedBrush;
             }
-            else if (viewModel.VerticalAlignment == 1)
+            else if (viewModel.VerticalAlignment == (int)System.Windows.VerticalAlignment.Center)
             {
                 viewModel.BorderVACenter = SelectedBrush;
             }
-            else if (viewModel.VerticalAlignment == 2)
+            else if (viewModel.VerticalAlignment == (int)System.Windows.VerticalAlignment.Bottom)
             {
                 viewModel.BorderVARight = SelectedBrush;
             }
-            else if (viewModel.VerticalAlignment == 3)
+            else if (viewModel.VerticalAlignment == (int)System.Windows.VerticalAlignment.Stretch)
             {
                 viewModel.BorderVAStretch = SelectedBrush;
             }
@@ -112,22 +112,22 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 if (btn == TbtnHALeft)
                 {
                     viewModel.BorderHALeft = SelectedBrush;
-                    viewModel.HorizontalAlignment = 0;
+                    viewModel.HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Left;
                 }
                 else if (btn == TbtnHACenter)
                 {
                     viewModel.BorderHACenter = SelectedBrush;
-                    viewModel.HorizontalAlignment = 1;
+                    viewModel.HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Center;
                 }
                 else if (btn == TbtnHARight)
                 {
                     viewModel.BorderHARight = SelectedBrush;
-                    viewModel.HorizontalAlignment = 2;
+                    viewModel.HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Right;
                 }
                 else if (btn == TbtnHAStretch)
                 {
                     viewModel.BorderHAStretch = SelectedBrush;
-                    viewModel.HorizontalAlignment = 3;
+                    viewModel.HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Stretch;
                 }
             }
         }
@@ -149,22 +149,22 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 if (btn == TbtnVALeft)
                 {
                     viewModel.BorderVALeft = SelectedBrush;
-                    viewModel.VerticalAlignment = 0;
+                    viewModel.VerticalAlignment = (int)System.Windows.VerticalAlignment.Top;
                 }
                 else if (btn == TbtnVACenter)
                 {
                     viewModel.BorderVACenter = SelectedBrush;
-                    viewModel.VerticalAlignment = 1;
+                    viewModel.VerticalAlignment = (int)System.Windows.VerticalAlignment.Center;
                 }
                 else if (btn == TbtnVARight)
                 {
                     viewModel.BorderVARight = SelectedBrush;
-                    viewModel.VerticalAlignment = 2;
+                    viewModel.VerticalAlignment = (int)System.Windows.VerticalAlignment.Bottom;
                 }
                 else if (btn == TbtnVAStretch)
                 {
                     viewModel.BorderVAStretch = SelectedBrush;
-                    viewModel.VerticalAlignment = 3;
+                    viewModel.VerticalAlignment = (int)System.Windows.VerticalAlignment.Stretch;
                 }
             }
         }

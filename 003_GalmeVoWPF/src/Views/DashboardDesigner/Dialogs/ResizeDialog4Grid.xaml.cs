@@ -468,10 +468,10 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     BorderHALeft = BorderHACenter = BorderHARight = BorderHAStretch = Brushes.White;
                     // Values 0 to 3 follow the order of the WPF HorizontalAlignment enum: Left,
                     // Center, Right, Stretch.
-                    if (HorizontalAlignment == 0) BorderHALeft = SelectedBrush;
-                    else if (HorizontalAlignment == 1) BorderHACenter = SelectedBrush;
-                    else if (HorizontalAlignment == 2) BorderHARight = SelectedBrush;
-                    else if (HorizontalAlignment == 3) BorderHAStretch = SelectedBrush;
+                    if (HorizontalAlignment == (int)System.Windows.HorizontalAlignment.Left) BorderHALeft = SelectedBrush;
+                    else if (HorizontalAlignment == (int)System.Windows.HorizontalAlignment.Center) BorderHACenter = SelectedBrush;
+                    else if (HorizontalAlignment == (int)System.Windows.HorizontalAlignment.Right) BorderHARight = SelectedBrush;
+                    else if (HorizontalAlignment == (int)System.Windows.HorizontalAlignment.Stretch) BorderHAStretch = SelectedBrush;
 
                     drawSelectedObject?.Invoke(SelectedObject.Name);
                 }
@@ -487,10 +487,10 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     // Values 0 to 3 follow the order of the WPF VerticalAlignment enum: Top,
                     // Center, Bottom, Stretch. The button fields carry Left and Right names, but
                     // the buttons show Top and Bottom.
-                    if (VerticalAlignment == 0) BorderVALeft = SelectedBrush;
-                    else if (VerticalAlignment == 1) BorderVACenter = SelectedBrush;
-                    else if (VerticalAlignment == 2) BorderVARight = SelectedBrush;
-                    else if (VerticalAlignment == 3) BorderVAStretch = SelectedBrush;
+                    if (VerticalAlignment == (int)System.Windows.VerticalAlignment.Top) BorderVALeft = SelectedBrush;
+                    else if (VerticalAlignment == (int)System.Windows.VerticalAlignment.Center) BorderVACenter = SelectedBrush;
+                    else if (VerticalAlignment == (int)System.Windows.VerticalAlignment.Bottom) BorderVARight = SelectedBrush;
+                    else if (VerticalAlignment == (int)System.Windows.VerticalAlignment.Stretch) BorderVAStretch = SelectedBrush;
 
                     drawSelectedObject?.Invoke(SelectedObject.Name);
                 }
@@ -1362,22 +1362,22 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 if (tgb == TbtnVALeft)
                 {
                     viewModel.BorderVALeft = viewModel.SelectedBrush;
-                    viewModel.VerticalAlignment = 0;
+                    viewModel.VerticalAlignment = (int)System.Windows.VerticalAlignment.Top;
                 }
                 else if (tgb == TbtnVACenter)
                 {
                     viewModel.BorderVACenter = viewModel.SelectedBrush;
-                    viewModel.VerticalAlignment = 1;
+                    viewModel.VerticalAlignment = (int)System.Windows.VerticalAlignment.Center;
                 }
                 else if (tgb == TbtnVARight)
                 {
                     viewModel.BorderVARight = viewModel.SelectedBrush;
-                    viewModel.VerticalAlignment = 2;
+                    viewModel.VerticalAlignment = (int)System.Windows.VerticalAlignment.Bottom;
                 }
                 else if (tgb == TbtnVAStretch)
                 {
                     viewModel.BorderVAStretch = viewModel.SelectedBrush;
-                    viewModel.VerticalAlignment = 3;
+                    viewModel.VerticalAlignment = (int)System.Windows.VerticalAlignment.Stretch;
                 }
             }
         }
@@ -1390,22 +1390,22 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 if (tgb == TbtnHALeft)
                 {
                     viewModel.BorderHALeft = viewModel.SelectedBrush;
-                    viewModel.HorizontalAlignment = 0;
+                    viewModel.HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Left;
                 }
                 else if (tgb == TbtnHACenter)
                 {
                     viewModel.BorderHACenter = viewModel.SelectedBrush;
-                    viewModel.HorizontalAlignment = 1;
+                    viewModel.HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Center;
                 }
                 else if (tgb == TbtnHARight)
                 {
                     viewModel.BorderHARight = viewModel.SelectedBrush;
-                    viewModel.HorizontalAlignment = 2;
+                    viewModel.HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Right;
                 }
                 else if (tgb == TbtnHAStretch)
                 {
                     viewModel.BorderHAStretch = viewModel.SelectedBrush;
-                    viewModel.HorizontalAlignment = 3;
+                    viewModel.HorizontalAlignment = (int)System.Windows.HorizontalAlignment.Stretch;
                 }
             }
         }
