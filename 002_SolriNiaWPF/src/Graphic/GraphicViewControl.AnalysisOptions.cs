@@ -236,7 +236,7 @@ namespace SolriNia.WPF.Graphic
             {
                 if (IsPieType(pmValue) || IsWaterfallType(pmValue) || IsLineAreaType(pmValue))
                 {
-                    if (rtGraphDef.StackedChartType != 0)
+                    if (rtGraphDef.StackedChartType != PresGraphDef.EStackedChartType.Estandard)
                     {
                         await rtQueryHelper.SetFormatStackingType(this, ActualAllPowerResult, EChartStackedType.rf_Absolute);
                     }
