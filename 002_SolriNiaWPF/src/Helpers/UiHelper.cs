@@ -95,15 +95,15 @@ namespace SolriNia.WPF.Helpers
             bitmap.BeginInit();
 
 
-            if (pmType == ELanravanThemeItemType.AdhocPresentation && pmRelDatasourceType == 0)
+            if (pmType == ELanravanThemeItemType.AdhocPresentation && pmRelDatasourceType == (int)CalvoVia.Controls.Table.PresTableDef.ERelDatasourceType.Olap)
                 bitmap.UriSource = new System.Uri(@"pack://application:,,,/SolriNia.WPF;component/Images/table-25_black.png");
 
-            if (pmType == ELanravanThemeItemType.AdhocPresentation && pmRelDatasourceType == 1)
+            if (pmType == ELanravanThemeItemType.AdhocPresentation && pmRelDatasourceType == (int)CalvoVia.Controls.Table.PresTableDef.ERelDatasourceType.Csv)
                 bitmap.UriSource = new System.Uri(@"pack://application:,,,/SolriNia.WPF;component/Images/table-25_csv_black.png");
 
             // Transposed presentations use the relational table icon whatever the data source
             // type.
-            if ((pmType == ELanravanThemeItemType.AdhocPresentation && pmRelDatasourceType == 2) ||
+            if ((pmType == ELanravanThemeItemType.AdhocPresentation && pmRelDatasourceType == (int)CalvoVia.Controls.Table.PresTableDef.ERelDatasourceType.SqlView) ||
                 (pmType == ELanravanThemeItemType.AdhocPresentationTransposed))
                 bitmap.UriSource = new System.Uri(@"pack://application:,,,/SolriNia.WPF;component/Images/table-25_rel_black.png");
 
