@@ -398,9 +398,9 @@ namespace SolriNia.WPF.Theme
                 // patch for S3 changes
                 if (PreSelectedItem.Type == ELanravanThemeItemType.Table)
                 {
-                    if (PreSelectedItem.RelDatasourceType == 1)
+                    if (PreSelectedItem.RelDatasourceType == (int)PresTableDef.ERelDatasourceType.Csv)
                         selectedType = ELanravanThemeItemType.TableRelational_Csv;
-                    else if (PreSelectedItem.RelDatasourceType == 2)
+                    else if (PreSelectedItem.RelDatasourceType == (int)PresTableDef.ERelDatasourceType.SqlView)
                         selectedType = ELanravanThemeItemType.SqlView;
                 }
                 switch (selectedType)
