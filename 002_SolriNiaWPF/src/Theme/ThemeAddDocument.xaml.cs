@@ -477,7 +477,7 @@ namespace SolriNia.WPF.Theme
                     }
                     // Admins see every remaining theme. Other users only see themes where
                     // UserRights is not 0.
-                    if (_wcfConnector.ExtendedUserInfos.UserInfos.HasSyreVoAdmin || theme.UserRights != 0)
+                    if (_wcfConnector.ExtendedUserInfos.UserInfos.HasSyreVoAdmin || theme.UserRights != EStarUserRights.ReadOnly)
                     {
                         // Users who may not change public themes are only offered private themes.
                         // Public ones are skipped even when the user has rights on them.
