@@ -80,7 +80,7 @@ namespace SolriNia.WPF.Table
             {
                 bool isTextCol = IsTextCube == true || (rtStarDatasetColIndex >= 0 && (rtAllPowerResult?.StarDataset?.Cols.Length ?? 0) > rtStarDatasetColIndex &&
                     ((rtAllPowerResult?.StarDataset?.Cols[rtStarDatasetColIndex].ColRowType == ColRowDefinition.EColRowType.didElement1) || (rtAllPowerResult?.StarDataset?.Cols[rtStarDatasetColIndex].ColRowType == ColRowDefinition.EColRowType.didComparison) ||
-                    (rtAllPowerResult?.StarDataset?.Cols[rtStarDatasetColIndex].CellFormat != 0)));
+                    (rtAllPowerResult?.StarDataset?.Cols[rtStarDatasetColIndex].CellFormat != ECellFormat.None)));
 
                 int filterIndex = rtFilterDefs.FindIndex(def => (def.FilterColIndex == rtStarDatasetColIndex));
 
@@ -409,7 +409,7 @@ namespace SolriNia.WPF.Table
                         {
                             var col = rtAllPowerResult.StarDataset.Cols[starDatasetColIndex];
                             var row = rtAllPowerResult.StarDataset.Rows[starDatasetRowIndex];
-                            if (col?.CellFormat != 0)
+                            if (col?.CellFormat != ECellFormat.None)
                             {
                                 oldScaledValueAsString = oldScaledValueAsString.Substring(0, oldScaledValueAsString.IndexOf(" "));
                             }
@@ -450,7 +450,7 @@ namespace SolriNia.WPF.Table
                         var col = rtAllPowerResult.StarDataset.Cols[tmpStarDatasetColIndex];
                         var row = rtAllPowerResult.StarDataset.Rows[tmpStarDatasetRowIndex];
                         string newScaledValAsStringTmp = newScaledValAsString;
-                        if (col?.CellFormat != 0)
+                        if (col?.CellFormat != ECellFormat.None)
                         {
                             var index = newScaledValAsString.IndexOf(" ");
                             if (index > 0)
