@@ -679,7 +679,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
       {
          // The format string can only be edited when a position other than the first enum entry is
          // selected.
-         tbNumberFormatString.IsEnabled = cmbNumberFormatPosition.SelectedIndex != 0;
+         tbNumberFormatString.IsEnabled = cmbNumberFormatPosition.SelectedIndex != (int)ENumberFormatPosition.None;
       }
 
       #endregion EventHandlers/Methods
