@@ -296,23 +296,23 @@ public partial class GraphOptionsRowsCol : ISettingsView<PresGraphDef>, IDisposa
         var chartType = GraphDef.ChartType;
         switch ((int)chartType)
         {
-            case 1:
-            case 3:
-            case 6:
-            case 8:
-            case 19:
+            case (int)EChartType.Lines:
+            case (int)EChartType.Area:
+            case (int)EChartType.Curve:
+            case (int)EChartType.Step:
+            case (int)EChartType.CurveArea:
                 nupdColumnsOptionsSegmentSpacing.IsEnabled = false;
                 nupdColumnsOptionsSegmentMaxWidth.IsEnabled = false;
 
                 break;
-            case 5:
-            case 11:
-            case 13:
-            case 14:
-            case 21:
-            case 23:
-            case 24:
-            case 26:
+            case (int)EChartType.Pie:
+            case (int)EChartType.Polar:
+            case (int)EChartType.Doughnut:
+            case (int)EChartType.Pyramid:
+            case (int)EChartType.Funnel:
+            case (int)EChartType.RadarLine:
+            case (int)EChartType.PolarLine:
+            case (int)EChartType.Radar:
                 nupdColumnsOptionsSegmentSpacing.IsEnabled = false;
                 nupdColumnsOptionsSegmentMaxWidth.IsEnabled = false;
                 nupdColumnOptionsShowScrollMaxCols.IsEnabled = false;
