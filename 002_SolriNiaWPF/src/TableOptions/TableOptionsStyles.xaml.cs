@@ -464,17 +464,17 @@ namespace SolriNia.WPF.TableOptions
                 // order. Any other value, including none, clears the selection with -1.
                 switch ((int)rtNewPresAppearance.TextHAlign)
                 {
-                    case 1: pmHorizontal.SelectedIndex = 0; break;
-                    case 2: pmHorizontal.SelectedIndex = 1; break;
-                    case 3: pmHorizontal.SelectedIndex = 2; break;
+                    case (int)PresAppearance.HAlign.Left: pmHorizontal.SelectedIndex = 0; break;
+                    case (int)PresAppearance.HAlign.Center: pmHorizontal.SelectedIndex = 1; break;
+                    case (int)PresAppearance.HAlign.Right: pmHorizontal.SelectedIndex = 2; break;
                     default: pmHorizontal.SelectedIndex = -1; break;
                 }
 
                 switch ((int)rtNewPresAppearance.TextVAlign)
                 {
-                    case 1: pmVertical.SelectedIndex = 0; break;
-                    case 2: pmVertical.SelectedIndex = 1; break;
-                    case 3: pmVertical.SelectedIndex = 2; break;
+                    case (int)PresAppearance.VAlign.Top: pmVertical.SelectedIndex = 0; break;
+                    case (int)PresAppearance.VAlign.Middle: pmVertical.SelectedIndex = 1; break;
+                    case (int)PresAppearance.VAlign.Bottom: pmVertical.SelectedIndex = 2; break;
                     default: pmVertical.SelectedIndex = -1; break;
                 }
             }
