@@ -672,19 +672,19 @@ namespace GalmeVo.WPF.CommonModels
             // which falls through to the 720-pixel admin layout.
             if (wcfConnector?.ExtendedUserInfos.UserInfos.HasSyreVoAdmin == false)
             {
-                useHeight = 570;
+                useHeight = ConfiguratorControlMasterDetailViewModel.PreferredHeight;
                 configuratorViewModel.SettingsHeader = "ConfiguratorHeader4User".GetLocalized();
             }
             else
             {
-                useHeight = 720;
+                useHeight = ConfiguratorControlMasterDetailViewModel.PreferredHeight4Admin;
                 configuratorViewModel.SettingsHeader = "ConfiguratorHeader4Admin".GetLocalized();
             }
 
             var lResult = await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(configuratorViewModel,
                 _resourcesService.GetLocalized("AcceptChanges"),
                 _resourcesService.GetLocalized("cancel"),
-                1070, useHeight,
+                ConfiguratorControlMasterDetailViewModel.PreferredWidth, useHeight,
                 null,
                 null,
                 null, null, false);

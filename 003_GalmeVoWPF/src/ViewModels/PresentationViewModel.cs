@@ -904,16 +904,16 @@ public class PresentationViewModel : ContentViewViewModel, IProvideReloadActiveD
         // connector falls through to the admin layout, 720 high.
         if (_container.Resolve<IWcfConnector>()?.ExtendedUserInfos.UserInfos.HasSyreVoAdmin == false)
         {
-            height = 570;
+            height = ConfiguratorControlMasterDetailViewModel.PreferredHeight;
             configuratorViewModel.SettingsHeader = "ConfiguratorHeader4User".GetLocalized();
         }
         else
         {
-            height = 720;
+            height = ConfiguratorControlMasterDetailViewModel.PreferredHeight4Admin;
             configuratorViewModel.SettingsHeader = "ConfiguratorHeader4Admin".GetLocalized();
         }
 
-        DialogResult result = await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 1070, height);
+        DialogResult result = await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), ConfiguratorControlMasterDetailViewModel.PreferredWidth, height);
 
         if (result == DialogResult.OK)
         {

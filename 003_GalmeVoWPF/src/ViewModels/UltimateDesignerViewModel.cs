@@ -300,16 +300,16 @@ namespace GalmeVo.WPF.ViewModels
             // and gets 720.
             if (wcfConnector != null && wcfConnector.ExtendedUserInfos.UserInfos.HasSyreVoAdmin == false)
             {
-                height = 570;
+                height = ConfiguratorControlMasterDetailViewModel.PreferredHeight;
                 configuratorViewModel.SettingsHeader = ResourceExtensions.GetLocalized("ConfiguratorHeader4User");
             }
             else
             {
-                height = 720;
+                height = ConfiguratorControlMasterDetailViewModel.PreferredHeight4Admin;
                 configuratorViewModel.SettingsHeader = ResourceExtensions.GetLocalized("ConfiguratorHeader4Admin");
             }
             if (await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(
-                configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), 1070, height) == DialogResult.Primary)
+                configuratorViewModel, _resourcesService.GetLocalized("AcceptChanges"), _resourcesService.GetLocalized("cancel"), ConfiguratorControlMasterDetailViewModel.PreferredWidth, height) == DialogResult.Primary)
             {
                 //remove empty TL-Groups
                 configuratorViewModel?.StarGenSettings?.TrafficLightsList.RemoveAll(item => { return item.TrafficLightDefs.Count == 0; });

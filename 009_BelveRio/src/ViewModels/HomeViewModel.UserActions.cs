@@ -242,12 +242,12 @@ namespace BelveRio.ViewModels
             // admin layout.
             if (_wcfConnector?.ExtendedUserInfos.UserInfos.HasSyreVoAdmin == false)
             {
-                dialogHeigth = 570;
+                dialogHeigth = ConfiguratorControlMasterDetailViewModel.PreferredHeight;
                 configuratorViewModel.SettingsHeader = ResourceExtensions.GetLocalized("ConfiguratorHeader4User");
             }
             else
             {
-                dialogHeigth = 720;
+                dialogHeigth = ConfiguratorControlMasterDetailViewModel.PreferredHeight4Admin;
                 configuratorViewModel.SettingsHeader = ResourceExtensions.GetLocalized("ConfiguratorHeader4Admin");
             }
 
@@ -255,7 +255,7 @@ namespace BelveRio.ViewModels
                 await _dialogService.ShowContentDialogWithResultAsync<IConfiguratorControlMasterDetail>(
                     configuratorViewModel,
                     _resourcesService.GetLocalized("AcceptChanges"),
-                    _resourcesService.GetLocalized("cancel"), 1070, dialogHeigth) == DialogResult.Ok)
+                    _resourcesService.GetLocalized("cancel"), ConfiguratorControlMasterDetailViewModel.PreferredWidth, dialogHeigth) == DialogResult.Ok)
             {
                 // Traffic-light entries with no definitions are dropped before the settings are
                 // saved.
