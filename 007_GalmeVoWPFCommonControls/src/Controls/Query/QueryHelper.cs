@@ -89,8 +89,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Query
             }
 
             // rtDocumentViewControl is used without a null check here, unlike in IndicateChange.
-            AllPowerResult lcAllPowerResult = await rtDocumentViewControl.ExecuteServerActionAsync(pmServeraction, default, "");
-            return lcAllPowerResult;
+            return await rtDocumentViewControl.ExecuteServerActionAsync(pmServeraction, default, "");
         }
 
         public async Task<AllPowerResult> GetMoveSlicerElementToAxisAllPowerResult(AllPowerResult pmAllPowerResult, StarElement pmSlicerElement, StarElement pmAxisElement, bool pmIsColAxis)

@@ -165,8 +165,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         {
             get
             {
-                SubsetLevelControl returnControl = subsetPanel(0);
-                return returnControl;
+                return subsetPanel(0);
             }
         }
 
@@ -174,8 +173,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         {
             get
             {
-                SubsetLevelControl returnControl = subsetPanel(1);
-                return returnControl;
+                return subsetPanel(1);
             }
         }
 
@@ -183,8 +181,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         {
             get
             {
-                SubsetLevelControl returnControl = subsetPanel(2);
-                return returnControl;
+                return subsetPanel(2);
             }
         }
 
@@ -214,8 +211,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         {
             get
             {
-                TabItem result = tabSubset(0);
-                return result;
+                return tabSubset(0);
             }
         }
 
@@ -223,8 +219,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         {
             get
             {
-                TabItem result = tabSubset(1);
-                return result;
+                return tabSubset(1);
             }
         }
 
@@ -232,8 +227,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         {
             get
             {
-                TabItem result = tabSubset(2);
-                return result;
+                return tabSubset(2);
             }
         }
 
