@@ -560,9 +560,7 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
     {
         get
         {
-            var result = BaseText;
-
-            return result;
+            return BaseText;
         }
 
         set
