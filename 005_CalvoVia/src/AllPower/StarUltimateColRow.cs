@@ -537,9 +537,7 @@ FromKey4, FromKey5, FromKey6, FromKey7, FromKey8, FromKey9, FromKey10,
         }
         public Boolean CheckEquals(StarUltimateColRow compStarUltimateColRow)
         {
-            Boolean retV = false;
-
-            return retV;
+            return false;
         }
     }
 }
