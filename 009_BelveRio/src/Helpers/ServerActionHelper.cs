@@ -27,8 +27,7 @@ namespace BelveRio.Helpers
         public static ServerAction CreatePivotRecalcServerAction(AllPowerResult pmAllPowerResult)
         {
             var lpStarAllPowerList = CreatePivotRecalcStarAllPowerList(pmAllPowerResult);
-            var lpAction = CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
-            return lpAction;
+            return CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
         }
 
         public static ServerAction CreateGetExclusionElementsServerAction(string pmActiveAllPowerControlID, List<StarSubsetElement> pmSubsetElements)
@@ -43,8 +42,7 @@ namespace BelveRio.Helpers
         public static ServerAction CreateChangeSlicerRecalcServerAction(StarElement pmChangedSlicer, AllPowerResult pmAllPowerResult, AllPowerResult pmAllPowerResult2)
         {
             var lpStarAllPowerList = CreateChangeSlicerRecalcStarAllPowerList(pmChangedSlicer, pmAllPowerResult, pmAllPowerResult2);
-            var lpAction = CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
-            return lpAction;
+            return CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
         }
 
         /// <summary>
@@ -56,8 +54,7 @@ namespace BelveRio.Helpers
             // die übergebene pmStarDataSource spielt keine Rolle.
 
             List<RecalcStarAllPower> lpStarAllPowerList = new List<RecalcStarAllPower>();
-            var lpAction = CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
-            return lpAction;
+            return CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
         }
 
         /// <summary>
@@ -161,8 +158,7 @@ namespace BelveRio.Helpers
         public static ServerAction CreateChangeSubsetsRecalcServerAction(string pmDatabaseId, string pmCubeId, StarElement[] pmSlicers, StarDimSubsets pmColStarDimSubsets, StarDimSubsets pmRowStarDimSubsets, AllPowerResult pmAllPowerResult)
         {
             var lpStarAllPowerList = CreateChangeSubsetsRecalcStarAllPowerList(pmDatabaseId, pmCubeId, pmSlicers, pmColStarDimSubsets, pmRowStarDimSubsets, pmAllPowerResult);
-            var lpAction = CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
-            return lpAction;
+            return CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
         }
 
         /// <summary>
@@ -326,8 +322,7 @@ namespace BelveRio.Helpers
         public static ServerAction CreateRecalcServerAction(AllPowerResult pmAllPowerResult, CalvoVia.AllPower.RecalcStarAllPower.ERecalcStarAllPower pmRecalcType)
         {
             var lpStarAllPowerList = CreateRecalcStarAllPowerList(pmAllPowerResult, pmRecalcType);
-            var lpAction = CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
-            return lpAction;
+            return CreateServerAction(lpStarAllPowerList, pmAllPowerResult);
         }
 
         /// <summary>

@@ -92,8 +92,7 @@ namespace BelveRio.Helpers
             if (decimalPlaceIn >= 0)
                 zahl_d = Math.Round(zahl_d, decimalPlaceIn, MidpointRounding.AwayFromZero);
 
-            string newZahl = zahl_d.ToString(ret, GalmeVo.WPF.Localization.LanguageHelper.NumberFormatInfo);
-            return newZahl;
+            return zahl_d.ToString(ret, GalmeVo.WPF.Localization.LanguageHelper.NumberFormatInfo);
         }
     }
 
