@@ -30,23 +30,17 @@ namespace GalmeVo.WPF.Localization
 
         public static string GetTs(string textIn)
         {
-            var result = Localization.LocalizationFuncs.GetTs(rm, textIn);
-
-            return result;
+            return Localization.LocalizationFuncs.GetTs(rm, textIn);
         }
 
         public static string GetTs(this string resTextIn, string textIn)
         {
-            var result = Localization.LocalizationFuncs.GetTs(rm, resTextIn, textIn);
-
-            return result;
+            return Localization.LocalizationFuncs.GetTs(rm, resTextIn, textIn);
         }
 
         public static string GetTs(string resTextIn, bool cutSpacesAndMoreIn)
         {
-            var result = Localization.LocalizationFuncs.GetTs(rm, resTextIn, cutSpacesAndMoreIn);
-
-            return result;
+            return Localization.LocalizationFuncs.GetTs(rm, resTextIn, cutSpacesAndMoreIn);
         }
 
         /// <summary>
