@@ -110,8 +110,7 @@ public partial class WcfConnector : IWcfConnector
         try
         {
             
-            var result = await rtTalveTroWcfServiceClient.WriteDataOldStyleAsync(rtSessionInfos, cubename, els, val, oldval, valtext);
-            return result;
+            return await rtTalveTroWcfServiceClient.WriteDataOldStyleAsync(rtSessionInfos, cubename, els, val, oldval, valtext);
         }
         catch (Exception e)
         {
@@ -125,8 +124,7 @@ public partial class WcfConnector : IWcfConnector
         LogStarFunktion("WriteDataWithPlannerInfos", true);
         try
         {
-            var result = await rtTalveTroWcfServiceClient.WriteDataWithPlannerInfosAsync(rtSessionInfos, colindex, rowindex, objectuid, val, oldval, valtext, infosBytes);
-            return result;
+            return await rtTalveTroWcfServiceClient.WriteDataWithPlannerInfosAsync(rtSessionInfos, colindex, rowindex, objectuid, val, oldval, valtext, infosBytes);
         }
         catch (Exception e)
         {

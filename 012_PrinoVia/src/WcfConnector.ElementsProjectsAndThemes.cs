@@ -1036,9 +1036,7 @@ namespace PrinoVia
             try
             {
                 // The wcfServerFunktions and lanravanTheme arguments are not used by this call.
-                var ret = await rtTalveTroWcfServiceClient.GetDocumentAsync(rtSessionInfos, true, ResourceId, resourceType);
- 
-                return ret;
+                return await rtTalveTroWcfServiceClient.GetDocumentAsync(rtSessionInfos, true, ResourceId, resourceType);
                    
             }
             catch (Exception ex)

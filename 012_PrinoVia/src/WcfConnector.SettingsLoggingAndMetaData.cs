@@ -470,8 +470,7 @@ namespace PrinoVia
             {
                 var serverAction = new ServerAction { ActionType = EActionType.GetMissedSyreVoMessages };
                 var serializedServerAction = CompressAndSerializer.Serialize(serverAction, CompressAndSerializer.ESerializerType.MessagePack);
-                var serverData = await rtTalveTroWcfServiceClient.ExecuteServerActionAsync(rtSessionInfos, serializedServerAction);
-                return serverData;
+                return await rtTalveTroWcfServiceClient.ExecuteServerActionAsync(rtSessionInfos, serializedServerAction);
             }
 
             catch (Exception)

@@ -163,8 +163,7 @@ namespace PrinoVia
 			try
 			{
 				// Any failure is logged and returned as null, so callers must check the result.
-				var serverData = await rtTalveTroWcfServiceClient.CompileAssemblyWithProjectNameAsync(rtSessionInfos, save, code, pageName, projectName);
-				return serverData;
+				return await rtTalveTroWcfServiceClient.CompileAssemblyWithProjectNameAsync(rtSessionInfos, save, code, pageName, projectName);
 			}
 			catch (Exception ex)
 			{
@@ -181,8 +180,7 @@ namespace PrinoVia
 
 			try
 			{
-				var serverData = await rtTalveTroWcfServiceClient.CompileAssemblyAsync(rtSessionInfos, save, code, pageName);
-				return serverData;
+				return await rtTalveTroWcfServiceClient.CompileAssemblyAsync(rtSessionInfos, save, code, pageName);
 			}
 			catch (Exception ex)
 			{
