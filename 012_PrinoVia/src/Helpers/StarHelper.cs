@@ -60,8 +60,7 @@ namespace PrinoVia.Helpers
 
         public async Task<ServerData> GetServerDataByServerActionAsync(ServerAction pmServeraction)
         {
-            ServerData lcResult = await WcfConnector.GetServerDataByServerActionAsync(pmServeraction);
-            return lcResult;
+            return await WcfConnector.GetServerDataByServerActionAsync(pmServeraction);
         }
 
         public StarDims GetAllDimsAndViews(string pmDatabaseCaption) => WcfConnector.GetAllDimsAndViews(pmDatabaseCaption);
@@ -75,68 +74,57 @@ namespace PrinoVia.Helpers
 
         public async Task<string[]> GetServerLogicalDrives()
         {
-            var lcResult = await WcfConnector.GetServerLogicalDrives();
-            return lcResult;
+            return await WcfConnector.GetServerLogicalDrives();
         }
 
         public async Task<string[]> GetServerSubDirs(string pmDirectory, string pmSearchPattern)
         {
-            var lcResult = await WcfConnector.GetServerSubDirsAsync(pmDirectory, pmSearchPattern);
-            return lcResult;
+            return await WcfConnector.GetServerSubDirsAsync(pmDirectory, pmSearchPattern);
         }
 
         public async Task<string[]> GetSQLServers()
         {
-            var lcResult = await WcfConnector.GetSQLServersAsync();
-            return lcResult;
+            return await WcfConnector.GetSQLServersAsync();
         }
 
         public async Task<string> TestSQLConnectionAsync(string dbcType, string serverName, string dbName, string userName, string password, bool sysAuth)
         {
-            var lcResult = await WcfConnector.TestSQLConnectionAsync(dbcType, serverName, dbName, userName, password, sysAuth);
-            return lcResult;
+            return await WcfConnector.TestSQLConnectionAsync(dbcType, serverName, dbName, userName, password, sysAuth);
         }
 
         public async Task<string[]> GetMsSqlDatabasesAsync(string serverName, string userName, string password, bool sysAuth)
         {
-            var lcResult = await WcfConnector.GetMsSqlDatabasesAsync(serverName, userName, password, sysAuth);
-            return lcResult;
+            return await WcfConnector.GetMsSqlDatabasesAsync(serverName, userName, password, sysAuth);
         }
 
         public async Task<string[]> GetExternalDatasourcesAsync(string dbTypeIn)
         {
-            var lcResult = await WcfConnector.GetExternalDatasourcesAsync(dbTypeIn);
-            return lcResult;
+            return await WcfConnector.GetExternalDatasourcesAsync(dbTypeIn);
         }
 
         public async Task<string[]> GetExternalConnectionDatabasesAsync(string connectionNameIn)
         {
-            var lcResult = await WcfConnector.GetExternalConnectionDatabasesAsync(connectionNameIn);
-            return lcResult;
+            return await WcfConnector.GetExternalConnectionDatabasesAsync(connectionNameIn);
         }
 
         public async Task<string> TestExternalConnectionAsync(string connectionNameIn, string dbNameIn)
         {
-            var lcResult = await WcfConnector.TestExternalConnectionAsync(connectionNameIn, dbNameIn);
-            return lcResult;
+            return await WcfConnector.TestExternalConnectionAsync(connectionNameIn, dbNameIn);
         }
 
         public async Task<string[]> GetTableNamesAsync(string[] pmDbcSpecs)
         {
-            var lcResult = await WcfConnector.GetTableNamesAsync(pmDbcSpecs);
-            return lcResult;
+            return await WcfConnector.GetTableNamesAsync(pmDbcSpecs);
         }
 
         public async Task<string[]> GetColumnNamesAsync(string[] pmDbcSpecs, string pmTableOrViewName)
         {
-            var lcResult = await WcfConnector.GetColumnNamesAsync(pmDbcSpecs, pmTableOrViewName);
-            return lcResult;
+            return await WcfConnector.GetColumnNamesAsync(pmDbcSpecs, pmTableOrViewName);
         }
 
         public async Task<string[]> GetServerFiles(string pmDirectory, string pmSearchPattern)
         {
-            var lcResult = await WcfConnector.GetServerFiles(pmDirectory, pmSearchPattern);
-            return lcResult;
+            return await WcfConnector.GetServerFiles(pmDirectory, pmSearchPattern);
         }
 
         #endregion Service calls
@@ -286,8 +274,7 @@ namespace PrinoVia.Helpers
         {
             StarDim lcStarDim = WcfConnector.GetStarDim(pmMasterId, pmViewId, pmDatabaseId);
 
-            StarDim lcResult = await WcfConnector.AssureMetaData(lcStarDim);
-            return lcResult;
+            return await WcfConnector.AssureMetaData(lcStarDim);
         }
 
         public StarElement DragSourceStarElement { get; set; }    
