@@ -360,7 +360,6 @@ namespace BelveRio.ViewModels
                             {
                                 // Since the Project was selected and the user logged back in via SSO. We navigated Back here.
                                 // Forced Default navigation must be prohibited to prevent a login-loop.
-                                // Solves Bug #SLC-4039
                                 return;
                             }
 
