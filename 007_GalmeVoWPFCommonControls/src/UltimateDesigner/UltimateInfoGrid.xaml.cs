@@ -525,7 +525,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                     break;
 
                 case ColRowDefinition.EColRowType.Layout:
-                    var s1 = string.Format("{0}={1}, Span={2}", ResourceExtensions.GetLocalized("Col"),
+                    var columnText = string.Format("{0}={1}, Span={2}", ResourceExtensions.GetLocalized("Col"),
                         starUltimateColRowIn.StartX, starUltimateColRowIn.SpanX);
                     // A Layout entry that spans several rows shows its row range as StartY to
                     // StartY + SpanY - 1. For example, StartY 2 with SpanY 3 gives "Row 2-4 ...".
@@ -534,12 +534,12 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
                         s = ResourceExtensions.GetLocalized("Row") + " " +
                             starUltimateColRowIn.StartY + "-" + (starUltimateColRowIn.StartY + starUltimateColRowIn.SpanY - 1) +
-                            " " + s1;
+                            " " + columnText;
                     }
                     else
                     {
                         s = ResourceExtensions.GetLocalized("Row") + " " +
-                            starUltimateColRowIn.StartY + " " + s1;
+                            starUltimateColRowIn.StartY + " " + columnText;
                     }
 
                     break;
