@@ -46,11 +46,11 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
             base.OnMouseMove(e);
             if (e.LeftButton == MouseButtonState.Pressed)
             {
-                var obj = new DataObject();
-                obj.SetData(DataFormats.StringFormat, tbDropdown.Text);
+                var dataObject = new DataObject();
+                dataObject.SetData(DataFormats.StringFormat, tbDropdown.Text);
                 if (selectedStarElement != null)
-                    obj.SetData("Object", selectedStarElement);
-                DragDrop.DoDragDrop(this, obj, DragDropEffects.Copy | DragDropEffects.Move);
+                    dataObject.SetData("Object", selectedStarElement);
+                DragDrop.DoDragDrop(this, dataObject, DragDropEffects.Copy | DragDropEffects.Move);
 
             }
         }
