@@ -186,12 +186,12 @@ namespace BelveRio.ViewModels
                         CbPortIsChecked = false;
                         TbxPortIsEnabled = false;
 
-                        var temp = parts[1].TrimStart('/').Split(new[] { '/' }, 2);
-                        TxServerText = temp[0];
+                        var serverAndPostfix = parts[1].TrimStart('/').Split(new[] { '/' }, 2);
+                        TxServerText = serverAndPostfix[0];
 
-                        if (temp.Length > 1)
+                        if (serverAndPostfix.Length > 1)
                         {
-                            var post_fix = temp[1];
+                            var post_fix = serverAndPostfix[1];
                             TxPostFixText = post_fix;
                         }
                         else
