@@ -636,28 +636,28 @@ namespace GalmeVo.WPF.StaticHelpers
                 else if (starObjIn.MultiStarDocs != null && starObjIn.MultiStarDocs.Count > 0)
                 {
 
-                    var obj = starObjIn.MultiStarDocs[0].GetSilverlightControlOriginalFe();
-                    if (obj != null)
+                    var subViewFe = starObjIn.MultiStarDocs[0].GetSilverlightControlOriginalFe();
+                    if (subViewFe != null)
                     {
-                        if (obj is ITableViewControl subViewTable)
+                        if (subViewFe is ITableViewControl subViewTable)
                         {
                             documentPanel = subViewTable.GetDocumentView();
                         }
-                        else if (obj is IGraphicViewControl suViewGraphic)
+                        else if (subViewFe is IGraphicViewControl subViewGraphic)
                         {
-                            documentPanel = suViewGraphic.GetDocumentView();
+                            documentPanel = subViewGraphic.GetDocumentView();
                         }
-                        else if (obj is ITachoViewControl subViewTacho)
+                        else if (subViewFe is ITachoViewControl subViewTacho)
                         {
                             documentPanel = subViewTacho.GetDocumentView();
                         }
-                        else if (obj is IMapViewControl subViewMap)
+                        else if (subViewFe is IMapViewControl subViewMap)
                         {
                             documentPanel = subViewMap.GetDocumentView();
                         }
-                        else if (obj is IDocumentViewControl)
+                        else if (subViewFe is IDocumentViewControl)
                         {
-                            documentPanel = (IDocumentViewControl)obj;
+                            documentPanel = (IDocumentViewControl)subViewFe;
                         }
                     }
                 }
