@@ -2088,14 +2088,14 @@ namespace GalmeVo.WPF.Presentation
 
                 try
                 {
-                    string s1 = "";
-                    string kennw = "";
-                    string passw = "";
-                    string pathname = "";
+                    string cryptpw = "";
+                    string server = "";
+                    string serverurl = "";
+                    string utfCryptPw = "";
 
                     Logger.Log("CallXylonaSheetFromFileSystem");
-                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.LanravanRepository, fileNameIn, s1, kennw, passw,
-                            false, pathname);
+                    XylonaHelper.CallXylona(null, this.starmainpage, EExcelDocOpenType.LanravanRepository, fileNameIn, cryptpw, server, serverurl,
+                            false, utfCryptPw);
                 }
                 catch (Exception ex)
                 {
