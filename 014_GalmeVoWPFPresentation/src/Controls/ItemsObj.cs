@@ -1095,10 +1095,10 @@ public class ItemsObj : ItemsBasisObj, IItemsObj
     public List<StarElement> GetSelectedElementAttributes()
     {
         List<StarElement> result = new List<StarElement>();
-        string item = Text;
+        string caption = Text;
         if (DataSourceDim != null)
         {
-            StarElement el = DataSourceDim.MemByCaption(item);
+            StarElement el = DataSourceDim.MemByCaption(caption);
             if (el != null)
             {
                 if (el.Attributes != null)
