@@ -1814,11 +1814,11 @@ public partial class BuildPage
     /// </summary>
     public void FillItemsWithFavoriteElements(StarObj sobj, ItemsObj iobj)
     {
-        StarDim item = rtStarMainPage.MetaData.Dims.GetDimByCaption("Favoriten-Liste");
-        bool flag = false;
-        if (item == null)
+        StarDim favoritesDim = rtStarMainPage.MetaData.Dims.GetDimByCaption("Favoriten-Liste");
+        bool isNewDim = false;
+        if (favoritesDim == null)
         {
-            item = new StarDim
+            favoritesDim = new StarDim
             {
                 Caption = "Favoriten-Liste",
                 DimId = 
@@ -1827,12 +1827,12 @@ public partial class BuildPage
                 }
             };
             manualdimcounter++;
-            flag = true;
-            item.Elements = new List<StarElement>();
+            isNewDim = true;
+            favoritesDim.Elements = new List<StarElement>();
         }
         else
         {
-            item.Elements.Clear();
+            favoritesDim.Elements.Clear();
         }
 
         foreach (string favoritePage in rtStarMainPage.StarSettings.UserSettings.FavoritePages)
@@ -1842,12 +1842,12 @@ public partial class BuildPage
                 Caption = favoritePage,
                 ID = favoritePage
             };
-            item.Elements.Add(elem);
+            favoritesDim.Elements.Add(elem);
         }
 
-        if (flag)
+        if (isNewDim)
         {
-            rtStarMainPage.MetaData.Dims.AddNewDimFromView(item);
+            rtStarMainPage.MetaData.Dims.AddNewDimFromView(favoritesDim);
         }
 
         ItemsObj itemsObj = sobj.ItemsObj as ItemsObj;
@@ -1857,7 +1857,7 @@ public partial class BuildPage
         }
 
         itemsObj.ItemInfos = iobj.ItemInfos;
-        itemsObj.StarDim = item;
-        iobj.StarDim = item;
+        itemsObj.StarDim = favoritesDim;
+        iobj.StarDim = favoritesDim;
     }
 }
