@@ -242,9 +242,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
                                         // item's visibility, so a hidden item leaves no separator
                                         // behind. The inner loop stops at the first separator with
                                         // that tag.
-                                        foreach (var item2 in contextMenu.Items)
+                                        foreach (var otherItem in contextMenu.Items)
                                         {
-                                            if (item2 is Separator separator)
+                                            if (otherItem is Separator separator)
                                                 if (separator.Tag != null)
                                                     if (separator.Tag.ToString() == "separatorAfterStartPage")
                                                     {
