@@ -305,13 +305,13 @@ public class LanravanActions
                         if (subset.Elements == null)
                         {
                             int pageIndex = 0;
-                            var temp = new PresItemInfos
+                            var itemInfos = new PresItemInfos
                             {
                                 SubsetID = $"subsetIndex{index}.pageIndex{pageIndex}.{selectedSerialDefinition.Caption}",
                                 ItemSource = PresItemInfos.EItemSource.InternalListField
                             };
-                            temp.DimId.ViewId = subset.DimId.ViewId;
-                            var starDim = _wcfConnector.CallGetPdfSubsetElements(subset, temp);
+                            itemInfos.DimId.ViewId = subset.DimId.ViewId;
+                            var starDim = _wcfConnector.CallGetPdfSubsetElements(subset, itemInfos);
                             mozList.Add(starDim);
                         }
                         else
@@ -348,13 +348,13 @@ public class LanravanActions
                     {
                         if (subset.Elements == null)
                         {
-                            var temp = new PresItemInfos
+                            var itemInfos = new PresItemInfos
                             {
                                 SubsetID = $"subsetIndex{index}.pageIndex{presPageIndex}.{foundDefinition.Caption}",
                                 ItemSource = PresItemInfos.EItemSource.InternalListField
                             };
-                            temp.DimId.ViewId = subset.DimId.ViewId;
-                            var starDim = _wcfConnector.CallGetPdfSubsetElements(subset, temp);
+                            itemInfos.DimId.ViewId = subset.DimId.ViewId;
+                            var starDim = _wcfConnector.CallGetPdfSubsetElements(subset, itemInfos);
                             mozList.Add(starDim);
                         }
                         else
@@ -409,10 +409,10 @@ public class LanravanActions
                         // selection.
                         foreach (StarObj starObj in actualPage)
                         {
-                            var temp = starObj.ItemsObj as ItemsObj;
-                            if (temp?.StarDim != null &&
+                            var itemsObj = starObj.ItemsObj as ItemsObj;
+                            if (itemsObj?.StarDim != null &&
                                 element.TempSmallDimID != null &&
-                                temp.StarDim.DimId.MasterId == element.TempSmallDimID)
+                                itemsObj.StarDim.DimId.MasterId == element.TempSmallDimID)
                             {
                                 (starObj.ItemsObj as ItemsObj).Text = element.Caption;
                                 starObj.ItemsObj.SelectedElement = element;
@@ -1313,12 +1313,12 @@ public class LanravanActions
                             // so the server gets the dimension name rather than the subset's.
                             if (sourceobj.StarDim is StarSubset)
                             {
-                                var temp =
+                                var masterDim =
                                     _starMainPage.MetaData.Dims.GetDimByMasterId(sourceobj.StarDim.DimId);
-                                if (temp != null)
+                                if (masterDim != null)
                                 {
-                                    action.DimCaption = temp.Caption;
-                                    action.StringParam1 = temp.Caption;
+                                    action.DimCaption = masterDim.Caption;
+                                    action.StringParam1 = masterDim.Caption;
                                 }
                             }
                             else
