@@ -535,11 +535,11 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
             var talveTroLanravanObj = starObj?.LanravanObj;
 
-            var obj = LanravanDataPoints.GetCellArrayFromAllPowerData(talveTroLanravanObj.AllPowerData);
+            var cellValues = LanravanDataPoints.GetCellArrayFromAllPowerData(talveTroLanravanObj.AllPowerData);
 
-            var str = LanravanDataPoints.GetCellArrayTextFromAllPowerData(talveTroLanravanObj.AllPowerData);
+            var cellTexts = LanravanDataPoints.GetCellArrayTextFromAllPowerData(talveTroLanravanObj.AllPowerData);
 
-            var excelParameters = new ExcelParameters(talveTroLanravanObj.AllPowerData, talveTroLanravanObj.Table?.TableDef, presObj.Name, obj, str, dynamicExcel, openExcel);
+            var excelParameters = new ExcelParameters(talveTroLanravanObj.AllPowerData, talveTroLanravanObj.Table?.TableDef, presObj.Name, cellValues, cellTexts, dynamicExcel, openExcel);
 
             ExcelCreator.ExportExcel(excelParameters);
 
