@@ -595,10 +595,10 @@ namespace GalmeVo.WPF.Presentation.MainPage
 				((StarObj) ctrl.StarObj).CanRaiseAction = enabled;
 			}
 
-			var obj = action.Target as StarObj;
-			if (obj != null)
+			var targetStarObj = action.Target as StarObj;
+			if (targetStarObj != null)
 			{
-				var control = obj.SilverlightControlWrappedFe as Control;
+				var control = targetStarObj.SilverlightControlWrappedFe as Control;
 				if (control != null)
 				{
 					Dispatcher.BeginInvoke(() => { control.IsEnabled = enabled; }, DispatcherPriority.Background, null);
