@@ -191,8 +191,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
             // and the element grid bound again.
             if (viewModel.StarElements == null || viewModel.StarElements.Count == 0)
             {
-                var dim = await wcfConnector.StarHelper.AssureMetaData(StarDimSelected).ConfigureAwait(true);
-                StarDimSelected = dim;
+                StarDimSelected = await wcfConnector.StarHelper.AssureMetaData(StarDimSelected).ConfigureAwait(true);
                 CtlDataGridR.ItemsSource = viewModel.StarElements;
             }
             // The element row is selected before the handler is attached, so StarElementSelected

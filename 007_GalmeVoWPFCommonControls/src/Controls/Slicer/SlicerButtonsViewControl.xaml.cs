@@ -987,9 +987,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                         {
                             if (lcStarElement.Dim.Elements == null)
                             {
-                                StarElement lcStarEl = lcStarElement;
-                                StarDim lcStarDimMeta = await rtStarHelper.AssureMetaData(lcStarElement.Dim);
-                                lcStarEl.Dim = lcStarDimMeta;
+                                lcStarElement.Dim = await rtStarHelper.AssureMetaData(lcStarElement.Dim);
                             }
 
                             // The slicer entry in the dataset is replaced by the element instance

@@ -226,8 +226,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             {
                 this.selectedStarDimSubset.SubsetElements = this.seletedSubsetElements;
 
-                var syreVoAttributes = this.CtlSubsetElementsDesigner.GetStarAttributes();
-                this.selectedStarDimSubset.SyreVoAttributes = syreVoAttributes;
+                this.selectedStarDimSubset.SyreVoAttributes = this.CtlSubsetElementsDesigner.GetStarAttributes();
 
                 StarQuerys starQuerys = null;
 

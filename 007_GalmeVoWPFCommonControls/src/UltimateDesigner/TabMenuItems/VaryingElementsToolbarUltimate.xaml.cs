@@ -231,8 +231,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
             }
             else
             {
-                String variable = "OtherElements".GetLocalized();
-                bMore.Content = variable;
+                bMore.Content = "OtherElements".GetLocalized();
             }
         }
 

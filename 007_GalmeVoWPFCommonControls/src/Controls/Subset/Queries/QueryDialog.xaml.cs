@@ -500,8 +500,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
             {
                 case "Caption":
                     {
-                        string localcaption = "Titel".GetLocalized();
-                        e.Column.Header = localcaption;
+                        e.Column.Header = "Titel".GetLocalized();
                         break;
                     }
 

@@ -112,8 +112,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset.Queries
                     // instead of fetching again.
                     if (starSubsets.Subsets[0].Dim == null)
                     {
-                        StarDim bezDim = WcfConnector.GetDimFromDimId(starSubsets.Subsets[0].DimId, true);
-                        starSubsets.Subsets[0].Dim = bezDim;
+                        starSubsets.Subsets[0].Dim = WcfConnector.GetDimFromDimId(starSubsets.Subsets[0].DimId, true);
                     }
 
                     // Only the first subset is consulted; the reference members always come from
