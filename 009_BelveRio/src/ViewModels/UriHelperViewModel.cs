@@ -157,8 +157,7 @@ namespace BelveRio.ViewModels
 
                     if (n > 2)
                     {
-                        var serv = parts[1].TrimStart('/');
-                        TxServerText = serv;
+                        TxServerText = parts[1].TrimStart('/');
 
                         var roh = parts[2];
 
@@ -176,8 +175,7 @@ namespace BelveRio.ViewModels
                                 CbPortIsChecked = true;
                             }
 
-                            var post_fix = roh.Substring(pos + 1);
-                            TxPostFixText = post_fix;
+                            TxPostFixText = roh.Substring(pos + 1);
                         }
                     }
                     else
@@ -191,8 +189,7 @@ namespace BelveRio.ViewModels
 
                         if (serverAndPostfix.Length > 1)
                         {
-                            var post_fix = serverAndPostfix[1];
-                            TxPostFixText = post_fix;
+                            TxPostFixText = serverAndPostfix[1];
                         }
                         else
                         {
