@@ -651,8 +651,7 @@ namespace PrinoVia
                                         // The stream is closed only when Data2 is present. Without
                                         // Data2 the created file stays open and empty.
                                         lcSaveFile.Close();
-                                        var lcLongPathName = lcSaveFile.Name;
-                                        starobj.XylonaSheetPath = lcLongPathName;
+                                        starobj.XylonaSheetPath = lcSaveFile.Name;
                                     }
                                 }
                             }
