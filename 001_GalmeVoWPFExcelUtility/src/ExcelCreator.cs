@@ -255,8 +255,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                 {
                                                     nrDecimals = col.NrDecimals;
                                                 }
-                                                string format = GetExcelNumberFormat(nrDecimals, col.CellFormat);
-                                                style.NumberFormat = format;
+                                                style.NumberFormat = GetExcelNumberFormat(nrDecimals, col.CellFormat);
                                                 sheet[currentExcelRow, currentColIterator].CellStyle = style;
                                                 break;
                                             case ColRowDefinition.EColRowType.LabelPoint:
@@ -471,8 +470,7 @@ namespace GalmeVo.WPF.ExcelUtility
                                                 {
                                                     nrDecimals = col.NrDecimals;
                                                 }
-                                                string format = GetExcelNumberFormat(nrDecimals, col.CellFormat);
-                                                style.NumberFormat = format;
+                                                style.NumberFormat = GetExcelNumberFormat(nrDecimals, col.CellFormat);
                                                 sheet[currentExcelRow, currentExcelCol].CellStyle = style;
                                                 break;
                                             case ColRowDefinition.EColRowType.LabelPoint:
