@@ -215,8 +215,7 @@ namespace GalmeVo.WPF.Presentation.Server
 
             if (tableObj.TableDef.AllowComments)
             {
-                var commentTextTwoDimArray = LanravanDataPoints.GetCommentTextFromAllPowerData(tableObj.AllPowerData);
-                tableObj.CommentText = commentTextTwoDimArray;
+                tableObj.CommentText = LanravanDataPoints.GetCommentTextFromAllPowerData(tableObj.AllPowerData);
             }
 
             tableObj.TextData = stringTwoDimArray;

@@ -2661,13 +2661,11 @@ namespace GalmeVo.WPF.Presentation.Server
                 }
                 foreach (StarDimSubset subset in starLightLanravanObj.DataSource.RowSubsets.Subsets)
                 {
-                    StarDim roundim = StarMainPage.GetDimFromDimId(subset.DimId, true);
-                    subset.Dim = roundim;
+                    subset.Dim = StarMainPage.GetDimFromDimId(subset.DimId, true);
                 }
                 foreach (StarDimSubset subset in starLightLanravanObj.DataSource.ColSubsets.Subsets)
                 {
-                    StarDim coldim = StarMainPage.GetDimFromDimId(subset.DimId, true);
-                    subset.Dim = coldim;
+                    subset.Dim = StarMainPage.GetDimFromDimId(subset.DimId, true);
                 }
                 if (starLightLanravanObj.DataSource.AnalysisOptions == null)
                 {
