@@ -1552,8 +1552,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 }
                 map.AllPowerData = allPowerResult;
                 starObj.LanravanObj = map;
-                IMapObj mapObj = map;
-                starObj.LanravanObj.Map = mapObj;
+                starObj.LanravanObj.Map = map;
                 starObj.ThemeItem = mapThemeItem;
 
                 mapView.MapObj = map;
@@ -1612,8 +1611,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 }
                 tacho.AllPowerData = allPowerResult;
                 starObj.LanravanObj = tacho;
-                ITachoObj tachoObj = tacho;
-                starObj.LanravanObj.Tacho = tachoObj;
+                starObj.LanravanObj.Tacho = tacho;
                 starObj.ThemeItem = tachoThemeItem;
 
                 tachoView.TachoObj = tacho;
@@ -1666,8 +1664,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 table.AllPowerData = allPowerResult;
                 lcStarObj.LanravanObj = table;
-                ITableObj tableObj = table;
-                lcStarObj.LanravanObj.Table = tableObj;
+                lcStarObj.LanravanObj.Table = table;
                 lcStarObj.ThemeItem = tableThemeItem;
                 var tableLanravan = PresentationInstances.Container.Resolve<ITableViewControl>();
                 tableLanravan.PresBaseObject = pmPresBaseObj;
@@ -1743,8 +1740,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     var graph = new GraphObj(starMainPage, starObj, lcGraphBaseObj);
                     graph.AllPowerData = allPowerResult;
                     starObj.LanravanObj = graph;
-                    IGraphObj graphObj = graph;
-                    starObj.LanravanObj.Graph = graphObj;
+                    starObj.LanravanObj.Graph = graph;
                     starObj.ThemeItem = graphThemeItem;
 
                     graphView.GraphicObj = graph;
