@@ -1525,8 +1525,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     // The return value is thrown away, so this call has no effect on how the page
                     // is loaded.
                     AllowCache();
-                    PresPageS presPage = BuildPage.GetPageFromBytes(docBytes, false);
-                    JustLoadedPage = presPage;
+                    JustLoadedPage = BuildPage.GetPageFromBytes(docBytes, false);
                 }
             }
             catch (Exception ex)
@@ -3800,8 +3799,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                                     Label fe = starobjfe.Children[0] as Label;
                                     if (fe != null)
                                     {
-                                        string content = resultobj1.TextExpression.Replace(replacement, actualdim);
-                                        fe.Content = content;
+                                        fe.Content = resultobj1.TextExpression.Replace(replacement, actualdim);
                                     }
                                 }
                             }

@@ -22,8 +22,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
             //hiding and Showing Toolbar
             MenuItem subMenuToolbarItem3 = new MenuItem();
-            string toolbarText = "Toolbar zeigen".GetLocalized();
-            subMenuToolbarItem3.Header = toolbarText;
+            subMenuToolbarItem3.Header = "Toolbar zeigen".GetLocalized();
             subMenuToolbarItem3.DataContext = "ShowExcelToolbar";
             contextMenu.Items.Add(subMenuToolbarItem3);
 
