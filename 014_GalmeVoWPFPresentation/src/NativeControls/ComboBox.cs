@@ -289,19 +289,19 @@ namespace GalmeVo.WPF.Presentation.NativeControls
         {
             //ItemContainerStyle als Template (Style mit Trigger) erstellen
             Style itemContainer = new Style(typeof(ComboBoxItemAdv));
-            Setter zitwer = new Setter(Control.FontSizeProperty, Double.Parse("15"));
-            Setter zitwer1 = new Setter(SnapsToDevicePixelsProperty, true);
-            Setter zitwer3 = new Setter(ForegroundProperty, new SolidColorBrush(Colors.Black));
-            Setter zitwer4 = new Setter(FontStyleProperty, FontStyles.Normal);
-            Setter zitwer5 = new Setter(FontWeightProperty, FontWeights.Normal);
-            Setter zitwer6 = new Setter(FontFamilyProperty, new FontFamily("Segoe MDL2"));
+            Setter fontSizeSetter = new Setter(Control.FontSizeProperty, Double.Parse("15"));
+            Setter snapsToDevicePixelsSetter = new Setter(SnapsToDevicePixelsProperty, true);
+            Setter foregroundSetter = new Setter(ForegroundProperty, new SolidColorBrush(Colors.Black));
+            Setter fontStyleSetter = new Setter(FontStyleProperty, FontStyles.Normal);
+            Setter fontWeightSetter = new Setter(FontWeightProperty, FontWeights.Normal);
+            Setter fontFamilySetter = new Setter(FontFamilyProperty, new FontFamily("Segoe MDL2"));
 
-            itemContainer.Setters.Add(zitwer);
-            itemContainer.Setters.Add(zitwer1);
-            itemContainer.Setters.Add(zitwer3);
-            itemContainer.Setters.Add(zitwer4);
-            itemContainer.Setters.Add(zitwer5);
-            itemContainer.Setters.Add(zitwer6);
+            itemContainer.Setters.Add(fontSizeSetter);
+            itemContainer.Setters.Add(snapsToDevicePixelsSetter);
+            itemContainer.Setters.Add(foregroundSetter);
+            itemContainer.Setters.Add(fontStyleSetter);
+            itemContainer.Setters.Add(fontWeightSetter);
+            itemContainer.Setters.Add(fontFamilySetter);
 
             //Trigger hinzufügen
             Trigger vlTrigger_Whatever = new Trigger { Property = UIElement.IsEnabledProperty, Value = false };
