@@ -2068,8 +2068,8 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 if (page == null || (page == LayoutPage && caller != EPageCaller.VB))
                 {
                     string msgOrg = ResourceExtensions.GetLocalized("AskRemovePage");
-                    var msg2 = string.Format(msgOrg, pageName);
-                    string message = ResourceExtensions.GetLocalized("PageNotFound") + ". " + msg2;
+                    var askRemoveMessage = string.Format(msgOrg, pageName);
+                    string message = ResourceExtensions.GetLocalized("PageNotFound") + ". " + askRemoveMessage;
 
                     if (DialogService.ShowDialogWithResultAsync(new DialogPar() { Content = message, DialogType = DialogType.YesNoOnly, IsOkButtonDefault = false, DialogIcon = DialogIcon.Warning, CanDownSize = false, CanMaximize = false, Width = 500, Height = 200 }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Yes)
                     {
@@ -3333,18 +3333,18 @@ namespace GalmeVo.WPF.Presentation.MainPage
         private void ShowChangedLanravanObjectsAndClearBusyPart3()
         {
             ShowChangedLanravanObjects();
-            Boolean ready1 = false;
+            Boolean hasObjectWithoutData = false;
             foreach (StarObj starObj in ActPage)
             {
                 if (starObj.LanravanObj != null && starObj.LanravanObj.AllPowerData == null)
                 {
                     if (starObj.PresObj.Visible || BuildActions.IsReferencedTable(starObj))
                     {
-                        ready1 = true;
+                        hasObjectWithoutData = true;
                     }
                 }
             }
-            if (ready1) { Console.WriteLine("notyetshowchanged"); }
+            if (hasObjectWithoutData) { Console.WriteLine("notyetshowchanged"); }
             ClearBusyPart3();
         }
 
@@ -3702,8 +3702,8 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 }
                 else
                 {
-                    string msg4 = ResourceExtensions.GetLocalized("InputError1");
-                    string message = string.Format(msg4, elementcaption);
+                    string inputErrorFormat = ResourceExtensions.GetLocalized("InputError1");
+                    string message = string.Format(inputErrorFormat, elementcaption);
                     await DialogService.ShowContentDialogWithResultAsync(message);
                 }
             }
@@ -4189,9 +4189,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
             {
                 ClearBusyIndicator("no source");
                 UseNestedBusyIndicator = false;
-                var msg2 = string.Format(ResourceExtensions.GetLocalized("CallLanravanEtlJob"), exc);
-                msg2 = string.Format(msg2, exc.Message);
-                DialogService.ShowInfoDialogAsync(msg2, ResourceExtensions.GetLocalized("Accept"), "LANRAVAN.etl Job");
+                var etlJobMessage = string.Format(ResourceExtensions.GetLocalized("CallLanravanEtlJob"), exc);
+                etlJobMessage = string.Format(etlJobMessage, exc.Message);
+                DialogService.ShowInfoDialogAsync(etlJobMessage, ResourceExtensions.GetLocalized("Accept"), "LANRAVAN.etl Job");
             }
         }
 
