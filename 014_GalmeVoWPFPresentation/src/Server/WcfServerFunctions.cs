@@ -2757,12 +2757,12 @@ namespace GalmeVo.WPF.Presentation.Server
                             {
                                 foreach(StarDataRow rowit in newdataset.UpdateRows)
                                 {
-                                    int rowit1 = rowit.RowNumber;
-                                    StarDataRow rowit2 = newdataset.DataRows[rowit1];
+                                    int rowNumber = rowit.RowNumber;
+                                    StarDataRow oldRow = newdataset.DataRows[rowNumber];
                                     foreach (StarDataCol datait in rowit.StarDataCols)
                                     {
                                         int colit = datait.Col;
-                                        foreach (StarDataCol datait2 in rowit2.StarDataCols)
+                                        foreach (StarDataCol datait2 in oldRow.StarDataCols)
                                         {
                                             if(datait2.Col == colit)
                                             {
