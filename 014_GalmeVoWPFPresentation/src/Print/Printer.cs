@@ -562,9 +562,9 @@ namespace GalmeVo.WPF.Presentation.Print
             // Resets the group to an identity transform: scale 1, angle 0, offset 0.
             this.tg = new TransformGroup();
 
-            var tg2 = new ScaleTransform();
-            tg2.ScaleY = 1;
-            this.tg.Children.Add(tg2);
+            var scale = new ScaleTransform();
+            scale.ScaleY = 1;
+            this.tg.Children.Add(scale);
 
             var rt = new RotateTransform();
             rt.Angle = 0;
