@@ -206,12 +206,12 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     if (serverData != null && serverData.Data != null)
                     {
                         byte[] xlsData = serverData.Data;
-                        string file2 = serverData.StringResult;
-                        string file3 = serverData.StringResult2;
-                        string path = serverData.StringResult3;
+                        string cryptPW = serverData.StringResult;
+                        string serverNamePath = serverData.StringResult2;
+                        string serverURL = serverData.StringResult3;
                         // Saving uses the user's configured Excel path. StringResult,
-                        // StringResult2 and StringResult3 are passed on as two file names and a
-                        // path.
+                        // StringResult2 and StringResult3 are passed on as the encrypted password, the
+                        // server name path and the server URL.
                         if (xlsData != null)
                         {
                             bool isAutoMode = false;
@@ -220,7 +220,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                                     .ExcelPath;
 
                             await ExcelHelper
-                                .saveDynamicXlsExport(wcfConnector, xlsData, file2, file3, path,
+                                .saveDynamicXlsExport(wcfConnector, xlsData, cryptPW, serverNamePath, serverURL,
                                     excelAction.BoolParam1, isAutoMode, excelAction.BoolParam3,
                                     actionIn.ActionType);
                         }
