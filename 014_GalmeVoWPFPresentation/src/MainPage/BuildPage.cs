@@ -964,9 +964,9 @@ public partial class BuildPage
 
                 if (checkBox1 != null)
                 {
-                    bool checkeHnew = (hasSyncFromBaseValue ? syncValueIsSelected : stObj.PresObj.Checked);
-                    checkbase.isChecked = checkeHnew;
-                    checkBox1.IsChecked = checkeHnew;
+                    bool isChecked = (hasSyncFromBaseValue ? syncValueIsSelected : stObj.PresObj.Checked);
+                    checkbase.isChecked = isChecked;
+                    checkBox1.IsChecked = isChecked;
                     // Checked and UnChecked handlers run only on the page's first initiation. Note
                     // that they read checkbase.Checked, not the state just computed.
                     if (!spage.FirstTimeInitiated)
@@ -983,9 +983,9 @@ public partial class BuildPage
                 }
                 else if (radioButton1 != null)
                 {
-                    bool checkeHnew2 = (hasSyncFromBaseValue ? syncValueIsSelected : stObj.PresObj.Checked);
-                    checkbase.isChecked = checkeHnew2;
-                    radioButton1.IsChecked = checkeHnew2;
+                    bool isChecked = (hasSyncFromBaseValue ? syncValueIsSelected : stObj.PresObj.Checked);
+                    checkbase.isChecked = isChecked;
+                    radioButton1.IsChecked = isChecked;
                     if (!spage.FirstTimeInitiated)
                     {
                         if (checkbase.Checked)
