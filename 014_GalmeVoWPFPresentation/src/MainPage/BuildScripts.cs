@@ -568,9 +568,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     // script instance.
                     if (!StarPageHelper.IsLayoutPage(spage.PageName.Text) ? spage.PageApplicationVBInstance != null : false)
                     {
-                        var pageName2 = "Page" + spage.PageName.Text;
+                        var pageClassName = "Page" + spage.PageName.Text;
 
-                        var mess = "Class was not found".GetLocalized()+ ": " + pageName2;
+                        var mess = "Class was not found".GetLocalized()+ ": " + pageClassName;
                         await rtStarMainPage.DialogService.ShowInfoDialogAsync(mess, "OK", "LANRAVAN.starlight+", 500, 300);
                         Logger.Log(mess);
                     }
