@@ -974,10 +974,10 @@ namespace PrinoVia
                             if (lcPos > -1)
                             {
                                 var lcMsg = lcResultData.ErrorList[0].Substring(lcPos);
-                                var lcPos2 = lcMsg.IndexOf("[", StringComparison.Ordinal);
-                                if (lcPos2 > -1)
+                                var lcBracketPos = lcMsg.IndexOf("[", StringComparison.Ordinal);
+                                if (lcBracketPos > -1)
                                 {
-                                    var lcErr = " Error = " + lcMsg.Substring(0, lcPos2);
+                                    var lcErr = " Error = " + lcMsg.Substring(0, lcBracketPos);
                                     lcError += lcErr;
                                 }
                             }
