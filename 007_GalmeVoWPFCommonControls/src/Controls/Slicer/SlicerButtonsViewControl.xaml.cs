@@ -956,10 +956,10 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
 
         private void Init(PopupButton pmButton, StarElement pmStarElement, StarDim pmStarDim, bool pmShowDim)
         {
-            string lc1 = LanguageHelper.GetSlicerButtonCaption(pmStarElement.Captions, pmStarElement.Caption);
+            string lcCaption = LanguageHelper.GetSlicerButtonCaption(pmStarElement.Captions, pmStarElement.Caption);
 
-            pmButton.Text = lc1;
-            ToolTipService.SetToolTip(pmButton, lc1);
+            pmButton.Text = lcCaption;
+            ToolTipService.SetToolTip(pmButton, lcCaption);
         }
 
         private async Task<string> CreateSlicerButtons(AllPowerResult pmAllPowerResult, bool pmAllowDragAndDrop)
