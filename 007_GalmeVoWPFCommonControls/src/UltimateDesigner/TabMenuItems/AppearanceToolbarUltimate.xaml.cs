@@ -809,9 +809,9 @@ public partial class AppearanceToolbarUltimate
         }
     }
 
-    private void UltimateDesignerMainCellSelectionChanged(object arg1, EventArgs arg2)
+    private void UltimateDesignerMainCellSelectionChanged(object sender, EventArgs e)
     {
-        if (arg2 is UltimateEventArgs args)
+        if (e is UltimateEventArgs args)
         {
             // A selected item that is not a StarUltimateColRow makes _selectedColRow null, and the
             // later preview refresh then throws inside FillAllData's catch.

@@ -82,9 +82,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
         /// selected item clears them to unchecked and 0 and disables them, so no limit can be set
         /// without a column or row.
         /// </summary>
-        private void UltimateDesignerMainCellSelectionChanged(object arg1, EventArgs arg2)
+        private void UltimateDesignerMainCellSelectionChanged(object sender, EventArgs e)
         {
-            var eventArgs = arg2 as UltimateEventArgs;
+            var eventArgs = e as UltimateEventArgs;
             if (eventArgs != null)
             {
                 var colRow = eventArgs.SelectedGridItem as StarUltimateColRow;
