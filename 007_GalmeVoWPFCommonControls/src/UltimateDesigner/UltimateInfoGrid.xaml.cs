@@ -1183,10 +1183,10 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
                         {
                             if (!string.IsNullOrEmpty(starUltimateColRow.Formula) && starUltimateColRow.Formula.Contains(abcCol))
                             {
-                                var s = $"Fehler in Formel {starUltimateColRow.Formula}\nKey {abcCol} gelöscht.";
+                                var message = $"Fehler in Formel {starUltimateColRow.Formula}\nKey {abcCol} gelöscht.";
                                 _dialogService.ShowDialogWithResultAsync(new DialogPar()
                                 {
-                                    Content = s,
+                                    Content = message,
                                     IsLocalized = false,
                                     DialogType = DialogType.Message,
                                     Width = 500,
