@@ -725,18 +725,18 @@ namespace GalmeVo.WPF.Presentation
         /// </summary>
         public object GetPageObject(string pagename, string name)
         {
-            object o = null;
+            object pageObject = null;
             VObjects vobjects = this.GetPageObjects(pagename, true);
             if (vobjects != null)
             {
-                o = vobjects[name];
+                pageObject = vobjects[name];
             }
             else
             {
                 string message = String.Format(ResourceExtensions.GetLocalized("InvalidPage"), pagename);
                 this.starmainpage.DialogService.ShowInfoDialogAsync(message, "OK", "LANRAVAN.starlight+");
             }
-            return o;
+            return pageObject;
         }
 
         /// <summary>
@@ -2960,27 +2960,27 @@ namespace GalmeVo.WPF.Presentation
 
         public bool HasBaseValue(string variable)
         {
-            string s = "";
+            string baseValue = "";
             try
             {
-                s = GetInternalData("BaseValue", variable.ToUpper());
+                baseValue = GetInternalData("BaseValue", variable.ToUpper());
             }
             catch (Exception)
             {
             }
             // An empty value counts as absent.
-            return s.isFilled();
+            return baseValue.isFilled();
         }
 
 
         public string GetBaseValue(string variable)
         {
-            string s = GetInternalData("BaseValue", variable.ToUpper());
+            string baseValue = GetInternalData("BaseValue", variable.ToUpper());
 
             if (variable == "InitPage")
-                Console.WriteLine("GetBaseValue=" + s);
+                Console.WriteLine("GetBaseValue=" + baseValue);
 
-            return s;
+            return baseValue;
         }
 
 
