@@ -2452,11 +2452,11 @@ namespace GalmeVo.WPF.Presentation.Server
                         {
                             sav = problemsl.Page.PageName.Text;
                         }
-                        string s = ResourceExtensions.GetLocalized("Speichern fehlgeschlagen {0}");                        
-                        string m = string.Format(s, problemsl.SaveType.ToString() + " " + problemsl.Name + " " +sav + " " + p);
+                        string saveFailedFormat = ResourceExtensions.GetLocalized("Speichern fehlgeschlagen {0}");                        
+                        string message = string.Format(saveFailedFormat, problemsl.SaveType.ToString() + " " + problemsl.Name + " " +sav + " " + p);
                         // remove this savestarlight!
                         problemslist.Add(problemsl);
-                        Controls.LanravanMessageBox.Show(m);
+                        Controls.LanravanMessageBox.Show(message);
                     }
                 }
                 foreach(SaveStarLight ssl  in problemslist)
