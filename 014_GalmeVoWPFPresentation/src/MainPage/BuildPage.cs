@@ -237,8 +237,8 @@ public partial class BuildPage
         Logger.LogDebug("START BuildPage.ShowOnePage page='" + newPage.PresPage.PageName.Text + "'");
         rtStarMainPage.CalledFromSetPage = true;
         rtStarMainPage.BuildCompletePageInProgress = true;
-        string s = Localization.ResourceExtensions.GetLocalized("OpenPage");
-        rtStarMainPage.SetBusyIndicator(s + newPage.PresPage.PageName.Text + " ...", true);
+        string openPageText = Localization.ResourceExtensions.GetLocalized("OpenPage");
+        rtStarMainPage.SetBusyIndicator(openPageText + newPage.PresPage.PageName.Text + " ...", true);
         bool newBuild = !newPage.Builded || caller == EPageCaller.ShowFixed;
         // History is recorded only for real navigation to another page, not for ad hoc views or
         // dialogs.
