@@ -43,9 +43,9 @@ namespace GalmeVo.WPF.Presentation.Scripts {
                 // Built from the current items on every read, so a remove followed by an add
                 // never returns the captions of removed items.
                 captionArrayList = new string[itemList.Count];
-                var s = 0;
+                var index = 0;
                 foreach (DataSourceItem t in itemList) {
-                    captionArrayList[s++] = t.DDICaption;
+                    captionArrayList[index++] = t.DDICaption;
                 }
 
                 return captionArrayList;
