@@ -64,25 +64,25 @@ namespace BelveRio.Helpers
             {
                 return zahl.ToString("N0", numberFormatInfoIn);
             }
-            string ret = "N2";
+            string numberFormat = "N2";
             if (decimalPlaceIn > -1)
             {
-                ret = $"N{decimalPlaceIn}";
+                numberFormat = $"N{decimalPlaceIn}";
             }
             else if (zahl < 0.000001E-0)
-                ret = "N9";
+                numberFormat = "N9";
             else if (zahl < 0.000001E-0)
-                ret = "N8";
+                numberFormat = "N8";
             else if (zahl < 0.00001E-0)
-                ret = "N7";
+                numberFormat = "N7";
             else if (zahl < 0.0001E-0)
-                ret = "N6";
+                numberFormat = "N6";
             else if (zahl < 0.001E-0)
-                ret = "N5";
+                numberFormat = "N5";
             else if (zahl < 0.01)
-                ret = "N4";
+                numberFormat = "N4";
             else if (zahl < 0.1)
-                ret = "N3";
+                numberFormat = "N3";
 
             // Converting to decimal throws OverflowException for NaN, infinity and values beyond
             // the decimal range.
@@ -92,7 +92,7 @@ namespace BelveRio.Helpers
             if (decimalPlaceIn >= 0)
                 zahl_d = Math.Round(zahl_d, decimalPlaceIn, MidpointRounding.AwayFromZero);
 
-            return zahl_d.ToString(ret, GalmeVo.WPF.Localization.LanguageHelper.NumberFormatInfo);
+            return zahl_d.ToString(numberFormat, GalmeVo.WPF.Localization.LanguageHelper.NumberFormatInfo);
         }
     }
 
