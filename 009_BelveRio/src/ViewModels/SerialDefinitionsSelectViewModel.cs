@@ -35,7 +35,7 @@ public class SerialDefinitionsSelectViewModel : ViewModelBase
         try
         {
             PrintDefinitions = new ObservableCollection<PrintDefinitionExtended>();
-            List<PrintDefinitionExtended> temp = new List<PrintDefinitionExtended>();
+            List<PrintDefinitionExtended> definitions = new List<PrintDefinitionExtended>();
 
             // A failing entry is logged and skipped, so one bad definition does not empty the
             // whole list.
@@ -44,7 +44,7 @@ public class SerialDefinitionsSelectViewModel : ViewModelBase
                 try
                 {
                     var shortCaption = _GetShortCaptionFromPdfCaption(cDef.Caption);
-                    temp.Add(new PrintDefinitionExtended(shortCaption, cDef.Caption, cDef.PrintDefs, cDef.IterationSubsetFirst));
+                    definitions.Add(new PrintDefinitionExtended(shortCaption, cDef.Caption, cDef.PrintDefs, cDef.IterationSubsetFirst));
                 }
                 catch (Exception ex1)
                 {
@@ -54,7 +54,7 @@ public class SerialDefinitionsSelectViewModel : ViewModelBase
 
             // The collection is replaced once with all entries instead of being filled item by
             // item.
-            PrintDefinitions = new ObservableCollection<PrintDefinitionExtended>(temp);
+            PrintDefinitions = new ObservableCollection<PrintDefinitionExtended>(definitions);
 
             // The first definition is preselected; an empty list leaves the selection unchanged.
             if (PrintDefinitions.Count > 0)
