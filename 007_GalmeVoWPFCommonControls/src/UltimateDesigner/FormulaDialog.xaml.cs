@@ -1376,13 +1376,13 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner
 
         private void BtnAddCondition_Click(object sender, RoutedEventArgs e)
         {
-            var v = new FormelReplaceCondition() { ConditionFormel = string.Empty, Condition = EStarFormulaCondition.Equal };
-            var addDialog = new FormulaCondDialog(v);
+            var replaceCondition = new FormelReplaceCondition() { ConditionFormel = string.Empty, Condition = EStarFormulaCondition.Equal };
+            var addDialog = new FormulaCondDialog(replaceCondition);
             var result = this.ShowDialog(addDialog, 600, 300).ConfigureAwait(true).GetAwaiter().GetResult();
             if (result == DialogResult.OK)
             {
-                v = addDialog.GetData();
-                var simpleCondition = new SimpleCondition() { Condition = v, Description = $"{v.Condition} ({v.ConditionValue} -  {v.ReplaceText})" };
+                replaceCondition = addDialog.GetData();
+                var simpleCondition = new SimpleCondition() { Condition = replaceCondition, Description = $"{replaceCondition.Condition} ({replaceCondition.ConditionValue} -  {replaceCondition.ReplaceText})" };
 
                 this.listeConditions.Add(simpleCondition);
             }
