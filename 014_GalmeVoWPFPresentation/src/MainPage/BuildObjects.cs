@@ -1572,16 +1572,16 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
                 return result;
             }
-            string v = "_CreateMapObject AllPowerResult = null for map '" + lcMapBaseObj.ResourceCaption + "'";
+            string errorMessage = "_CreateMapObject AllPowerResult = null for map '" + lcMapBaseObj.ResourceCaption + "'";
             if (!string.IsNullOrEmpty(Logger.WcfMessage))
             {
-                v += "\n" + Logger.WcfMessage;
+                errorMessage += "\n" + Logger.WcfMessage;
                 // The pending WCF message is consumed, so it is reported once, with this object
                 // only.
                 Logger.WcfMessage = "";
             }
 
-            Logger.LogError(v);
+            Logger.LogError(errorMessage);
             return null;
         }
 
@@ -1632,14 +1632,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 Logger.Log($"Tacho/Gauge '{pmPresBaseObj.Name}' builded");
                 return result;
             }
-            string v = "_CreateTachoObject AllPowerResult = null for tacho '" + lcTachoBaseObj.ResourceCaption + "'";
+            string errorMessage = "_CreateTachoObject AllPowerResult = null for tacho '" + lcTachoBaseObj.ResourceCaption + "'";
             if (!string.IsNullOrEmpty(Logger.WcfMessage))
             {
-                v += "\n" + Logger.WcfMessage;
+                errorMessage += "\n" + Logger.WcfMessage;
                 Logger.WcfMessage = "";
             }
 
-            Logger.LogError(v);
+            Logger.LogError(errorMessage);
             return null;
         }
 
@@ -1703,14 +1703,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 Logger.Log($"Table '{pmPresBaseObj.Name}' builded");
                 return result;
             }
-            string v = "_CreateTableObject AllPowerResult = null for table '" + tableBaseObj.ResourceCaption + "'";
+            string errorMessage = "_CreateTableObject AllPowerResult = null for table '" + tableBaseObj.ResourceCaption + "'";
             if (!string.IsNullOrEmpty(Logger.WcfMessage))
             {
-                v += "\n" + Logger.WcfMessage;
+                errorMessage += "\n" + Logger.WcfMessage;
                 Logger.WcfMessage = "";
             }
 
-            Logger.LogError(v);
+            Logger.LogError(errorMessage);
             return null;
         }
 
@@ -1768,14 +1768,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 else
                 {
                     result = null;
-                    string v = "_CreateGraphObject AllPowerResult = null for graphic '" + lcGraphBaseObj.ResourceCaption + "'";
+                    string errorMessage = "_CreateGraphObject AllPowerResult = null for graphic '" + lcGraphBaseObj.ResourceCaption + "'";
                     if (!string.IsNullOrEmpty(Logger.WcfMessage))
                     {
-                        v += "\n" + Logger.WcfMessage;
+                        errorMessage += "\n" + Logger.WcfMessage;
                         Logger.WcfMessage = "";
                     }
 
-                    Logger.LogError(v);
+                    Logger.LogError(errorMessage);
                 }
             }
             catch (Exception ex)
