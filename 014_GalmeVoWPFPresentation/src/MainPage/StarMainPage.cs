@@ -2999,10 +2999,10 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
                 foreach (StarObj starObject in ActPage)
                 {
-                    bool v = (starObject.SilverlightControlOriginalFe).Visibility == Visibility.Visible;
+                    bool isVisible = (starObject.SilverlightControlOriginalFe).Visibility == Visibility.Visible;
                     // Objects are only hidden when BuildCounter is 0, the first pass for this
                     // page; they are shown again in ClearBusyPart3.
-                    if (ActPage.BuildCounter == 0 & v & !(starObject.SilverlightControlOriginalFe is BusyIndicator))
+                    if (ActPage.BuildCounter == 0 & isVisible & !(starObject.SilverlightControlOriginalFe is BusyIndicator))
                     {
                         (starObject.SilverlightControlOriginalFe).Visibility = Visibility.Collapsed;
                         starObject.MadeInvisible = true;
