@@ -462,7 +462,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     try
                     {
-                        var v = false;
+                        var hasPresentationLoad = false;
                         var mip = type.GetMethods();
                         foreach (var methodInfo in mip)
                         {
@@ -470,11 +470,11 @@ namespace GalmeVo.WPF.Presentation.MainPage
                             // class declares it. Matching ignores case.
                             if (methodInfo.Name.ToUpper() == "PRESENTATION_LOAD")
                             {
-                                v = true;
+                                hasPresentationLoad = true;
                             }
                         }
 
-                        if (v)
+                        if (hasPresentationLoad)
                         {
                             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public |
                                                        BindingFlags.InvokeMethod;
