@@ -1080,12 +1080,12 @@ namespace GalmeVo.WPF.Presentation.MainPage
 								break;
 							}
 
-							var serverActionCollapse = new ServerAction();
+							var serverActionExpand = new ServerAction();
 
-							serverActionCollapse.ActionType = EActionType.ExpandNode;
-							serverActionCollapse.StringParam1 = actionIn.Parameter;
-							serverActionCollapse.Target = actionIn.Target;
-							ServerAction pSA = serverActionCollapse;
+							serverActionExpand.ActionType = EActionType.ExpandNode;
+							serverActionExpand.StringParam1 = actionIn.Parameter;
+							serverActionExpand.Target = actionIn.Target;
+							ServerAction pSA = serverActionExpand;
 
 							StarMainPage.BuildActions.ExecuteServerAction(this, pSA, sender, actionIn.TargetName, dothread,
 								resetbusy);
