@@ -666,11 +666,10 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
 								foreach (string checkedItem in checkeditems)
 								{
-									var tempItem = checkedItem;
 									// Captions that do not resolve in the data-source dimension
 									// are skipped without notice. The member list can therefore
 									// end up empty.
-									var starElement = StarMainPage.MetaData.Dims.GetElementByCaption(io.DataSourceDim.DimId, tempItem, ESearchOption.Exact);
+									var starElement = StarMainPage.MetaData.Dims.GetElementByCaption(io.DataSourceDim.DimId, checkedItem, ESearchOption.Exact);
 									if (starElement is not null)
 									{
 										serverAction.Elements.Add(starElement);
@@ -1066,9 +1065,8 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							serverActionCollapse.ActionType = EActionType.CollapseNode;
 							serverActionCollapse.StringParam1 = actionIn.Parameter;
 							serverActionCollapse.Target = actionIn.Target;
-							ServerAction pSA = serverActionCollapse;
 
-							StarMainPage.BuildActions.ExecuteServerAction(this, pSA, sender, actionIn.TargetName, dothread,
+							StarMainPage.BuildActions.ExecuteServerAction(this, serverActionCollapse, sender, actionIn.TargetName, dothread,
 								resetbusy);
 
 							break;
@@ -1085,9 +1083,8 @@ namespace GalmeVo.WPF.Presentation.MainPage
 							serverActionExpand.ActionType = EActionType.ExpandNode;
 							serverActionExpand.StringParam1 = actionIn.Parameter;
 							serverActionExpand.Target = actionIn.Target;
-							ServerAction pSA = serverActionExpand;
 
-							StarMainPage.BuildActions.ExecuteServerAction(this, pSA, sender, actionIn.TargetName, dothread,
+							StarMainPage.BuildActions.ExecuteServerAction(this, serverActionExpand, sender, actionIn.TargetName, dothread,
 								resetbusy);
 
 							break;
