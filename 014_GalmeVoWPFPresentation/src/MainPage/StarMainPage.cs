@@ -5390,13 +5390,12 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     Width = 450,
                     Height = 200
                 }).ConfigureAwait(true).GetAwaiter().GetResult();
-                var result = res;
-                if (result == DialogResult.Yes)
+                if (res == DialogResult.Yes)
                 {
                     fnSaveProjectIn();
                     return true;
                 }
-                else if (result == DialogResult.No)
+                else if (res == DialogResult.No)
                 {
                     return true;
                 }
