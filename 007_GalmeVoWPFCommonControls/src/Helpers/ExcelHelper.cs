@@ -316,9 +316,8 @@ namespace GalmeVo.WPF.CommonControls.Helpers
 
                         if (xlsm != null)
                         {
-                            bool calledFromAdhocIn = calledFromAdhoc;
                             // Without actionIn, the action type of the built export request is used.
-                            await saveDynamicXlsExport(wcfConnector, xlsm, cryptPW, serverNamePath, serverURL, serveraction.BoolParam1, calledFromAdhocIn, serveraction.BoolParam3, actionIn?.ActionType ?? serveraction.ActionType);
+                            await saveDynamicXlsExport(wcfConnector, xlsm, cryptPW, serverNamePath, serverURL, serveraction.BoolParam1, calledFromAdhoc, serveraction.BoolParam3, actionIn?.ActionType ?? serveraction.ActionType);
                         }
                     }
                     else if (result.ErrorList != null)

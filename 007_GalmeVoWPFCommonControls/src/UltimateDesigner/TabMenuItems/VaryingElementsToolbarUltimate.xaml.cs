@@ -50,9 +50,8 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems
                 Content = starCaptionTypeIn.ChartTypeName,
                 DataContext = starCaptionTypeIn.GalleryType
             };
-            var addItem = item;
 
-            comboBoxIn.Items.Add(addItem);
+            comboBoxIn.Items.Add(item);
         }
 
         public void SetInfos(IUltimateDesignerView ultimateDesigner, bool isCols, UltimateDesignerTabMenu ultimateDesignerTabMenu)
