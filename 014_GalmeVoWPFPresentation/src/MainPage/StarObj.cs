@@ -175,13 +175,13 @@ namespace GalmeVo.WPF.Presentation.MainPage
 			{
 				try
 				{
-					var tableName = "";
-					var dataTable = "";
-					var xlsName = "";
-					var aaaTablePaths = "";
+					var cryptpw = "";
+					var server = "";
+					var serverurl = "";
+					var utfCryptPw = "";
 					Logger.Log("CallXylonaSheetFromFileSystem");
-					Helpers.XylonaHelper.CallXylona(null, StarMainPage, EExcelDocOpenType.ExcelDocked, file, tableName,
-						dataTable, xlsName, false, aaaTablePaths);
+					Helpers.XylonaHelper.CallXylona(null, StarMainPage, EExcelDocOpenType.ExcelDocked, file, cryptpw,
+						server, serverurl, false, utfCryptPw);
 				}
 				catch (Exception ex)
 				{
