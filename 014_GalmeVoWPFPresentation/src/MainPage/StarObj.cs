@@ -170,8 +170,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
 		private void CallXylonaSheetFromFileSystem(string fileNameIn)
 		{
-			var file = fileNameIn;
-			if (File.Exists(file))
+			if (File.Exists(fileNameIn))
 			{
 				try
 				{
@@ -180,7 +179,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 					var serverurl = "";
 					var utfCryptPw = "";
 					Logger.Log("CallXylonaSheetFromFileSystem");
-					Helpers.XylonaHelper.CallXylona(null, StarMainPage, EExcelDocOpenType.ExcelDocked, file, cryptpw,
+					Helpers.XylonaHelper.CallXylona(null, StarMainPage, EExcelDocOpenType.ExcelDocked, fileNameIn, cryptpw,
 						server, serverurl, false, utfCryptPw);
 				}
 				catch (Exception ex)
