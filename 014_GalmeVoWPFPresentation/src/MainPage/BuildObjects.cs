@@ -669,11 +669,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
                     }
                 }
 
-                var element = lcWebTextBox;
-
                 lcStarObj.SilverlightControlWrappedFe = lcWebTextBox;
 
-                return element;
+                return lcWebTextBox;
             }
 
             // The grid, not the inner WebView2, is registered as the wrapped element.
@@ -736,7 +734,6 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 rotateTransform.CenterY = pmPresBaseObj.Height / 2;
                 ctrl.RenderTransform = rotateTransform;
             }
-            var element = ctrl;
             if (starObj != null)
             {
                 starObj.SilverlightControlWrappedFe = ctrl;
@@ -756,7 +753,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 }
 
             Logger.Log("Shape '" + pmPresBaseObj.Name + "' builded");
-            return element;
+            return ctrl;
         }
 
         public FrameworkElement CreateToggle(PresBaseObj pmPresBaseObj, StarObj starObj)
@@ -766,7 +763,6 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 Tag = pmPresBaseObj,
                 IsChecked = pmPresBaseObj.Checked
             };
-            var element = ctrl;
             if (starObj != null)
             {
                 starObj.SilverlightControlWrappedFe = ctrl;
@@ -789,7 +785,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
             starObj.AllowSelectEvent = true;
             starObj.AllowCheckedEvent = true;
             Logger.Log("Toggle '" + pmPresBaseObj.Name + "' builded");
-            return element;
+            return ctrl;
         }
 
         private FrameworkElement CreateMenuObject(PresBaseObj pmPresBaseObj, StarObj lcStarObj)
