@@ -81,8 +81,7 @@ namespace GalmeVo.WPF.CommonControls.Xylona
                 }
             }
             content.AppendLine(databaseName); //3
-            string userName = userNameIn;
-            content.AppendLine(userName); //4
+            content.AppendLine(userNameIn); //4
             // An explicit password argument wins over the one in the user infos. With neither,
             // line 5 is left empty.
             if (!string.IsNullOrEmpty(cryptpwIn))
@@ -195,7 +194,7 @@ namespace GalmeVo.WPF.CommonControls.Xylona
             }
 
             content.AppendLine("");
-            content.AppendLine(userName);
+            content.AppendLine(userNameIn);
             try
             {
                 const int imp = (int)EImportance.doc;
