@@ -1464,17 +1464,16 @@ namespace GalmeVo.WPF.Presentation.MainPage
 								break;
 							}
 
-							var splitWorkingString = workingString;
 							var pageName = "";
 
 							// Text before the first ':' is looked up as a page name. Any page
 							// whose alias, or else text, equals the whole string
 							// case-insensitively then overrides it, and the last match in the loop
 							// wins.
-							if (splitWorkingString.Contains(":"))
+							if (workingString.Contains(":"))
 							{
 								string[] cubeName;
-								cubeName = splitWorkingString.Split(':');
+								cubeName = workingString.Split(':');
 
 								pageName = StarMainPage.GetPageFromNameNoLoad(cubeName[0].TrimEnd())?.PageName.Text;
 							}
@@ -1487,7 +1486,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 									presPageName = pageEnumerator.PageName.Alias;
 								}
 
-								if (splitWorkingString.ToUpper() == presPageName.ToUpper())
+								if (workingString.ToUpper() == presPageName.ToUpper())
 								{
 									pageName = pageEnumerator.PageName.Text;
 								}
