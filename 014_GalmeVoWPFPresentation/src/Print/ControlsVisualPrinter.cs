@@ -463,13 +463,11 @@ namespace GalmeVo.WPF.Presentation.Print
                                                        string fileName,
                                                        string filepath)
         {
-            string newFilename = fileName;
-
             pdfPath = new Uri(filepath ?? "", UriKind.Absolute);
             document.Save(pdfPath.LocalPath);
             document.Close(true);
 
-            return newFilename;
+            return fileName;
         }
 
         /// <summary>
