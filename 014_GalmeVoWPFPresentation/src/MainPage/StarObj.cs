@@ -102,7 +102,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
 			}
 			if (starObj.ThemeItem != null)
 			{
-				var aaaInfo = new AllPowerInfos
+				var allPowerInfos = new AllPowerInfos
 				{
 					NoCalc = false,
 					ResourceID = starObj.ThemeItem.ResourceID,
@@ -113,16 +113,16 @@ namespace GalmeVo.WPF.Presentation.MainPage
 				};
 				// An Excel report and a Xylona sheet share one open request and differ only in the
 				// resource type.
-				if (isXlreportIn) aaaInfo.PresResourceType = EPresResourceType.eExcel;
-				else aaaInfo.PresResourceType = EPresResourceType.eXylonaSheet;
+				if (isXlreportIn) allPowerInfos.PresResourceType = EPresResourceType.eExcel;
+				else allPowerInfos.PresResourceType = EPresResourceType.eXylonaSheet;
 
 				if (starObj != null && starObj.LanravanObj != null)
-					aaaInfo.PageObjIndex = starObj.LanravanObj.MultipleLanravanObjIndex;
+					allPowerInfos.PageObjIndex = starObj.LanravanObj.MultipleLanravanObjIndex;
 
 				// The open call fills XylonaSheetPath on the new object. The sheet is shown only
 				// when that path comes back non-empty.
 				var autoResetEvent = new ManagedAutoResetEvent(false);
-				await WcfConnector.CallOpenAllPowerObjectAsync(autoResetEvent, aaaInfo, starObj, false, StarMainPage);
+				await WcfConnector.CallOpenAllPowerObjectAsync(autoResetEvent, allPowerInfos, starObj, false, StarMainPage);
 
 				if (!string.IsNullOrEmpty(starObj.XylonaSheetPath))
 				{
