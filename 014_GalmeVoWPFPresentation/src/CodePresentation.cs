@@ -302,16 +302,16 @@ namespace GalmeVo.WPF.Presentation
             // The week number of 1 January is taken from the current culture's calendar, using the
             // FirstFourDayWeek rule with Monday as the first day.
             var weekNum = curCulture.Calendar.GetWeekOfYear(jan1, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
-            int www = ww;
+            int weekIndex = ww;
             // When 1 January already falls in week 1, the requested week is reduced by one,
             // because the base date is already inside week 1. Example: if 1 January is a Thursday,
             // the base is 29 December, so week 1 with day 1 gives 29 December.
             if (weekNum <= 1)
             {
-                www = www - 1;
+                weekIndex = weekIndex - 1;
             }
             // The result is base date + (week × 7) + (day - 1).
-            return firstMonday.AddDays(www * 7 + (d - 1));
+            return firstMonday.AddDays(weekIndex * 7 + (d - 1));
         }
 
         public void Log(String message)
