@@ -77,7 +77,7 @@ namespace VelnoNia
         IStarObj GetStarObjectForDocument(bool getSingleObjectInMultiDocIn);
         void SetToolbarVisibility(bool refreshAllIn);
 
-        void SetActualInfos(bool p0);
+        void SetActualInfos(bool isActualIn);
 
         void ShowSlicerPanel(IStarObj starObjIn);
         bool SetResultViewControl(string pmActualAllPowerId);

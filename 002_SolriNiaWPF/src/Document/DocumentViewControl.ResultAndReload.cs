@@ -697,7 +697,7 @@ public partial class DocumentViewControl : UserControl, IDocumentViewControl
   {
   }
 
-  public void SetActualInfos(bool p0)
+  public void SetActualInfos(bool isActualIn)
   {
   }
 }
