@@ -188,7 +188,7 @@ namespace VelnoNia.PresInterfaces
         /// Runs after a calculation has finished.
         /// </summary>
         Task AfterCalculation(object sender, EventArgs e);
-        Task BuildControl(bool b);
+        Task BuildControl(bool isBuildingPageIn);
         /// <summary>
         /// Compares identity with another star object, not reference equality.
         /// </summary>

@@ -323,9 +323,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
       await CallEvents(sender, "AfterCalculation", EActionEvent.AfterCalculation);
     }
 
-    public async Task BuildControl(bool b)
+    public async Task BuildControl(bool isBuildingPageIn)
     {
-      await LanravanObj.BuildControl(b);      
+      await LanravanObj.BuildControl(isBuildingPageIn);      
     }
 
     public async Task CallSaveEvents(object sender, List<ServerAction> actions, string caller, EActionEvent filterevent, int nr, bool dothread, bool clearthread, bool immediate, bool wait)
