@@ -26,17 +26,17 @@ namespace VelnoNia.PresInterfaces
 
         void AddBatchedServerAction(ServerAction serveraction, IStarObj sobj);
 
-        Task CallThemAsync(List<ServerAction> serveractions, IStarObj sobj, ManagedAutoResetEvent resetevent, string onylonetarget);
+        Task CallThemAsync(List<ServerAction> serveractions, IStarObj sobj, ManagedAutoResetEvent resetevent, string onlyOneTarget);
 
-        void CallThem(List<ServerAction> serveractions, IStarObj sobj, ManagedAutoResetEvent resetevent, string onylonetarget);
+        void CallThem(List<ServerAction> serveractions, IStarObj sobj, ManagedAutoResetEvent resetevent, string onlyOneTarget);
 
         /// <summary>
         /// caller defaults to the calling member name through CallerMemberName; passing a value
         /// overrides it.
         /// </summary>
-        bool ExecuteAllBatchServerActions(bool dothread, string onylonetarget, [CallerMemberName] string caller = "");
+        bool ExecuteAllBatchServerActions(bool dothread, string onlyOneTarget, [CallerMemberName] string caller = "");
 
-        Task<bool> ExecuteAllBatchServerActionsAsync(bool dothread, string onylonetarget, [CallerMemberName] string caller = "");
+        Task<bool> ExecuteAllBatchServerActionsAsync(bool dothread, string onlyOneTarget, [CallerMemberName] string caller = "");
 
         /// <summary>
         /// Here caller is an ordinary positional argument, not filled in automatically.
@@ -57,7 +57,7 @@ namespace VelnoNia.PresInterfaces
         /// <summary>
         /// Shows a star object; the flags control lazy building and forced showing.
         /// </summary>
-        Task ShowLanravanObj(string caller, bool buildinprogress, bool always, bool allowlazy, bool ttest, IStarObj starObj, string onylonetarget);
+        Task ShowLanravanObj(string caller, bool buildinprogress, bool always, bool allowlazy, bool ttest, IStarObj starObj, string onlyOneTarget);
 
         /// <summary>
         /// Adds an action that already implements IStarServerAction.

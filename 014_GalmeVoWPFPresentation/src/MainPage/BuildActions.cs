@@ -168,18 +168,18 @@ namespace GalmeVo.WPF.Presentation.MainPage
             }
             Logger.Log($"CallIt end " + serveraction.ActionType.ToString() + " " + serveraction.TargetName + " " + resetbusy.ToString());
         }
-        public void CallThem(List<ServerAction> serveractions, IStarObj sobj, ManagedAutoResetEvent resetevent, string onylonetarget)
+        public void CallThem(List<ServerAction> serveractions, IStarObj sobj, ManagedAutoResetEvent resetevent, string onlyOneTarget)
         {
             // Blocks on the async version. ConfigureAwait(true) keeps continuations on the
             // captured context, so calling this on the UI thread can deadlock if the awaited work
             // needs that thread.
-            CallThemAsync(serveractions, sobj, resetevent, onylonetarget).ConfigureAwait(true).GetAwaiter().GetResult();
+            CallThemAsync(serveractions, sobj, resetevent, onlyOneTarget).ConfigureAwait(true).GetAwaiter().GetResult();
         }
         /// <summary>
         /// Sends all actions for one target in a single server call and then redraws the element.
         /// While BlockOpen is set, the actions are only stored as pending.
         /// </summary>
-        public async Task CallThemAsync(List<ServerAction> serveractions, IStarObj sobj, ManagedAutoResetEvent resetevent, string onylonetarget)
+        public async Task CallThemAsync(List<ServerAction> serveractions, IStarObj sobj, ManagedAutoResetEvent resetevent, string onlyOneTarget)
         {
             StarObj starObj = sobj as StarObj;
             Logger.LogDebug($"START CallThem  serveractions.Count={serveractions.Count}");
@@ -210,7 +210,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                         Logger.LogDebug($"CallThem -> await ShowLanravanObj");
                         if (rtStarMainPage.ActPage != null)
                         {
-                            await ShowLanravanObj("callthem", rtStarMainPage.BuildCompletePageInProgress, true, true, false, starObj, onylonetarget);
+                            await ShowLanravanObj("callthem", rtStarMainPage.BuildCompletePageInProgress, true, true, false, starObj, onlyOneTarget);
                         }
                         Logger.LogDebug($"CallThem <- ShowLanravanObj");
                     }
@@ -258,12 +258,12 @@ namespace GalmeVo.WPF.Presentation.MainPage
             ActionList?.Clear();
         }
 
-        public bool ExecuteAllBatchServerActions(bool dothread, string onylonetarget, [CallerMemberName] string caller = "")
+        public bool ExecuteAllBatchServerActions(bool dothread, string onlyOneTarget, [CallerMemberName] string caller = "")
         {
             // Blocks on the async version; the same context caveat as in CallThem applies.
-            return ExecuteAllBatchServerActionsAsync(dothread, onylonetarget, caller).ConfigureAwait(true).GetAwaiter().GetResult();
+            return ExecuteAllBatchServerActionsAsync(dothread, onlyOneTarget, caller).ConfigureAwait(true).GetAwaiter().GetResult();
         }
-        public async Task<bool> ExecuteAllBatchServerActionsAsync(bool dothread, string onylonetarget, [CallerMemberName] string caller = "")
+        public async Task<bool> ExecuteAllBatchServerActionsAsync(bool dothread, string onlyOneTarget, [CallerMemberName] string caller = "")
         {
             bool retVal;
             {
@@ -280,7 +280,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     BatchedServerActions.Clear();
                     Logger.LogDebug("BatchedServerActions.Clear()");
-                    retVal = await ExecuteBatchServerActionsAsync(dothread, caller, onylonetarget, batchedServerActions);
+                    retVal = await ExecuteBatchServerActionsAsync(dothread, caller, onlyOneTarget, batchedServerActions);
                 }
                 catch (Exception e)
                 {
@@ -310,7 +310,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                         Logger.LogDebug("ExecuteAllBatchServerActions -> BatchedServerActions.Clear()");
                         BatchedServerActions.Clear();
                         Logger.LogDebug("ExecuteAllBatchServerActions -> ExecuteBatchServerActions");
-                        retVal = await ExecuteBatchServerActionsAsync(dothread, caller, onylonetarget, batchedServerActions);
+                        retVal = await ExecuteBatchServerActionsAsync(dothread, caller, onlyOneTarget, batchedServerActions);
                     }
                     catch (Exception ex)
                     {
@@ -325,13 +325,13 @@ namespace GalmeVo.WPF.Presentation.MainPage
             }
             return retVal;
         }
-        public bool ExecuteBatchServerActions(bool dothread, string caller, string onylonetarget, List<IStarServerAction> batchedServerActions)
+        public bool ExecuteBatchServerActions(bool dothread, string caller, string onlyOneTarget, List<IStarServerAction> batchedServerActions)
         {
             // The work is queued through the dispatcher and true is returned at once, so the
             // caller does not wait for the actions to finish.
             rtStarMainPage.Dispatcher.Run(async () =>
             {
-                await ExecuteBatchServerActionsAsync(dothread, caller, onylonetarget, batchedServerActions);
+                await ExecuteBatchServerActionsAsync(dothread, caller, onlyOneTarget, batchedServerActions);
             });
             return true;
         }
@@ -867,14 +867,14 @@ namespace GalmeVo.WPF.Presentation.MainPage
         /// Either marks the element for a later rebuild (lazy path) or builds its control now, when
         /// data rows are present and the element should be shown.
         /// </summary>
-        public async Task ShowLanravanObj(string caller, bool buildinprogress, bool always, bool allowlazy, bool ttest, IStarObj starObj, string onylonetarget)
+        public async Task ShowLanravanObj(string caller, bool buildinprogress, bool always, bool allowlazy, bool ttest, IStarObj starObj, string onlyOneTarget)
         {
             try
             {
                 // The parameter is overwritten, so the lazy path depends only on allowlazy and
                 // whether the table is referenced, and show depends only on visibility and the
                 // optimize settings.
-                onylonetarget = "";
+                onlyOneTarget = "";
                 Logger.LogDebug($"START ShowLanravanObj '{starObj.PresObj.Name}' #allowdel=" + allowlazy.ToString() + " #need=" + rtStarMainPage.NeedsRebuildLanravanObjs.Count.ToString());
                 bool isreferencedtable = IsReferencedTable(starObj);
                 StarLightLanravanObj mikobj = starObj.LanravanObj as StarLightLanravanObj;
@@ -882,7 +882,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                 {
                     // Lazy elements are only added once to NeedsRebuildLanravanObjs; the rebuild
                     // itself is done by whatever processes that list.
-                    if (allowlazy && onylonetarget == "" && !isreferencedtable)
+                    if (allowlazy && onlyOneTarget == "" && !isreferencedtable)
                     {
                         if (!rtStarMainPage.NeedsRebuildLanravanObjs.Contains(mikobj))
                         {
@@ -897,7 +897,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                             {
                                 if (mikobj.AllPowerData.StarDataset.Rows != null)
                                 {
-                                    bool show = (starObj.PresObj.Visible || !rtStarMainPage.StarSettings.UserSettings.AllowOptimize1 || !rtStarMainPage.PresProject.MobileOptimizeInvisibleObjects || onylonetarget != "");
+                                    bool show = (starObj.PresObj.Visible || !rtStarMainPage.StarSettings.UserSettings.AllowOptimize1 || !rtStarMainPage.PresProject.MobileOptimizeInvisibleObjects || onlyOneTarget != "");
                                     if (StaticHelpers.StarNavigationUtilities.IsGraphic(starObj.LanravanObj.ObjectType) ||
                                                             StaticHelpers.StarNavigationUtilities.IsTable(starObj.LanravanObj.ObjectType) ||
                                                             StaticHelpers.StarNavigationUtilities.IsTacho(starObj.LanravanObj.ObjectType) ||
