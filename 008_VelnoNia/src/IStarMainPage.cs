@@ -188,7 +188,7 @@ namespace VelnoNia
         /// </summary>
         void ShowCompletedError(EWcfFunction function, EServerResult xserverresult, string errormessage, IStarObj starobj = null);
 
-        Task SaveDynamicXlsExport(byte[] xlssheet, string cryptpw, string server, string serverurl, bool actionInBoolParam1, bool calledfromadhoc, bool actionInBoolParam3, EActionType eActionType);
+        Task SaveDynamicXlsExport(byte[] xlssheet, string cryptpw, string server, string serverurl, bool actionInBoolParam1, bool calledfromadhoc, bool isStaticIn, EActionType eActionType);
 
         void Rescale(double zoomfactor);
 
