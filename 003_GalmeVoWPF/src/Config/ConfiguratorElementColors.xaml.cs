@@ -354,8 +354,7 @@ namespace GalmeVo.WPF.Config
             // null, and the caller then leaves the colour unchanged.
             var lcD = _dialogService.ShowDialogWithResultAsync(lcDialogPar);
             var lcResult = lcD.ConfigureAwait(true).GetAwaiter().GetResult();
-            var lcArgbColor = lcResult == DialogResult.Ok ? lcColorPicker.GetData() : null;
-            return lcArgbColor;
+            return lcResult == DialogResult.Ok ? lcColorPicker.GetData() : null;
         }
 
         private void PopupListBoxSelectionChanged(object pmSender, SelectedElementTreeRowChangedEventArgs pmE)

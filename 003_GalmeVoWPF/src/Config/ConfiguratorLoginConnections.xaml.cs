@@ -537,20 +537,17 @@ namespace GalmeVo.WPF.Config
 
                             SelectedLoginConnection = LoginConnections[0];
 
-                            var t1 = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ConnectionListImported");
-                            SetStatusText(t1);
+                            SetStatusText(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ConnectionListImported"));
                         }
                         else
                         {
-                            var t1 = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("WrongFileOrEmpty");
-                            SetStatusText(t1);
+                            SetStatusText(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("WrongFileOrEmpty"));
                         }
                     }
 
                     else
                     {
-                        var t1 = GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ErrorConnectionListImport");
-                        SetStatusText(t1);
+                        SetStatusText(GalmeVo.WPF.Localization.ResourceExtensions.GetLocalized("ErrorConnectionListImport"));
                     }
                     
                 }

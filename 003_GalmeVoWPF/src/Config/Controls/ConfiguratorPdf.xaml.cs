@@ -231,8 +231,7 @@ public partial class ConfiguratorPdf : IConfiguratorPdf, ISettingsView<StarGenSe
 
         if (this.rtStarGenSettings.PdfTitleImage != null)
         {
-            var tmImageN1 = this.rtStarGenSettings.PdfTitleImage;
-            var tmBitmapSource = BitmapImageHelper.ByteArrayToBitmapSource(tmImageN1)!;
+            var tmBitmapSource = BitmapImageHelper.ByteArrayToBitmapSource(this.rtStarGenSettings.PdfTitleImage)!;
             // A 250x250 tile with UniformToFill fills the square and crops the overflow. The
             // Viewbox in the XAML then scales it down to 100x100.
             this.ImagePreviewRect.Child = new Rectangle
