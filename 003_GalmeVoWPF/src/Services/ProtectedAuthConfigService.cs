@@ -76,14 +76,12 @@ namespace GalmeVo.WPF.Services
 
     public async Task<AuthConfigModelEx?> ReadAsync()
     {
-      AuthConfigModelEx? returnModel = await this.ReadPlainAsync();
-      return returnModel;
+      return await this.ReadPlainAsync();
     }
 
     public async Task<string> WriteAsync(AuthConfigModelEx model)
     {
-      string returnString = await this.WritePlainAsync(model);
-      return returnString;
+      return await this.WritePlainAsync(model);
     }
 
     private void DoLog(string textIn)

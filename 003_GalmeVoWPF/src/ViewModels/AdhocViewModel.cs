@@ -110,8 +110,7 @@ namespace GalmeVo.WPF.ViewModels
 
         public IDocumentViewControl ActivateUnsavedDocuments()
         {
-            var dvc = this.AdhocPageMdiController.ActivateUnsavedDocuments() as DocumentViewControl;
-            return dvc;
+            return this.AdhocPageMdiController.ActivateUnsavedDocuments() as DocumentViewControl;
         }
 
         public async Task TrySaveActiveDocumentAsync()
@@ -358,8 +357,7 @@ namespace GalmeVo.WPF.ViewModels
                 DialogIcon = DialogIcon.Question,
                 Width = 800
             }).ConfigureAwait(true);
-            var asyncResult = dialogResult.GetAwaiter().GetResult();
-            return asyncResult;
+            return dialogResult.GetAwaiter().GetResult();
         }
 
         private void _CheckParameters(NavigatedEventArgs args)

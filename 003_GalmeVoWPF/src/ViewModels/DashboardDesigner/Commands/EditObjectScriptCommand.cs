@@ -46,8 +46,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             var action = (ServerAction)parameter;
             // Example: object "Button1", event "Click", UiD "a1b2c3" gives "Button1_Click_a1b">. A
             // UiD shorter than three characters throws.
-            var suffix = $"{obj.StarObject.PresObj.Name}_{CalvoVia.Functions.EnumUtils.FirstName(action.ActionEvent)}_{action.UiD.Substring(0, 3)}";
-            return suffix;
+            return $"{obj.StarObject.PresObj.Name}_{CalvoVia.Functions.EnumUtils.FirstName(action.ActionEvent)}_{action.UiD.Substring(0, 3)}";
 
         }
 
