@@ -718,11 +718,9 @@ public partial class LogViewerUserControl : ILoggerView
                         // This is a whole-value comparison, ignoring case, not a substring match,
                         // and it replaces the text and time filter until the clear button calls
                         // ApplyFilters again.
-                        var nameMatch = nameValue != null
+                        return nameValue != null
                                    &&
                                    nameValue.Equals(textToRemember);
-
-                        return nameMatch;
                     };
                     this.LogDataGrid
                         .View

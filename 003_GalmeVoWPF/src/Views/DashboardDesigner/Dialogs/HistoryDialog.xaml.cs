@@ -44,13 +44,12 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         {
             if (itemIn == null)
                 return null;
-            DeveloperHistory ret = new DeveloperHistory()
+            return new DeveloperHistory()
             {
                 UserName = itemIn.UserName,
                 Time = itemIn.Time,
                 Comment = itemIn.Comment
             };
-            return ret;
         }
 
         private string ConvertRtfToPlainText(string rtfText)
