@@ -189,9 +189,8 @@ namespace GalmeVo.WPF.ViewModels
         private async void ReadConnections()
         {
             var readResult = await _authConfigService.ReadAsync();
-            if (readResult is AuthConfigModelEx config)
+            if (readResult is AuthConfigModelEx authConfigModelEx)
             {
-                var authConfigModelEx = config;
                 if (authConfigModelEx.LoginConnections != null)
                 {
                     LoginConnections = new ObservableCollection<LoginConnection>(authConfigModelEx.LoginConnections);
@@ -204,7 +203,7 @@ namespace GalmeVo.WPF.ViewModels
                 if (!LoginConnections.Any())
                     if (authConfigModelEx.Urls != null && authConfigModelEx.Urls.Any())
                     {
-                        PopulateConnectionsFromUrls(config);
+                        PopulateConnectionsFromUrls(authConfigModelEx);
                     }
             }
             else
