@@ -256,29 +256,28 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 rectangle.Opacity = 0.9;
                 rectangle.VerticalAlignment = VerticalAlignment.Top;
                 rectangle.HorizontalAlignment = HorizontalAlignment.Left;
-                var itemNew = rectangle;
-                itemNew.MouseUp += Rectangle_MouseUp;
+                rectangle.MouseUp += Rectangle_MouseUp;
                 // This needs SelectedObject to be set, which happens in
                 // CmbObjects_SelectionChanged or Rectangle_MouseUp2 before any redraw.
                 if (item.Uid == viewModel.SelectedObject.Uid)
                 {
-                    itemNew.Stroke = Brushes.Red;
-                    itemNew.StrokeThickness = 2;
+                    rectangle.Stroke = Brushes.Red;
+                    rectangle.StrokeThickness = 2;
                 }
                 else
                 {
-                    itemNew.Stroke = Brushes.Black;
-                    itemNew.StrokeThickness = 1;
+                    rectangle.Stroke = Brushes.Black;
+                    rectangle.StrokeThickness = 1;
                 }
                 // Yellow marks objects narrower than their measured caption width.
                 if (item.MinWidth != 0 && item.MinWidth > item.Width)
                 {
-                    itemNew.Fill = Brushes.Yellow;
+                    rectangle.Fill = Brushes.Yellow;
                 }
                 
-                Canvas.SetTop(itemNew, item.Top);
-                Canvas.SetLeft(itemNew, item.Left);
-                PreviewGrid.Children.Add(itemNew);
+                Canvas.SetTop(rectangle, item.Top);
+                Canvas.SetLeft(rectangle, item.Left);
+                PreviewGrid.Children.Add(rectangle);
             }
             if (CbShowLayoutPage.IsChecked == true)
                 DrawLayoutPage();
