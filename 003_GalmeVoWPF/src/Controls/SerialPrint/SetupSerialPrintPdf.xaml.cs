@@ -247,13 +247,12 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                             {
                                 if (editMode)
                                 {
-                                    var dim = resultSelectedDim;
                                     // The selection is written to the selected extension, the
                                     // page's stored subset and the list item, as in the branch
                                     // below, and the view model is marked dirty.
-                                    VM.SelectedStarSubset.Elements = dim.Elements;
+                                    VM.SelectedStarSubset.Elements = resultSelectedDim.Elements;
                                     VM.SelectedStarSubset.SubsetElements = dialog.SelectedSubsetElements;
-                                    VM.SelectedStarSubset.Caption = $"Dimension: {dim.Caption} - {dialog.SelectedSubsetElements.Count} Subsetelemente";
+                                    VM.SelectedStarSubset.Caption = $"Dimension: {resultSelectedDim.Caption} - {dialog.SelectedSubsetElements.Count} Subsetelemente";
                                     // Without a selected subset there is no stored subset or list
                                     // item to update.
                                     if (VM.SelectedStarSubsetIndex > -1)
@@ -261,15 +260,15 @@ namespace GalmeVo.WPF.Controls.SerialPrint
                                         var curSubset = VM.StarMainPage.StarPresentationPagePrintDefinitions[VM.SelectedSerialPrintDefinitionIndex].PrintDefs[VM.SelectedPageOfCurrentDefinitionIndex].Subsets[VM.SelectedStarSubsetIndex];
                                         if (curSubset != null)
                                         {
-                                            curSubset.DimId = dim.DimId;
+                                            curSubset.DimId = resultSelectedDim.DimId;
                                             curSubset.SubsetElements = dialog.SelectedSubsetElements;
-                                            curSubset.Caption = $"Dimension: {dim.Caption} - {curSubset.SubsetElements.Count} Subsetelemente";
+                                            curSubset.Caption = $"Dimension: {resultSelectedDim.Caption} - {curSubset.SubsetElements.Count} Subsetelemente";
                                         }
                                         var curstarsubset = VM.StarSubsets[VM.SelectedStarSubsetIndex];
                                         if (curstarsubset != null)
                                         {
                                             curstarsubset.SubsetElements = dialog.SelectedSubsetElements;
-                                            curstarsubset.Caption = $"Dimension: {dim.Caption} - {curstarsubset.SubsetElements.Count} Subsetelemente";
+                                            curstarsubset.Caption = $"Dimension: {resultSelectedDim.Caption} - {curstarsubset.SubsetElements.Count} Subsetelemente";
                                         }
                                         VM.Dirty = true;
                                     }
