@@ -513,7 +513,6 @@ public partial class LoginFullWindow : Window, ILoginWindowView, IDisposable
 
 	private void LoginWindow_Loaded(object sender, RoutedEventArgs e)
 	{
-		var parent = Parent;
 		ViewModel.OnNavigatedTo(e);
 
 		ViewModel.CloseRequestHandler += CloseRequestHandler;
