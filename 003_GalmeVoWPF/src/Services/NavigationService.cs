@@ -148,7 +148,7 @@ namespace GalmeVo.WPF.Services
       // ShowWindow runs before the history push, so a failing lookup leaves the history untouched.
       this.ShowWindow(pageKey);
       // Keeps the previous page to report it as the source of the navigation.
-      var help = this.CurrentPageKey;
+      var previousPageKey = this.CurrentPageKey;
       this.CurrentPageKey = pageKey;
       this.rtHistory.Push(new NavigationHistoryItem(pageKey, parameters));
 
@@ -177,14 +177,14 @@ namespace GalmeVo.WPF.Services
       // Empty parameters are reported like none: the event has no parameter list.
       if (parameters != null && parameters.Any())
       {
-        this.InvokeNavigatedIfPossible(help, pageKey, parameters, false);
+        this.InvokeNavigatedIfPossible(previousPageKey, pageKey, parameters, false);
       }
       else
       {
-        this.InvokeNavigatedIfPossible(help, pageKey, false);
+        this.InvokeNavigatedIfPossible(previousPageKey, pageKey, false);
       }
 
-      this.LastPageKey = help;
+      this.LastPageKey = previousPageKey;
     }
 
     private void ShowWindow(NavigationConstants.PageKeysEnum pageKey)
