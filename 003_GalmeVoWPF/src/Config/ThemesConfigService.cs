@@ -219,8 +219,8 @@ namespace GalmeVo.WPF.Config
                                 // When the new file cannot be parsed, an empty file is created
                                 // under the name with spaces removed, which FullFilename prefers
                                 // on later calls.
-                                var x = File.Create(Path.Combine(this.AppDataLanravanFolderPath, filenameIn.Replace(" ", string.Empty)));
-                                x.Close();
+                                var emptyFile = File.Create(Path.Combine(this.AppDataLanravanFolderPath, filenameIn.Replace(" ", string.Empty)));
+                                emptyFile.Close();
                             }
                         }
 
@@ -236,8 +236,8 @@ namespace GalmeVo.WPF.Config
                             {
                                 // This recursive call takes the same lock; that works because C#
                                 // locks are re-entrant on the same thread.
-                                var x = this.Read(forceReadIn);
-                                this.Write(x, filenameIn, true);
+                                var defaultThemesConfig = this.Read(forceReadIn);
+                                this.Write(defaultThemesConfig, filenameIn, true);
                             }
                         }
                     }
@@ -391,8 +391,8 @@ namespace GalmeVo.WPF.Config
             {
                 // The path is rebuilt on every access and always lies under the roaming
                 // ApplicationData folder.
-                string[] str = { Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "LANRAVAN GmbH", "BrataTia", "Themes" };
-                _appDataLanravanFolderPath = Path.Combine(str);
+                string[] pathParts = { Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "LANRAVAN GmbH", "BrataTia", "Themes" };
+                _appDataLanravanFolderPath = Path.Combine(pathParts);
                 return _appDataLanravanFolderPath;
             }
         }
