@@ -284,7 +284,7 @@ namespace GalmeVo.WPF.Config.Controls
           tbMailStatus.Foreground = new SolidColorBrush(Colors.Coral);
           // Shown when the checkbox is off or the server or sender is empty, in which case no mail
           // is attempted and the status stays coral.
-          string str = "NoDataDefined".GetLocalized();
+          string statusText = "NoDataDefined".GetLocalized();
           if ((cbSmtpActive.IsChecked == true) && (!string.IsNullOrEmpty(MailTextBoxSmtpServer.Text)) && (!string.IsNullOrEmpty(MailTextBoxSmtpSender.Text)))
           {
             string recipient = rtStarHelper.WcfConnector.ExtendedUserInfos.UserInfos.EmailAdress;
@@ -304,17 +304,17 @@ namespace GalmeVo.WPF.Config.Controls
             btnCopyResult.Visibility = Visibility.Visible;
 
             // Values are read straight from the controls, not the view model, so the test uses
-            // what is on screen even before it is saved; the result text comes back through str
+            // what is on screen even before it is saved; the result text comes back through statusText
             // and replaces the default message.
             if (GalmeVo.WPF.StaticHelpers.SmtpClass.SendTestMail(rtStarHelper.StarGenSettings,this.MailTextBoxSmtpServer.Text, port, timeOut,
                            this.MailTextBoxSmtpUser.Text, this.MailTextBoxSmtpPassword.Password,
                            "LANRAVAN.starlight+ .NET TestMail",
                            "This is a test mail sent by LANRAVAN.starlight+ .NET",
-                           to, (bool)this.cbUseAuth.IsChecked, out str))
+                           to, (bool)this.cbUseAuth.IsChecked, out statusText))
               tbMailStatus.Foreground = new SolidColorBrush(Colors.LightGreen);
 
           }
-          tbMailStatus.Text = str;
+          tbMailStatus.Text = statusText;
           Mouse.OverrideCursor = null;
         }
 
