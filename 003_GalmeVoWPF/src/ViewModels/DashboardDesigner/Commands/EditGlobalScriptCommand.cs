@@ -155,8 +155,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                 // script is replaced by the default.
                 if (script.IndexOf("Public Sub Presentation_Load") < 0)
                 {
-                    string str = "Public Sub New()";
-                    int pos = script.IndexOf(str, 0);
+                    string constructorSignature = "Public Sub New()";
+                    int pos = script.IndexOf(constructorSignature, 0);
                     if (pos > 0)
                     {
                         // The insert point is two characters before the constructor, in front of
