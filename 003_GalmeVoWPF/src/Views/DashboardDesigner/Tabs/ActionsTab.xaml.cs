@@ -48,12 +48,12 @@ public partial class ActionsTab : UserControl
 
         if (ServerObj != null)
         {
-            var str = string.Format(delSelDataString, CalvoVia.Functions.EnumUtils.FirstName(ServerObj.ActionType));
+            var question = string.Format(delSelDataString, CalvoVia.Functions.EnumUtils.FirstName(ServerObj.ActionType));
             // Blocks the UI thread until the user answers; nothing changes unless the answer is
             // OK.
             var result = _dialogService!.ShowDialogWithResultAsync(new DialogPar
             {
-                Content = str,
+                Content = question,
                 DialogType = DialogType.YesNo,
                 DialogIcon = DialogIcon.AskMark,
                 CanDownSize = false,
@@ -78,8 +78,8 @@ public partial class ActionsTab : UserControl
                 // one is removed.
                 for (var i = 0; i < starObject.PresObj.Actions.Count; i++)
                 {
-                    var s = starObject.PresObj.Actions[i];
-                    if (ServerObj.UiD == s.UiD)
+                    var action = starObject.PresObj.Actions[i];
+                    if (ServerObj.UiD == action.UiD)
                     {
                         starObject.PresObj.Actions.RemoveAt(i);
                         DashboardDesignerHelper.Changed = true;
