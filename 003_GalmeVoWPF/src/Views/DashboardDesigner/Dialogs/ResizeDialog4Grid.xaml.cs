@@ -1297,7 +1297,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         /// </summary>
         private void DrawTextBoxesCols()
         {
-            double temp = 0;
+            double labelLeft = 0;
             foreach (var v in viewModel.GridColDefinitions)
             {
                 TextBlock tb = new TextBlock
@@ -1307,10 +1307,10 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     Text = $"{v.Width}",
                     Foreground = Brushes.Gray
                 };
-                temp += v.ActualWidth / 2;
+                labelLeft += v.ActualWidth / 2;
                 Canvas.SetTop(tb, -24);
-                Canvas.SetLeft(tb, temp);
-                temp += v.ActualWidth / 2;
+                Canvas.SetLeft(tb, labelLeft);
+                labelLeft += v.ActualWidth / 2;
                 PreviewGrid.Children.Add(tb);
             }
         }
@@ -1319,7 +1319,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
         {
             // Starts 15 px up so each row label sits near the middle of its row rather than below
             // it.
-            double temp = -15;
+            double labelTop = -15;
             foreach (var v in viewModel.GridRowDefinitions)
             {
                 TextBlock tb = new TextBlock
@@ -1329,10 +1329,10 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     Text = $"{v.Height}",
                     Foreground = Brushes.Gray
                 };
-                temp += v.ActualHeight / 2;
-                Canvas.SetTop(tb, temp);
+                labelTop += v.ActualHeight / 2;
+                Canvas.SetTop(tb, labelTop);
                 Canvas.SetLeft(tb, -24);
-                temp += v.ActualHeight / 2;
+                labelTop += v.ActualHeight / 2;
                 PreviewGrid.Children.Add(tb);
             }
         }
