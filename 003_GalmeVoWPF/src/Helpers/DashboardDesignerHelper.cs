@@ -639,8 +639,8 @@ namespace GalmeVo.WPF.Helpers
             {
                 if (pagename.Length > 0)
                 {
-                    var temp = pagename.Substring(0, 1);
-                    if ("ABCDEFGHIJKLMNOPQRSTUVWXYZ".Contains(temp.ToUpper())) isValid = true;
+                    var firstLetter = pagename.Substring(0, 1);
+                    if ("ABCDEFGHIJKLMNOPQRSTUVWXYZ".Contains(firstLetter.ToUpper())) isValid = true;
                 }
 
                 if (isLayout)
