@@ -456,7 +456,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                 // object;menu;menu;action. Rows with fewer levels produce no line.
                 foreach (var level1 in objList)
                 {
-                    var obj = level1.Caption;
+                    var objectCaption = level1.Caption;
                     foreach (var level2 in level1.Children)
                     {
                         var menu24 = level2.Caption;
@@ -466,7 +466,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                             foreach (var level4 in level3.Children)
                             {
                                 var action = level4.Caption;
-                                var text = $"{obj};{menu24};{menu};{action}";
+                                var text = $"{objectCaption};{menu24};{menu};{action}";
                                 // The fifth field holds the error text for faulty actions, or "
                                 // o.k." for all others.
                                 if (level4.HasError)
