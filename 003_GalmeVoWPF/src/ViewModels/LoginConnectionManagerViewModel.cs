@@ -338,12 +338,12 @@ namespace GalmeVo.WPF.ViewModels
                         using (var reader = new StringReader(lcWcfConnector.HiddenLoginData))
                         {
                             var serializer = new XmlSerializer(typeof(AuthConfigModelEx));
-                            var helper = (AuthConfigModelEx)serializer.Deserialize(reader);
-                            if (helper != null)
+                            var authConfig = (AuthConfigModelEx)serializer.Deserialize(reader);
+                            if (authConfig != null)
                             {
                                 // If the model has no LoginConnections, lcs becomes null and Any()
                                 // throws; the catch below then shows the exception message.
-                                lcs = helper.LoginConnections;
+                                lcs = authConfig.LoginConnections;
                             }
                         }
 
@@ -619,13 +619,13 @@ namespace GalmeVo.WPF.ViewModels
             IsDirty = false;
 
             // refresh here:
-            var helper = await service.ReadAsync();
+            var storedConfig = await service.ReadAsync();
             // Replaces the list with the stored copy, so object references held before saving no
             // longer belong to the list.
-            LoginConnections = new ObservableCollection<LoginConnection>(helper.LoginConnections);
+            LoginConnections = new ObservableCollection<LoginConnection>(storedConfig.LoginConnections);
             // Setting the selection re-runs the save-prompt check against the reloaded list;
             // IsDirty was already cleared above.
-            SelectedLoginConnection = helper.GetSelected();
+            SelectedLoginConnection = storedConfig.GetSelected();
         }
 
         /// <summary>
