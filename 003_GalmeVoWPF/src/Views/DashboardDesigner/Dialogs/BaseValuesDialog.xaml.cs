@@ -139,13 +139,13 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
 
         private void BtnDelete_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            var s = (CtlDataGrid.SelectedItems.Count > 1)
+            var question = (CtlDataGrid.SelectedItems.Count > 1)
                 ? string.Format("RemoveMultipleObjects".GetLocalized(), CtlDataGrid.SelectedItems.Count)
                 : "RemoveSingleObject".GetLocalized();
 
             var par = new DialogPar
             {
-                Content = s,
+                Content = question,
                 Width = 500,
                 DialogType = DialogType.Query,
                 DialogIcon = DialogIcon.Question,
@@ -153,9 +153,9 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             };
             // Blocks the UI thread until the user answers. ConfigureAwait(true) keeps the
             // continuation on this thread.
-            var o = _dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult();
+            var answer = _dialogService.ShowDialogWithResultAsync(par).ConfigureAwait(true).GetAwaiter().GetResult();
 
-            if (o != DialogResult.Ok)
+            if (answer != DialogResult.Ok)
             {
                 CtlDataGrid.Focus();
                 return;
