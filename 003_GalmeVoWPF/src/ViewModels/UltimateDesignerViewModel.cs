@@ -165,10 +165,10 @@ namespace GalmeVo.WPF.ViewModels
         /// </summary>
         public override void OnNavigatedTo(object param)
         {
-            NavigatedEventArgs daa = param as NavigatedEventArgs;
-            if (daa != null && daa.Parameters != null && daa.Parameters.Any())
+            NavigatedEventArgs navigatedArgs = param as NavigatedEventArgs;
+            if (navigatedArgs != null && navigatedArgs.Parameters != null && navigatedArgs.Parameters.Any())
             {
-                var doc = daa.Parameters.First() as IDocumentViewControl;
+                var doc = navigatedArgs.Parameters.First() as IDocumentViewControl;
                 try
                 {
                     var obj = doc.GetStarObjectForDocument(true);
@@ -200,7 +200,7 @@ namespace GalmeVo.WPF.ViewModels
                     Logger.Log(e);
                 }
 
-                CurrentDocument = daa.Parameters.First() as IDocumentViewControl;
+                CurrentDocument = navigatedArgs.Parameters.First() as IDocumentViewControl;
             }
             base.OnNavigatedTo(param);
         }
