@@ -508,10 +508,10 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 
                 // Gives null when no wrapper exists, for example when the wrapper already existed
                 // and was skipped earlier.
-                var t = (from x in PageObjectsViewModels
+                var wrapper = (from x in PageObjectsViewModels
                          where x.StarObject == newObject
                          select x).FirstOrDefault();
-                starObjectViewModelWrapper.Add(t);
+                starObjectViewModelWrapper.Add(wrapper);
             }
 
             SelectionManager.ChangeSelectionTo(starObjectViewModelWrapper.ToArray());
@@ -959,15 +959,15 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
             // to stay in the same order.
             for (i = 0; i < _starMainPage.ActPage.PresPage.PageObjects.Count; i++)
             {
-                var t = _starMainPage.ActPage[i] as StarObj;
+                var starObj = _starMainPage.ActPage[i] as StarObj;
 
-                if (t.AAGuid.Equals(dashboardHistory.Uid))
+                if (starObj.AAGuid.Equals(dashboardHistory.Uid))
                 {
                     try
                     {
                         _starMainPage.ActPage.RemoveAt(i);
-                        _starMainPage.ActPage.PresPage.PageObjects.Remove(t.PresObj);
-                        _starMainPage.RemoveObject(t);
+                        _starMainPage.ActPage.PresPage.PageObjects.Remove(starObj.PresObj);
+                        _starMainPage.RemoveObject(starObj);
                         DashboardDesignerHelper.Changed = true;
                     }
                     catch
@@ -1082,8 +1082,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                         x.StarObject.PresObj.PresAppearance = new PresAppearance();
                         dashboardHistory.ObjectFont.SetFontVars(x.StarObject.PresObj.PresAppearance);
                     }
-                    var o = x.StarObject.SilverlightControlOriginalFe as GalmeVo.WPF.CommonControls.Controls.IStandardLanravanControl;
-                    o?.AdjustToPresAppearance(x.StarObject.PresObj.PresAppearance);
+                    var lanravanControl = x.StarObject.SilverlightControlOriginalFe as GalmeVo.WPF.CommonControls.Controls.IStandardLanravanControl;
+                    lanravanControl?.AdjustToPresAppearance(x.StarObject.PresObj.PresAppearance);
                 }
             }
         }
@@ -1129,8 +1129,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                     {
                         x.StarObject.PresObj.RadioButtonGroupId = dashboardHistory.RadioButtonGroupId;
                     }
-                    var o = x.StarObject.SilverlightControlOriginalFe as GalmeVo.WPF.CommonControls.Controls.IStandardLanravanControl;
-                    o?.AdjustToPresAppearance(x.StarObject.PresObj.PresAppearance);
+                    var lanravanControl = x.StarObject.SilverlightControlOriginalFe as GalmeVo.WPF.CommonControls.Controls.IStandardLanravanControl;
+                    lanravanControl?.AdjustToPresAppearance(x.StarObject.PresObj.PresAppearance);
 
                     // Returns as soon as an object matching the guid is handled and has no rename
                     // extensions, which also skips the prompt to recompile.
@@ -1267,8 +1267,8 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                         if (x.StarObject.AAGuid.Equals(item))
                         {
                             x.StarObject.PresObj.PresAppearance = _starMainPage.PresProject.PresAppearances?.Where(x => x.AppKey == dashboardHistory.PresAppearance.AppKey).FirstOrDefault();
-                            var o = x.StarObject.SilverlightControlOriginalFe as GalmeVo.WPF.CommonControls.Controls.IStandardLanravanControl;
-                            o?.AdjustToPresAppearance(x.StarObject.PresObj.PresAppearance);
+                            var lanravanControl = x.StarObject.SilverlightControlOriginalFe as GalmeVo.WPF.CommonControls.Controls.IStandardLanravanControl;
+                            lanravanControl?.AdjustToPresAppearance(x.StarObject.PresObj.PresAppearance);
 
                             break;
                         }
