@@ -463,8 +463,7 @@ namespace GalmeVo.WPF.ViewModels
                 var page = x.Result;
                 if (page != null)
                 {
-                    var st = ScriptHelper.GetPageScript(page);
-                    ScriptContent = st;
+                    ScriptContent = ScriptHelper.GetPageScript(page);
                     DeactivatePageScript = page.PresPage.DeactivateScript;
                     // Freshly loaded content counts as unchanged until the editor reports a
                     // modification.

@@ -43,8 +43,7 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             InitializeComponent();
             CanExecute = () => { return isModified; };
 
-			var w = "Edit".GetLocalized();
-            tbTitle.Text = w + " 'BaseValues'";
+            tbTitle.Text = "Edit".GetLocalized() + " 'BaseValues'";
             _dialogService = StaticInstances.Container.Resolve<IDialogService>();
         }
 
