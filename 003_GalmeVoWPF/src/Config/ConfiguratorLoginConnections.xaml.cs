@@ -520,10 +520,10 @@ namespace GalmeVo.WPF.Config
                             var serializer = new System.Xml.Serialization.XmlSerializer(typeof(AuthConfigModelEx));
                             // The server returns a whole serialized AuthConfigModelEx; only its
                             // LoginConnections list is kept.
-                            var c = (AuthConfigModelEx)serializer.Deserialize(reader);
-                            if (c != null)
+                            var authConfig = (AuthConfigModelEx)serializer.Deserialize(reader);
+                            if (authConfig != null)
                             {
-                                connections = c.LoginConnections;
+                                connections = authConfig.LoginConnections;
                             }
                         }
 
