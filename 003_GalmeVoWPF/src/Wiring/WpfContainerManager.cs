@@ -201,11 +201,11 @@ public class WpfContainerManager
     private static int GetNumberImages()
     {
         if (!Directory.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "background"))) return 0;
-        var l = Directory
+        var imageFiles = Directory
                 .EnumerateFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "images", "background"), "*.*", SearchOption.AllDirectories)
                 .Where(s => s.ToLower().EndsWith(".png") || s.ToLower().EndsWith(".jpg") || s.ToLower().EndsWith(".jpeg")).ToList();
 
-        return l.Count;
+        return imageFiles.Count;
     }
 
     private static void WireUpWithOtherProjects(IUnityContainer container)
