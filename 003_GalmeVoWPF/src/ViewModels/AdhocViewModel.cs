@@ -362,7 +362,7 @@ namespace GalmeVo.WPF.ViewModels
 
         private void _CheckParameters(NavigatedEventArgs args)
         {
-            var bo = false;
+            var activeDocumentChanged = false;
             // Runtime navigation passes a NavigationParameters object as the first list element.
             if (args.Parameters is List<object> {Count: > 0} list && list[0] is NavigationParameters navigationParameters)
             {
@@ -417,10 +417,10 @@ namespace GalmeVo.WPF.ViewModels
             // ultimate designer.
             if (args.Parameters is List<object> {Count: > 1} p2 && p2[1] is bool paramB)
             {
-                bo = paramB;
+                activeDocumentChanged = paramB;
             }
 
-            if (bo)
+            if (activeDocumentChanged)
             {
                 this.ActiveDocumentchangedInUltimateDesigner?.Invoke(this, new());
             }
