@@ -252,9 +252,9 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
             // count as argument {0}.
             if (countInvalidAdditionalVisibility > 0)
             {
-                string s = countInvalidAdditionalVisibility == 1 ? string.Format("ThemeHidden".GetLocalized()) : string.Format("ThemesHidden".GetLocalized(), countInvalidAdditionalVisibility);
+                string hiddenThemesText = countInvalidAdditionalVisibility == 1 ? string.Format("ThemeHidden".GetLocalized()) : string.Format("ThemesHidden".GetLocalized(), countInvalidAdditionalVisibility);
                 spThemesInfo.Visibility = Visibility.Visible;
-                ToolTipService.SetToolTip(tbInvalid, countInvalidAdditionalVisibility > 3 ? s + Environment.NewLine + string.Join(", ", InvalidThemeNames) + "AndOthers".GetLocalized() : s + Environment.NewLine + string.Join(", ", InvalidThemeNames));
+                ToolTipService.SetToolTip(tbInvalid, countInvalidAdditionalVisibility > 3 ? hiddenThemesText + Environment.NewLine + string.Join(", ", InvalidThemeNames) + "AndOthers".GetLocalized() : hiddenThemesText + Environment.NewLine + string.Join(", ", InvalidThemeNames));
             }
             else
             {
