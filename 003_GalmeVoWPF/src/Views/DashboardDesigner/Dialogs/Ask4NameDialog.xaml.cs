@@ -638,11 +638,11 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
       if (_dialogService.ShowDialogWithResultAsync(dp).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
       {
         var result = box.GetData();
-        string s = result.Item1; //to match the language of the list 
+        string standardText = result.Item1; //to match the language of the list 
         List<string> Translations = result.Item2;
         // The list is rebuilt with the standard text at index 0, followed by entries 1 onward from
         // the editor.
-        CaptionTranslations = new List<string>(Translations.Count) { s };
+        CaptionTranslations = new List<string>(Translations.Count) { standardText };
         for (int i = 1; i < Translations.Count; i++)
         {
           CaptionTranslations.Add(Translations[i]);
