@@ -98,22 +98,22 @@ public partial class ShowInfoHistory : UserControl
             }
             else if (dashboardHistory.HistoryWork == DashboardHistoryWork.RenameObject)
             {
-                var s = ResourceExtensions.GetLocalized("LastModified");
+                var toolTipText = ResourceExtensions.GetLocalized("LastModified");
                 if (dashboardHistory.RenameExtends != null)
                     foreach (var renameExtend in dashboardHistory.RenameExtends)
                         if (string.IsNullOrEmpty(renameExtend.Uid))
                         {
-                            s += "\n" + methodeText + ": " + renameExtend.MethodeOld;
+                            toolTipText += "\n" + methodeText + ": " + renameExtend.MethodeOld;
                         }
                         else
                         {
-                            s +=
+                            toolTipText +=
                                 $"\n{objectText}: '{renameExtend.ObjectName}' {actionText}: {CalvoVia.Functions.EnumUtils.FirstName(renameExtend.ActionType)}";
                         }
                 else if (dashboardHistory.ObjectType == PresBaseObj.EObjectType.RadioButton)
-                    s += "\nName: " + dashboardHistory.Name + " Group: " + dashboardHistory.RadioButtonGroupId;
+                    toolTipText += "\nName: " + dashboardHistory.Name + " Group: " + dashboardHistory.RadioButtonGroupId;
 
-                e.ToolTip.Content = s;
+                e.ToolTip.Content = toolTipText;
             }
             else if (dashboardHistory.HistoryWork == DashboardHistoryWork.ChangeDimOrSubset)
             {
