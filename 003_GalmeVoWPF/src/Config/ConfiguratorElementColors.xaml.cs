@@ -352,8 +352,8 @@ namespace GalmeVo.WPF.Config
             };
             // Blocks until the dialog returns. Cancelling, or any result other than Ok, yields
             // null, and the caller then leaves the colour unchanged.
-            var lcD = _dialogService.ShowDialogWithResultAsync(lcDialogPar);
-            var lcResult = lcD.ConfigureAwait(true).GetAwaiter().GetResult();
+            var lcDialogTask = _dialogService.ShowDialogWithResultAsync(lcDialogPar);
+            var lcResult = lcDialogTask.ConfigureAwait(true).GetAwaiter().GetResult();
             return lcResult == DialogResult.Ok ? lcColorPicker.GetData() : null;
         }
 
