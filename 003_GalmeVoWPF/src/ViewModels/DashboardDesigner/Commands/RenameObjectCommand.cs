@@ -309,7 +309,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     {
                         // Fallback script method name built from the action's target and uid,
                         // checked when Parameter1 is not found in the script.
-                        string ad = action.TargetName + "_" + action.UiD;
+                        string fallbackMethod = action.TargetName + "_" + action.UiD;
                         if (doChanges)
                         {
                             string nMethod = $"{newName}_{CalvoVia.Functions.EnumUtils.FirstName(action.ActionEvent)}_{action.UiD}";
@@ -339,14 +339,14 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                                 };
                                 historyEntry.Add(extend);
                             }
-                            else if (MehodeExist(ad))
+                            else if (MehodeExist(fallbackMethod))
                             {
                                 RenameExtend extend = new RenameExtend()
                                 {
                                     Uid = starObj.AAGuid,
-                                    Parameter1 = ad
+                                    Parameter1 = fallbackMethod
                                 };
-                                _starMainPage.ActPage.PresPage.PageScriptPlus.Script = _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Replace(ad, nMethod);
+                                _starMainPage.ActPage.PresPage.PageScriptPlus.Script = _starMainPage.ActPage.PresPage.PageScriptPlus.Script.Replace(fallbackMethod, nMethod);
                                 hitFunc = true;
                                 historyEntry.Add(extend);
                                 extend = new RenameExtend()
@@ -354,7 +354,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                                     Uid = starObj.AAGuid,
                                     ActionUid = action.UiD,
                                     MethodeNew = nMethod,
-                                    MethodeOld = ad,
+                                    MethodeOld = fallbackMethod,
                                     ObjectName = starObj.PresObj.Name,
                                     ActionType = EActionType.CallOrDefineScript,
                                 };
@@ -370,9 +370,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                             {
                                 message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} [{CalvoVia.Functions.EnumUtils.FirstName(action.ActionType)}] -> Methode '{action.Parameter1}'");
                             }
-                            else if (MehodeExist(ad))
+                            else if (MehodeExist(fallbackMethod))
                             {
-                                message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} [{CalvoVia.Functions.EnumUtils.FirstName(action.ActionType)}] -> Methode '{ad}'");
+                                message.AppendLine($"{CalvoVia.Functions.EnumUtils.FirstName(starObj.PresObj.ObjectType)}/{starObj.PresObj.Name} [{CalvoVia.Functions.EnumUtils.FirstName(action.ActionType)}] -> Methode '{fallbackMethod}'");
                             }
                         }
                     }
