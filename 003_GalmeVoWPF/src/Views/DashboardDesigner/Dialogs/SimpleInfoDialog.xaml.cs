@@ -65,21 +65,21 @@ public partial class SimpleInfoDialog : UserControl
         // without null checks, unlike the guarded lines above.
         if (starObj.LanravanObj.AllPowerData.StarDataset.Slicers != null)
         {
-            var info2 = string.Empty;
+            var slicerCaptions = string.Empty;
             foreach (var slicer in starObj.LanravanObj.AllPowerData.StarDataset.Slicers)
             {
                 // Empty or null slicer captions are skipped, so the joined text has no empty
                 // segments between separators.
                 if (!string.IsNullOrEmpty(slicer?.Caption))
                 {
-                    if (info2.Length > 0)
+                    if (slicerCaptions.Length > 0)
                     {
-                        info2 += " | ";
+                        slicerCaptions += " | ";
                     }
-                    info2 += slicer.Caption;
+                    slicerCaptions += slicer.Caption;
                 }
             }
-            AddLine("Slicer", info2);
+            AddLine("Slicer", slicerCaptions);
         }
         if (!starObj.LanravanObj.DataSource.UseUltimateRows &&
             starObj.LanravanObj.DataSource.RowSubsets?.Subsets?.Count > 0)
@@ -87,42 +87,42 @@ public partial class SimpleInfoDialog : UserControl
             for (var i = 0; i < starObj.LanravanObj.DataSource.RowSubsets.Subsets.Count; i++)
             {
                 var subset = starObj.LanravanObj.DataSource.RowSubsets.Subsets[i];
-                var info3 = string.Empty;
+                var captions = string.Empty;
                 foreach (var subsetElement in subset.SubsetElements)
                 {
                     if (subsetElement.Element != null)
                     {
-                        if (info3.Length > 0)
+                        if (captions.Length > 0)
                         {
-                            info3 += " | ";
+                            captions += " | ";
                         }
-                        info3 += subsetElement.Element.Caption;
+                        captions += subsetElement.Element.Caption;
                     }
                 }
                 // With a single subset the level number is omitted; the count in brackets includes
                 // elements whose Element is null, although those are not listed.
                 AddLine(starObj.LanravanObj.DataSource.RowSubsets.Subsets.Count == 1
                     ? $"Rows ({subset.SubsetElements.Count})"
-                    : $"Rows (Level {i + 1}, {subset.SubsetElements.Count})", info3);
+                    : $"Rows (Level {i + 1}, {subset.SubsetElements.Count})", captions);
             }
         }
         else if (starObj.LanravanObj.DataSource.UseUltimateRows &&
                  starObj.LanravanObj.DataSource.UltimateRows?.Items?.Count > 0)
         {
-            var info3 = string.Empty;
+            var captions = string.Empty;
             foreach (var item in starObj.LanravanObj.DataSource.UltimateRows.Items)
             {
                 if (!string.IsNullOrEmpty(item?.Caption))
                 {
-                    if (info3.Length > 0)
+                    if (captions.Length > 0)
                     {
-                        info3 += " | ";
+                        captions += " | ";
                     }
-                    info3 += item.Caption;
+                    captions += item.Caption;
                 }
             }
             // The count includes items with empty captions, which are left out of the text.
-            AddLine($"Rows ({starObj.LanravanObj.DataSource.UltimateRows.Items.Count}, Ultimate)", info3);
+            AddLine($"Rows ({starObj.LanravanObj.DataSource.UltimateRows.Items.Count}, Ultimate)", captions);
         }
         // Same layout as the rows block above, for columns.
         if (!starObj.LanravanObj.DataSource.UseUltimateCols &&
@@ -131,39 +131,39 @@ public partial class SimpleInfoDialog : UserControl
             for (var i = 0; i < starObj.LanravanObj.DataSource.ColSubsets.Subsets.Count; i++)
             {
                 var subset = starObj.LanravanObj.DataSource.ColSubsets.Subsets[i];
-                var info3 = string.Empty;
+                var captions = string.Empty;
                 foreach (var subsetElement in subset.SubsetElements)
                 {
                     if (subsetElement.Element != null)
                     {
-                        if (info3.Length > 0)
+                        if (captions.Length > 0)
                         {
-                            info3 += " | ";
+                            captions += " | ";
                         }
-                        info3 += subsetElement.Element.Caption;
+                        captions += subsetElement.Element.Caption;
                     }
                 }
                 AddLine(starObj.LanravanObj.DataSource.ColSubsets.Subsets.Count == 1
                     ? $"Columns ({subset.SubsetElements.Count})"
-                    : $"Columns (Level {i + 1}, {subset.SubsetElements.Count})", info3);
+                    : $"Columns (Level {i + 1}, {subset.SubsetElements.Count})", captions);
             }
         }
         else if (starObj.LanravanObj.DataSource.UseUltimateCols &&
                  starObj.LanravanObj.DataSource.UltimateCols?.Items?.Count > 0)
         {
-            var info3 = string.Empty;
+            var captions = string.Empty;
             foreach (var item in starObj.LanravanObj.DataSource.UltimateCols.Items)
             {
                 if (!string.IsNullOrEmpty(item?.Caption))
                 {
-                    if (info3.Length > 0)
+                    if (captions.Length > 0)
                     {
-                        info3 += " | ";
+                        captions += " | ";
                     }
-                    info3 += item.Caption;
+                    captions += item.Caption;
                 }
             }
-            AddLine($"Columns ({starObj.LanravanObj.DataSource.UltimateCols.Items.Count}, Ultimate)", info3);
+            AddLine($"Columns ({starObj.LanravanObj.DataSource.UltimateCols.Items.Count}, Ultimate)", captions);
         }
         FinishInfo();
     }
