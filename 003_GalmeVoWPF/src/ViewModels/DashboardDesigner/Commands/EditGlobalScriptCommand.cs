@@ -58,9 +58,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             }
         }
 
-        private async void SaveAndCompile(ScriptEditorViewModel obj)
+        private async void SaveAndCompile(ScriptEditorViewModel editorViewModel)
         {
-            await SaveAndCompileAsync(obj);
+            await SaveAndCompileAsync(editorViewModel);
         }
 
         public async Task SaveAndCompileAsync(ScriptEditorViewModel editorViewModel)

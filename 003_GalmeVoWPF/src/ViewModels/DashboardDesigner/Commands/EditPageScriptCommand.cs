@@ -133,9 +133,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             }
         }
 
-        private async void SaveAndCompile(ScriptEditorViewModel obj)
+        private async void SaveAndCompile(ScriptEditorViewModel editorViewModel)
         {
-            await SaveAndCompileAsync(obj);
+            await SaveAndCompileAsync(editorViewModel);
         }
         protected virtual string GetMethodSuffix(object parameter)
         {
