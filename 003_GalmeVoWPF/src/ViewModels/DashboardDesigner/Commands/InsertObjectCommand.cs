@@ -648,10 +648,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                             {
                                 starObj.LanravanObj.ResourceID = mikobjresid;
                                 starObj.LanravanObj.ResourceCaption = lanravanObjCaption;
-                                string uId = starObj.PresObj.Uid;
                                 // The inner object takes the Uid of the presentation object so
                                 // that both refer to the same item.
-                                starObj.LanravanObj.Uid = uId;
+                                starObj.LanravanObj.Uid = starObj.PresObj.Uid;
                                 starObj.LanravanObj.ResourceID = mikobjresid;
                                 // The object is recalculated before it is announced, so it appears
                                 // with data.
