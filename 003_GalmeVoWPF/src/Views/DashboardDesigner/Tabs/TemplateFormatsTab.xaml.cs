@@ -79,7 +79,7 @@ public partial class TemplateFormatsTab : UserControl
         if (_dialogService.ShowDialogWithResultAsync(dialog).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
         {
             newFormatName = simpleAddOrRename.GetData();
-            PresAppearance temp = new()
+            PresAppearance newFormat = new()
             {
                 AppKey = newFormatName,
             };
@@ -87,7 +87,7 @@ public partial class TemplateFormatsTab : UserControl
             // The appearance list may be null on a fresh project, so it is created before the
             // first add.
             dashboardTemplateFormatsTabViewModel.StarMainPage.PresProject.PresAppearances ??= [];
-            dashboardTemplateFormatsTabViewModel.StarMainPage.PresProject.PresAppearances.Add(temp);
+            dashboardTemplateFormatsTabViewModel.StarMainPage.PresProject.PresAppearances.Add(newFormat);
 
             // Refreshes the template combo and selects the new key.
             dashboardTemplateFormatsTabViewModel.UpdateCombo(newFormatName);
@@ -99,7 +99,7 @@ public partial class TemplateFormatsTab : UserControl
     private void BtnDelFormat_Click(object sender, RoutedEventArgs e)
     {
         var formatName = dashboardTemplateFormatsTabViewModel!.SelectedTemplate.AppKey;
-        string tempString = "RemoveTemplate".GetLocalized();
+        string removeTemplateFormat = "RemoveTemplate".GetLocalized();
         // Checked before removal so the prompt can warn that objects using this key will be reset.
         bool diff = dashboardTemplateFormatsTabViewModel.StarMainPage.ActPage.PresPage.PageObjects.Where(x => x.PresAppearanceKey == formatName).Any();
         if (!diff)
@@ -113,13 +113,13 @@ public partial class TemplateFormatsTab : UserControl
                 }
             }
         }
-        string stV = string.Empty;
+        string question = string.Empty;
         if (diff)
         {
-            stV = "ChangeUsedTemplateKey".GetLocalized() + "\n";
+            question = "ChangeUsedTemplateKey".GetLocalized() + "\n";
         }
-        stV += string.Format(tempString, formatName);
-        var dialog = new DialogPar{Content = stV, DialogType = DialogType.YesNo, IsOkButtonDefault = false, CanDownSize = false, CanMaximize = false, DialogIcon = DialogIcon.Question, Width = 400, Height = 250};
+        question += string.Format(removeTemplateFormat, formatName);
+        var dialog = new DialogPar{Content = question, DialogType = DialogType.YesNo, IsOkButtonDefault = false, CanDownSize = false, CanMaximize = false, DialogIcon = DialogIcon.Question, Width = 400, Height = 250};
 
         if (_dialogService.ShowDialogWithResultAsync(dialog).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok)
         {
