@@ -1551,11 +1551,11 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
 
             // The list is copied and cleared, then refilled in order with entries whose alias part
             // equals the old alias rewritten.
-            List<string> temp = _starMainPage.StarSettings.UserSettings.FavoritePages.ToList();
+            List<string> oldFavoritePages = _starMainPage.StarSettings.UserSettings.FavoritePages.ToList();
 
             _starMainPage.StarSettings.UserSettings.FavoritePages.Clear();
 
-            foreach (string item in temp)
+            foreach (string item in oldFavoritePages)
             {
                 string[] entries = item.Split(':');
                 // Only entries with exactly one ':' are matched; Replace changes every occurrence
