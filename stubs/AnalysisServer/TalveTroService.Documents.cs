@@ -757,7 +757,7 @@ namespace AnalysisServer
                 var name = dimension == null ? null : SubsetNames(dimension, item).FirstOrDefault();
                 if (name == null)
                 {
-                    return (item.Element, (Func<AxisPlace, AxisPlace, double?>)((row, col) => null));
+                    return (item.Element, (row, col) => null);
                 }
                 var values = ByPeriodOption(opened, rows, cols, PlaceValues(opened, rows, cols, (dimension.Name, name)));
                 return (ToStarElement(dimension, name), (Func<AxisPlace, AxisPlace, double?>)((row, col) => values(row, col) * factor));
