@@ -134,9 +134,9 @@ namespace Syncfusion.UI.Xaml.TreeGrid
     public class SfTreeGrid : Control, IDisposable
     {
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Repopulate()));
-        public object ItemsSource { get => (object)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+        public object ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Selection?.ItemChanged(e.NewValue)));
-        public object SelectedItem { get => (object)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(SfTreeGrid), new PropertyMetadata(-1, (d, e) => ((SfTreeGrid)d).Selection?.IndexChanged((int)e.NewValue)));
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
         public static readonly DependencyProperty ChildPropertyNameProperty = DependencyProperty.Register(nameof(ChildPropertyName), typeof(string), typeof(SfTreeGrid), new PropertyMetadata(null, (d, e) => ((SfTreeGrid)d).Repopulate()));
