@@ -12,7 +12,7 @@ namespace Syncfusion.Windows.Controls.Input
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfTextBoxExt), new PropertyMetadata(null, OnSelectedItemChanged));
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public static readonly DependencyProperty WatermarkProperty = DependencyProperty.Register(nameof(Watermark), typeof(object), typeof(SfTextBoxExt), new PropertyMetadata(null));
-        public object Watermark { get => (object)GetValue(WatermarkProperty); set => SetValue(WatermarkProperty, value); }
+        public object Watermark { get => GetValue(WatermarkProperty); set => SetValue(WatermarkProperty, value); }
         public static readonly DependencyProperty AutoCompleteSourceProperty = DependencyProperty.Register(nameof(AutoCompleteSource), typeof(IEnumerable), typeof(SfTextBoxExt), new PropertyMetadata(null));
         public IEnumerable AutoCompleteSource { get => (IEnumerable)GetValue(AutoCompleteSourceProperty); set => SetValue(AutoCompleteSourceProperty, value); }
 
