@@ -16,9 +16,9 @@ namespace Syncfusion.UI.Xaml.Charts
     public class SfChart : Control
     {
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(nameof(Header), typeof(object), typeof(SfChart), new PropertyMetadata(null));
-        public object Header { get => (object)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
+        public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
         public static readonly DependencyProperty LegendProperty = DependencyProperty.Register(nameof(Legend), typeof(object), typeof(SfChart), new PropertyMetadata(null));
-        public object Legend { get => (object)GetValue(LegendProperty); set => SetValue(LegendProperty, value); }
+        public object Legend { get => GetValue(LegendProperty); set => SetValue(LegendProperty, value); }
         public static readonly DependencyProperty PaletteProperty = DependencyProperty.Register(nameof(Palette), typeof(ChartColorPalette), typeof(SfChart), new PropertyMetadata(ChartColorPalette.Metro));
         public ChartColorPalette Palette { get => (ChartColorPalette)GetValue(PaletteProperty); set => SetValue(PaletteProperty, value); }
         public static readonly DependencyProperty ColorModelProperty = DependencyProperty.Register(nameof(ColorModel), typeof(ChartColorModel), typeof(SfChart), new PropertyMetadata(null));
@@ -366,7 +366,7 @@ namespace Syncfusion.UI.Xaml.Charts
     public class ChartAxis : Control
     {
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(nameof(Header), typeof(object), typeof(ChartAxis), new PropertyMetadata(null));
-        public object Header { get => (object)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
+        public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
         public static readonly DependencyProperty HeaderPositionProperty = DependencyProperty.Register(nameof(HeaderPosition), typeof(AxisHeaderPosition), typeof(ChartAxis), new PropertyMetadata(AxisHeaderPosition.Near));
         public AxisHeaderPosition HeaderPosition { get => (AxisHeaderPosition)GetValue(HeaderPositionProperty); set => SetValue(HeaderPositionProperty, value); }
         public static readonly DependencyProperty LabelRotationAngleProperty = DependencyProperty.Register(nameof(LabelRotationAngle), typeof(double), typeof(ChartAxis), new PropertyMetadata(0d));

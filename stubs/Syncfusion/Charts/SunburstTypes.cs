@@ -16,7 +16,7 @@ namespace Syncfusion.UI.Xaml.SunburstChart
         public static readonly DependencyProperty ValueMemberPathProperty = DependencyProperty.Register(nameof(ValueMemberPath), typeof(string), typeof(SfSunburstChart), new PropertyMetadata(null));
         public string ValueMemberPath { get => (string)GetValue(ValueMemberPathProperty); set => SetValue(ValueMemberPathProperty, value); }
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register(nameof(Header), typeof(object), typeof(SfSunburstChart), new PropertyMetadata(null));
-        public object Header { get => (object)GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
+        public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
         public static readonly DependencyProperty LegendProperty = DependencyProperty.Register(nameof(Legend), typeof(SunburstLegend), typeof(SfSunburstChart), new PropertyMetadata(null));
         public SunburstLegend Legend { get => (SunburstLegend)GetValue(LegendProperty); set => SetValue(LegendProperty, value); }
         public static readonly DependencyProperty PaletteProperty = DependencyProperty.Register(nameof(Palette), typeof(SunburstColorPalette), typeof(SfSunburstChart), new PropertyMetadata(SunburstColorPalette.Metro));

@@ -77,7 +77,7 @@ namespace Syncfusion.Windows.Tools.Controls
         public static readonly DependencyProperty DockWindowContextMenuItemStyleProperty = DependencyProperty.Register(nameof(DockWindowContextMenuItemStyle), typeof(Style), typeof(DockingManager), new PropertyMetadata(null));
         public Style DockWindowContextMenuItemStyle { get => (Style)GetValue(DockWindowContextMenuItemStyleProperty); set => SetValue(DockWindowContextMenuItemStyleProperty, value); }
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.RegisterAttached("Header", typeof(object), typeof(DockingManager), new PropertyMetadata(null));
-        public static object GetHeader(DependencyObject obj) => (object)obj.GetValue(HeaderProperty);
+        public static object GetHeader(DependencyObject obj) => obj.GetValue(HeaderProperty);
         public static void SetHeader(DependencyObject obj, object value) => obj.SetValue(HeaderProperty, value);
         public static readonly DependencyProperty StateProperty = DependencyProperty.RegisterAttached("State", typeof(DockState), typeof(DockingManager), new PropertyMetadata(DockState.Dock));
         public static DockState GetState(DependencyObject obj) => (DockState)obj.GetValue(StateProperty);
@@ -181,9 +181,9 @@ namespace Syncfusion.Windows.Tools.Controls
         public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(GroupBar), new PropertyMetadata(-1));
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(GroupBar), new PropertyMetadata(null));
-        public object SelectedItem { get => (object)GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public static readonly DependencyProperty SelectedContentProperty = DependencyProperty.Register(nameof(SelectedContent), typeof(object), typeof(GroupBar), new PropertyMetadata(null));
-        public object SelectedContent { get => (object)GetValue(SelectedContentProperty); set => SetValue(SelectedContentProperty, value); }
+        public object SelectedContent { get => GetValue(SelectedContentProperty); set => SetValue(SelectedContentProperty, value); }
 
         public event RoutedEventHandler SelectedObjectChanged;
     }
