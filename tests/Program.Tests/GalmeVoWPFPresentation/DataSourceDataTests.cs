@@ -9,12 +9,12 @@ namespace Program.Tests.GalmeVoWPFPresentation
         public void CaptionListFollowsTheItemsAfterARemoveAndAnAdd()
         {
             var data = new DataSourceData();
-            data.AddDataSourceItem("North", (short)0, 0, 0);
-            data.AddDataSourceItem("South", (short)1, 1, 1);
+            data.AddDataSourceItem("North", 0, 0, 0);
+            data.AddDataSourceItem("South", 1, 1, 1);
             Assert.Equal(new[] { "North", "South" }, data.CaptionList);
 
             data.RemoveDataSourceItem("North");
-            data.AddDataSourceItem("West", (short)1, 2, 2);
+            data.AddDataSourceItem("West", 1, 2, 2);
 
             Assert.Equal(new[] { "South", "West" }, data.CaptionList);
         }
@@ -41,9 +41,9 @@ namespace Program.Tests.GalmeVoWPFPresentation
         public void RemovingByCaptionTakesOnlyTheFirstMatchAndByIndexThePosition()
         {
             var data = new DataSourceData();
-            data.AddDataSourceItem("X", (short)0, 10, 0);
-            data.AddDataSourceItem("X", (short)0, 11, 1);
-            data.AddDataSourceItem("Y", (short)0, 12, 2);
+            data.AddDataSourceItem("X", 0, 10, 0);
+            data.AddDataSourceItem("X", 0, 11, 1);
+            data.AddDataSourceItem("Y", 0, 12, 2);
 
             data.RemoveDataSourceItem("X");
             Assert.Equal(11, data.GetDataSourceItem(0).DDIIndex);
