@@ -81,8 +81,7 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
         /// <inheritdoc />
         public void Execute(object parameter)
         {
-            // A null or unknown parameter does nothing. PastePage has a CanExecute rule but no
-            // case here, so executing it does nothing.
+            // A null or unknown parameter does nothing.
             switch (parameter as string)
             {
                 case "CreateNewPage":
@@ -93,6 +92,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
                     break;
                 case "DublicatePage":
                     _tabViewModel?.DuplicatePage();
+                    break;
+                case "PastePage":
+                    _tabViewModel?.PastePage();
                     break;
                 case "ImportPage":
                     _tabViewModel?.ImportPage();
