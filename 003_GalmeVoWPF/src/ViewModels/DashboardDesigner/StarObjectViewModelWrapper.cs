@@ -638,9 +638,6 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner
                     {
                         Panel.SetZIndex(StarObject.SilverlightControlWrappedFe, value);
                     }
-                    // HistoryZIndex follows every z-order change right away, while the other
-                    // history values change only when SetHistoryValues is called.
-                    HistoryZIndex = value;
                     OnPropertyChanged("ZIndex");
                     DashboardDesignerHelper.Changed = true;
                     DashboardDesignerHelper.ChangedForCollaboration = true;
