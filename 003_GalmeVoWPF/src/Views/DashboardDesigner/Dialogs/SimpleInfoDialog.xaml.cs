@@ -61,9 +61,7 @@ public partial class SimpleInfoDialog : UserControl
             AddLine("Comment cube", $"{commentCube.Caption} ({commentCube.CubeId})");
         }
         AddCrLf();
-        // From here on LanravanObj, AllPowerData, StarDataset and DataSource are dereferenced
-        // without null checks, unlike the guarded lines above.
-        if (starObj.LanravanObj.AllPowerData.StarDataset.Slicers != null)
+        if (starObj.LanravanObj?.AllPowerData?.StarDataset?.Slicers != null)
         {
             var slicerCaptions = string.Empty;
             foreach (var slicer in starObj.LanravanObj.AllPowerData.StarDataset.Slicers)
@@ -81,7 +79,7 @@ public partial class SimpleInfoDialog : UserControl
             }
             AddLine("Slicer", slicerCaptions);
         }
-        if (!starObj.LanravanObj.DataSource.UseUltimateRows &&
+        if (starObj.LanravanObj?.DataSource?.UseUltimateRows == false &&
             starObj.LanravanObj.DataSource.RowSubsets?.Subsets?.Count > 0)
         {
             for (var i = 0; i < starObj.LanravanObj.DataSource.RowSubsets.Subsets.Count; i++)
@@ -106,7 +104,7 @@ public partial class SimpleInfoDialog : UserControl
                     : $"Rows (Level {i + 1}, {subset.SubsetElements.Count})", captions);
             }
         }
-        else if (starObj.LanravanObj.DataSource.UseUltimateRows &&
+        else if (starObj.LanravanObj?.DataSource?.UseUltimateRows == true &&
                  starObj.LanravanObj.DataSource.UltimateRows?.Items?.Count > 0)
         {
             var captions = string.Empty;
@@ -125,7 +123,7 @@ public partial class SimpleInfoDialog : UserControl
             AddLine($"Rows ({starObj.LanravanObj.DataSource.UltimateRows.Items.Count}, Ultimate)", captions);
         }
         // Same layout as the rows block above, for columns.
-        if (!starObj.LanravanObj.DataSource.UseUltimateCols &&
+        if (starObj.LanravanObj?.DataSource?.UseUltimateCols == false &&
             starObj.LanravanObj.DataSource.ColSubsets?.Subsets?.Count > 0)
         {
             for (var i = 0; i < starObj.LanravanObj.DataSource.ColSubsets.Subsets.Count; i++)
@@ -148,7 +146,7 @@ public partial class SimpleInfoDialog : UserControl
                     : $"Columns (Level {i + 1}, {subset.SubsetElements.Count})", captions);
             }
         }
-        else if (starObj.LanravanObj.DataSource.UseUltimateCols &&
+        else if (starObj.LanravanObj?.DataSource?.UseUltimateCols == true &&
                  starObj.LanravanObj.DataSource.UltimateCols?.Items?.Count > 0)
         {
             var captions = string.Empty;
@@ -174,7 +172,7 @@ public partial class SimpleInfoDialog : UserControl
     /// </summary>
     private string GetInputAllowed(StarObj starObj)
     {
-        if (!starObj.LanravanObj.AllPowerData.StarDataset.IsRelational)
+        if (starObj.LanravanObj?.AllPowerData?.StarDataset?.IsRelational == false)
         {
             if (starObj.LanravanObj.AllPowerData.TableDef != null)
             {
@@ -202,11 +200,11 @@ public partial class SimpleInfoDialog : UserControl
     private StarCube? GetCommentCube(StarObj starObj)
     {
         var commentCubeId = string.Empty;
-        if (starObj.LanravanObj.AllPowerData.TableDef?.CommentCubeId != null)
+        if (starObj.LanravanObj?.AllPowerData?.TableDef?.CommentCubeId != null)
         {
             commentCubeId = starObj.LanravanObj.AllPowerData.TableDef?.CommentCubeId;
         }
-        else if (starObj.LanravanObj.AllPowerData.GraphDef?.CommentCubeId != null)
+        else if (starObj.LanravanObj?.AllPowerData?.GraphDef?.CommentCubeId != null)
         {
             commentCubeId = starObj.LanravanObj.AllPowerData.GraphDef?.CommentCubeId;
         }
@@ -261,7 +259,7 @@ public partial class SimpleInfoDialog : UserControl
     /// </summary>
     private string GetRelationalSource(StarObj starObj)
     {
-        if (starObj.LanravanObj.AllPowerData.StarDataset.IsRelational == true &&
+        if (starObj.LanravanObj?.AllPowerData?.StarDataset?.IsRelational == true &&
             starObj.LanravanObj.AllPowerData.TableDef?.RelDatasourceSpecs?.Length > 0)
         {
             var info = string.Empty;
