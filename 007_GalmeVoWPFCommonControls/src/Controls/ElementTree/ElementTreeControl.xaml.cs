@@ -724,7 +724,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.ElementTree {
         return;
       }
       if (e.Key == Key.Right) {
-        if (TreeGrid.SelectedItem is ElementTreeGridRow starElementExt && starElementExt.Children.Count > 0) {
+        if (TreeGrid.SelectedItem is ElementTreeGridRow starElementExt && starElementExt.Children?.Count > 0) {
           int lcRecord  = TreeGridIndexResolver.ResolveToRowIndex(TreeGrid, starElementExt);
           var lcNode    = TreeGridIndexResolver.GetNodeAtRowIndex(TreeGrid, lcRecord);
 
@@ -736,7 +736,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.ElementTree {
 
       }
       else if (e.Key == Key.Left) {
-        if (TreeGrid.SelectedItem is ElementTreeGridRow starElementExt  && starElementExt.Children.Count > 0) {
+        if (TreeGrid.SelectedItem is ElementTreeGridRow starElementExt  && starElementExt.Children?.Count > 0) {
           var lcRecord  = TreeGridIndexResolver.ResolveToRowIndex(TreeGrid, starElementExt);
           var lcNode    = TreeGridIndexResolver.GetNodeAtRowIndex(TreeGrid, lcRecord);
           if ((lcNode != null) && lcNode.IsExpanded) {
