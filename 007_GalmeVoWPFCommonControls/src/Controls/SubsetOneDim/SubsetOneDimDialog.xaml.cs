@@ -150,6 +150,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.SubsetOneDim
                 case Key.Enter:
                     // Enter only sets DialogResult to OK when the panel validates; the key is
                     // marked handled either way.
+                    e.Handled = true;
                     if (await GetData())
                     {
                         DialogResult = MessageBoxResult.OK;
