@@ -324,8 +324,9 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs
         private void CbWidth_Checked(object sender, RoutedEventArgs e)
         {
             nupdWidth.IsEnabled = true;
-            // Assumes the up-down control holds a value. A null Value throws here.
-            ColWidth = (int)nupdWidth.Value.Value;
+            // An empty up-down control leaves ColWidth unchanged.
+            if (nupdWidth.Value.HasValue)
+                ColWidth = (int)nupdWidth.Value.Value;
         }
 
         private void CbWidth_Unchecked(object sender, RoutedEventArgs e)
