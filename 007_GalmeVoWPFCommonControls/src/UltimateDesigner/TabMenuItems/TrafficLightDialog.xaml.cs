@@ -442,7 +442,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
 
     private void CtlDataGrid_SelectionChanged(object sender, GridSelectionChangedEventArgs e) {
       btnMoveUpButton.IsEnabled = btnMoveDownButton.IsEnabled = btnDeleteRangeButton.IsEnabled = false;
-      if (CtlDataGrid.SelectedIndex == -1) {
+      if (CtlDataGrid.SelectedIndex == -1 || cbCompatibilityMode.IsChecked == true) {
         return;
       }
       btnDeleteRangeButton.IsEnabled = true;
