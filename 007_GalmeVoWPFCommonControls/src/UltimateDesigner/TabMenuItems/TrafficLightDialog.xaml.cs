@@ -419,7 +419,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       CheckEntriesUnique();
       // Sorting is offered only when there are at least two ranges, because one range is already
       // in order.
-      btnSortButton.IsEnabled = ItemForGrid.Count > 1;
+      btnSortButton.IsEnabled = ItemForGrid.Count > 1 && cbCompatibilityMode.IsChecked != true;
     }
 
     private string HexStringFromArgb(ArgbColor color) {
