@@ -76,11 +76,15 @@ namespace SolriNia.WPF.Document
 
                 Logger.LogDebug($"SaveDocAsAsync -> ExecuteServerActionAsync");
                 var result = await ExecuteServerActionAsync(lcAction);
-                Logger.LogDebug($"SaveDocAsAsync <- ExecuteServerActionAsync ServerResult = {result.ServerResult}");
+                Logger.LogDebug($"SaveDocAsAsync <- ExecuteServerActionAsync ServerResult = {result?.ServerResult}");
 
-                // An empty return means success; otherwise the server result name is returned as
-                // the error text.
-                if (result.ServerResult != EServerResult.Ok)
+                // An empty return means success; otherwise the server result name, or a failure
+                // text when no result came back, is returned as the error text.
+                if (result == null)
+                {
+                    lcResult = "SaveDocAsAsync failed";
+                }
+                else if (result.ServerResult != EServerResult.Ok)
                 {
                     lcResult = CalvoVia.Functions.EnumUtils.FirstName(result.ServerResult);
                 }
@@ -121,7 +125,11 @@ namespace SolriNia.WPF.Document
 
                         AllPowerResult lcAllPowerResult = await ExecuteServerActionAsync(lcAction);
 
-                        if (lcAllPowerResult.ServerResult != EServerResult.Ok)
+                        if (lcAllPowerResult == null)
+                        {
+                            lcResult = "SaveDocAsAsync failed";
+                        }
+                        else if (lcAllPowerResult.ServerResult != EServerResult.Ok)
                         {
                             lcResult = CalvoVia.Functions.EnumUtils.FirstName(lcAllPowerResult.ServerResult);
                         }
