@@ -499,60 +499,74 @@ public partial class GraphicViewControl : IGraphicViewControl
                 lcStarDimSubsets, ActualAllPowerResult);
         }
 
+        // RunAsync takes an Action, so the async lambda is awaited through the completion
+        // source; failures are logged there instead of escaping the lambda.
+        TaskCompletionSource<bool> lcCompletion = new TaskCompletionSource<bool>();
         await _dispatcher.RunAsync(async void () =>
         {
-            var lcStarObj = rtDocumentViewControl.GetStarObjectForDocument(true);
-            //clone - we had lost and mixing up active overwrite and main return values.
-            if (lcStarObj != null)
+            try
             {
-                // The document's star object gets clones of the current result and data source,
-                // with the cube ID copied over when it is set. This keeps later recalculation from
-                // altering the live objects.
-                lcStarObj.LanravanObj.AllPowerData = ProtobufHelper.Clone(rtAllPowerResult);
-
-                if (rtAllPowerResult.CubeID != null)
+                var lcStarObj = rtDocumentViewControl.GetStarObjectForDocument(true);
+                //clone - we had lost and mixing up active overwrite and main return values.
+                if (lcStarObj != null)
                 {
-                    lcStarObj.LanravanObj.AllPowerData.CubeID = rtAllPowerResult.CubeID;
+                    // The document's star object gets clones of the current result and data source,
+                    // with the cube ID copied over when it is set. This keeps later recalculation from
+                    // altering the live objects.
+                    lcStarObj.LanravanObj.AllPowerData = ProtobufHelper.Clone(rtAllPowerResult);
+
+                    if (rtAllPowerResult.CubeID != null)
+                    {
+                        lcStarObj.LanravanObj.AllPowerData.CubeID = rtAllPowerResult.CubeID;
+                    }
+
+                    lcStarObj.LanravanObj.DataSource = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource);
+                    if (rtAllPowerResult.CubeID != null)
+                    {
+                        lcStarObj.LanravanObj.DataSource.CubeId = rtAllPowerResult.CubeID;
+                    }
                 }
 
-                lcStarObj.LanravanObj.DataSource = ProtobufHelper.Clone(rtAllPowerResult.TempDataSource);
-                if (rtAllPowerResult.CubeID != null)
+                // The refresh recalculation is awaited before the subset-change action is fetched, and
+                // the view is updated with that result.
+                await rtQueryHelper.StartRecalc(this, ActualAllPowerResult,
+                    RecalcStarAllPower.ERecalcStarAllPower.RecalculateRefreshLogic,
+                    ActualAllPowerResult.TempDataSource, true);
+
+                var lcAllPowerResult =
+                    await rtQueryHelper.GetAllPowerResultByServerActionAsync(lcServerAction, true, new CancellationToken(),
+                        "");
+
+                await rtDocumentViewControl.UpdateAsync(lcAllPowerResult, rtDocumentViewControl.ActualInstanceId,
+                    new CancellationToken(), false, true);
+                //add history here explicitly
+                if (lcStarObj != null)
                 {
-                    lcStarObj.LanravanObj.DataSource.CubeId = rtAllPowerResult.CubeID;
+                    // History is recorded only for column and row axes, and only when a star object
+                    // exists.
+                    switch (pmAxisType)
+                    {
+                        case AxisType.ColAxis:
+                            StarNavigationUtilities.AddHistory(lcStarObj,
+                                RecalcStarAllPower.ERecalcStarAllPower.FilterColumnDimensionsRecalcData);
+                            break;
+                        case AxisType.RowAxis:
+                            StarNavigationUtilities.AddHistory(lcStarObj,
+                                RecalcStarAllPower.ERecalcStarAllPower.FilterRowDimensionsRecalcData);
+                            break;
+                    }
+
+                    rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                 }
             }
-
-            // The refresh recalculation is awaited before the subset-change action is fetched, and
-            // the view is updated with that result.
-            await rtQueryHelper.StartRecalc(this, ActualAllPowerResult,
-                RecalcStarAllPower.ERecalcStarAllPower.RecalculateRefreshLogic,
-                ActualAllPowerResult.TempDataSource, true);
-
-            var lcAllPowerResult =
-                await rtQueryHelper.GetAllPowerResultByServerActionAsync(lcServerAction, true, new CancellationToken(),
-                    "");
-
-            await rtDocumentViewControl.UpdateAsync(lcAllPowerResult, rtDocumentViewControl.ActualInstanceId,
-                new CancellationToken(), false, true);
-            //add history here explicitly
-            if (lcStarObj != null)
+            catch (Exception ex)
             {
-                // History is recorded only for column and row axes, and only when a star object
-                // exists.
-                switch (pmAxisType)
-                {
-                    case AxisType.ColAxis:
-                        StarNavigationUtilities.AddHistory(lcStarObj,
-                            RecalcStarAllPower.ERecalcStarAllPower.FilterColumnDimensionsRecalcData);
-                        break;
-                    case AxisType.RowAxis:
-                        StarNavigationUtilities.AddHistory(lcStarObj,
-                            RecalcStarAllPower.ERecalcStarAllPower.FilterRowDimensionsRecalcData);
-                        break;
-                }
-
-                rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
+                Logger.Log(ex);
             }
+
+            lcCompletion.SetResult(true);
         });
+
+        await lcCompletion.Task;
     }
 }
