@@ -741,35 +741,49 @@ namespace SolriNia.WPF.Map
 
             // This block reloads the result, updates the document and writes history. It runs on
             // the dispatcher because UpdateAsync and the toolbar touch UI elements.
+            // RunAsync takes an Action, so the async lambda is awaited through the completion
+            // source; failures are logged there instead of escaping the lambda.
+            TaskCompletionSource<bool> lcCompletion = new TaskCompletionSource<bool>();
             await _dispatcher.RunAsync(async () =>
             {
-                var lcAllPowerResult = await rtQueryHelper.GetAllPowerResultByServerActionAsync(lcServerAction, true);
-                await rtDocumentViewControl.UpdateAsync(lcAllPowerResult);
-
-                var lcStarObj = rtDocumentViewControl.GetStarObjectForDocument();
-                if (lcStarObj != null)
+                try
                 {
-                    // The object gets a clone of the current result, so later edits to
-                    // rtAllPowerResult do not change the stored history state.
-                    lcStarObj.LanravanObj.AllPowerData = ProtobufHelper.Clone(rtAllPowerResult);
-                    // Only the Row and Col axes add a history entry. Any other axis value
-                    // recalculates without one.
-                    switch (pmAxisType)
+                    var lcAllPowerResult = await rtQueryHelper.GetAllPowerResultByServerActionAsync(lcServerAction, true);
+                    await rtDocumentViewControl.UpdateAsync(lcAllPowerResult);
+
+                    var lcStarObj = rtDocumentViewControl.GetStarObjectForDocument();
+                    if (lcStarObj != null)
                     {
-                        case CalvoVia.AllPower.AxisType.Row:
-                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.ChangeColSubset);
-                            break;
+                        // The object gets a clone of the current result, so later edits to
+                        // rtAllPowerResult do not change the stored history state.
+                        lcStarObj.LanravanObj.AllPowerData = ProtobufHelper.Clone(rtAllPowerResult);
+                        // Only the Row and Col axes add a history entry. Any other axis value
+                        // recalculates without one.
+                        switch (pmAxisType)
+                        {
+                            case CalvoVia.AllPower.AxisType.Row:
+                                StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.ChangeColSubset);
+                                break;
 
-                        case CalvoVia.AllPower.AxisType.Col:
-                            StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.ChangeRowSubset);
-                            break;
+                            case CalvoVia.AllPower.AxisType.Col:
+                                StarNavigationUtilities.AddHistory(lcStarObj, ERecalcStarAllPower.ChangeRowSubset);
+                                break;
+                        }
+
+                        // The history buttons are refreshed after AddHistory so that back and forward
+                        // show the new entry.
+                        rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                     }
-
-                    // The history buttons are refreshed after AddHistory so that back and forward
-                    // show the new entry.
-                    rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                 }
+                catch (Exception ex)
+                {
+                    Logger.Log(ex);
+                }
+
+                lcCompletion.SetResult(true);
             });
+
+            await lcCompletion.Task;
         }
 
         #region TrafficLight from OLAP

@@ -360,53 +360,66 @@ namespace SolriNia.WPF.Table
                     break;
                 }
 
+                // RunAsync takes an Action, so the async lambda is awaited through the completion
+                // source; failures are logged there instead of escaping the lambda.
+                TaskCompletionSource<bool> lcCompletion = new TaskCompletionSource<bool>();
                 await _dispatcher.RunAsync(
                     async () =>
                     {
-
-                        var lcStarObj = this.rtDocumentViewControl.GetStarObjectForDocument();
-                        if (lcStarObj != null)
+                        try
                         {
-                            // The document's stored result and data source are replaced with
-                            // protobuf clones taken before the recalc. Later changes to
-                            // rtAllPowerResult therefore do not alter what the document holds, and
-                            // the history entry added below is recorded against this snapshot.
-                            lcStarObj.LanravanObj.AllPowerData = ProtobufHelper.Clone(this.rtAllPowerResult);
-                            // CubeID is copied after cloning only when it is set, so a null CubeID
-                            // never overwrites the cube id the clone already carries.
-                            if (rtAllPowerResult.CubeID != null)
+                            var lcStarObj = this.rtDocumentViewControl.GetStarObjectForDocument();
+                            if (lcStarObj != null)
                             {
-                                lcStarObj.LanravanObj.AllPowerData.CubeID = this.rtAllPowerResult.CubeID;
+                                // The document's stored result and data source are replaced with
+                                // protobuf clones taken before the recalc. Later changes to
+                                // rtAllPowerResult therefore do not alter what the document holds, and
+                                // the history entry added below is recorded against this snapshot.
+                                lcStarObj.LanravanObj.AllPowerData = ProtobufHelper.Clone(this.rtAllPowerResult);
+                                // CubeID is copied after cloning only when it is set, so a null CubeID
+                                // never overwrites the cube id the clone already carries.
+                                if (rtAllPowerResult.CubeID != null)
+                                {
+                                    lcStarObj.LanravanObj.AllPowerData.CubeID = this.rtAllPowerResult.CubeID;
+                                }
+
+                                lcStarObj.LanravanObj.DataSource = ProtobufHelper.Clone(this.rtAllPowerResult.TempDataSource);
+                                if (rtAllPowerResult.CubeID != null)
+                                {
+                                    lcStarObj.LanravanObj.DataSource.CubeId = this.rtAllPowerResult.CubeID;
+                                }
                             }
 
-                            lcStarObj.LanravanObj.DataSource = ProtobufHelper.Clone(this.rtAllPowerResult.TempDataSource);
-                            if (rtAllPowerResult.CubeID != null)
+                            // The recalc and the view update run inside the dispatcher callback, so
+                            // the grid is refreshed on the UI thread.
+                            var lcAllPowerResult = await this.rtQueryHelper.GetAllPowerResultByServerActionAsync(lcServerAction, true);
+                            await this.rtDocumentViewControl.UpdateAsync(lcAllPowerResult, "");
+                            if (lcStarObj != null)
                             {
-                                lcStarObj.LanravanObj.DataSource.CubeId = this.rtAllPowerResult.CubeID;
+                                // History is added only for RowAxis and ColAxis. Any other axis
+                                // updates the view but records no history entry.
+                                switch (pmAxisType)
+                                {
+                                case AxisType.RowAxis:
+                                    StarNavigationUtilities.AddHistory(lcStarObj, RecalcStarAllPower.ERecalcStarAllPower.RowAxis);
+                                    break;
+                                case AxisType.ColAxis:
+                                    StarNavigationUtilities.AddHistory(lcStarObj, RecalcStarAllPower.ERecalcStarAllPower.ColAxis);
+                                    break;
+                                }
+
+                                this.rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
                             }
                         }
-
-                        // The recalc and the view update run inside the dispatcher callback, so
-                        // the grid is refreshed on the UI thread.
-                        var lcAllPowerResult = await this.rtQueryHelper.GetAllPowerResultByServerActionAsync(lcServerAction, true);
-                        await this.rtDocumentViewControl.UpdateAsync(lcAllPowerResult, "");
-                        if (lcStarObj != null)
+                        catch (Exception ex)
                         {
-                            // History is added only for RowAxis and ColAxis. Any other axis
-                            // updates the view but records no history entry.
-                            switch (pmAxisType)
-                            {
-                            case AxisType.RowAxis:
-                                StarNavigationUtilities.AddHistory(lcStarObj, RecalcStarAllPower.ERecalcStarAllPower.RowAxis);
-                                break;
-                            case AxisType.ColAxis:
-                                StarNavigationUtilities.AddHistory(lcStarObj, RecalcStarAllPower.ERecalcStarAllPower.ColAxis);
-                                break;
-                            }
-
-                            this.rtDocumentViewControl.CtlToolBar.SetHistoryButtonsVisibility();
+                            Logger.Log(ex);
                         }
+
+                        lcCompletion.SetResult(true);
                     });
+
+                await lcCompletion.Task;
             }
 
             private async void ShowRowSubsetDesigner(object pmSender, RoutedEventArgs pmE)

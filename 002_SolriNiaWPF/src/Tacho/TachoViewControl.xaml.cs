@@ -1119,34 +1119,48 @@ public sealed partial class TachoViewControl : ITachoViewControl, ITreeNavigator
         if (pmAxisType == AxisType.RowAxis) { lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, null, lcStarDimSubsets, ActualAllPowerResult); }
         else { lcServerAction = ServerActionHelper.CreateChangeSubsetsRecalcServerAction("", "", null, lcStarDimSubsets, null, ActualAllPowerResult); }
 
+        // RunAsync takes an Action, so the async lambda is awaited through the completion
+        // source; failures are logged there instead of escaping the lambda.
+        TaskCompletionSource<bool> lcCompletion = new TaskCompletionSource<bool>();
         await _dispatcher.RunAsync(async () =>
                                    {
-                                       AllPowerResult lcAllPowerResult = await rtQueryHelper.GetAllPowerResultByServerActionAsync(lcServerAction, true);
-                                       await rtDocumentViewControl.UpdateAsync(lcAllPowerResult);
-
-                                       IStarObj lcIStarObj = rtDocumentViewControl.GetStarObjectForDocument();
-
-                                       if (lcIStarObj != null)
+                                       try
                                        {
-                                           // The stored copy is cloned from rtAllPowerResult after
-                                           // UpdateAsync, so it holds the refreshed result only if
-                                           // that call replaced the field.
-                                           lcIStarObj.LanravanObj.AllPowerData = ProtobufHelper.Clone(rtAllPowerResult);
+                                           AllPowerResult lcAllPowerResult = await rtQueryHelper.GetAllPowerResultByServerActionAsync(lcServerAction, true);
+                                           await rtDocumentViewControl.UpdateAsync(lcAllPowerResult);
 
-                                           switch (pmAxisType)
+                                           IStarObj lcIStarObj = rtDocumentViewControl.GetStarObjectForDocument();
+
+                                           if (lcIStarObj != null)
                                            {
-                                               case AxisType.RowAxis:
-                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilteredRows);
-                                                   break;
+                                               // The stored copy is cloned from rtAllPowerResult after
+                                               // UpdateAsync, so it holds the refreshed result only if
+                                               // that call replaced the field.
+                                               lcIStarObj.LanravanObj.AllPowerData = ProtobufHelper.Clone(rtAllPowerResult);
 
-                                               case AxisType.ColAxis:
-                                                   StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilteredCols);
-                                                   break;
+                                               switch (pmAxisType)
+                                               {
+                                                   case AxisType.RowAxis:
+                                                       StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilteredRows);
+                                                       break;
+
+                                                   case AxisType.ColAxis:
+                                                       StarNavigationUtilities.AddHistory(lcIStarObj, ERecalcStarAllPower.FilteredCols);
+                                                       break;
+                                               }
+
+                                               ((DocumentViewControl)rtDocumentViewControl).CtlToolBar.SetHistoryButtonsVisibility();
                                            }
-
-                                           ((DocumentViewControl)rtDocumentViewControl).CtlToolBar.SetHistoryButtonsVisibility();
                                        }
+                                       catch (Exception ex)
+                                       {
+                                           Logger.Log(ex);
+                                       }
+
+                                       lcCompletion.SetResult(true);
                                    });
+
+        await lcCompletion.Task;
     }
 
     private async Task InitSubsetDesignerControl(StarDimSubset pmStarDimSubset, ISubsetDialog pmSubsetLevelControl, AxisType axisType)
