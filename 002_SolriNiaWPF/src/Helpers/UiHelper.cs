@@ -84,8 +84,8 @@ namespace SolriNia.WPF.Helpers
         #endregion //KeyDown
 
         /// <summary>
-        /// Only one matching rule sets the source; any other combination leaves UriSource unset
-        /// before EndInit.
+        /// Only one matching rule sets the source; any other combination returns the image
+        /// without a source.
         /// </summary>
         public static Image GetIcon(ELanravanThemeItemType pmType, int pmRelDatasourceType)
         {
@@ -112,6 +112,9 @@ namespace SolriNia.WPF.Helpers
 
             if (pmType == ELanravanThemeItemType.AdhocPresentationGauge)
                 bitmap.UriSource = new System.Uri(@"pack://application:,,,/SolriNia.WPF;component/Images/speedometer-25_black.png");
+
+            if (bitmap.UriSource == null)
+                return retVal;
 
             bitmap.EndInit();
 
