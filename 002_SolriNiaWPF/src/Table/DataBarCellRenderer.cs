@@ -62,9 +62,9 @@ namespace SolriNia.WPF.Table
             else
                 if (pmMin >= 0)
             {
-                pmMin -= pmMin;
                 pmValue -= pmMin;
                 pmMax -= pmMin;
+                pmMin -= pmMin;
                 pmDataBar.InitAllPositiv();
             }
 
