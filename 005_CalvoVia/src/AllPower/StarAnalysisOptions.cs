@@ -580,7 +580,8 @@ namespace CalvoVia.AllPower
                 }
 
                 // ComboElementSettings
-                if (ComboElementSettings != null && pmStarAnalysisOptions.ComboElementSettings != null)
+                if (ComboElementSettings != null && pmStarAnalysisOptions.ComboElementSettings != null &&
+                    !Functions.CompressAndSerializer.Equal(ComboElementSettings, pmStarAnalysisOptions.ComboElementSettings))
                 {
                     return false;
                 }
@@ -768,7 +769,8 @@ namespace CalvoVia.AllPower
                     return false;
 
                 // ComboElementSettings
-                if (ComboElementSettings != null && pmStarAnalysisOptions.ComboElementSettings != null)
+                if (ComboElementSettings != null && pmStarAnalysisOptions.ComboElementSettings != null &&
+                    !Functions.CompressAndSerializer.Equal(ComboElementSettings, pmStarAnalysisOptions.ComboElementSettings))
                 {
                     return false;
                 }

@@ -138,5 +138,28 @@ namespace Program.Tests.CalvoVia
             Assert.False(sheet.ShowToolbar);
             Assert.False(sheet.CalcOnOpen);
         }
+
+        [Fact]
+        public void AnalysisOptionsWithTheSameComboSettingsAreEqual()
+        {
+            var options = new StarAnalysisOptions
+            {
+                TopElementColor = new ArgbColor(1, 1, 1),
+                BaseElementColor = new ArgbColor(2, 2, 2),
+                SlicerColorBorder = new ArgbColor(3, 3, 3),
+                SlicerColorSync = new ArgbColor(4, 4, 4),
+                SlicerColorMultiselect = new ArgbColor(5, 5, 5),
+                SlicerColorDefaultBg = new ArgbColor(6, 6, 6),
+                SlicerColorDefaultFg = new ArgbColor(7, 7, 7),
+                ComboElementSettings = new System.Collections.Generic.List<PresElementSetting> { new PresElementSetting { ElementID = "E1", DimCaption = "Product" } }
+            };
+
+            StarAnalysisOptions copy = CloneFunction.CloneInstance(options);
+
+            Assert.True(options.Equals(copy));
+            Assert.True(options.EqualsOnlyComboCheck(copy));
+            copy.ComboElementSettings[0].ElementID = "E2";
+            Assert.False(options.Equals(copy));
+        }
     }
 }
