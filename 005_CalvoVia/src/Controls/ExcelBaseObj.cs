@@ -45,9 +45,8 @@ namespace CalvoVia.Controls
 
         public ExcelBaseObj(string nameIn, string uidIn, string textIn, int xIn, int yIn, int widthIn, int heightIn)
         {
-            // The text and uid arguments reach Construct in swapped positions compared with the
-            // parameter list.
-            Construct(nameIn, textIn, uidIn, xIn, yIn, widthIn, heightIn, PresBaseObj.EObjectType.ExcelBook);
+            // The uid and text arguments reach Construct in the positions of the parameter list.
+            Construct(nameIn, uidIn, textIn, xIn, yIn, widthIn, heightIn, PresBaseObj.EObjectType.ExcelBook);
         }
 
         public ExcelBaseObj()

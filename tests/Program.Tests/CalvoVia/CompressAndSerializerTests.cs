@@ -161,5 +161,14 @@ namespace Program.Tests.CalvoVia
             copy.ComboElementSettings[0].ElementID = "E2";
             Assert.False(options.Equals(copy));
         }
+
+        [Fact]
+        public void ASheetKeepsItsUidAndTextApart()
+        {
+            var sheet = new ExcelBaseObj("Sheet", "U3", "Caption", 5, 6, 300, 200);
+
+            Assert.Equal("U3", sheet.Uid);
+            Assert.Equal("Caption", sheet.Text);
+        }
     }
 }
