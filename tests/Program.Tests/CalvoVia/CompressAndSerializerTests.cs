@@ -5,6 +5,7 @@ using CalvoVia.Controls;
 using CalvoVia.Functions;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
+using CalvoVia.Server;
 using Xunit;
 
 namespace Program.Tests.CalvoVia
@@ -169,6 +170,21 @@ namespace Program.Tests.CalvoVia
 
             Assert.Equal("U3", sheet.Uid);
             Assert.Equal("Caption", sheet.Text);
+        }
+
+        [Fact]
+        public void ABatchOfServerActionsKeepsItsFlagAndItems()
+        {
+            var batch = new ServerActions { ServerMutiThreading = true };
+            batch.Add(new ServerAction { ObjectUid = "T1" });
+
+            byte[] bytes = CompressAndSerializer.Serialize(batch, CompressAndSerializer.ESerializerType.ProtoBuf);
+            var back = (ServerActions)CompressAndSerializer.Deserialize<ServerActions>(bytes, out _, CompressAndSerializer.ESerializerType.ProtoBuf);
+            var asList = (System.Collections.Generic.List<ServerAction>)CompressAndSerializer.Deserialize<System.Collections.Generic.List<ServerAction>>(bytes, out _, CompressAndSerializer.ESerializerType.ProtoBuf);
+
+            Assert.True(back.ServerMutiThreading);
+            Assert.Equal("T1", Assert.Single(back).ObjectUid);
+            Assert.Equal("T1", Assert.Single(asList).ObjectUid);
         }
     }
 }
