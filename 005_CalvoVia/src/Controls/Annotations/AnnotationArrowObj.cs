@@ -8,7 +8,7 @@ namespace CalvoVia.Controls.Annotations
     {
         public AnnotationArrowObj(string nameIn, string uidIn, string textIn, int xIn, int yIn, int widthIn, int heightIn)
         {
-            Construct(nameIn, textIn, uidIn, xIn, yIn, widthIn, heightIn, EObjectType.AnnotationArrow);
+            Construct(nameIn, uidIn, textIn, xIn, yIn, widthIn, heightIn, EObjectType.AnnotationArrow);
         }
 
         /// <summary>

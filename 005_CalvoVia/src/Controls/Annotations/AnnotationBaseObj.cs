@@ -23,7 +23,7 @@ namespace CalvoVia.Controls.Annotations
         public AnnotationBaseObj(string nameIn, string uidIn, string textIn, int xIn, int yIn, int widthIn, int heightIn)
         {
             // This constructor registers the object as a bubble type.
-            Construct(nameIn,textIn,uidIn,xIn,yIn,widthIn,heightIn,EObjectType.AnnotationBubble);
+            Construct(nameIn,uidIn,textIn,xIn,yIn,widthIn,heightIn,EObjectType.AnnotationBubble);
         }
 
         public AnnotationBaseObj()

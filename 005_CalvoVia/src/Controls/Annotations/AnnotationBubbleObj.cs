@@ -10,7 +10,7 @@ namespace CalvoVia.Controls.Annotations
         {
             // The object type passed here marks the instance as a bubble for code that dispatches
             // on EObjectType.
-            Construct(nameIn, textIn, uidIn, xIn, yIn, widthIn, heightIn, EObjectType.AnnotationBubble);
+            Construct(nameIn, uidIn, textIn, xIn, yIn, widthIn, heightIn, EObjectType.AnnotationBubble);
         }
 
         public AnnotationBubbleObj()
