@@ -151,8 +151,7 @@ namespace BelveRio.ViewModels
         }
 
         /// <summary>
-        /// Notifies itself, Bold, Italic and Underline; bindings to this view model's own FontSize,
-        /// FontName and colour properties do not refresh when the template changes.
+        /// Raises change notifications for every property that is bound to the selected template.
         /// </summary>
         public PresAppearance SelectedTemplate
         {
@@ -165,6 +164,10 @@ namespace BelveRio.ViewModels
                 OnPropertyChanged(nameof(Bold));
                 OnPropertyChanged(nameof(Italic));
                 OnPropertyChanged(nameof(Underline));
+                OnPropertyChanged(nameof(FontSize));
+                OnPropertyChanged(nameof(FontName));
+                OnPropertyChanged(nameof(ForeColor));
+                OnPropertyChanged(nameof(BackColor));
             }
         }
 
