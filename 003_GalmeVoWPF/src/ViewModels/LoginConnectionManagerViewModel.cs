@@ -531,6 +531,8 @@ namespace GalmeVo.WPF.ViewModels
                     if (comps.Length > 2)
                     {
                         lc.ServerName = comps[1].TrimStart('/');
+                        // With no '/' after the port, the postfix is empty.
+                        comps[2] = comps[2].Contains('/') ? comps[2] : comps[2] + "/";
                         var rightCut = comps[2].IndexOf('/');
                         if (rightCut > -1)
                         {
@@ -1245,6 +1247,8 @@ namespace GalmeVo.WPF.ViewModels
                     if (comps.Length > 2)
                     {
                         ServerName = comps[1].TrimStart('/');
+                        // With no '/' after the port, the postfix is empty.
+                        comps[2] = comps[2].Contains('/') ? comps[2] : comps[2] + "/";
                         var rigthCut = comps[2].IndexOf('/');
                         if (rigthCut > -1)
                         {

@@ -282,8 +282,9 @@ namespace GalmeVo.WPF.ViewModels
                     if (parts.Length > 2)
                     {
                         loginConnection.ServerName = parts[1].TrimStart('/');
-                        // With a port but no '/' after it, port and postfix stay unset. A port
-                        // that is not a number leaves the port unset but still sets the postfix.
+                        // With a port but no '/' after it, the postfix is empty. A port that is
+                        // not a number leaves the port unset but still sets the postfix.
+                        parts[2] = parts[2].Contains('/') ? parts[2] : parts[2] + "/";
                         var index = parts[2].IndexOf('/');
                         if (index > -1)
                         {

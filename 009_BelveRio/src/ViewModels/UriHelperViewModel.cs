@@ -159,12 +159,11 @@ namespace BelveRio.ViewModels
                     {
                         TxServerText = parts[1].TrimStart('/');
 
-                        var roh = parts[2];
+                        // With no '/' after the port, the postfix is empty.
+                        var roh = parts[2].Contains('/') ? parts[2] : parts[2] + "/";
 
                         var pos = roh.IndexOf('/');
 
-                        // With no '/' after the port, neither the port nor the postfix is taken
-                        // from the value.
                         if (pos > -1)
                         {
                             // A port that does not parse is skipped, and the existing port and

@@ -53,6 +53,20 @@ namespace Program.Tests.BelveRio
         }
 
         [Fact]
+        public void SelectedUrlWithPortAndNoPathTakesThePort()
+        {
+            var vm = new UriHelperViewModel();
+            vm.Init(null);
+
+            vm.SelectedUrlChangedCommand.Execute("http://host");
+            vm.SelectedUrlChangedCommand.Execute("https://srv:9000");
+            Assert.Equal("srv", vm.TxServerText);
+            Assert.Equal(9000u, vm.TbxPortValue);
+            Assert.True(vm.CbPortIsChecked);
+            Assert.Equal("", vm.TxPostFixText);
+        }
+
+        [Fact]
         public void ResolvedUrlNeedsAProtocolAndFallsBackToLocalhost()
         {
             var vm = new UriHelperViewModel();
