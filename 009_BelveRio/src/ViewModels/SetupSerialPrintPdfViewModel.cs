@@ -936,7 +936,7 @@ namespace BelveRio.ViewModels
                 {
                     foreach (var printSetupSerialPrintPdfPdfVM in SerialPrintingDefinitions)
                     {
-                        if (!IsNameFromPrintDefName(printSetupSerialPrintPdfPdfVM.Caption,
+                        if (!IsNameFromPrintDefName(printSetupSerialPrintPdfPdfVM.Caption.Replace(DefPrefix.PdfPrintDefUpdate, DefPrefix.PdfPrintDef),
                             selectedDefinition.ShortCaption))
                         {
                             continue;
@@ -1213,9 +1213,9 @@ namespace BelveRio.ViewModels
 
         /// <summary>
         /// Checks and saves every definition in the list, not just one, then reloads them all from
-        /// the server even when the check failed, so unsaved edits in this view are replaced by the
-        /// server's copy. Returns true at once when nothing has changed, and otherwise returns the
-        /// result of the check, not of the server call.
+        /// the server; when the check fails nothing is saved or reloaded, so the edits in this view
+        /// stay. Returns true at once when nothing has changed, and otherwise returns the result of
+        /// the check, not of the server call.
         /// </summary>
         private async Task<bool> SavePrintDefOnServer(bool saveAs,
                                                       StarPresentationPagePrintDefs printDefIn = null,
@@ -1248,11 +1248,11 @@ namespace BelveRio.ViewModels
                 if (checkOk)
                 {
                     await _SaveData(showMessage);
-                }
 
-                // The reload calls _SetSerialPrintDefinitions, which selects the first definition
-                // again, so the user's selection is lost after every save.
-                _SetSerialPrintDefinitions(await _wcfConnector.GetPdfSerialDefinitionsAsync());
+                    // The reload calls _SetSerialPrintDefinitions, which selects the first definition
+                    // again, so the user's selection is lost after every save.
+                    _SetSerialPrintDefinitions(await _wcfConnector.GetPdfSerialDefinitionsAsync());
+                }
             }
             catch (Exception ex)
             {
