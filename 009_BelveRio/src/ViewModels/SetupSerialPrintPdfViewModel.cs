@@ -604,10 +604,10 @@ namespace BelveRio.ViewModels
         }
 
         /// <summary>
-        /// Deletes by renaming the matching server definition from "PdfPrintDef." to
-        /// "PdfPrintDefDelete." and saving, so the rename marks the definition for deletion. If the
-        /// save reports a failed check, the rename is undone, but the row already taken out of
-        /// SerialPrintingDefinitions is not put back.
+        /// Deletes by renaming the matching definition in SerialPrintingDefinitions from
+        /// "PdfPrintDef." (or "PdfPrintDefUpdate.") to "PdfPrintDefDelete." and saving, so the
+        /// rename marks the definition for deletion. If the save reports a failed check, the rename
+        /// is undone and the row stays.
         /// </summary>
         private async void DeleteDefinition(PrintDefinitionExtended obj)
         {
@@ -619,12 +619,9 @@ namespace BelveRio.ViewModels
             }
 
             var shortCaption = SelectedSerialPrintDefinition.ShortCaption;
-            // Removes by the stored index rather than by obj, so the index must still point at the
-            // selected row when this runs.
-            SerialPrintingDefinitions.RemoveAt(SelectedSerialPrintDefinitionIndex);
-            foreach (var definition in StarMainPage.StarPresentationPagePrintDefinitions)
+            foreach (var definition in SerialPrintingDefinitions)
             {
-                if (!IsNameFromPrintDefName(definition.Caption,
+                if (!IsNameFromPrintDefName(definition.Caption.Replace(DefPrefix.PdfPrintDefUpdate, DefPrefix.PdfPrintDef),
                     shortCaption))
                 {
                     continue;
@@ -632,16 +629,25 @@ namespace BelveRio.ViewModels
 
                 // Only the first definition whose short name matches is marked, because of the
                 // break.
-                definition.Caption = definition.Caption.Replace("PdfPrintDef.", "PdfPrintDefDelete.");
+                definition.Caption = definition.Caption.Replace(DefPrefix.PdfPrintDefUpdate, DefPrefix.PdfPrintDef)
+                                               .Replace("PdfPrintDef.", "PdfPrintDefDelete.");
                 _hasDataChanged = true;
                 break;
             }
 
+            // A marked row stays in the list that the save sends, and the reload drops it; a row the
+            // server does not hold yet is only taken out. Removes by the stored index rather than by
+            // obj, so the index must still point at the selected row when this runs.
+            if (!SelectedSerialPrintDefinition.Caption.StartsWith("PdfPrintDefDelete.", StringComparison.Ordinal))
+            {
+                SerialPrintingDefinitions.RemoveAt(SelectedSerialPrintDefinitionIndex);
+            }
+
             if (!await SavePrintDefOnServer(false, obj, false))
             {
-                foreach (var definition2 in StarMainPage.StarPresentationPagePrintDefinitions)
+                foreach (var definition2 in SerialPrintingDefinitions)
                 {
-                    if (!IsNameFromPrintDefName(definition2.Caption,
+                    if (!IsNameFromPrintDefName(definition2.Caption.Replace("PdfPrintDefDelete.", "PdfPrintDef."),
                         shortCaption))
                     {
                         continue;

@@ -86,5 +86,16 @@ namespace Program.Tests.BelveRio
             Assert.True(row.IterationSubsetFirst);
             Assert.Equal("PdfPrintDef.A.xml", row.Caption);
         }
+
+        [Fact]
+        public void DeletingASavedDefinitionSendsItsDeleteMarker()
+        {
+            var sent = new List<List<StarPresentationPagePrintDefs>>();
+            var vm = Open(sent, Definition("A", true), Definition("B", true));
+
+            vm.CommandDeteleDefinition.Execute(vm.SelectedSerialPrintDefinition);
+
+            Assert.Equal(new[] { "PdfPrintDefDelete.A.xml", "PdfPrintDef.B.xml" }, Assert.Single(sent).Select(d => d.Caption));
+        }
     }
 }
