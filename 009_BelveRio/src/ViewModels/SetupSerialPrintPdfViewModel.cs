@@ -1256,8 +1256,10 @@ namespace BelveRio.ViewModels
                     await _SaveData(showMessage);
 
                     // The reload calls _SetSerialPrintDefinitions, which selects the first definition
-                    // again, so the user's selection is lost after every save.
-                    _SetSerialPrintDefinitions(await _wcfConnector.GetPdfSerialDefinitionsAsync());
+                    // again, so the user's selection is lost after every save. The main page gets the
+                    // reloaded list too, as the edits by index go to its list.
+                    StarMainPage.StarPresentationPagePrintDefinitions = await _wcfConnector.GetPdfSerialDefinitionsAsync();
+                    _SetSerialPrintDefinitions(StarMainPage.StarPresentationPagePrintDefinitions);
                 }
             }
             catch (Exception ex)

@@ -97,5 +97,18 @@ namespace Program.Tests.BelveRio
 
             Assert.Equal(new[] { "PdfPrintDefDelete.A.xml", "PdfPrintDef.B.xml" }, Assert.Single(sent).Select(d => d.Caption));
         }
+
+        [Fact]
+        public void AfterASaveTheMainPageHoldsTheReloadedDefinitions()
+        {
+            var sent = new List<List<StarPresentationPagePrintDefs>>();
+            var vm = Open(sent, Definition("A", true));
+
+            vm.CommandIterationChanger.Execute(true);
+            vm.CommandSaveDefinition.Execute(vm.SelectedSerialPrintDefinition);
+
+            // Deleting a subset edits the main page's list by index; it must be the one now shown.
+            Assert.Same(vm.SelectedSerialPrintDefinition.PrintDefs, vm.StarMainPage.StarPresentationPagePrintDefinitions[0].PrintDefs);
+        }
     }
 }
