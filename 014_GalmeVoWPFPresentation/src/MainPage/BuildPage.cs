@@ -73,7 +73,7 @@ public partial class BuildPage
                     foreach (string pagename in rtStarMainPage.PresProject.PageNames)
                     {
                         // Skips index 0 and every page whose name the layout check accepts.
-                        if (index <= 0 || !StarPageHelper.IsLayoutPage(pagename.ToUpper()))
+                        if (index <= 0 || StarPageHelper.IsLayoutPage(pagename.ToUpper()))
                         {
                             index++;
                             continue;
