@@ -4107,9 +4107,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
                         errormessage = "No error message. Please check server trace.";
                     }
                     string msg = string.Format("{0}: ServerDataResult: {1} ErrorMessage: {2}", errortitle, serverdata.StringResult, errormessage);
-                    // Shown only when ShowErrors is off; with it on, the generic error is not
+                    // Shown only when ShowErrors is on; with it off, the generic error is not
                     // shown here.
-                    if (!showerrors)
+                    if (showerrors)
                     {
                         await DialogService.ShowInfoDialogAsync(msg, "OK", "LANRAVAN.starlight+");
                     }
