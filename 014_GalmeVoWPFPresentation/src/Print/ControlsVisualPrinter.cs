@@ -719,8 +719,8 @@ namespace GalmeVo.WPF.Presentation.Print
 
             PageMediaSize pageSize = null;
 
-            // A4 with width 29.7 cm (1122.5 px) and height 21 cm (793.7 px).
-            pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(29.7), CmToPx(21));
+            // A4 with width 21 cm (793.7 px) and height 29.7 cm (1122.5 px).
+            pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(21), CmToPx(29.7));
 
             prnt.PrintTicket.PageMediaSize = pageSize;
 
@@ -1186,7 +1186,7 @@ namespace GalmeVo.WPF.Presentation.Print
 
                 PageMediaSize pageSize = null;
 
-                pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(29.7), CmToPx(21));
+                pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(21), CmToPx(29.7));
 
                 // The ticket gets the same pageSize that the scale and centring below are
                 // calculated from.
@@ -1198,8 +1198,8 @@ namespace GalmeVo.WPF.Presentation.Print
                 {
                     prnt.PrintTicket.PageOrientation = PageOrientation.Landscape;
 
-                    // The ISOA4 PageMediaSize carries width 1122.5 px (29.7 cm) and height 793.7
-                    // px (21 cm). The fit is calculated from these values, which are also put on
+                    // The ISOA4 PageMediaSize carries width 793.7 px (21 cm) and height 1122.5
+                    // px (29.7 cm). The fit is calculated from these values, which are also put on
                     // the ticket above.
                     if (pageSize.Width != null && pageSize.Height != null)
                     {
@@ -1241,10 +1241,10 @@ namespace GalmeVo.WPF.Presentation.Print
                     // Centres the element by splitting the leftover page width and height equally
                     // between the two sides. This uses the Actual width and height, so an
                     // auto-sized element also yields valid margins.
-                    frameworkElement.Margin = new Thickness(((double)pageSize.Width - frameworkElement.ActualWidth) / 2,
-                        ((double)pageSize.Height - frameworkElement.ActualHeight) / 2,
-                        ((double)pageSize.Width - frameworkElement.ActualWidth) / 2,
-                        ((double)pageSize.Height - frameworkElement.ActualHeight) / 2);
+                    frameworkElement.Margin = new Thickness(((double)pageSize.Height - frameworkElement.ActualWidth) / 2,
+                        ((double)pageSize.Width - frameworkElement.ActualHeight) / 2,
+                        ((double)pageSize.Height - frameworkElement.ActualWidth) / 2,
+                        ((double)pageSize.Width - frameworkElement.ActualHeight) / 2);
                 }
                 else
                 {
@@ -1402,7 +1402,7 @@ namespace GalmeVo.WPF.Presentation.Print
 
             PageMediaSize pageSize = null;
 
-            pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(29.7), CmToPx(21));
+            pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(21), CmToPx(29.7));
 
             prnt.PrintTicket.PageMediaSize = pageSize;
 
@@ -1579,7 +1579,7 @@ namespace GalmeVo.WPF.Presentation.Print
             PageMediaSize pageSize = null;
 
 
-            pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(29.7), CmToPx(21));
+            pageSize = new PageMediaSize(PageMediaSizeName.ISOA4, CmToPx(21), CmToPx(29.7));
 
 
             prnt.PrintTicket.PageMediaSize = pageSize;
