@@ -60,12 +60,12 @@ namespace GalmeVo.WPF.Presentation.NativeControls
             {
                 PresBaseObject = pmStarObj.PresObj;
                 PresAppearance = pmStarObj.PresObj.PresAppearance;
-                SetContent(PresBaseObject);
             }
+            SetContent(pmStarObj.PresObj);
             SizeChanged += LanravanShape_SizeChanged;
             Binding b = new Binding("LanguageText");
             b.Source = presBaseObj;
-            // textblock exists here only if SetContent ran above. The binding then replaces the
+            // textblock exists here only if SetContent built a shape above. The binding then replaces the
             // text taken from PresObj.Text with LanguageText from the object passed in.
             if (textblock != null)
             {

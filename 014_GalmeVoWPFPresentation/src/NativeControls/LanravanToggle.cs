@@ -81,10 +81,10 @@ public class LanravanToggle : ContentControl, IStandardLanravanControl // Note: 
                 {
                         PresBaseObject = pmStarObj.PresObj;
                         PresAppearance = pmStarObj.PresObj.PresAppearance;
-                        // SetContent builds the text block and grid. Without a ToggleBaseObj with
-                        // appearance, textblock stays null, and the binding below throws.
-                        SetContent(PresBaseObject);
                 }
+                // SetContent builds the text block and grid, with or without an appearance. Without
+                // a ToggleBaseObj, textblock stays null, and the binding below throws.
+                SetContent(pmStarObj.PresObj);
                 // Keeps the grid the same size as the control. This handler also assumes the grid
                 // exists.
                 SizeChanged += LanravanToggle_SizeChanged;
