@@ -38,15 +38,14 @@ public sealed class RichTextBox : System.Windows.Controls.RichTextBox, IStandard
             }
 
             FontSize = 13;
+            PresBaseObject = pmStarObj.PresObj;
             if (pmStarObj.PresObj != null && pmStarObj.PresObj.PresAppearance != null)
             {
-                PresBaseObject = pmStarObj.PresObj;
                 PresAppearance = pmStarObj.PresObj.PresAppearance;
             }
             HorizontalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Auto;
             VerticalScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility.Auto;
-            // PresBaseObject is only set when StarObj has an appearance, so text loading throws
-            // without one. The text comes from StarObj.PresObj, not pmPresBaseObj.
+            // The text comes from StarObj.PresObj, not pmPresBaseObj.
             _AddContentToControl(PresBaseObject.Text);
             AdjustToPresAppearance(pmStarObj);
         }
