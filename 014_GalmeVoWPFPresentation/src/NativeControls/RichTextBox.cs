@@ -56,9 +56,10 @@ public sealed class RichTextBox : System.Windows.Controls.RichTextBox, IStandard
         PresBaseObject = null;
         StarObj = null;
         StandardRichTextBox = null;
-        // Removes the document. A later TextChanged or public AdjustToPresAppearance would then
-        // hit null references.
-        Document = null;
+        // Swaps in an empty document, as Document rejects null. The write-back handler goes first,
+        // since the swap raises TextChanged and PresBaseObject is null by now.
+        TextChanged -= OnTextChanged;
+        Document = new FlowDocument();
     }
 
     private void _AddContentToControl(string text)
