@@ -144,9 +144,8 @@ namespace GalmeVo.WPF.Presentation.Scripts {
         /// <param name="parentid">ddiparentid</param>
         public void AddDataSourceItem(string myCaption, ulong myLevel, int myIndex, int myListIndex, int itemid,
             string parentid) {
-            // The int itemid is ignored and the item id is stored as an empty string; only the
-            // caption, level, indexes and parent id are kept.
-            itemList.Add(new DataSourceItem(myCaption, (short)myLevel, myIndex, myListIndex, "", parentid, ""));
+            // The int itemid is stored as its decimal text; the key is stored as an empty string.
+            itemList.Add(new DataSourceItem(myCaption, (short)myLevel, myIndex, myListIndex, itemid.ToString(), parentid, ""));
         }
 
         /// <summary>
@@ -161,9 +160,8 @@ namespace GalmeVo.WPF.Presentation.Scripts {
         /// <param name="key">ddikey</param>
         public void AddDataSourceItem(string myCaption, ulong myLevel, int myIndex, int myListIndex, int itemid,
             string parentid, string key) {
-            // The int itemid is ignored and the item id is stored as an empty string, while the
-            // key is passed through.
-            itemList.Add(new DataSourceItem(myCaption, (short)myLevel, myIndex, myListIndex, "", parentid, key));
+            // The int itemid is stored as its decimal text, and the key is passed through.
+            itemList.Add(new DataSourceItem(myCaption, (short)myLevel, myIndex, myListIndex, itemid.ToString(), parentid, key));
         }
 
 
@@ -207,8 +205,8 @@ namespace GalmeVo.WPF.Presentation.Scripts {
         /// <param name="parentid">ddiparentid</param>
         public void AddDataSourceItem(string myCaption, short myLevel, int myIndex, int myListIndex, int itemid,
             string parentid) {
-            // The int itemid is ignored; both the item id and the key are stored as empty strings.
-            itemList.Add(new DataSourceItem(myCaption, myLevel, myIndex, myListIndex, "", parentid, ""));
+            // The int itemid is stored as its decimal text; the key is stored as an empty string.
+            itemList.Add(new DataSourceItem(myCaption, myLevel, myIndex, myListIndex, itemid.ToString(), parentid, ""));
         }
 
         /// <summary>
@@ -223,8 +221,8 @@ namespace GalmeVo.WPF.Presentation.Scripts {
         /// <param name="key">ddikey</param>
         public void AddDataSourceItem(string myCaption, short myLevel, int myIndex, int myListIndex, int itemid,
             string parentid, string key) {
-            // The int itemid is ignored and the item id is stored as an empty string.
-            itemList.Add(new DataSourceItem(myCaption, myLevel, myIndex, myListIndex, "", parentid, key));
+            // The int itemid is stored as its decimal text.
+            itemList.Add(new DataSourceItem(myCaption, myLevel, myIndex, myListIndex, itemid.ToString(), parentid, key));
         }
 
         /// <summary>

@@ -20,14 +20,15 @@ namespace Program.Tests.GalmeVoWPFPresentation
         }
 
         [Fact]
-        public void IntItemIdOverloadsStoreAnEmptyItemIdAndNarrowTheLevel()
+        public void IntItemIdOverloadsKeepTheItemIdAndNarrowTheLevel()
         {
             var data = new DataSourceData();
             data.AddDataSourceItem("A", 40000UL, 3, 4, 17, "parent", "key");
             data.AddDataSourceItem("B", 1UL, 5, 6, "id", "parent");
+            data.AddDataSourceItem("C", (short)2, 7, 8, 5, "parent");
 
             var first = data.GetDataSourceItem(0);
-            Assert.Equal("", first.DDIItemID);
+            Assert.Equal("17", first.DDIItemID);
             Assert.Equal("key", first.DDIKey);
             Assert.Equal("parent", first.DDIParentID);
             Assert.Equal((short)-25536, first.DDILevel);
@@ -35,6 +36,7 @@ namespace Program.Tests.GalmeVoWPFPresentation
             var second = data.GetDataSourceItem(1);
             Assert.Equal("id", second.DDIItemID);
             Assert.Equal("", second.DDIKey);
+            Assert.Equal("5", data.GetDataSourceItem(2).DDIItemID);
         }
 
         [Fact]
