@@ -158,11 +158,11 @@ namespace SolriNia.WPF.AdHocPlanner
         /// </summary> 
         private void UpdatePlannerDef()
         {
-            // Value.Value throws InvalidOperationException when an up-down is empty. The cast
+            // An empty up-down keeps the value PlannerDef already holds. The cast
             // truncates toward zero, so 3.7 becomes 3.
-            PlannerDef.ExclusionStartPeriod =(int) nupdFromStartPeriod.Value.Value;
-            PlannerDef.ExclusionEndPeriod = (int)nupdToEndPeriod.Value.Value;
-            PlannerDef.ExclusionPeriod = (int)nupdMonth.Value.Value;
+            PlannerDef.ExclusionStartPeriod =(int) (nupdFromStartPeriod.Value ?? PlannerDef.ExclusionStartPeriod);
+            PlannerDef.ExclusionEndPeriod = (int)(nupdToEndPeriod.Value ?? PlannerDef.ExclusionEndPeriod);
+            PlannerDef.ExclusionPeriod = (int)(nupdMonth.Value ?? PlannerDef.ExclusionPeriod);
         }
 
         private void FillcmbDataScenario()
@@ -233,15 +233,15 @@ namespace SolriNia.WPF.AdHocPlanner
 
        /// <summary>
        /// Each change is written straight into PlannerDef, so PlannerDef must be set before any
-       /// value changes. An empty up-down throws here.
+       /// value changes. An empty up-down keeps the stored value.
        /// </summary>
        private void NupdMonth_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double?> e)
-        { PlannerDef.ExclusionPeriod = (int)nupdMonth.Value.Value; }
+        { PlannerDef.ExclusionPeriod = (int)(nupdMonth.Value ?? PlannerDef.ExclusionPeriod); }
 
         private void NupdToEndPeriod_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double?> e)
-        { PlannerDef.ExclusionEndPeriod = (int)nupdToEndPeriod.Value.Value; }
+        { PlannerDef.ExclusionEndPeriod = (int)(nupdToEndPeriod.Value ?? PlannerDef.ExclusionEndPeriod); }
 
         private void NupdFromStartPeriod_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double?> e)
-        { PlannerDef.ExclusionStartPeriod = (int)nupdFromStartPeriod.Value.Value; }
+        { PlannerDef.ExclusionStartPeriod = (int)(nupdFromStartPeriod.Value ?? PlannerDef.ExclusionStartPeriod); }
     }
 }
