@@ -335,11 +335,11 @@ namespace SolriNia.WPF.Table
         {
             if (CellAllowEdit(pmE.Cell.ColumnIndex, pmE.Cell.RowIndex))
             {
-                rtEditDataCell = pmDataCell;
                 if (rtEditCellRowIndex == pmE.Cell.RowIndex)
                 {
                     if (rtEditCellColumnIndex == pmE.Cell.ColumnIndex)
                     {
+                        rtEditDataCell = pmDataCell;
                         Logger.LogDebug($"CheckForEdit {rtEditCellColumnIndex}/{rtEditCellRowIndex}");
                         pmE.Style.CellType = "DataTemplate";
                         if (pmDataCell)
