@@ -393,9 +393,8 @@
 
                                                         if (vrResultR.Length == 2)
                                                         {
-                                                            // Only the first id in two-part form is checked,
-                                                            // because the break after it runs whether or not it
-                                                            // matched.
+                                                            // Ids in two-part form are checked until the first one
+                                                            // that matches; the loop stops after that one.
                                                             if (Convert.ToInt32(vrResultR[1]) == vrRow.ElementNumID)//ist subsetElement
                                                             {
 
@@ -423,8 +422,8 @@
                                                                 {
                                                                     break;
                                                                 }
+                                                                break;
                                                             }
-                                                            break;
                                                         }
                                                     }
                                                 }
