@@ -1174,12 +1174,12 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                                 break;
 
                             case EActionType.SetDataOptions:
-                                if (cmbTarget.SelectedItem != null)
+                                if (cmbAttributes.SelectedItem != null)
                                 {
                                     // The multi-year comparison needs at least two
                                     // semicolon-separated values, for example "2022;2023" splits
                                     // into 2 parts.
-                                    if (cmbTarget.SelectedItem.ToString().Equals(ELanravanDataOption.ComparisonPrevYearMulti.ToString()))
+                                    if (cmbAttributes.SelectedItem.ToString().Equals(ELanravanDataOption.ComparisonPrevYearMulti.ToString()))
                                     {
                                         if (tbParameter.Text.Split(';').Length < 2)
                                         {
@@ -1195,9 +1195,9 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                                     {
                                         ServerAction.StringParam1 = string.Empty;
                                     }
-                                    // For data options the chosen target text is stored as
+                                    // For data options the chosen option name is stored as
                                     // Parameter, replacing the text copied at the top.
-                                    ServerAction.Parameter = cmbTarget.SelectedItem.ToString();
+                                    ServerAction.Parameter = cmbAttributes.SelectedItem.ToString();
                                 }
                                 break;
                         }
