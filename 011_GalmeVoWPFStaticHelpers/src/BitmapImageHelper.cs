@@ -83,9 +83,8 @@ namespace GalmeVo.WPF.StaticHelpers
         }
 
         /// <summary>
-        /// With useTemp the possibly sanitized name is combined with the temp folder after the
-        /// delete attempt, so the delete only looks at the name taken relative to the working
-        /// folder.
+        /// With useTemp the possibly sanitized name is combined with the temp folder before the
+        /// delete attempt, so the delete looks at the file that is then written.
         /// </summary>
         public static string SaveFrameworkElementAsPng(FrameworkElement element, string filenameIn, bool doMakeFileValid, bool useTemp)
         {
@@ -93,6 +92,10 @@ namespace GalmeVo.WPF.StaticHelpers
             if (doMakeFileValid)
             {
                 result = MakeValidFileName(filenameIn);
+            }
+            if (useTemp)
+            {
+                result = System.IO.Path.Combine(System.IO.Path.GetTempPath(), result);
             }
             try
             {
@@ -117,10 +120,6 @@ namespace GalmeVo.WPF.StaticHelpers
 
             var encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(rtb));
-            if (useTemp)
-            {
-                result = System.IO.Path.Combine(System.IO.Path.GetTempPath(), result);
-            }
             using (var stream = new System.IO.FileStream(result, System.IO.FileMode.Create))
             {
                 encoder.Save(stream);
