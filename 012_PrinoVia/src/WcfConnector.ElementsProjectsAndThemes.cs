@@ -73,8 +73,8 @@ namespace PrinoVia
 
             iteminfos.ResultingDim = starDimIn;
             var actualDimension = starDimIn;
-            // For subsets, a loaded subset in the shared metadata counts as cached, but
-            // actualDimension stays starDimIn and no elements are copied from that subset.
+            // For subsets, a loaded subset in the shared metadata counts as cached and becomes
+            // the resulting dimension, so its elements are returned.
             if (iteminfos.ItemSource == PresItemInfos.EItemSource.SubsetItem)
             {
                 foreach (var starlightSubset in ExtendedUserInfos.MetaData.Subsets)
@@ -82,6 +82,8 @@ namespace PrinoVia
                     if (starlightSubset.DimId.MasterId == iteminfos.SubsetID && starlightSubset.Elements != null)
                     {
                         bCache = true;
+                        actualDimension = starlightSubset;
+                        iteminfos.ResultingDim = actualDimension;
                         break;
                     }
                 }

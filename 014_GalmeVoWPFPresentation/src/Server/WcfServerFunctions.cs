@@ -652,10 +652,12 @@ namespace GalmeVo.WPF.Presentation.Server
                 foreach (StarSubset subset in StarMainPage.MetaData.Subsets)
                 {
                     // A subset already holding elements in the metadata skips both the cache and
-                    // the server.
+                    // the server and becomes the resulting dimension.
                     if (subset.DimId.MasterId == iteminfos.SubsetID && subset.Elements != null)
                     {
                         needtiserver = true;
+                        act = subset;
+                        iteminfos.ResultingDim = act;
                         break;
                     }
                 }

@@ -192,6 +192,18 @@ namespace Program.Tests.PrinoVia
             Assert.Contains(infos.MetaData.Subsets, s => s.SubsetID == saved.StringResult && s.Caption == "Both halves");
         }
 
+        [Fact(Timeout = 60000)]
+        public async Task SubsetItemLoadedInTheMetaDataComesWithItsElements()
+        {
+            var connector = await LoggedIn("demo");
+            var loaded = new StarSubset { DimId = new DimId { MasterId = "S9" }, Elements = new List<StarElement> { new StarElement { ID = "S9.1", Caption = "Hamburg" } } };
+            connector.ExtendedUserInfos.MetaData.Subsets.Add(loaded);
+
+            var dim = connector.CallGetElements(new StarDim(), new PresItemInfos { ItemSource = PresItemInfos.EItemSource.SubsetItem, SubsetID = "S9" }, null);
+
+            Assert.Same(loaded.Elements, dim.Elements);
+        }
+
         /// <summary>
         /// A new document as the themes panel asks for it (NewStarAllPower with the cube and the row and column
         /// dimensions chosen), after another document was opened, is the one its theme item opens.
