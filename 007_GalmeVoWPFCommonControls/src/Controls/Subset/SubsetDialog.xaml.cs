@@ -1298,10 +1298,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
 
                     InitDim = starSubset.Dim;
 
-                    // tiSubset1 is always visible, so this branch always runs and the first panel
-                    // is re-initialized with the loaded subset, even when it was taken from a
-                    // later level.
-                    if (tiSubset1.Visibility == Visibility.Visible)
+                    // The panel re-initialized is the one the subset was taken from above: the
+                    // first level only when neither level two nor level three is visible.
+                    if (tiSubset2.Visibility != Visibility.Visible && tiSubset3.Visibility != Visibility.Visible)
                     {
                         subsetPanel1.Init(this, _starCube, _queryHelper, showForMultipleSlicers,
                                           _starHelper, _allStarDims, starSubset, _allPowerResult,
