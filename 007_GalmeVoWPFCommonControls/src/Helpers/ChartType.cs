@@ -46,7 +46,10 @@ namespace GalmeVo.WPF.CommonControls.Helpers
                     fmtName = LocalizationFuncs.GetTs(rm, "Würfel");
                     break;
                 case EChartType.Curve:
-                    fmtName = LocalizationFuncs.GetTs(rm, "Kurve");
+                    fmtName = LocalizationFuncs.GetTs(rm, "Kurve", "Kurve");
+                    break;
+                case EChartType.LineArea:
+                    fmtName = LocalizationFuncs.GetTs(rm, "LinienFlaeche", "Linien / Fläche");
                     break;
                 case EChartType.CurveWithArea:
                     fmtName = LocalizationFuncs.GetTs(rm, "Fläche / Kurve");
@@ -114,7 +117,6 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         {
 		AddOne(EChartType.Column);
 		AddOne(EChartType.Bar);
-		// LineArea has no case in ChartType.ToString, so this entry shows an empty name.
 		AddOne(EChartType.LineArea);
 		AddOne(EChartType.Curve);
 		AddOne(EChartType.None);
