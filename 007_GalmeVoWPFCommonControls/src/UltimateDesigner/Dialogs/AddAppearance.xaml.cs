@@ -373,10 +373,11 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs
         {
             cmbPeriodSettings.IsEnabled = nupdPerOffset.IsEnabled = nupdYearOffset.IsEnabled = true;
             // Both offsets start at -1 each time the option is checked, and the first period
-            // option is selected. The properties themselves only update on LostFocus and
+            // option is selected. After that the properties update on LostFocus and
             // SelectionChanged.
             nupdPerOffset.Value = -1;
             nupdYearOffset.Value = -1;
+            PeriodOffset = YearOffset = -1;
             cmbPeriodSettings.SelectedIndex = 0;
             SetPerioden = true;
         }
@@ -397,6 +398,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs
             // Decimals start at -1 and the first cell format and scale type are selected whenever
             // number formatting is switched on.
             nupdNrDecimals.Value = -1;
+            NrDecimals = -1;
             SetNumberFormat = true;
         }
 
