@@ -29,7 +29,7 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.Dialogs
         #region properties
         public PresAppearance Appearance { get; private set; }
         public PresAppearance HeaderAppearance { get; private set; }
-        public int ColWidth { get; private set; }
+        public int ColWidth { get; private set; } = -1;
         public string GroupId { get; private set; }
         
         public bool SetPerioden { get; private set; }
