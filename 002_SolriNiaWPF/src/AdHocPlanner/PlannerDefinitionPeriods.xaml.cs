@@ -178,7 +178,7 @@ namespace SolriNia.WPF.AdHocPlanner
         private void CmbDataScenario_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ComboBoxItem item = ((ComboBox)sender).SelectedItem as ComboBoxItem;
-            if (item == null) return;
+            if (item == null || PlannerDef == null) return;
             // Index 0 is the "no scenario" entry and is stored as an empty id; any other entry
             // carries its StarElement in DataContext.
             if (((ComboBox)sender).SelectedIndex == 0)
@@ -232,16 +232,16 @@ namespace SolriNia.WPF.AdHocPlanner
         }
 
        /// <summary>
-       /// Each change is written straight into PlannerDef, so PlannerDef must be set before any
-       /// value changes. An empty up-down keeps the stored value.
+       /// Each change is written straight into PlannerDef; without a PlannerDef a change is
+       /// ignored. An empty up-down keeps the stored value.
        /// </summary>
        private void NupdMonth_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double?> e)
-        { PlannerDef.ExclusionPeriod = (int)(nupdMonth.Value ?? PlannerDef.ExclusionPeriod); }
+        { if (PlannerDef != null) PlannerDef.ExclusionPeriod = (int)(nupdMonth.Value ?? PlannerDef.ExclusionPeriod); }
 
         private void NupdToEndPeriod_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double?> e)
-        { PlannerDef.ExclusionEndPeriod = (int)(nupdToEndPeriod.Value ?? PlannerDef.ExclusionEndPeriod); }
+        { if (PlannerDef != null) PlannerDef.ExclusionEndPeriod = (int)(nupdToEndPeriod.Value ?? PlannerDef.ExclusionEndPeriod); }
 
         private void NupdFromStartPeriod_ValueChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<double?> e)
-        { PlannerDef.ExclusionStartPeriod = (int)(nupdFromStartPeriod.Value ?? PlannerDef.ExclusionStartPeriod); }
+        { if (PlannerDef != null) PlannerDef.ExclusionStartPeriod = (int)(nupdFromStartPeriod.Value ?? PlannerDef.ExclusionStartPeriod); }
     }
 }
