@@ -172,12 +172,14 @@ namespace SolriNia.WPF.Graphic {
       }
     }
     /// <summary>
-    /// Stacks twenty fast bitmap column series, each with freshly generated data.
+    /// Replaces the chart's series with twenty stacked fast bitmap column series, each with
+    /// freshly generated data.
     /// </summary>
     public void DrawFastBitmapSeriesChart() {
       try {
+        ClearChartSeries();
         ViewModel viewModel = new ViewModel();
-        SfChart chart = new SfChart();
+        SfChart chart = rtChart;
         NumericalAxis xAxis = new NumericalAxis();
         xAxis.EnableScrollBar = true;
         xAxis.EnableTouchMode = false;
