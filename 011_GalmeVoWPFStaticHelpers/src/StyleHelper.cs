@@ -304,7 +304,7 @@ namespace GalmeVo.WPF.StaticHelpers
             style.Setters.Add(new Setter(property, value));
         }
 
-        public static void SetStyleForControl(Style itemStyle, Type typeOfControl, DependencyProperty property, object value)
+        public static void SetStyleForControl(ref Style itemStyle, Type typeOfControl, DependencyProperty property, object value)
         {
             if (itemStyle == null)
             {
