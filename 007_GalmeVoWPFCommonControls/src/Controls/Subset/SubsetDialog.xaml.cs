@@ -1261,15 +1261,15 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
         private async void LoadSubsetButton_Click(object sender, RoutedEventArgs e)
         {
             StarDimSubset starSubset = subsetPanel1.SelectedStarDimSubset;
-            // Level two is checked before level three, so with both visible the second level is
-            // the target.
-            if (tiSubset2.Visibility == Visibility.Visible)
-            {
-                starSubset = subsetPanel2.SelectedStarDimSubset;
-            }
-            else if (tiSubset3.Visibility == Visibility.Visible)
+            // Level three is checked before level two, since level two is always visible when
+            // level three is, so with both visible the third level is the target.
+            if (tiSubset3.Visibility == Visibility.Visible)
             {
                 starSubset = subsetPanel3.SelectedStarDimSubset;
+            }
+            else if (tiSubset2.Visibility == Visibility.Visible)
+            {
+                starSubset = subsetPanel2.SelectedStarDimSubset;
             }
 
             var loadSubset = new SelectNamedSubsetControl();
@@ -1307,16 +1307,16 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                                           SlicerDimsToBeShown, rtAxisType);
                         _dispatcher.Run(SetButtonsVisibility);
                     }
-                    else if (tiSubset2.Visibility == Visibility.Visible)
+                    else if (tiSubset3.Visibility == Visibility.Visible)
                     {
-                        subsetPanel2.Init(this, _starCube, _queryHelper, showForMultipleSlicers,
+                        subsetPanel3.Init(this, _starCube, _queryHelper, showForMultipleSlicers,
                                           _starHelper, _allStarDims, starSubset, _allPowerResult,
                                           SlicerDimsToBeShown, rtAxisType);
                         _dispatcher.Run(SetButtonsVisibility);
                     }
-                    else if (tiSubset3.Visibility == Visibility.Visible)
+                    else if (tiSubset2.Visibility == Visibility.Visible)
                     {
-                        subsetPanel3.Init(this, _starCube, _queryHelper, showForMultipleSlicers,
+                        subsetPanel2.Init(this, _starCube, _queryHelper, showForMultipleSlicers,
                                           _starHelper, _allStarDims, starSubset, _allPowerResult,
                                           SlicerDimsToBeShown, rtAxisType);
                         _dispatcher.Run(SetButtonsVisibility);
