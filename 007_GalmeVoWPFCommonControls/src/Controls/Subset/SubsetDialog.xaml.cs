@@ -1334,15 +1334,15 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             StarDimSubsets starSubsets = await GetStarDimSubsets();
             StarDimSubset starSubset = starSubsets.Subsets[0];
 
-            if (tiSubset2.Visibility == Visibility.Visible)
+            if (tiSubset3.Visibility == Visibility.Visible)
+            {
+                starSubset = starSubsets.Subsets[2];
+            }
+            else if (tiSubset2.Visibility == Visibility.Visible)
             {
                 // Subsets[1] exists here because GetStarDimSubsets appended it when the tab was
                 // visible.
                 starSubset = starSubsets.Subsets[1];
-            }
-            else if (tiSubset3.Visibility == Visibility.Visible)
-            {
-                starSubset = starSubsets.Subsets[2];
             }
 
             var saveSubset = new SaveNamedSubsetControl();
