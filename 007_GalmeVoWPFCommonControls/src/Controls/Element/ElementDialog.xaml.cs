@@ -279,7 +279,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
         {
             // The selection was set before the grid built its rows, so SelectedItem can be set
             // while SelectedIndex is still -1. The row is matched again by caption and its index
-            // applied.
+            // among the shown tree rows applied; i is its place in the full element list, which
+            // differs from the shown index once a collapsed row with children comes before it.
             if (ctlTreeGrid.SelectedIndex < 0 && ctlTreeGrid.SelectedItem != null)
             {
 
@@ -290,12 +291,13 @@ namespace GalmeVo.WPF.CommonControls.Controls.Element
                     {
                         try
                         {
-                            ctlTreeGrid.SelectedIndex = i;
+                            int shownIndex = TreeGridIndexResolver.ResolveToRowIndex(ctlTreeGrid, el) - 1;
+                            ctlTreeGrid.SelectedIndex = shownIndex;
                             // Scrolling to the two following rows as well keeps some context below
                             // the selection instead of leaving it on the bottom edge.
-                            ctlTreeGrid.ScrollInView(new RowColumnIndex(i, 0));
-                            ctlTreeGrid.ScrollInView(new RowColumnIndex(i + 1, 0));
-                            ctlTreeGrid.ScrollInView(new RowColumnIndex(i + 2, 0));
+                            ctlTreeGrid.ScrollInView(new RowColumnIndex(shownIndex, 0));
+                            ctlTreeGrid.ScrollInView(new RowColumnIndex(shownIndex + 1, 0));
+                            ctlTreeGrid.ScrollInView(new RowColumnIndex(shownIndex + 2, 0));
                         }
                         catch { }
                         break;
