@@ -296,10 +296,9 @@ namespace GalmeVo.WPF.CommonControls.Helpers
         /// <returns></returns>
         public static int GetSelectedAnalysisDecimalPlaces(int pmDecimals, int pmMaxDecimal)
         {
-            // Zero or negative maps to index 0. Positive values shift by one and are capped at
-            // pmMaxDecimal + 1. With pmMaxDecimal 4: 1 gives 2, 2 gives 3, 7 gives 5. No input
-            // returns 1.
-            if (pmDecimals <= 0)
+            // Negative maps to index 0. Zero and positive values shift by one and are capped at
+            // pmMaxDecimal + 1. With pmMaxDecimal 4: 0 gives 1, 1 gives 2, 7 gives 5.
+            if (pmDecimals < 0)
             {
                 return 0;
             }

@@ -294,9 +294,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.SingleDataField
                cmbDecimalPlaces.Items.Add(Convert.ToInt32(i));
             }
 
-            // Zero and negative decimals both select "Automatic", so a stored 0 shows as
-            // Automatic; saving then writes -1, not 0.
-            if (currentCell.Decimals <= 0)
+            // Negative decimals select "Automatic"; a stored 0 selects the entry 0, so saving
+            // writes 0 back.
+            if (currentCell.Decimals < 0)
             {
                cmbDecimalPlaces.SelectedIndex = 0;
             }
