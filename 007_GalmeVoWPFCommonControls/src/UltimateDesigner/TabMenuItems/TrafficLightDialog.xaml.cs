@@ -490,8 +490,8 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
 
     #region Icon commands
     private void IconButtonCommandExecute(object data) {
-      // These commands act on the selected row, not on the row whose button was clicked, so they
-      // do nothing until a row is selected.
+      // These commands act on the row whose button was clicked, but they do nothing until a row
+      // is selected.
       if (CtlDataGrid.SelectedIndex < 0) {
         return;
       }
@@ -508,9 +508,10 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
           Content = iconPickerDialog, DialogType = DialogType.OkCancel, CanResize = false, CanMaximize = false, Width = 615, Height = 550
         }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok) {
           (FontIconModel fontIconModel, byte[] pngArray) = iconPickerDialog.GetData();
-          // Add one to the selected index to skip entry 0, the default colour.
-          selectedTrafficLights.TrafficLightDefs[CtlDataGrid.SelectedIndex + 1].Image = pngArray;
-          selectedTrafficLights.TrafficLightDefs[CtlDataGrid.SelectedIndex + 1].ColorInfo = fontIconModel.BuildStringFromTheModel();
+          // Add one to the clicked row's index to skip entry 0, the default colour.
+          int defIndex = ((ObservableCollection<MapRangeOrTrafficLightEntry>)CtlDataGrid.ItemsSource).IndexOf(entry) + 1;
+          selectedTrafficLights.TrafficLightDefs[defIndex].Image = pngArray;
+          selectedTrafficLights.TrafficLightDefs[defIndex].ColorInfo = fontIconModel.BuildStringFromTheModel();
           FillDataGrid();
         }
       }
@@ -528,7 +529,8 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
           DialogType = DialogType.OkCancel, Content = colorPicker, Width = 680, Height = 540, CanResize = false, CanMaximize = false
         }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.Ok) {
           SolidColorBrush sd = StyleHelper.GetSolidColorBrushFromArgbColor(colorPicker.GetData());
-          selectedTrafficLights.TrafficLightDefs[CtlDataGrid.SelectedIndex + 1].Color = StyleHelper.GetArgbColorFromBrush(sd);
+          int defIndex = ((ObservableCollection<MapRangeOrTrafficLightEntry>)CtlDataGrid.ItemsSource).IndexOf(entry) + 1;
+          selectedTrafficLights.TrafficLightDefs[defIndex].Color = StyleHelper.GetArgbColorFromBrush(sd);
           FillDataGrid();
         }
       }
@@ -538,10 +540,11 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
       if (CtlDataGrid.SelectedIndex < 0) {
         return;
       }
-      if (data is MapRangeOrTrafficLightEntry) {
-        selectedTrafficLights.TrafficLightDefs[CtlDataGrid.SelectedIndex + 1].Image = null;
-        selectedTrafficLights.TrafficLightDefs[CtlDataGrid.SelectedIndex + 1].ColorInfo = null;
-        selectedTrafficLights.TrafficLightDefs[CtlDataGrid.SelectedIndex + 1].ImageUid = string.Empty;
+      if (data is MapRangeOrTrafficLightEntry entry) {
+        int defIndex = ((ObservableCollection<MapRangeOrTrafficLightEntry>)CtlDataGrid.ItemsSource).IndexOf(entry) + 1;
+        selectedTrafficLights.TrafficLightDefs[defIndex].Image = null;
+        selectedTrafficLights.TrafficLightDefs[defIndex].ColorInfo = null;
+        selectedTrafficLights.TrafficLightDefs[defIndex].ImageUid = string.Empty;
         FillDataGrid();
       }
     }
