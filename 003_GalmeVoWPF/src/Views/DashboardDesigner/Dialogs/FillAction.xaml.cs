@@ -1002,9 +1002,9 @@ namespace GalmeVo.WPF.Views.DashboardDesigner.Dialogs
                     if (ServerAction.ActionType == EActionType.SetPage) SetPageCnt++;
                 }
 
-                // Existing actions are counted only when the object already holds more than one,
-                // so a single existing SetPage plus a new one is not reported.
-                if ((this.StarObj != null) && (this.StarObj.PresObj.Actions.Count > 1))
+                // Existing actions are counted whenever the object holds any, so a single
+                // existing SetPage plus a new one is reported.
+                if ((this.StarObj != null) && (this.StarObj.PresObj.Actions.Count > 0))
                 {
                     foreach (ServerAction action in this.StarObj.PresObj.Actions)
                     {
