@@ -275,9 +275,9 @@ namespace GalmeVo.WPF.ViewModels.DashboardDesigner.Commands
             }).ConfigureAwait(true).GetAwaiter().GetResult() == DialogResult.OK)
             {
                 var serverAction = fillActionForm.GetData();
-                // The uniqueness check uses OnVBACode, not the type chosen in the form. An enabled
-                // OnVBACode action already on the object therefore blocks any new action.
-                if (Check4UniqueAction(starObjectViewModelWrapper.StarObject, EActionType.OnVBACode))
+                // Only a new OnVBACode action must be unique on the object; actions of other
+                // types may repeat (FillAction itself reports a second SetPage).
+                if (serverAction.ActionType != EActionType.OnVBACode || Check4UniqueAction(starObjectViewModelWrapper.StarObject, EActionType.OnVBACode))
                 {
                     return serverAction;
                 }
