@@ -770,9 +770,9 @@ private void ColorButtonCommandExecute(object data)
         if (dr == DialogResult.Ok)
         {
             var newColor = StyleHelper.GetSolidColorBrushFromArgbColor(colorDialog.GetData());
-            // The picked color is written back by the grid's selected index. This relies on grid
+            // The picked color is written back at the clicked row's index. This relies on grid
             // rows matching MapColors one to one and in order.
-            MapColorRange.MapColors[CtlDataGrid.SelectedIndex] = StyleHelper.GetArgbColorFromBrush(newColor);
+            MapColorRange.MapColors[rtOcMapColorsEntries.IndexOf(range)] = StyleHelper.GetArgbColorFromBrush(newColor);
             FillMapColorsGrid();
         }
     }
