@@ -50,10 +50,10 @@ namespace GalmeVo.WPF.Presentation.Helpers
                     {
                         if (oneboj.Name == annotationobj.SnapObject)
                         {
-                            // A snapped annotation is placed relative to the target's unscaled
+                            // A snapped annotation is placed relative to the target's scaled
                             // position plus its change; the first object with that name wins, and
                             // with no match the earlier margin stays.
-                            newmargin = new System.Windows.Thickness(oneboj.Left + oneboj.LeftChange + annotationobj.LeftRelative, oneboj.Top + oneboj.TopChange + annotationobj.TopRelative, 0, 0);
+                            newmargin = new System.Windows.Thickness((oneboj.Left * scalefactor) + oneboj.LeftChange + annotationobj.LeftRelative, (oneboj.Top * scalefactor) + oneboj.TopChange + annotationobj.TopRelative, 0, 0);
                             break;
                         }
                     }
