@@ -1074,11 +1074,11 @@ public partial class BuildPage
                 itemsbasisobj.PreSelectionExecuted = true;
             }
 
-            // index is not reset before this search. After an unmatched sync or preselection loop
-            // it already equals the element count, so a match found here returns an offset index.
-            // Callers check it against the list size.
+            // index is reset before this search, as an unmatched preselection loop leaves it at
+            // the element count.
             if (!synctrue)
             {
+                index = 0;
                 if (itemsbasisobj.StarDim.ActualElementID != null)
                 {
                     notfound = true;
