@@ -361,7 +361,9 @@ namespace GalmeVo.WPF.Presentation.MainPage
 
         private async void MenuItemPrintToFitPage_Click(object sender, RoutedEventArgs e)
         {
-            await _controlsVisualPrinter.PrintPage(_starMainPage.ActPage.PageName.Text, true);
+            // "@CURRENTPAGE" prints the page on screen scaled to fill the sheet, while a page
+            // name (print page above) is only shrunk, never enlarged.
+            await _controlsVisualPrinter.PrintPage("@CURRENTPAGE", true);
         }
 
         private void MenuItemZoomIn_Click(object sender, RoutedEventArgs e)
