@@ -160,9 +160,9 @@ public sealed class RichTextBox : System.Windows.Controls.RichTextBox, IStandard
                     (block as Paragraph)?.TextDecorations?.Add(TextDecorations.Underline);
                 else
                 {
-                    // Assumes every block is a Paragraph. Any other block type throws here, while
-                    // the underline branch above just skips it.
-                    if ((block as Paragraph)!.TextDecorations.TryRemove(TextDecorations.Underline, out var textDecorationLocations))
+                    // Blocks that are not a Paragraph (lists, tables) are skipped, as in the
+                    // underline branch above.
+                    if ((block as Paragraph)?.TextDecorations?.TryRemove(TextDecorations.Underline, out var textDecorationLocations) == true)
                         (block as Paragraph)!.TextDecorations = textDecorationLocations;
                 }
 
