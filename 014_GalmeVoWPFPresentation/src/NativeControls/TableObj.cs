@@ -222,7 +222,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
 
         /// <summary>
         /// speichert die versteckten spalten und die jeweilige breite
-        /// beim namen der tabelle und dem breitenwert
+        /// beim namen der tabelle mit der spaltennummer und dem breitenwert
         /// </summary>
         public Dictionary<string, double> HiddenColumns
         {
@@ -283,21 +283,22 @@ namespace GalmeVo.WPF.Presentation.NativeControls
         }
 
         /// <summary>
-        /// Keyed by the table name, not the column. So only one hidden width per table is kept, and
-        /// a second hide on the same table leaves the column width unchanged. Showing restores that
-        /// saved width to the given column.
+        /// Keyed by the table name and the column, so each hidden column keeps its own width. A
+        /// second hide of the same column leaves its width unchanged. Showing restores the width
+        /// saved for that column.
         /// </summary>
         private void HideShowCols(int col, bool hide)
         {
             if (this.TableView != null)
             {
                 GridControl table = TableView.GetGrid() as GridControl;
+                string hiddenKey = TableView.TableObj.Name + "_" + col;
                 if (hide)
                 {
                     double dispwidth = table.Model.ColumnWidths[col];
-                    if (!this.HiddenColumns.ContainsKey(TableView.TableObj.Name))
+                    if (!this.HiddenColumns.ContainsKey(hiddenKey))
                     {
-                        this.HiddenColumns.Add(TableView.TableObj.Name, dispwidth);
+                        this.HiddenColumns.Add(hiddenKey, dispwidth);
                         table.Model.ColumnWidths[col] = 0;
                     }
                 }
@@ -305,10 +306,10 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                 {
                     if (this.HiddenColumns.Count > 0)
                     {
-                        if (this.HiddenColumns.ContainsKey(TableView.TableObj.Name))
+                        if (this.HiddenColumns.ContainsKey(hiddenKey))
                         {
-                            GridControl.Model.ColumnWidths[col] = this.HiddenColumns[TableView.TableObj.Name];
-                            this.HiddenColumns.Remove(TableView.TableObj.Name);
+                            GridControl.Model.ColumnWidths[col] = this.HiddenColumns[hiddenKey];
+                            this.HiddenColumns.Remove(hiddenKey);
                         }
                     }
                 }
