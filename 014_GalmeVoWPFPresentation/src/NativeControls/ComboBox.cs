@@ -110,8 +110,8 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                     {
 
                         // On the first handled change the preselection caption decides the element
-                        // rather than SelectedIndex. If no element or more than one element has
-                        // that caption, SelectedIndex is used instead.
+                        // rather than SelectedIndex, and the combo box is moved to it. If no element
+                        // or more than one element has that caption, SelectedIndex is used instead.
                         if ((rtWorkSelectedIndex == -1) && !string.IsNullOrWhiteSpace(PresBaseObject?.PreSelectionText))
                         {
                             //workaround because ComboBox is still not initialized!
@@ -121,6 +121,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                             rtWorkSelectedIndex = rtWorkStarElement != null
                                 ? rtWorkStarDim.Elements.IndexOf(rtWorkStarElement)
                                 : this.SelectedIndex;
+                            this.SelectedIndex = rtWorkSelectedIndex;
                         }
                         else
                         {

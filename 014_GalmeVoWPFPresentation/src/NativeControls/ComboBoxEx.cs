@@ -168,6 +168,7 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                         rtWorkSelectedIndex = rtWorkStarElement != null
                             ? rtWorkStarDim.Elements.IndexOf(rtWorkStarElement)
                             : ComboBox.SelectedIndex;
+                        ComboBox.SelectedIndex = rtWorkSelectedIndex;
                     }
                     else
                     {
@@ -176,8 +177,8 @@ namespace GalmeVo.WPF.Presentation.NativeControls
                     
                     
 
-                    // The cached index, not the combo box index, picks the element, so after a
-                    // pre-selection the element shown may differ from the one the user clicked.
+                    // The cached index, not the combo box index, picks the element; after a
+                    // pre-selection the combo box has been moved to that element.
                     rtWorkStarElement = rtWorkStarDim.Elements[rtWorkSelectedIndex];
                     // The chosen element is written to the owning object before it is notified, so
                     // handlers see the new selection.

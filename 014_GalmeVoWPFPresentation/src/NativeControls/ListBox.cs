@@ -213,8 +213,8 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
         try
         {
             // Only the first real selection honours PreSelectionText: the element whose caption
-            // matches it replaces whatever index the user picked. A caption that no element or
-            // more than one element has falls back to the picked index.
+            // matches it replaces whatever index the user picked, and the list is moved to it. A
+            // caption that no element or more than one element has falls back to the picked index.
             if ((rtWorkSelectedIndex == -1) && !string.IsNullOrWhiteSpace(this.PresBaseObject?.PreSelectionText))
             {
                 rtWorkStarElement = rtWorkStarDim.Elements.Count(x => x.Caption == this.PresBaseObject.PreSelectionText) == 1
@@ -225,6 +225,7 @@ public sealed class ListBox : System.Windows.Controls.ListBox, IStandardLanravan
                 {
                     rtWorkSelectedIndex = this.SelectedIndex;
                 }
+                this.SelectedIndex = rtWorkSelectedIndex;
             }
             else
             {
