@@ -4904,7 +4904,7 @@ namespace GalmeVo.WPF.Presentation.MainPage
                                 Uri pathToCsvFile = new Uri(Path.GetDirectoryName(Path.GetTempPath()) + @"\" + filename, UriKind.Absolute);
 
                                 gridCtrl.Model.ExportToCSV(pathToCsvFile.LocalPath);
-                                Clipboard.SetText(File.ReadAllLines(Path.ChangeExtension(pathToCsvFile.LocalPath, ".csv")).ToString());
+                                Clipboard.SetText(File.ReadAllText(Path.ChangeExtension(pathToCsvFile.LocalPath, ".csv")));
                                 newParam = pathToCsvFile.LocalPath;
                                 printoutdone = true;
                             }
