@@ -1220,8 +1220,8 @@ namespace BelveRio.ViewModels
         /// <summary>
         /// Checks and saves every definition in the list, not just one, then reloads them all from
         /// the server; when the check fails nothing is saved or reloaded, so the edits in this view
-        /// stay. Returns true at once when nothing has changed, and otherwise returns the result of
-        /// the check, not of the server call.
+        /// stay. Returns true at once when nothing has changed, and otherwise returns false when the
+        /// check fails or the definitions could not be stored.
         /// </summary>
         private async Task<bool> SavePrintDefOnServer(bool saveAs,
                                                       StarPresentationPagePrintDefs printDefIn = null,
@@ -1267,6 +1267,10 @@ namespace BelveRio.ViewModels
                 GeneralControlsHelper.WriteToDebug(ex,
                                                    1102,
                                                    "SavePrintDefOnServer");
+
+                // _SaveData clears the flag only once the server took the list, so a throw before
+                // that is a failed save; one in the reload after it is not.
+                checkOk = !_hasDataChanged;
             }
 
             return checkOk;

@@ -48,7 +48,11 @@ namespace Program.Tests.BelveRio
         }
 
         /// <summary>The dialog opened on the definitions; sent collects each list the save sends.</summary>
-        private static SetupSerialPrintPdfViewModel Open(List<List<StarPresentationPagePrintDefs>> sent, params StarPresentationPagePrintDefs[] definitions)
+        private static SetupSerialPrintPdfViewModel Open(List<List<StarPresentationPagePrintDefs>> sent, params StarPresentationPagePrintDefs[] definitions) =>
+            Open(sent, null, definitions);
+
+        /// <summary>As above; a given storeFault makes the server's store fail with it.</summary>
+        private static SetupSerialPrintPdfViewModel Open(List<List<StarPresentationPagePrintDefs>> sent, Exception storeFault, params StarPresentationPagePrintDefs[] definitions)
         {
             var container = new UnityContainer();
             container.RegisterInstance(Fake.Make<IResourcesService>());
@@ -60,7 +64,7 @@ namespace Program.Tests.BelveRio
                 ("set_StarPresentationPagePrintDefinitions", a => defs = (List<StarPresentationPagePrintDefs>)a[0]),
                 ("GetDimByMasterId", a => null));
             var connector = Fake.Make<IWcfConnector>(
-                ("SetPdfSerialDefinitionsAsync", a => { sent.Add((List<StarPresentationPagePrintDefs>)a[0]); return Task.CompletedTask; }),
+                ("SetPdfSerialDefinitionsAsync", a => { sent.Add((List<StarPresentationPagePrintDefs>)a[0]); return storeFault == null ? Task.CompletedTask : Task.FromException(storeFault); }),
                 ("GetPdfSerialDefinitionsAsync", a => Task.FromResult(definitions.Select(d => Definition(d.Caption.Split('.')[1], true)).ToList())));
             var vm = new SetupSerialPrintPdfViewModel();
             vm.SetDialogService(Fake.Make<IDialogService>(
@@ -96,6 +100,18 @@ namespace Program.Tests.BelveRio
             vm.CommandDeteleDefinition.Execute(vm.SelectedSerialPrintDefinition);
 
             Assert.Equal(new[] { "PdfPrintDefDelete.A.xml", "PdfPrintDef.B.xml" }, Assert.Single(sent).Select(d => d.Caption));
+        }
+
+        [Fact]
+        public void ADeleteTheServerFailsToStoreIsUndone()
+        {
+            var sent = new List<List<StarPresentationPagePrintDefs>>();
+            var vm = Open(sent, new TimeoutException("connection lost"), Definition("A", true), Definition("B", true));
+
+            vm.CommandDeteleDefinition.Execute(vm.SelectedSerialPrintDefinition);
+
+            Assert.Single(sent);
+            Assert.Equal("PdfPrintDef.A.xml", vm.SerialPrintingDefinitions[0].Caption);
         }
 
         [Fact]
