@@ -550,8 +550,7 @@ namespace BelveRio.ViewModels
 
         /// <summary>
         /// Clears all pages of the selected definition and gives it the update prefix so it is
-        /// stored as changed. Dirty is not set, so a later save may return early without writing
-        /// anything.
+        /// stored as changed, and marks the data as changed.
         /// </summary>
         private async void _OnDeleteAllPagesFromDefinition()
         {
@@ -576,6 +575,7 @@ namespace BelveRio.ViewModels
             _selectedSerialPrintDefinition.Caption = _selectedSerialPrintDefinition.Caption.Replace(
                 DefPrefix.PdfPrintDef,
                 DefPrefix.PdfPrintDefUpdate);
+            _hasDataChanged = true;
             OnPropertyChanged("SerialPrintingDefinitions");
             OnPropertyChanged("PagesContainedInSelectedDefinition");
         }

@@ -115,6 +115,17 @@ namespace Program.Tests.BelveRio
         }
 
         [Fact]
+        public void DeletingAllPagesOfADefinitionMarksTheDataChanged()
+        {
+            var vm = Open(new List<List<StarPresentationPagePrintDefs>>(), Definition("A", true));
+
+            vm.CommandDeleteAllPages.Execute(null);
+
+            Assert.Empty(vm.SelectedSerialPrintDefinition.PrintDefs);
+            Assert.True(vm.Dirty);
+        }
+
+        [Fact]
         public void AfterASaveTheMainPageHoldsTheReloadedDefinitions()
         {
             var sent = new List<List<StarPresentationPagePrintDefs>>();
