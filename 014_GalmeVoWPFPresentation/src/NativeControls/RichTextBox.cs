@@ -79,7 +79,7 @@ public sealed class RichTextBox : System.Windows.Controls.RichTextBox, IStandard
         }
 
         /// <summary>
-        /// Values other than Collapsed and Hidden simply leave the box visible and enabled, without
+        /// Values other than Disabled and Hidden simply leave the box visible and enabled, without
         /// throwing.
         /// </summary>
         public void SetVisibility(EUIVisibility pmVisiStatus)
