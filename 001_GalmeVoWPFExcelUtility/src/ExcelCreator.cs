@@ -621,8 +621,8 @@ namespace GalmeVo.WPF.ExcelUtility
         /// Then, if row-level appearance is enabled, the aggregated style for elements with
         /// children or the basis style for leaf elements. Then the alternate style on odd
         /// GridRowIndex (only if it has a back colour) or the plain row style. Last comes the cell
-        /// appearance. If none apply, the incoming style is returned. tableObjIn must not be null
-        /// once the column has no appearance.
+        /// appearance. If none apply, the incoming style is returned. Without tableObjIn only the
+        /// column's appearance applies.
         /// </summary>
         private static IStyle GetStyleColAndRowDef(IStyle cellStyle, PresTableDef tableObjIn, IWorkbook book, ColRowDefinition coldef,
             ColRowDefinition rowdef)
@@ -633,7 +633,7 @@ namespace GalmeVo.WPF.ExcelUtility
             {
                 style = foundColRow;
             }
-            else
+            else if (tableObjIn != null)
             {
                 if (tableObjIn.ApplyRowLevelApperance)
                 {

@@ -66,6 +66,34 @@ namespace Program.Tests.GalmeVoWPFExcelUtility
         }
 
         [Fact]
+        public void ExportWithoutPresentationDefinitionWritesColumnsWithoutOwnAppearance()
+        {
+            var result = new AllPowerResult();
+            result.StarDataset.RowItemsFormat = new ColRowDefinition();
+            result.StarDataset.Cols = new[] { new ColRowDefinition { Caption = "Sales", ColRowType = ColRowDefinition.EColRowType.DataPoint } };
+            result.StarDataset.Rows = new[] { new ColRowDefinition { Caption = "North" } };
+            result.StarDataset.NumberComparisons = 1;
+            var data = new double[1, 1, 1];
+            data[0, 0, 0] = 7;
+
+            var file = Path.Combine(Path.GetTempPath(), $"h076-export-{Guid.NewGuid():N}.xlsx");
+            var save = ExcelCreator.SaveWorkbook;
+            ExcelCreator.SaveWorkbook = (book, dynamicExcel, openExcel) => book.SaveAs(file);
+            try
+            {
+                ExcelCreator.ExportExcel(new List<ExcelParameters> { new ExcelParameters(result, null, "Plain", data, null) }, true, false);
+
+                using var workbook = new XLWorkbook(file);
+                Assert.Equal(7, workbook.Worksheet("Plain").Cell(2, 2).GetDouble());
+            }
+            finally
+            {
+                ExcelCreator.SaveWorkbook = save;
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void NumberFormatsUseDotDecimalsAndCommaThousands()
         {
             Assert.Equal("##,###,###,##0", ExcelCreator.GetExcelNumberFormat(0, ECellFormat.None));
