@@ -532,20 +532,26 @@ namespace GalmeVo.WPF.ExcelUtility
             {
                 using (var stream = saveFileDialog.OpenFile())
                 {
-                    // The stream returned by the dialog is disposed when the using block ends.
                     book.SaveAs(stream);
+                    // The stream returned by the dialog is closed before the file is opened, so
+                    // the program that opens it finds it complete and unlocked.
+                    stream.Close();
 
                     if (openExcel)
                     {
-                        // Starting the saved file by name opens it with whatever program is
-                        // associated with .xlsx.
+                        // Starting the saved file by name through the shell opens it with whatever
+                        // program is associated with .xlsx.
                         var openExcelProcess = new System.Diagnostics.Process
                         {
-                            StartInfo = {FileName = saveFileDialog.FileName}
+                            StartInfo = {FileName = saveFileDialog.FileName, UseShellExecute = true}
                         };
-                        openExcelProcess.Start();
-                        // Blocks until the started program is idle and waiting for input.
-                        openExcelProcess.WaitForInputIdle();
+                        // Blocks until the started program is idle and waiting for input. When the
+                        // file went to a program that was already running, no process is started
+                        // and there is nothing to wait for.
+                        if (openExcelProcess.Start())
+                        {
+                            openExcelProcess.WaitForInputIdle();
+                        }
                     }
                 }
             }
