@@ -871,7 +871,7 @@ namespace SolriNia.WPF.AdHocPlanner;
         /// <summary>
         /// Fills basislist with the leaf members a planned value goes to. round 1 collects periods
         /// up to and including the actual one, and round 2 collects the ones after it. It returns
-        /// false only when restricted periods are enabled for a PERIOD member.
+        /// false only when restricted periods are enabled for a PERIOD member and no DATASET slicer exists.
         /// </summary>
         private static bool GetBasisMems(IStarObj starObjIn, int round, StarPlannerDef copydef, StarElement actperiod, List<StarElement> basislist, StarElement mem, List<StarElement> slicerelements, StarElement onlyonecurrency, StarDim cyssdim, List<StarElement> excludelements, bool rowsum, StarCube cubeIn)
         {
@@ -902,8 +902,8 @@ namespace SolriNia.WPF.AdHocPlanner;
             }
             StarDim memdim = mem.Dim;
             bool retval = true;
-            // The double negative means this applies only to PERIOD members. It returns false even
-            // when a DATASET slicer exists, and the message appears only when there is none.
+            // The double negative means this applies only to PERIOD members. With a DATASET slicer
+            // the period itself is the basis; without one the message appears and it returns false.
             if (copydef.UseRestrictedPeriods && !(mem.Dim.Type != EStarDimType.PERIOD))
             {
                 retval = false;
@@ -920,6 +920,11 @@ namespace SolriNia.WPF.AdHocPlanner;
                 {
                     string msg = ResourceExtensions.GetLocalized("EingeschränktePeriodenDatenartimKopf");
                     starObjIn.ShowMessage(msg);
+                }
+                else
+                {
+                    AddBasisMem(basislist, basiscurrencymem);
+                    retval = true;
                 }
             }
             else
