@@ -194,7 +194,7 @@ namespace SolriNia.WPF.Table
 
                             // The local dataset is updated at once so dependent cells recalculate
                             // before the batch is sent.
-                            this.rtStringArray = LanravanDataPoints.SetCellValueInStarDataset(rtAllPowerResult, lcOlapArrayRowIndex, lcOlapArrayColIndex, lcStardatasetComparisonIndex, pmNewVal.ToString(CultureInfo.InvariantCulture), rtStringArray);
+                            this.rtStringArray = LanravanDataPoints.SetCellValueInStarDataset(rtAllPowerResult, lcOlapArrayRowIndex, lcOlapArrayColIndex, lcStardatasetComparisonIndex, pmNewVal.ToString(), rtStringArray);
                             // Marks the document as having unsent data, so the send prompt can be
                             // offered later.
                             this.rtDocumentViewControl.UnsavedChangesSendData = true;
