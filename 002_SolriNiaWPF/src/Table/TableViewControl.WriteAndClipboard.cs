@@ -159,7 +159,7 @@ namespace SolriNia.WPF.Table
                     try
                     {
                         // The old value is round-tripped through invariant text before comparing.
-                        if (double.TryParse(pmOldVal.ToString(CultureInfo.InvariantCulture), out double oldCellValScaled))
+                        if (double.TryParse(pmOldVal.ToString(CultureInfo.InvariantCulture), System.Globalization.NumberStyles.Float, CultureInfo.InvariantCulture, out double oldCellValScaled))
                         {
                             // skip writing when old value ~= new value
                             if ((oldCellValScaled.Equals(0) && pmNewVal.Equals(0)) || (pmNewVal > 0 && oldCellValScaled / pmNewVal > 0.9999999d
