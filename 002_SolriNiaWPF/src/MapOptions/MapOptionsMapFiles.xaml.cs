@@ -466,7 +466,7 @@ namespace SolriNia.WPF.MapOptions
                 // Open document
                 var textReader = openFileDialog.OpenFile();
                 // A KML file is split into per-placemark KMZ files next to the source, and the
-                // main map name is set to the first placemark name without storing KmzFile bytes.
+                // main map takes the first placemark's name and the bytes of its KMZ file.
                 if (Path.GetExtension(openFileDialog.SafeFileName).ToUpper().Equals(".KML"))
                 {
                     var outputFolder = Path.GetDirectoryName(openFileDialog.FileName);
@@ -479,6 +479,7 @@ namespace SolriNia.WPF.MapOptions
                         if (resultFileList.Count > 0)
                         {
                             rtMapDef.KmlFile = resultFileList.First();
+                            rtMapDef.KmzFile = File.ReadAllBytes(Directory.GetFiles(outputFolder, rtMapDef.KmlFile + ".kmz", SearchOption.AllDirectories).First());
                         }
                         else
                         {
@@ -489,6 +490,7 @@ namespace SolriNia.WPF.MapOptions
                     {
                         rtMapDef.KmlFile = string.Empty;
                     }
+                    tbxMapFile.Text = rtMapDef.KmlFile;
                 }
                 else
                 {
