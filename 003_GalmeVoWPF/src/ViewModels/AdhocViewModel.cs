@@ -335,7 +335,9 @@ namespace GalmeVo.WPF.ViewModels
 
         public void SaveOpenDocumentKeys()
         {
-            if (this.AdhocPageMdiController is not null)
+            // A document shown from the runtime does not replace the stored list of a normal ad
+            // hoc session.
+            if (this.AdhocPageMdiController is not null && !GeneralControlsHelper.DocumentViewedFromRuntime)
             {
                 var config = this._adhocConfigService.Read();
                 // The stored OpenDocs list is replaced entirely by the documents open right now.
