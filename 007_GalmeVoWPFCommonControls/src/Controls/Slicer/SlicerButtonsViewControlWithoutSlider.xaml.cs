@@ -191,6 +191,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                 popupButton.ContextMenu.ContextMenuOpening += ContextFlyoutOpening;
             }
 
+            // Every button shares the menu built in Init, which attaches its opening handler.
+            popupButton.ContextMenu = rtContextMenu;
             StpButtons.Children.Add(popupButton);
             ToolTip toolTip = new ToolTip
             {
@@ -314,6 +316,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.Slicer
                 popupButton.ContextMenu.ContextMenuOpening += ContextFlyoutOpening;
             }
 
+            // Every button shares the menu built in Init, which attaches its opening handler.
+            popupButton.ContextMenu = rtContextMenu;
             StpButtons.Children.Add(popupButton);
 
         }
