@@ -408,8 +408,8 @@ namespace GalmeVo.WPF.CommonControls.Controls.ElementTree {
         TreeGrid.RepopulateTree();
         Logger.Log("<- RepopulateTree");
 
-        var           lcElements  = pmStarElement.Dim.Elements.Count;
-        if (pmStarElement.Dim.Elements.Count > 0 && pmStarElement.Dim.Elements[0].isAbstract)
+        var           lcElements  = pmStarElement.Dim.Elements?.Count ?? 0;
+        if (lcElements > 0 && pmStarElement.Dim.Elements[0].isAbstract)
           lcElements--;
         SetViewNodesInfoText(lcElements);
 
