@@ -526,8 +526,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.ElementTree {
         var  attElement   = (StarElement)pmElements[k].CubeOrDimTag;
 
         if (attElement.Children == null || attElement.Children.Count == 0) {
-          // The offset is added to the stored element's Lvl, so the same element shifts further
-          // each time it is added again.
+          // The offset is added to a copy of the stored element, so the cached element keeps its
+          // Lvl and adding it again does not shift it further.
+          attElement           = attElement.Clone();
           attElement.Lvl      += pmLevelOffset;
           var  atrElementGrid  = new ElementTreeGridRow(attElement, 0) {Children = new List<ElementTreeGridRow>()};
           AddStarElement(atrElementGrid);
