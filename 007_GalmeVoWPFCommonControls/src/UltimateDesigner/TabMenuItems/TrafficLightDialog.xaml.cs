@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -763,9 +764,10 @@ namespace GalmeVo.WPF.CommonControls.UltimateDesigner.TabMenuItems {
         Content = string.Format("TrafficLightTakeOver".GetLocalized(), element.Name), Width = 500, DialogType = DialogType.OkCancel, CanMaximize = false, CanResize = false, DialogIcon = DialogIcon.DialogQuestion
       }) == DialogResult.Ok) {
         // A preset replaces every range but keeps entry 0, the current default colour. The
-        // preset's own entries, including its index 0, are appended by reference.
+        // preset's ranges, without its own default at index 0, are appended as copies, so later
+        // edits do not change the stored preset.
         selectedTrafficLights.TrafficLightDefs.RemoveRange(1, selectedTrafficLights.TrafficLightDefs.Count - 1);
-        foreach (OneTrafficLight trafficLight in element.TrafficLightDefs) {
+        foreach (OneTrafficLight trafficLight in element.Clone().TrafficLightDefs.Skip(1)) {
           selectedTrafficLights.TrafficLightDefs.Add(trafficLight);
         }
         // A preset that does not fit the nine-entry layout clears compatibility mode, which in
