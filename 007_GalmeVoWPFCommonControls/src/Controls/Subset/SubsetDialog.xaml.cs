@@ -446,6 +446,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 _activeAllPowerControlID = allPowerResult.ActiveAllPowerControlID;
                 IsCol = pmAxisType == AxisType.Columns;
                 rtAxisType = pmAxisType;
+                showForMultipleSlicers = showForMultipleSlicersIn;
                 showOnlyEnglish = showOnlyEnglishIn;
                 slicers = allPowerResult.StarDataset.Slicers;
                 // The incoming allStarDims is replaced straight away. The selectable dimensions
