@@ -593,6 +593,7 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
             await InitializeColDims(allPowerResult);
 
             var pmAxisTypeLC = isColIn ? AxisType.Columns : AxisType.Rows;
+            rtAxisType = pmAxisTypeLC;
             // With no slicer subset passed, the selection aliases the axis subsets list of
             // allPowerResult.TempDataSource.
             InitializeSelectedStarDimSubsets(allPowerResult, pmAxisTypeLC);
