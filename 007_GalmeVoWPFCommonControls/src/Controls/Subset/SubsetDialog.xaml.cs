@@ -480,6 +480,9 @@ namespace GalmeVo.WPF.CommonControls.Controls.Subset
                 }
                 else
                 {
+                    // RefreshDims clears and reads both lists, so they exist in slicer mode too.
+                    RowDims = new StarDims();
+                    ColDims = new StarDims();
                     if (addNewSubset)
                     {
                         // allStarDims must be non-empty here; its first entry becomes the slicer
