@@ -64,7 +64,7 @@ namespace BelveRio.ViewModels
             CommandCreateNewPrintDef = new RelayCommand<string>(_OnCreateNewDefinition);
             CommandSerialDefSelected = new RelayCommand<PrintDefinitionExtended>(_OnSerialDefinitionItemChanged);
             CommandDeteleDefinition = new RelayCommand<PrintDefinitionExtended>(_OnDeleteSelectedDefinition);
-            CommandSaveDefinition = new RelayCommand<PrintDefinitionExtended>(_OnSavingDefinition);
+            CommandSaveDefinition = new RelayCommand<PrintDefinitionExtended>(async definition => await _OnSavingDefinition(definition));
             CommandSaveAsDefinition = new RelayCommand<PrintDefinitionExtended>(_OnSaveAsDefinition);
             CommandSerialDefKeyDown = new RelayCommand<PrintDefinitionExtended>(_OnDefinitionsKeyDown);
             CommandMouseLeftDownOnAllPages = new RelayCommand(_OnMouseLeftDownOnAllPages);
@@ -822,9 +822,8 @@ namespace BelveRio.ViewModels
         }
 
         /// <summary>
-        /// Asks to save only when something changed. The save is started without being awaited and
-        /// the window closes right after, so the dialogs from the save run after the window has
-        /// closed.
+        /// Asks to save only when something changed. The save is awaited; when it fails the check
+        /// or the store, the changes stay and the window stays open.
         /// </summary>
         private async void _OnOkClicked(object obj)
         {
@@ -839,7 +838,11 @@ namespace BelveRio.ViewModels
                         300,
                         false) == DialogResult.Ok)
                 {
-                    _OnSavingDefinition(SelectedSerialPrintDefinition);
+                    await _OnSavingDefinition(SelectedSerialPrintDefinition);
+                    if (_hasDataChanged)
+                    {
+                        return;
+                    }
                 }
 
                 _hasDataChanged = false;
@@ -917,7 +920,7 @@ namespace BelveRio.ViewModels
         /// PdfPrintDefUpdate, then saves. If the check fails, the prefix is swapped back so the
         /// caption is not left with the update prefix.
         /// </summary>
-        private async void _OnSavingDefinition(PrintDefinitionExtended selectedDefinition)
+        private async Task _OnSavingDefinition(PrintDefinitionExtended selectedDefinition)
         {
             if (selectedDefinition != null)
             {

@@ -92,6 +92,20 @@ namespace Program.Tests.BelveRio
         }
 
         [Fact]
+        public void OkWithASaveThatFailsTheCheckKeepsTheDialogOpen()
+        {
+            var vm = Open(new List<List<StarPresentationPagePrintDefs>>(), Definition("A", false));
+            var closed = false;
+            vm.SetClosingDelegate(w => closed = true);
+
+            vm.CommandIterationChanger.Execute(true);
+            vm.CommandOk.Execute(null);
+
+            Assert.False(closed);
+            Assert.True(vm.Dirty);
+        }
+
+        [Fact]
         public void DeletingASavedDefinitionSendsItsDeleteMarker()
         {
             var sent = new List<List<StarPresentationPagePrintDefs>>();
