@@ -862,8 +862,8 @@ namespace BelveRio.ViewModels
         }
 
         /// <summary>
-        /// Save-as renames the selected server definition to "PdfPrintDefNew." plus the new name
-        /// and adds that same object to the list a second time, instead of a copy. The name check
+        /// Save-as adds a copy of the selected server definition, with its own page list, named
+        /// "PdfPrintDefNew." plus the new name; the original stays as it is. The name check
         /// is case-sensitive, unlike the one on create. A name that already exists does nothing and
         /// shows no message.
         /// </summary>
@@ -889,12 +889,16 @@ namespace BelveRio.ViewModels
 
                 if (unique)
                 {
-                    var serialPresentationPagePrintDefs = StarMainPage
-                                                              .StarPresentationPagePrintDefinitions[
-                                                                   SelectedSerialPrintDefinitionIndex
-                                                               ];
+                    var original = StarMainPage.StarPresentationPagePrintDefinitions[
+                                       SelectedSerialPrintDefinitionIndex
+                                   ];
 
-                    serialPresentationPagePrintDefs.Caption = "PdfPrintDefNew." + shortCaption;
+                    var serialPresentationPagePrintDefs = new StarPresentationPagePrintDefs
+                    {
+                        Caption = "PdfPrintDefNew." + shortCaption,
+                        PrintDefs = original.PrintDefs?.ToList(),
+                        IterationSubsetFirst = original.IterationSubsetFirst
+                    };
                     StarMainPage.StarPresentationPagePrintDefinitions.Add(serialPresentationPagePrintDefs);
                     var pdfShortCaption = _GetShortCaptionFromPdfCaption(serialPresentationPagePrintDefs.Caption);
                     SerialPrintingDefinitions.Add(new PrintDefinitionExtended(pdfShortCaption,

@@ -106,6 +106,18 @@ namespace Program.Tests.BelveRio
         }
 
         [Fact]
+        public void SaveAsKeepsTheOriginalBesideTheCopy()
+        {
+            var vm = Open(new List<List<StarPresentationPagePrintDefs>>(), Definition("A", false));
+
+            vm.NewDefinitionName = "B";
+            vm.CommandSaveAsDefinition.Execute(vm.SelectedSerialPrintDefinition);
+
+            // The copy fails the check, so the main page's list is not reloaded.
+            Assert.Equal(new[] { "PdfPrintDef.A.xml", "PdfPrintDefNew.B" }, vm.StarMainPage.StarPresentationPagePrintDefinitions.Select(d => d.Caption));
+        }
+
+        [Fact]
         public void DeletingASavedDefinitionSendsItsDeleteMarker()
         {
             var sent = new List<List<StarPresentationPagePrintDefs>>();
