@@ -748,7 +748,7 @@ namespace BelveRio.ViewModels
         {
             try
             {
-                if (SelectedProjectPage != null &&
+                if (SelectedPageOfCurrentDefinition != null &&
                     SelectedPageOfCurrentDefinitionIndex < PagesContainedInSelectedDefinition.Count - 1)
                 {
                     _hasDataChanged = true;
@@ -789,7 +789,7 @@ namespace BelveRio.ViewModels
         {
             try
             {
-                if (SelectedProjectPage != null && SelectedPageOfCurrentDefinitionIndex > 0)
+                if (SelectedPageOfCurrentDefinition != null && SelectedPageOfCurrentDefinitionIndex > 0)
                 {
                     _hasDataChanged = true;
                     var current = StarMainPage.StarPresentationPagePrintDefinitions[
@@ -978,7 +978,7 @@ namespace BelveRio.ViewModels
         {
             try
             {
-                if (SelectedProjectPage == null)
+                if (SelectedPageOfCurrentDefinition == null)
                 {
                     return;
                 }

@@ -1,6 +1,7 @@
 using System.Reflection;
 using BelveRio.Helpers;
 using BelveRio.Infrastructure;
+using BelveRio.Models;
 using BelveRio.ViewModels;
 using CalvoVia.MetaInfos;
 using CalvoVia.Project;
@@ -115,6 +116,17 @@ namespace Program.Tests.BelveRio
 
             // The copy fails the check, so the main page's list is not reloaded.
             Assert.Equal(new[] { "PdfPrintDef.A.xml", "PdfPrintDefNew.B" }, vm.StarMainPage.StarPresentationPagePrintDefinitions.Select(d => d.Caption));
+        }
+
+        [Fact]
+        public void DeletingADefinitionPageNeedsNoProjectPageSelected()
+        {
+            var vm = Open(new List<List<StarPresentationPagePrintDefs>>(), Definition("A", true));
+
+            vm.SelectedPageOfCurrentDefinition = new PageNameExtension("P", "P", null, null);
+            vm.CommandDeletePage.Execute(vm.SelectedPageOfCurrentDefinition);
+
+            Assert.Empty(vm.StarMainPage.StarPresentationPagePrintDefinitions[0].PrintDefs);
         }
 
         [Fact]
