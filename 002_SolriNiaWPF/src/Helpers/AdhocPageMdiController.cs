@@ -225,9 +225,12 @@ namespace SolriNia.WPF.Helpers
                         var lcAdhocConfigService = StaticInstances.Container.Resolve<IAdhocConfigService>();
                         var lcConfig = lcAdhocConfigService.Read(false);
                         // The persisted list is built after removal so the closed tab is not saved
-                        // as open.
-                        lcConfig.OpenDocs = GetOpenDocumentKeys();
-                        lcAdhocConfigService.Write(lcConfig);
+                        // as open. A document shown from the runtime keeps the stored session list.
+                        if (!GeneralControlsHelper.DocumentViewedFromRuntime)
+                        {
+                            lcConfig.OpenDocs = GetOpenDocumentKeys();
+                            lcAdhocConfigService.Write(lcConfig);
+                        }
                         lcDocumentViewControl?.Dispose();    // Event handling for DisposeClosingDocument -> ResultViewControl
                     }
                 } // if (lcContainer is DocumentViewControl... 
